@@ -1,0 +1,4 @@
+/// <summary>
+/// Declares no members and holds no state of its own.
+/// </summary>
+public class EmptyStyle { }

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
+
+public class FirSchemaConverter
+{
+    private static FirLimit ToFirLimit(FIRLimits limits, double minTapValue, double maxTapValue)
+    {
+        return new FirLimit(
+            new SampleRate(limits.SampleRate),
+            limits.MinTaps,
+            limits.MaxTaps,
+            minTapValue,
+            maxTapValue);
+    }
+
+    public static FirConfig ToFirConfig(FIRSchema firSchema)
+    {
+        List<FirLimit> list = new ();
+
+        foreach (FIRLimits limits in firSchema.Limits)
+        {
+            // Every sample-rate limit gets a fixed minimum tap value of 1 and the schema-wide
+            // maximum. For example, MaxTapValue 1 gives the range 1 to 1.
+            list.Add(ToFirLimit(limits, 1d, firSchema.MaxTapValue));
+        }
+
+        return new FirConfig(BlockFactory.ydlq(), BlockAvailabilityConverter.ConvertBlockAvailability(firSchema.BlockAvailable), list);
+    }
+}

@@ -1,0 +1,17 @@
+namespace S4Fs.Adapters
+{
+    using System.ComponentModel.Composition;
+    using s4fs;
+
+    [Export]
+    public class SourceTypeProvider : ISourceTypeProvider
+    {
+        /// <summary>
+        /// The option name is always "soundSourceType", and the value is passed through unchanged.
+        /// </summary>
+        public SourceOption CreateSourceType(string sourceType)
+        {
+            return new SourceOption("soundSourceType", sourceType);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+internal static class VersionInfo
+{
+	/// <summary>
+	/// Four dot-separated numeric parts, the layout System.Version accepts.
+	/// </summary>
+	internal const string Version = "1.0.0.3";
+	internal const string Blank = "";
+}

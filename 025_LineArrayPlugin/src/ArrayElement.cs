@@ -1,0 +1,182 @@
+namespace LineArrayPlugin {
+    using System.Collections.Generic;
+    using System.Drawing.Drawing2D;
+    using BRASATRA.Focus.Model.SoundSources.Linearray;
+
+    /// <summary>
+    /// Start and End are derived from Offset, the rotation and the shape's points. They are cached
+    /// until Reset.
+    /// </summary>
+    internal class ArrayElement : IItemModel {
+        private readonly object syncRoot = new object();
+        private IGeometry shape;
+        private Vector32 end;
+        private List<string> tags;
+        private double weight;
+        private System.Guid id;
+        private string title;
+        private AxisVectors origin;
+        private Vector32 start;
+        private Vector32 offset;
+        private List<GraphicsPath> paths;
+
+        public ArrayElement(IGeometry geometry) {
+            shape = geometry;
+            offset = new Vector32();
+            origin = new AxisVectors();
+            paths = null;
+            start = null;
+            end = null;
+            tags = new List<string>();
+            id = System.Guid.NewGuid();
+        }
+
+        public IGeometry Shape {
+            get => shape;
+
+            set {
+                if (shape == value) {
+                    return;
+                }
+
+                shape = value;
+                // Changing the shape drops the cached points and clears the title. It then raises
+                // Removed.
+                this.Reset();
+                title = "";
+                this.RaiseRemoved();
+            }
+        }
+
+        public List<string> Tags {
+            get => tags;
+
+            set {
+                if (tags != value) {
+                    tags = value;
+                    EventHelper.Raise(this.Renamed);
+                }
+            }
+        }
+
+        public string Title {
+            get => title;
+
+            set {
+                if (title != value) {
+                    title = value;
+                    this.RaiseMoved();
+                }
+            }
+        }
+
+        public double Weight {
+            get => weight;
+
+            set {
+                // Changes smaller than double.Epsilon raise no Added event.
+                if (System.Math.Abs(weight - value) > double.Epsilon) {
+                    weight = value;
+                    EventHelper.Raise(this.Added);
+                }
+            }
+        }
+
+        public System.Guid Id {
+            get => id;
+
+            set { id = value; }
+        }
+
+        public AxisVectors Origin => origin;
+
+        public Vector32 Start {
+            get {
+                if (start == null) {
+                    start = Offset.Clone();
+                    // Rotates the shape's anchor in the XZ plane and adds it to Offset. Y comes
+                    // from Offset alone. Example: anchor (1, 0, 0) at 90 degrees gives cos 0 and
+                    // sin 1, so X gains 0 and Z gains 1.
+                    start.X += Shape.Anchor.X * Origin.Rotation.Cos - Shape.Anchor.Z * Origin.Rotation.Sin;
+                    start.Z += Shape.Anchor.Z * Origin.Rotation.Cos + Shape.Anchor.X * Origin.Rotation.Sin;
+                }
+
+                return start;
+            }
+        }
+
+        public Vector32 End {
+            get {
+                if (end == null) {
+                    end = Offset.Clone();
+                    // Same rotation as in Start, applied to the shape's origin point.
+                    end.X += Shape.Origin.X * Origin.Rotation.Cos - Shape.Origin.Z * Origin.Rotation.Sin;
+                    end.Z += Shape.Origin.Z * Origin.Rotation.Cos + Shape.Origin.X * Origin.Rotation.Sin;
+                }
+
+                return end;
+            }
+        }
+
+        public Vector32 Offset => offset;
+
+        public event System.Action Added;
+
+        public event System.Action Removed;
+
+        public event System.Action Moved;
+
+        public event System.Action Renamed;
+
+        /// <summary>
+        /// Copies the element without raising events. The copy shares the shape, keeps the same Id,
+        /// gets a new tag list, and starts with empty caches.
+        /// </summary>
+        public ArrayElement Snapshot() {
+            var copy = new ArrayElement(this.Shape);
+            copy.weight = this.weight;
+            copy.origin = this.origin.Clone();
+            copy.offset = this.offset.Clone();
+            copy.id = this.id;
+            copy.title = this.title;
+
+            for (var i = 0; i < this.tags.Count; i++) {
+                copy.tags.Add(this.tags[i]);
+            }
+
+            return copy;
+        }
+
+        public void Reset() {
+            lock (syncRoot) {
+                end = null;
+                paths = null;
+                start = null;
+            }
+        }
+
+        public void Shift(Vector32 position, double angle) {
+            // Uses an exact comparison. Caches are reset only on a real change, and no event is
+            // raised.
+            if (offset.X != position.X || offset.Y != position.Y || offset.Z != position.Z || origin.Rotation.Angle != angle) {
+                offset.CopyFrom(position);
+                origin.Rotation.Angle = angle;
+                this.Reset();
+            }
+        }
+
+        private void RaiseRemoved() {
+            System.Action handler = this.Removed;
+            if ((handler != null)) {
+                handler();
+            }
+        }
+
+        private void RaiseMoved() {
+            System.Action handler = this.Moved;
+            if ((handler != null)) {
+                handler();
+            }
+        }
+    }
+}

@@ -1,0 +1,361 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using Geometry;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Controller preparing the beam steering view and running the beam steering calculation.
+    /// </summary>
+    internal class BeamSteeringPresenter
+    {
+        /// <summary>
+        /// Backing field for the project
+        /// </summary>
+        private readonly IDocumentContext project;
+
+        /// <summary>
+        /// Backing field for the line array
+        /// </summary>
+        private readonly ISystemView lineArray;
+
+        /// <summary>
+        /// Backing field for the settings
+        /// </summary>
+        private readonly AreaSelectionState settings;
+
+        /// <summary>
+        /// Backing field for the view
+        /// </summary>
+        private readonly IBeamPresenterView view;
+
+        /// <summary>
+        /// Prepares the view for use.
+        /// </summary>
+        /// <param name="project">The opened project file.</param>
+        /// <param name="lineArray">The array of Soundsources.</param>
+        /// <param name="settings">The stored selection settings.</param>
+        /// <param name="viewFactory">Factory creating the view.</param>
+        internal BeamSteeringPresenter(IDocumentContext project, ISystemView lineArray, AreaSelectionState settings, IViewFactory2 viewFactory)
+        {
+            Guard.vtib(project, "project");
+            Guard.vtib(lineArray, "lineArray");
+            Guard.vtib(settings, "settings");
+            Guard.vtib(viewFactory, "viewFactory");
+
+            this.project = project;
+            this.lineArray = lineArray;
+            this.settings = settings;
+
+            view = viewFactory.jdpf();
+
+            // initialize frame sections
+            List<string> frames = GetFrameLabels();
+
+            int frameCount = frames.Count;
+            view.irkm = frames;
+
+            // upTo is the last frame index when UseLastFrame is set, else the stored value clamped
+            // to it, e.g. 8 frames with stored 10 give 7.
+            int upTo = settings.UseLastFrame ? frameCount - 1 : Math.Min(settings.UpToFrame, frameCount - 1);
+            // from is the smallest of the stored value, frameCount - 2 and upTo, e.g. 8 frames,
+            // stored 9 and upTo 7 give 6.
+            int from = new[] { settings.FromFrame, frameCount - 2, upTo }.Min();
+
+            // set the "from" and "upto" index of the frame sections
+            view.irkn = from;
+            view.irko = upTo;
+
+            // receiver groups which lie in front of the array
+            List<IReceiverGroup> groups = GetReceiverGroups();
+            view.irkp = groups;
+
+            List<ulong> selectedIds = new List<ulong>();
+            List<ulong> allIds = new List<ulong>();
+
+            // Only ids that still exist in a receiver group are kept from the stored selection.
+            foreach (IReceiverItem item in groups.SelectMany(group => group.Items))
+            {
+                if (settings.SelectedReceivers.Contains(item.Id))
+                {
+                    selectedIds.Add(item.Id);
+                }
+                allIds.Add(item.Id);
+            }
+
+            // If none of the stored receivers exist any more, all receivers start selected.
+            view.irkq = selectedIds.Count > 0 ? selectedIds : allIds;
+            view.irkt = settings.Mode;
+            view.irku = false;
+
+            ApplyTiltHandling();
+
+            view.irkv = settings.nohr;
+            view.irkw = settings.nohs;
+
+            view.trxv += Calculate;
+            view.trxw += CloseView;
+        }
+
+        private void CloseView()
+        {
+            view.uqqj();
+        }
+
+        private void ApplyTiltHandling()
+        {
+            // Unknown tilt handling values throw rather than leave the tilt controls unset.
+            TiltHandling tiltHandling = lineArray.vjyk;
+            switch (tiltHandling)
+            {
+                case TiltHandling.Fixed:
+                    UseFixedTilt();
+                    return;
+                case TiltHandling.Free:
+                    UseFreeTilt();
+                    return;
+                case TiltHandling.SelectableFree:
+                    UseSelectableTilt(false);
+                    return;
+                case TiltHandling.SelectableFixed:
+                    UseSelectableTilt(true);
+                    return;
+                default:
+                    throw new Exception("Unknown tilt handling: " + lineArray.vjyk.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Only the selectable modes make the option editable (irks true); Zero takes the mode's
+        /// default, while Free and unjo force false and true.
+        /// </summary>
+        private void UseSelectableTilt(bool fixedByDefault)
+        {
+            switch (settings.TiltMode)
+            {
+                case AreaSelectionState.TiltAngleMode.Free:
+                    view.irkr = false;
+                    break;
+                case AreaSelectionState.TiltAngleMode.unjo:
+                    view.irkr = true;
+                    break;
+                case AreaSelectionState.TiltAngleMode.Zero:
+                    view.irkr = fixedByDefault;
+                    break;
+            }
+            view.irks = true;
+        }
+
+        private void UseFreeTilt()
+        {
+            view.irkr = false;
+            view.irks = false;
+        }
+
+        private void UseFixedTilt()
+        {
+            view.irkr = true;
+            view.irks = false;
+        }
+
+        private List<string> GetFrameLabels()
+        {
+            List<string> labels = new List<string>();
+            int index = 0;
+
+            // Each vjyh entry heads a chain linked through nyyf; labels are numbered 1-based
+            // across all chains, e.g. two chains of 3 boxes give "1: ..." to "6: ...".
+            // SaveSettings counts boxes the same way.
+            foreach (IBoxView firstBox in lineArray.vjyh)
+            {
+                IBoxView box = firstBox;
+                do
+                {
+                    labels.Add(string.Format("{0}: {1}", index + 1, box.nyyg));
+                    index++;
+                    box = box.nyyf;
+                } while (box != null);
+            }
+
+            return labels;
+        }
+
+        public void UpdateView()
+        {
+            view.uqqi();
+        }
+
+        private List<IReceiverGroup> GetReceiverGroups()
+        {
+            List<IReceiverGroup> groups = new List<IReceiverGroup>();
+
+            double x = lineArray.vjyi.mtgl.renf;
+            double y = lineArray.vjyi.mtgl.reng;
+            // The angle is in radians: converted to degrees for Angle2 below and fed to Cos and
+            // Sin in GetSelectedMarkers.
+            double angle = AngleCalculator.fmeg(lineArray.vjyi.mtgm).Item1;
+
+            foreach (AudienceZoneBase zone in project.Diagram.evsc)
+            {
+                List<GraphicsPath> paths = zone.nbac.uveh(x, y, new Angle2(angle / Math.PI * 180d), zone, false);
+                if (paths.Count > 0)
+                {
+                    // A zone counts as in front only if at least one point of its paths has X >=
+                    // 0; zones with no paths are dropped.
+                    bool behindArray = true;
+                    foreach (GraphicsPath path in paths)
+                    {
+                        foreach (PointF point in path.PathPoints)
+                        {
+                            if (point.X >= 0f)
+                            {
+                                behindArray = false;
+                            }
+                        }
+                    }
+
+                    if (!behindArray)
+                    {
+                        groups.Add(new ChannelGroupAdapter(zone));
+                    }
+                }
+            }
+
+            return groups;
+        }
+
+        private List<BeamMarker> GetSelectedMarkers()
+        {
+            double startX = lineArray.vjyi.mtgl.renf;
+            double startY = lineArray.vjyi.mtgl.reng;
+            double angle = AngleCalculator.fmeg(lineArray.vjyi.mtgm).Item1;
+            // The end point lies 1e6 units along the array's aim, so the segment acts as an
+            // unbounded ray from the array origin.
+            double endX = lineArray.vjyi.mtgl.renf + 1e+06 * Math.Cos(angle);
+            double endY = lineArray.vjyi.mtgl.reng + 1e+06 * Math.Sin(angle);
+
+            List<BeamMarker> markers = project.BuildSegments(startX, startY, endX, endY, Alignment4.Bottom, MainWindow.AppSettings.HighestLevelInterval);
+            IList<ulong> selectedIds = view.irkq;
+            List<BeamMarker> selectedMarkers = new List<BeamMarker>();
+
+            foreach (BeamMarker marker in markers)
+            {
+                foreach (ulong id in selectedIds)
+                {
+                    // accd must be a ProfileLine, or the cast yields null and Content throws; a
+                    // marker is added once for each matching id.
+                    if (id == (marker.accd as ProfileLine).Content.gyap)
+                    {
+                        selectedMarkers.Add(marker);
+                    }
+                }
+            }
+
+            return selectedMarkers;
+        }
+
+        private void Calculate()
+        {
+            // Settings are stored before the calculation, so the choices persist even if it
+            // throws.
+            SaveSettings();
+
+            List<BeamMarker> markers = GetSelectedMarkers();
+            BeamCalculation calculation = new BeamCalculation(new BeamCalculationInput(
+                lineArray,
+                markers.ConvertAll(marker => new Point3D(marker.accd.lghq, marker.accd.lghr, marker.accd.lghs)),
+                view.irkn,
+                view.irko,
+                EnumMapping.ToGteu(view.irkt),
+                view.irkr,
+                MainWindow.AppSettings.HighestLevelInterval * TernaryStateExtensions.GetWeight(Alignment4.Bottom)));
+
+            // The wait cursor is shown while gahz runs, then the view closes.
+            System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
+            calculation.gahz();
+            System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+
+            view.uqqj();
+        }
+
+        private void SaveSettings()
+        {
+            settings.FromFrame = view.irkn;
+            settings.UpToFrame = view.irko;
+
+            int boxCount = 0;
+            foreach (IBoxView firstBox in lineArray.vjyh)
+            {
+                IBoxView box = firstBox;
+                do
+                {
+                    boxCount++;
+                    box = box.nyyf;
+                } while (box != null);
+            }
+
+            // UseLastFrame is set when upto is the last box, so a later session reopens at the
+            // last frame even if boxes were added.
+            settings.UseLastFrame = view.irko == boxCount - 1;
+            settings.Mode = view.irkt;
+            // Only unjo or Free is written back; Zero is never stored from here.
+            settings.TiltMode = view.irkr ? AreaSelectionState.TiltAngleMode.unjo : AreaSelectionState.TiltAngleMode.Free;
+            settings.nohr = view.irkv;
+            settings.nohs = view.irkw;
+            // Copied, so later edits to the view's list do not change the stored settings.
+            settings.SelectedReceivers = new List<ulong>(view.irkq);
+        }
+
+        private class ChannelGroupAdapter : IReceiverGroup
+        {
+            private readonly AudienceZoneBase zone;
+
+            internal ChannelGroupAdapter(AudienceZoneBase zone)
+            {
+                this.zone = zone;
+            }
+
+            public string Label
+            {
+                get { return zone.Name; }
+            }
+
+            public IEnumerable<IReceiverItem> Items
+            {
+                // A new list of adapters is built on every read.
+                get
+                {
+                    List<IReceiverItem> items = new List<IReceiverItem>();
+                    foreach (ProfileLine line in zone.nbac.krdj)
+                    {
+                        items.Add(new ChannelItemAdapter(line));
+                    }
+                    return items;
+                }
+            }
+
+            private class ChannelItemAdapter : IReceiverItem
+            {
+                private readonly ProfileLine line;
+
+                internal ChannelItemAdapter(ProfileLine line)
+                {
+                    this.line = line;
+                }
+
+                public string Name
+                {
+                    get { return line.Label; }
+                }
+
+                public ulong Id
+                {
+                    get { return line.Content.gyap; }
+                }
+            }
+        }
+    }
+}

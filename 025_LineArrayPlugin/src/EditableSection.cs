@@ -1,0 +1,22 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Presents a mutable version of <see cref="IBasePlane"/>.
+    /// </summary>
+    internal class EditableSection : IPlaneBounds, IBasePlane
+    {
+        public IBoundingBox Plane => area;
+
+        /// <summary>
+        /// Replaces both corners as given. Left/top become Min and right/bottom become Max, with no
+        /// ordering check.
+        /// </summary>
+        public void SetBounds(double left, double top, double right, double bottom)
+        {
+            area.Min = new Point2D(left, top);
+            area.Max = new Point2D(right, bottom);
+        }
+
+        private readonly BoundingBox area = new BoundingBox(new Point2D(0, 0), new Point2D(40, 20));
+    }
+}

@@ -1,0 +1,82 @@
+namespace LineArrayPlugin {
+    using System.Drawing.Drawing2D;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// All fields are fixed at construction. Paths and Points are built from Kind on first read and
+    /// cached. Every caller gets the same list instances.
+    /// </summary>
+    internal class ElementDefinition : IGeometry {
+        private readonly Mesh kind;
+        private readonly Vector32 origin;
+        private readonly string label;
+        private readonly string name;
+        private readonly Vector32 anchor;
+        private readonly double angle;
+        private readonly bool isClosed;
+        private readonly double radius;
+
+        private List<GraphicsPath> paths;
+        private List<Vector32> points;
+
+        private ElementDefinition(string label, string name, Vector32 anchor, Vector32 origin, double angle, bool isClosed) {
+            this.label = label;
+            this.name = name;
+            this.anchor = anchor;
+            this.angle = angle;
+            this.isClosed = isClosed;
+            this.origin = origin;
+            radius = 0.0;
+        }
+
+        /// <summary>
+        /// This is the only public constructor. It always sets Radius, so the zero set in the
+        /// private constructor is never left in place.
+        /// </summary>
+        public ElementDefinition(string label, string name, Vector32 anchor, Vector32 origin, double angle, bool isClosed, Mesh kind, double radius) : this(label, name, anchor, origin, angle, isClosed) {
+            this.kind = kind;
+            paths = null;
+            this.radius = radius;
+        }
+
+        public Mesh Kind => kind;
+
+        public Vector32 Origin => origin;
+
+        public double Radius => radius;
+
+        public string Label => label;
+
+        public string Name => name;
+
+        public Vector32 Anchor => anchor;
+
+        public bool IsClosed => isClosed;
+
+        public List<GraphicsPath> Paths {
+            get {
+                if (paths == null) {
+                    paths = ContourExtractor.BuildContourPaths(this.Kind);
+                }
+
+                return paths;
+            }
+        }
+
+        public List<Vector32> Points {
+            get {
+                if (points == null) {
+                    points = ContourExtractor.BuildSegments(this.Kind);
+                }
+
+                return points;
+            }
+        }
+
+        public double Angle => angle;
+
+        public override string ToString() {
+            return this.Name;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using S4.ObjectModel.Interfaces;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The points where the source is evaluated during the calculation.
+    /// </summary>
+    internal class GridResult : DataObjectBase, IChannelData, IChangeNotifier
+    {
+        public GridResult()
+            : base(default(DataObjectType))
+        {
+        }
+
+        public IList<BeamMarker> Items { get; set; }
+
+        /// <summary>
+        /// The grid sink sets this to the area covered by its evaluation grid, in the coordinates
+        /// of the projection's bounds.
+        /// </summary>
+        public BoundingBox Position { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using S4.Plugin.LineArrayMechanics;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Changes to the element list and changes to angles are reported through separate events.
+    /// </summary>
+    internal interface IElementAngleSource
+    {
+        IEnumerable<IElement> Elements
+        {
+            get;
+        }
+
+        event System.Action ElementsChanged;
+
+        event System.Action AnglesChanged;
+
+        void SetAngle(IElement element, Angle angle);
+
+        /// <summary>
+        /// Returns a sequence, so one element can report more than one angle, while SetAngle sets a
+        /// single one.
+        /// </summary>
+        IEnumerable<Angle> GetAngles(IElement element);
+    }
+}

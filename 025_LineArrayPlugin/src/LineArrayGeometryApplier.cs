@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using S4.Plugin.LineArrayElements;
+
+namespace LineArrayPlugin
+{
+    [Export]
+    internal class LineArrayGeometryApplier : IElementRenderer
+    {
+        public void UpdateAngles(IEnumerable<S4.Plugin.LineArrayElements.IElementWithAngle> elements, IToolWorkspace workspace)
+        {
+            IElementWithAngle[] elementArray = elements.ToArray();
+            IPresetCatalog model = workspace.Viewport;
+            IChannelModel selection = workspace.Selection;
+
+            // The first element is looked up in Profiles and the rest in Sections. An empty input
+            // throws in First().
+            ILayoutShape firstElement = model.Profiles[elementArray.First().TypeId];
+            IEnumerable<IGeometry> followingElements = elementArray.Skip(1).Select(element => model.Sections[element.TypeId]);
+            selection.Channel = followingElements.Count(); // this has to be set before assigning the elements
+            selection.Assign(firstElement, followingElements);
+            // The last element has no next element, so only Length - 1 angles are applied.
+            for (int i = 0; i < elementArray.Length - 1; i++)
+                selection.Markers[i].siux(elementArray[i].AngleToNextElement);
+
+            workspace.Surface.yfel = SoundSourceNetwork2.FilterMode.Bypass;
+            // Each record keeps snlv, and its list is replaced by snlw ones.
+            for (int i = 0; i < workspace.Surface.yfeh.xfpx; i++)
+            {
+                ChannelRecord record = workspace.Surface.yfeh[i].icqc.oqqg;
+                workspace.Surface.yfeh[i].icqc.oqqg = new ChannelRecord(
+                    record.snlv,
+                    Enumerable.Repeat((System.Numerics.Complex)1, record.snlw).ToList()
+                );
+            }
+
+            // Every element gets its gain reset to 0 and the first mode option selected.
+            foreach (IElementState element in workspace.Selection.Options.tofk)
+            {
+                element.Gain = 0;
+
+                Geometry.nghf mode = element.Mode;
+                mode.gruw = mode.gruv.First().sotr;
+                foreach (Geometry.FilterDefinitionSet filterSet in mode.grux)
+                    filterSet.llfz = filterSet.llfy.FirstOrDefault()?.gnpf ?? "";
+            }
+
+            // A single update is raised once all changes are made.
+            workspace.Update(this, ChangeFlags.AllChanges, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+        }
+    }
+}

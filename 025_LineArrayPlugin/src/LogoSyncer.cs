@@ -1,0 +1,27 @@
+namespace LineArrayPlugin
+{
+    internal class LogoSyncer : IRefreshable
+    {
+        private readonly ISettingsHolder panelLogo;
+        private readonly ITryParser selectedSourceFinder;
+
+        public LogoSyncer(ISettingsHolder panelLogo, ITryParser selectedSourceFinder)
+        {
+            Guard.vtib(panelLogo, "panelLogo");
+            Guard.vtib(selectedSourceFinder, "getSelectedSoundSource");
+            this.panelLogo = panelLogo;
+            this.selectedSourceFinder = selectedSourceFinder;
+        }
+
+        /// <summary>
+        /// The selected item's payload must be an IWorkspaceItem, and its Info becomes the logo
+        /// panel's settings.
+        /// </summary>
+        public void SyncLogo()
+        {
+            ISectionItem selected;
+            selectedSourceFinder.TryFindSelected(out selected);
+            panelLogo.Settings = (selected.Payload as IWorkspaceItem).Info;
+        }
+    }
+}

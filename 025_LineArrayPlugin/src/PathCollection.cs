@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LineArrayPlugin
+{
+    internal class PathCollection : IPathCollection
+    {
+        private readonly ISectionItem section;
+
+        public PathCollection(ISectionItem sectionItem)
+        {
+            paths = new List<IPath>();
+            section = sectionItem;
+            // Gathers each header that some header's Body points back to as its Parent, meaning it
+            // sits inside a chain.
+            IEnumerable<IHeaderItem> nodes = from r in section.Headers
+                                             select r.Body into r
+                                             where r != null
+                                             select r.Parent;
+            // Only headers that no Body refers to start a path, and each PathNode2 follows Body
+            // links for the rest; Except also drops duplicate headers.
+            foreach (IHeaderItem node in sectionItem.Headers.Except(nodes))
+            {
+                paths.Add(new PathNode2(node, (IRowItem)null, (IPathContext)null));
+            }
+            // Removes chains in which no node is open. i is stepped back after a removal so that
+            // the item shifted into slot i is still checked.
+            for (int i = 0; i < paths.Count; i++)
+            {
+                bool flag = false;
+                IPath current = paths[i];
+                flag |= current.IsEnabled;
+                while (current.Child != null)
+                {
+                    current = current.Child;
+                    flag |= current.IsEnabled;
+                }
+                if (!flag)
+                {
+                    paths.RemoveAt(i);
+                    i--;
+                }
+            }
+        }
+
+        private IList<IPath> paths;
+
+        public void Advance(double angle)
+        {
+            Clock.crte(new RenderCommand(Position, angle));
+        }
+
+        public void Reset()
+        {
+            section.Rebuild();
+        }
+
+        public IList<IPath> Items
+        {
+            get
+            {
+                return paths;
+            }
+        }
+
+        public BoundingBox Clock
+        {
+            get
+            {
+                return section.Owner;
+            }
+        }
+
+        public IPosition Position
+        {
+            get
+            {
+                // Recomputed from the section's Start and End on every read.
+                IPosition item = section.Start.qbyr(section.End);
+                return RenderHelper.ydty(Clock, item);
+            }
+        }
+
+        public IPathSettings Settings
+        {
+            get
+            {
+                return section.Layout;
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel.Composition;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Exported through MEF. Each table's model comes from the element factory and its cells from
+    /// the cell factory.
+    /// </summary>
+    [Export]
+    internal class ReportTableFactory : ITableFactory
+    {
+        private readonly IElementFactory elementFactory;
+        private readonly ICellFactory cellFactory;
+
+        public ReportTableFactory(IElementFactory elementFactory, ICellFactory cellFactory)
+        {
+            this.cellFactory = cellFactory;
+            this.elementFactory = elementFactory;
+        }
+
+        public ITableWriterCell CreateTable(int rows, int columns)
+        {
+            return new ReportTable(rows, columns, this.elementFactory, this.cellFactory);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Each report gets its own message batch, and all reports share the element factory.
+    /// </summary>
+    internal class SeverityMessagesReportFactory : ITableBuilder
+    {
+        private readonly IElementFactory elementFactory;
+
+        public SeverityMessagesReportFactory(IElementFactory elementFactory)
+        {
+            this.elementFactory = elementFactory;
+        }
+
+        public ReportSection CreateReport(IBatch messages)
+        {
+            return new SeverityMessagesReport(messages, this.elementFactory);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Supplies the rectangle for one cell, given a scope and render options.
+/// </summary>
+public interface IBoundsProvider
+{
+    Anchor GetBounds(CellIndex cell, NodeScope scope, RenderOptions options);
+}
