@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Version constants, visible only inside this assembly.
 /// </summary>
-internal static class VersionInfo
+internal static class LinearAlgebraVersionInfo
 {
     internal const string Version = "2.1.0.5";
 
