@@ -234,9 +234,9 @@ public class Point3D : Spatial
     /// <param name="key">Key of the point.</param>
     public void Save(SettingsStore store, string key)
     {
-        PropertyBinder.spav(store, key, "X", this.X);
-        PropertyBinder.spav(store, key, "Y", this.Y);
-        PropertyBinder.spav(store, key, "Z", this.Z);
+        PropertyBinder.Write(store, key, "X", this.X);
+        PropertyBinder.Write(store, key, "Y", this.Y);
+        PropertyBinder.Write(store, key, "Z", this.Z);
     }
 
     public static Point3D FromPoint3(Point3 point)
