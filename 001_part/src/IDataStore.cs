@@ -1,6 +1,7 @@
 using System.Drawing;
 
 using EASE.SB.Base;
+using qhnh = SettingsStore;
 
 /// <summary>
 /// Read and Write overloads are chosen by the static type of the value, so 1 selects int and 1.0

@@ -81,11 +81,11 @@ public class UnitConverter
     }
 
     /// <summary>
-    ///     Returns the value unchanged in metric, otherwise divided by the feet per metre factor
+    ///     Takes kg and returns mass in appropriate currently selected unit
     /// </summary>
     public static float ConvertWeightToDisplay(float value)
     {
-        return UseMetric ? value : value / FeetPerMeter;
+        return UseMetric ? value : value * PoundsPerKilogram;
     }
 
     /// <summary>
@@ -98,11 +98,11 @@ public class UnitConverter
     }
 
     /// <summary>
-    ///     Returns the value unchanged in metric, otherwise multiplied by the feet per metre factor
+    ///     Takes a length in the currently selected unit and returns metres
     /// </summary>
     public static float ConvertDistanceFromDisplay(float value)
     {
-        return UseMetric ? value : value * FeetPerMeter;
+        return UseMetric ? value : value / FeetPerMeter;
     }
 
     /// <summary>
