@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Matrix = RealMatrix;
+using Vector = RealVector;
+using LinearSolver = RealLuSolver;
 
 /// <summary>
 /// Natural cubic spline: the second derivative is zero at both ends. Each segment is a cubic in the
