@@ -8,7 +8,7 @@ using System.Text;
 /// arrays. The exact runtime type of a value decides which getter can read it and which type byte
 /// is written when it is serialized.
 /// </summary>
-public class TypedDictionaryStore : DataStoreBase, IDataStore {
+public class TypedDictionaryStore : BRASATRA.Base.MemoryStream.DataStoreBase, BRASATRA.Base.MemoryStream.IDataStore {
     // storage bytes for data types
     private const byte _boolID = 0x00;
     private const byte _sbyteID = 0x01;

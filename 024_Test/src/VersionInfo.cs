@@ -1,6 +1,6 @@
 using System;
 
-internal static class VersionInfo
+internal static class StoreTestVersionInfo
 {
 	/// <summary>
 	/// Four dot-separated numeric parts, the layout System.Version accepts.
