@@ -89,5 +89,4 @@ public class TypedStoreRoundTripTests
         Assert.Same(fallback, r.GetIntArray("missing", fallback));
         Assert.Throws<InvalidCastException>(() => r.GetLong("n", 0));
     }
-
 }
