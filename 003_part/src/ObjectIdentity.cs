@@ -1,0 +1,47 @@
+using System;
+using System.Threading;
+
+/// <summary>
+/// Identity of a live object, unique within the running program. Saving uses it to write an
+/// object that is reachable twice only once.
+/// </summary>
+public class ObjectIdentity : IEquatable<ObjectIdentity>
+{
+    private static long _last;
+    private readonly long _value;
+
+    public ObjectIdentity()
+    {
+        _value = Interlocked.Increment(ref _last);
+    }
+
+    public long Value
+    {
+        get { return _value; }
+    }
+
+    public static explicit operator long(ObjectIdentity id)
+    {
+        return id._value;
+    }
+
+    public bool Equals(ObjectIdentity other)
+    {
+        return !ReferenceEquals(other, null) && other._value == _value;
+    }
+
+    public override bool Equals(object obj)
+    {
+        return Equals(obj as ObjectIdentity);
+    }
+
+    public override int GetHashCode()
+    {
+        return _value.GetHashCode();
+    }
+
+    public override string ToString()
+    {
+        return _value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
+}
