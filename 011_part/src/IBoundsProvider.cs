@@ -1,7 +1,7 @@
 /// <summary>
 /// Single-method contract returning the implementer's Bounds.
 /// </summary>
-public interface IBoundsProvider
+public interface IShapeBoundsProvider
 {
     Bounds GetBounds();
 }

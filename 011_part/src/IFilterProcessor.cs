@@ -2,7 +2,7 @@
 /// Most methods fill arrays supplied by the caller. SplitOutputs instead returns its two results
 /// through out parameters, so it allocates them.
 /// </summary>
-public interface IFilterProcessor : IFilterResponse
+public interface ISampleFilterProcessor : IFilterResponse
 {
     void ProcessSamples(short[] samples, double[] output);
     void ApplyFilter(double[] input, double[] output);

@@ -7,7 +7,7 @@ using System.Drawing;
 /// </summary>
 public interface IGraphicsCanvas
 {
-    void DrawLine(Vertex start, Vertex end);
+    void DrawLine(CanvasVertex start, CanvasVertex end);
     bool IsFilled { get; }
     bool IsClosed { get; }
     void DrawPath(ColorPen pen, double x, double y);

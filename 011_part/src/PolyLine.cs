@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 // List of points joined by line segments
-public class PolyLine : PolylineBase, IRenderable, IDrawable, IReportSink
+public class PolyLine : PolyLineBase, IRenderable, IDrawable, IReportSink
 {
     private ColorPen lineColor = new ColorPen( System.Drawing.Color.Black );
 

@@ -77,6 +77,8 @@ public class BinaryBuffer : BinaryStreamBase, IAtmosphereReader {
 		buffer.Write(bytes, 0, bytes.Length);
 	}
 
+	public void lcbw(double value) { WriteDouble(value); }
+
 	public void WriteString(string text) {
 		byte[] textBytes = (textEncoding.GetBytes(text));
 
@@ -169,6 +171,8 @@ public class BinaryBuffer : BinaryStreamBase, IAtmosphereReader {
 
 		return (BitConverter.ToDouble(bytes, 0));
 	}
+
+	public double qxwt() { return ReadDouble(); }
 
 	public string ReadString() {
 		short length = ReadInt16();
