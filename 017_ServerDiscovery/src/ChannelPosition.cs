@@ -3,6 +3,8 @@ using LoadSave;
 using LoadSave.Interface;
 using BRASATRA.VirtualDSP.Schema;
 
+namespace BRASATRA.VirtualDSP.Schema;
+
 /// <summary>
 /// Restricts which channel index a block may occupy, counted from the start or the end of the
 /// channel list.

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using LoadSave;
 using LoadSave.Interface;
 
+namespace BRASATRA.VirtualDSP.Schema;
+
 /// <summary>
 /// Per-channel capabilities: sample rates with a default, plus the FIR, multi-FIR and delay blocks
 /// the channel offers.

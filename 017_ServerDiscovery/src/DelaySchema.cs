@@ -3,6 +3,8 @@ using LoadSave;
 using LoadSave.Interface;
 using BRASATRA.VirtualDSP.Schema;
 
+namespace BRASATRA.VirtualDSP.Schema;
+
 /// <summary>
 /// Delay block capability: allowed position, availability, maximum and resolution.
 /// </summary>

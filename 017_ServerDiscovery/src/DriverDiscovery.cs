@@ -7,7 +7,7 @@ using BRASATRA.VirtualDSP.ServerDiscovery;
 /// <summary>
 /// Note that this discovery caches all Driver instances -> do not discover on demand (e.g. on click), but use this for real time driver table update
 /// </summary>
-public sealed class DriverDiscovery : DiscoveryBase
+public class DriverDiscovery : DiscoveryBase
 {
     /// <summary>
     /// Keyed by file name without directory, so each announcement file maps to at most one driver.
@@ -205,7 +205,8 @@ public sealed class DriverDiscovery : DiscoveryBase
         try
         {
             // Used only as a probe: it throws if the directory is missing or cannot be read.
-            Directory.GetAccessControl(path);
+            // (Directory.GetAccessControl, the probe once used here, is not supported on Mono.)
+            Directory.GetFileSystemEntries(path);
             return true;
         }
         catch (UnauthorizedAccessException e)

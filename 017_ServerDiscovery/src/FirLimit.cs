@@ -5,6 +5,8 @@ using LoadSave;
 using LoadSave.Interface;
 using BRASATRA.VirtualDSP.Schema;
 
+namespace BRASATRA.VirtualDSP.Schema;
+
 /// <summary>
 /// Allowed FIR tap counts at one sample rate, either as an inclusive range or an explicit list,
 /// plus latency and phase limits.

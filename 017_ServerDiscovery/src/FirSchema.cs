@@ -5,6 +5,8 @@ using LoadSave;
 using LoadSave.Interface;
 using BRASATRA.VirtualDSP.Schema;
 
+namespace BRASATRA.VirtualDSP.Schema;
+
 /// <summary>
 /// FIR block: allowed position, availability and tap limits for each sample rate.
 /// </summary>

@@ -4,6 +4,8 @@ using LoadSave;
 using LoadSave.Interface;
 using BRASATRA.VirtualDSP.Schema;
 
+namespace BRASATRA.VirtualDSP.Schema;
+
 /// <summary>
 /// Block made of several FIR schemas that share one position and one availability.
 /// </summary>

@@ -2,6 +2,8 @@ using System;
 using LoadSave;
 using LoadSave.Interface;
 
+namespace BRASATRA.VirtualDSP.Schema;
+
 /// <summary>
 /// Label for one output; the label is its only stored field.
 /// </summary>

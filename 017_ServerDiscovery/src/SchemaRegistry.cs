@@ -1,3 +1,5 @@
+namespace BRASATRA.VirtualDSP.Schema;
+
 public static class SchemaRegistry
 {
     static bool initialized;

@@ -12,11 +12,12 @@ public class ArmoniaChannelProvider : ChannelProvider
     // Configura el canal con tamaños de mensaje y cuotas de lectura máximos
     private void InitializeFactory()
     {
-        var address = new EndpointAddress(new Uri("http://localhost:8732/Armonia/WCFService/ArmoniaWCFService/"));
+        var address = new EndpointAddress(new Uri(ArmoniaSettings.Default.ServiceAddress));
         
         // The int.MaxValue limits lift WCF's default message size and reader quotas, so large
-        // schema responses are not rejected.
-        var binding = new WSHttpBinding
+        // schema responses are not rejected. The service runs on this machine without message
+        // security (Mono's WCF has none).
+        var binding = new WSHttpBinding(SecurityMode.None)
         {
             MaxBufferPoolSize = int.MaxValue,
             MaxReceivedMessageSize = int.MaxValue,

@@ -8,6 +8,7 @@ namespace S4Fs.Adapters
     using System.Drawing.Imaging;
     using System.Globalization;
     using s4fs;
+    using IBannerItem = SpeakerBundles.IImageResource;
 
     /// <summary>
     /// Every system yields exactly one 468×60 PNG banner. It is built from the first embedded logo,
@@ -28,7 +29,7 @@ namespace S4Fs.Adapters
         public IEnumerable<IBannerItem> GetBanners(SourceData system)
         {
             var image = this.GetBannerImage(system);
-            var revision = string.Format(CultureInfo.InvariantCulture, "{0:F2}", system.phhk);
+            var revision = string.Format(CultureInfo.InvariantCulture, "{0:F2}", system.Revision);
             // The name has the form "<phhl>.<phhk>.<revision>". The first two parts are
             // lower-cased, and the format below then appends "_Banner468".
             var fileName = system.phhl.ToLower() + "." + system.phhk.ToLower() + "." + revision;
@@ -42,7 +43,7 @@ namespace S4Fs.Adapters
         /// Color.FromArgb(int) reads alpha from the high byte, so 0xFF0000FF gives opaque blue.
         /// </summary>
         private static Bitmap CreateBlankBanner(SourceData system)
-            => CreateBlankBanner(Color.FromArgb(system.phhk));
+            => CreateBlankBanner(Color.FromArgb(system.Colour));
 
         private static Bitmap CreateBlankBanner(Color color)
         {
@@ -57,7 +58,7 @@ namespace S4Fs.Adapters
         }
 
         /// <summary>
-        /// Only element 0 of cccu is used, so cccu must hold at least one element.
+        /// Only element 0 of Logos is used, so Logos must hold at least one element.
         /// </summary>
         private Bitmap GetBannerImage(SourceData system)
         {
@@ -65,12 +66,12 @@ namespace S4Fs.Adapters
 
             // An empty byte array cannot be decoded as an image, so it goes straight to the
             // solid-colour fallback.
-            if (system.phhk.cccu[0].wunl.Length == 0)
+            if (system.Logos[0].Data.Length == 0)
             {
                 return CreateBlankBanner(system);
             }
 
-            var stream = new System.IO.MemoryStream(system.phhk.cccu[0].wunl);
+            var stream = new System.IO.MemoryStream(system.Logos[0].Data);
             var logo = FromStream(stream);
 
             if (logo is null)
@@ -129,7 +130,7 @@ namespace S4Fs.Adapters
 
             public Image Image { get { return image; } }
 
-            public IEnumerable<string> Keywords { get { return pictureNames; } }
+            public IEnumerable<string> Tags { get { return pictureNames; } }
 
             public ImageFormat Format { get { return imageFormat; } }
         }

@@ -2,6 +2,8 @@ namespace S4Fs.Adapters
 {
     using System.Collections.Generic;
     using s4fs;
+    using SourceKeyBuilder = SpeakerBundles.IBundleHasher;
+    using SourceRequest = SpeakerBundles.IFileBundle;
 
     /// <summary>
     /// Memoises results per key from the key builder. Failed loads are cached too, so the same key
@@ -22,7 +24,7 @@ namespace S4Fs.Adapters
 
         public ILoadResult Create(SourceRequest request)
         {
-            string key = this.keyBuilder.mpbd(request);
+            string key = this.keyBuilder.ComputeId(request);
 
             if (!this.cache.ContainsKey(key))
             {

@@ -1,5 +1,7 @@
 namespace S4Fs.Adapters
 {
+    using s4fs;
+
     /// <summary>
     /// Failure results are built with a null system, so callers should read Status and Message
     /// before using Instance.

@@ -1,5 +1,7 @@
 namespace S4Fs.Adapters
 {
+    using s4fs;
+
     /// <summary>
     /// These numeric values are explicit, so stored or compared codes keep their meaning if members
     /// are reordered.

@@ -2,6 +2,9 @@ namespace S4Fs.Adapters
 {
     using System.Collections.Generic;
     using s4fs;
+    using IBannerItem = SpeakerBundles.IImageResource;
+    using SourceOption = SpeakerBundles.MetadataEntry;
+    using SourceRequest = SpeakerBundles.IFileBundle;
 
     public interface ISubArrayFlagProvider
     {

@@ -1,6 +1,7 @@
 namespace S4Fs.Adapters
 {
     using System.ComponentModel.Composition;
+    using s4fs;
 
     [Export]
     public class GllReader : IGllDataReader
@@ -14,8 +15,7 @@ namespace S4Fs.Adapters
             context.lcbr(data);
 
             var obj = default(SourceData);
-            // When decoding reports false, the return value is default, which is null for this
-            // interface type.
+            // When decoding reports false, the return value is default, an empty Maybe.
             return GllDecoder.lbnc(context, ref obj) ? new Maybe<SourceData>(obj) : default;
         }
     }

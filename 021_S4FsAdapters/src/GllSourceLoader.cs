@@ -6,6 +6,12 @@ namespace S4Fs.Adapters
     using System.Linq;
     using s4fs;
     using S4.ObjectModel.Interfaces;
+    using BRASATRA.ObjectModel.Logging;
+    using SourceAttribute = SpeakerBundles.IFile;
+    using SourceFile = SpeakerBundles.BundleFile;
+    using SourceRecord = SpeakerBundles.FileBundle;
+    using SourceRequest = SpeakerBundles.IFileBundle;
+    using SourceType = SpeakerBundles.DataType;
 
     /// <summary>
     /// Produces a request only for an existing file whose extension is ".gll" in any letter case.
@@ -25,7 +31,7 @@ namespace S4Fs.Adapters
         {
             const SourceType FileType = SourceType.Gll;
 
-            if (!this.fileSystem.FileInfo.FromFileName(filePath).Exists || !this.IsGll(filePath))
+            if (!this.fileSystem.FileInfo.New(filePath).Exists || !this.IsGll(filePath))
             {
                 return Maybe<SourceRequest>.ihkt();
             }
@@ -34,7 +40,7 @@ namespace S4Fs.Adapters
 
             // The directory listing is searched case-insensitively, so the record carries the file
             // name as it is actually spelled on disk rather than as requested.
-            var actual = this.fileSystem.DirectoryInfo.FromDirectoryName(this.fileSystem.Path.GetDirectoryName(filePath))
+            var actual = this.fileSystem.DirectoryInfo.New(this.fileSystem.Path.GetDirectoryName(filePath))
                 .GetFiles().FirstOrDefault(file => file.Name.ToLower() == expectedGllFilename.ToLower());
 
             // The whole file is read into memory, and the record gets no attributes.

@@ -2,6 +2,7 @@ namespace S4Fs.Adapters
 {
     using System.ComponentModel.Composition;
     using s4fs;
+    using SourceOption = SpeakerBundles.MetadataEntry;
 
     [Export]
     public class SourceTypeProvider : ISourceTypeProvider

@@ -2,6 +2,7 @@ namespace S4Fs.Adapters
 {
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
+    using s4fs;
 
     /// <summary>
     /// Maps the system's kind to a display name. Any kind missing from the table is reported as
@@ -19,9 +20,9 @@ namespace S4Fs.Adapters
 
         public string GetTypeName(SourceData system)
         {
-            return !Origins.ContainsKey(system.phhk)
+            return !Origins.ContainsKey(system.Kind)
                 ? "Unknown" 
-                : SpeakerTypeNameProvider.Origins[system.phhk];
+                : SpeakerTypeNameProvider.Origins[system.Kind];
         }
     }
 }

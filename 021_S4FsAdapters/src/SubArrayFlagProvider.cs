@@ -2,9 +2,10 @@ namespace S4Fs.Adapters
 {
     using System.ComponentModel.Composition;
     using s4fs;
+    using SourceOption = SpeakerBundles.MetadataEntry;
 
     /// <summary>
-    /// Supplies the "enableForSubArrays" option, whose value comes from the system's phhl field.
+    /// Supplies the "enableForSubArrays" option, whose value comes from the system's EnableForSubArrays flag.
     /// </summary>
     [Export]
     public class SubArrayFlagProvider : ISubArrayFlagProvider
@@ -20,9 +21,9 @@ namespace S4Fs.Adapters
 
         public SourceOption CreateOption(SourceData system)
         {
-            // Formatting through "{0}" turns a null field into an empty string instead of
-            // throwing, and ToLower uses the current culture.
-            string value = string.Format("{0}", system.phhl).ToLower();
+            // The flag formats as "True" or "False", stored lower-cased; ToLower uses the current
+            // culture.
+            string value = string.Format("{0}", system.EnableForSubArrays).ToLower();
 
             return new SourceOption(this.FlagName, value);
         }

@@ -1,0 +1,24 @@
+using System;
+
+namespace BRASATRA.VirtualDSP.Schema
+{
+    /// <summary>
+    /// A sample rate in Hz.
+    /// </summary>
+    [Serializable]
+    public struct nssz
+    {
+        private readonly double hertz;
+
+        public nssz(double hertz)
+        {
+            this.hertz = hertz;
+        }
+
+        /// <summary>The rate in Hz.</summary>
+        public double lwpn => hertz;
+
+        /// <summary>How far apart two rates are, in Hz.</summary>
+        public static double uwvf(nssz a, nssz b) => Math.Abs(a.hertz - b.hertz);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the discoveries of DSP servers.
+/// </summary>
+public abstract class DiscoveryBase
+{
+}

@@ -1,0 +1,19 @@
+using System.Configuration;
+
+/// <summary>
+/// Where the Armonia DSP service is reached: by default on this machine.
+/// </summary>
+public sealed class ArmoniaSettings : ApplicationSettingsBase
+{
+    private static readonly ArmoniaSettings defaultInstance = (ArmoniaSettings)Synchronized(new ArmoniaSettings());
+
+    public static ArmoniaSettings Default => defaultInstance;
+
+    [UserScopedSetting]
+    [DefaultSettingValue("http://localhost:8732/Armonia/WCFService/ArmoniaWCFService/")]
+    public string ServiceAddress
+    {
+        get { return (string)this["ServiceAddress"]; }
+        set { this["ServiceAddress"] = value; }
+    }
+}

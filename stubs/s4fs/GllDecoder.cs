@@ -1,0 +1,179 @@
+// Stand-in for the loudspeaker data engine's system-definition (.gll) decoder (s4fs), which
+// can't be had: GllParser takes the file's bytes, GllDecoder turns them into a SourceData.
+// It reads the plainest system-definition file, UTF-8 text of "key = value" lines:
+//
+//   # comment                       (blank lines and lines starting with # are skipped)
+//   name = X12                      model name, required
+//   manufacturer = Acme             required
+//   source = Acme X12 data 2022     where the data comes from
+//   revision = 1.5                  number, invariant culture
+//   kind = line                     loudspeaker | line | array
+//   colour = FF0000FF               banner colour, ARGB in hex
+//   enableForSubArrays = true       true | false
+//   logo = iVBORw0KGgo...           an image in base64; may repeat
+//
+// Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
+// lenient one skips them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+
+namespace s4fs
+{
+    /// <summary>
+    /// A decoded system definition.
+    /// </summary>
+    public class SourceData
+    {
+        public enum SourceKind
+        {
+            loudspeaker,
+            line,
+            array
+        }
+
+        /// <summary>Model name.</summary>
+        public string phhk { get; set; }
+
+        /// <summary>Manufacturer.</summary>
+        public string phhl { get; set; }
+
+        /// <summary>Where the data comes from.</summary>
+        public string nrtw { get; set; }
+
+        public double Revision { get; set; }
+
+        public SourceKind Kind { get; set; }
+
+        /// <summary>Banner colour as ARGB.</summary>
+        public int Colour { get; set; }
+
+        public bool EnableForSubArrays { get; set; }
+
+        public IList<SourceImage> Logos { get; } = new List<SourceImage>();
+    }
+
+    /// <summary>
+    /// An image embedded in a system definition, as stored (PNG, JPEG, ...).
+    /// </summary>
+    public class SourceImage
+    {
+        public SourceImage(byte[] data)
+        {
+            Data = data;
+        }
+
+        public byte[] Data { get; }
+    }
+
+    /// <summary>
+    /// Holds the bytes of one system-definition file until it is decoded.
+    /// </summary>
+    public class GllParser
+    {
+        private readonly List<byte> buffer = new List<byte>();
+
+        public GllParser(bool strict)
+        {
+            Strict = strict;
+        }
+
+        public bool Strict { get; }
+
+        /// <summary>
+        /// Appends data to what the parser holds.
+        /// </summary>
+        public void lcbr(byte[] data)
+        {
+            buffer.AddRange(data);
+        }
+
+        internal string Text => Encoding.UTF8.GetString(buffer.ToArray()).TrimStart('\uFEFF');
+    }
+
+    public static class GllDecoder
+    {
+        /// <summary>
+        /// Decodes what the parser holds. Returns false, leaving system unchanged, when a required
+        /// key is missing or a value (or, for a strict parser, a line or key) can't be read.
+        /// </summary>
+        public static bool lbnc(GllParser context, ref SourceData system)
+        {
+            var result = new SourceData();
+            foreach (var rawLine in context.Text.Split('\n'))
+            {
+                var line = rawLine.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                    continue;
+                var separator = line.IndexOf('=');
+                if (separator <= 0)
+                {
+                    if (context.Strict)
+                        return false;
+                    continue;
+                }
+                var key = line.Substring(0, separator).Trim().ToLowerInvariant();
+                var value = line.Substring(separator + 1).Trim();
+                if (!Apply(result, key, value, context.Strict))
+                    return false;
+            }
+            if (string.IsNullOrEmpty(result.phhk) || string.IsNullOrEmpty(result.phhl))
+                return false;
+            system = result;
+            return true;
+        }
+
+        private static bool Apply(SourceData system, string key, string value, bool strict)
+        {
+            switch (key)
+            {
+                case "name":
+                    system.phhk = value;
+                    return true;
+                case "manufacturer":
+                    system.phhl = value;
+                    return true;
+                case "source":
+                    system.nrtw = value;
+                    return true;
+                case "revision":
+                    double revision;
+                    if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out revision))
+                        return false;
+                    system.Revision = revision;
+                    return true;
+                case "kind":
+                    SourceData.SourceKind kind;
+                    if (!Enum.TryParse(value.ToLowerInvariant(), out kind) || !Enum.IsDefined(typeof(SourceData.SourceKind), kind))
+                        return false;
+                    system.Kind = kind;
+                    return true;
+                case "colour":
+                    uint colour;
+                    if (!uint.TryParse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out colour))
+                        return false;
+                    system.Colour = unchecked((int)colour);
+                    return true;
+                case "enableforsubarrays":
+                    bool enable;
+                    if (!bool.TryParse(value, out enable))
+                        return false;
+                    system.EnableForSubArrays = enable;
+                    return true;
+                case "logo":
+                    try
+                    {
+                        system.Logos.Add(new SourceImage(Convert.FromBase64String(value)));
+                        return true;
+                    }
+                    catch (FormatException)
+                    {
+                        return false;
+                    }
+                default:
+                    return !strict;
+            }
+        }
+    }
+}
