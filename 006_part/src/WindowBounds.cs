@@ -1,7 +1,7 @@
 /// <summary>
 /// Stored per Key: Left and Top come from GetLocation, Width and Height from GetSize.
 /// </summary>
-public class WindowBounds
+public struct WindowBounds
 {
 	public WindowBounds()
 	{
