@@ -2,6 +2,8 @@ using FocusCore;
 using mcb;
 using oja;
 using S3.UserInterface.Controls.ListElements;
+using S3.UserInterface.Controls;
+using S3.UserInterface.Controls.Panes;
 using BRASATRA.Focus.GUI.Interfaces;
 using System;
 using System.Collections.Generic;
