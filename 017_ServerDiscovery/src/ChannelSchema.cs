@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 
 namespace BRASATRA.VirtualDSP.Schema;
 

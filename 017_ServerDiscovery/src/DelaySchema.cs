@@ -1,6 +1,9 @@
 using System;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 using BRASATRA.VirtualDSP.Schema;
 
 namespace BRASATRA.VirtualDSP.Schema;

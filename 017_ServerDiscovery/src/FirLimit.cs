@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 using BRASATRA.VirtualDSP.Schema;
 
 namespace BRASATRA.VirtualDSP.Schema;

@@ -1,6 +1,9 @@
 using System;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 
 namespace BRASATRA.VirtualDSP.Schema;
 

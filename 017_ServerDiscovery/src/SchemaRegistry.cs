@@ -17,7 +17,7 @@ public static class SchemaRegistry
         FirLimit.Register();
         FirSchema.Register();
         ChannelSchema.Register();
-        crnk.caag();
+        DspDescriptor.Register();
         MultiFirSchema.Register();
         OutputSchema.Register();
         DelaySchema.Register();

@@ -3,6 +3,12 @@ using System.Linq;
 
 using PowersoftSDK.Audio.Common.WCFService;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
+using ChannelConfig = BRASATRA.VirtualDSP.Schema.ChannelSchema;
+using ChannelKind = BRASATRA.VirtualDSP.Schema.crmy;
+using DelayConfig = BRASATRA.VirtualDSP.Schema.DelaySchema;
+using ExtraChannelInfo = BRASATRA.VirtualDSP.Schema.MultiFirSchema;
+using FirConfig = BRASATRA.VirtualDSP.Schema.FirSchema;
+using SampleRate = BRASATRA.VirtualDSP.Schema.nssz;
 
 internal class ChannelSchemaConverter
 {

@@ -1,5 +1,6 @@
 using PowersoftSDK.Audio.Common.WCFService;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
+using DelayConfig = BRASATRA.VirtualDSP.Schema.DelaySchema;
 
 internal class DelaySchemaConverter
 {

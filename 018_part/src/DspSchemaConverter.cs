@@ -1,6 +1,7 @@
 using System.Linq;
 using PowersoftSDK.Audio.Common.WCFService;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
+using DspDescriptor = BRASATRA.VirtualDSP.Schema.DspDescriptor;
 
 internal class DspSchemaConverter
 {
@@ -9,7 +10,7 @@ internal class DspSchemaConverter
         // Output count and names both come from schema.Outputs, so they always agree.
         int outputCount = schema.Outputs.Length;
         return new DspDescriptor(
-            ProcessorFactory.vuqk().gyap,
+            System.Guid.NewGuid(),
             outputCount,
             ChannelSchemaConverter.ToChannelConfigs(schema.OutputChannels),
             schema.DSPType.UniqueTypeName,

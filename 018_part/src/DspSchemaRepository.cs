@@ -5,6 +5,7 @@ using PowersoftSDK.Audio.Common.WCFService;
 using PowersoftSDK.Audio.Common.WCFService.Common;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.ProcessingConfiguration;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
+using DspDescriptor = BRASATRA.VirtualDSP.Schema.DspDescriptor;
 
 /// <summary>
 /// Repositorio de esquemas DSP usando el servicio WCF Armonia.
@@ -143,7 +144,7 @@ public class DspSchemaRepository : SchemaRepositoryBase, IDisposable
     private static LogicalProcessingGroup CreateGroup(ChannelGroupSource source, DSPSchema[] schemas)
     {
         IEnumerable<DSPSchema> dspSchemas = source.tcfu.Select(node => FindSchema(node, schemas));
-        return ProcessingGroupFactory.rhbk(source.tcfu, source.tcfu, dspSchemas);
+        return ProcessingGroupFactory.rhbk(source.Name, source.tcfu, dspSchemas);
     }
 
     private static void ApplyNodeSettings(LogicalProcessingGroup group, ChannelGroupSource source)

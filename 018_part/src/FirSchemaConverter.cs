@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
+using FirConfig = BRASATRA.VirtualDSP.Schema.FirSchema;
+using FirLimit = BRASATRA.VirtualDSP.Schema.FirLimit;
+using SampleRate = BRASATRA.VirtualDSP.Schema.nssz;
 
 public class FirSchemaConverter
 {

@@ -46,9 +46,9 @@ namespace PowersoftSDK.Audio.Common.WCFService
 
         /// <summary>
         /// Serves this instance at the address over the binding the client builds (WS-HTTP,
-        /// without message security, which Mono's WCF lacks).
+        /// without message security, which Mono's WCF lacks), until the returned host is disposed.
         /// </summary>
-        public ServiceHost Open(Uri address)
+        public IDisposable Open(Uri address)
         {
             var binding = new WSHttpBinding(SecurityMode.None)
             {

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A group of DSP devices that is configured together.
+/// </summary>
+public class ChannelGroupSource
+{
+    public ChannelGroupSource(long id, string name, IList<DspNode> nodes)
+    {
+        Id = id;
+        Name = name;
+        tcfu = nodes;
+    }
+
+    public long Id { get; }
+
+    public string Name { get; }
+
+    /// <summary>The group's devices, in order.</summary>
+    public IList<DspNode> tcfu { get; }
+}
