@@ -6,7 +6,7 @@ namespace S4Fs.Adapters
     using System.Linq;
     using s4fs;
     using S4.ObjectModel.Interfaces;
-    using BRASATRA.ObjectModel.Logging;
+    using BRASATRA.ObjectModel.Interfaces;
     using SourceAttribute = SpeakerBundles.IFile;
     using SourceFile = SpeakerBundles.BundleFile;
     using SourceRecord = SpeakerBundles.FileBundle;

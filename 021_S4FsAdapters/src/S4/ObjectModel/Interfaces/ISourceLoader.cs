@@ -1,6 +1,6 @@
 namespace S4.ObjectModel.Interfaces
 {
-    using BRASATRA.ObjectModel.Logging;
+    using BRASATRA.ObjectModel.Interfaces;
     using S4Fs.Adapters;
     using SpeakerBundles;
 

@@ -29,12 +29,4 @@ namespace BRASATRA.ObjectModel.Logging
 
         public string Details { get; }
     }
-
-    /// <summary>
-    /// Collects what goes wrong while files are loaded, for the user to read afterwards.
-    /// </summary>
-    public interface ILog
-    {
-        void AddEntry(LogEntry entry);
-    }
 }
