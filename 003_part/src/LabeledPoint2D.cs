@@ -5,19 +5,19 @@ using System;
 /// Mutable 2-D point with an optional label. The arithmetic operators return new points and leave
 /// their operands unchanged.
 /// </summary>
-public class Point2D
+public class LabeledPoint2D
 {
     double x;
     double y;
     string label;
 
-    public Point2D(double x, double y)
+    public LabeledPoint2D(double x, double y)
     {
         this.x = x;
         this.y = y;
     }
 
-    public Point2D(double x, double y, string label)
+    public LabeledPoint2D(double x, double y, string label)
         : this(x, y)
     {
         this.label = label;
@@ -26,7 +26,7 @@ public class Point2D
     /// <summary>
     /// Starts at the origin with a null label.
     /// </summary>
-    public Point2D()
+    public LabeledPoint2D()
         : this(0, 0)
     {
     }
@@ -53,23 +53,23 @@ public class Point2D
     /// <summary>
     /// Returns a copy of this point's coordinates.
     /// </summary>
-    public Point2D Clone()
+    public LabeledPoint2D Clone()
     {
         // Label is not carried over, so the clone's Label is null.
-        return new Point2D(x, y);
+        return new LabeledPoint2D(x, y);
     }
 
     /// <summary>
     /// Copies this point's coordinates into the given one.
     /// </summary>
-    public void CopyTo(Point2D p)
+    public void CopyTo(LabeledPoint2D p)
     {
         // Only X and Y are written, so p keeps its own Label.
         p.X = x;
         p.Y = y;
     }
 
-    public void CopyFrom(Point2D p)
+    public void CopyFrom(LabeledPoint2D p)
     {
         x = p.X;
         y = p.Y;
@@ -81,21 +81,21 @@ public class Point2D
         return String.Format("X={0:F2}, Y={1:F2}", X, Y);
     }
 
-    public static Point2D operator *(Point2D p, Double f)
+    public static LabeledPoint2D operator *(LabeledPoint2D p, Double f)
     {
-        return new Point2D(p.X * f, p.Y * f);
+        return new LabeledPoint2D(p.X * f, p.Y * f);
     }
-    public static Point2D operator +(Point2D p1, Point2D p2)
+    public static LabeledPoint2D operator +(LabeledPoint2D p1, LabeledPoint2D p2)
     {
-        return new Point2D(p1.X + p2.X, p1.Y + p2.Y);
+        return new LabeledPoint2D(p1.X + p2.X, p1.Y + p2.Y);
     }
-    public static Point2D operator /(Point2D p, Double f)
+    public static LabeledPoint2D operator /(LabeledPoint2D p, Double f)
     {
         // Dividing by zero gives infinite or NaN coordinates rather than an exception.
-        return new Point2D(p.X / f, p.Y / f);
+        return new LabeledPoint2D(p.X / f, p.Y / f);
     }
-    public static Point2D operator -(Point2D p1, Point2D p2)
+    public static LabeledPoint2D operator -(LabeledPoint2D p1, LabeledPoint2D p2)
     {
-        return new Point2D(p1.X - p2.X, p1.Y - p2.Y);
+        return new LabeledPoint2D(p1.X - p2.X, p1.Y - p2.Y);
     }
 }

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// A box that can be moved: siwj is the minimum corner and siwk the maximum one, lwbq the width and
+/// lwbr the height. uudi sets both corners and raises vdjl (seen through ExtentBox as AreaChanged).
+/// </summary>
+public class PathData : ExtentBox
+{
+    private Point2D min;
+    private Point2D max;
+
+    public PathData(Point2D first, Point2D second)
+    {
+        Set(first, second);
+    }
+
+    /// <summary>
+    /// The box around the given points.
+    /// </summary>
+    public PathData(IEnumerable<Point2D> points)
+    {
+        var list = points.ToList();
+        Set(new Point2D(list.Min(p => p.ppnl), list.Min(p => p.ppnm)), new Point2D(list.Max(p => p.ppnl), list.Max(p => p.ppnm)));
+    }
+
+    public event Action vdjl;
+
+    event Action ExtentBox.AreaChanged
+    {
+        add { vdjl += value; }
+        remove { vdjl -= value; }
+    }
+
+    public Point2D siwj => min;
+
+    public Point2D siwk => max;
+
+    public double lwbq => max.ppnl - min.ppnl;
+
+    public double lwbr => max.ppnm - min.ppnm;
+
+    public void uudi(Point2D first, Point2D second)
+    {
+        Set(first, second);
+        EventHelper.Raise(vdjl);
+    }
+
+    private void Set(Point2D first, Point2D second)
+    {
+        min = new Point2D(Math.Min(first.ppnl, second.ppnl), Math.Min(first.ppnm, second.ppnm));
+        max = new Point2D(Math.Max(first.ppnl, second.ppnl), Math.Max(first.ppnm, second.ppnm));
+    }
+}
+
+/// <summary>
+/// A visible area that reports when it changes.
+/// </summary>
+public interface ExtentBox
+{
+    event Action AreaChanged;
+}

@@ -1,0 +1,56 @@
+using System;
+
+/// <summary>
+/// Immutable 2-D point or vector of the drawing library: ppnl is X and ppnm is Y. 002, 010 and 026
+/// call it Point2D; 005 calls it Vector2 (a using alias in its files). The product of two points
+/// is their dot product.
+/// </summary>
+public struct Point2D
+{
+    public Point2D(double x, double y)
+    {
+        ppnl = x;
+        ppnm = y;
+    }
+
+    public double ppnl { get; }
+
+    public double ppnm { get; }
+
+    public double X => ppnl;
+
+    public double Y => ppnm;
+
+    /// <summary>
+    /// The origin.
+    /// </summary>
+    public static Point2D remv() => new Point2D(0, 0);
+
+    public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
+
+    public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.ppnl - b.ppnl, a.ppnm - b.ppnm);
+
+    public static Point2D operator -(Point2D a) => new Point2D(-a.ppnl, -a.ppnm);
+
+    public static Point2D operator *(Point2D a, double f) => new Point2D(a.ppnl * f, a.ppnm * f);
+
+    public static Point2D operator *(double f, Point2D a) => a * f;
+
+    public static Point2D operator /(Point2D a, double f) => new Point2D(a.ppnl / f, a.ppnm / f);
+
+    public static double operator *(Point2D a, Point2D b) => a.ppnl * b.ppnl + a.ppnm * b.ppnm;
+
+    public override string ToString() => "(" + ppnl + ", " + ppnm + ")";
+}
+
+public static class Point2DExtensions
+{
+    /// <summary>
+    /// The unit vector in the direction of v; the zero vector stays zero.
+    /// </summary>
+    public static Point2D remv(this Point2D v)
+    {
+        var length = Math.Sqrt(v * v);
+        return length == 0 ? v : v / length;
+    }
+}
