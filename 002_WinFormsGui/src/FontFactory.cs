@@ -1,3 +1,4 @@
+using lrfa = Units;
 using System;
 using System.Drawing;
 using System.Linq;

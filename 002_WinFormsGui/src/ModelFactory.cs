@@ -1,3 +1,5 @@
+using ModelTransform = AxisScaler;
+using ObjectBatch = ObjectGraph;
 using System.Windows.Forms;
 
 public class ModelFactory : IModelFactory

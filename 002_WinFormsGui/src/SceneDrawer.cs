@@ -1,3 +1,7 @@
+using IScreenTransform = IVisualObject;
+using VisualObject = LayoutNode;
+using Viewport = Bounds;
+using PointSequence = PolygonData;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -32,8 +36,8 @@ public class SceneDrawer : IPainter
         // Pixel whatever the caller set.
         graphics.PageUnit = GraphicsUnit.Pixel;
         
-        // Objects for which abgr evaluates to false are not painted at all.
-        foreach (VisualObject visuObjContainer in visualObjects.Where(s => s.abgr))
+        // Objects that are not active are not painted at all.
+        foreach (VisualObject visuObjContainer in visualObjects.Where(s => s.IsActive))
         {
             drawVisualizationObjects(visuObjContainer, graphics);
         }
@@ -49,14 +53,14 @@ public class SceneDrawer : IPainter
     void drawImages(VisualObject visualObject, Graphics graphics)
     {
         // One interpolation mode applies to every image of the object.
-        graphics.InterpolationMode = getInterpolationMode(visualObject.abgr.qvgb);
+        graphics.InterpolationMode = getInterpolationMode(visualObject.Layer.qvgb);
 
-        foreach (ImageItem image in visualObject.abgr.qvgo)
+        foreach (ImageItem image in visualObject.Layer.qvgo)
         {
-            double height = transformation.xudg(image.xpsn, visualObject.abgr.qvgg);
-            double width = transformation.xudg(image.xpso, visualObject.abgr.qvgg);
+            double height = transformation.xudg(image.xpsn, visualObject.Layer.qvgg);
+            double width = transformation.xudg(image.xpso, visualObject.Layer.qvgg);
 
-            Point2D op1_ = transformation.xudh(image.xpsp, visualObject.abgr, visualObject.abgr.qvgf);
+            Point2D op1_ = transformation.xudh(image.xpsp, visualObject.Scope, visualObject.Layer.qvgf);
             // Height is the X extent and width the Y extent, as in the Rectangle below. With
             // MiddleCenter, height 40 and width 20, the anchor shifts by (-20, -10); BottomLeft
             // leaves it unchanged. Other alignments throw.
@@ -121,13 +125,13 @@ public class SceneDrawer : IPainter
 
     void drawPolygon(VisualObject visualObject, Graphics graphics)
     {
-        graphics.SmoothingMode = this.getSmoothingMode(visualObject.abgr.qvgb);
+        graphics.SmoothingMode = this.getSmoothingMode(visualObject.Layer.qvgb);
 
         // One pen and one brush are reused by all items and recoloured for each item.
         Pen pen = new Pen(Color.Black);
         SolidBrush brush = new SolidBrush(Color.Black);
 
-        var palette = visualObject.abgr.qvgc;
+        var palette = visualObject.Layer.qvgc;
 
         drawPolygon(visualObject, graphics, brush, palette);
         
@@ -139,14 +143,14 @@ public class SceneDrawer : IPainter
 
     void drawLines(VisualObject visualObject, Graphics graphics, Pen pen, ColorScheme palette)
     {
-        foreach (PolylineItem line in visualObject.abgr)
+        foreach (PolylineItem line in visualObject.Polygons)
         {
             ColorStop color = line.haap;
             LineStyle lineStyle = line.haan;
             IReadOnlyList<Point2D> points = line.haal;
             double lineThickness = line.haam;
             pen.Color = color.ipxu.get_uvme(palette);
-            var realUnitThicknss = transformation.xudg(lineThickness, visualObject.abgr.qvge);
+            var realUnitThicknss = transformation.xudg(lineThickness, visualObject.Layer.qvge);
             pen.Width = (float)realUnitThicknss;
             pen.DashStyle = this.getDashStyle(lineStyle);
 
@@ -170,7 +174,7 @@ public class SceneDrawer : IPainter
 
     void drawLinesCombined(VisualObject visualObject, Graphics graphics, Pen pen, ColorScheme palette, SolidBrush solidBrush)
     {
-        foreach (PolygonItem combinedLines in visualObject.abgr)
+        foreach (PolygonItem combinedLines in visualObject.Lines)
         {
             ColorStop brushColor = combinedLines.qjvd;
             ColorStop color = combinedLines.qjve;
@@ -179,7 +183,7 @@ public class SceneDrawer : IPainter
             double lineThickness = combinedLines.qjva;
 
             pen.Color = color.ipxu.get_uvme(palette);
-            var realUnitThicknss = transformation.xudg(lineThickness, visualObject.abgr.qvge);
+            var realUnitThicknss = transformation.xudg(lineThickness, visualObject.Layer.qvge);
             pen.Width = (float)realUnitThicknss;
 
             solidBrush.Color = brushColor.ipxu.get_uvme(palette);
@@ -214,29 +218,29 @@ public class SceneDrawer : IPainter
 
     void drawText(VisualObject visualObject, Graphics graphics)
     {
-        graphics.SmoothingMode = this.getSmoothingMode(visualObject.abgr.qvgb);
+        graphics.SmoothingMode = this.getSmoothingMode(visualObject.Layer.qvgb);
         SolidBrush solidBrush = new SolidBrush(Color.Black);
 
         // A clone of the incoming transform is kept for unrotated text and for restoring it at the
         // end.
         var originalTransform = (Matrix)graphics.Transform.Clone();
 
-        foreach (var item in visualObject.abgr.Select((text, i) => new { Text = text, i }))
+        foreach (var item in visualObject.Cells.Select((text, i) => new { Text = text, i }))
         {
-            if (visualObject.abgr[item.i])
+            if (visualObject.Flags[item.i])
             {
                 var visuObject = item.Text;
 
-                Point2D v = transformation.xudh(visuObject.qkha, visualObject.abgr, visualObject.abgr.qvgf);
+                Point2D v = transformation.xudh(visuObject.qkha, visualObject.Scope, visualObject.Layer.qvgf);
 
                 // Rotation applies only when the item asks for it and the angle is not effectively
                 // zero. Otherwise the original transform is put back for this item.
-                if (visuObject.qkhd &&  Math.Abs(visualObject.abgr.qvgd.chsv.pvkp) > double.Epsilon)
+                if (visuObject.qkhd &&  Math.Abs(visualObject.Scope.chsv.pvkp) > double.Epsilon)
                 {
                     Matrix rotation = new Matrix();
                     // The angle is in radians and negated, so pvkp = π/2 gives -90 degrees, turned
                     // about the text anchor. graphics.Transform is set to this matrix alone.
-                    rotation.RotateAt((float)(-visualObject.abgr.qvgd.chsv.pvkp / Math.PI * 180), new PointF((float)v.ppnl, (float)v.ppnm));
+                    rotation.RotateAt((float)(-visualObject.Scope.chsv.pvkp / Math.PI * 180), new PointF((float)v.ppnl, (float)v.ppnm));
                     graphics.Transform = rotation;
                 }
                 else
@@ -244,11 +248,11 @@ public class SceneDrawer : IPainter
                     graphics.Transform = originalTransform;
                 }                
 
-                solidBrush.Color = visuObject.qkgw.ipxu.get_uvme(visualObject.abgr.qvgc);
+                solidBrush.Color = visuObject.qkgw.ipxu.get_uvme(visualObject.Layer.qvgc);
 
                 // The measurement is per unit of font size; scaleTextBounds turns it into pixels.
                 var textDim = new TextMeasurer().MeasureText(visuObject);
-                var fontHeight = transformation.xudg(visuObject.qkhb, visualObject.abgr.qvgh);
+                var fontHeight = transformation.xudg(visuObject.qkhb, visualObject.Layer.qvgh);
                 var offset = scaleTextBounds(textDim, fontHeight);
                 Font font = fontFactory.CreateFont(visuObject.qkgy, visuObject.qkgz, fontHeight, visuObject.qkgx);
                 // DrawString places the string's top-left corner at this point; adding the box's
@@ -273,33 +277,33 @@ public class SceneDrawer : IPainter
     /// </summary>
     Point2D transformPoint(VisualObject visualObject, IScreenTransform screenTransform, Point2D point)
     {
-        bool flagged = visualObject.abgr.qvgp;
+        bool flagged = visualObject.Layer.qvgp;
         bool notFlagged = !flagged;
 
-        if (notFlagged && visualObject.abgr.qvgf == ReferenceMode.Screen)
+        if (notFlagged && visualObject.Layer.qvgf == ReferenceMode.Screen)
         {
-            return screenTransform.xudi(point, visualObject.abgr);
+            return screenTransform.xudi(point, visualObject.Scope);
         }
 
-        if (flagged && visualObject.abgr.qvgf == ReferenceMode.Model)
+        if (flagged && visualObject.Layer.qvgf == ReferenceMode.Model)
         {
-            return screenTransform.xudj(point, visualObject.abgr);
+            return screenTransform.xudj(point, visualObject.Scope);
         }
 
-        if (notFlagged && visualObject.abgr.qvgf == ReferenceMode.Relative)
+        if (notFlagged && visualObject.Layer.qvgf == ReferenceMode.Relative)
         {
-            return screenTransform.xudk(point, visualObject.abgr);
+            return screenTransform.xudk(point, visualObject.Scope);
         }
 
-        return screenTransform.xudh(point, visualObject.abgr, visualObject.abgr.qvgf);
+        return screenTransform.xudh(point, visualObject.Scope, visualObject.Layer.qvgf);
     }
 
     void drawBrushedCircles(VisualObject visualObject, Graphics graphics)
     {
-        foreach (GradientRegionItem plane in visualObject.abgr)
+        foreach (GradientRegionItem plane in visualObject.Arcs)
         {
             var points = plane.mhku;
-            var vertices = calculateVertices(visualObject.abgr, visualObject.abgr.qvgf, transformation, points);
+            var vertices = calculateVertices(visualObject.Scope, visualObject.Layer.qvgf, transformation, points);
 
             // A region is skipped if any vertex lies outside ±1e9 or its brush cannot be built.
             if (isInRange(vertices))
@@ -319,13 +323,13 @@ public class SceneDrawer : IPainter
 
     void drawPolygon(VisualObject visualObject, Graphics graphics, SolidBrush solidBrush, ColorScheme palette)
     {
-        foreach (FillItem plane in visualObject.abgr)
+        foreach (FillItem plane in visualObject.Texts)
         {
             solidBrush.Color = plane.dtkx.ipxu.get_uvme(palette);
 
             var points = plane.dtkw;
             // Fill vertices always go through xudh, unlike lines, which use transformPoint.
-            var vertices = calculateVertices(visualObject.abgr, visualObject.abgr.qvgf, transformation, points);
+            var vertices = calculateVertices(visualObject.Scope, visualObject.Layer.qvgf, transformation, points);
 
             if (isInRange(vertices))
             {

@@ -1,3 +1,6 @@
+using IScreenTransform = IVisualObject;
+using ITextBounds = IBoundsProvider;
+using Viewport = Bounds;
 using System;
 using System.Dynamic;
 using System.Linq;
@@ -18,7 +21,7 @@ public class TextBoundsProvider : ITextBounds
         this.textMeasurer = textMeasurer;
     }
 
-    public BoundingBox GetTransformedBounds(TextItem textFieldDto, Viewport orientation, ReferenceMode coordinateSystem)
+    public BoundingBox GetBounds(TextItem textFieldDto, Viewport orientation, ReferenceMode coordinateSystem)
     {
         var textBounds = textMeasurer.MeasureText(textFieldDto);
         var scale = transformation.xudg(textFieldDto.qkhb, coordinateSystem);

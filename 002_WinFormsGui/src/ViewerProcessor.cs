@@ -1,3 +1,4 @@
+using ModelSettings = ChartFrame;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -12,7 +13,7 @@ public interface IRenderer
     /// <param name="visibleSceneElements"></param>
     /// <param name="graphics"></param>
     /// <param name="info"></param>
-    void Draw(ICollection<IVisualObject> visibleSceneElements, Graphics graphics,
+    void Draw(ICollection<NodeSource> visibleSceneElements, Graphics graphics,
         ModelSettings info);
 }
 

@@ -1,3 +1,5 @@
+using IMenuContext = DrawItem;
+using MenuItemTag = ObjectId;
 using System;
 using System.ComponentModel;
 using System.Drawing;

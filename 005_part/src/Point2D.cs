@@ -21,10 +21,17 @@ public struct Point2D
 
     public double Y => ppnm;
 
+    public double this[int index] => index == 0 ? ppnl : index == 1 ? ppnm : throw new IndexOutOfRangeException();
+
     /// <summary>
     /// The origin.
     /// </summary>
     public static Point2D remv() => new Point2D(0, 0);
+
+    /// <summary>
+    /// The angle between two vectors in radians, from 0 to π.
+    /// </summary>
+    public static double remv(Point2D a, Point2D b) => Math.Acos(Math.Max(-1, Math.Min(1, a.remv() * b.remv())));
 
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 

@@ -1,3 +1,7 @@
+using Anchor = BoundingBox;
+using NodeScope = Bounds;
+using PageSetup = TextAlignment;
+using ChangeNotifier = EventHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -225,19 +229,19 @@ public class AxisScaler : IVisualObject
 	/// Converts a length to pixels. World multiplies by the smaller axis scale and Device returns
 	/// the value unchanged. 39.37007874015748 equals 1 / 0.0254.
 	/// </summary>
-	public double Measure(double value, RenderOptions options)
+	public double Measure(double value, ReferenceMode options)
 	{
 		switch (options)
 		{
-			case RenderOptions.World:
+			case ReferenceMode.World:
 			{
 				return value * System.Math.Min(Width, Height);
 			}
-			case RenderOptions.Device:
+			case ReferenceMode.Device:
 			{
 				return value;
 			}
-			case RenderOptions.Physical:
+			case ReferenceMode.Physical:
 			{
 				return value * (Units.coqu * 39.37007874015748);
 			}
@@ -248,18 +252,18 @@ public class AxisScaler : IVisualObject
 	/// The origin flip is applied last, after any offset is added, so Device and Physical offsets
 	/// are flipped along with the anchor.
 	/// </summary>
-	public Point2D Render(Point2D point, NodeScope scope, RenderOptions options)
+	public Point2D Render(Point2D point, NodeScope scope, ReferenceMode options)
 	{
 		Point2D result;
 		switch (options)
 		{
-			case RenderOptions.World:
+			case ReferenceMode.World:
 			{
 				Point2D transformed = scope.utvi(point);
 				result = ToView(transformed);
 				break;
 			}
-			case RenderOptions.Physical:
+			case ReferenceMode.Physical:
 			{
 				Point2D anchor = scope.utvi(default(Point2D));
 				Point2D anchorView = ToView(anchor);
@@ -267,7 +271,7 @@ public class AxisScaler : IVisualObject
 				result = anchorView + offset;
 				break;
 			}
-			case RenderOptions.Device:
+			case ReferenceMode.Device:
 			{
 				Point2D anchor = scope.utvi(default(Point2D));
 				result = ToView(anchor) + point;
@@ -284,7 +288,7 @@ public class AxisScaler : IVisualObject
 	{
 		// Treats both components as physical lengths. Invalidate then divides by the axis scales
 		// to turn those pixel lengths into model units.
-		Point2D measured = new Point2D(Measure(point.ppnl, RenderOptions.Physical), Measure(point.ppnm, RenderOptions.Physical));
+		Point2D measured = new Point2D(Measure(point.ppnl, ReferenceMode.Physical), Measure(point.ppnm, ReferenceMode.Physical));
 		return Invalidate(measured, scope);
 	}
 	public Point2D Arrange(Point2D point, NodeScope scope)

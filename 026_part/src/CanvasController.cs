@@ -1,3 +1,9 @@
+using ChangeRequest = CursorKind;
+using ItemKey = ObjectId;
+using PageSetup = TextAlignment;
+using ChangeNotifier = EventHelper;
+using KeyInfo = Key;
+using DragMode = MouseButtonIndex;
 using System;
 using System.Linq;
 using System.Threading;
@@ -11,14 +17,14 @@ using System.Collections.Generic;
 public class CanvasController :
 	ViewBase
 {
-	private readonly IDrawable fView;
+	private readonly ICanvasView fView;
 	private readonly ObjectGraph fViewController;
 	private IVisualObject fModel;
 	private BrushStyle fBrush;
 	private Action fViewControllerVisibleChanged;
 	private readonly Dictionary<ItemKey, DrawItem> fImageMap = new Dictionary<ItemKey, DrawItem>();
 
-	public CanvasController(IVisualObject model, IDrawable view, ObjectGraph viewController)
+	public CanvasController(IVisualObject model, ICanvasView view, ObjectGraph viewController)
 	{
 		fView = view;
 		fModel = model;
@@ -44,21 +50,21 @@ public class CanvasController :
 
 	public bool IsEnabled
 	{
-		get => fViewController.IsEnabled;
+		get => fViewController.EnumerateNodeSets;
 		set
 		{
-			fViewController.IsEnabled = value;
+			fViewController.EnumerateNodeSets = value;
 			_VisibleLayersChanged();
 		}
 	}
 
 	public IEnumerable<int> EnabledIds => fViewController.EnabledIds;
 
-	public Bounds CanvasBounds
+	public PageMargins CanvasBounds
 	{
 		get
 		{
-			return new Bounds(ToMM(fModel.Fill.MargineLeft), ToMM(fModel.Fill.MargineRight), ToMM(fModel.Fill.MargineTop), ToMM(fModel.Fill.MargineBottom));
+			return new PageMargins(ToMM(fModel.Fill.MargineLeft), ToMM(fModel.Fill.MargineRight), ToMM(fModel.Fill.MargineTop), ToMM(fModel.Fill.MargineBottom));
 		}
 		set
 		{
@@ -175,7 +181,7 @@ public class CanvasController :
 
 	public void AddKeys(IEnumerable<ItemKey> keys)
 	{
-		fViewController.AddItems(keys);
+		fViewController.RemoveItems(keys);
 	}
 
 	public object GetCanvas()

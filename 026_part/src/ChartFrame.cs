@@ -1,3 +1,5 @@
+using Anchor = BoundingBox;
+using PageSetup = TextAlignment;
 using System.Collections.Generic;
 
 /// <summary>
@@ -13,7 +15,7 @@ public class ChartFrame : brik
 	private bool isEnabled;
 	private System.Collections.Generic.IEnumerable<int> values;
 	private Anchor bounds;
-	private Bounds layout;
+	private PageMargins layout;
 	private PageSetup alignment;
 	private PlacementInfo placement;
 	private BrushStyle source;
@@ -22,7 +24,7 @@ public class ChartFrame : brik
 	/// Stores the arguments without checks, so null, zero or negative values are kept as passed.
 	/// Each setter only stores its value, so the assignment order carries no meaning.
 	/// </summary>
-	public ChartFrame(int width, int height, bool isEnabled, System.Collections.Generic.IEnumerable<int> values, Anchor bounds, Bounds layout, PageSetup alignment, double scaleX, double scaleY, PlacementInfo placement, BrushStyle source, PageSetup orientation) : base()
+	public ChartFrame(int width, int height, bool isEnabled, System.Collections.Generic.IEnumerable<int> values, Anchor bounds, PageMargins layout, PageSetup alignment, double scaleX, double scaleY, PlacementInfo placement, BrushStyle source, PageSetup orientation) : base()
 	{
 		ScaleX = scaleX;
 		ScaleY = scaleY;
@@ -114,7 +116,7 @@ public class ChartFrame : brik
 			bounds = value;
 		}
 	}
-	public Bounds Layout
+	public PageMargins Layout
 	{
 		get
 		{

@@ -1,3 +1,4 @@
+using ItemKey = ObjectId;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,10 @@
+using Anchor = BoundingBox;
+using CellIndex = TextItem;
+using NodeScope = Bounds;
 /// <summary>
 /// Supplies the rectangle for one cell, given a scope and render options.
 /// </summary>
 public interface IBoundsProvider
 {
-    Anchor GetBounds(CellIndex cell, NodeScope scope, RenderOptions options);
+    Anchor GetBounds(CellIndex cell, NodeScope scope, ReferenceMode options);
 }

@@ -1,3 +1,5 @@
+using NodeScope = Bounds;
+using PageSetup = TextAlignment;
 using System;
 using System.Runtime.CompilerServices;
 
@@ -31,12 +33,12 @@ public interface IVisualObject
 
   Point2D Translate(Point2D point);
 
-  double Measure(double value, RenderOptions options);
+  double Measure(double value, ReferenceMode options);
 
   Point2D Render(
       Point2D point,
       NodeScope scope,
-      RenderOptions options);
+      ReferenceMode options);
 
   Point2D HitTest(Point2D point, NodeScope scope);
 

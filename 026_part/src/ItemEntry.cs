@@ -1,3 +1,4 @@
+using ItemKey = ObjectId;
 public class ItemEntry : brii
 {
 	private ItemKey format;

@@ -1,3 +1,10 @@
+using Anchor = BoundingBox;
+using CellIndex = TextItem;
+using NodeScope = Bounds;
+using LineElement = PolygonItem;
+using ArcElement = GradientRegionItem;
+using PolygonElement = PolylineItem;
+using TextElement = FillItem;
 using System;
 using System.Collections.Generic;
 

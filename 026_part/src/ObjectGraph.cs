@@ -1,3 +1,7 @@
+using Anchor = BoundingBox;
+using CellIndex = TextItem;
+using ItemKey = ObjectId;
+using ChangeNotifier = EventHelper;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections;
@@ -34,7 +38,7 @@ public class ObjectGraph : IEnumerable<LayoutNode>, IDisposable
         EnumerateNodeSets = enumerateNodeSets;
         if (levels != null)
         {
-            Levels = new SortedSet<int>(levels);
+            EnabledIds = new SortedSet<int>(levels);
         }
 
         this.boundsProvider = boundsProvider;
@@ -52,7 +56,7 @@ public class ObjectGraph : IEnumerable<LayoutNode>, IDisposable
         }
     }
 
-    public SortedSet<int> Levels
+    public SortedSet<int> EnabledIds
     {
         get => levels;
         private set =>

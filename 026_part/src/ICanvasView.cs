@@ -1,3 +1,7 @@
+using ItemKey = ObjectId;
+using KeyInfo = Key;
+using DragMode = MouseButtonIndex;
+using ChangeRequest = CursorKind;
 using System;
 using System.CodeDom.Compiler;
 using System.Drawing;
@@ -7,7 +11,7 @@ using System.Runtime.CompilerServices;
 /// Contract for a drawing surface sized in columns and rows. It raises pointer, key, focus and
 /// lifecycle events and accepts attached items and change requests.
 /// </summary>
-public interface IDrawable
+public interface ICanvasView
 {
     void Resize(int columns, int rows);
 

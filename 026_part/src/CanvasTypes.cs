@@ -1,0 +1,168 @@
+using System;
+using System.Drawing;
+
+/// <summary>
+/// Base of CanvasController.
+/// </summary>
+public abstract class ViewBase
+{
+}
+
+/// <summary>
+/// The background of the canvas.
+/// </summary>
+public class BrushStyle
+{
+    public BrushStyle(Color color)
+    {
+        Color = color;
+    }
+
+    public Color Color { get; }
+}
+
+public class ColorBrush : BrushStyle
+{
+    public ColorBrush(Color color) : base(color)
+    {
+    }
+}
+
+/// <summary>
+/// What an item hands the view to attach (ItemGroup: a menu of ItemEntry).
+/// </summary>
+public abstract class AttachOptions
+{
+}
+
+/// <summary>
+/// Base of the tree items (ItemEntry).
+/// </summary>
+public abstract class brii
+{
+}
+
+/// <summary>
+/// Base of the frame settings (ChartFrame).
+/// </summary>
+public abstract class brik
+{
+}
+
+/// <summary>
+/// An edit mode of an editor.
+/// </summary>
+public class lwep
+{
+    public lwep(string name)
+    {
+        Name = name;
+    }
+
+    public string Name { get; }
+}
+
+/// <summary>
+/// The mode an editor is in.
+/// </summary>
+public class lwek
+{
+    public lwek(lwep editMode)
+    {
+        EditMode = editMode;
+    }
+
+    public lwep EditMode { get; }
+}
+
+/// <summary>
+/// Base of the editors (EditorBase).
+/// </summary>
+public abstract class lwej
+{
+}
+
+/// <summary>
+/// How the model box is fitted into the view.
+/// </summary>
+public enum PlacementInfo
+{
+    Uniform,
+    Fixed,
+    FixedX,
+    FixedY,
+    Stretch,
+    FitWidth,
+    FitHeight,
+    UniformToFill
+}
+
+/// <summary>
+/// Page margins in metres (awqm..awqp: left, right, top, bottom).
+/// </summary>
+public class PageMargins
+{
+    public PageMargins(double left, double right, double top, double bottom)
+    {
+        Left = left;
+        Right = right;
+        Top = top;
+        Bottom = bottom;
+    }
+
+    public double Left { get; }
+
+    public double Right { get; }
+
+    public double Top { get; }
+
+    public double Bottom { get; }
+
+    public double awqm => Left;
+
+    public double awqn => Right;
+
+    public double awqo => Top;
+
+    public double awqp => Bottom;
+}
+
+/// <summary>
+/// View margins in pixels (xfct..xfcw: left, right, top, bottom). 002 calls it PixelBounds.
+/// </summary>
+public class FillStyle
+{
+    public FillStyle(int left, int right, int top, int bottom)
+    {
+        MargineLeft = left;
+        MargineRight = right;
+        MargineTop = top;
+        MargineBottom = bottom;
+    }
+
+    public int MargineLeft { get; }
+
+    public int MargineRight { get; }
+
+    public int MargineTop { get; }
+
+    public int MargineBottom { get; }
+
+    public int xfct => MargineLeft;
+
+    public int xfcu => MargineRight;
+
+    public int xfcv => MargineTop;
+
+    public int xfcw => MargineBottom;
+}
+
+/// <summary>
+/// Pixels per inch of the screen (coqu, also Ratio); 002 calls it lrfa, 005 Conversion.
+/// </summary>
+public static class Units
+{
+    public const double coqu = 96;
+
+    public const double Ratio = coqu;
+}
