@@ -1,0 +1,74 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using CursorConverter = Visualization.Drawing.TwoD.WinFormsGui.CursorConverter;
+using Xunit;
+
+public class WinFormsGuiSceneTests
+{
+    static ChartFrame Frame(int width, int height) =>
+        new ChartFrame(width, height, true, null, new BoundingBox(new Point2D(0, 0), new Point2D(100, 100)),
+            new PageMargins(0, 0, 0, 0), TextAlignment.MiddleCenter, 1, 1, PlacementInfo.Uniform, new BrushStyle(Color.White), TextAlignment.BottomLeft);
+
+    static PolygonData Square(double from, double to) =>
+        new PolygonData(new[] { new Point2D(from, from), new Point2D(to, from), new Point2D(to, to), new Point2D(from, to) });
+
+    [Fact]
+    public void RendererFillsAnAreaInModelCoordinatesWithYUp()
+    {
+        var node = new NodeSource();
+        node.Texts.Add(new FillItem(Square(10, 50), new ColorStop(Color.Red)));
+        using (var bitmap = new Bitmap(100, 100))
+        using (var graphics = Graphics.FromImage(bitmap))
+        {
+            graphics.Clear(Color.White);
+            new RendererFactory().CreateRenderer().Draw(new[] { node }, graphics, Frame(100, 100));
+            // Model (10..50, 10..50) lands on pixels x 10..50, y 50..90 (y counted from the bottom).
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 30).ToArgb());
+        }
+    }
+
+    [Fact]
+    public void InactiveLayersAndPaletteColours()
+    {
+        var hidden = new NodeSource { IsActive = false };
+        hidden.Texts.Add(new FillItem(Square(0, 100), new ColorStop(Color.Black)));
+        var themed = new NodeSource { qvgc = new ColorScheme() };
+        themed.qvgc.Colors["accent"] = Color.Blue;
+        themed.Texts.Add(new FillItem(Square(10, 50), new ColorStop(Color.Red, "accent")));
+        using (var bitmap = new Bitmap(100, 100))
+        using (var graphics = Graphics.FromImage(bitmap))
+        {
+            graphics.Clear(Color.White);
+            new RendererFactory().CreateRenderer().Draw(new[] { hidden, themed }, graphics, Frame(100, 100));
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(80, 20).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
+        }
+    }
+
+    [Fact]
+    public void MeasuredTextIsOffsetByItsAlignment()
+    {
+        var measurer = new MeasurerFactory().CreateMeasurer();
+        TextItem Text(TextAlignment alignment) =>
+            new TextItem("Hello", new ColorStop(Color.Black), FontFamilyKind.Arial, false, false, new Point2D(0, 0), 1, alignment, false, 0);
+        var centred = measurer.MeasureText(Text(TextAlignment.MiddleCenter));
+        var topLeft = measurer.MeasureText(Text(TextAlignment.TopLeft));
+        Assert.True(topLeft.wovx.ppnl > 0 && topLeft.wovx.ppnm > 0);
+        Assert.Equal(0, topLeft.wovw.ppnl);
+        Assert.Equal(-centred.wovw.ppnl, centred.wovx.ppnl, 6);
+        Assert.Equal(topLeft.wovx.ppnl, centred.wovx.ppnl - centred.wovw.ppnl, 6);
+    }
+
+    [Fact]
+    public void ModelSizesItsTransformToTheViewAndCursorsLoad()
+    {
+        var model = new ModelFactory().Create();
+        var control = (Control)model.View;
+        control.Size = new Size(200, 80);
+        Assert.Equal(Tuple.Create(200, 80), model.Transform.Offset);
+        Assert.NotNull(CursorConverter.ToCursor(CursorKind.CursorMoveGrab));
+        Assert.Same(Cursors.Default, CursorConverter.ToCursor(CursorKind.CursorDefault));
+    }
+}
