@@ -47,7 +47,7 @@ public class FilterBank : IFilterBand, IContinuousFilterHost, IPersistableObject
         get { return _filters.Count; }
     }
 
-    public bool IsActive
+    public bool GlobalBypass
     {
         get
         {
@@ -68,7 +68,7 @@ public class FilterBank : IFilterBand, IContinuousFilterHost, IPersistableObject
         }
     }
 
-    public Decibels Gain
+    public Decibels GlobalGain
     {
         get { return _filterBank.Gain; }
         set
@@ -95,7 +95,7 @@ public class FilterBank : IFilterBand, IContinuousFilterHost, IPersistableObject
         }
     }
 
-    public double QFactor
+    public double GlobalDelay
     {
         // Holds the bank delay, clamped to 0..3, so 5 becomes 3. Raises GlobalDelay but not
         // GlobalFilterLine.
@@ -122,7 +122,7 @@ public class FilterBank : IFilterBand, IContinuousFilterHost, IPersistableObject
         }
     }
 
-    public bool IsSolo
+    public bool InvertPolarity
     {
         // Holds the bank's polarity-inversion flag and raises InvertPolarity.
         get { return _filterBank.InvertPolarity; }
@@ -204,23 +204,23 @@ public class FilterBank : IFilterBand, IContinuousFilterHost, IPersistableObject
             switch (filter.Kind)
             {
                 case FilterType.HighPass:
-                    item.Settings.SetKind(FilterKind.HighPass);
+                    item.Settings.SetKind(FilterType.HighPass);
                     item.Label = "HP";
                     break;
                 case FilterType.LowPass:
-                    item.Settings.SetKind(FilterKind.LowPass);
+                    item.Settings.SetKind(FilterType.LowPass);
                     item.Label = "LP";
                     break;
                 case FilterType.HighShelf:
-                    item.Settings.SetKind(FilterKind.HighShelf);
+                    item.Settings.SetKind(FilterType.HighShelf);
                     item.Label = "HS";
                     break;
                 case FilterType.LowShelf:
-                    item.Settings.SetKind(FilterKind.LowShelf);
+                    item.Settings.SetKind(FilterType.LowShelf);
                     item.Label = "LS";
                     break;
                 case FilterType.Peak:
-                    item.Settings.SetKind(FilterKind.Peak);
+                    item.Settings.SetKind(FilterType.Peak);
                     item.Label = peakNumber.ToString();
                     peakNumber++;
                     break;
@@ -254,10 +254,10 @@ public class FilterBank : IFilterBand, IContinuousFilterHost, IPersistableObject
         }
         // Bank-wide values also go through the properties, so a stored gain of 150 comes back as
         // 100 and listeners are notified.
-        IsActive = state.Bypass;
-        Gain = new Decibels(state.Gain);
-        QFactor = state.Delay;
-        IsSolo = state.InvertPolarity;
+        GlobalBypass = state.Bypass;
+        GlobalGain = new Decibels(state.Gain);
+        GlobalDelay = state.Delay;
+        InvertPolarity = state.InvertPolarity;
     }
 
     private void UpdateFilterStates()

@@ -4,7 +4,7 @@ using System.ComponentModel;
 
 /// <summary>
 /// High-shelf band. Frequency and gain are clamped, Q is fixed at 1, and there is no slope.
-/// Settings persist through ReadState and WriteState.
+/// Settings persist through Load and Save.
 /// </summary>
 public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettings, IPersistableObject, IIdentifiable, IStateful, ISaveable
 {
@@ -121,7 +121,7 @@ public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSett
         }
     }
 
-    public ObjectIdentity Identifier
+    public ObjectIdentity Id
     {
         get { return iD; }
     }
@@ -142,7 +142,7 @@ public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSett
         }
     }
 
-    public FilterType FilterType
+    public FilterType Kind
     {
         get
         {
@@ -180,7 +180,7 @@ public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSett
         }
     }
 
-    public double Gain
+    public double Offset
     {
         get
         {
@@ -211,9 +211,9 @@ public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSett
     }
 
     /// <summary>
-    /// Shelves have no slope. HasSlope is false, Slopes is null, and assignments are discarded.
+    /// Shelves have no slope. HasSlope is false, SlopeList is null, and assignments are discarded.
     /// </summary>
-    public IEnumerable<double> Slopes
+    public IEnumerable<double> SlopeList
     {
         get
         {
@@ -225,7 +225,7 @@ public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSett
         }
     }
 
-    public int SlopeOrder
+    public int SelectedSlopeIndex
     {
         get
         {
@@ -337,11 +337,11 @@ public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSett
     }
 
     /// <summary>
-    /// Each key is sectionName plus a suffix, and the suffixes must match the ones WriteState uses.
+    /// Each key is sectionName plus a suffix, and the suffixes must match the ones Save uses.
     /// Missing entries fall back to the defaults given here: Active comes back true, the other
     /// flags false, and the strings empty.
     /// </summary>
-    public void ReadState(IPropertyStore reader, StoreKey sectionName, LoadContext restorer)
+    public void Load(IPropertyStore reader, StoreKey sectionName, LoadContext restorer)
     {
         reader.ReadSection(sectionName + THEME_COLOR_NAME, ref themeColor, "");
         reader.ReadSection(sectionName + THEME_COLOR_DARK_NAME, ref themeColorDark, "");
@@ -358,7 +358,7 @@ public class HighShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSett
         filter = (SHOShelfFilter)PersistenceHelper.Reload(reader, sectionName + FILTER_NAME, restorer);
     }
 
-    public void WriteState(IPropertyStore writer, StoreKey sectionName, SaveContext idManager)
+    public void Save(IPropertyStore writer, StoreKey sectionName, SaveContext idManager)
     {
         writer.WriteSection(sectionName + THEME_COLOR_NAME, themeColor);
         writer.WriteSection(sectionName + THEME_COLOR_DARK_NAME, themeColorDark);

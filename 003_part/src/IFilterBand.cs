@@ -8,10 +8,10 @@ public interface IFilterBand : IContinuousFilterHost, IPersistableObject, IIdent
 {
     IList<IFilterBand2> Bands { get; }
     int BandCount { get; }
-    bool IsActive { get; set; }
-    Decibels Gain { get; set; }
-    double QFactor { get; set; }
-    bool IsSolo { get; set; }
+    bool GlobalBypass { get; set; }
+    Decibels GlobalGain { get; set; }
+    double GlobalDelay { get; set; }
+    bool InvertPolarity { get; set; }
     event PropertyChangedEventHandler PropertyChanged;
 
     double GetMagnitude(double frequency);

@@ -119,7 +119,7 @@ public class LowShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSetti
         }
     }
 
-    public ObjectIdentity Identifier
+    public ObjectIdentity Id
     {
         get { return iD; }
     }
@@ -140,7 +140,7 @@ public class LowShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSetti
         }
     }
 
-    public FilterType FilterType
+    public FilterType Kind
     {
         get
         {
@@ -178,7 +178,7 @@ public class LowShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSetti
         }
     }
 
-    public double Gain
+    public double Offset
     {
         get
         {
@@ -211,7 +211,7 @@ public class LowShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSetti
     /// <summary>
     /// No slope for shelves. The getter returns null and the setter ignores its value.
     /// </summary>
-    public IEnumerable<double> Slopes
+    public IEnumerable<double> SlopeList
     {
         get
         {
@@ -223,7 +223,7 @@ public class LowShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSetti
         }
     }
 
-    public int SlopeOrder
+    public int SelectedSlopeIndex
     {
         get
         {
@@ -332,10 +332,10 @@ public class LowShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSetti
     }
 
     /// <summary>
-    /// Keys are sectionName plus the suffix constants and must match WriteState. Absent entries use
+    /// Keys are sectionName plus the suffix constants and must match Save. Absent entries use
     /// the defaults here, with Active true and the remaining flags false.
     /// </summary>
-    public void ReadState(IPropertyStore reader, StoreKey sectionName, LoadContext restorer)
+    public void Load(IPropertyStore reader, StoreKey sectionName, LoadContext restorer)
     {
         reader.ReadSection(sectionName + THEME_COLOR_NAME, ref themeColor, "");
         reader.ReadSection(sectionName + THEME_COLOR_DARK_NAME, ref themeColorDark, "");
@@ -352,7 +352,7 @@ public class LowShelfFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSetti
         filter = (SLOShelfFilter)PersistenceHelper.Reload(reader, sectionName + FILTER_NAME, restorer);
     }
 
-    public void WriteState(IPropertyStore writer, StoreKey sectionName, SaveContext idManager)
+    public void Save(IPropertyStore writer, StoreKey sectionName, SaveContext idManager)
     {
         writer.WriteSection(sectionName + THEME_COLOR_NAME, themeColor);
         writer.WriteSection(sectionName + THEME_COLOR_DARK_NAME, themeColorDark);

@@ -21,8 +21,9 @@ public static class ModelRegistry
         HighShelfFilter.RegisterModel();
         LowShelfFilter.RegisterModel();
         PeakSymFilter.RegisterModel();
+        FilterCore.RegisterModels();
 
-        // Set only after all six registrations return, so a throw leaves the flag false and a
+        // Set only after all the registrations return, so a throw leaves the flag false and a
         // later call runs them all again.
         _IsInitialized = true;
     }

@@ -122,7 +122,7 @@ public class PeakSymFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettin
         }
     }
 
-    public ObjectIdentity Identifier
+    public ObjectIdentity Id
     {
         get { return iD; }
     }
@@ -143,11 +143,11 @@ public class PeakSymFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettin
         }
     }
 
-    public FilterType FilterType
+    public FilterType Kind
     {
         get
         {
-            return FilterType.PeakSym;
+            return FilterType.Peak;
         }
     }
 
@@ -181,7 +181,7 @@ public class PeakSymFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettin
         }
     }
 
-    public double Gain
+    public double Offset
     {
         get
         {
@@ -212,10 +212,10 @@ public class PeakSymFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettin
     }
 
     /// <summary>
-    /// Peaking bands have no slope. Slopes is null and SlopeOrder is 0, and both setters discard
+    /// Peaking bands have no slope. SlopeList is null and SelectedSlopeIndex is 0, and both setters discard
     /// input.
     /// </summary>
-    public IEnumerable<double> Slopes
+    public IEnumerable<double> SlopeList
     {
         get
         {
@@ -227,7 +227,7 @@ public class PeakSymFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettin
         }
     }
 
-    public int SlopeOrder
+    public int SelectedSlopeIndex
     {
         get
         {
@@ -355,10 +355,10 @@ public class PeakSymFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettin
     }
 
     /// <summary>
-    /// Keys combine sectionName with the suffix constants and must match WriteState. Missing
+    /// Keys combine sectionName with the suffix constants and must match Save. Missing
     /// entries fall back to these defaults: Active true, the other flags false.
     /// </summary>
-    public void ReadState(IPropertyStore reader, StoreKey sectionName, LoadContext restorer)
+    public void Load(IPropertyStore reader, StoreKey sectionName, LoadContext restorer)
     {
         reader.ReadSection(sectionName + THEME_COLOR_NAME, ref themeColor, "");
         reader.ReadSection(sectionName + THEME_COLOR_DARK_NAME, ref themeColorDark, "");
@@ -374,7 +374,7 @@ public class PeakSymFilter : IFilterBand2, IMagnitudeResponse, IFilterBandSettin
         filter = (SSymFilter)PersistenceHelper.Reload(reader, sectionName + FILTER_NAME, restorer);
     }
 
-    public void WriteState(IPropertyStore writer, StoreKey sectionName, SaveContext idManager)
+    public void Save(IPropertyStore writer, StoreKey sectionName, SaveContext idManager)
     {
         writer.WriteSection(sectionName + THEME_COLOR_NAME, themeColor);
         writer.WriteSection(sectionName + THEME_COLOR_DARK_NAME, themeColorDark);
