@@ -1,3 +1,20 @@
+using IColorMap = IStateColorMap;
+using IStateGradient = IPositionalColor;
+using IGradient = IColorSampler;
+using IImageMap = IStateImageMap;
+using GradientStops = LinearColorGradient;
+using ColorMapTable = HighlightColors;
+using ColorHighlightDecorator = HighlightColorDecorator;
+using GradientHighlightDecorator = GradientStrategyHighlight;
+using ImageHighlight = HighlightImageMap;
+using NoHighlightStrategy = NoOpHighlightStrategy;
+using HighlightGradientModel = HighlightGradientMap;
+using ImageHighlightMap = SingleImageHighlight;
+using GradientColorMap = PositionedHighlightColor;
+using StatisticsBlock = ObjectIdentity;
+using SizeCounter = ObjectIdentity;
+using ElementInfo = SchemaVersion;
+using ThemeRegistry = PersistenceHelper;
 using System;
 using System.Drawing;
 using System.Linq;
@@ -43,15 +60,15 @@ internal class SolidColorMap : IColorMap {
         get { return _color; }
     }
 
-    public void Save(IDataStore c, StoreKey n, LoadContext r) {
+    public void Save(IPropertyStore c, StoreKey n, SaveContext r) {
         throw new NotSupportedException();
     }
 
-    public StatisticsBlock Statistics {
+    public StatisticsBlock Id {
         get { throw new NotSupportedException(); }
     }
 
-    public string Key {
+    public string TypeName {
         get { throw new NotSupportedException(); }
     }
 
@@ -59,7 +76,7 @@ internal class SolidColorMap : IColorMap {
         get { throw new NotSupportedException(); }
     }
 
-    public void Load(IDataStore c, StoreKey n, SaveContext x) {
+    public void Load(IPropertyStore c, StoreKey n, LoadContext x) {
         throw new NotSupportedException();
     }
 }
@@ -153,13 +170,13 @@ public class Theme {
     /// registered before the archive constructor calls LoadAll.
     /// </summary>
     static Theme() {
-        ThemeRegistry.Register("BRASATRA.Drawing.LinearGradient", GradientStops.TypeId, () => new GradientStops(new System.Collections.Generic.List<Tuple<double, Color>>()));
+        ThemeRegistry.Register("BRASATRA.Drawing.LinearGradient", GradientStops.DefaultVersion, () => new GradientStops(new System.Collections.Generic.List<Tuple<double, Color>>()));
         ColorMapTable.Register();
-        ThemeRegistry.Register("BRASATRA.Drawing.HighlightColorDecorator", ColorHighlightDecorator.TypeId, () => new ColorHighlightDecorator(Color.Black, null));
-        ThemeRegistry.Register("BRASATRA.Drawing.HighlightGradientDecorator", GradientHighlightDecorator.TypeId, () => new GradientHighlightDecorator(null, null));
-        ThemeRegistry.Register("BRASATRA.Drawing.HighlightImage", ImageHighlight.TypeId, () => new ImageHighlight());
-        ThemeRegistry.Register("BRASATRA.Drawing.NopHighlightStrategy", NoHighlightStrategy.TypeId, () => new NoHighlightStrategy());
-        ThemeRegistry.Register("BRASATRA.Drawing.HighlightGradient", HighlightGradientModel.TypeId, () => new HighlightGradientModel());
+        ThemeRegistry.Register("BRASATRA.Drawing.HighlightColorDecorator", ColorHighlightDecorator.registrationDescriptor, () => new ColorHighlightDecorator(Color.Black, null));
+        ThemeRegistry.Register("BRASATRA.Drawing.HighlightGradientDecorator", GradientHighlightDecorator.DefaultVersion, () => new GradientHighlightDecorator(null, null));
+        ThemeRegistry.Register("BRASATRA.Drawing.HighlightImage", ImageHighlight.DefaultVersion, () => new ImageHighlight());
+        ThemeRegistry.Register("BRASATRA.Drawing.NopHighlightStrategy", NoHighlightStrategy.DefaultVersion, () => new NoHighlightStrategy());
+        ThemeRegistry.Register("BRASATRA.Drawing.HighlightGradient", HighlightGradientModel.DefaultVersion, () => new HighlightGradientModel());
     }
     
     private Theme(string path, byte[] key) {
@@ -188,15 +205,15 @@ public class Theme {
         theme.Deserialize(bytes, true);
         var dict = new LoadContext();
     
-        ((IDataStore)theme).Read(_NODE_NAME, ref _name, "");
+        ((IPropertyStore)theme).Read(_NODE_NAME, ref _name, "");
 
         var memoryStreams = new System.Collections.Generic.List<System.IO.MemoryStream>();
         _imageSchemes = new System.Collections.Generic.Dictionary<string, System.Drawing.Image>();
         string[] imageKeys;
-        ((IDataStore)theme).Read(_NODE_IMAGES + Keys, out imageKeys, new string[0]);
+        ((IPropertyStore)theme).Read(_NODE_IMAGES + Keys, out imageKeys, new string[0]);
         foreach (var key1 in imageKeys) {
             byte[] imageBytes = null;
-            ((IDataStore)theme).Read(_NODE_IMAGES + key1, ref imageBytes, new byte[0]);
+            ((IPropertyStore)theme).Read(_NODE_IMAGES + key1, ref imageBytes, new byte[0]);
             // The stream is left open and kept referenced, because an Image read by FromStream
             // needs its source stream for as long as the image is used.
             var memStream = new System.IO.MemoryStream(imageBytes);
@@ -214,7 +231,7 @@ public class Theme {
 
         _colors = new System.Collections.Generic.Dictionary<string, Color>();
         string[] colorKeys;
-        ((IDataStore)theme).Read(_NODE_COLORS + Keys, out colorKeys, new string[0]);
+        ((IPropertyStore)theme).Read(_NODE_COLORS + Keys, out colorKeys, new string[0]);
         foreach (var key1 in colorKeys) {
             // Each colour is stored as four int entries, A, R, G and B, under the colour's key. A
             // missing entry reads as 0, so a colour with no stored alpha loads fully transparent.
@@ -224,10 +241,10 @@ public class Theme {
             var baseGreen = _NODE_COLORS + key1 + G;
             var baseBlue = _NODE_COLORS + key1 + B;
             int a = 0, r = 0, g = 0, b = 0;
-            ((IDataStore)theme).Read(baseAtt, ref a, 0);
-            ((IDataStore)theme).Read(baseRed, ref r, 0);
-            ((IDataStore)theme).Read(baseGreen, ref g, 0);
-            ((IDataStore)theme).Read(baseBlue, ref b, 0);
+            ((IPropertyStore)theme).Read(baseAtt, ref a, 0);
+            ((IPropertyStore)theme).Read(baseRed, ref r, 0);
+            ((IPropertyStore)theme).Read(baseGreen, ref g, 0);
+            ((IPropertyStore)theme).Read(baseBlue, ref b, 0);
             _colors.Add(key1, Color.FromArgb(a, r, g, b));
         }
         _gradientDecorations = ThemeRegistry.LoadAll<IStateGradient>(theme, _NODE_HI_GRADIENTS, dict);
@@ -243,8 +260,8 @@ public class Theme {
         var theme = new ArchiveStore();
         var dict = new SaveContext();
 
-        ((IDataStore)theme).Write(_NODE_NAME, _name);
-        ((IDataStore)theme).Write(_NODE_IMAGES + Keys, _imageSchemes.Keys.ToArray());
+        ((IPropertyStore)theme).Write(_NODE_NAME, _name);
+        ((IPropertyStore)theme).Write(_NODE_IMAGES + Keys, _imageSchemes.Keys.ToArray());
         // Same layout the loading constructor reads: a key list first, then one entry per key.
         foreach (var key1 in _imageSchemes.Keys) {
             byte[] imageBytes;
@@ -257,18 +274,18 @@ public class Theme {
                 imageBytes = memStream.ToArray();
             }
 
-            ((IDataStore)theme).Write(_NODE_IMAGES + key1, imageBytes);
+            ((IPropertyStore)theme).Write(_NODE_IMAGES + key1, imageBytes);
 
         }
         ThemeRegistry.SaveAll<IImageMap>(_imageSchemeDecorations, theme, _NODE_HI_IMAGES, dict);
         ThemeRegistry.SaveAll<IColorMap>(_colorSchemeDecorations, theme, _NODE_HI_COLORS, dict);
 
-        ((IDataStore)theme).Write(_NODE_COLORS + Keys, _colors.Keys.ToArray());
+        ((IPropertyStore)theme).Write(_NODE_COLORS + Keys, _colors.Keys.ToArray());
         foreach (var key1 in _colors.Keys) {
-            ((IDataStore)theme).Write(_NODE_COLORS + key1 + A, (int)_colors[key1].A);
-            ((IDataStore)theme).Write(_NODE_COLORS + key1 + R, (int)_colors[key1].R);
-            ((IDataStore)theme).Write(_NODE_COLORS + key1 + G, (int)_colors[key1].G);
-            ((IDataStore)theme).Write(_NODE_COLORS + key1 + B, (int)_colors[key1].B);
+            ((IPropertyStore)theme).Write(_NODE_COLORS + key1 + A, (int)_colors[key1].A);
+            ((IPropertyStore)theme).Write(_NODE_COLORS + key1 + R, (int)_colors[key1].R);
+            ((IPropertyStore)theme).Write(_NODE_COLORS + key1 + G, (int)_colors[key1].G);
+            ((IPropertyStore)theme).Write(_NODE_COLORS + key1 + B, (int)_colors[key1].B);
         }
         ThemeRegistry.SaveAll<IStateGradient>(_gradientDecorations, theme, _NODE_HI_GRADIENTS, dict);
        
@@ -587,7 +604,7 @@ public class GradientStyle : IStyle {
     }
 
     public System.Drawing.Color Color {
-        get { return _style.Gradient.ColorAt(_position); }
+        get { return _style.Gradient.SampleColor(_position); }
     }
 
     public long Size {
@@ -691,28 +708,28 @@ internal class GradientHighlightStyle : IGradientStyle {
 
     /// <summary>
     /// Presents a state gradient as a plain gradient by always using the None state. Persistence
-    /// members do nothing, and Key and Statistics are null.
+    /// members do nothing, and TypeName and Id are null.
     /// </summary>
     private class GradientStrategyAdapter : IGradient {
         public GradientStrategyAdapter(IStateGradient a) {
             _gradientMap = a;
         }
 
-        public System.Drawing.Color ColorAt(double p) {
-            return _gradientMap.GetColor(HighlightState.None, p);
+        public System.Drawing.Color SampleColor(double p) {
+            return _gradientMap.ColorAt(HighlightState.None, p);
         }
 
-        public StatisticsBlock Statistics {
+        public StatisticsBlock Id {
             get { return null; }
         }
 
-        public void Save(IDataStore c, StoreKey n, LoadContext r) {
+        public void Save(IPropertyStore c, StoreKey n, SaveContext r) {
         }
 
-        public void Load(IDataStore c, StoreKey n, SaveContext x) {
+        public void Load(IPropertyStore c, StoreKey n, LoadContext x) {
         }
 
-        public string Key {
+        public string TypeName {
             get { return null; }
         }
 

@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Drawing;
 
 /// <summary>
@@ -28,8 +29,8 @@ public class HighlightColorDecorator : IStateColorMap, IRegisteredObject, IIdent
 
     private IHighlightStrategy strategy;
 
-    private readonly ObjectId id
-        = new ObjectId();
+    private readonly ObjectIdentity id
+        = new ObjectIdentity();
 
     /// <summary>
     /// Initializes a new instance of the
@@ -52,7 +53,7 @@ public class HighlightColorDecorator : IStateColorMap, IRegisteredObject, IIdent
 
     #region ISerializable
 
-    public ObjectId Id
+    public ObjectIdentity Id
     {
         get
         {
@@ -60,7 +61,7 @@ public class HighlightColorDecorator : IStateColorMap, IRegisteredObject, IIdent
         }
     }
 
-    public string RegistrationName
+    public string TypeName
     {
         get
         {

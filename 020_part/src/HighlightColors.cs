@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -29,8 +30,8 @@ public class HighlightColors : IStateColorMap, IRegisteredObject, IIdentifiable,
 
     #region HighlightColor
 
-    private readonly ObjectId id
-        = new ObjectId();
+    private readonly ObjectIdentity id
+        = new ObjectIdentity();
 
     public Color this[HighlightState hs]
     {
@@ -58,7 +59,7 @@ public class HighlightColors : IStateColorMap, IRegisteredObject, IIdentifiable,
 
     #region ISerializable
 
-    public ObjectId Id
+    public ObjectIdentity Id
     {
         get
         {
@@ -66,7 +67,7 @@ public class HighlightColors : IStateColorMap, IRegisteredObject, IIdentifiable,
         }
     }
 
-    public string RegistrationName
+    string IPersistableObject.TypeName
     {
         get
         {

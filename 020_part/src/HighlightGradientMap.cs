@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -25,11 +26,11 @@ public class HighlightGradientMap : IPositionalColor
 	}
 
 	#region Persistence
-	public ObjectId Id
+	public ObjectIdentity Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectId _id = new ObjectId();
+	private readonly ObjectIdentity _id = new ObjectIdentity();
 
 	public string TypeName 
 	{

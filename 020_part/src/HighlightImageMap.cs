@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
@@ -27,11 +28,11 @@ public class HighlightImageMap : IStateImageMap
 	}
 
 	#region Persistence
-	public ObjectId Id
+	public ObjectIdentity Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectId _id = new ObjectId();
+	private readonly ObjectIdentity _id = new ObjectIdentity();
 
 	public string TypeName 
 	{
@@ -45,7 +46,7 @@ public class HighlightImageMap : IStateImageMap
 	}
 	public static readonly ClassVersion DefaultVersion = new ClassVersion(1, 0);
 
-	public void Save2(IPropertyStore context, PropertyPath scope, SaveContext repository)
+	public void Save(IPropertyStore context, PropertyPath scope, SaveContext repository)
 	{
 		// The key list is written separately so Load knows which per-state entries to read.
 		List<int> keys = new List<int>();

@@ -7,12 +7,12 @@ using BRASATRA.Drawing.GUI.Interfaces;
 /// </summary>
 public enum HighlightState
 {
-	State0,
-	State1,
-	State2,
-	State3,
-	transparent,
-	State5,
+	None,
+	Highlighted,
+	Selected,
+	HighlightedSelected,
+	Locked,
+	Hidden,
 }
 
 public interface IStateColorMap : IRegisteredObject, IIdentifiable, ILoadable, IBinaryPersistable

@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Collections.Generic;
 using System.Drawing;
 using System;
@@ -47,11 +48,11 @@ public class LinearColorGradient : IColorSampler
 	}
 
 	#region Persistence
-	public ObjectId Id
+	public ObjectIdentity Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectId _id = new ObjectId();
+	private readonly ObjectIdentity _id = new ObjectIdentity();
 
 	public string TypeName 
 	{

@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Drawing;
 
 /// <summary>
@@ -13,11 +14,11 @@ public class NoOpHighlightStrategy : IHighlightStrategy
 	}
 
 	#region Persistence
-	public ObjectId Id
+	public ObjectIdentity Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectId _id = new ObjectId();
+	private readonly ObjectIdentity _id = new ObjectIdentity();
 
 	public string TypeName 
 	{

@@ -7,10 +7,10 @@ using BRASATRA.Drawing.GUI.Interfaces;
 public enum ShadingOption
 {
 	Option0,
-	AmbientColor,
+	Option1,
 	Option2,
 	Option3,
-	MaterialColor		
+	Option4
 }
 
 public interface IPhongColorFactory

@@ -5,7 +5,7 @@ using BRASATRA.Drawing.GUI.Interfaces;
 /// <summary>
 /// Read only polyline implementation.
 /// </summary>
-public class Polyline
+public class Polyline3D
     : IPolyline, ILayered
 {
     private readonly IEnumerable<IPolylineVertex> vertices;
@@ -13,7 +13,7 @@ public class Polyline
     private readonly ulong id;
     private readonly int layerId;
 
-    public Polyline(
+    public Polyline3D(
         double thickness,
         IEnumerable<IPolylineVertex> polylineVertices,
         ulong polylineId,

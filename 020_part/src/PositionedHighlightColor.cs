@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Drawing;
 
 /// <summary>
@@ -20,11 +21,11 @@ public class PositionedHighlightColor : IStateColorMap
     private double _gradientPos;
 
 	#region Persistence
-	public ObjectId Id
+	public ObjectIdentity Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectId _id = new ObjectId();
+	private readonly ObjectIdentity _id = new ObjectIdentity();
 
 	public string TypeName 
 	{

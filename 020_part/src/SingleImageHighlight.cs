@@ -1,3 +1,4 @@
+using PropertyPath = StoreKey;
 using System.Drawing;
 
 /// <summary>
@@ -20,11 +21,11 @@ public class SingleImageHighlight : IStateImageMap
 	}
 
 	#region Persistence
-	public ObjectId Id
+	public ObjectIdentity Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectId _id = new ObjectId();
+	private readonly ObjectIdentity _id = new ObjectIdentity();
 
 	public string TypeName 
 	{
