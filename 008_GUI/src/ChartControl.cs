@@ -780,7 +780,7 @@ public class ChartControl : UserControl
                 using (Pen linepen = new Pen(gridColor))
                 {
                     PriorityLabel[] leftLabels = leftAxis.TickLayout.GetLabels();
-                    PriorityLabel[] leftTicks = leftAxis.TickLayout.GetTicks();
+                    PriorityLabel[] leftTicks = leftAxis.TickLayout.GetAllTicks();
                     if (leftTicks != null && leftTicks.Length > 0)
                     {
                         // Left ticks sit on the X minimum, which is the plot's left edge, and
@@ -792,7 +792,7 @@ public class ChartControl : UserControl
                             p.Y = leftTicks[i].Value;
                             Point p2 = leftMap.ToPixel(p);
                             if (p2.Y >= area.Y && p2.Y <= area.Bottom)
-                                g.DrawLine(axisPen, p2.X - leftAxis.GetTickLength(leftTicks[i].Priority), p2.Y, p2.X, p2.Y);
+                                g.DrawLine(axisPen, p2.X - leftAxis.GetTickLength(leftTicks[i].Mode), p2.Y, p2.X, p2.Y);
                         }
                     }
                     if (leftLabels != null && leftLabels.Length > 0)
@@ -814,7 +814,7 @@ public class ChartControl : UserControl
                     if (ShowRightYAxis)
                     {
                         rightLabels = rightAxis.TickLayout.GetLabels();
-                        PriorityLabel[] rightTicks = rightAxis.TickLayout.GetTicks();
+                        PriorityLabel[] rightTicks = rightAxis.TickLayout.GetAllTicks();
                         if (rightTicks != null && rightTicks.Length > 0)
                         {
                             PointF p = new PointF(chartXAxis.ScaledMaximum, rightTicks[0].Value);
@@ -824,7 +824,7 @@ public class ChartControl : UserControl
                                 Point p2 = rightMap.ToPixel(p);
                                 if (p2.Y >= area.Y && p2.Y <= area.Bottom)
                                 {
-                                    g.DrawLine(axisPen, p2.X, p2.Y, p2.X + rightAxis.GetTickLength(rightTicks[i].Priority), p2.Y);
+                                    g.DrawLine(axisPen, p2.X, p2.Y, p2.X + rightAxis.GetTickLength(rightTicks[i].Mode), p2.Y);
                                 }
                             }
                         }
@@ -845,7 +845,7 @@ public class ChartControl : UserControl
                         }
                     }
                     PriorityLabel[] xLabels = chartXAxis.TickLayout.GetLabels();
-                    PriorityLabel[] xTicks = chartXAxis.TickLayout.GetTicks();
+                    PriorityLabel[] xTicks = chartXAxis.TickLayout.GetAllTicks();
                     if (xTicks != null && xTicks.Length > 0)
                     {
                         // X ticks sit on the left axis minimum, the bottom edge, and extend
@@ -856,7 +856,7 @@ public class ChartControl : UserControl
                             p.X = xTicks[i].Value;
                             Point p2 = leftMap.ToPixel(p);
                             if (p2.X >= area.Left && p2.X <= area.Right)
-                                g.DrawLine(axisPen, p2.X, p2.Y, p2.X, p2.Y + chartXAxis.GetTickLength(xTicks[i].Priority));
+                                g.DrawLine(axisPen, p2.X, p2.Y, p2.X, p2.Y + chartXAxis.GetTickLength(xTicks[i].Mode));
                         }
                     }
                     if (xLabels != null && xLabels.Length > 0)

@@ -98,7 +98,7 @@ public class ColorValueEditor : ColorEditor
 			colorUI.Controls.Add(alphaPanel);
 		
 			alphaBar = new TrackBar();
-			alphaBar.Orientation = Orientation.Vertical;
+			alphaBar.Orientation = System.Windows.Forms.Orientation.Vertical;
 			alphaBar.Dock = DockStyle.Fill;
 			alphaBar.TickStyle = TickStyle.None;
 			// The range 0 to 255 matches Color.A.

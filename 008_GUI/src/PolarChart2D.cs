@@ -744,7 +744,7 @@ public partial class PolarChart2D : UserControl
 						PriorityLabel Tick = new PriorityLabel(m_angularAxisDef.ToValue(Winkel), "");
 						// A tick on a multiple of the long-tick step is long; every other tick is
 						// short.
-						Tick.Length = (Winkel % tmp == 0) ? Mode.Long : Mode.Short;
+						Tick.Mode = (Winkel % tmp == 0) ? Mode.Auto : Mode.On;
 						AreaDrawInfos.AngularAxisTickList.Add(Tick);
 					}
 
@@ -760,7 +760,7 @@ public partial class PolarChart2D : UserControl
 		// them. The radius is rounded to whole pixels.
 		AreaDrawInfos.RadiusAxisTicks = new TickLayout(bLeftRight, (int)Math.Round(AreaDrawInfos.ChartRadius),
 			Math.Min(m_yAxisDef.Minimum, m_yAxisDef.Maximum), Math.Max(m_yAxisDef.Minimum, m_yAxisDef.Maximum),
-			TickLabelFont, m_yAxisDef.Prefix, m_yAxisDef.TickLength, m_yAxisDef.Format);
+			TickLabelFont, m_yAxisDef.Prefix, m_yAxisDef.Unit, m_yAxisDef.Format);
 	}
 
 	private void DrawChart(System.Drawing.Graphics g, PlotLayout AreaDrawInfos)
@@ -775,7 +775,7 @@ public partial class PolarChart2D : UserControl
 		foreach (PriorityLabel Angle in AreaDrawInfos.AngularAxisTickList)
 		{
 			PointF LPt1 = AreaDrawInfos.ValueToPoint(Angle.Value, AreaDrawInfos.ChartRadius);
-			PointF LPt2 = AreaDrawInfos.ValueToPoint(Angle.Value, AreaDrawInfos.ChartRadius + m_angularAxisDef.GetTickLength(Angle.Length));
+			PointF LPt2 = AreaDrawInfos.ValueToPoint(Angle.Value, AreaDrawInfos.ChartRadius + m_angularAxisDef.GetTickLength(Angle.Mode));
 			g.DrawLine(Pens.Black, LPt1, LPt2);
 		}
 		foreach (PriorityLabel Angle in AreaDrawInfos.AngularAxisMarkList)
@@ -880,13 +880,13 @@ public partial class PolarChart2D : UserControl
 						{
 							g.DrawLine(Pens.Black, AreaDrawInfos.ChartCenter.X + LeftValue, AreaDrawInfos.ChartCenter.Y,
 								AreaDrawInfos.ChartCenter.X + LeftValue, AreaDrawInfos.ChartCenter.Y +
-								m_yAxisDef.GetTickLength(Line.Length));
+								m_yAxisDef.GetTickLength(Line.Mode));
 						}
 						if ((m_yAxisDef.LabelAnchors & AnchorStyles.Left) == AnchorStyles.Left)
 						{
 							g.DrawLine(Pens.Black, AreaDrawInfos.ChartCenter.X - LeftValue, AreaDrawInfos.ChartCenter.Y,
 								AreaDrawInfos.ChartCenter.X - LeftValue, AreaDrawInfos.ChartCenter.Y +
-								m_yAxisDef.GetTickLength(Line.Length));
+								m_yAxisDef.GetTickLength(Line.Mode));
 						}
 					}
 				}
@@ -984,9 +984,9 @@ public partial class PolarChart2D : UserControl
 			// every layer.
 			GraphicsContainer containerLayer = g.BeginContainer();
 			g.SmoothingMode = PlotSmoothingMode;
-			if (d.LayerType == PolarLayerType.Default)
+			if (d.LayerType == PolarLayerType.Plot)
 			{
-				// Only Default layers are clipped to the chart outline; other layer types can draw
+				// Only Plot layers are clipped to the chart outline; other layer types can draw
 				// outside it.
 				g.SetClip(AreaDrawInfos.ChartGraphicPath);
 			}

@@ -1298,7 +1298,7 @@ public class SynchronizationMatrix : UserControl
                 pea.Graphics.TranslateTransform(OffsetX,
                     OffsetY + headSize + captionHeight);
                 pea.Graphics.RotateTransform(270);
-                pea.Graphics.DrawString(Caption, CaptionFont, b, 0, 0, Static.kald);
+                pea.Graphics.DrawString(Caption, CaptionFont, b, 0, 0, Static.FarNearFormat);
             }
         }
     }

@@ -262,11 +262,11 @@ public class Quadrature
 
      public static void IntegratePiecewiseSum( IVectorTransform transform, double[] breakpoints, double[] bounds, double[] results )
      {
-         IntegratePiecewise( transform, breakpoints, bounds, false, results );
+         IntegratePiecewise( transform, breakpoints, bounds, true, results );
      }
 
      public static void AveragePiecewise( IVectorTransform transform, double[] breakpoints, double[] bounds, double[] results )
      {
-         IntegratePiecewise( transform, breakpoints, bounds, true, results );
+         IntegratePiecewise( transform, breakpoints, bounds, false, results );
      }
  }

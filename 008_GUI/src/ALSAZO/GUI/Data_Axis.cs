@@ -149,6 +149,20 @@ namespace ALSAZO.GUI
             }
         }
 
+        [Browsable(false)]
+        public bool ShowGrid
+        {
+            get { return axis_MajorGridlines; }
+            set { axis_MajorGridlines = value; }
+        }
+
+        /// <summary>Pixel length of main ticks.</summary>
+        [Browsable(false)]
+        public int TickLength
+        {
+            get { return axis_Length; }
+        }
+
         /// <summary>
         /// Must match the field initialisers; if a default changes here but not there, untouched
         /// axes are reported as customised.
@@ -367,6 +381,45 @@ namespace ALSAZO.GUI
         internal TickLayout TickInfoLabel
         {
             get { return _TickInfoLabel; }
+        }
+
+        internal TickLayout TickLayout
+        {
+            get { return _TickInfoLabel; }
+        }
+
+        [Browsable(false)]
+        public string Caption
+        {
+            get { return axis_Caption; }
+        }
+
+        [Browsable(false)]
+        public Color Color
+        {
+            get { return axis_Colour; }
+        }
+
+        [Browsable(false)]
+        public string LabelPrefix
+        {
+            get { return axis_Pre; }
+        }
+
+        [Browsable(false)]
+        public string LabelSuffix
+        {
+            get { return axis_Post; }
+        }
+
+        /// <summary>
+        /// Distance in pixels from the axis line to its tick labels: the labels start where the
+        /// main ticks end.
+        /// </summary>
+        [Browsable(false)]
+        public int TickLabelOffset
+        {
+            get { return axis_Length; }
         }
 
         public bool HasCustomSettings()

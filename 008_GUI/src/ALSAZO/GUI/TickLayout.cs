@@ -341,6 +341,22 @@ namespace ALSAZO.GUI
         }
 
         /// <summary>
+        /// The labelled ticks (GetTicks under the name ChartControl calls).
+        /// </summary>
+        public PriorityLabel[] GetLabels()
+        {
+            return GetTicks();
+        }
+
+        /// <summary>
+        /// The widest label width (GetLabelSize under the name ChartControl calls).
+        /// </summary>
+        public int GetMaxLabelWidth()
+        {
+            return GetLabelSize();
+        }
+
+        /// <summary>
         /// Pixel width of the widest prefixed and suffixed label. When not vertical, this is at
         /// least the width of the default-length string.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using ALSAZO.GUI;
 
 public interface IProgressListener
 {
