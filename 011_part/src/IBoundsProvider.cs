@@ -1,7 +1,7 @@
 /// <summary>
-/// Single-method contract returning the implementer's Bounds.
+/// Single-method contract returning the implementer's ShapeBounds.
 /// </summary>
 public interface IShapeBoundsProvider
 {
-    Bounds GetBounds();
+    ShapeBounds GetBounds();
 }
