@@ -69,6 +69,20 @@ public class ContinuousFilterProcessor : IProcessor, IComponent, IDescribable, I
         }
     }
 
+    public bool ProcessSignals(IList<VectorSignal> inputs, IList<VectorSignal> outputs)
+    {
+        lock (locker)
+        {
+            if (inputs.Count != 1 || outputs.Count != 1)
+                return false;
+
+            outputs[0].CopyFrom(inputs[0]);
+            outputs[0].MultiplyWith(impulse);
+
+            return true;
+        }
+    }
+
     public Metric TryComputeLimit(Input input, ComplexSignal dir, out bool valid)
     {
         lock (locker)

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Raises Changed only for delays set through this wrapper. Edits made directly on Element raise
+/// Raises Changed only for delays set through this wrapper. Edits made directly on Processor raise
 /// nothing.
 /// </summary>
 public class ChangeableDelay : IObservableProcessor, IComponent, IDescribable, IConfigurable, IStorable
@@ -10,7 +10,7 @@ public class ChangeableDelay : IObservableProcessor, IComponent, IDescribable, I
 
   public event Action Changed;
 
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   public double Delay
   {
@@ -106,7 +106,7 @@ public class ChangeableFilter : IObservableProcessor, IComponent, IDescribable, 
     OnDataFlowModified();
   }
 
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   public FilterProcessor Filter
   {
@@ -179,7 +179,7 @@ public class ChangeableGain : IObservableProcessor, IComponent, IDescribable, IC
 {
   /// <summary>
   /// Starts at LowerBound(1.0). Changed fires on every Gain set, but not for edits made directly on
-  /// Element.
+  /// Processor.
   /// </summary>
   private GainProcessor mBlock;
   public event Action Changed;
@@ -188,7 +188,7 @@ public class ChangeableGain : IObservableProcessor, IComponent, IDescribable, IC
   {
     mBlock = new GainProcessor(new LowerBound(1.0));
   }
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   public LowerBound Gain
   {
@@ -291,7 +291,7 @@ public class ChangeableMatrix : IObservableProcessor, IComponent, IDescribable, 
 
   public event Action Changed;
 
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   #region LoadSave
 

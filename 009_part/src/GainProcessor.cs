@@ -64,6 +64,16 @@ class GainProcessor : IProcessor, IComponent, IDescribable, IConfigurable, IStor
         return true;
     }
 
+    public bool ProcessSignals(IList<VectorSignal> inputs, IList<VectorSignal> outputs)
+    {
+        // The magnitude is scaled by the coefficient's Value; the phase passes unchanged.
+        outputs[0].CopyFrom(inputs[0]);
+        for (int i = 0; i < outputs[0].NumSamples; i++)
+            outputs[0][i] = new IntervalSample(new LowerBound(outputs[0][i].Lower.Value * coefficient.Value), outputs[0][i].Upper);
+
+        return true;
+    }
+
     public Metric TryComputeLimit(Input input, ComplexSignal dir, out bool valid)
     {
         valid = false;

@@ -6,4 +6,6 @@ using System;
 public interface IObservableProcessor : IComponent, IDescribable, IConfigurable, IStorable
 {
     event Action Changed;
+
+    IProcessor Processor { get; }
 }

@@ -161,6 +161,27 @@ public class ProcessorArray<T> : IProcessorCollection<T>, IObservableProcessor, 
         return true;
     }
 
+    public bool ProcessSignals(IList<VectorSignal> inputs, IList<VectorSignal> outputs)
+    {
+        lock (locker)
+        {
+            // Polar signals cannot be made without a grid, so both counts must equal the
+            // processor count.
+            if (inputs.Count != processors.Count || outputs.Count != processors.Count)
+                return false;
+
+            List<VectorSignal> i = new List<VectorSignal> { null };
+            List<VectorSignal> o = new List<VectorSignal> { null };
+            for (int k = 0; k < processors.Count; k++)
+            {
+                i[0] = inputs[k];
+                o[0] = outputs[k];
+                processors[k].Processor.ProcessSignals(i, o);
+            }
+        }
+        return true;
+    }
+
     public Metric TryComputeLimit(Input input, ComplexSignal dir, out bool valid)
     {
        lock (locker)
