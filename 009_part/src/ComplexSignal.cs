@@ -90,6 +90,15 @@ public class ComplexSignal
             samples[i] *= transferFunction.Evaluate(axis[i]);
     }
 
+    /// <summary>
+    /// Replaces grid and samples, as a loaded signal does.
+    /// </summary>
+    protected void Assign(SampleGrid grid, Complex[] values)
+    {
+        axis = grid;
+        samples = values;
+    }
+
     private void CheckLength(ComplexSignal other)
     {
         if (other.Length != samples.Length)

@@ -1,4 +1,8 @@
 using System;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 public class Connection : IComponent, IDescribable, IConfigurable, IStorable
 {
@@ -69,6 +73,9 @@ public class Connection : IComponent, IDescribable, IConfigurable, IStorable
     SerializationHelper.WriteObject((IStorable)Target, dataStore, prefix + SiOffset, context);
     SerializationHelper.WriteObject((IStorable)Source, dataStore, prefix + SoOffset, context);
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 

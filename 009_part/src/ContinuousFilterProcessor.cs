@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Multiplies its single input by a transfer function and writes the result to its single output.
@@ -106,6 +110,9 @@ public class ContinuousFilterProcessor : IProcessor, IComponent, IDescribable, I
 
         impulse = (TransferFunctionData)SerializationHelper.Read(archive, prefix + localUniqueFilterTag, context);
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
 
     public Identifier Id
     {

@@ -1,4 +1,8 @@
 using System;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Raises Changed only for delays set through this wrapper. Edits made directly on Processor raise
@@ -56,6 +60,9 @@ public class ChangeableDelay : IObservableProcessor, IComponent, IDescribable, I
   {
     SerializationHelper.WriteObject(mBlock, dataStore, prefix + LoadSaveOffset, context);
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 
@@ -153,6 +160,9 @@ public class ChangeableFilter : IObservableProcessor, IComponent, IDescribable, 
 
   private readonly Identifier mId = new Identifier();
 
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
+
   public Identifier Id => mId;
 
   public string TypeName => ClassId;
@@ -228,6 +238,9 @@ public class ChangeableGain : IObservableProcessor, IComponent, IDescribable, IC
   {
     SerializationHelper.WriteObject(mBlock, dataStore, prefix + LoadSaveOffset, context);
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 
@@ -312,6 +325,9 @@ public class ChangeableMatrix : IObservableProcessor, IComponent, IDescribable, 
   {
     SerializationHelper.WriteObject(mBlock, dataStore, prefix + LoadSaveOffset, context);
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 

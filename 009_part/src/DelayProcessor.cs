@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Numerics;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 public class DelayProcessor : IProcessor, IComponent, IDescribable, IConfigurable, IStorable
 {
@@ -105,6 +109,9 @@ public class DelayProcessor : IProcessor, IComponent, IDescribable, IConfigurabl
         // A missing key loads a delay of 0.
         archive.ReadDouble(prefix + localUniqueDelayTag, ref delay, 0d);
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
 
     public Identifier Id
     {

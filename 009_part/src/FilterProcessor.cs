@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Holds the filter either as a sampled kernel or as a FilterSpec. Setting one form clears the
@@ -201,6 +205,9 @@ public class FilterProcessor : IFilterProcessor, IProcessor, IComponent, IDescri
         if (filter == null && filterU == null)
             throw new Exception("failed to load filter!");
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
 
     public Identifier Id
     {

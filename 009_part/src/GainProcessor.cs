@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Scales its single input by a fixed coefficient and writes the result to its single output.
@@ -91,6 +95,9 @@ class GainProcessor : IProcessor, IComponent, IDescribable, IConfigurable, IStor
         // A missing key loads a gain of 1.0, which passes the signal through unchanged.
         archive.Read<LowerBound>(prefix + localUniqueFilterTag, ref coefficient, new LowerBound(1.0));
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
 
     public Identifier Id
     {

@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// An indexed, observable group of processors of type T that also acts as one processor. Members

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Splits one input into any number of outputs, each carrying a copy of the input. The constructor
@@ -165,6 +169,9 @@ public class Matrix1xNProcessor : IProcessor, IComponent, IDescribable, IConfigu
         inputSignals = new List<Input>();
         SerializationHelper.Exchange<Input>(inputSignals, scope, prefix + InputMoniker, context);
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
 
     public Identifier Id
     {

@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Routes M inputs to N outputs. Each output is fed by at most one input, and one input may feed
@@ -401,6 +405,9 @@ public class MatrixMxNProcessor : IProcessor, IComponent, IDescribable, IConfigu
             outputDict.Add((Output)SerializationHelper.Exchange(scope, prefix + OutputPositions + From + i, context), val);
         }
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
 
     public Identifier Id
     {

@@ -1,4 +1,8 @@
 using System;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Registers every storable type so SerializationHelper can recreate it from its class id. This
@@ -87,6 +91,9 @@ public class Output : IComponent, IDescribable, IConfigurable, IStorable
       SerializationHelper.WriteObject(Connection, dataStore, prefix + OOffset, context);
     }
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 

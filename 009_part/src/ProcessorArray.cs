@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Runs a list of processors side by side. Processor k reads input slot k and writes output slot k,
@@ -254,6 +258,11 @@ public class ProcessorArray<T> : IProcessorCollection<T>, IObservableProcessor, 
         foreach (T proc in processors)
             proc.Changed += NetworkObjectChangedHelper;
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
+
+    Identifier IIdentifiable.Id => Identifier;
 
     public Identifier Identifier
     {

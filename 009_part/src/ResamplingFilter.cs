@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Numerics;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
 
 /// <summary>
 /// Applies a kernel that is resampled onto the sample grid of the incoming signal.

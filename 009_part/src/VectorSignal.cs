@@ -29,6 +29,15 @@ public class VectorSignal
         set => samples[index] = value;
     }
 
+    /// <summary>
+    /// Replaces grid and samples, as a loaded signal does.
+    /// </summary>
+    protected void Assign(SampleGrid grid, IntervalSample[] values)
+    {
+        axis = grid;
+        samples = values;
+    }
+
     public void CopyFrom(VectorSignal source)
     {
         axis = source.axis;

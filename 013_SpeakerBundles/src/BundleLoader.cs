@@ -23,7 +23,7 @@ namespace SpeakerBundles
         public LoadResult<IFileBundle> LoadBundles(string path, ILog log)
         {
             // A missing file is logged as an error and returns ihkt without asking any loader.
-            if (!this.fileSystem.FileInfo.FromFileName(path).Exists)
+            if (!this.fileSystem.FileInfo.New(path).Exists)
             {
                 log.AddEntry(new LogEntry(LogEntryType.Error, ErrorMessages.NoValidFileBundleUnderPath, path, string.Empty));
                 return (LoadResult<IFileBundle>)LoadResultFactory<IFileBundle>.ihkt();

@@ -1,6 +1,7 @@
 namespace SpeakerBundles
 {
     using BRASATRA.ObjectModel.Interfaces;
+    using BRASATRA.ObjectModel.Logging;
 
     /// <summary>
     /// Interface of the file bundle loader implementations. This serves as a strategy for loading different kinds of

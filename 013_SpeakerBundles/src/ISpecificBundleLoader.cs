@@ -1,6 +1,7 @@
 namespace SpeakerBundles
 {
     using global::BRASATRA.ObjectModel.Interfaces;
+    using global::BRASATRA.ObjectModel.Logging;
 
     /// <summary>
     /// Defines the behavior for loading a specific file bundle.

@@ -1,6 +1,10 @@
 namespace SpeakerBundles
 {
   using System.Collections.Generic;
+  using ISerializableObject = IPersistableObject;
+  using IDependencyContainer = IIdentifiable;
+  using IWritableObject = ISaveable;
+  using IReadableObject = IStateful;
 
   /// <summary>
   /// Contains a system definition with its dependencies.

@@ -2,6 +2,12 @@ namespace SpeakerBundles
 {
   using System.Collections.Generic;
   using System.Linq;
+  using FormatVersion = SchemaVersion;
+  using UniqueIdGenerator = ObjectIdentity;
+  using ISerializationStream = IPropertyStore;
+  using SerializationPath = StoreKey;
+  using ISerializationWriter = SaveContext;
+  using ISerializationReader = LoadContext;
 
   /// <summary>
   /// Load and save a speaker settings.
