@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
 /// Runs a list of processors side by side. Processor k reads input slot k and writes output slot k,
@@ -161,6 +165,27 @@ public class ProcessorArray<T> : IProcessorCollection<T>, IObservableProcessor, 
         return true;
     }
 
+    public bool ProcessSignals(IList<VectorSignal> inputs, IList<VectorSignal> outputs)
+    {
+        lock (locker)
+        {
+            // Polar signals cannot be made without a grid, so both counts must equal the
+            // processor count.
+            if (inputs.Count != processors.Count || outputs.Count != processors.Count)
+                return false;
+
+            List<VectorSignal> i = new List<VectorSignal> { null };
+            List<VectorSignal> o = new List<VectorSignal> { null };
+            for (int k = 0; k < processors.Count; k++)
+            {
+                i[0] = inputs[k];
+                o[0] = outputs[k];
+                processors[k].Processor.ProcessSignals(i, o);
+            }
+        }
+        return true;
+    }
+
     public Metric TryComputeLimit(Input input, ComplexSignal dir, out bool valid)
     {
        lock (locker)
@@ -233,6 +258,11 @@ public class ProcessorArray<T> : IProcessorCollection<T>, IObservableProcessor, 
         foreach (T proc in processors)
             proc.Changed += NetworkObjectChangedHelper;
     }
+
+    void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
+    void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Serialize(store, new KeyPrefix(key), context);
+
+    Identifier IIdentifiable.Id => Identifier;
 
     public Identifier Identifier
     {

@@ -1,7 +1,12 @@
 using System;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 using BRASATRA.VirtualDSP.Schema;
+
+namespace BRASATRA.VirtualDSP.Schema;
 
 /// <summary>
 /// Restricts which channel index a block may occupy, counted from the start or the end of the

@@ -1,7 +1,12 @@
 using System;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 using BRASATRA.VirtualDSP.Schema;
+
+namespace BRASATRA.VirtualDSP.Schema;
 
 /// <summary>
 /// Delay block capability: allowed position, availability, maximum and resolution.

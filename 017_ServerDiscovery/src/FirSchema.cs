@@ -3,7 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 using BRASATRA.VirtualDSP.Schema;
+
+namespace BRASATRA.VirtualDSP.Schema;
 
 /// <summary>
 /// FIR block: allowed position, availability and tap limits for each sample rate.
