@@ -1,3 +1,4 @@
+using Vector2 = Point2D;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -210,7 +211,7 @@ public class PathSmoother {
         while (enumerator.MoveNext()) {
             point = enumerator.Current;
             projected = frame.sojr(point);
-            if ((previous - enumerator.Current).quhx > System.Math.Pow(2, distance)) {
+            if ((previous - enumerator.Current).quhx > System.Math.Pow(distance, 2)) {
                 // next note is too far away, split.
                 if (cluster.Count >= 2) {
                     // This notes set is sufficiently large to include in the final set.
@@ -580,9 +581,9 @@ internal static class PathExtensions {
 
         // Basic law of sines/cosines.
         var toTarget = target - player;
-        double targetDistance = toTarget.remv();
+        double targetDistance = System.Math.Sqrt(toTarget * toTarget);
         var toPeg = peg - player;
-        double pegDistance = toPeg.remv();
+        double pegDistance = System.Math.Sqrt(toPeg * toPeg);
         // A peg that sits on the player position gives no usable direction to project from.
         if (pegDistance < 1e-7) {
             // No need to do any fancy projection.
@@ -591,7 +592,7 @@ internal static class PathExtensions {
             var fromPeg = player - peg;
             // The cosine of the angle between the peg axis and the direction back to the player.
             // Acos gives a value in [0, π].
-            double pegAngle = System.Math.Acos(pegAxis * fromPeg / (pegAxis.remv() * fromPeg.remv()));
+            double pegAngle = System.Math.Acos(pegAxis * fromPeg / System.Math.Sqrt((pegAxis * pegAxis) * (fromPeg * fromPeg)));
             if (pegAngle < 1e-7) {
                 // Peg is inside, so just interpolate.
                 return InterpolateAngle(target, sign, pegAxis, player);
