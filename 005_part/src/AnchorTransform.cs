@@ -1,3 +1,4 @@
+using Vector2 = Point2D;
 using System;
 
 /// <summary>Maps points relative to an anchor point.</summary>
@@ -26,8 +27,8 @@ public class AnchorTransform : ICoordinateMapper
 		this.distance = distance;
 	}
 
-	/// <summary>Gets and sets the direction.</summary>
-	public Dimension Direction
+	/// <summary>Gets and sets the unit points are given in.</summary>
+	public Dimension InputUnit
 	{
 		get
 		{
@@ -109,8 +110,8 @@ public class AnchorTransform : ICoordinateMapper
 		// The displacement is point minus anchor.
 		Vector2 displacement = -this.anchor + point;
 
-		// Math.Max keeps the factor at least 0. When distance / displacement.remv() exceeds 1, the
+		// Math.Max keeps the factor at least 0. When distance exceeds the displacement's length, the
 		// result is the zero vector, never a reversed one.
-		return displacement * Math.Max(0, 1 - this.distance / displacement.remv());
+		return displacement * Math.Max(0, 1 - this.distance / Math.Sqrt(displacement * displacement));
 	}
 }

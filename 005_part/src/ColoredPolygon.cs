@@ -1,3 +1,4 @@
+using ColorValue = ColorStop;
 using System;
 using System.Collections.Generic;
 using System.Linq;

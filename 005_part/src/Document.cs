@@ -1,3 +1,6 @@
+using Cursor = System.Windows.Forms.Cursor;
+using BRASATRA.Drawing.TwoD.GuiInterfaces;
+using Vector2 = Point2D;
 using BRASATRA.Core; using System; using System.Collections.Generic; using System.Linq; using System.Text; using System.Threading.Tasks; using System.Drawing; using System.Drawing.Drawing2D;
 /// <summary>
 /// Wires the registry, selection, state and tools together. All tool events go to the host's

@@ -1,3 +1,5 @@
+using BRASATRA.Drawing.TwoD.GuiInterfaces;
+using Vector2 = Point2D;
 using BRASATRA.Core; using System; using System.Collections.Generic; using System.Drawing; using System.Drawing.Drawing2D; using System.Linq; using System.Text; using System.Threading.Tasks; public class EditorState {
 	/// <summary>
 	/// A sorted set keeps ids unique and enumerates them in ascending order.

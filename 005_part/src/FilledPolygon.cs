@@ -1,3 +1,4 @@
+using ColorValue = ColorStop;
 /// <summary>Represents a polygonal region of a given color.</summary>
 public class FilledPolygon : FilledPolygonBase
 {

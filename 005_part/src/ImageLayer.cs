@@ -1,3 +1,5 @@
+using FontInfo = TextAlignment;
+using Vector2 = Point2D;
 using System;
 using System.Drawing;
 

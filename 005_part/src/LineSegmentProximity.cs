@@ -1,3 +1,4 @@
+using Vector2 = Point2D;
 using BRASATRA.Core; using System; using System.Collections.Generic; using System.Drawing; using System.Drawing.Drawing2D; using System.Linq; using System.Text; using System.Threading.Tasks; public class LineSegmentProximity : ICoordinateMapper {
 	/// <summary>
 	/// Measures a point's perpendicular offset from the segment between start and end.

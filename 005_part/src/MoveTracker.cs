@@ -1,3 +1,4 @@
+using Vector2 = Point2D;
 /// <summary>Tracks a sequence of relative displacements that are used to move a view.</summary>
 public class MoveTracker
 {

@@ -1,3 +1,4 @@
+using Vector2 = Point2D;
 using BRASATRA.Core; using System; using System.Collections.Generic; using System.Linq; using System.Text; using System.Threading.Tasks; using System.Drawing; using System.Drawing.Drawing2D;
 /// <summary>
 /// Flat map from object id to a scene node and its TransformNode. Subtrees are registered and

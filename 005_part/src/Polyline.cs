@@ -1,3 +1,5 @@
+using ColorValue = ColorStop;
+using Vector2 = Point2D;
 using System.Collections.Generic;
 using System.Linq;
 

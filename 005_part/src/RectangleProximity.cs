@@ -1,3 +1,4 @@
+using Vector2 = Point2D;
 using BRASATRA.Core; using System; public class RectangleProximity : ICoordinateMapper {
 	/// <summary>
 	/// Maps a point to its offset from the region box. A point inside the box maps to zero on both

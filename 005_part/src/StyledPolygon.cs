@@ -1,3 +1,4 @@
+using ColorValue = ColorStop;
 /// <summary>Represents a polygonal region of a given color with an outline stroke.</summary>
 public class StyledPolygon : StyledPolygonBase
 {

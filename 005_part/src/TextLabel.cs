@@ -1,3 +1,6 @@
+using FontInfo = FontFamilyKind;
+using ColorValue = ColorStop;
+using Vector2 = Point2D;
 using System;
 
 /// <summary>Represents a text graphic with an anchor point in the drawing.</summary>

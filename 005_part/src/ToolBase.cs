@@ -1,3 +1,6 @@
+using Cursor = System.Windows.Forms.Cursor;
+using BRASATRA.Drawing.TwoD.GuiInterfaces;
+using Vector2 = Point2D;
 using BRASATRA.Core; using System; using System.Collections.Generic; using System.Linq; using System.Text; using System.Threading.Tasks; using System.Drawing; using System.Drawing.Drawing2D;
 /// <summary>
 /// Every handler defaults to doing nothing, so a tool overrides only the events it reacts to.

@@ -1,3 +1,5 @@
+using Conversion = Units;
+using Vector2 = Point2D;
 using BRASATRA.Core; using BRASATRA.Geometry; using System; using System.Collections.Generic; using System.Linq; using System.Text; using System.Threading.Tasks; internal class TransformNode {
 	/// <summary>
 	/// Mirrors one scene node in a tree of cached transforms and effective visibility.
