@@ -34,7 +34,7 @@ public class SearchPanelsTests
         Assert.Equal("typed", panel.SearchText);
 
         IEnumerable<string> reported = null;
-        ((ISelectionSource)panel).SelectionChanged += selection => reported = selection;
+        ((SearchPanels.ISelectionSource)panel).SelectionChanged += selection => reported = selection;
         panel.SetSelectedItems(new[] { "B", "A" });
         var list = Find<ListBox>(panel, "_listBoxPrefilter");
         Assert.Equal(new[] { "[Any]", "A", "B" }, list.Items.Cast<string>());
