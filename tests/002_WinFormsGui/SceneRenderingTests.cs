@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Drawing;
 using System.Windows.Forms;
 using CursorConverter = Visualization.Drawing.TwoD.WinFormsGui.CursorConverter;
@@ -18,6 +21,7 @@ public class WinFormsGuiSceneTests
     {
         var node = new NodeSource();
         node.Texts.Add(new FillItem(Square(10, 50), new ColorStop(Color.Red)));
+        node.Polygons.Add(new PolylineItem(new[] { new Point2D(60, 20), new Point2D(90, 20) }, 4, LineStyle.LnTtPn_Solid, new ColorStop(Color.Blue)));
         using (var bitmap = new Bitmap(100, 100))
         using (var graphics = Graphics.FromImage(bitmap))
         {
@@ -26,6 +30,7 @@ public class WinFormsGuiSceneTests
             // Model (10..50, 10..50) lands on pixels x 10..50, y 50..90 (y counted from the bottom).
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 30).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(75, 80).ToArgb());
         }
     }
 
@@ -45,6 +50,26 @@ public class WinFormsGuiSceneTests
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(80, 20).ToArgb());
             Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
         }
+    }
+
+    static void Raise(Control control, string handler, EventArgs args) =>
+        typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args });
+
+    [Fact]
+    public void ControlReportsMappedButtonsAndKeysWithYCountedFromTheBottom()
+    {
+        var control = (Control)new ModelFactory().Create().View;
+        control.Size = new Size(100, 50);
+        var pressed = new List<Tuple<MouseButtonIndex, Point2D>>();
+        var keys = new List<Key>();
+        control.GetType().GetEvent("ButtonPressed").AddEventHandler(control, new Action<MouseButtonIndex, Point2D>((b, p) => pressed.Add(Tuple.Create(b, p))));
+        control.GetType().GetEvent("KeyboardDown").AddEventHandler(control, new Action<Key>(keys.Add));
+        Raise(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 20, 0));
+        Raise(control, "OnMouseDown", new MouseEventArgs(MouseButtons.XButton1, 1, 10, 20, 0));
+        Raise(control, "OnKeyDown", new KeyEventArgs(Keys.A));
+        Raise(control, "OnKeyDown", new KeyEventArgs(Keys.F1));
+        Assert.Equal(Tuple.Create(MouseButtonIndex.Left, new Point2D(10, 30)), pressed.Single());
+        Assert.Equal(Key.Key_A, keys.Single());
     }
 
     [Fact]
