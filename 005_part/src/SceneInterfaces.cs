@@ -57,8 +57,6 @@ public interface ICoordinateMapper
     double Scale { get; }
 
     Vector2 MapPoint(Vector2 point);
-
-    event Action LayoutChanged;
 }
 
 public interface IViewScale
@@ -76,22 +74,13 @@ public interface ISelectionSource
     event Action<SelectableItem> SelectionStarted;
 
     event Action<SelectableItem> SelectionEnded;
-
-    bool TrySelect(SelectableItem item);
 }
 
 /// <summary>
-/// The depths that hit tests look at, and the selection's source.
+/// A document that holds a selection (Document).
 /// </summary>
 public interface ISelection
 {
-    SortedSet<int> SelectedIds { get; }
-
-    void SelectById(int id);
-
-    void DeselectById(int id);
-
-    ISelectionSource SelectionSource { get; }
 }
 
 /// <summary>
@@ -100,8 +89,6 @@ public interface ISelection
 internal interface ISceneEditor
 {
     Tuple<ISceneNode, IEditSession> HitTest(SortedSet<int> depths, bool allDepths, Vector2 point);
-
-    Vector2 ConvertPoint(ObjectId id, Vector2 point);
 }
 
 /// <summary>

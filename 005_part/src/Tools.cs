@@ -100,13 +100,11 @@ internal class IdleState : ToolBase
 internal class MouseButtonState : ToolBase
 {
     private readonly IStateSet tools;
-    private readonly ISceneEditor registry;
     private readonly EditorState state;
 
     public MouseButtonState(IStateSet tools, ISceneEditor registry, EditorState state)
     {
         this.tools = tools;
-        this.registry = registry;
         this.state = state;
     }
 
@@ -145,7 +143,6 @@ internal class MouseButtonState : ToolBase
 internal class ScaledDragState : ToolBase
 {
     private readonly IStateSet tools;
-    private readonly ISceneEditor registry;
     private readonly EditorState state;
     private readonly IViewScale scale;
     private ISceneNode dragged;
@@ -154,7 +151,6 @@ internal class ScaledDragState : ToolBase
     public ScaledDragState(IStateSet tools, ISceneEditor registry, EditorState state, IViewScale scale)
     {
         this.tools = tools;
-        this.registry = registry;
         this.state = state;
         this.scale = scale;
     }

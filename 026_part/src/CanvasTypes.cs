@@ -54,12 +54,6 @@ public abstract class brik
 /// </summary>
 public class lwep
 {
-    public lwep(string name)
-    {
-        Name = name;
-    }
-
-    public string Name { get; }
 }
 
 /// <summary>
@@ -67,12 +61,6 @@ public class lwep
 /// </summary>
 public class lwek
 {
-    public lwek(lwep editMode)
-    {
-        EditMode = editMode;
-    }
-
-    public lwep EditMode { get; }
 }
 
 /// <summary>

@@ -38,8 +38,10 @@ public class NodeSource
 
     public NodeScope Scope { get; }
 
-    public NodeScope qvgd => Scope;
-
+    /// <summary>
+    /// The shape lists under 026's names: Lines hold outlined polygons, Arcs shaded regions,
+    /// Polygons open lines and Texts filled areas; the texts themselves are the Cells.
+    /// </summary>
     public IList<LineElement> Lines { get; } = new List<LineElement>();
 
     public IList<ArcElement> Arcs { get; } = new List<ArcElement>();
