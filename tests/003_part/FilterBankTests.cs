@@ -92,4 +92,23 @@ public class EqFilterBankTests
         store.Write(new StoreKey("y/@version"), "2.0");
         Assert.Throws<NotSupportedException>(() => PersistenceHelper.Load(store, new StoreKey("y"), new LoadContext()));
     }
+
+    [Fact]
+    public void SnapshotRestoresBandsAndBankValues()
+    {
+        var bank = NewBank();
+        Band(bank, 4).Offset = 5;
+        bank.GlobalGain = new Decibels(150);   // clamped to 100
+        BankState state = bank.Snapshot();
+        Assert.Equal(new[] { "HP", "LS", "1", "2", "3", "4", "HS", "LP" }, state.Bands.Select(b => b.Label));
+        Assert.Equal(100, state.Gain);
+
+        double before = bank.GetMagnitude(2000);
+        Band(bank, 4).Offset = -5;
+        Band(bank, 0).SelectedSlopeIndex = 5;
+        bank.GlobalGain = new Decibels(0);
+        bank.Restore(state);
+        Assert.Equal(before, bank.GetMagnitude(2000), 9);
+        Assert.Equal(1, Band(bank, 0).SelectedSlopeIndex);
+    }
 }

@@ -69,4 +69,20 @@ public class DrawingHighlightProjectionTests
         Assert.Equal(Color.FromArgb(128, 255, 255, 255), shaded.Specular);
         Assert.Equal(Color.FromArgb(255, 127, 0, 0), factory.ToDiffuse(Color.FromArgb(255, 255, 0, 0)).Ambient);
     }
+
+    [Fact]
+    public void BitmapCreatedResizedAndRead()
+    {
+        var source = BitmapFactory.CreateSolid(4, 4, Color.FromArgb(255, 10, 20, 30));
+        source.SetResolution(96, 96);          // libgdiplus leaves a new bitmap at 0 dpi
+        var bitmap = source.Resize(2, 3);
+        byte[] data = bitmap.ToBytes();
+        Assert.Equal(2 * 4 * 3, data.Length);
+        Assert.Equal(new byte[] { 30, 20, 10, 255 }, new[] { data[0], data[1], data[2], data[3] });
+
+        var rgb = bitmap.ConvertFormat(System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+        Assert.Throws<ArgumentException>(() => rgb.ToBytes());
+        Assert.Throws<InvalidOperationException>(() => rgb.ConvertFormat(System.Drawing.Imaging.PixelFormat.Format24bppRgb));
+        Assert.Throws<ArgumentException>(() => BitmapFactory.CreateSolid(0, 1, Color.Red));
+    }
 }
