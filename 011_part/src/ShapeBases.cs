@@ -128,7 +128,7 @@ public abstract class PolyLineBase : ShapeBase
 /// </summary>
 public abstract class PolygonBase : ShapeBase
 {
-    protected IAudioBlock[] fsbx = new IAudioBlock[0];
+    public IAudioBlock[] fsbx = new IAudioBlock[0];
 
     /// <summary>
     /// Checks that every point of the outline is set.
