@@ -1,7 +1,11 @@
 using System;
+using Archive = IPropertyStore;
+using ReadContext = LoadContext;
+using WriteContext = SaveContext;
+using Identifier = ObjectIdentity;
 
 /// <summary>
-/// Raises Changed only for delays set through this wrapper. Edits made directly on Element raise
+/// Raises Changed only for delays set through this wrapper. Edits made directly on Processor raise
 /// nothing.
 /// </summary>
 public class ChangeableDelay : IObservableProcessor, IComponent, IDescribable, IConfigurable, IStorable
@@ -10,7 +14,7 @@ public class ChangeableDelay : IObservableProcessor, IComponent, IDescribable, I
 
   public event Action Changed;
 
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   public double Delay
   {
@@ -56,6 +60,9 @@ public class ChangeableDelay : IObservableProcessor, IComponent, IDescribable, I
   {
     SerializationHelper.WriteObject(mBlock, dataStore, prefix + LoadSaveOffset, context);
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 
@@ -106,7 +113,7 @@ public class ChangeableFilter : IObservableProcessor, IComponent, IDescribable, 
     OnDataFlowModified();
   }
 
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   public FilterProcessor Filter
   {
@@ -153,6 +160,9 @@ public class ChangeableFilter : IObservableProcessor, IComponent, IDescribable, 
 
   private readonly Identifier mId = new Identifier();
 
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
+
   public Identifier Id => mId;
 
   public string TypeName => ClassId;
@@ -179,7 +189,7 @@ public class ChangeableGain : IObservableProcessor, IComponent, IDescribable, IC
 {
   /// <summary>
   /// Starts at LowerBound(1.0). Changed fires on every Gain set, but not for edits made directly on
-  /// Element.
+  /// Processor.
   /// </summary>
   private GainProcessor mBlock;
   public event Action Changed;
@@ -188,7 +198,7 @@ public class ChangeableGain : IObservableProcessor, IComponent, IDescribable, IC
   {
     mBlock = new GainProcessor(new LowerBound(1.0));
   }
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   public LowerBound Gain
   {
@@ -228,6 +238,9 @@ public class ChangeableGain : IObservableProcessor, IComponent, IDescribable, IC
   {
     SerializationHelper.WriteObject(mBlock, dataStore, prefix + LoadSaveOffset, context);
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 
@@ -291,7 +304,7 @@ public class ChangeableMatrix : IObservableProcessor, IComponent, IDescribable, 
 
   public event Action Changed;
 
-  public IProcessor Element => mBlock;
+  public IProcessor Processor => mBlock;
 
   #region LoadSave
 
@@ -312,6 +325,9 @@ public class ChangeableMatrix : IObservableProcessor, IComponent, IDescribable, 
   {
     SerializationHelper.WriteObject(mBlock, dataStore, prefix + LoadSaveOffset, context);
   }
+
+  void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Read(store, new KeyPrefix(key), context);
+  void ISaveable.Save(Archive store, StoreKey key, WriteContext context) => Write(store, new KeyPrefix(key), context);
 
   public Identifier Id => mId;
 
