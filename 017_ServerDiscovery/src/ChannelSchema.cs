@@ -2,6 +2,11 @@ using System;
 using System.Collections.Generic;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
+
+namespace BRASATRA.VirtualDSP.Schema;
 
 /// <summary>
 /// Per-channel capabilities: sample rates with a default, plus the FIR, multi-FIR and delay blocks

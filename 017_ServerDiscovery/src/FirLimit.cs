@@ -3,7 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 using BRASATRA.VirtualDSP.Schema;
+
+namespace BRASATRA.VirtualDSP.Schema;
 
 /// <summary>
 /// Allowed FIR tap counts at one sample rate, either as an inclusive range or an explicit list,

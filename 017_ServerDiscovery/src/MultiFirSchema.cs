@@ -2,7 +2,12 @@ using System;
 using System.Collections.Generic;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
 using BRASATRA.VirtualDSP.Schema;
+
+namespace BRASATRA.VirtualDSP.Schema;
 
 /// <summary>
 /// Block made of several FIR schemas that share one position and one availability.

@@ -1,6 +1,11 @@
 using System;
 using LoadSave;
 using LoadSave.Interface;
+using IReferenceHousekeeping = SaveContext;
+using IReferenceProvider = LoadContext;
+using IStorage = IPropertyStore;
+
+namespace BRASATRA.VirtualDSP.Schema;
 
 /// <summary>
 /// Label for one output; the label is its only stored field.

@@ -1,3 +1,5 @@
+namespace BRASATRA.VirtualDSP.Schema;
+
 public static class SchemaRegistry
 {
     static bool initialized;
@@ -15,7 +17,7 @@ public static class SchemaRegistry
         FirLimit.Register();
         FirSchema.Register();
         ChannelSchema.Register();
-        crnk.caag();
+        DspDescriptor.Register();
         MultiFirSchema.Register();
         OutputSchema.Register();
         DelaySchema.Register();
