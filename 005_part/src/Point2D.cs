@@ -29,9 +29,9 @@ public struct Point2D
     public static Point2D remv() => new Point2D(0, 0);
 
     /// <summary>
-    /// The angle between two vectors in radians, from 0 to π.
+    /// The signed angle in radians that turns a onto b, counter-clockwise positive, in (-π, π].
     /// </summary>
-    public static double remv(Point2D a, Point2D b) => Math.Acos(Math.Max(-1, Math.Min(1, a.remv() * b.remv())));
+    public static double remv(Point2D a, Point2D b) => Math.Atan2(a.ppnl * b.ppnm - a.ppnm * b.ppnl, a * b);
 
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
