@@ -70,8 +70,8 @@ public class SpeakerBundleTests
         var result = loader.LoadBundles(Path.Combine(folder, "box.gll"), new ListLog());
 
         Assert.True(result.mypj);
-        Assert.Equal(new byte[] { 1, 2, 3 }, result.Value.PrimaryFile.Content);
-        Assert.Equal("box.mat", result.Value.AdditionalFiles.Single().Name);
+        Assert.Equal(new byte[] { 1, 2, 3 }, result.mypi.PrimaryFile.Content);
+        Assert.Equal("box.mat", result.mypi.AdditionalFiles.Single().Name);
     }
 
     [Fact]

@@ -1,9 +1,13 @@
 namespace BRASATRA.ObjectModel.Interfaces
 {
+    using S4Fs.Adapters;
+
     /// <summary>
-    /// The result of a load that may have found nothing: mypj tells whether it holds a value.
+    /// The result of a load that may have found nothing, as a class so that results can be
+    /// compared with null: the same maybe contract as 021's Maybe&lt;T&gt; (mypi the value, mypj
+    /// there is one, mypk there is none).
     /// </summary>
-    public class LoadResult<T>
+    public class LoadResult<T> : IMaybe<T>
     {
         private readonly T value;
 
@@ -15,10 +19,12 @@ namespace BRASATRA.ObjectModel.Interfaces
 
         public bool mypj { get; }
 
+        public bool mypk => !this.mypj;
+
         /// <summary>
         /// The loaded value; reading it from an empty result throws.
         /// </summary>
-        public T Value
+        public T mypi
         {
             get
             {
