@@ -95,7 +95,7 @@ public class ResamplingFilter : FilterProcessor
         FilterSpec lhsFilter;
         Interpolator interpolator;
         double binsPerHertz;
-        lhsFilter = ((IFilter)Kernel).ToNatural(out binsPerHertz);
+        lhsFilter = ((INaturalFilter)Kernel).ToNatural(out binsPerHertz);
         interpolator = new Interpolator((Response)this.resampler.GetResampler((Response)lhsFilter, axis));
         natural = new SampledSignal(axis);
         // Samples the interpolated response at every point of the incoming grid.

@@ -4,7 +4,7 @@ using System.Numerics;
 /// <summary>
 /// A filter kernel: a complex transfer function sampled on a grid.
 /// </summary>
-public partial class SampledSignal : ComplexSignal, IFilter
+public partial class SampledSignal : ComplexSignal, INaturalFilter
 {
     public SampledSignal(SampleGrid grid) : base(grid)
     {
@@ -70,9 +70,10 @@ public partial class SampledSignal : ComplexSignal, IFilter
 }
 
 /// <summary>
-/// A filter that gives its response as magnitude and unwrapped phase.
+/// A filter that gives its response as magnitude and unwrapped phase (named IFilter where
+/// ResamplingFilter was written; renamed so that no global IFilter hides the one 025 imports).
 /// </summary>
-public interface IFilter
+public interface INaturalFilter
 {
     FilterSpec ToNatural(out double binsPerHertz);
 }
