@@ -245,4 +245,68 @@ public class Point3D : Spatial
         // ToPoint3.
         return new Point3D(point.quht, point.quhu, point.quhv);
     }
+
+    // 025's vector names for a point (IPosition): quht/quhu/quhv are X/Y/Z.
+    public Point3D(Point3D other) : this(other.X, other.Y, other.Z)
+    {
+    }
+
+    public double quht
+    {
+        get { return x; }
+        set { x = value; }
+    }
+
+    public double quhu
+    {
+        get { return y; }
+        set { y = value; }
+    }
+
+    public double quhv
+    {
+        get { return z; }
+        set { z = value; }
+    }
+
+    /// <summary>The squared length.</summary>
+    public double quhx => x * x + y * y + z * z;
+
+    public double Length => Math.Sqrt(quhx);
+
+    /// <summary>The component by index: 0 = X, 1 = Y, 2 = Z.</summary>
+    public double get_quhw(int index)
+    {
+        switch (index)
+        {
+            case 0: return x;
+            case 1: return y;
+            case 2: return z;
+            default: throw new ArgumentOutOfRangeException("index");
+        }
+    }
+
+    public double get_Component(int index) => get_quhw(index);
+
+    /// <summary>The origin.</summary>
+    public static Point3D qbyr() => new Point3D();
+
+    public static Point3D Origin() => new Point3D();
+
+    public static Point3D Zero() => new Point3D();
+
+    /// <summary>The cross product this × other.</summary>
+    public Point3D qbyr(Point3D other) =>
+        new Point3D(y * other.z - z * other.y, z * other.x - x * other.z, x * other.y - y * other.x);
+
+    /// <summary>A copy with another Y.</summary>
+    public Point3D qbys(double newY) => new Point3D(x, newY, z);
+
+    /// <summary>A copy with another Z.</summary>
+    public Point3D qbyt(double newZ) => new Point3D(x, y, newZ);
+
+    public static Point3D operator -(Point3D p) => new Point3D(-p.X, -p.Y, -p.Z);
+
+    /// <summary>The dot product.</summary>
+    public static double operator *(Point3D a, Point3D b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
 }

@@ -8,7 +8,7 @@ namespace LineArrayPlugin {
   /// Associates a name, a list of <see cref="PathAttenuation"/> items, a <see cref="ComponentRegistry"/>
   /// and <see cref="OptimizerSettings"/>, and stores them in the project file.
   /// </summary>
-  internal class FilterSet2 : IPersistable, IKeyed, IContainer2, IMatrixContainer {
+  internal class FilterSet2 : IPersistable, global::IKeyed, IContainer2, IMatrixContainer {
     /// <summary>
     /// Type name under which this class is stored.
     /// </summary>
@@ -171,12 +171,12 @@ namespace LineArrayPlugin {
     /// <summary>
     /// Gets the revision of the stored format.
     /// </summary>
-    public ModelVersion Schema { get { return Revision; } }
+    public ModelVersion Version { get { return Revision; } }
 
     /// <summary>
     /// Reads this object from <paramref name="source"/>.
     /// </summary>
-    public void ReadFrom(IDataSource source, KeyPrefix prefix, LoadCallback callback) {
+    public void Load(IDataSource source, KeyPrefix prefix, LoadCallback callback) {
       // A fresh list replaces any existing one. A missing name defaults to empty and missing flags
       // to None.
       items = new List<PathAttenuation>();
@@ -193,7 +193,7 @@ namespace LineArrayPlugin {
     /// <summary>
     /// Writes this object to <paramref name="source"/>.
     /// </summary>
-    public void WriteTo(IDataSource source, KeyPrefix prefix, SaveCallback callback) {
+    public void Save(IDataSource source, KeyPrefix prefix, SaveCallback callback) {
       // Keys are the prefix plus the suffix constants, and they must match those used in ReadFrom.
       source.Write(prefix + NameKey, name);
       source.Write(prefix + FlagsKey, (int)flags);

@@ -145,7 +145,7 @@ namespace LineArrayPlugin
 
       public event Action StructureChanged;
 
-      public string ModelKey
+      public string TypeName
       {
         get
         {
@@ -153,7 +153,7 @@ namespace LineArrayPlugin
         }
       }
 
-      public ModelVersion Dimensions
+      ModelVersion IContainer2.Version
       {
         get
         {

@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// Wraps SoundSourceNetwork2 and owns the delay, gain and output-filter arrays that it hands
     /// over as levelled arrays.
     /// </summary>
-    internal class SoundSourceNetwork : IDocumentSession, IPersistable, IKeyed, IContainer2, IMatrixContainer, System.IDisposable
+    internal class SoundSourceNetwork : IDocumentSession, IPersistable, global::IKeyed, IContainer2, IMatrixContainer, System.IDisposable
     {
         private readonly SoundSourceNetwork2 network;
         private ProcessorArray<MappingPoint> delays;
@@ -60,19 +60,19 @@ namespace LineArrayPlugin
             }
         }
 
-        public string Name
+        public string TypeName
         {
             get
             {
-                return network.Name;
+                return network.TypeName;
             }
         }
 
-        public ModelVersion Descriptor
+        ModelVersion IContainer2.Version
         {
             get
             {
-                return network.Descriptor;
+                return network.Version;
             }
         }
 
