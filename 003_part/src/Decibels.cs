@@ -20,6 +20,12 @@ public struct Decibels
         get { return _value; }
     }
 
+    /// <summary>The value in dB (025's name).</summary>
+    public double sqkj
+    {
+        get { return _value; }
+    }
+
     /// <summary>
     /// The amplitude factor, 10^(dB/20): 0 dB gives 1 and 20 dB gives 10.
     /// </summary>

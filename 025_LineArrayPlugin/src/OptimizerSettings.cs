@@ -994,7 +994,7 @@ CalculationContext calculationContext = context as CalculationContext;
 foreach (IDocumentSession session in calculationContext.Sessions) {
 IList<IDataObjectSource> inputs = session.Inputs;
 IList<FrameInfo> ids = session.Ids;
-IList<SurfaceMaterial> channels = inputs[0].Source.Surfaces;
+IList<SurfaceMaterial> channels = inputs[0].Storage.Sources;
 for (int inputIndex = 0; inputIndex < ids.Count; inputIndex++) {
 // The position of the matching id in the session is used as the active channel index.
 if (ids[inputIndex].Value == input.Item1.Value) {
@@ -1027,14 +1027,14 @@ current.Add(new SoundPath(silence));
 // Each processing stage reads current and writes next. The swap leaves the latest output in
 // current for the next stage and after the loop.
 foreach (IDataObjectSource source in inputs) {
-source.Source.Process(current, next);
+source.Storage.Process(current, next);
 List<SoundPath> swap = current;
 current = next;
 next = swap;
 }
 SoundPath[] result = new SoundPath[receivers.Length];
 SoundPath[] partial = new SoundPath[receivers.Length];
-IList<SurfaceMaterial> surfaces = ((SimulationSource)group).Surfaces;
+IList<SurfaceMaterial> surfaces = ((SimulationSource)group).Sources;
 IPosition[] positions = new IPosition[receivers.Length];
 for (int receiverIndex = 0; receiverIndex < receivers.Length; receiverIndex++) {
 positions[receiverIndex] = receivers[receiverIndex].Position;
