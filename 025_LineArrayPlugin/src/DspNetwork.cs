@@ -575,6 +575,7 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
     /// <summary>Registers the array of blocks whose type id is <paramref name="itemTypeName"/>.</summary>
     public static void Register(string itemTypeName)
     {
+        DspTypes.Register();
         string name = "S4.Focus.Model.FilterList." + itemTypeName;
         lock (TypeNames)
         {
@@ -725,5 +726,28 @@ public class MatrixData : MatrixMxNProcessor, SimulationSource, IMatrixContainer
     internal static void Register()
     {
         FileStore.Register(TypeId, CurrentVersion, () => new MatrixData());
+    }
+}
+
+/// <summary>Registers the network's saved types for loading (once).</summary>
+internal static class DspTypes
+{
+    private static bool registered;
+
+    public static void Register()
+    {
+        if (registered)
+        {
+            return;
+        }
+        registered = true;
+        TypeRegistrar.Initialize();
+        FileStore.Register(new MappingPoint().TypeName, new ModelVersion(1, 0), () => new MappingPoint());
+        FileStore.Register(new SimulationOutput().TypeName, new ModelVersion(1, 0), () => new SimulationOutput());
+        FilterEntry.Register();
+        InMatrixBlock.Register();
+        MatrixData.Register();
+        Spectrum.Register();
+        PathAttenuation.Register();
     }
 }

@@ -46,11 +46,11 @@ namespace LineArrayPlugin
             // A new list is assigned instead of clearing the old one, so a list handed out earlier
             // keeps its old content.
             this.channelInfos = new List<IChannel>();
-            foreach (SurfaceMaterial key in ((SimulationSource)this.soundSource.Owner3).xfpy)
+            foreach (SurfaceMaterial key in ((SimulationSource)this.soundSource.Owner3).Sources)
             {
-                // ChannelInfo takes the box index first and the input index second, so urup gives
-                // BoxIndex and uruq gives InputIndex.
-                this.channelInfos.Add(new ChannelInfo(this.soundSource.Owner3.urup(key), this.soundSource.Owner3.uruq(key)));
+                // ChannelInfo takes the box index first and the input index second, so IndexOf gives
+                // BoxIndex and Find gives InputIndex.
+                this.channelInfos.Add(new ChannelInfo(this.soundSource.Owner3.IndexOf(key), this.soundSource.Owner3.Find(key)));
             }
             EventHelper.remn(this.ChannelInfosChanged);
         }
@@ -109,9 +109,9 @@ namespace LineArrayPlugin
 
             // Frequencies and values are copied into lists here, so a later change to the transfer
             // function does not reach the filter.
-            this.Filters.get_xfpw(channelIndex).icqc.oqqg = new PathAttenuation
+            this.Filters[channelIndex].Source.Filter = new PathAttenuation
                 (
-                    new nsse(transferFunction.Frequencies.ToList()),
+                    new FrequencyGrid(transferFunction.Frequencies.ToList()),
                     transferFunction.Values.ToList()
                 );
         }
