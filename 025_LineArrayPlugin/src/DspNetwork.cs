@@ -86,6 +86,9 @@ public static class Connector
 public interface IDataObjectSource : IMatrixContainer
 {
     SimulationSource Storage { get; }
+
+    /// <summary>Raised when the block's data or structure changed.</summary>
+    event Action StructureChanged;
 }
 
 /// <summary>
@@ -110,6 +113,8 @@ public abstract class ObservableBlock<TInner> : IDataObjectSource where TInner :
     }
 
     public event Action Changed;
+
+    public event Action StructureChanged;
 
     public FrameInfo Id
     {
@@ -169,6 +174,11 @@ public abstract class ObservableBlock<TInner> : IDataObjectSource where TInner :
         if (handler != null)
         {
             handler();
+        }
+        Action structureHandler = StructureChanged;
+        if (structureHandler != null)
+        {
+            structureHandler();
         }
     }
 
@@ -419,8 +429,17 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
 
     public T this[int index]
     {
-        get { return items[index]; }
-        set { items[index] = value; }
+        get
+        {
+            return items[index];
+        }
+        set
+        {
+            items[index].StructureChanged -= OnStructureChanged;
+            items[index] = value;
+            value.StructureChanged += OnStructureChanged;
+            OnStructureChanged();
+        }
     }
 
     public FrameInfo Id
@@ -475,11 +494,15 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
         get { return Sources; }
     }
 
+    public event Action StructureChanged;
+
     public void Add(T item)
     {
+        item.StructureChanged += OnStructureChanged;
         items.Add(item);
         inputs.Add(new Input("Input " + (inputs.Count + 1)));
         outputs.Add(new Output("Output " + (outputs.Count + 1)));
+        OnStructureChanged();
     }
 
     /// <summary>Drops the last <paramref name="count"/> blocks with their ports and links.</summary>
@@ -490,9 +513,23 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
             int last = items.Count - 1;
             ConnectionHelper.Disconnect(inputs[last].Connection);
             ConnectionHelper.Disconnect(outputs[last].Connection);
+            items[last].StructureChanged -= OnStructureChanged;
             items.RemoveAt(last);
             inputs.RemoveAt(last);
             outputs.RemoveAt(last);
+        }
+        if (count > 0)
+        {
+            OnStructureChanged();
+        }
+    }
+
+    private void OnStructureChanged()
+    {
+        Action handler = StructureChanged;
+        if (handler != null)
+        {
+            handler();
         }
     }
 

@@ -27,6 +27,15 @@ public class Spectrum : IMatrixContainer, IReadOnlyList<double>
         grid = new SampleGrid(frequencies);
     }
 
+    /// <summary>
+    /// <paramref name="count"/> frequencies spaced evenly on a log scale from
+    /// <paramref name="lowest"/> to <paramref name="highest"/> Hz (band centres).
+    /// </summary>
+    public Spectrum(double lowest, double highest, int count)
+        : this(Enumerable.Range(0, Math.Max(count, 0)).Select(i => count == 1 ? lowest : lowest * Math.Pow(highest / lowest, (double)i / (count - 1))))
+    {
+    }
+
     public SampleGrid Grid
     {
         get { return grid; }

@@ -3,3 +3,7 @@
 global using IPosition = Point3D;
 // SimulationResult: a level in dB (sqkj = the dB value) is 003's Decibels, as FilterBank.GlobalGain takes it.
 global using SimulationResult = Decibels;
+// ChannelDefinition: a block of the signal network taken as a stage of a convolution chain.
+global using ChannelDefinition = IDataObjectSource;
+// SpectrumData: a frequency axis (Spectrum), as BandConverter reads it.
+global using SpectrumData = Spectrum;

@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+/// <summary>
+/// A data object of 025's calculation (mapping points, level spectra, channel buffers): its kind,
+/// and the notice that its data was updated.
+/// </summary>
+public abstract class DataObject2 : IDataSource
+{
+    protected DataObject2(DataObjectType type)
+    {
+        Type = type;
+    }
+
+    public DataObjectType Type { get; private set; }
+
+    /// <summary>Raised each time the data was updated.</summary>
+    public event Action DataUpdated;
+
+    /// <summary>Tells the readers of this object that its data changed.</summary>
+    protected void NotifyUpdated()
+    {
+        Action handler = DataUpdated;
+        if (handler != null)
+        {
+            handler();
+        }
+    }
+}
+
+/// <summary>
+/// The frequency axis a chain of channel buffers computes on; buffers made in one context share
+/// their grid.
+/// </summary>
+public class ExecutionContext
+{
+    public ExecutionContext(Spectrum frequencies)
+    {
+        Frequencies = frequencies;
+    }
+
+    public Spectrum Frequencies { get; private set; }
+}
+
+/// <summary>One channel of a buffer: its spectrum on the buffer's frequency axis.</summary>
+public class AudioChannel
+{
+    public AudioChannel(ExecutionContext context)
+    {
+        Context = context;
+        Spectrum = new SoundPath(context.Frequencies);
+    }
+
+    public ExecutionContext Context { get; private set; }
+
+    public SoundPath Spectrum { get; private set; }
+
+    public void SetSpectrum(ComplexSignal spectrum)
+    {
+        Spectrum = new SoundPath(spectrum);
+    }
+}
+
+/// <summary>
+/// A buffer of channels in a convolution chain (the input signal of a network, or what a stage
+/// gives on): IsSource marks the chain's own input; Refresh tells the stages reading it.
+/// </summary>
+public class ChannelInfo2 : DataObject2
+{
+    private readonly List<AudioChannel> channels = new List<AudioChannel>();
+
+    public ChannelInfo2(int channelCount, bool isSource, ExecutionContext context) : base(DataObjectType.AudioData)
+    {
+        IsSource = isSource;
+        Context = context;
+        Resize(channelCount);
+    }
+
+    public ChannelInfo2(int channelCount, bool isSource, Spectrum frequencies)
+        : this(channelCount, isSource, new ExecutionContext(frequencies))
+    {
+    }
+
+    public bool IsSource { get; private set; }
+
+    public ExecutionContext Context { get; private set; }
+
+    public IList<AudioChannel> Channels
+    {
+        get { return channels.AsReadOnly(); }
+    }
+
+    /// <summary>Makes the buffer hold <paramref name="channelCount"/> channels (new ones silent).</summary>
+    public void Resize(int channelCount)
+    {
+        while (channels.Count < channelCount)
+        {
+            channels.Add(new AudioChannel(Context));
+        }
+        if (channels.Count > channelCount)
+        {
+            channels.RemoveRange(channelCount, channels.Count - channelCount);
+        }
+    }
+
+    /// <summary>Tells the stages reading this buffer that its channels changed.</summary>
+    public void Refresh()
+    {
+        NotifyUpdated();
+    }
+}
+
+/// <summary>
+/// A network block as a stage of a convolution chain: the block's changes tell the stage to run
+/// again, unless suspended.
+/// </summary>
+public class ConvolutionInput
+{
+    private int suspended;
+
+    public ConvolutionInput(ChannelDefinition block, DataObjectType kind)
+    {
+        Block = block;
+        Kind = kind;
+        if (block != null)
+        {
+            block.StructureChanged += OnBlockChanged;
+        }
+    }
+
+    public event Action Changed;
+
+    public ChannelDefinition Block { get; private set; }
+
+    public DataObjectType Kind { get; private set; }
+
+    public void Suspend()
+    {
+        Interlocked.Increment(ref suspended);
+    }
+
+    /// <summary>Ends a Suspend and reports the block as changed, since changes may have been held back.</summary>
+    public void Resume()
+    {
+        if (Interlocked.Decrement(ref suspended) <= 0)
+        {
+            suspended = 0;
+            OnBlockChanged();
+        }
+    }
+
+    public void Detach()
+    {
+        if (Block != null)
+        {
+            Block.StructureChanged -= OnBlockChanged;
+        }
+    }
+
+    private void OnBlockChanged()
+    {
+        if (suspended > 0)
+        {
+            return;
+        }
+        Action handler = Changed;
+        if (handler != null)
+        {
+            handler();
+        }
+    }
+}
+
+/// <summary>
+/// One stage of a convolution chain: the input buffer's channels go through the block (each block
+/// input takes the input channel of its index, or the first one) and the block's outputs become
+/// the output buffer's channels. It runs again when the input or the block changes, after the
+/// latency set (0: at once).
+/// </summary>
+public class Convolution
+{
+    private readonly ConvolutionInput block;
+    private readonly ChannelInfo2 input;
+    private readonly ChannelInfo2 output;
+    private readonly object gate = new object();
+    private Timer timer;
+    private int latency;
+    private bool pending;
+    private bool detached;
+
+    public Convolution(ConvolutionInput block, ChannelInfo2 input, ChannelInfo2 output)
+    {
+        this.block = block;
+        this.input = input;
+        this.output = output;
+        input.DataUpdated += Request;
+        block.Changed += Request;
+        Run();
+    }
+
+    /// <summary>Waits <paramref name="milliseconds"/> after a change before running, so that bursts of changes run once.</summary>
+    public void SetLatency(int milliseconds)
+    {
+        latency = Math.Max(0, milliseconds);
+    }
+
+    /// <summary>Runs a pending change now, unless <paramref name="deadline"/> (ticks) has passed.</summary>
+    public void RunUntil(long deadline)
+    {
+        if (pending && DateTime.UtcNow.Ticks <= deadline)
+        {
+            Run();
+        }
+    }
+
+    public void Detach()
+    {
+        lock (gate)
+        {
+            detached = true;
+            input.DataUpdated -= Request;
+            block.Changed -= Request;
+            block.Detach();
+            if (timer != null)
+            {
+                timer.Dispose();
+                timer = null;
+            }
+        }
+    }
+
+    private void Request()
+    {
+        lock (gate)
+        {
+            if (detached)
+            {
+                return;
+            }
+            pending = true;
+            if (latency > 0)
+            {
+                if (timer == null)
+                {
+                    timer = new Timer(state => Run(), null, latency, Timeout.Infinite);
+                }
+                else
+                {
+                    timer.Change(latency, Timeout.Infinite);
+                }
+                return;
+            }
+        }
+        Run();
+    }
+
+    private void Run()
+    {
+        SimulationSource processor;
+        lock (gate)
+        {
+            if (detached)
+            {
+                return;
+            }
+            pending = false;
+            processor = block.Block == null ? null : block.Block.Storage;
+        }
+        if (processor == null || input.Channels.Count == 0)
+        {
+            return;
+        }
+        List<SoundPath> inputs = new List<SoundPath>();
+        for (int i = 0; i < processor.Sources.Count; i++)
+        {
+            inputs.Add(input.Channels[i < input.Channels.Count ? i : 0].Spectrum);
+        }
+        List<SoundPath> outputs = new List<SoundPath>();
+        processor.Process(inputs, outputs);
+        output.Resize(outputs.Count);
+        for (int i = 0; i < outputs.Count; i++)
+        {
+            output.Channels[i].SetSpectrum(outputs[i]);
+        }
+        output.Refresh();
+    }
+}
