@@ -178,6 +178,9 @@ public interface PathNode
     Complex this[int index] { get; set; }
 
     SampleGrid Axis { get; }
+
+    /// <summary>The frequencies (Hz) of the values.</summary>
+    IReadOnlyList<double> FrequenciesInHz { get; }
 }
 
 /// <summary>
@@ -232,6 +235,11 @@ public class PathAttenuation : SampledSignal, PathNode, IMatrixContainer
     public int Count
     {
         get { return Length; }
+    }
+
+    public IReadOnlyList<double> FrequenciesInHz
+    {
+        get { return Axis; }
     }
 
     public FrameInfo Id

@@ -42,8 +42,8 @@ namespace LineArrayPlugin {
     }
 
     /// <summary>
-    /// Items follow the order of input.llfy. Index is the position of llfz among those entries'
-    /// gnpf values.
+    /// Items follow the order of input.Filters. Index is the position of SelectedValue among those entries'
+    /// Name values.
     /// </summary>
     internal class FilterGroup : IEntryGroup {
         private readonly FilterDefinitionSet input;
@@ -52,21 +52,21 @@ namespace LineArrayPlugin {
             Guard.vtib(input, "input");
             Guard.vtib(filterFactory, "filterFactory");
             this.input = input;
-            this.Items = input.llfy.Select(filterFactory.Lookup).ToList();
+            this.Items = input.Filters.Select(filterFactory.Lookup).ToList();
         }
 
         public IList<IEntryInfo2> Items { get; private set; }
 
         public int Index {
             get {
-                // Gives -1 when llfz matches no gnpf. With duplicates, the first match wins.
-                return input.llfy.Select(i => i.gnpf).ToList().IndexOf(input.llfz);
+                // Gives -1 when SelectedValue matches no Name. With duplicates, the first match wins.
+                return input.Filters.Select(i => i.Name).ToList().IndexOf(input.SelectedValue);
             }
 
             set {
                 // ElementAt throws ArgumentOutOfRangeException for a value below zero or past the
                 // last entry.
-                input.llfz = input.llfy.Select(i => i.gnpf).ElementAt(value);
+                input.SelectedValue = input.Filters.Select(i => i.Name).ElementAt(value);
             }
         }
     }

@@ -26,7 +26,7 @@ namespace LineArrayPlugin {
         /// Every call creates a new resampler with a newly generated id.
         /// </summary>
         public ITransferFunctionResampler Export() {
-            return new ParametricResampler(IdGenerator.cikt());
+            return new ParametricResampler(IdGenerator.NewId());
         }
     }
 }

@@ -48,7 +48,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.OutputFilterItems;
+                return network.FilterBlock;
             }
         }
 
@@ -107,7 +107,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Layers;
+                return network.Filters;
             }
         }
 
@@ -123,7 +123,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Palette;
+                return network.VirtualEQ;
             }
         }
 
@@ -131,12 +131,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Mode;
+                return network.ActiveFilterMode;
             }
 
             set
             {
-                network.Mode = value;
+                network.ActiveFilterMode = value;
             }
         }
 
@@ -144,7 +144,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Sources;
+                return network.PlaybackActivePropertyContainers;
             }
         }
 
@@ -168,7 +168,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Ids;
+                return network.FilterIDs;
             }
         }
 
@@ -176,7 +176,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Options;
+                return network.MaxGain;
             }
         }
 
@@ -184,7 +184,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Model;
+                return network.SoundSourceInMatrix;
             }
         }
 
@@ -192,7 +192,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Context;
+                return network.SoundSource;
             }
         }
 
@@ -200,7 +200,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return network.Names;
+                return network.FilterSetIDsAndNames;
             }
         }
 

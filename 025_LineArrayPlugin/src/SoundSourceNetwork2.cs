@@ -301,7 +301,7 @@ namespace LineArrayPlugin
                 {
                     // The lock covers only building the query; the caller enumerates it after the
                     // lock is released.
-                    return this.m_FilterSetItems.Cast<FilterSet2>().Select(x => new Tuple<ulong, string>(x.IndexInReference, x.Name));
+                    return this.m_FilterSetItems.Cast<FilterSet2>().Select(x => new Tuple<ulong, string>(x.Key, x.DisplayName));
                 }
             }
         }
@@ -325,7 +325,7 @@ namespace LineArrayPlugin
                     }
                     else
                     {
-                        return this.m_activeFilterSetItem.IndexInReference;
+                        return this.m_activeFilterSetItem.Key;
                     }
                 }
             }
@@ -464,7 +464,7 @@ namespace LineArrayPlugin
                     var filterSetItem = new FilterSet2(name, outLoadedFilters, this.m_InMatrix.Snapshot(), optionSetting);
                     this.m_FilterSetItems.Add(filterSetItem);
 
-                    id = filterSetItem.IndexInReference;
+                    id = filterSetItem.Key;
 
                     // Apply the new set if first
                     if (this.m_FilterSetItems.Count == 1)
@@ -486,7 +486,7 @@ namespace LineArrayPlugin
         /// <param name="filterSetId">The filter set identifier.</param>
         public void RemoveFilterSet(ulong filterSetId)
         {
-            Predicate<FilterSet2> predicate = item => item.IndexInReference == filterSetId;
+            Predicate<FilterSet2> predicate = item => item.Key == filterSetId;
 
             this._PerformPartialEvaluation(() =>
                 {
@@ -495,14 +495,14 @@ namespace LineArrayPlugin
 
                     if (pos >= 0)
                     {
-                        if (this.m_activeFilterSetItem != null && this.m_activeFilterSetItem.IndexInReference == filterSetId)
+                        if (this.m_activeFilterSetItem != null && this.m_activeFilterSetItem.Key == filterSetId)
                         {
                             // The replacement is picked before removal, so the indices still hold.
                             // Removing the first of [A, B, C] activates B; removing any other
                             // activates A.
                             if (this.m_FilterSetItems.Count > 1)
                             {
-                                this._SetActiveFilterSet(this.m_FilterSetItems[pos == 0 ? 1 : 0].IndexInReference);
+                                this._SetActiveFilterSet(this.m_FilterSetItems[pos == 0 ? 1 : 0].Key);
                             }
                             else
                             {
@@ -632,7 +632,7 @@ namespace LineArrayPlugin
                 // Precondition: an active filter set must be selected. Its stored routing and
                 // filter responses are applied.
                 case FilterMode.Filtered:
-                    this.m_OptionSettings.UpdateFromInput(this.m_activeFilterSetItem.OptimizerInput);
+                    this.m_OptionSettings.CopyFrom(this.m_activeFilterSetItem.Settings);
                     this._ApplyFilterSet(this.m_activeFilterSetItem);
                     return;
                 // Only the mode is recorded; routing and filter responses keep whatever they held.
@@ -683,7 +683,7 @@ namespace LineArrayPlugin
                     // inputs.
                     if (this.m_ActiveFilterMode == FilterMode.Filtered)
                     {
-                        if (this.m_activeFilterSetItem.Filters.Count != this.m_InMatrix.InputCount)
+                        if (this.m_activeFilterSetItem.Items.Count != this.m_InMatrix.InputCount)
                         {
                             this._SetActiveFilter(FilterMode.Bypass);
                         }
@@ -762,12 +762,12 @@ namespace LineArrayPlugin
         /// </summary>
         private void _SetActiveFilterSet(ulong filterSetId)
         {
-            if (this.m_activeFilterSetItem != null && this.m_activeFilterSetItem.IndexInReference == filterSetId)
+            if (this.m_activeFilterSetItem != null && this.m_activeFilterSetItem.Key == filterSetId)
             {
                 return;
             }
 
-            FilterSet2 item = this.m_FilterSetItems.Find(x => x.IndexInReference == filterSetId);
+            FilterSet2 item = this.m_FilterSetItems.Find(x => x.Key == filterSetId);
             if (item == null)
             {
                 return;
@@ -777,7 +777,7 @@ namespace LineArrayPlugin
 
             if (this.m_ActiveFilterMode == FilterMode.Filtered)
             {
-                this.m_OptionSettings.UpdateFromInput(this.m_activeFilterSetItem.OptimizerInput);
+                this.m_OptionSettings.CopyFrom(this.m_activeFilterSetItem.Settings);
                 this._ApplyFilterSet(this.m_activeFilterSetItem);
             }
 
@@ -862,7 +862,7 @@ namespace LineArrayPlugin
         {
             if (this.m_ActiveFilterMode == FilterMode.Filtered)
             {
-                this.m_InMatrix.Restore(this.m_activeFilterSetItem.InputMatrixState);
+                this.m_InMatrix.Restore(this.m_activeFilterSetItem.Registry);
             }
         }
 
@@ -872,12 +872,12 @@ namespace LineArrayPlugin
         /// </summary>
         private void _ApplyFilterSet(FilterSet2 filterSet)
         {
-            this.m_InMatrix.Restore(filterSet.InputMatrixState);
+            this.m_InMatrix.Restore(filterSet.Registry);
             this._AdjustFilterCount();
 
-            for (int i = 0; i < this.m_Filters.Count && i < filterSet.Filters.Count; i++)
+            for (int i = 0; i < this.m_Filters.Count && i < filterSet.Items.Count; i++)
             {
-                this.m_Filters[i].Source.Filter = filterSet.Filters[i];
+                this.m_Filters[i].Source.Filter = filterSet.Items[i];
             }
         }
 
