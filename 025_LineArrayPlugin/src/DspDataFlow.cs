@@ -7,7 +7,7 @@ using System.Threading;
 /// A data object of 025's calculation (mapping points, level spectra, channel buffers): its kind,
 /// and the notice that its data was updated.
 /// </summary>
-public abstract class DataObject2 : IDataSource
+public abstract class DataObject2 : IDataSource, System.ComponentModel.INotifyPropertyChanged
 {
     protected DataObject2(DataObjectType type)
     {
@@ -19,6 +19,8 @@ public abstract class DataObject2 : IDataSource
     /// <summary>Raised each time the data was updated.</summary>
     public event Action DataUpdated;
 
+    public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
     /// <summary>Tells the readers of this object that its data changed.</summary>
     protected void NotifyUpdated()
     {
@@ -26,6 +28,21 @@ public abstract class DataObject2 : IDataSource
         if (handler != null)
         {
             handler();
+        }
+    }
+
+    /// <summary>Tells the readers of this object that its data changed.</summary>
+    protected void MarkChanged()
+    {
+        NotifyUpdated();
+    }
+
+    protected void RaisePropertyChanged(string propertyName)
+    {
+        System.ComponentModel.PropertyChangedEventHandler handler = PropertyChanged;
+        if (handler != null)
+        {
+            handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }
     }
 }

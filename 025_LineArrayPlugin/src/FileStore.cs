@@ -49,6 +49,16 @@ public static class DataSourceExtensions
         source.AsStore().Read(key, ref value, defaultValue);
     }
 
+    public static void WriteValue<T>(this IDataSource source, StoreKey key, T value)
+    {
+        source.Write(key, value);
+    }
+
+    public static void ReadValue<T>(this IDataSource source, StoreKey key, ref T value, T defaultValue)
+    {
+        source.Read(key, ref value, defaultValue);
+    }
+
     public static void Read<T>(this IDataSource source, StoreKey key, ICollection<T> target, ICollection<T> defaultValue)
     {
         source.AsStore().Read(key, target, defaultValue);

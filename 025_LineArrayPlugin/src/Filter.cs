@@ -125,7 +125,7 @@ namespace LineArrayPlugin {
             Double[] secondaryResults = new Double[inputs.Length];
             flowGroup.Insert(
                 key,
-                inputs.Select(i => i.frcn).ToArray(),
+                inputs.Select(i => i.Position).ToArray(),
                 source,
                 sessionHost.Config.Frame,
                 true,

@@ -38,10 +38,10 @@ namespace LineArrayPlugin {
                 windowSpec = new WindowSpec(FocusStrings.seua, optimization, "DrarovoOptimizerWindow", false);
             } else {
                 viewFactory = firViewFactory;
-                windowSpec = new WindowSpec(settings.Index.Scope == TargetScope.Outside ? FocusStrings.senk : FocusStrings.senl, optimization, "FIRmakerWindow", false);
+                windowSpec = new WindowSpec(settings.Parameters.Scope == TargetScope.Outside ? FocusStrings.senk : FocusStrings.senl, optimization, "FIRmakerWindow", false);
             }
             receivers = new ReceiverListViewModel(document.StrokeSet, settings);
-            view = viewFactory.Create(settings.Index, state.Output, receivers, computer.Compute(item, reader.Read()), state.Input, filterEvaluator, results, settings.Index);
+            view = viewFactory.Create(settings.Parameters, state.Output, receivers, computer.Compute(item, reader.Read()), state.Input, filterEvaluator, results, settings.Parameters);
             var statusPresenter = new OptimizerStatusPresenter(optimization, view, new DelegateFilterApplier(ApplyFilters));
             statusPresenter.Changed += RefreshView;
         }
@@ -75,7 +75,7 @@ namespace LineArrayPlugin {
         }
         private void UpdateScope(IWorkspaceItem target, IHitTester2 hitTester) {
             var hit = hitTester.TestHit(target);
-            settings.Index.Scope = hit ? TargetScope.Inside : TargetScope.Outside;
+            settings.Parameters.Scope = hit ? TargetScope.Inside : TargetScope.Outside;
         }
         private void RefreshView() {
             window.RefreshView();

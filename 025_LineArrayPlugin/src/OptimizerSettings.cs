@@ -9,7 +9,7 @@ namespace LineArrayPlugin {
 
 internal class
 OptimizerSettings:
-IPersistable, IKeyed, IContainer2, IMatrixContainer
+IPersistable, global::IKeyed, IContainer2, IMatrixContainer
 {
 private const string
 TypeName = "S4.Focus.Model.Optimizer.OptimizerSettings";
@@ -87,8 +87,8 @@ return
 id;
 }
 }
-public string
-SerializedTypeName
+string
+IPersistable.TypeName
 {
 get {
 return
@@ -210,6 +210,7 @@ internal static void
 RegisterType()
 {
 FileStore.Register(TypeName, CurrentVersion, CreateInstance);
+OptimizerParameters.RegisterType();
 }
 private static IPersistable
 CreateInstance()
@@ -304,7 +305,7 @@ this.items
 = items; this.placement = placement; surface = first.Surface; }
 
 public IList<ChannelGroupMember>
-Groups
+Members
 {
 get
 {
@@ -318,7 +319,7 @@ return groups;
 }
 	}
 public ChannelGroupMember
-SingleGroup
+PrimaryMember
 {
 get
 {
@@ -560,7 +561,7 @@ return new List<MeshArea>(areas);
 
 internal class
 ReceiverAreaTargetInfo:
-IReceiverAreaTargetInfo, IPersistable, IKeyed, IContainer2, IMatrixContainer
+IReceiverAreaTargetInfo, IPersistable, global::IKeyed, IContainer2, IMatrixContainer
 {
 private const string
 AreaTypeKey = "AT",
@@ -718,8 +719,8 @@ return
 id;
 }
 }
-public string
-SerializedTypeName
+string
+IPersistable.TypeName
 {
 get {
 return
@@ -869,7 +870,7 @@ CurrentVersion = new ModelVersion(1, 1);
 /// Collection of ReceiverAreaTargetInfo, i.e. contributions to the list of target criterias.
 internal class
 ReceiverAreaTargetInfos:
-DataObject2, IReceiverAreaTargetInfos, IDataSource, IPersistable, IKeyed, IContainer2, IMatrixContainer
+DataObject2, IReceiverAreaTargetInfos, IDataSource, IPersistable, global::IKeyed, IContainer2, IMatrixContainer
 {
 private const string
 TargetInfosKey = "_targetInfos";
@@ -908,8 +909,8 @@ return
 id;
 }
 }
-public string
-SerializedTypeName
+string
+IPersistable.TypeName
 {
 get {
 return
@@ -986,7 +987,7 @@ ContributionCalculator:
 IFilterEvaluator
 {
 public SoundPath[]
-ComputeContributions(IProcessingContext context, ReceiverInput[] receivers, Tuple<FrameInfo, SoundPath> input)
+Evaluate(IProcessingContext context, ReceiverInput[] receivers, Tuple<FrameInfo, SoundPath> input)
 {
 SoundPath excitation = input.Item2;
 // The context must be a CalculationContext, because any other type leaves this null.
