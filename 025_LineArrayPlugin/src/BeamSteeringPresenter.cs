@@ -108,7 +108,7 @@ namespace LineArrayPlugin
         private void ApplyTiltHandling()
         {
             // Unknown tilt handling values throw rather than leave the tilt controls unset.
-            TiltHandling tiltHandling = lineArray.vjyk;
+            TiltHandling tiltHandling = lineArray.Tilt;
             switch (tiltHandling)
             {
                 case TiltHandling.Fixed:
@@ -124,7 +124,7 @@ namespace LineArrayPlugin
                     UseSelectableTilt(true);
                     return;
                 default:
-                    throw new Exception("Unknown tilt handling: " + lineArray.vjyk.ToString());
+                    throw new Exception("Unknown tilt handling: " + lineArray.Tilt.ToString());
             }
         }
 
@@ -169,7 +169,7 @@ namespace LineArrayPlugin
             // Each vjyh entry heads a chain linked through nyyf; labels are numbered 1-based
             // across all chains, e.g. two chains of 3 boxes give "1: ..." to "6: ...".
             // SaveSettings counts boxes the same way.
-            foreach (IBoxView firstBox in lineArray.vjyh)
+            foreach (IBoxView firstBox in lineArray.Boxes)
             {
                 IBoxView box = firstBox;
                 do
@@ -192,11 +192,11 @@ namespace LineArrayPlugin
         {
             List<IReceiverGroup> groups = new List<IReceiverGroup>();
 
-            double x = lineArray.vjyi.mtgl.renf;
-            double y = lineArray.vjyi.mtgl.reng;
+            double x = lineArray.Transform.mtgl.renf;
+            double y = lineArray.Transform.mtgl.reng;
             // The angle is in radians: converted to degrees for Angle2 below and fed to Cos and
             // Sin in GetSelectedMarkers.
-            double angle = AngleCalculator.fmeg(lineArray.vjyi.mtgm).Item1;
+            double angle = AngleCalculator.fmeg(lineArray.Transform.mtgm).Item1;
 
             foreach (AudienceZoneBase zone in project.Diagram.evsc)
             {
@@ -229,13 +229,13 @@ namespace LineArrayPlugin
 
         private List<BeamMarker> GetSelectedMarkers()
         {
-            double startX = lineArray.vjyi.mtgl.renf;
-            double startY = lineArray.vjyi.mtgl.reng;
-            double angle = AngleCalculator.fmeg(lineArray.vjyi.mtgm).Item1;
+            double startX = lineArray.Transform.mtgl.renf;
+            double startY = lineArray.Transform.mtgl.reng;
+            double angle = AngleCalculator.fmeg(lineArray.Transform.mtgm).Item1;
             // The end point lies 1e6 units along the array's aim, so the segment acts as an
             // unbounded ray from the array origin.
-            double endX = lineArray.vjyi.mtgl.renf + 1e+06 * Math.Cos(angle);
-            double endY = lineArray.vjyi.mtgl.reng + 1e+06 * Math.Sin(angle);
+            double endX = lineArray.Transform.mtgl.renf + 1e+06 * Math.Cos(angle);
+            double endY = lineArray.Transform.mtgl.reng + 1e+06 * Math.Sin(angle);
 
             List<BeamMarker> markers = project.BuildSegments(startX, startY, endX, endY, Alignment4.Bottom, MainWindow.AppSettings.HighestLevelInterval);
             IList<ulong> selectedIds = view.irkq;
@@ -273,9 +273,9 @@ namespace LineArrayPlugin
                 view.irkr,
                 MainWindow.AppSettings.HighestLevelInterval * TernaryStateExtensions.GetWeight(Alignment4.Bottom)));
 
-            // The wait cursor is shown while gahz runs, then the view closes.
+            // The wait cursor is shown while Run runs, then the view closes.
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-            calculation.gahz();
+            calculation.Run();
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
             view.uqqj();
@@ -287,7 +287,7 @@ namespace LineArrayPlugin
             settings.UpToFrame = view.irko;
 
             int boxCount = 0;
-            foreach (IBoxView firstBox in lineArray.vjyh)
+            foreach (IBoxView firstBox in lineArray.Boxes)
             {
                 IBoxView box = firstBox;
                 do

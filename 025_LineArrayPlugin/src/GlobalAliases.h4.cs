@@ -7,3 +7,6 @@ global using SimulationResult = Decibels;
 global using ChannelDefinition = IDataObjectSource;
 // SpectrumData: a frequency axis (Spectrum), as BandConverter reads it.
 global using SpectrumData = Spectrum;
+// BeamCalculation/BeamCalculationInput: the splay fit of a line array to target points is 023's PathSmoother/FitArguments (gahz = Run).
+global using BeamCalculation = PathSmoother;
+global using BeamCalculationInput = FitArguments;
