@@ -1,22 +1,32 @@
 /// <summary>
-/// One entry of a file dialog's type list: an extension without the dot ("gll", "*") and its
+/// One entry of a file dialog's type list: extensions without the dot ("gll", "*") and their
 /// description; ToString gives the dialog's "Description (*.ext)|*.ext" form.
 /// </summary>
 public class FileFilter
 {
-    public FileFilter(string extension, string description)
+    public FileFilter(string extension, string description) : this(new[] { extension }, description)
     {
-        Extension = extension;
+    }
+
+    public FileFilter(string[] extensions, string description)
+    {
+        Extensions = (string[])extensions.Clone();
         Description = description;
     }
 
-    public string Extension { get; private set; }
+    /// <summary>The first extension.</summary>
+    public string Extension
+    {
+        get { return Extensions[0]; }
+    }
+
+    public string[] Extensions { get; private set; }
 
     public string Description { get; private set; }
 
     public string Pattern
     {
-        get { return Extension == "*" ? "*.*" : "*." + Extension; }
+        get { return string.Join(";", System.Array.ConvertAll(Extensions, e => e == "*" ? "*.*" : "*." + e)); }
     }
 
     public override string ToString()
