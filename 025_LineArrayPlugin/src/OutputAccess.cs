@@ -101,10 +101,10 @@ namespace LineArrayPlugin
         {
             if (channelIndex < 0)
                 return;
-            // Valid indices run from 0 to xfpx - 1; for example, with xfpx = 4 the indices 0 to 3
+            // Valid indices run from 0 to Count - 1; for example, with Count = 4 the indices 0 to 3
             // are accepted. Indices outside that range are ignored without an error, and
             // transferFunction is not read.
-            if (channelIndex > this.Filters.xfpx - 1)
+            if (channelIndex > this.Filters.Count - 1)
                 return;
 
             // Frequencies and values are copied into lists here, so a later change to the transfer
