@@ -47,27 +47,13 @@ public abstract class DataObject2 : IDataSource, System.ComponentModel.INotifyPr
     }
 }
 
-/// <summary>
-/// The frequency axis a chain of channel buffers computes on; buffers made in one context share
-/// their grid.
-/// </summary>
-public class ExecutionContext
-{
-    public ExecutionContext(Spectrum frequencies)
-    {
-        Frequencies = frequencies;
-    }
-
-    public Spectrum Frequencies { get; private set; }
-}
-
 /// <summary>One channel of a buffer: its spectrum on the buffer's frequency axis.</summary>
 public class AudioChannel
 {
     public AudioChannel(ExecutionContext context)
     {
         Context = context;
-        Spectrum = new SoundPath(context.Frequencies);
+        Spectrum = new SoundPath(context);
     }
 
     public ExecutionContext Context { get; private set; }
@@ -93,11 +79,6 @@ public class ChannelInfo2 : DataObject2
         IsSource = isSource;
         Context = context;
         Resize(channelCount);
-    }
-
-    public ChannelInfo2(int channelCount, bool isSource, Spectrum frequencies)
-        : this(channelCount, isSource, new ExecutionContext(frequencies))
-    {
     }
 
     public bool IsSource { get; private set; }

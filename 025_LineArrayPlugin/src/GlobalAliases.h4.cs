@@ -10,3 +10,5 @@ global using SpectrumData = Spectrum;
 // BeamCalculation/BeamCalculationInput: the splay fit of a line array to target points is 023's PathSmoother/FitArguments (gahz = Run).
 global using BeamCalculation = PathSmoother;
 global using BeamCalculationInput = FitArguments;
+// ExecutionContext: the frequency axis a chain of channel buffers computes on is a Spectrum.
+global using ExecutionContext = Spectrum;
