@@ -51,7 +51,7 @@ namespace LineArrayPlugin
             Owner = localServerFactory.hwcb(config);
             if (!Owner.lgcl())
             {
-                MainWindow.AppSettings.Close();
+                MainWindow.Splash.Close();
                 this.ShowLoadError();
                 Owner.Dispose();
                 throw new ServiceLoadException("The database service could not be loaded.");

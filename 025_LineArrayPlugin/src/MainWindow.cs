@@ -14,6 +14,7 @@ using BRASATRA.Focus;
 using BRASATRA.Focus.Model;
 using BRASATRA.Focus.Properties;
 using WeifenLuo.WinFormsUI.Docking;
+using CalculationControl = LineArrayPlugin.UndoRedoHandler;
 
 namespace LineArrayPlugin
 {

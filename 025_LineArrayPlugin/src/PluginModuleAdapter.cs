@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// Exported through MEF. ModuleType is the same constant for every instance.
     /// </summary>
     [Export]
-    internal class PluginModuleAdapter : IModuleBinding<IToolWorkspace>
+    internal partial class PluginModuleAdapter : IModuleBinding<IToolWorkspace>
     {
         private readonly IOutputChangeHandler outputChangeHandler;
 

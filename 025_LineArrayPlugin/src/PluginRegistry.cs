@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
-    internal class PluginRegistration
+    internal partial class PluginRegistration
     {
         public string Name { get; private set; }
         public IPluginInstance Instance { get; private set; }

@@ -26,7 +26,7 @@ namespace LineArrayPlugin
             string[] arguments = Environment.GetCommandLineArgs();
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Start(arguments, new DatabaseServiceLauncher(new UserSettingsStore(), new ErrorReporter(), new LogWriter()));
+            Start(arguments, new DatabaseServiceLauncher(new UserSettingsStore(), new RegistryValueReader(), new LogWriter()));
         }
 
         internal static void Start(System.Collections.Generic.IEnumerable<string> arguments, IProjectNode projectNode)
@@ -47,19 +47,19 @@ namespace LineArrayPlugin
                 ResetRequested = false;
             }
             ThemeManager.SetThemeLoader(new ThemeLoader());
-            MainWindow.AppSettings = new SplashForm(ServiceLocator.GetServices().Settings);
-            if (MainWindow.AppSettings != null)
+            MainWindow.Splash = new SplashForm(ServiceLocator.GetServices());
+            if (MainWindow.Splash != null)
             {
-                MainWindow.AppSettings.Show();
+                MainWindow.Splash.Show();
             }
 
             ResourceLoader.LoadResources();
             // Pumps pending messages so the splash screen can paint before module initialization
             // occupies the UI thread.
             Application.DoEvents();
-            if (MainWindow.AppSettings != null)
+            if (MainWindow.Splash != null)
             {
-                MainWindow.AppSettings.Visible = true;
+                MainWindow.Splash.Visible = true;
             }
             AppInitializer.InitializeModules();
             if (ResetRequested)
@@ -76,7 +76,7 @@ namespace LineArrayPlugin
             // splash is still closed and cleanup still runs.
             try
             {
-                GlobalState.CultureName = new MainWindow(projectNode);
+                GlobalState.MainWindow = new MainWindow(projectNode);
             }
             catch (ServiceLoadException)
             {
@@ -85,13 +85,13 @@ namespace LineArrayPlugin
 
             if (success)
             {
-                Application.Run((Form)GlobalState.CultureName);
+                Application.Run(GlobalState.MainWindow);
                 // Runs only after the main window has closed and the message loop has returned.
                 GlobalState.ResetAll();
             }
-            if (MainWindow.AppSettings != null)
+            if (MainWindow.Splash != null)
             {
-                MainWindow.AppSettings.Close();
+                MainWindow.Splash.Close();
             }
             // Allow the UI to update for half a second
             for (int i = 0; i < 10; ++i)

@@ -12,7 +12,7 @@ namespace LineArrayPlugin
 		{
 			var path = GetThemesDirectory ();
 			var themeUri = string.Format("{0}{1}\\Theme.dat", path, themeName);
-			return Theme.mktt(themeUri, null);
+			return Theme.FromBytes(themeUri, null);
 		}
 
 		static string GetThemesDirectory ()

@@ -88,7 +88,7 @@ namespace LineArrayPlugin {
 
         private static void LoadAllThemes() {
             themes = new LegendOptions();
-            foreach (string i in ServiceLocator.GetServices().wbcc) themes.jram(themeLoader.Create(i));
+            foreach (string i in ServiceLocator.GetServices().Aliases) themes.jram(themeLoader.Create(i));
         }
 
         private static void SelectDefaultTheme() {
@@ -99,7 +99,7 @@ namespace LineArrayPlugin {
 
         public static Theme LoadFirstTheme() {
             CheckLoader();
-            return themeLoader.Create(ServiceLocator.GetServices().wbcc.First());
+            return themeLoader.Create(ServiceLocator.GetServices().Aliases.First());
         }
         /// <summary>
         /// Clears cached themes, colours and the loader. The override theme stays in effect.

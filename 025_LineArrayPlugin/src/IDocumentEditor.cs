@@ -1,0 +1,21 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A loudspeaker or cluster source (LoudspeakerBox): a workspace item with a chosen input
+    /// configuration and one filter definition per input.
+    /// </summary>
+    internal interface IDocumentEditor : IWorkspaceItem
+    {
+        /// <summary>
+        /// The chosen input configuration.
+        /// </summary>
+        string Text { get; set; }
+
+        /// <summary>
+        /// The filter definition of each input, by index.
+        /// </summary>
+        System.Collections.Generic.List<string> Lines { get; }
+
+        void Insert(int index, string filterDefinition);
+    }
+}

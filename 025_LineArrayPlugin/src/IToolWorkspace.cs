@@ -1,0 +1,28 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A line-array source: a workspace item whose boxes, rigging and presets come from a system
+    /// definition (LinearArray).
+    /// </summary>
+    internal interface IToolWorkspace : IWorkspaceItem
+    {
+        IChannelModel Selection { get; set; }
+
+        CredentialTile Tool { get; }
+
+        IPresetCatalog Viewport { get; }
+
+        LinearrayDefinition Swatch { get; }
+
+        /// <summary>
+        /// Applies the preset stored under the entry name.
+        /// </summary>
+        void Load(string entryName);
+
+        void Finish();
+
+        bool Validate();
+
+        void Place(Quality2 quality, int gain, int count);
+    }
+}

@@ -1,0 +1,25 @@
+namespace S4.Plugin.LineArraySuspension_v02
+{
+    /// <summary>
+    /// A suspension point of the line array: its id and the label shown to the user.
+    /// </summary>
+    public class Pinpoint
+    {
+        public Pinpoint(string id, string label)
+        {
+            Id = id;
+            Label = label;
+        }
+
+        public string Id { get; }
+
+        public string Label { get; }
+    }
+
+    public interface ILineArraySuspension_v02
+    {
+        System.Collections.Generic.IEnumerable<Pinpoint> SelectedPinpoints { get; }
+
+        event System.Action SelectedPinpointsChanged;
+    }
+}
