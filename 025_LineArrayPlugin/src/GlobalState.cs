@@ -67,6 +67,17 @@ namespace LineArrayPlugin
         public static bool IsBusy { get; set; }
 
         /// <summary>
+        /// Set when the language comes from outside the stored settings (CultureName then holds
+        /// it).
+        /// </summary>
+        public static bool HasCultureOverride { get; set; }
+
+        /// <summary>
+        /// Set when errors while the main window closes are to be swallowed.
+        /// </summary>
+        public static bool SuppressErrors { get; set; }
+
+        /// <summary>
         /// Returns everything to its startup state. Unlike the other members, CultureName is
         /// restored to "en-US" rather than null, so a reset never leaves it null.
         /// </summary>
@@ -96,6 +107,8 @@ namespace LineArrayPlugin
             UserData = null;
             QueryObjectFactory = null;
             CultureName = DefaultCultureName;
+            HasCultureOverride = false;
+            SuppressErrors = false;
             // Once this class's own members are cleared, the static state held by other types is
             // reset too, so no project, evaluator, theme or main form survives.
             ProjectModel.ResetCurrent();

@@ -4,6 +4,8 @@ using S4.Plugin.LineArrayMechanics;
 
 namespace LineArrayPlugin
 {
+    using Angle = S4.Plugin.LineArrayMechanics.Angle;
+
     /// <summary>
     /// Pass-through to the element source. Each angle describes the splay from the given element
     /// toward the next one.

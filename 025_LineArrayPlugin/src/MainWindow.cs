@@ -465,7 +465,7 @@ namespace LineArrayPlugin
             InitializeViews();
             soundSourcesRefresher = new ProjectSoundSourcesRefresher(plotSettings, services.mwaq, project);
             surfaceHolder = services.mwde.injv(project);
-            GlobalState.Surface = surfaceHolder.Value;
+            GlobalState.Context = surfaceHolder.Value;
             surfaceControl = surfaceHolder.Value as Control;
             surfaceControl.VisibleChanged += new EventHandler(OnSurfaceVisibleChanged);
             _statusStrip.Items.Add(new ToolStripControlHost(surfaceControl));
@@ -494,12 +494,12 @@ namespace LineArrayPlugin
             // Puts the empty start project through the same path as a loaded file, so every view
             // starts in a consistent state.
             ApplyLoadedProject();
-            GlobalState.ObjectStore = primaryState;
-            GlobalState.SelectionHolder = services.mwar;
-            GlobalState.ShowProjectSettings = new Action(ShowProjectSettings);
+            GlobalState.Objects = primaryState;
+            GlobalState.SelectedObjects = services.mwar;
+            GlobalState.RefreshRequested = new Action(ShowProjectSettings);
             GlobalState.SaveCompleted = new Action(Undo);
             GlobalState.ResetRequested = new Action(Redo);
-            GlobalState.QueryFactory = (IQueryObjectFactory)errorReporter;
+            GlobalState.QueryObjectFactory = (IQueryObjectFactory)errorReporter;
             fileLoader = services.mwcv;
         }
 
@@ -1267,7 +1267,7 @@ namespace LineArrayPlugin
 
         private void OnTransmitVirtualEqClick(object sender, EventArgs e)
         {
-            IWorkspaceItem source = services.mwar.wdkk as IWorkspaceItem;
+            IWorkspaceItem source = services.mwar.Value as IWorkspaceItem;
             if (source == null) return;
             AppServices.mwai.jrgo(source);
         }
@@ -1829,7 +1829,7 @@ namespace LineArrayPlugin
             distributionView = view;
             distributionView.Show(globalFilterContent.Pane, globalFilterContent);
             distributionView.MessageHandler = new MessageHandler(ShowMouseLevel);
-            GlobalState.DistributionView = distributionView;
+            GlobalState.DistributionPanelType = distributionView;
         }
 
         private void CreateRiggingView()
@@ -1856,7 +1856,7 @@ namespace LineArrayPlugin
         {
             objectPropertiesView = new LogSink(project, primaryState, propertyState, services.mwaq, services.mwau, services.mway, services.mwav, new Action(ShowCalibration), services.mwaw, services.mwbe, services.mwax, services.mwbp, services.mwbs, services.mwbt, services.mwcn, services.mwco, services.mwcz, services.mwdm, services.mwdl);
             objectPropertiesView.jflf += new Action(OnObjectPropertiesChanged);
-            GlobalState.ObjectPropertiesView = objectPropertiesView;
+            GlobalState.LogSink = objectPropertiesView;
             objectPropertiesView.Show(dockPanel, DockState.DockLeft);
         }
 
@@ -1872,7 +1872,7 @@ namespace LineArrayPlugin
             view.Project = project;
             projectPropertiesView = view;
             projectPropertiesView.Show(dockPanel, DockState.DockLeft);
-            GlobalState.ProjectPropertiesView = projectPropertiesView;
+            GlobalState.ProjectPropertiesPanel = projectPropertiesView;
         }
 
         private void CreateTopView()
@@ -1958,7 +1958,7 @@ namespace LineArrayPlugin
         private void ShowMoveOrigin(double x, double y)
         {
             LayoutEngine dialog = new LayoutEngine(x, y) { Font = projectInfo.Font };
-            GlobalState.MoveOriginDialog = dialog;
+            GlobalState.LayoutEngine = dialog;
             dialog.ShowDialog(this);
         }
 
@@ -2198,7 +2198,7 @@ namespace LineArrayPlugin
             plotSettings.pkif += new EventHandler(OnPlotSettingsChanged);
             plotSettings.pkig += new EventHandler(OnPlotDisplayChanged);
             plotSettings.pkih += new EventHandler(OnPlotRangeChanged);
-            GlobalState.PlotSettings = plotSettings;
+            GlobalState.FrequencyPlotSettings = plotSettings;
         }
 
         private void OnPlotRangeChanged(object sender, EventArgs e)
@@ -2999,7 +2999,7 @@ namespace LineArrayPlugin
                 {
                     // The side view item is set again from the selection alone, overriding the
                     // rule above.
-                    item.Enabled = services.mwar.wdkk != null;
+                    item.Enabled = services.mwar.Value != null;
                 }
             }
         }
@@ -3105,7 +3105,7 @@ namespace LineArrayPlugin
         /// </summary>
         private void OnCreateReportClick(object sender, EventArgs e)
         {
-            ExportOptionsDialog optionsDialog = new ExportOptionsDialog(services.mwak.wdkk != null);
+            ExportOptionsDialog optionsDialog = new ExportOptionsDialog(services.mwak.Value != null);
             optionsDialog.Font = projectInfo.Font;
             if (optionsDialog.ShowDialog(this) != DialogResult.OK)
             {

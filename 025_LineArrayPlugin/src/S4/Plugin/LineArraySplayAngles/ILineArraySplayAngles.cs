@@ -1,7 +1,8 @@
-using S4.Plugin.LineArrayMechanics;
-
 namespace S4.Plugin.LineArraySplayAngles
 {
+    using S4.Plugin.LineArrayMechanics;
+    using Angle = S4.Plugin.LineArrayMechanics.Angle;
+
     /// <summary>
     /// Reads and sets the splay angle from one box to the next.
     /// </summary>
