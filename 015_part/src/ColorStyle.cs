@@ -115,7 +115,7 @@ public class ThemeFactory : IThemeFactory {
     }
 }
 
-public class Theme {
+public partial class Theme : IThemeFactory {
     private const string Keys = "Keys";
     private const string A = "A";
     private const string R = "R";

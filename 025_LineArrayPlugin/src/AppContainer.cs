@@ -287,7 +287,7 @@ namespace LineArrayPlugin
 
         private void RegisterElementFactory()
         {
-            ContainerExtensions.RegisterSingleton<IElementFactory, ElementFactory>(container);
+            ContainerExtensions.RegisterSingleton<S4.Report.IElementFactory, MessageCollection>(container);
         }
 
         private void RegisterMarkedComponents()

@@ -3349,7 +3349,7 @@ namespace LineArrayPlugin
             visualStyler1.Refresh();
             // The default theme is taken at projectInfo.LegacyIndex, while the dark theme is
             // always entry 1 of the same list.
-            ThemeManager.ActiveTheme.jran(ThemeManager.ActiveTheme.jram().ToArray()[projectInfo.LegacyIndex]);
+            ThemeManager.ColorStore.jran(ThemeManager.ColorStore.jram().ToArray()[projectInfo.LegacyIndex]);
         }
 
         private void OnDarkThemeClick(object sender, EventArgs e)
@@ -3359,7 +3359,7 @@ namespace LineArrayPlugin
             darkThemeToolStripMenuItem.Checked = true;
             SkinSoft.VisualStyler.VisualStyler.RestoreApplicationSkin();
             visualStyler1.Refresh();
-            ThemeManager.ActiveTheme.jran(ThemeManager.ActiveTheme.jram().ToArray()[1]);
+            ThemeManager.ColorStore.jran(ThemeManager.ColorStore.jram().ToArray()[1]);
         }
 
         private void OnThemeChanged()

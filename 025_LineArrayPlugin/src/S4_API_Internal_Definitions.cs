@@ -30,7 +30,15 @@ namespace LineArrayPlugin
         Default = 0,
         Compact = 1,
         Detailed = 2,
-        Full = 3
+        Full = 3,
+        // The kinds of the zones' edit handles.
+        Position,
+        Handle,
+        Point,
+        rwkg,
+        rwkh,
+        rwki,
+        rwkj
     }
 
     internal delegate void ValueChangedHandler(object sender, bool isFinal, double value, double previousValue);

@@ -5,6 +5,7 @@ namespace LineArrayPlugin
     using System.Drawing.Imaging;
     using System.Windows.Forms;
     using WeifenLuo.WinFormsUI.Docking;
+    using IImageResource = ResourceImage;
 
     /// <summary>
     /// Each call returns a new strip bound to the given pane, so strips are never shared between
@@ -58,7 +59,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return image.Image;
+                return image.Picture;
             }
         }
     }
@@ -101,7 +102,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return closeImage.Image.Size;
+                return closeImage.Picture.Size;
             }
         }
 
