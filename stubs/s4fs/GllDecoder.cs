@@ -11,6 +11,8 @@
 //   colour = FF0000FF               banner colour, ARGB in hex
 //   enableForSubArrays = true       true | false
 //   logo = iVBORw0KGgo...           an image in base64; may repeat
+//   box = X12, 131, 90, 10          a box: name, dB SPL at 1 m, horizontal and vertical
+//                                   coverage in degrees (optional, 0 = flat); may repeat
 //
 // Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
 // lenient one skips them.
@@ -52,6 +54,9 @@ namespace s4fs
         public bool EnableForSubArrays { get; set; }
 
         public IList<SourceImage> Logos { get; } = new List<SourceImage>();
+
+        /// <summary>The boxes, in the order the file names them.</summary>
+        public IList<BoxData> Boxes { get; } = new List<BoxData>();
     }
 
     /// <summary>
@@ -171,9 +176,33 @@ namespace s4fs
                     {
                         return false;
                     }
+                case "box":
+                    var box = ParseBox(value);
+                    if (box == null)
+                        return false;
+                    system.Boxes.Add(box);
+                    return true;
                 default:
                     return !strict;
             }
+        }
+
+        /// <summary>
+        /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage]]"; null when the
+        /// name is empty or a number can't be read.
+        /// </summary>
+        private static BoxData ParseBox(string value)
+        {
+            var parts = value.Split(',');
+            if (parts.Length < 2 || parts.Length > 4 || parts[0].Trim().Length == 0)
+                return null;
+            var numbers = new double[3];
+            for (int i = 1; i < parts.Length; i++)
+            {
+                if (!double.TryParse(parts[i].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i - 1]))
+                    return null;
+            }
+            return new BoxData(parts[0].Trim(), numbers[0], numbers[1], numbers[2]);
         }
     }
 }

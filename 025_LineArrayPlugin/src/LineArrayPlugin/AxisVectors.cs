@@ -1,0 +1,48 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The aiming of a sound source or an element: azimuth (also Horizontal, elof), elevation
+    /// (also Vertical, Tilt, eloh) and roll (also Rotation, elog). The angles are changed in
+    /// place, so copies are taken with Clone.
+    /// </summary>
+    internal class AxisVectors
+    {
+        public AxisVectors()
+            : this(0.0, 0.0, 0.0)
+        {
+        }
+
+        /// <summary>The three angles in degrees.</summary>
+        public AxisVectors(double azimuth, double elevation, double roll)
+        {
+            Azimuth = new Angle2(azimuth);
+            Elevation = new Angle2(elevation);
+            Roll = new Angle2(roll);
+        }
+
+        public Angle2 Azimuth { get; set; }
+
+        public Angle2 Elevation { get; set; }
+
+        public Angle2 Roll { get; set; }
+
+        public Angle2 Horizontal { get => Azimuth; set => Azimuth = value; }
+
+        public Angle2 Vertical { get => Elevation; set => Elevation = value; }
+
+        public Angle2 Tilt { get => Elevation; set => Elevation = value; }
+
+        public Angle2 Rotation { get => Roll; set => Roll = value; }
+
+        public Angle2 elof => Azimuth;
+
+        public Angle2 eloh => Elevation;
+
+        public Angle2 elog => Roll;
+
+        public AxisVectors Clone()
+        {
+            return new AxisVectors(Azimuth.Degrees, Elevation.Degrees, Roll.Degrees);
+        }
+    }
+}

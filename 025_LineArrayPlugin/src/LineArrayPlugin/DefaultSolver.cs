@@ -1,0 +1,216 @@
+using System;
+using System.Collections.ObjectModel;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A placed frame of the scene (a source, an element, a zone): it maps a local point to the
+    /// global frame by turning it by each of Drawables in order, then by Rotation (also
+    /// Orientation, mtgm), and moving it by Translation (also Position, mtgl) plus each of
+    /// Constraints. Moved (also yogo) is raised after every change.
+    /// </summary>
+    internal class DefaultSolver : IScene
+    {
+        public DefaultSolver()
+        {
+            Translation = new SolverTranslation();
+            Rotation = new SolverRotation();
+            Constraints = new PartList<Placement>();
+            Drawables = new PartList<AxisAngle>();
+            Translation.Changed += RaiseMoved;
+            Rotation.Changed += RaiseMoved;
+            Constraints.Changed += RaiseMoved;
+            Drawables.Changed += RaiseMoved;
+        }
+
+        public SolverTranslation Translation { get; }
+
+        public SolverTranslation Position => Translation;
+
+        public SolverTranslation mtgl => Translation;
+
+        public SolverRotation Rotation { get; }
+
+        public SolverRotation Orientation => Rotation;
+
+        public SolverRotation mtgm => Rotation;
+
+        /// <summary>Further shifts, added to Translation.</summary>
+        public PartList<Placement> Constraints { get; }
+
+        /// <summary>Further turns, applied before Rotation, first one first.</summary>
+        public PartList<AxisAngle> Drawables { get; }
+
+        public event Action Moved;
+
+        public event Action yogo
+        {
+            add { Moved += value; }
+            remove { Moved -= value; }
+        }
+
+        public Vector3 Transform(Vector3 point)
+        {
+            foreach (AxisAngle turn in Drawables)
+                point = turn.Apply(point);
+            point = Rotation.Value.Apply(point) + Translation.Offset;
+            foreach (Placement shift in Constraints)
+                point = point + shift.Offset;
+            return point;
+        }
+
+        public Vector3 ToGlobal(Vector3 point)
+        {
+            return Transform(point);
+        }
+
+        public Vector3 wdlw(Vector3 point)
+        {
+            return Transform(point);
+        }
+
+        /// <summary>Moves the frame by the placement's offset.</summary>
+        public void Transform(Placement shift)
+        {
+            Translation.Offset = Translation.Offset + shift.Offset;
+        }
+
+        private void RaiseMoved()
+        {
+            EventHelper.Raise(Moved);
+        }
+
+        /// <summary>The shift of a DefaultSolver; Changed is raised when it is set.</summary>
+        internal class SolverTranslation
+        {
+            private Vector3 offset;
+
+            public Vector3 Offset
+            {
+                get { return offset; }
+                set
+                {
+                    offset = value;
+                    EventHelper.Raise(Changed);
+                }
+            }
+
+            public Vector3 reni { get => Offset; set => Offset = value; }
+
+            public double X => offset.quht;
+
+            public double Y => offset.quhu;
+
+            public double Z => offset.quhv;
+
+            public event Action Changed;
+
+            public void Set(Placement placement)
+            {
+                Offset = placement.Offset;
+            }
+        }
+
+        /// <summary>The turn of a DefaultSolver; Changed is raised when it is set.</summary>
+        internal class SolverRotation
+        {
+            private AxisAngle current = new AxisAngle();
+
+            public AxisAngle Value => current;
+
+            public Vector3 Axis
+            {
+                get { return current.nbxb; }
+                set { Set(new AxisAngle(value, current.nbxc)); }
+            }
+
+            /// <summary>In radians.</summary>
+            public double Angle
+            {
+                get { return current.nbxc; }
+                set { Set(new AxisAngle(current.nbxb, value)); }
+            }
+
+            public event Action Changed;
+
+            public void Set(AxisAngle rotation)
+            {
+                current = new AxisAngle(rotation);
+                EventHelper.Raise(Changed);
+            }
+
+            public void xpco(AxisAngle rotation)
+            {
+                Set(rotation);
+            }
+
+            public Vector3 Apply(Vector3 point)
+            {
+                return current.Apply(point);
+            }
+
+            public static implicit operator AxisAngle(SolverRotation rotation)
+            {
+                return new AxisAngle(rotation.current);
+            }
+        }
+
+        /// <summary>A list of parts of the frame; Changed is raised when it changes.</summary>
+        internal class PartList<T> : Collection<T>
+        {
+            public event Action Changed;
+
+            protected override void InsertItem(int index, T item)
+            {
+                base.InsertItem(index, item);
+                EventHelper.Raise(Changed);
+            }
+
+            protected override void RemoveItem(int index)
+            {
+                base.RemoveItem(index);
+                EventHelper.Raise(Changed);
+            }
+
+            protected override void SetItem(int index, T item)
+            {
+                base.SetItem(index, item);
+                EventHelper.Raise(Changed);
+            }
+
+            protected override void ClearItems()
+            {
+                base.ClearItems();
+                EventHelper.Raise(Changed);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A placed frame's mapping to the global frame, and its Moved event.
+    /// </summary>
+    internal interface IScene
+    {
+        Vector3 ToGlobal(Vector3 point);
+
+        event Action Moved;
+    }
+
+    /// <summary>
+    /// A shift by an offset (metres).
+    /// </summary>
+    internal class Placement
+    {
+        public Placement(Vector3 offset)
+        {
+            Offset = offset;
+        }
+
+        public Placement(Point3D offset)
+            : this(new Vector3(offset.X, offset.Y, offset.Z))
+        {
+        }
+
+        public Vector3 Offset { get; }
+    }
+}

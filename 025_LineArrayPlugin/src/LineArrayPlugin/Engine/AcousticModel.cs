@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A decoded system definition (.gll): the model, its maker, what kind of source it is, its
+    /// banner colour and logos, and its boxes with their acoustic data. Decode reads the file's
+    /// bytes through the data engine's decoder (s4fs.GllDecoder).
+    /// </summary>
+    internal class AcousticModel
+    {
+        public enum PlacementKind
+        {
+            Custom,
+            Standard,
+            LineArray,
+            Cluster,
+            Loudspeaker,
+        }
+
+        public AcousticModel(s4fs.SourceData data)
+        {
+            Name = data.phhk;
+            Manufacturer = data.phhl;
+            Source = data.nrtw ?? "";
+            Revision = data.Revision;
+            ColorArgb = data.Colour;
+            EnableForSubArrays = data.EnableForSubArrays;
+            Logos = data.Logos.Select(logo => logo.Data).ToList().AsReadOnly();
+            Boxes = data.Boxes.ToList().AsReadOnly();
+            Entries = new NamedItemList<EaseEntry>(entry => entry.Name);
+            foreach (var box in Boxes)
+                Entries.Add(new EaseEntry(box));
+            switch (data.Kind)
+            {
+                case s4fs.SourceData.SourceKind.line:
+                    Kind = PlacementKind.LineArray;
+                    break;
+                case s4fs.SourceData.SourceKind.array:
+                    Kind = PlacementKind.Cluster;
+                    break;
+                default:
+                    Kind = PlacementKind.Loudspeaker;
+                    break;
+            }
+        }
+
+        public string Name { get; }
+
+        public string Manufacturer { get; }
+
+        public string Source { get; }
+
+        public double Revision { get; }
+
+        public PlacementKind Kind { get; }
+
+        public int ColorArgb { get; }
+
+        public bool EnableForSubArrays { get; }
+
+        public IList<byte[]> Logos { get; }
+
+        public IList<s4fs.BoxData> Boxes { get; }
+
+        /// <summary>The boxes as catalog entries, found by name.</summary>
+        public NamedItemList<EaseEntry> Entries { get; }
+
+        /// <summary>
+        /// Decodes a system-definition file; throws InvalidDataException when it can't be read.
+        /// </summary>
+        public static AcousticModel Decode(byte[] data)
+        {
+            var parser = new s4fs.GllParser(true);
+            parser.lcbr(data);
+            s4fs.SourceData decoded = null;
+            if (!s4fs.GllDecoder.lbnc(parser, ref decoded))
+                throw new InvalidDataException("The system definition can't be decoded.");
+            return new AcousticModel(decoded);
+        }
+    }
+
+    /// <summary>
+    /// One box of a system definition's catalog: its name (also nrtw) and acoustic data.
+    /// </summary>
+    internal class EaseEntry
+    {
+        public EaseEntry(s4fs.BoxData box)
+        {
+            Box = box;
+        }
+
+        public s4fs.BoxData Box { get; }
+
+        public string Name => Box.Name;
+
+        public string nrtw => Name;
+    }
+}

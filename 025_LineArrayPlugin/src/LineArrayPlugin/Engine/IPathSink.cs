@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A sound source's acoustic data as the loudspeaker data engine holds it: its boxes, listed
+    /// as groups (rows) of boxes (columns), and the response of each box at a receiver. This base
+    /// holds no boxes; the system definitions (LoudspeakerDefinition, ClusterDefinition,
+    /// LinearrayDefinition) derive from PointSourceDefinition, which fills them in.
+    /// </summary>
+    internal abstract class IPathSink
+    {
+        /// <summary>Raised when the boxes or their placement change.</summary>
+        public event Action Changed;
+
+        /// <summary>
+        /// The groups of boxes; the row and column of a box in this list name it in xfie.
+        /// </summary>
+        public virtual IList<IList<IPathItem>> GetPaths()
+        {
+            return new List<IList<IPathItem>>();
+        }
+
+        /// <summary>
+        /// The response of the box in the given row and column at the location (metres, in the
+        /// engine's frame), and the time the sound takes to reach it (seconds). This base holds
+        /// no box, so every row is out of range.
+        /// </summary>
+        public virtual void xfie(int row, int column, IEdgeRef location, IPathRef atmosphere, bool flag, BandSet bands, out IResult response, out double travelTime)
+        {
+            throw new ArgumentOutOfRangeException(nameof(row), row, "The source holds no boxes.");
+        }
+
+        /// <summary>A copy that evaluates like this one.</summary>
+        public virtual IPathSink Clone()
+        {
+            return (IPathSink)MemberwiseClone();
+        }
+
+        protected void RaiseChanged()
+        {
+            EventHelper.Raise(Changed);
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Where the data engine has a source: its position (metres, in the engine's frame, which the
+    /// program hands over as (y, −x, z)), its aiming (the program's azimuth, elevation and roll in
+    /// degrees) and its configuration data. Changed through patches (Apply, also mvkb).
+    /// </summary>
+    internal class PathState
+    {
+        public PathState()
+        {
+            Position = new IEdgeRef(0, 0, 0);
+            Orientation = new Orientation();
+            Data = new byte[0];
+        }
+
+        public IEdgeRef Position { get; internal set; }
+
+        public Orientation Orientation { get; internal set; }
+
+        public byte[] Data { get; internal set; }
+
+        /// <summary>Raised once after a set of patches has been applied.</summary>
+        public event Action Changed;
+
+        /// <summary>Applies the patches in order, then raises Changed once.</summary>
+        public void Apply(IEnumerable<FilterPatch> patches)
+        {
+            foreach (FilterPatch patch in patches)
+                patch.ApplyTo(this);
+            EventHelper.Raise(Changed);
+        }
+
+        public void mvkb(IEnumerable<FilterPatch> patches)
+        {
+            Apply(patches);
+        }
+    }
+
+    /// <summary>
+    /// One change to a source's engine state (PathState), made by the definition's PatchFactory.
+    /// </summary>
+    internal class FilterPatch
+    {
+        private readonly Action<PathState> apply;
+
+        internal FilterPatch(Action<PathState> apply)
+        {
+            this.apply = apply;
+        }
+
+        internal void ApplyTo(PathState state)
+        {
+            apply(state);
+        }
+    }
+
+    /// <summary>
+    /// Makes the patches that place a source in the data engine: its configuration data
+    /// (CreateDataPatch, also wcvo), its position (CreatePositionPatch, also wolw) and its aiming
+    /// (CreateOrientationPatch).
+    /// </summary>
+    internal class PatchFactory
+    {
+        public FilterPatch CreateDataPatch(byte[] data)
+        {
+            var copy = (byte[])data.Clone();
+            return new FilterPatch(state => state.Data = copy);
+        }
+
+        public FilterPatch CreatePositionPatch(IEdgeRef position)
+        {
+            return new FilterPatch(state => state.Position = position);
+        }
+
+        public FilterPatch CreateOrientationPatch(Orientation orientation)
+        {
+            var copy = orientation.Clone();
+            return new FilterPatch(state => state.Orientation = copy);
+        }
+
+        public FilterPatch wcvo(byte[] data)
+        {
+            return CreateDataPatch(data);
+        }
+
+        public FilterPatch wolw(IEdgeRef position)
+        {
+            return CreatePositionPatch(position);
+        }
+    }
+}

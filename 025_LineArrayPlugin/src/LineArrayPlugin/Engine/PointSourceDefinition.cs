@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A system definition as the data engine evaluates it: each box is a point source at the
+    /// source's position, aimed as the source is aimed. Its level falls 6 dB per doubling of
+    /// distance from the box's sensitivity at 1 m, shaped by the box's coverage angles
+    /// (s4fs.PointSource), the same in every band; the sound arrives after distance / speed of
+    /// sound.
+    /// </summary>
+    internal abstract class PointSourceDefinition : IPathSink
+    {
+        private readonly List<IList<IPathItem>> groups;
+
+        protected PointSourceDefinition(AcousticModel spec, IEnumerable<IEnumerable<s4fs.BoxData>> boxGroups)
+        {
+            Spec = spec;
+            groups = boxGroups
+                .Select(group => (IList<IPathItem>)group.Select(box => (IPathItem)new BoxPath(box)).ToList().AsReadOnly())
+                .ToList();
+            Model = new PatchFactory();
+            State = new PathState();
+            State.Changed += RaiseChanged;
+            SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
+        }
+
+        /// <summary>The decoded system definition the boxes come from.</summary>
+        public AcousticModel Spec { get; }
+
+        /// <summary>Makes the patches that place the source.</summary>
+        public PatchFactory Model { get; }
+
+        public PatchFactory loum => Model;
+
+        /// <summary>Where the source is and how it is aimed.</summary>
+        public PathState State { get; private set; }
+
+        public PathState qaon => State;
+
+        /// <summary>In m/s; set from the air's temperature.</summary>
+        public double SpeedOfSound { get; set; }
+
+        public override IList<IList<IPathItem>> GetPaths()
+        {
+            return groups.AsReadOnly();
+        }
+
+        public override void xfie(int row, int column, IEdgeRef location, IPathRef atmosphere, bool flag, BandSet bands, out IResult response, out double travelTime)
+        {
+            var box = ((BoxPath)groups[row][column]).Box;
+            double dx = location.X - State.Position.X;
+            double dy = location.Y - State.Position.Y;
+            double dz = location.Z - State.Position.Z;
+            double horizontal = Math.Sqrt(dx * dx + dy * dy);
+            double distance = Math.Sqrt(horizontal * horizontal + dz * dz);
+
+            // The program's azimuth a points along (cos a, sin a) in its own frame, which is
+            // (sin a, −cos a) in the engine's (y, −x) frame.
+            double azimuth = State.Orientation.Horizontal.Degrees * Math.PI / 180.0;
+            double towards = Math.Atan2(dy, dx);
+            double aimed = Math.Atan2(-Math.Cos(azimuth), Math.Sin(azimuth));
+            double horizontalOff = NormalizeDegrees((towards - aimed) * 180.0 / Math.PI);
+            double verticalOff = Math.Atan2(dz, horizontal) * 180.0 / Math.PI - State.Orientation.Vertical.Degrees;
+
+            double level = s4fs.PointSource.Level(box, distance, horizontalOff, verticalOff);
+            double magnitude = Math.Pow(10.0, level / 20.0);
+            int count = bands.bahz().Length;
+            var realParts = Enumerable.Repeat(magnitude, count).ToArray();
+            var imaginaryParts = new double[count];
+            var transform = new SpectralTransform(bands);
+            transform.SetSpectrum(bands, realParts, imaginaryParts, 0.0);
+            response = transform;
+            travelTime = s4fs.PointSource.TravelTime(distance, SpeedOfSound);
+        }
+
+        public override IPathSink Clone()
+        {
+            var copy = (PointSourceDefinition)base.Clone();
+            copy.State = new PathState
+            {
+                Position = State.Position,
+                Orientation = State.Orientation.Clone(),
+                Data = State.Data,
+            };
+            copy.State.Changed += copy.RaiseChanged;
+            return copy;
+        }
+
+        /// <summary>The angle brought into (−180, 180].</summary>
+        private static double NormalizeDegrees(double angle)
+        {
+            angle %= 360.0;
+            if (angle > 180.0)
+                angle -= 360.0;
+            else if (angle <= -180.0)
+                angle += 360.0;
+            return angle;
+        }
+
+        /// <summary>One box as an engine path item.</summary>
+        private class BoxPath : IPathItem
+        {
+            public BoxPath(s4fs.BoxData box)
+            {
+                Box = box;
+            }
+
+            public s4fs.BoxData Box { get; }
+
+            public string Name => Box.Name;
+        }
+    }
+
+    /// <summary>A single loudspeaker: the definition's first box, in a group of its own.</summary>
+    internal class LoudspeakerDefinition : PointSourceDefinition
+    {
+        public LoudspeakerDefinition(AcousticModel spec)
+            : base(spec, spec.Boxes.Take(1).Select(box => new[] { box }))
+        {
+        }
+    }
+
+    /// <summary>A cluster: every box of the definition, each in a group of its own.</summary>
+    internal class ClusterDefinition : PointSourceDefinition
+    {
+        public ClusterDefinition(AcousticModel spec)
+            : base(spec, spec.Boxes.Select(box => new[] { box }))
+        {
+        }
+    }
+
+    /// <summary>A line array: every box of the definition, in one group.</summary>
+    internal class LinearrayDefinition : PointSourceDefinition
+    {
+        public LinearrayDefinition(AcousticModel spec)
+            : base(spec, spec.Boxes.Count == 0 ? new s4fs.BoxData[0][] : new[] { spec.Boxes.ToArray() })
+        {
+        }
+    }
+}

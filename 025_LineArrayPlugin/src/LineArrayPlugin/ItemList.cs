@@ -1,0 +1,65 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// An indexed list of a system definition's model; the count is also vdhk, the item at an
+    /// index also get_vdhk(index).
+    /// </summary>
+    internal class ItemList<T> : IEnumerable<T>
+    {
+        private readonly List<T> items = new List<T>();
+
+        public int Count => items.Count;
+
+        public int vdhk => Count;
+
+        public T this[int index] => items[index];
+
+        public T get_vdhk(int index)
+        {
+            return items[index];
+        }
+
+        public void Add(T item)
+        {
+            items.Add(item);
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return items.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// An ItemList whose items are found by name (Find, also uskh); null when no item has it.
+    /// </summary>
+    internal class NamedItemList<T> : ItemList<T>
+    {
+        private readonly Func<T, string> nameOf;
+
+        public NamedItemList(Func<T, string> nameOf)
+        {
+            this.nameOf = nameOf;
+        }
+
+        public T Find(string name)
+        {
+            return this.FirstOrDefault(item => nameOf(item) == name);
+        }
+
+        public T uskh(string name)
+        {
+            return Find(name);
+        }
+    }
+}
