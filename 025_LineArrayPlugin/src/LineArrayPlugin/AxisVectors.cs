@@ -40,9 +40,41 @@ namespace LineArrayPlugin
 
         public Angle2 elog => Roll;
 
+        /// <summary>The unit vector of the azimuth in the horizontal plane.</summary>
+        public Point2D Direction => new Point2D(Azimuth.Cos, Azimuth.Sin);
+
         public AxisVectors Clone()
         {
             return new AxisVectors(Azimuth.Degrees, Elevation.Degrees, Roll.Degrees);
+        }
+
+        public AxisVectors qrxt()
+        {
+            return Clone();
+        }
+
+        /// <summary>Takes the three angles of the other aiming.</summary>
+        public void SetRotation(AxisVectors other)
+        {
+            Azimuth = new Angle2(other.Azimuth.Degrees);
+            Elevation = new Angle2(other.Elevation.Degrees);
+            Roll = new Angle2(other.Roll.Degrees);
+        }
+
+        /// <summary>Reads the three angles (degrees) under the key.</summary>
+        public void Load(SourceTarget store, string key)
+        {
+            Azimuth = new Angle2(ArchiveValues.Exchange(store, key, "Azimuth", Azimuth.Degrees));
+            Elevation = new Angle2(ArchiveValues.Exchange(store, key, "Elevation", Elevation.Degrees));
+            Roll = new Angle2(ArchiveValues.Exchange(store, key, "Roll", Roll.Degrees));
+        }
+
+        /// <summary>Stores the three angles (degrees) under the key.</summary>
+        public void Save(SourceTarget store, string key)
+        {
+            ArchiveValues.Exchange(store, key, "Azimuth", Azimuth.Degrees);
+            ArchiveValues.Exchange(store, key, "Elevation", Elevation.Degrees);
+            ArchiveValues.Exchange(store, key, "Roll", Roll.Degrees);
         }
     }
 }

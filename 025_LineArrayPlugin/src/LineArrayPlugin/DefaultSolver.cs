@@ -23,6 +23,20 @@ namespace LineArrayPlugin
             Drawables.Changed += RaiseMoved;
         }
 
+        /// <summary>A frame turned by the rotation and moved by the placement.</summary>
+        public DefaultSolver(AxisAngle rotation, Placement placement)
+            : this()
+        {
+            Rotation.Set(rotation);
+            Translation.Set(placement);
+        }
+
+        /// <summary>A frame with a copy of the given turn and shift.</summary>
+        public DefaultSolver(SolverRotation rotation, SolverTranslation translation)
+            : this(rotation.Value, new Placement(translation.Offset))
+        {
+        }
+
         public SolverTranslation Translation { get; }
 
         public SolverTranslation Position => Translation;
@@ -69,6 +83,17 @@ namespace LineArrayPlugin
             return Transform(point);
         }
 
+        /// <summary>The inverse of Transform: a global point in this frame's coordinates.</summary>
+        public Vector3 wdlv(Vector3 point)
+        {
+            foreach (Placement shift in Constraints)
+                point = point - shift.Offset;
+            point = Rotation.Value.xpck().Apply(point - Translation.Offset);
+            for (int i = Drawables.Count - 1; i >= 0; i--)
+                point = Drawables[i].xpck().Apply(point);
+            return point;
+        }
+
         /// <summary>Moves the frame by the placement's offset.</summary>
         public void Transform(Placement shift)
         {
@@ -97,6 +122,8 @@ namespace LineArrayPlugin
 
             public Vector3 reni { get => Offset; set => Offset = value; }
 
+            public Vector3 Position { get => Offset; set => Offset = value; }
+
             public double X => offset.quht;
 
             public double Y => offset.quhu;
@@ -108,6 +135,11 @@ namespace LineArrayPlugin
             public void Set(Placement placement)
             {
                 Offset = placement.Offset;
+            }
+
+            public void CopyFrom(Placement placement)
+            {
+                Set(placement);
             }
         }
 
@@ -140,6 +172,11 @@ namespace LineArrayPlugin
             }
 
             public void xpco(AxisAngle rotation)
+            {
+                Set(rotation);
+            }
+
+            public void CopyFrom(AxisAngle rotation)
             {
                 Set(rotation);
             }

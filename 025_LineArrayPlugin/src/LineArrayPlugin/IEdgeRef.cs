@@ -1,8 +1,11 @@
+// The views name the engine-frame point Location2.
+global using Location2 = LineArrayPlugin.IEdgeRef;
+
 namespace LineArrayPlugin
 {
     /// <summary>
     /// A point in the loudspeaker data engine's frame (metres), as a box position or a receiver
-    /// position is handed to it.
+    /// position is handed to it; also read by index (0 = X, 1 = Y, 2 = Z).
     /// </summary>
     internal class IEdgeRef
     {
@@ -18,5 +21,23 @@ namespace LineArrayPlugin
         public double Y { get; }
 
         public double Z { get; }
+
+        public double this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0:
+                        return X;
+                    case 1:
+                        return Y;
+                    case 2:
+                        return Z;
+                    default:
+                        throw new System.ArgumentOutOfRangeException(nameof(index));
+                }
+            }
+        }
     }
 }

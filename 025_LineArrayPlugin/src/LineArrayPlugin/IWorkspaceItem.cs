@@ -109,5 +109,9 @@ namespace LineArrayPlugin
         IEnumerable<IPosition> GetItems();
 
         void Assign(SourceTarget store, string key);
+
+        void Unassign(SourceTarget store, string key);
+
+        WeightList Anchor { get; }
     }
 }

@@ -22,6 +22,11 @@ namespace LineArrayPlugin
             CopyFrom(other);
         }
 
+        public Vector32(IEdgeRef point)
+            : this(point.X, point.Y, point.Z)
+        {
+        }
+
         public double X { get; set; }
 
         public double Y { get; set; }
@@ -34,14 +39,41 @@ namespace LineArrayPlugin
 
         public double lghs { get => Z; set => Z = value; }
 
+        /// <summary>X and Y as the outline builders take them (GetOutlines).</summary>
+        public double ScaleX => X;
+
+        public double ScaleY => Y;
+
         public Vector32 Clone()
         {
             return new Vector32(X, Y, Z);
         }
 
-        public Vector32 qkau()
+        /// <summary>The position as it stands now, as an engine-frame point.</summary>
+        public IEdgeRef qkau()
         {
-            return Clone();
+            return new IEdgeRef(X, Y, Z);
+        }
+
+        public static implicit operator Vector32(IEdgeRef point)
+        {
+            return new Vector32(point);
+        }
+
+        /// <summary>Reads X, Y and Z under the key (kept as they are when not stored).</summary>
+        public void Load(SourceTarget store, string key)
+        {
+            X = ArchiveValues.Exchange(store, key, "X", X);
+            Y = ArchiveValues.Exchange(store, key, "Y", Y);
+            Z = ArchiveValues.Exchange(store, key, "Z", Z);
+        }
+
+        /// <summary>Stores X, Y and Z under the key.</summary>
+        public void Save(SourceTarget store, string key)
+        {
+            ArchiveValues.Exchange(store, key, "X", X);
+            ArchiveValues.Exchange(store, key, "Y", Y);
+            ArchiveValues.Exchange(store, key, "Z", Z);
         }
 
         public void CopyFrom(Vector32 other)

@@ -1,0 +1,27 @@
+using BRASATRA.Focus.Model;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A system definition of the catalog as a sound source sees it: its kind, names, stored data
+    /// and decoded model. The catalog tiles (CredentialTileBase) implement it.
+    /// </summary>
+    internal interface ISystemInfo
+    {
+        SystemDefinitionType Kind { get; }
+
+        string Title { get; }
+
+        string Description { get; }
+
+        IArchiveEntry Data { get; }
+
+        AcousticModel Payload { get; }
+
+        bool IsEnabled { get; }
+
+        bool IsLocked { get; }
+
+        System.Drawing.Color Color { get; }
+    }
+}

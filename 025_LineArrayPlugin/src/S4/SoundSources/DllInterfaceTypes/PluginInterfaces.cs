@@ -1,0 +1,347 @@
+using System;
+using System.Collections.Generic;
+using LineArrayPlugin;
+
+// The legacy sound-source plugin interface set: a plugin DLL implements the ones it offers, and
+// ExternalSoundSource reads them (each is optional except ISourceProperties).
+namespace S4.SoundSources.DllInterfaceTypes
+{
+    /// <summary>A point or direction as plugins hand it over (metres).</summary>
+    internal class Vector3
+    {
+        public Vector3(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+
+        public double Y { get; }
+
+        public double Z { get; }
+    }
+
+    /// <summary>An orientation as a turn by RotationAngle (radians) about RotationAxis.</summary>
+    internal class Orientation
+    {
+        public Orientation(Vector3 rotationAxis, double rotationAngle)
+        {
+            RotationAxis = rotationAxis;
+            RotationAngle = rotationAngle;
+        }
+
+        public Vector3 RotationAxis { get; }
+
+        public double RotationAngle { get; }
+    }
+
+    internal class SourceLabelChangedEventArgs : EventArgs
+    {
+        public SourceLabelChangedEventArgs(string label)
+        {
+            Label = label;
+        }
+
+        public string Label { get; }
+    }
+
+    /// <summary>The new horizontal and vertical aiming, in radians.</summary>
+    internal class SourceOrientationChangedEventArgs : EventArgs
+    {
+        public SourceOrientationChangedEventArgs(double hor, double ver)
+        {
+            Hor = hor;
+            Ver = ver;
+        }
+
+        public double Hor { get; }
+
+        public double Ver { get; }
+    }
+
+    /// <summary>The new position, in metres.</summary>
+    internal class SourcePositionChangedEventArgs : EventArgs
+    {
+        public SourcePositionChangedEventArgs(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+
+        public double Y { get; }
+
+        public double Z { get; }
+    }
+
+    /// <summary>
+    /// The plugin's configuration changed: the new data, its encoding, and whether the edit is
+    /// finished (false while it is still going on).
+    /// </summary>
+    internal class GllConfigurationChangedEventArgs : EventArgs
+    {
+        public GllConfigurationChangedEventArgs(byte[] configuration, int encoding, bool finished)
+        {
+            Configuration = configuration;
+            Encoding = encoding;
+            Finished = finished;
+        }
+
+        public byte[] Configuration { get; }
+
+        public int Encoding { get; }
+
+        public bool Finished { get; }
+    }
+
+    /// <summary>The label, position and aiming of the source, kept in step both ways.</summary>
+    internal interface ISourceProperties
+    {
+        string Label { get; set; }
+
+        event EventHandler<SourceLabelChangedEventArgs> LabelChanged;
+
+        event EventHandler<SourceOrientationChangedEventArgs> OrientationChanged;
+
+        event EventHandler<SourcePositionChangedEventArgs> PositionChanged;
+
+        void SetOrigin(double x, double y, double z);
+
+        void SetPosition(double x, double y, double z);
+
+        /// <summary>Horizontal, vertical and roll, in radians.</summary>
+        void SetOrientation(double horizontal, double vertical, double roll);
+    }
+
+    /// <summary>The plugin's own configuration of the source.</summary>
+    internal interface IConfiguration
+    {
+        event EventHandler<GllConfigurationChangedEventArgs> GllConfigurationChanged;
+
+        void GetGllConfiguration(out byte[] data, out int encoding);
+
+        byte[] GetConfiguration();
+
+        void SetConfiguration(byte[] state);
+
+        void SetUnitOfLength(double factor, string unitName);
+
+        void SetAirProperties(double temperature, double humidity, double pressure, double speedOfSound);
+
+        List<TableRow> CreateReportTable();
+    }
+
+    internal interface IEmbeddedGui
+    {
+        IntPtr GetGuiHandle();
+
+        void SendKey(int key);
+    }
+
+    internal interface ILinearrayPinPoints
+    {
+        /// <summary>The pin-point mode and the low and high pin indices.</summary>
+        Tuple<PinPointMode, int, int> PinPointModusAndIndicees { get; }
+
+        event Action<PinPointMode> PinPointModeChanged;
+
+        event Action<int, int> PinPointsChanged;
+    }
+
+    internal enum MessageType
+    {
+        Info,
+        Warning,
+        Error,
+    }
+
+    internal class Message
+    {
+        public MessageType Type { get; set; }
+
+        public string Category { get; set; }
+
+        public string Text { get; set; }
+    }
+
+    internal interface IMessages
+    {
+        /// <summary>The plugin's messages together with ExternalMessages.</summary>
+        IEnumerable<Message> CompleteMessageList { get; }
+
+        /// <summary>The messages the host adds (height limits).</summary>
+        List<Message> ExternalMessages { get; set; }
+    }
+
+    /// <summary>A graphic a plugin adds to the report: its image and description.</summary>
+    internal interface IReportGraphics
+    {
+        ReportGraphic Image { get; }
+
+        string Description { get; }
+    }
+
+    internal class ReportGraphic
+    {
+        public ReportGraphic(System.Drawing.Image image)
+        {
+            Image = image;
+        }
+
+        public System.Drawing.Image Image { get; }
+    }
+
+    internal interface IReportProvider
+    {
+        IEnumerable<IReportGraphics> AdditionalRiggingInfo { get; }
+    }
+
+    internal interface IAutoSplay
+    {
+        event Action AutoSplayRequested;
+    }
+
+    internal interface IHeightLimitEditor
+    {
+        event Action SpawnInternalHeightLimitEditor;
+    }
+
+    internal interface ISignalNetworkController
+    {
+        ISignalNetwork SignalNetwork { get; set; }
+    }
+
+    internal interface IOptimizationEngine
+    {
+        string PreferredOptimizationEngineUniqueIdentifier { get; }
+    }
+
+    /// <summary>A plugin that draws with the host's colour theme.</summary>
+    internal interface IGuiTheme
+    {
+    }
+
+    internal interface IOptimizerWithFilterExport
+    {
+        IEnumerable<string> PreferredVirtualDSPModelUniqueIdentifier { get; }
+
+        /// <summary>The filter sets offered, by id and name.</summary>
+        List<Tuple<ulong, string>> FilterSets { get; set; }
+
+        ulong SelectedSet { get; set; }
+
+        bool EnableFilterExport { get; set; }
+
+        event Action NewOptimization;
+
+        event Action<ulong> RemoveFilterSet;
+
+        event Action<ulong> FilterSetSelected;
+
+        event Action<ulong> EditFilterSet;
+
+        event Action ExportCurrentFilters;
+
+        event Action TransmitCurrentFilters;
+    }
+
+    internal enum TiltAngleHandling
+    {
+        FixedOrientation,
+        KeepSystemTiltAngle,
+        DefinedSystemRollOff,
+        UserDefinedMaximumRollOff,
+    }
+
+    /// <summary>A box of a splayable system, chained to the next one (null ends the chain).</summary>
+    internal interface ISplayBox
+    {
+        string Label { get; }
+
+        bool HasSource { get; }
+
+        Vector3 AcousticAxis { get; }
+
+        Vector3 AcousticCenter { get; }
+
+        Vector3 Position { get; }
+
+        Orientation Orientation { get; }
+
+        Vector3 RotationAxis { get; }
+
+        IList<double> AllowedRotationAngles { get; }
+
+        int RotationIndex { get; set; }
+
+        ISplayBox Next { get; }
+    }
+
+    internal interface ISplayableSystem
+    {
+        IEnumerable<ISplayBox> FirstBoxes { get; }
+
+        Orientation Orientation { get; }
+
+        Vector3 Position { get; }
+
+        Vector3 AllowedRotationAxis { get; }
+
+        TiltAngleHandling TiltHandling { get; }
+
+        void Rotate(double angle);
+
+        void RefreshSystem();
+    }
+
+    /// <summary>The properties of a mouse handle a plugin offers.</summary>
+    internal class MouseHandleProperties
+    {
+    }
+
+    /// <summary>A line handle: its start point and angle (degrees).</summary>
+    internal class MouseHandlePropertiesLine : MouseHandleProperties
+    {
+        public double StartX { get; set; }
+
+        public double StartY { get; set; }
+
+        public double AngleDegrees { get; set; }
+    }
+
+    internal class MouseHandlesChangedEventArgs : EventArgs
+    {
+    }
+
+    internal interface IMouseHandles
+    {
+        event EventHandler<MouseHandlesChangedEventArgs> MouseHandlesChanged;
+
+        int GetMouseHandleCount();
+
+        MouseHandleProperties GetMouseHandleProperties(int index);
+
+        void SetMouseHandleProperties(int index, MouseHandleProperties properties, bool finished);
+    }
+
+    internal enum CellType
+    {
+        Normal,
+        Heading,
+        Title,
+        Unit,
+        NewLine,
+    }
+
+    /// <summary>A cell of a plugin's report table.</summary>
+    internal class Cell
+    {
+        public string Content { get; set; }
+
+        public CellType CellType { get; set; }
+    }
+}
