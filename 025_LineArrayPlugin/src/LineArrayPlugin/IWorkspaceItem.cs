@@ -38,7 +38,7 @@ namespace LineArrayPlugin
 
         AreaSelectionState Canvas { get; }
 
-        IMouseHandles Mouse { get; }
+        S4.SoundSources.DllInterfaceTypes.IMouseHandles Mouse { get; }
 
         ArrayElement Context { get; }
 

@@ -34,6 +34,11 @@ namespace LineArrayPlugin
             EventHelper.Raise(Changed);
         }
 
+        public void Apply(FilterPatch patch)
+        {
+            Apply(new[] { patch });
+        }
+
         public void mvkb(IEnumerable<FilterPatch> patches)
         {
             Apply(patches);
@@ -80,6 +85,18 @@ namespace LineArrayPlugin
         {
             var copy = orientation.Clone();
             return new FilterPatch(state => state.Orientation = copy);
+        }
+
+        public FilterPatch CreateConfigurationPatch(byte[] data)
+        {
+            return CreateDataPatch(data);
+        }
+
+        /// <summary>The aiming as the plugins give it (radians).</summary>
+        public FilterPatch CreateOrientationPatch(OrientationAngles angles)
+        {
+            const double degrees = 180.0 / System.Math.PI;
+            return CreateOrientationPatch(new Orientation(angles.Horizontal * degrees, angles.Vertical * degrees, angles.Roll * degrees));
         }
 
         public FilterPatch wcvo(byte[] data)

@@ -35,6 +35,13 @@ namespace LineArrayPlugin
 
         public PatchFactory loum => Model;
 
+        /// <summary>The patch maker under the name of the source's kind.</summary>
+        public PatchFactory Loudspeaker => Model;
+
+        public PatchFactory Cluster => Model;
+
+        public PatchFactory Linearray => Model;
+
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
 

@@ -152,22 +152,6 @@ namespace S4.SoundSources.DllInterfaceTypes
         event Action<int, int> PinPointsChanged;
     }
 
-    internal enum MessageType
-    {
-        Info,
-        Warning,
-        Error,
-    }
-
-    internal class Message
-    {
-        public MessageType Type { get; set; }
-
-        public string Category { get; set; }
-
-        public string Text { get; set; }
-    }
-
     internal interface IMessages
     {
         /// <summary>The plugin's messages together with ExternalMessages.</summary>
@@ -343,5 +327,26 @@ namespace S4.SoundSources.DllInterfaceTypes
         public string Content { get; set; }
 
         public CellType CellType { get; set; }
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>The kind of a plugin message.</summary>
+    internal enum MessageType
+    {
+        Info,
+        Warning,
+        Error,
+    }
+
+    /// <summary>A message of a plugin or of the host about a source (IMessages).</summary>
+    internal class Message
+    {
+        public MessageType Type { get; set; }
+
+        public string Category { get; set; }
+
+        public string Text { get; set; }
     }
 }

@@ -1,0 +1,37 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Asks the subscribers to add what they know about a source to the context (the height-limit
+    /// segments, SourceBase.Segments).
+    /// </summary>
+    internal delegate void ProgressHandler2(object sender, CalculationContext context);
+
+    /// <summary>
+    /// Hands the subscribers a source's segments after they were set (SourceBase.SetSegments).
+    /// </summary>
+    internal delegate void UpdateHandler(object sender, SourcePartitioner segments);
+
+    /// <summary>
+    /// A source whose segments can be pushed to subscribers (Updated).
+    /// </summary>
+    internal interface IUpdatable
+    {
+        event UpdateHandler Updated;
+    }
+
+    /// <summary>
+    /// A row of a plugin's report table: a label and its value.
+    /// </summary>
+    internal class TableRow
+    {
+        public TableRow(string label, string value)
+        {
+            Label = label;
+            Value = value;
+        }
+
+        public string Label { get; }
+
+        public string Value { get; }
+    }
+}
