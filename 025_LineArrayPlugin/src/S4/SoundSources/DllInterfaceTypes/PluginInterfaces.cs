@@ -312,21 +312,21 @@ namespace S4.SoundSources.DllInterfaceTypes
         void SetMouseHandleProperties(int index, MouseHandleProperties properties, bool finished);
     }
 
-    internal enum CellType
+    /// <summary>
+    /// A plugin's report content, each element with its position in the report (the element
+    /// interfaces are in ReportTypes.cs).
+    /// </summary>
+    internal interface IReportProviderV2
     {
-        Normal,
-        Heading,
-        Title,
-        Unit,
-        NewLine,
-    }
+        IEnumerable<IReportHeading> Headings { get; }
 
-    /// <summary>A cell of a plugin's report table.</summary>
-    internal class Cell
-    {
-        public string Content { get; set; }
+        IEnumerable<IReportImage> Images { get; }
 
-        public CellType CellType { get; set; }
+        IEnumerable<IReportMulticolumn> MultiColumn { get; }
+
+        IEnumerable<IReportParagraph> Paragraphs { get; }
+
+        IEnumerable<IReportTable> Tables { get; }
     }
 }
 
