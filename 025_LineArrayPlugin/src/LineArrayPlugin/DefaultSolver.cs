@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// Orientation, mtgm), and moving it by Translation (also Position, mtgl) plus each of
     /// Constraints. Moved (also yogo) is raised after every change.
     /// </summary>
-    internal class DefaultSolver : IScene
+    internal class DefaultSolver : IScene, CoordinateSource
     {
         public DefaultSolver()
         {
@@ -74,6 +74,11 @@ namespace LineArrayPlugin
         }
 
         public Vector3 ToGlobal(Vector3 point)
+        {
+            return Transform(point);
+        }
+
+        public Vector3 ToWorld(Vector3 point)
         {
             return Transform(point);
         }
@@ -231,6 +236,21 @@ namespace LineArrayPlugin
         Vector3 ToGlobal(Vector3 point);
 
         event Action Moved;
+    }
+
+    /// <summary>
+    /// A placed frame as the geometry helpers read it: its mapping to the world (wdlw, also
+    /// ToWorld), its turn (mtgm) and its change event (yogo).
+    /// </summary>
+    internal interface CoordinateSource
+    {
+        Vector3 wdlw(Vector3 point);
+
+        Vector3 ToWorld(Vector3 point);
+
+        DefaultSolver.SolverRotation mtgm { get; }
+
+        event Action yogo;
     }
 
     /// <summary>

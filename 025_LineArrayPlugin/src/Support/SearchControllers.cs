@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Listing;
+using LineArrayPlugin;
+
+// The parts of the sound-source search dialogs (CreateSoundSourceController,
+// SoundSourceSearchController): the search box, the prefilter (flags and manufacturers), the
+// result list and the flag filter, each built on the listing bindings of App.Listing.
+namespace Support
+{
+    /// <summary>The search box of a search dialog.</summary>
+    internal interface ISearchTermBoxController
+    {
+        object View { get; }
+    }
+
+    /// <summary>The flag and manufacturer prefilter of a search dialog.</summary>
+    internal interface IPrefilterController
+    {
+        object View { get; }
+    }
+
+    /// <summary>
+    /// The result list of a search dialog; an item clicked in it is reported as ItemActivated
+    /// and ItemChosen.
+    /// </summary>
+    internal interface IQueryResultsController
+    {
+        object View { get; }
+
+        sui.ScrollSelectionControl GetItemView();
+
+        sui.ScrollSelectionControl GetScrollTarget();
+
+        event Action<ProjectFile> ItemActivated;
+
+        event Action<ProjectFile> ItemChosen;
+    }
+
+    /// <summary>The check box that applies a fixed set of flags to a search.</summary>
+    internal interface IFlagFilterController
+    {
+        object View { get; }
+    }
+
+    internal interface IServiceSeven
+    {
+        ISearchTermBoxController Create(SearchTermBoxFilter searchText);
+    }
+
+    internal interface IServiceEight
+    {
+        IPrefilterController Create(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState);
+    }
+
+    internal interface IServiceTen
+    {
+        IQueryResultsController Create(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer);
+    }
+
+    internal interface IServiceEleven
+    {
+        IFlagFilterController Create(IEnumerable<ItemFilterOption> options, FlagFilter flags, Shared.ItemFilterModel view);
+    }
+
+    internal class SearchTermBoxController : ISearchTermBoxController
+    {
+        private readonly ISearchTextViewProvider binding;
+
+        public SearchTermBoxController(ISearchTextViewProvider binding)
+        {
+            this.binding = binding;
+        }
+
+        public object View => binding.SearchTextView;
+    }
+
+    internal class PrefilterViewController : IPrefilterController
+    {
+        private readonly IFlagsViewModel flags;
+
+        public PrefilterViewController(IFlagsViewModel flags)
+        {
+            this.flags = flags;
+        }
+
+        public object View => flags.FlagsView;
+    }
+
+    internal class QueryResultsController : IQueryResultsController
+    {
+        private readonly IItemPanels panels;
+
+        public QueryResultsController(IItemPanels panels)
+        {
+            this.panels = panels;
+            panels.ItemClicked += OnItemClicked;
+        }
+
+        public object View => panels.PanelsView;
+
+        public event Action<ProjectFile> ItemActivated;
+
+        public event Action<ProjectFile> ItemChosen;
+
+        public sui.ScrollSelectionControl GetItemView()
+        {
+            return (sui.ScrollSelectionControl)(object)panels.GetView();
+        }
+
+        public sui.ScrollSelectionControl GetScrollTarget()
+        {
+            return GetItemView();
+        }
+
+        private void OnItemClicked(ListItem item)
+        {
+            var file = item as ProjectFile;
+            if (file == null)
+                return;
+            ItemActivated?.Invoke(file);
+            ItemChosen?.Invoke(file);
+        }
+    }
+
+    internal class FlagFilterController : IFlagFilterController
+    {
+        private readonly IFlagMatchState state;
+        private readonly Shared.ItemFilterModel view;
+
+        public FlagFilterController(IFlagMatchState state, Shared.ItemFilterModel view)
+        {
+            this.state = state;
+            this.view = view;
+        }
+
+        public object View => view.View;
+    }
+
+    internal class ServiceSevenImpl : IServiceSeven
+    {
+        private readonly ISearchTextBinderFactory binderFactory;
+
+        public ServiceSevenImpl(ISearchTextBinderFactory binderFactory)
+        {
+            this.binderFactory = binderFactory;
+        }
+
+        public ISearchTermBoxController Create(SearchTermBoxFilter searchText)
+        {
+            return new SearchTermBoxController(binderFactory.CreateSearchTextBinding(searchText));
+        }
+    }
+
+    internal class ServiceEightImpl : IServiceEight
+    {
+        private readonly IFlagsViewModelFactory flagsFactory;
+
+        public ServiceEightImpl(IFlagsViewModelFactory flagsFactory)
+        {
+            this.flagsFactory = flagsFactory;
+        }
+
+        public IPrefilterController Create(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState)
+        {
+            return new PrefilterViewController(flagsFactory.CreateFlagsViewModel(flags, manufacturers, serverState));
+        }
+    }
+
+    internal class ServiceTenImpl : IServiceTen
+    {
+        private readonly IItemListingFactory listingFactory;
+
+        public ServiceTenImpl(IItemListingFactory listingFactory)
+        {
+            this.listingFactory = listingFactory;
+        }
+
+        public IQueryResultsController Create(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer)
+        {
+            return new QueryResultsController(listingFactory.CreateItemListing(selection, serverState, pagination, pageItems, indexer));
+        }
+    }
+
+    internal class ServiceElevenImpl : IServiceEleven
+    {
+        private readonly IFilterControllerFactory filterFactory;
+
+        public ServiceElevenImpl(IFilterControllerFactory filterFactory)
+        {
+            this.filterFactory = filterFactory;
+        }
+
+        public IFlagFilterController Create(IEnumerable<ItemFilterOption> options, FlagFilter flags, Shared.ItemFilterModel view)
+        {
+            var state = filterFactory.CreateMatchState(options.Select(option => (Flag)option).ToList(), flags, view);
+            return new FlagFilterController(state, view);
+        }
+    }
+}
+
+namespace Geometry
+{
+    /// <summary>Makes the check box of a search dialog's flag filter.</summary>
+    internal interface IServiceTwentyThree
+    {
+        Shared.ItemFilterModel Create();
+
+        Shared.ItemFilterModel CreateView();
+    }
+}
