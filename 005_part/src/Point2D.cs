@@ -33,6 +33,20 @@ public struct Point2D
     /// </summary>
     public static double remv(Point2D a, Point2D b) => Math.Atan2(a.ppnl * b.ppnm - a.ppnm * b.ppnl, a * b);
 
+    /// <summary>
+    /// The origin (025's name).
+    /// </summary>
+    public static Point2D Zero() => new Point2D(0, 0);
+
+    /// <summary>
+    /// The counter-clockwise angle in radians that turns a onto b, in [0, 2π) (025's name).
+    /// </summary>
+    public static double Angle(Point2D a, Point2D b)
+    {
+        var angle = remv(a, b);
+        return angle < 0 ? angle + 2 * Math.PI : angle;
+    }
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.ppnl - b.ppnl, a.ppnm - b.ppnm);

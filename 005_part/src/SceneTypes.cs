@@ -14,7 +14,15 @@ public enum LineCap
 {
     Flat,
     Round,
-    Square
+    Square,
+    /// <summary>
+    /// 025's outlines: a flat-capped stroke centred on the outline.
+    /// </summary>
+    Center,
+    /// <summary>
+    /// 025's outlines: a flat-capped stroke drawn inside the outline.
+    /// </summary>
+    Inside
 }
 
 public enum LineJoin

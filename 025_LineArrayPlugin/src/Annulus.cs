@@ -36,11 +36,11 @@ namespace LineArrayPlugin
         public Annulus(double x, double y, double radius, Angle2 rotation, Angle2 spread, double thickness)
             : this()
         {
-            this.nbac = rotation;
+            this.Orientation = rotation;
             // Radius is set while thickness still holds the default 20, so any radius below 20.5
             // is raised to 20.5. Thickness is then clamped against that.
             this.Radius = radius;
-            this.cqid = spread;
+            this.SweepAngle = spread;
             this.Thickness = thickness;
             this.BaseX = x;
             this.BaseY = y;
@@ -95,12 +95,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return (this.ThicknessHandleX + this.cqii) / 2.0;
+                return (this.ThicknessHandleX + this.TipX) / 2.0;
             }
             set
             {
                 double num = value - this.BaseX;
-                this.nbac = this.nbac + num;
+                this.CenterX = this.CenterX + num;
             }
         }
 
@@ -108,12 +108,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return (this.ThicknessHandleY + this.cqij) / 2.0;
+                return (this.ThicknessHandleY + this.TipY) / 2.0;
             }
             set
             {
                 double num = value - this.BaseY;
-                this.nbad = this.nbad + num;
+                this.CenterY = this.CenterY + num;
             }
         }
 
@@ -125,12 +125,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.nbac + this.Thickness * Math.Cos(this.nbac.oelb - this.cqid.oelb / 2d);
+                return this.CenterX + this.Thickness * Math.Cos(this.Orientation.oelb - this.SweepAngle.oelb / 2d);
             }
             set
             {
                 double num = value - this.InnerStartX;
-                this.nbac = this.nbac + num;
+                this.CenterX = this.CenterX + num;
             }
         }
 
@@ -138,12 +138,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.nbad + this.Thickness * Math.Sin(this.nbac.oelb - this.cqid.oelb / 2d);
+                return this.CenterY + this.Thickness * Math.Sin(this.Orientation.oelb - this.SweepAngle.oelb / 2d);
             }
             set
             {
                 double num = value - this.InnerStartY;
-                this.nbad = this.nbad + num;
+                this.CenterY = this.CenterY + num;
             }
         }
 
@@ -151,12 +151,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.nbac + this.Thickness * Math.Cos(this.nbac.oelb + this.cqid.oelb / 2d);
+                return this.CenterX + this.Thickness * Math.Cos(this.Orientation.oelb + this.SweepAngle.oelb / 2d);
             }
             set
             {
                 double num = value - this.InnerEndX;
-                this.nbac = this.nbac + num;
+                this.CenterX = this.CenterX + num;
             }
         }
 
@@ -164,12 +164,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.nbad + this.Thickness * Math.Sin(this.nbac.oelb + this.cqid.oelb / 2d);
+                return this.CenterY + this.Thickness * Math.Sin(this.Orientation.oelb + this.SweepAngle.oelb / 2d);
             }
             set
             {
                 double num = value - this.InnerEndY;
-                this.nbad = this.nbad + num;
+                this.CenterY = this.CenterY + num;
             }
         }
 
@@ -177,12 +177,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.nbac + this.Thickness * this.nbac.oekz;
+                return this.CenterX + this.Thickness * this.Orientation.oekz;
             }
             set
             {
                 double num = value - this.ThicknessHandleX;
-                this.nbac = this.nbac + num;
+                this.CenterX = this.CenterX + num;
             }
         }
 
@@ -190,12 +190,12 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.nbad + this.Thickness * this.nbac.oelc;
+                return this.CenterY + this.Thickness * this.Orientation.oelc;
             }
             set
             {
                 double num = value - this.ThicknessHandleY;
-                this.nbad = this.nbad + num;
+                this.CenterY = this.CenterY + num;
             }
         }
 
@@ -314,7 +314,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return new Segment(this.InnerStartPoint, this.cqib);
+                return new Segment(this.InnerStartPoint, this.StartPoint);
             }
         }
 
@@ -322,7 +322,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return new Segment(this.InnerEndPoint, this.cqic);
+                return new Segment(this.InnerEndPoint, this.EndPoint);
             }
         }
 
@@ -333,9 +333,9 @@ namespace LineArrayPlugin
                 return new PointF[]
                 {
                     this.InnerStartPoint,
-                    this.cqib,
-                    this.cqic,
-                    this.cqib
+                    this.StartPoint,
+                    this.EndPoint,
+                    this.StartPoint
                 };
             }
         }
@@ -375,8 +375,8 @@ namespace LineArrayPlugin
 
         public override object Clone()
         {
-            Annulus copy = new Annulus(this.BaseX, this.BaseY, this.Radius, nbac.alfd(), cqid.alfd(), this.Thickness);
-            nbac.uvee(copy);
+            Annulus copy = new Annulus(this.BaseX, this.BaseY, this.Radius, Orientation.alfd(), SweepAngle.alfd(), this.Thickness);
+            Container.AddClone(copy);
             return copy;
         }
 
@@ -388,9 +388,9 @@ namespace LineArrayPlugin
         public override GraphicsPath GetPath()
         {
             GraphicsPath graphicsPath = new GraphicsPath();
-            graphicsPath.AddArc((float)(this.nbac - this.thickness), (float)(this.nbad - this.thickness), 2.0f * (float)this.thickness, 2.0f * (float)this.thickness, (float)(this.nbac.oela + (float)this.cqid.oela / 2.0f), (float)(-this.cqid.oela));
+            graphicsPath.AddArc((float)(this.CenterX - this.thickness), (float)(this.CenterY - this.thickness), 2.0f * (float)this.thickness, 2.0f * (float)this.thickness, (float)(this.Orientation.oela + (float)this.SweepAngle.oela / 2.0f), (float)(-this.SweepAngle.oela));
             graphicsPath.AddLine((float)this.Distance, (float)this.Spread, (float)this.Tilt, (float)this.Offset);
-            graphicsPath.AddArc((float)(this.nbac - this.Radius), (float)(this.nbad - this.Radius), 2.0f * (float)this.Radius, 2.0f * (float)this.Radius, (float)this.nbac.oela - (float)this.cqid.oela / 2.0f, (float)this.cqid.oela);
+            graphicsPath.AddArc((float)(this.CenterX - this.Radius), (float)(this.CenterY - this.Radius), 2.0f * (float)this.Radius, 2.0f * (float)this.Radius, (float)this.Orientation.oela - (float)this.SweepAngle.oela / 2.0f, (float)this.SweepAngle.oela);
             graphicsPath.CloseFigure();
             return graphicsPath;
         }
@@ -402,17 +402,17 @@ namespace LineArrayPlugin
         /// </summary>
         public override List<GraphicsPath> BuildPaths(double originX, double originY, Angle2 angle)
         {
-            List<PointF> list = Geometry.LineCircleIntersections(originX, originY, angle, this.nbac, this.nbad, this.Radius, new Angle2(this.nbac.oela - this.cqid.oela / 2.0), this.cqid);
-            foreach (PointF pointF in Geometry.LineCircleIntersections(originX, originY, angle, this.nbac, this.nbad, this.Thickness, new Angle2(this.nbac.oela - this.cqid.oela / 2.0), this.cqid))
+            List<PointF> list = GeometryMath.LineCircleIntersections(originX, originY, angle, this.CenterX, this.CenterY, this.Radius, new Angle2(this.Orientation.oela - this.SweepAngle.oela / 2.0), this.SweepAngle);
+            foreach (PointF pointF in GeometryMath.LineCircleIntersections(originX, originY, angle, this.CenterX, this.CenterY, this.Thickness, new Angle2(this.Orientation.oela - this.SweepAngle.oela / 2.0), this.SweepAngle))
             {
                 list.Add(pointF);
             }
-            PointF pointF2 = Geometry.SegmentLineIntersection(originX, originY, angle, this.InnerStartX, this.InnerStartY, this.cqie, this.cqif);
+            PointF pointF2 = GeometryMath.SegmentLineIntersection(originX, originY, angle, this.InnerStartX, this.InnerStartY, this.StartX, this.StartY);
             if (!float.IsNaN(pointF2.X) && !float.IsNaN(pointF2.Y))
             {
                 list.Add(pointF2);
             }
-            PointF pointF3 = Geometry.SegmentLineIntersection(originX, originY, angle, this.InnerEndX, this.InnerEndY, this.cqig, this.cqih);
+            PointF pointF3 = GeometryMath.SegmentLineIntersection(originX, originY, angle, this.InnerEndX, this.InnerEndY, this.EndX, this.EndY);
             // The second side's crossing is not added again when it equals the first side's.
             if (!float.IsNaN(pointF3.X) && !float.IsNaN(pointF3.Y) && (list.Count == 0 || pointF2 != pointF3))
             {
@@ -448,8 +448,8 @@ namespace LineArrayPlugin
                 if (this.IsInside((points[i].X + points[i - 1].X) / 2f, (points[i].Y + points[i - 1].Y) / 2f))
                 {
                     paths.Add(new GraphicsPath());
-                    PointF pointF = Geometry.ProjectPoint((double)points[i - 1].X, (double)points[i - 1].Y, 0.0, originX, originY, angle);
-                    PointF pointF2 = Geometry.ProjectPoint((double)points[i].X, (double)points[i].Y, 0.0, originX, originY, angle);
+                    PointF pointF = GeometryMath.ProjectPoint((double)points[i - 1].X, (double)points[i - 1].Y, 0.0, originX, originY, angle);
+                    PointF pointF2 = GeometryMath.ProjectPoint((double)points[i].X, (double)points[i].Y, 0.0, originX, originY, angle);
                     paths[paths.Count - 1].AddLine(pointF.X, pointF.Y, pointF2.X, pointF2.Y);
                     flag = true;
                 }
@@ -458,13 +458,13 @@ namespace LineArrayPlugin
                     if (!flag)
                     {
                         paths.Add(new GraphicsPath());
-                        PointF pointF3 = Geometry.ProjectPoint((double)points[i - 1].X, (double)points[i - 1].Y, 0.0, originX, originY, angle);
+                        PointF pointF3 = GeometryMath.ProjectPoint((double)points[i - 1].X, (double)points[i - 1].Y, 0.0, originX, originY, angle);
                         paths[paths.Count - 1].AddLine(pointF3.X, pointF3.Y, pointF3.X, pointF3.Y);
                     }
                     if (i == points.Count - 1)
                     {
                         paths.Add(new GraphicsPath());
-                        PointF pointF4 = Geometry.ProjectPoint((double)points[i].X, (double)points[i].Y, 0.0, originX, originY, angle);
+                        PointF pointF4 = GeometryMath.ProjectPoint((double)points[i].X, (double)points[i].Y, 0.0, originX, originY, angle);
                         paths[paths.Count - 1].AddLine(pointF4.X, pointF4.Y, pointF4.X, pointF4.Y);
                     }
                     flag = false;
@@ -495,71 +495,71 @@ namespace LineArrayPlugin
 
         public override double MeasureLeft(IElement2 element)
         {
-            return this.InnerStartX + element.X * Math.Cos(this.nbac.oelb - this.cqid.oelb / 2.0);
+            return this.InnerStartX + element.X * Math.Cos(this.Orientation.oelb - this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureTop(IElement2 element)
         {
-            return this.InnerStartY + element.X * Math.Sin(this.nbac.oelb - this.cqid.oelb / 2.0);
+            return this.InnerStartY + element.X * Math.Sin(this.Orientation.oelb - this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureRight(IElement2 element)
         {
-            return this.InnerEndX + element.X * Math.Cos(this.nbac.oelb + this.cqid.oelb / 2.0);
+            return this.InnerEndX + element.X * Math.Cos(this.Orientation.oelb + this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureBottom(IElement2 element)
         {
-            return this.InnerEndY + element.X * Math.Sin(this.nbac.oelb + this.cqid.oelb / 2.0);
+            return this.InnerEndY + element.X * Math.Sin(this.Orientation.oelb + this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureWidth(IElement2 element)
         {
-            return this.InnerStartX + element.Rotation * Math.Cos(this.nbac.oelb - this.cqid.oelb / 2.0);
+            return this.InnerStartX + element.Rotation * Math.Cos(this.Orientation.oelb - this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureHeight(IElement2 element)
         {
-            return this.InnerStartY + element.Rotation * Math.Sin(this.nbac.oelb - this.cqid.oelb / 2.0);
+            return this.InnerStartY + element.Rotation * Math.Sin(this.Orientation.oelb - this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureArea(IElement2 element)
         {
-            return this.InnerEndX + element.Rotation * Math.Cos(this.nbac.oelb + this.cqid.oelb / 2.0);
+            return this.InnerEndX + element.Rotation * Math.Cos(this.Orientation.oelb + this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureDistance(IElement2 element)
         {
-            return this.InnerEndY + element.Rotation * Math.Sin(this.nbac.oelb + this.cqid.oelb / 2.0);
+            return this.InnerEndY + element.Rotation * Math.Sin(this.Orientation.oelb + this.SweepAngle.oelb / 2.0);
         }
 
         public override double MeasureAngle(IElement2 element)
         {
-            return this.nbac + (element.X + this.Thickness) * this.nbac.oekz;
+            return this.CenterX + (element.X + this.Thickness) * this.Orientation.oekz;
         }
 
         public override double MeasureWeight(IElement2 element)
         {
-            return this.nbad + (element.X + this.Thickness) * this.nbac.oelc;
+            return this.CenterY + (element.X + this.Thickness) * this.Orientation.oelc;
         }
 
         public override double MeasureRatio(IElement2 element)
         {
-            return this.nbac + (element.Rotation + this.Thickness) * this.nbac.oekz;
+            return this.CenterX + (element.Rotation + this.Thickness) * this.Orientation.oekz;
         }
 
         public override double MeasureMinimum(IElement2 element)
         {
-            return this.nbad + (element.Rotation + this.Thickness) * this.nbac.oelc;
+            return this.CenterY + (element.Rotation + this.Thickness) * this.Orientation.oelc;
         }
 
         protected override void UpdateHandleAnchor()
         {
             base.UpdateHandleAnchor();
-            this.ThicknessHandle.tsot = this.ThicknessHandleX;
-            this.ThicknessHandle.tsou = this.ThicknessHandleY;
+            this.ThicknessHandle.X = this.ThicknessHandleX;
+            this.ThicknessHandle.Y = this.ThicknessHandleY;
             this.ThicknessHandle.isResizing = true;
-            this.ThicknessHandle.tsot.oela = this.nbac.oela;
+            this.ThicknessHandle.Orientation.oela = this.Orientation.oela;
         }
 
         protected override void OnHandleDragged(object sender, double x, double y, bool keepSize, PointSnapper snapper, ProjectChangedStage stage)
@@ -568,25 +568,25 @@ namespace LineArrayPlugin
             {
                 this.DragStartThickness = this.Thickness;
             }
-            if (double.IsNaN(this.cqib))
+            if (double.IsNaN(this.DragStartX))
             {
-                this.cqib = this.nbac;
+                this.DragStartX = this.CenterX;
             }
-            if (double.IsNaN(this.cqic))
+            if (double.IsNaN(this.DragStartY))
             {
-                this.cqic = this.nbad;
+                this.DragStartY = this.CenterY;
             }
-            if (this.cqib.oekz)
+            if (this.DragStartSweep.IsEmpty)
             {
-                this.cqib = this.cqid.alfd();
+                this.DragStartSweep = this.SweepAngle.alfd();
             }
-            if (this.cqic.oekz)
+            if (this.DragStartOrientation.IsEmpty)
             {
-                this.cqic = this.nbac.alfd();
+                this.DragStartOrientation = this.Orientation.alfd();
             }
-            if (double.IsNaN(this.cqid))
+            if (double.IsNaN(this.DragStartRadius))
             {
-                this.cqid = this.Radius;
+                this.DragStartRadius = this.Radius;
             }
             // Only the thickness handle is handled here; every other handle goes to the base
             // class.
@@ -600,14 +600,14 @@ namespace LineArrayPlugin
 
         private void DragThickness(double x, double y, bool keepSize, PointSnapper snapper, ProjectChangedStage stage)
         {
-            if (this.laiq == null)
+            if (this.dragState == null)
             {
-                this.laiq = this.nbac.uvec(this);
+                this.dragState = this.Layout.CaptureState(this);
             }
             // Each Atan2 result lies in (-π, π], so the difference lies in (-2π, 2π). The bounds
             // are π/2 and 3π/2. A difference of 3π/2 or more wraps back to within a quarter turn,
             // so it is excluded.
-            double num = Math.Atan2(y - this.nbad, x - this.nbac) - Math.Atan2(this.BaseY - this.nbad, this.BaseX - this.nbac);
+            double num = Math.Atan2(y - this.CenterY, x - this.CenterX) - Math.Atan2(this.BaseY - this.CenterY, this.BaseX - this.CenterX);
             if ((num > 1.5707963267948966 && num < 4.71238898038469) || (num < -1.5707963267948966 && num > -4.71238898038469))
             {
                 // A pointer more than a quarter turn from the base point collapses the inner
@@ -618,30 +618,30 @@ namespace LineArrayPlugin
             {
                 // Otherwise the inner radius follows the pointer's distance from the centre,
                 // capped half a unit inside the outer arc.
-                this.Thickness = Math.Min(this.Radius - 0.5, Math.Sqrt((x - this.nbac) * (x - this.nbac) + (y - this.nbad) * (y - this.nbad)));
+                this.Thickness = Math.Min(this.Radius - 0.5, Math.Sqrt((x - this.CenterX) * (x - this.CenterX) + (y - this.CenterY) * (y - this.CenterY)));
             }
             // The snap offset is subtracted through the setter, so the snapped value is clamped
             // again.
             this.Thickness -= PointSnapper.Snap(snapper, new Segment[]
             {
-                new Segment(this.cqib, this.InnerStartPoint),
-                new Segment(this.cqid, this.nbae),
-                new Segment(this.cqic, this.InnerEndPoint)
+                new Segment(this.StartPoint, this.InnerStartPoint),
+                new Segment(this.TipPoint, this.Position),
+                new Segment(this.EndPoint, this.InnerEndPoint)
             }, true, SizeMode.None);
-            if (this.nbac != null)
+            if (this.Layout != null)
             {
-                this.nbac.uvdz(this, stage);
+                this.Layout.Refresh(this, stage);
             }
             if (keepSize)
             {
-                this.Radius = this.cqid - (this.Thickness - this.DragStartThickness);
+                this.Radius = this.DragStartRadius - (this.Thickness - this.DragStartThickness);
             }
             else
             {
-                this.Radius = this.cqid;
+                this.Radius = this.DragStartRadius;
             }
             this.RaiseZoneChanged(this.ThicknessHandle.GetTarget(), AudienceZoneChangedTypes.Size, stage);
-            this.NotifyChanged(AudienceZoneBase.ZoneChangeFlags.ngry | AudienceZoneBase.ZoneChangeFlags.YChanged | AudienceZoneBase.ZoneChangeFlags.ngse);
+            this.NotifyChanged(AudienceZoneBase.ZoneChangeFlags.XChanged | AudienceZoneBase.ZoneChangeFlags.YChanged | AudienceZoneBase.ZoneChangeFlags.SizeChanged);
         }
 
         internal override List<DragHandle> CreateHandles()
@@ -653,13 +653,13 @@ namespace LineArrayPlugin
 
         private bool IsInside(double x, double y)
         {
-            double num = x - this.nbac;
-            double num2 = y - this.nbad;
+            double num = x - this.CenterX;
+            double num2 = y - this.CenterY;
             double num3 = Math.Sqrt(num * num + num2 * num2);
             double num4 = Math.Atan2(num2, num);
             // Orders the bounds so that start is at most end even when the spread is negative.
-            double num5 = (this.cqid.oelb >= 0.0) ? (this.nbac.oelb - this.cqid.oelb / 2.0) : (this.nbac.oelb + this.cqid.oelb / 2.0);
-            double num6 = (this.cqid.oelb >= 0.0) ? (this.nbac.oelb + this.cqid.oelb / 2.0) : (this.nbac.oelb - this.cqid.oelb / 2.0);
+            double num5 = (this.SweepAngle.oelb >= 0.0) ? (this.Orientation.oelb - this.SweepAngle.oelb / 2.0) : (this.Orientation.oelb + this.SweepAngle.oelb / 2.0);
+            double num6 = (this.SweepAngle.oelb >= 0.0) ? (this.Orientation.oelb + this.SweepAngle.oelb / 2.0) : (this.Orientation.oelb - this.SweepAngle.oelb / 2.0);
             bool flag = num4 >= num5 && num4 <= num6;
             // Atan2 stays within (-π, π], so the range is also tried shifted by ±2π. A sector from
             // 150° to 190° catches a point at -170° through the -2π test.

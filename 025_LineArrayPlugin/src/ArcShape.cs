@@ -22,6 +22,32 @@ namespace LineArrayPlugin
         private double dragStartRadius;
         private DragHandle endHandle;
         private DragHandle startHandle;
+        protected object dragState;
+
+        /// <summary>
+        /// The largest sweep an arc can have (just short of a full turn, which would close it).
+        /// </summary>
+        protected const double MaxSweep = 355.0;
+
+        /// <summary>
+        /// The arc's centre is the zone's stored position (X, Y).
+        /// </summary>
+        public double CenterX
+        {
+            get { return X; }
+            set { X = value; }
+        }
+
+        public double CenterY
+        {
+            get { return Y; }
+            set { Y = value; }
+        }
+
+        public PointF Center
+        {
+            get { return new PointF((float)CenterX, (float)CenterY); }
+        }
         internal DragHandle RadiusHandle
         {
             get
@@ -398,7 +424,7 @@ namespace LineArrayPlugin
                 return new Segment(Center, TipPoint);
             }
         }
-        public virtual PointF[] InnerEndX
+        public virtual PointF[] CornerPoints
         {
             get
             {
@@ -546,7 +572,7 @@ namespace LineArrayPlugin
             // The constructor assigns its first two arguments to BaseX and BaseY, so BaseX and
             // BaseY are passed here rather than the centre.
             ArcShape clone = new ArcShape(BaseX, BaseY, Radius, Orientation.Clone(), SweepAngle.Clone());
-            Container.AddClone(clone);
+            Layout.AddClone(clone);
             return clone;
         }
         /// <summary>
@@ -611,13 +637,13 @@ namespace LineArrayPlugin
         {
             // This collects the points where the cut line crosses the arc and the two straight
             // edges. A NaN coordinate means no crossing.
-            List<PointF> plane_intersection_points = Geometry.LineCircleIntersections(lineX, lineY, lineAngle, CenterX, CenterY, Radius, new Angle2(Orientation.Degrees - SweepAngle.Degrees / 2), SweepAngle);
-            PointF startHit = Geometry.SegmentLineIntersection(lineX, lineY, lineAngle, CenterX, CenterY, StartX, StartY);
+            List<PointF> plane_intersection_points = GeometryMath.LineCircleIntersections(lineX, lineY, lineAngle, CenterX, CenterY, Radius, new Angle2(Orientation.Degrees - SweepAngle.Degrees / 2), SweepAngle);
+            PointF startHit = GeometryMath.SegmentLineIntersection(lineX, lineY, lineAngle, CenterX, CenterY, StartX, StartY);
             if (!(float.IsNaN(startHit.X) || float.IsNaN(startHit.Y)))
             {
                 plane_intersection_points.Add(startHit);
             }
-            PointF endHit = Geometry.SegmentLineIntersection(lineX, lineY, lineAngle, CenterX, CenterY, EndX, EndY);
+            PointF endHit = GeometryMath.SegmentLineIntersection(lineX, lineY, lineAngle, CenterX, CenterY, EndX, EndY);
             if (!(float.IsNaN(endHit.X) || float.IsNaN(endHit.Y)))
             {
                 if (plane_intersection_points.Count == 0 || float.IsNaN(startHit.X) || !float.IsNaN(startHit.Y) || startHit.X - endHit.X > 0.001 || startHit.Y - endHit.Y > 0.001)
@@ -642,8 +668,8 @@ namespace LineArrayPlugin
             for (int i = 0; i < plane_intersection_points.Count; i += 2)
             {
                 GraphicsPath path = new GraphicsPath();
-                PointF point1Tr = Geometry.ProjectPoint(plane_intersection_points[i].X, plane_intersection_points[i].Y, 0.0, lineX, lineY, lineAngle);
-                PointF point2Tr = Geometry.ProjectPoint(plane_intersection_points[i + 1].X, plane_intersection_points[i + 1].Y, 0.0, lineX, lineY, lineAngle);
+                PointF point1Tr = GeometryMath.ProjectPoint(plane_intersection_points[i].X, plane_intersection_points[i].Y, 0.0, lineX, lineY, lineAngle);
+                PointF point2Tr = GeometryMath.ProjectPoint(plane_intersection_points[i + 1].X, plane_intersection_points[i + 1].Y, 0.0, lineX, lineY, lineAngle);
                 path.AddLine(point1Tr.X, point1Tr.Y, point2Tr.X, point2Tr.Y);
                 paths.Add(path);
             }
@@ -744,35 +770,35 @@ namespace LineArrayPlugin
         {
             base.UpdateHandleAnchor();
             // The move handle sits at the mid-axis point, not at the centre.
-            Owner2.AnchorX = BaseX;
-            Owner2.AnchorY = BaseY;
+            Owner2.X = BaseX;
+            Owner2.Y = BaseY;
             Owner2.isActive = false;
-            StartHandle.AnchorX = StartX;
-            StartHandle.AnchorY = StartY;
+            StartHandle.X = StartX;
+            StartHandle.Y = StartY;
             StartHandle.isResizing = true;
             // Edge handles face outward, perpendicular to their edge. The start handle is turned
             // −90° and the end handle +90°. The radius handle faces along the axis.
-            StartHandle.AnchorAngle.Degrees = Orientation.Degrees - (SweepAngle.Degrees / 2) - 90;
-            EndHandle.AnchorX = EndX;
-            EndHandle.AnchorY = EndY;
+            StartHandle.Orientation.Degrees = Orientation.Degrees - (SweepAngle.Degrees / 2) - 90;
+            EndHandle.X = EndX;
+            EndHandle.Y = EndY;
             EndHandle.isResizing = true;
-            EndHandle.AnchorAngle.Degrees = Orientation.Degrees + (SweepAngle.Degrees / 2) + 90;
-            radiusHandle.AnchorX = TipX;
-            radiusHandle.AnchorY = TipY;
+            EndHandle.Orientation.Degrees = Orientation.Degrees + (SweepAngle.Degrees / 2) + 90;
+            radiusHandle.X = TipX;
+            radiusHandle.Y = TipY;
             radiusHandle.isResizing = true;
-            radiusHandle.AnchorAngle.Degrees = Orientation.Degrees;
+            radiusHandle.Orientation.Degrees = Orientation.Degrees;
         }
         protected override void OnHandleDragged(object sender, double x, double y, bool snap, PointSnapper snapper, ProjectChangedStage stage)
         {
             // FinishedDragging adds no flag. Every other stage adds the Dragging flag.
-            AudienceZoneChangedTypes changeKind = stage == ProjectChangedStage.FinishedDragging ? 0 : AudienceZoneChangedTypes.Dragging;
+            AudienceZoneChangedTypes changeKind = stage == ProjectChangedStage.FinishedDragging ? 0 : AudienceZoneChangedTypes.ChangeInProgress;
             if (sender != null)
             {
                 // Drag-start values are captured only on the first move of a drag. NaN or an empty
                 // Angle2 means "not captured". All of them are reset together in ApplyEdit.
                 if (dragState == null)
                 {
-                    dragState = Container.CaptureState(this);
+                    dragState = Layout.CaptureState(this);
                 }
                 if (Double.IsNaN(DragStartX))
                 {
@@ -798,7 +824,7 @@ namespace LineArrayPlugin
                 {
                     BaseX = x;
                     BaseY = y;
-                    Location = PointSnapper.Snap(Location, snapper, InnerEndX, AxisSettings, SizeMode.None);
+                    BasePoint = PointSnapper.Snap(BasePoint, snapper, CornerPoints, AxisSettings, SizeMode.None);
                     if (snap)
                     {
                         // Snapping limits the move from the drag-start centre to one of eight
@@ -895,20 +921,20 @@ namespace LineArrayPlugin
                     {
                         // NaN marks the Annulus start thickness as not yet taken for this drag. It
                         // is read once on the first move and reset in ApplyEdit.
-                        if (Double.IsNaN(((Annulus) this).StartThickness))
+                        if (Double.IsNaN(((Annulus) this).DragStartThickness))
                         {
-                            ((Annulus) this).StartThickness = Thickness;
+                            ((Annulus) this).DragStartThickness = Thickness;
                         }
                         if (snap)
                         {
                             // With snap on, the thickness grows by as much as the radius has
                             // shrunk since the drag started. Example: start radius 50, start
                             // thickness 10 and current radius 45 give a thickness of 15.
-                            Thickness = (((Annulus) this).StartThickness + (DragStartRadius - Radius));
+                            Thickness = (((Annulus) this).DragStartThickness + (DragStartRadius - Radius));
                         }
                         else
                         {
-                            Thickness = (((Annulus) this).StartThickness);
+                            Thickness = (((Annulus) this).DragStartThickness);
                         }
                     }
                     RaiseZoneChanged(radiusHandle.GetTarget(), AudienceZoneChangedTypes.Size | changeKind, stage);
@@ -925,7 +951,7 @@ namespace LineArrayPlugin
             if (!Double.IsNaN(DragStartX))
             {
                 OnHandleDragged(sender, x, y, snap, snapper, ProjectChangedStage.Drag);
-                Container.Refresh(this, false);
+                Layout.Refresh(this, false);
                 OnHandleDragged(sender, x, y, snap, snapper, ProjectChangedStage.FinishedDragging);
             }
             // The reset must come after the replay, because OnHandleDragged reads the drag-start
@@ -938,7 +964,7 @@ namespace LineArrayPlugin
             DragStartOrientation = new Angle2();
             if (this is Annulus)
             {
-                ((Annulus) this).StartThickness = Double.NaN;
+                ((Annulus) this).DragStartThickness = Double.NaN;
             }
         }
         internal override List<DragHandle> CreateHandles()

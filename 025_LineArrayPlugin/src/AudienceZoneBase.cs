@@ -466,7 +466,7 @@ namespace LineArrayPlugin
 
 		protected GraphicsPath BuildPath(Angle2 angle, double size)
 		{
-			return Geometry.ArrowheadPath(BasePoint, angle, size);
+			return GeometryMath.ArrowheadPath(BasePoint, angle, size);
 		}
 
 		public virtual GraphicsPath GetGraphicsPath(double size)
@@ -624,9 +624,9 @@ namespace LineArrayPlugin
 
 		protected virtual void UpdateHandleAnchor()
 		{
-			handle.BaseX = AbsoluteX;
-			handle.BaseY = AbsoluteY;
-			handle.Angle = Orientation;
+			Handle.BaseX = AbsoluteX;
+			Handle.BaseY = AbsoluteY;
+			Handle.Direction = Orientation;
 		}
 
 		protected virtual void OnHandleDragged(object sender, double posX, double posY, bool constrained, PointSnapper snapper, ProjectChangedStage stage)
@@ -635,7 +635,7 @@ namespace LineArrayPlugin
 			AudienceZoneChangedTypes progress = (stage == ProjectChangedStage.FinishedDragging) ? AudienceZoneChangedTypes.None : AudienceZoneChangedTypes.ChangeInProgress;
 			// Only this zone's own rotation handle is handled here. The angle is taken from the
 			// pointer's offset to Left/Top.
-			if (sender == handle)
+			if (sender == Handle)
 			{
 				PointF position = Position;
 
@@ -675,15 +675,15 @@ namespace LineArrayPlugin
 		{
 			// The handle is created and subscribed only once. Later calls return a new list
 			// holding the same handle, so handlers are never attached twice.
-			if (handle == null)
+			if (Handle == null)
 			{
-				handle = new ScaledHandle(AbsoluteX, AbsoluteY, 10.0, Orientation, 1.0, this, false);
-				handle.Dragging += new ProjectChangedHandler(OnHandleDragged);
-				handle.DragEnded += new AudienceChangedHandler(ApplyEdit);
+				Handle = new ScaledHandle(AbsoluteX, AbsoluteY, 10.0, Orientation, 1.0, this, false);
+				Handle.Dragging += new ProjectChangedHandler(OnHandleDragged);
+				Handle.DragEnded += new AudienceChangedHandler(ApplyEdit);
 			}
 			return new List<DragHandle>
 			{
-				handle
+				Handle
 			};
 		}
 

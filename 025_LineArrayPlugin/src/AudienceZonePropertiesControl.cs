@@ -210,7 +210,7 @@ namespace LineArrayPlugin
 
 			tbAliasPerformance.Text = zone.Label;
 			// F2 rounds for display, so 12.345 shows as "12.35" in the current culture.
-			tbOrientationPerformance.Text = string.Format("{0:F2}", zone.nbac.oela);
+			tbOrientationPerformance.Text = string.Format("{0:F2}", zone.Orientation.oela);
 			tbDepthPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(zone.Size));
 			// Reading chains ConversionMath, then DisplayUnits, then two-decimal text. Writing
 			// applies the paired conversions in reverse order, so the two chains must stay
@@ -228,12 +228,12 @@ namespace LineArrayPlugin
 
 			if (rectangle != null)
 			{
-				tbCircleRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(rectangle.AxisSettings));
+				tbCircleRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(rectangle.Width));
 			}
 
 			if (arc != null)
 			{
-				tbArcSweepAnglePerformance.Text = string.Format("{0:F2}", arc.cqid.oela);
+				tbArcSweepAnglePerformance.Text = string.Format("{0:F2}", arc.SweepAngle.oela);
 			}
 
 			if (annulus != null)
@@ -253,7 +253,7 @@ namespace LineArrayPlugin
 					updatingCombobox = true;
 					// Index 0 stands for sclj true and index 1 for false.
 					// comboBoxRectSide_SelectedIndexChanged relies on the same mapping.
-					comboBoxRectSide.SelectedIndex = rightTrapez.sclj ? 0 : 1;
+					comboBoxRectSide.SelectedIndex = rightTrapez.RightAngleLeft ? 0 : 1;
 					updatingCombobox = false;
 				}
 			}
@@ -309,7 +309,7 @@ namespace LineArrayPlugin
 			}
 			else if (tbOrientationPerformance.Equals(tb))
 			{
-				zone.nbac.oela = ValueParser.scoz(tb.Text, zone.nbac.oela);
+				zone.Orientation.oela = ValueParser.scoz(tb.Text, zone.Orientation.oela);
 				zone.GetChildren();
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Orientation, ProjectChangedStage.FromGUI);
 			}
@@ -317,9 +317,9 @@ namespace LineArrayPlugin
 			{
 				// Setting Size can move nbae, so it is saved first and restored after, and the
 				// point stays fixed when only the depth changes.
-				PointF anchor = zone.nbae;
+				PointF anchor = zone.Position;
 				zone.Size = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Size));
-				zone.nbae = anchor;
+				zone.Position = anchor;
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 			}
 			else if (tbRectBottomLeftXPerformance.Equals(tb))
@@ -379,7 +379,7 @@ namespace LineArrayPlugin
 				RectangularZone circle = zone as RectangularZone;
 				if (circle != null)
 				{
-					circle.AxisSettings = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, circle.AxisSettings));
+					circle.Width = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, circle.Width));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}
@@ -388,7 +388,7 @@ namespace LineArrayPlugin
 				ArcShape zoneArc = zone as ArcShape;
 				if (zoneArc != null)
 				{
-					zoneArc.cqid.oela = ValueParser.scoz(tb.Text, zoneArc.cqid.oela);
+					zoneArc.SweepAngle.oela = ValueParser.scoz(tb.Text, zoneArc.SweepAngle.oela);
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}
@@ -501,7 +501,7 @@ namespace LineArrayPlugin
 
 			if (lineZone != null && !updatingCombobox)
 			{
-				lineZone.sclj = comboBoxRectSide.SelectedIndex == 0;
+				lineZone.RightAngleLeft = comboBoxRectSide.SelectedIndex == 0;
 				// Raised as Orientation and Size, so AudienceZone_Changed refreshes every entry
 				// after the side flips.
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Orientation | AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
@@ -515,7 +515,7 @@ namespace LineArrayPlugin
 				return;
 
 			// An empty list hides the whole warning box instead of showing an empty table.
-			List<Connection> conflictItems = zone.nbac.uvep();
+			List<Connection> conflictItems = zone.Layout.uvep();
 			if (conflictItems.Count > 0)
 			{
 				groupBoxZoneWarnings.SuspendLayout();

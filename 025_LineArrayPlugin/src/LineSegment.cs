@@ -392,7 +392,7 @@ namespace LineArrayPlugin {
       // returned. The arrow points opposite the handle, which SyncHandles keeps at direction plus
       // 180 degrees.
       if (rotationHandle == null) return new GraphicsPath();
-      return Geometry.ArrowheadPath(new PointF((float)MidX , (float)MidY ), new Angle2(rotationHandle.Direction.Degrees - 180), radius);
+      return GeometryMath.ArrowheadPath(new PointF((float)MidX , (float)MidY ), new Angle2(rotationHandle.Direction.Degrees - 180), radius);
     }
 
     /// <summary>

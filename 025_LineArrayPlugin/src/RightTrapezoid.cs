@@ -500,7 +500,7 @@ namespace LineArrayPlugin
 			RightTrapezoid obj = new RightTrapezoid(X, Y, Radius, SideALength, SideBLength, RightAngleLeft, Rotation.Normalize());
 			// The bindings are copied separately, because the constructor only takes geometry. The
 			// rotation is normalized in the copy.
-			Bindings.CopyTo(obj);
+			Layout.AddClone(obj);
 			return obj;
 		}
 
@@ -750,7 +750,7 @@ namespace LineArrayPlugin
 		{
 			// ReferenceEdge is added only while a drag is in progress. The finishing stage reports
 			// only the size change.
-			AudienceZoneChangedTypes audienceZoneChangedTypes = ((stage != ProjectChangedStage.FinishedDragging) ? AudienceZoneChangedTypes.ReferenceEdge : AudienceZoneChangedTypes.None);
+			AudienceZoneChangedTypes audienceZoneChangedTypes = ((stage != ProjectChangedStage.FinishedDragging) ? AudienceZoneChangedTypes.ChangeInProgress : AudienceZoneChangedTypes.None);
 			// NaN marks values not yet captured for this drag, so each start value is stored once,
 			// on the first move.
 			if (double.IsNaN(dragStartWidth))
@@ -775,7 +775,7 @@ namespace LineArrayPlugin
 			}
 			if (dragStartState == null)
 			{
-				dragStartState = Bindings.Capture(this);
+				dragStartState = Layout.CaptureState(this);
 			}
 			if (RotationHandle.IsSelected)
 			{

@@ -638,7 +638,7 @@ namespace LineArrayPlugin {
 
       foreach (var segment in segments) {
         foreach (var line in gridLines) {
-          var intersection = Geometry.SegmentLineIntersection(
+          var intersection = GeometryMath.SegmentLineIntersection(
             segment.Start.X, segment.Start.Y,
             new Angle2(segment.End.Y - segment.Start.Y, segment.End.X - segment.Start.X),
               line.Start.X, line.Start.Y, line.End.X, line.End.Y);

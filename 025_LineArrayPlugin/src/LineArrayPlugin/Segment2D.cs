@@ -1,0 +1,55 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A 2-D line segment in model coordinates, from Start to End.
+    /// </summary>
+    internal class Segment2D
+    {
+        public Segment2D(Point2D start, Point2D end)
+        {
+            Start = start;
+            End = end;
+        }
+
+        public Point2D Start { get; }
+
+        public Point2D End { get; }
+
+        /// <summary>
+        /// True when the two segments cross; the crossing point is written to intersection.
+        /// Parallel segments never cross.
+        /// </summary>
+        public bool Intersects(Segment2D other, ref Point2D intersection)
+        {
+            Point2D r = End - Start;
+            Point2D s = other.End - other.Start;
+            double denominator = Cross(r, s);
+            if (denominator == 0.0)
+            {
+                return false;
+            }
+            Point2D offset = other.Start - Start;
+            double t = Cross(offset, s) / denominator;
+            double u = Cross(offset, r) / denominator;
+            if (t < 0.0 || t > 1.0 || u < 0.0 || u > 1.0)
+            {
+                return false;
+            }
+            intersection = Start + r * t;
+            return true;
+        }
+
+        /// <summary>
+        /// Which side of the segment's line the point lies on: 1 left, -1 right, 0 on it.
+        /// </summary>
+        public int SideOf(Point2D point)
+        {
+            return System.Math.Sign(Cross(End - Start, point - Start));
+        }
+
+        private static double Cross(Point2D a, Point2D b)
+        {
+            return a.ppnl * b.ppnm - a.ppnm * b.ppnl;
+        }
+    }
+}
