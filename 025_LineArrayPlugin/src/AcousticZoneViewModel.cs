@@ -26,7 +26,7 @@ namespace LineArrayPlugin
        
         /// <summary>
         /// Any of these flags moves the zone's frame. ProfileChanged is included because the
-        /// rotation angle is read from the profile's Tilt.
+        /// rotation angle is read from the zone's orientation.
         /// </summary>
         private static readonly AudienceZoneBase.ZoneChangeFlags[] FrameFlags =
             {
@@ -67,9 +67,9 @@ namespace LineArrayPlugin
             _zone.ZoneChanged   += OnZoneChanged;
             // The source map must be filled before RebuildChildren, which looks up a view for
             // every element.
-            _sources         = _zone.Profile.Elements.ToDictionary(element => new ZoneSourceView(element, zone));
+            _sources         = _zone.Layout.Elements.ToDictionary(element => new ZoneSourceView(element, zone));
             RebuildChildren();
-            _zone.Profile.ElementsChanged += OnElementsChanged;
+            _zone.Layout.ElementsChanged += OnElementsChanged;
             var plane = new Plane3D(new Point3D(0, 1, 0), 0);
             _frame = new CoordinateFrame(plane, Point3D.Zero(), new Point3D(1, 0, 0));
             UpdateFrame();
@@ -110,7 +110,7 @@ namespace LineArrayPlugin
             return _sources[item as ZoneSourceView].Distance(local.X, local.Y, false);
         }
 
-        public IValueControl Input => _zone.Profile;
+        public IValueControl Input => _zone.Coordinates;
 
         private void RaiseSelected()
         {
@@ -148,7 +148,7 @@ namespace LineArrayPlugin
         {
             // Except treats the sequence as a set, so each new element gets one new view even if
             // it is listed twice.
-            var added = _zone.Profile.Elements.Except(_sources.Values)
+            var added = _zone.Layout.Elements.Except(_sources.Values)
                            .ToDictionary(CreateSource);
 
             var removed = _sources.Where(IsRemoved)
@@ -175,7 +175,7 @@ namespace LineArrayPlugin
         private void RebuildChildren()
         {
             _children = new System.Collections.ObjectModel.Collection<IEditableItem>();
-            foreach (var element in _zone.Profile.Elements)
+            foreach (var element in _zone.Layout.Elements)
             {
                 _children.Add(_sources.Keys.First(source => _sources[source] == element));
             }
@@ -227,31 +227,31 @@ namespace LineArrayPlugin
         
         private void OnZoneChanged(object sender, AudienceZoneChangedEventArgs2 args)
         {
-            if (args.ChangedTypes.HasFlag (AudienceZoneChangedTypes.Size))
+            if (args.ChangeType.HasFlag (AudienceZoneChangedTypes.Size))
             {
                 RefreshShapes();
             }
 
             // Text's setter raises Metadata even when the label is unchanged. Comparing with the
             // cached label keeps TextChanged to real edits.
-            if (args.ChangedTypes.HasFlag (AudienceZoneChangedTypes.Metadata) &&
+            if (args.ChangeType.HasFlag (AudienceZoneChangedTypes.Metadata) &&
                 _label != _zone.Label)
             {
                 _label = _zone.Label;
                 EventHelper.Raise (TextChanged, _label);
             }
             
-            if (args.ChangedTypes.HasFlag(AudienceZoneChangedTypes.Orientation))
+            if (args.ChangeType.HasFlag(AudienceZoneChangedTypes.Orientation))
             {
                 UpdateFrame();
             }
 
             // The source list is only resynced for profile changes that come from the GUI stage.
-            if (args.ChangedTypes.HasFlag(AudienceZoneChangedTypes.Profile) &&
+            if (args.ChangeType.HasFlag(AudienceZoneChangedTypes.Profile) &&
                 args.Stage == ProjectChangedStage.FromGUI)
             {
                 SyncSources();
-                _zone.Profile.ElementsChanged += OnElementsChanged;
+                _zone.Layout.ElementsChanged += OnElementsChanged;
             }
         }
 
@@ -272,7 +272,7 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The solver places the zone at (Left, Top) in the plane and turns it about the z axis by
-        /// the profile's Tilt.
+        /// the zone's orientation.
         /// </summary>
         private void UpdateFrame()
         {
@@ -282,7 +282,7 @@ namespace LineArrayPlugin
             _solver.Rotation.Axis = new Point3D(0,
                                                  0,
                                                  1);
-            _solver.Rotation.Angle = _zone.Profile.Tilt;
+            _solver.Rotation.Angle = _zone.Orientation.Radians;
         }
 
         private ZoneSourceView CreateSource(IElement2 element)
@@ -292,7 +292,7 @@ namespace LineArrayPlugin
 
         private bool IsRemoved(KeyValuePair<ZoneSourceView, IElement2> entry)
         {
-            return !_zone.Profile.Elements.Contains(entry.Value);
+            return !_zone.Layout.Elements.Contains(entry.Value);
         }
     }
 }

@@ -659,7 +659,7 @@ namespace LineArrayPlugin
 				progress = AudienceZoneChangedTypes.ChangeInProgress;
 			}
 			
-			RaiseZoneChanged(e.Sender, AudienceZoneChangedTypes.Profile | progress, e.Stage);
+			RaiseZoneChanged(e.Source, AudienceZoneChangedTypes.Profile | progress, e.Stage);
 			
 		}
 

@@ -130,7 +130,7 @@ namespace LineArrayPlugin
 			{
 				// Geometry changes refresh the entries even when this panel raised them, which
 				// reformats typed text to two decimals.
-				if ((e.ChangedTypes & (AudienceZoneChangedTypes.Position | AudienceZoneChangedTypes.Orientation | AudienceZoneChangedTypes.Size)) != 0)
+				if ((e.ChangeType & (AudienceZoneChangedTypes.Position | AudienceZoneChangedTypes.Orientation | AudienceZoneChangedTypes.Size)) != 0)
 				{
 					updateDataEntries();
 					return;
@@ -138,7 +138,7 @@ namespace LineArrayPlugin
 
 				// Other changes rebuild the panel only when another sender raised them. A label
 				// edit here raises Metadata with this as sender and is skipped.
-				if (e.Sender != this)
+				if (e.Source != this)
 				{
 					InitializeData();
 				}

@@ -75,7 +75,15 @@ namespace LineArrayPlugin
 
         bool Intersects(double x, double y, double tolerance);
 
+        /// <summary>
+        /// Follows the zone's new geometry.
+        /// </summary>
         void Reflow();
+
+        /// <summary>
+        /// Writes the area under prefix (SoundSourceFactory.Create(store, prefix, zone) reads it).
+        /// </summary>
+        void Unassign(DataStore store, string prefix);
 
         void Flush();
     }

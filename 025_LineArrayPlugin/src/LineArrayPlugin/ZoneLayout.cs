@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using BRASATRA.Focus.Model;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The profile of an audience zone: its audience areas (IElement2, built as ProfileLines by
+    /// SoundSourceFactory), each a strip across the zone from a start distance and height to an end
+    /// distance and height. The zone also calls it Container/Bindings in the shapes (clone, drag
+    /// state, refresh). It raises ElementsChanged when areas come or go, AreaChanged when an
+    /// area changes, and DataChanged with the crossings of area profiles (Connections) when they
+    /// change.
+    /// </summary>
+    internal class ZoneLayout
+    {
+        private readonly List<IElement2> elements = new List<IElement2>();
+        private readonly SoundSourceFactory factory = new SoundSourceFactory();
+        private readonly AudienceZoneBase zone;
+        private readonly double defaultStart;
+        private readonly double defaultEnd;
+        private List<Connection> connections = new List<Connection>();
+
+        /// <summary>
+        /// A profile of one area from start to end distance, flat at height 0.
+        /// </summary>
+        public ZoneLayout(AudienceZoneBase zone, double start, double end)
+        {
+            this.zone = zone;
+            defaultStart = start;
+            defaultEnd = end;
+        }
+
+        /// <summary>
+        /// The profile saved under key by Unassign.
+        /// </summary>
+        public ZoneLayout(DataStore store, string key, AudienceZoneBase zone)
+            : this(zone, 0.0, zone.Size)
+        {
+            int count = store.Read(key + ".AudienceAreas.Count", 0);
+            for (int i = 0; i < count; i++)
+            {
+                elements.Add(factory.Create(store, AreaKey(key, i), zone));
+            }
+            connections = FindConnections();
+        }
+
+        public event MovingHandler AreaChanged;
+
+        public event ScrollHandler DataChanged;
+
+        public event EventHandler ElementsChanged;
+
+        public IList<IElement2> Elements => elements.AsReadOnly();
+
+        public IList<IElement2> Items => Elements;
+
+        public int ElementCount => elements.Count;
+
+        public int Count => elements.Count;
+
+        /// <summary>
+        /// The points where two areas' profiles cross.
+        /// </summary>
+        public List<Connection> Connections => new List<Connection>(connections);
+
+        public IElement2 GetElement(int index)
+        {
+            return elements[index];
+        }
+
+        public IElement2 GetAt(int index)
+        {
+            return elements[index];
+        }
+
+        public List<Connection> uvep()
+        {
+            return Connections;
+        }
+
+        /// <summary>
+        /// Back to the one default area.
+        /// </summary>
+        public void Reset()
+        {
+            elements.Clear();
+            elements.Add(factory.Create(zone, AreaName(0), defaultStart, defaultEnd, 0.0, 0.0, Alignment3.Default, false));
+            connections = FindConnections();
+            ElementsChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Adds an area from start to end distance, rising from startHeight to endHeight.
+        /// </summary>
+        public IElement2 AddLine(AudienceZoneBase owner, double start, double end, double startHeight, double endHeight, Alignment3 alignment, bool visible)
+        {
+            return Add(owner, AreaName(elements.Count), start, end, startHeight, endHeight, alignment, visible);
+        }
+
+        public IElement2 Add(AudienceZoneBase owner, string name, double start, double end, double startHeight, double endHeight, Alignment3 alignment, bool visible)
+        {
+            IElement2 element = factory.Create(owner, name, start, end, startHeight, endHeight, alignment, visible);
+            elements.Add(element);
+            ElementsChanged?.Invoke(this, EventArgs.Empty);
+            OnAreaChanged(element, AudienceAreaChangedTypes.Location, ProjectChangedStage.FromGUI);
+            return element;
+        }
+
+        public bool Remove(IElement2 element)
+        {
+            if (!elements.Remove(element))
+            {
+                return false;
+            }
+            ElementsChanged?.Invoke(this, EventArgs.Empty);
+            OnAreaChanged(element, AudienceAreaChangedTypes.Location, ProjectChangedStage.FromGUI);
+            return true;
+        }
+
+        /// <summary>
+        /// Lets every area follow the zone's new geometry, then updates the crossings.
+        /// </summary>
+        public void Update()
+        {
+            foreach (IElement2 element in elements)
+            {
+                element.Reflow();
+            }
+            UpdateConnections();
+        }
+
+        /// <summary>
+        /// The highest point of the profile (0 without areas).
+        /// </summary>
+        public double GetRadius()
+        {
+            return elements.Count == 0 ? 0.0 : elements.Max(e => Math.Max(e.Y, e.Scale));
+        }
+
+        /// <summary>
+        /// The farthest distance any area reaches (0 without areas).
+        /// </summary>
+        public double GetMaxRadius()
+        {
+            return elements.Count == 0 ? 0.0 : elements.Max(e => Math.Max(e.X, e.Rotation));
+        }
+
+        /// <summary>
+        /// The topmost (last added) area containing the point; without exact, a point within half
+        /// a unit of an area counts too.
+        /// </summary>
+        public IElement2 FindElementAt(PointF point, bool exact, AudienceZoneBase owner)
+        {
+            return FindElementNear(point, exact ? 0.0 : 0.5, owner);
+        }
+
+        public IElement2 FindElementNear(PointF point, double tolerance, AudienceZoneBase owner)
+        {
+            for (int i = elements.Count - 1; i >= 0; i--)
+            {
+                if (elements[i].Intersects(point.X, point.Y, tolerance))
+                {
+                    return elements[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Gives the clone (a new zone of the same geometry) copies of these areas.
+        /// </summary>
+        public void AddClone(AudienceZoneBase clone)
+        {
+            ZoneLayout copy = new ZoneLayout(clone, defaultStart, defaultEnd);
+            foreach (IElement2 element in elements)
+            {
+                copy.elements.Add(factory.Create(clone, element.Label, element.X, element.Rotation, element.Y, element.Scale, element.Alignment, false));
+            }
+            copy.connections = copy.FindConnections();
+            clone.Layout = copy;
+        }
+
+        public void CopyTo(AudienceZoneBase clone)
+        {
+            AddClone(clone);
+        }
+
+        /// <summary>
+        /// The areas' distances and heights when a drag starts.
+        /// </summary>
+        public object CaptureState(AudienceZoneBase owner)
+        {
+            return elements.Select(e => new double[] { e.X, e.Y, e.Rotation, e.Scale }).ToList();
+        }
+
+        /// <summary>
+        /// Brings the areas up to the zone's geometry after a drag step, and reports it; a final
+        /// refresh reports a finished change.
+        /// </summary>
+        public void Refresh(AudienceZoneBase owner, bool inProgress)
+        {
+            Update();
+            OnAreaChanged(owner, inProgress ? AudienceAreaChangedTypes.ChangeInProgress | AudienceAreaChangedTypes.Location : AudienceAreaChangedTypes.Location, ProjectChangedStage.Drag);
+        }
+
+        public void Refresh(AudienceZoneBase owner, ProjectChangedStage stage)
+        {
+            Update();
+            AudienceAreaChangedTypes types = stage == ProjectChangedStage.FinishedDragging ? AudienceAreaChangedTypes.Location : AudienceAreaChangedTypes.ChangeInProgress | AudienceAreaChangedTypes.Location;
+            OnAreaChanged(owner, types, stage);
+        }
+
+        /// <summary>
+        /// Writes the areas under key; the constructor taking a store reads them back.
+        /// </summary>
+        public void Unassign(DataStore store, string key)
+        {
+            store.Write(key + ".AudienceAreas.Count", elements.Count);
+            for (int i = 0; i < elements.Count; i++)
+            {
+                elements[i].Unassign(store, AreaKey(key, i));
+            }
+        }
+
+        private void OnAreaChanged(object sender, AudienceAreaChangedTypes types, ProjectChangedStage stage)
+        {
+            UpdateConnections();
+            AreaChanged?.Invoke(sender, new AudienceAreaChangedEventArgs2(sender, types, stage));
+        }
+
+        private void UpdateConnections()
+        {
+            List<Connection> found = FindConnections();
+            bool same = found.Count == connections.Count && found.All(c => connections.Any(c.HasSameFirstNode));
+            connections = found;
+            if (!same)
+            {
+                DataChanged?.Invoke(this, new ConnectionList(Connections));
+            }
+        }
+
+        /// <summary>
+        /// Two areas' profiles (distance, height) from (X, Y) to (Rotation, Scale) that cross give
+        /// a connection at the crossing.
+        /// </summary>
+        private List<Connection> FindConnections()
+        {
+            var found = new List<Connection>();
+            for (int i = 0; i < elements.Count; i++)
+            {
+                for (int j = i + 1; j < elements.Count; j++)
+                {
+                    var first = new Segment2D(new Point2D(elements[i].X, elements[i].Y), new Point2D(elements[i].Rotation, elements[i].Scale));
+                    var second = new Segment2D(new Point2D(elements[j].X, elements[j].Y), new Point2D(elements[j].Rotation, elements[j].Scale));
+                    Point2D crossing = default(Point2D);
+                    if (first.Intersects(second, ref crossing))
+                    {
+                        found.Add(new Connection(elements[i], elements[j], new PointF((float)crossing.ppnl, (float)crossing.ppnm)));
+                    }
+                }
+            }
+            return found;
+        }
+
+        private static string AreaKey(string key, int index)
+        {
+            return key + ".AudienceArea" + index.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private static string AreaName(int index)
+        {
+            return string.Format(BRASATRA.Focus.Strings.sego, index + 1);
+        }
+    }
+}
