@@ -47,6 +47,15 @@ public struct Point2D
         return angle < 0 ? angle + 2 * Math.PI : angle;
     }
 
+    /// <summary>
+    /// The distance to the other point (025's name).
+    /// </summary>
+    public double DistanceTo(Point2D other)
+    {
+        var d = other - this;
+        return Math.Sqrt(d * d);
+    }
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.ppnl - b.ppnl, a.ppnm - b.ppnm);

@@ -43,7 +43,7 @@ namespace LineArrayPlugin
 
 		public override int Order => layerInfo;
 
-		public override ICollection<IBorderShape> Shapes => graphicObjects;
+		public override ICollection<IBorderShape> Fills => graphicObjects;
 
 		public override Axis HorizontalAlignment => Axis.Center;
 

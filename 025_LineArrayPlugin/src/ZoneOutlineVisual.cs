@@ -67,7 +67,7 @@ namespace LineArrayPlugin
       IsActive = false;
     }
 
-    public override ICollection<Shape> Visuals
+    public override ICollection<Shape> Shapes
     {
       get
       {

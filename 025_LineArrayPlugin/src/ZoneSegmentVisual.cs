@@ -45,7 +45,7 @@ namespace LineArrayPlugin
 
     public override int ZIndex => zIndex;
 
-    public override ICollection<Shape> Visuals
+    public override ICollection<Shape> Shapes
     {
       get
       {

@@ -9,16 +9,11 @@ namespace LineArrayPlugin
     /// </summary>
     internal class EdgeLoop
     {
-        private readonly List<Vector3> points;
-
-        public EdgeLoop(IEnumerable<Vector3> points)
-        {
-            this.points = points.ToList();
-        }
+        private readonly List<Point3D> points;
 
         public EdgeLoop(IEnumerable<Point3D> points)
-            : this(points.Select(p => new Vector3(p.X, p.Y, p.Z)))
         {
+            this.points = points.ToList();
         }
 
         public EdgeLoop(EdgeLoop other)
@@ -26,16 +21,16 @@ namespace LineArrayPlugin
         {
         }
 
-        public Vector3 this[int index] => points[index];
+        public Point3D this[int index] => points[index];
 
         public int Count => points.Count;
 
         /// <summary>
         /// The points in loop order.
         /// </summary>
-        public IList<Vector3> ekyg => points.AsReadOnly();
+        public IList<Point3D> ekyg => points.AsReadOnly();
 
-        public Vector3 get_ekyg(int index)
+        public Point3D get_ekyg(int index)
         {
             return points[index];
         }
