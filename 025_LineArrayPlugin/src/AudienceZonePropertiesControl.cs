@@ -228,7 +228,7 @@ namespace LineArrayPlugin
 
 			if (rectangle != null)
 			{
-				tbCircleRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(rectangle.Width));
+				tbCircleRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(rectangle.SideALength));
 			}
 
 			if (arc != null)
@@ -243,8 +243,8 @@ namespace LineArrayPlugin
 
 			if (trapez != null)
 			{
-				tbTrapezBackEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(trapez.nnsi));
-				tbTrapezFrontEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(trapez.nnsh));
+				tbTrapezBackEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(trapez.SideBLength));
+				tbTrapezFrontEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(trapez.SideALength));
 
 				if (rightTrapez != null)
 				{
@@ -379,7 +379,7 @@ namespace LineArrayPlugin
 				RectangularZone circle = zone as RectangularZone;
 				if (circle != null)
 				{
-					circle.Width = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, circle.Width));
+					circle.SideALength = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, circle.SideALength));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}
@@ -406,7 +406,7 @@ namespace LineArrayPlugin
 				TrapezoidZone zoneTrapez = zone as TrapezoidZone;
 				if (zoneTrapez != null)
 				{
-					zoneTrapez.nnsi = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zoneTrapez.nnsi));
+					zoneTrapez.SideBLength = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zoneTrapez.SideBLength));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}
@@ -415,7 +415,7 @@ namespace LineArrayPlugin
 				TrapezoidZone zoneTrapez = zone as TrapezoidZone;
 				if (zoneTrapez != null)
 				{
-					zoneTrapez.nnsh = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zoneTrapez.nnsh));
+					zoneTrapez.SideALength = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zoneTrapez.SideALength));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}

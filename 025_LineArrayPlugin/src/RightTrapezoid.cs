@@ -740,10 +740,10 @@ namespace LineArrayPlugin
 			HiddenHandleB.isActive = false;
 			SideBHandle.isActive = true;
 			// The edge handles sit at the midpoints of corners 1–3 and 2–4.
-			EdgeHandleA.PositionX = (Corner1X + Corner3X) / 2.0;
-			EdgeHandleA.PositionY = (Corner1Y + Corner3Y) / 2.0;
-			EdgeHandleB.PositionX = (Corner2X + Corner4X) / 2.0;
-			EdgeHandleB.PositionY = (Corner2Y + Corner4Y) / 2.0;
+			EdgeHandleA.X = (Corner1X + Corner3X) / 2.0;
+			EdgeHandleA.Y = (Corner1Y + Corner3Y) / 2.0;
+			EdgeHandleB.X = (Corner2X + Corner4X) / 2.0;
+			EdgeHandleB.Y = (Corner2Y + Corner4Y) / 2.0;
 		}
 
 		protected override void ApplyDrag(object handle, double x, double y, bool snapAngle, PointSnapper snapper, ProjectChangedStage stage)
@@ -777,9 +777,9 @@ namespace LineArrayPlugin
 			{
 				dragStartState = Layout.CaptureState(this);
 			}
-			if (RotationHandle.IsSelected)
+			if (RotationHandle.HasMoved)
 			{
-				DirectionIndicator.Angle = new Angle2(Rotation.Degrees + 180.0);
+				DirectionIndicator.Direction = new Angle2(Rotation.Degrees + 180.0);
 			}
 			if (handle == SideAHandle)
 			{
