@@ -33,6 +33,29 @@ public struct Point2D
     /// </summary>
     public static double remv(Point2D a, Point2D b) => Math.Atan2(a.ppnl * b.ppnm - a.ppnm * b.ppnl, a * b);
 
+    /// <summary>
+    /// The origin (025's name).
+    /// </summary>
+    public static Point2D Zero() => new Point2D(0, 0);
+
+    /// <summary>
+    /// The counter-clockwise angle in radians that turns a onto b, in [0, 2π) (025's name).
+    /// </summary>
+    public static double Angle(Point2D a, Point2D b)
+    {
+        var angle = remv(a, b);
+        return angle < 0 ? angle + 2 * Math.PI : angle;
+    }
+
+    /// <summary>
+    /// The distance to the other point (025's name).
+    /// </summary>
+    public double DistanceTo(Point2D other)
+    {
+        var d = other - this;
+        return Math.Sqrt(d * d);
+    }
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.ppnl - b.ppnl, a.ppnm - b.ppnm);

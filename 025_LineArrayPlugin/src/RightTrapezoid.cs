@@ -500,7 +500,7 @@ namespace LineArrayPlugin
 			RightTrapezoid obj = new RightTrapezoid(X, Y, Radius, SideALength, SideBLength, RightAngleLeft, Rotation.Normalize());
 			// The bindings are copied separately, because the constructor only takes geometry. The
 			// rotation is normalized in the copy.
-			Bindings.CopyTo(obj);
+			Layout.AddClone(obj);
 			return obj;
 		}
 
@@ -740,17 +740,17 @@ namespace LineArrayPlugin
 			HiddenHandleB.isActive = false;
 			SideBHandle.isActive = true;
 			// The edge handles sit at the midpoints of corners 1–3 and 2–4.
-			EdgeHandleA.PositionX = (Corner1X + Corner3X) / 2.0;
-			EdgeHandleA.PositionY = (Corner1Y + Corner3Y) / 2.0;
-			EdgeHandleB.PositionX = (Corner2X + Corner4X) / 2.0;
-			EdgeHandleB.PositionY = (Corner2Y + Corner4Y) / 2.0;
+			EdgeHandleA.X = (Corner1X + Corner3X) / 2.0;
+			EdgeHandleA.Y = (Corner1Y + Corner3Y) / 2.0;
+			EdgeHandleB.X = (Corner2X + Corner4X) / 2.0;
+			EdgeHandleB.Y = (Corner2Y + Corner4Y) / 2.0;
 		}
 
 		protected override void ApplyDrag(object handle, double x, double y, bool snapAngle, PointSnapper snapper, ProjectChangedStage stage)
 		{
 			// ReferenceEdge is added only while a drag is in progress. The finishing stage reports
 			// only the size change.
-			AudienceZoneChangedTypes audienceZoneChangedTypes = ((stage != ProjectChangedStage.FinishedDragging) ? AudienceZoneChangedTypes.ReferenceEdge : AudienceZoneChangedTypes.None);
+			AudienceZoneChangedTypes audienceZoneChangedTypes = ((stage != ProjectChangedStage.FinishedDragging) ? AudienceZoneChangedTypes.ChangeInProgress : AudienceZoneChangedTypes.None);
 			// NaN marks values not yet captured for this drag, so each start value is stored once,
 			// on the first move.
 			if (double.IsNaN(dragStartWidth))
@@ -775,11 +775,11 @@ namespace LineArrayPlugin
 			}
 			if (dragStartState == null)
 			{
-				dragStartState = Bindings.Capture(this);
+				dragStartState = Layout.CaptureState(this);
 			}
-			if (RotationHandle.IsSelected)
+			if (RotationHandle.HasMoved)
 			{
-				DirectionIndicator.Angle = new Angle2(Rotation.Degrees + 180.0);
+				DirectionIndicator.Direction = new Angle2(Rotation.Degrees + 180.0);
 			}
 			if (handle == SideAHandle)
 			{
