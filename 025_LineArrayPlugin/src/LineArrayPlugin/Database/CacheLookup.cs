@@ -1,0 +1,57 @@
+namespace LineArrayPlugin
+{
+    using S4Fs.Adapters;
+
+    /// <summary>
+    /// A value that may be absent (the maybe type of 021, IMaybe: mypi/mypj/mypk), as a class so a
+    /// lookup itself may be null. A null value makes an empty lookup.
+    /// </summary>
+    public class CacheLookup<T> : IMaybe<T>
+    {
+        private readonly T value;
+        private readonly bool hasValue;
+
+        public CacheLookup(T value)
+        {
+            this.value = value;
+            hasValue = value != null;
+        }
+
+        public bool HasValue => hasValue;
+
+        public bool IsEmpty => !hasValue;
+
+        public T Value
+        {
+            get
+            {
+                if (!hasValue)
+                {
+                    throw new System.InvalidOperationException("The lookup holds no value.");
+                }
+                return value;
+            }
+        }
+
+        public T mypi => Value;
+
+        public bool mypj => hasValue;
+
+        public bool mypk => !hasValue;
+
+        public static CacheLookup<T> Hit(T value)
+        {
+            return new CacheLookup<T>(value);
+        }
+
+        public static CacheLookup<T> Miss()
+        {
+            return new CacheLookup<T>(default(T));
+        }
+
+        public static explicit operator CacheLookup<T>(T value)
+        {
+            return new CacheLookup<T>(value);
+        }
+    }
+}
