@@ -33,6 +33,19 @@ namespace EASE.SB.Base
         }
 
         /// <summary>
+        /// The data the snapshot was made from.
+        /// </summary>
+        public byte[] Decompress()
+        {
+            using (var deflate = new DeflateStream(new MemoryStream(compressed), CompressionMode.Decompress))
+            using (var result = new MemoryStream())
+            {
+                deflate.CopyTo(result);
+                return result.ToArray();
+            }
+        }
+
+        /// <summary>
         /// Whether the other snapshot holds the same content as this one.
         /// </summary>
         public bool i(CompressedBytes other)
