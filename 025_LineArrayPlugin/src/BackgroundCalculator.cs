@@ -56,10 +56,10 @@ namespace LineArrayPlugin
         /// </summary>
         public void Add(MappingLevelsData data)
         {
-            // A null lcqn is replaced by a request over an empty marker list.
-            if (data.lcqn == null)
+            // A null marker list is replaced by a request over an empty marker list.
+            if (data.Markers == null)
             {
-                data = new MappingLevelsData(new List<BeamMarker>(), data.lcqn, data.lcqn, data.lcqn);
+                data = new MappingLevelsData(new List<BeamMarker>(), data.Mask, data.Points, data.Selection);
             }
 
             if (worker.IsBusy)
@@ -96,7 +96,7 @@ namespace LineArrayPlugin
         private static ILayoutInfo Calculate(MappingLevelsData data, BackgroundWorker backgroundWorker)
         {
             if (data == null) { return null; }
-            MappingLevelsState state = new MappingLevelsState(data) { Anchor = data.lcqn };
+            MappingLevelsState state = new MappingLevelsState(data) { Anchor = data.Mask };
             try { Calculate(state, data, backgroundWorker); }
             catch { return null; }
             return state;
@@ -114,9 +114,9 @@ namespace LineArrayPlugin
             double min = double.MaxValue, max = double.MinValue, selectedMin = double.MaxValue, selectedMax = double.MinValue;
             double sum = 0, sumOfSquares = 0, selectedSum = 0, selectedSumOfSquares = 0;
 
-            foreach (BeamMarker marker in data.lcqn)
+            foreach (BeamMarker marker in data.Markers)
             {
-                if (((int)marker.accd & (int)data.lcqn) > 0 && EvaluateMarker(data, backgroundWorker, marker, ref sum, ref sumOfSquares, ref count, ref min, ref max, ref selectedSum, ref selectedSumOfSquares, ref selectedCount, ref selectedMin, ref selectedMax)) { return; }
+                if (((int)marker.Alignment & (int)data.Mask) > 0 && EvaluateMarker(data, backgroundWorker, marker, ref sum, ref sumOfSquares, ref count, ref min, ref max, ref selectedSum, ref selectedSumOfSquares, ref selectedCount, ref selectedMin, ref selectedMax)) { return; }
             }
 
             SetStartStatistics(layout, count, sum, min, max);
@@ -126,7 +126,7 @@ namespace LineArrayPlugin
             // End gets the overall min and max, the same range as Start.
             SetEndStatistics(layout, selectedCount, selectedSum, min, max);
 
-            foreach (BeamMarker marker in data.lcqn)
+            foreach (BeamMarker marker in data.Markers)
             {
                 if (CountMarker(layout, data, backgroundWorker, marker, selectedCount)) { return; }
             }
@@ -141,7 +141,7 @@ namespace LineArrayPlugin
 
             Accumulate(marker, data, value, ref sum, ref sumOfSquares, ref count, ref min, ref max, ref selectedSum, ref selectedSumOfSquares, ref selectedCount, ref selectedMin, ref selectedMax);
             // The second pass reads the value back from the marker.
-            marker.accd = value;
+            marker.Level = value;
 
             return backgroundWorker != null && backgroundWorker.CancellationPending;
         }
@@ -169,7 +169,7 @@ namespace LineArrayPlugin
             min = Math.Min(min, value);
             max = Math.Max(max, value);
 
-            if (data.lcqn == null || !data.lcqn.Contains(marker.accd as IElement2)) { return; }
+            if (data.Selection == null || !data.Selection.Contains(marker.Owner as IElement2)) { return; }
             selectedSum += value;
             selectedSumOfSquares += value * value;
             selectedCount++;
@@ -204,13 +204,13 @@ namespace LineArrayPlugin
 
         private static void AddToHistogram(ILayoutInfo layout, MappingLevelsData data, BeamMarker marker, int selectedCount)
         {
-            if (((int)marker.accd & (int)data.lcqn) <= 0) { return; }
-            if (double.IsNaN(marker.accd)) { return; }
+            if (((int)marker.Alignment & (int)data.Mask) <= 0) { return; }
+            if (double.IsNaN(marker.Level)) { return; }
             // Math.Round rounds halves to even, so 2.5 lands in bin 2 and 3.5 in bin 4.
-            int index = (int)Math.Round(marker.accd / layout.Start.txtu);
-            layout.Start.txtu[index]++;
+            int index = (int)Math.Round(marker.Level / layout.Start.BinWidth);
+            layout.Start[index]++;
             // The End histogram is only filled when a selection smaller than the whole set exists.
-            if (selectedCount > 0 && data.lcqn.Contains(marker.accd as IElement2)) { layout.End.txtu[index]++; }
+            if (selectedCount > 0 && data.Selection.Contains(marker.Owner as IElement2)) { layout.End[index]++; }
         }
 
         /// <summary>

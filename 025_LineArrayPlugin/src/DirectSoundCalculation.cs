@@ -101,7 +101,7 @@ namespace LineArrayPlugin
 
             BeamMarker marker = this.levelSpectra.Items.Single();
             double level = this.project.Viewport.Invoke(marker);
-            this.statusBar.ShowPointWithValue(this.ConvertCoordinates(marker.accd.qkau()), level);
+            this.statusBar.ShowPointWithValue(this.ConvertCoordinates(marker.Position.qkau()), level);
         }
 
         private Point3D ConvertCoordinates(Point3D position)

@@ -130,7 +130,7 @@ namespace LineArrayPlugin
 			{
 				// Item1 is null whenever accd does not hold an IPlacedItem, because of the as
 				// cast.
-				entries.Add(new Tuple<IPlacedItem, BeamMarker>(marker.accd as IPlacedItem, marker));
+				entries.Add(new Tuple<IPlacedItem, BeamMarker>(marker.Owner as IPlacedItem, marker));
 			}
 
 			EventHelper.remn(Changed);
@@ -191,7 +191,7 @@ namespace LineArrayPlugin
 				BeamMarker marker = new BeamMarker(new ArrayPosition(position.quht, position.quhu, position.quhv), Alignment4.Center, receiver);
 				// Each marker starts with fresh PointResultData, so no earlier result is carried
 				// over.
-				marker.accd = new PointResultData();
+				marker.Result = new PointResultData();
 
 				markers.Add(marker);
 			}

@@ -198,8 +198,8 @@ namespace LineArrayPlugin
 
 		private void StoreLevels(ILayoutInfo args)
 		{
-			levels = args.Layout.lcqn;
-			peakLevel = args.Layout.lcqn;
+			levels = args.Layout.Markers;
+			peakLevel = args.Layout.Mask;
 			// Bitmaps are re-registered as soon as the new levels are stored, because
 			// RegisterBitmaps reads these fields.
 			RegisterBitmaps();
@@ -226,8 +226,8 @@ namespace LineArrayPlugin
 				return;
 			}
 
-			// The peak is the largest jlif value over all markers.
-			Alignment4 maximum = levelSpectraDataObject.Items.Select(marker => TernaryStateExtensions.jlif(marker.accd)).Max();
+			// The peak is the largest cumulative mask over all markers.
+			Alignment4 maximum = levelSpectraDataObject.Items.Select(marker => TernaryStateExtensions.ToCumulativeMask(marker.Alignment)).Max();
 			// The computed levels come back later through computeMappingLevelsWorker.Changed into
 			// OnMappingLevelsComputed.
 			computeMappingLevelsWorker.Add(new MappingLevelsData(levelSpectraDataObject.Items, maximum, MainWindow.AppSettings.DistributionInternalInterval, null));

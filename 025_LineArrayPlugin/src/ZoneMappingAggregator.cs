@@ -183,9 +183,8 @@ namespace LineArrayPlugin
 			{
 				foreach (BeamMarker marker in pair.Value.Items)
 				{
-					// accd is overwritten with the owning area's Payload, which is what jlif reads
-					// below.
-					marker.accd = pair.Key.Payload;
+					// The owner becomes the owning area's Payload.
+					marker.Owner = pair.Key.Payload;
 				}
 			}
 
@@ -196,7 +195,7 @@ namespace LineArrayPlugin
 			if (levels.Any())
 			{
 				// Max would throw on an empty list, so an empty result falls back to ttew.
-				peakLevel = levels.Select(marker => TernaryStateExtensions.jlif(marker.accd)).Max();
+				peakLevel = levels.Select(marker => TernaryStateExtensions.ToCumulativeMask(marker.Alignment)).Max();
 			}
 			else
 			{
