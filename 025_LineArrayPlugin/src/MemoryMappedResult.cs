@@ -42,11 +42,11 @@ namespace LineArrayPlugin
 
             this.file = file;
             this.offset = offset;
-            attenuations = inputResult.Attenuations;
+            attenuations = inputResult.Delays;
             frequencySet = inputResult.Attenuations.First().FrequencySet;
             frequencyCount = frequencySet.Count;
             pathCount = inputResult.Attenuations.Count;
-            levelFrequencySet = inputResult.Attenuations.First().Frequencies;
+            levelFrequencySet = inputResult.Levels.First().Frequencies;
             levelCount = levelFrequencySet.Count;
             var itfaCount = inputResult.Attenuations.Count;
             // Each complex value is stored as two doubles, real then imaginary. For example, 3
@@ -59,7 +59,7 @@ namespace LineArrayPlugin
             complexByteCount = complexValueCount * 8;
             WriteValues(tfs, 0);
 
-            var dbs = Flatten(inputResult.Attenuations);
+            var dbs = Flatten(inputResult.Levels);
             itfaCount = dbs.Length;
             levelByteCount = itfaCount * 8;
             // The second region begins directly after the complex region. The block handed in must
@@ -72,8 +72,8 @@ namespace LineArrayPlugin
         {
             CalculationResult result = new CalculationResult();
             result.Attenuations = ToSoundPaths(ReadValues(0, complexByteCount));
-            result.Attenuations = attenuations;
-            result.Attenuations = ToPathSegments(ReadValues(complexByteCount, levelByteCount));
+            result.Delays = attenuations;
+            result.Levels = ToPathSegments(ReadValues(complexByteCount, levelByteCount));
             return result;
         }
 

@@ -447,7 +447,7 @@ namespace LineArrayPlugin
                 // the same payload overwrites this entry.
                 targetPoint.SpectraBySource[(IWorkspaceItem)activeSoundSource.Source.Payload] = directSoundResult.Attenuations[i];
                 targetPoint.JustUpdated = true;
-                UpdateDirectSoundResult(targetPoint, activeSoundSource.Source, directSoundResult.Attenuations[i]);
+                UpdateDirectSoundResult(targetPoint, activeSoundSource.Source, directSoundResult.Levels[i]);
             }
         }
 

@@ -29,6 +29,16 @@ namespace LineArrayPlugin
             return Contains(key);
         }
 
+        public bool ContainsKey(string key)
+        {
+            return Contains(key);
+        }
+
+        public byte[] GetBytes(string key, byte[] defaultValue)
+        {
+            return miuk(key, defaultValue);
+        }
+
         public T GetValue<T>(string key, T defaultValue)
         {
             return miuk(key, defaultValue);
