@@ -10,8 +10,8 @@ namespace LineArrayPlugin
 	class UnitSystemSelector : IRecordHolder
 	{
 		private readonly ModuleConfiguration configuration;
-		private readonly UnitSystem2 usSystem;
-		private readonly UnitSystem2 mksSystem;
+		private readonly UnitSet usSystem;
+		private readonly UnitSet mksSystem;
 		public const string LengthName = "Length";
 		public const string VenueAreaName = "VenueArea";
 		public const string VenueVolumeName = "VenueVolume";
@@ -22,12 +22,12 @@ namespace LineArrayPlugin
 		public const string ForceName = "Force";
 		public const string UsSystemName = "US";
 		public const string MksSystemName = "MKS";
-		UnitSystem2 currentSystem;
+		UnitSet currentSystem;
 		public UnitSystemSelector(ModuleConfiguration configuration)
 		{
 			this.configuration = configuration;
-			usSystem = new UnitSystem2(UsSystemName);
-			mksSystem = new UnitSystem2(MksSystemName);
+			usSystem = new UnitSet(UsSystemName);
+			mksSystem = new UnitSet(MksSystemName);
 			// Both systems register the same nine names. Keep the two lists in step when adding a
 			// quantity.
 			mksSystem.Add("Angle", new AngleUnit());

@@ -1,0 +1,195 @@
+namespace AppHost
+{
+    using System.Collections.Generic;
+    using LineArrayPlugin;
+    using SpeakerBundles;
+
+    /// <summary>
+    /// Marks the host library's assembly for the container's scan of exported types.
+    /// </summary>
+    public sealed class HostModule
+    {
+    }
+
+    /// <summary>
+    /// A named metadata value of a database item (013's MetadataEntry); Key is its name.
+    /// </summary>
+    public class MetadataEntry : SpeakerBundles.MetadataEntry
+    {
+        public MetadataEntry(string key, string value)
+            : base(key, value)
+        {
+        }
+
+        public string Key => Name;
+    }
+
+    /// <summary>
+    /// The checksum of one file of a system definition, as the data engine reports it.
+    /// </summary>
+    public class ChecksumInfo
+    {
+        public ChecksumInfo(string path, long size, string name, string value)
+        {
+            Path = path;
+            Size = size;
+            Name = name;
+            Value = value;
+        }
+
+        public string Path { get; private set; }
+
+        public long Size { get; private set; }
+
+        public string Name { get; private set; }
+
+        public string Value { get; private set; }
+    }
+
+    /// <summary>
+    /// Makes the stored content of a system definition from its bytes and its sound-source files.
+    /// </summary>
+    public interface ISourceReader
+    {
+        object Read(byte[] data, IDictionary<string, byte[]> files);
+    }
+
+    /// <summary>
+    /// Whether a system definition file comes with external sound-source files, as the
+    /// "hasExternals" metadata entry ("true"/"false").
+    /// </summary>
+    public interface IExternalsCheck
+    {
+        MetadataEntry CheckExternals(string fileName);
+    }
+
+    /// <summary>
+    /// The stored content of a system definition: its bytes (scao) and its sound-source files by
+    /// name (scap).
+    /// </summary>
+    public class tgmj
+    {
+        public tgmj(byte[] data, IDictionary<string, byte[]> files)
+        {
+            scao = data ?? new byte[0];
+            scap = new Dictionary<string, byte[]>(files ?? new Dictionary<string, byte[]>());
+        }
+
+        public byte[] scao { get; private set; }
+
+        public IDictionary<string, byte[]> scap { get; private set; }
+    }
+
+    /// <summary>
+    /// The data type of the system definitions this program stores (whgm): "System Definition"
+    /// 0.2, content in the GLL 1.0 format. Items of version 0.1 are migrated to it (DataTypeSync).
+    /// </summary>
+    public static class tglx
+    {
+        public static readonly IWorkflowContext whgm = new WorkflowContext("System Definition", "0.2", "GLL", "1.0");
+    }
+
+    public class WorkflowContext : IWorkflowContext
+    {
+        public WorkflowContext(string name, string version, string formatName, string formatVersion)
+        {
+            Name = name;
+            Version = version;
+            FormatName = formatName;
+            FormatVersion = formatVersion;
+        }
+
+        public string Name { get; private set; }
+
+        public string Version { get; private set; }
+
+        public string FormatName { get; private set; }
+
+        public string FormatVersion { get; private set; }
+    }
+
+    /// <summary>
+    /// A file of a bundle (013's BundleFile).
+    /// </summary>
+    public interface IDataFile : IFile
+    {
+    }
+
+    public class DataFile : BundleFile, IDataFile
+    {
+        public DataFile(string fileName, byte[] data)
+            : base(fileName, data)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A bundle of a primary file and its additional files (013's FileBundle).
+    /// </summary>
+    public class FileBundle : SpeakerBundles.FileBundle
+    {
+        public FileBundle(DataType type, IFile primaryFile, params IFile[] additionalFiles)
+            : base(type, primaryFile, additionalFiles)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The kind of a bundle's primary file: a system definition is a GLL file.
+    /// </summary>
+    public static class FileBundleType
+    {
+        public const DataType Primary = DataType.Gll;
+    }
+
+    /// <summary>
+    /// The id of a bundle: 013's hash over its files (IBundleHasher.ComputeId).
+    /// </summary>
+    public interface IHashFromFileBundle
+    {
+        string GetHashFile(IFileBundle bundle);
+    }
+
+    [System.ComponentModel.Composition.Export]
+    public class HashFromFileBundle : BundleHasher, IHashFromFileBundle
+    {
+        public string GetHashFile(IFileBundle bundle)
+        {
+            return ComputeId(bundle);
+        }
+    }
+}
+
+namespace LineArrayPlugin
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// The stored content of a system definition under the program's readable names:
+    /// SystemDefinitionBytes (= ModelData) and the sound-source files (SoundSourceFiles, the
+    /// Externals).
+    /// </summary>
+    public class SourceContext : AppHost.tgmj
+    {
+        public SourceContext(byte[] data, IDictionary<string, byte[]> files)
+            : base(data, files)
+        {
+        }
+
+        public byte[] SystemDefinitionBytes => scao;
+
+        public byte[] ModelData => scao;
+
+        public IDictionary<string, byte[]> SoundSourceFiles => scap;
+
+        public IDictionary<string, byte[]> Externals => scap;
+    }
+
+    public class AbSystemDefinition : SourceContext
+    {
+        public AbSystemDefinition(byte[] data, IDictionary<string, byte[]> files)
+            : base(data, files)
+        {
+        }
+    }
+}
