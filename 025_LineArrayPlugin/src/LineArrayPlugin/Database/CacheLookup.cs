@@ -54,4 +54,26 @@ namespace LineArrayPlugin
             return new CacheLookup<T>(value);
         }
     }
+
+    /// <summary>
+    /// The same maybe type under the name most of the program uses; ihkt() is an empty one,
+    /// ihkt(value) one holding the value.
+    /// </summary>
+    public class OptionalValue<T> : CacheLookup<T>
+    {
+        public OptionalValue(T value)
+            : base(value)
+        {
+        }
+
+        public static OptionalValue<T> ihkt()
+        {
+            return new OptionalValue<T>(default(T));
+        }
+
+        public static OptionalValue<T> ihkt(T value)
+        {
+            return new OptionalValue<T>(value);
+        }
+    }
 }

@@ -1,0 +1,10 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Decodes the bytes of a system definition (.gll) into its model.
+    /// </summary>
+    public interface IBlobDecoder
+    {
+        AcousticModel Decode(byte[] data);
+    }
+}
