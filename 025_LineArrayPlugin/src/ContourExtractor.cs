@@ -270,8 +270,8 @@ namespace LineArrayPlugin
                 var rotatedStart = ((ITransform)rotation).Transform(start);
                 var rotatedEnd = ((ITransform)rotation).Transform(end);
 
-                var startPoint = Geometry.ProjectPoint(origin.X + rotatedStart.X, origin.Y + rotatedStart.Y, origin.Z + rotatedStart.Z, offsetX, offsetY, viewAngle);
-                var endPoint = Geometry.ProjectPoint(origin.X + rotatedEnd.X, origin.Y + rotatedEnd.Y, origin.Z + rotatedEnd.Z, offsetX, offsetY, viewAngle);
+                var startPoint = GeometryMath.ProjectPoint(origin.X + rotatedStart.X, origin.Y + rotatedStart.Y, origin.Z + rotatedStart.Z, offsetX, offsetY, viewAngle);
+                var endPoint = GeometryMath.ProjectPoint(origin.X + rotatedEnd.X, origin.Y + rotatedEnd.Y, origin.Z + rotatedEnd.Z, offsetX, offsetY, viewAngle);
 
                 var line = new System.Drawing.Drawing2D.GraphicsPath();
                 line.AddLine(startPoint, endPoint);
@@ -292,21 +292,21 @@ namespace LineArrayPlugin
             {
                 // Tilt acts on the segment coordinates before the location offset, and pitch acts
                 // on the offset coordinates. Swapping the two changes the result.
-                var tiltedStart = Geometry.RotatePosition(segments[i], Angle2.Zero, tilt);
-                var tiltedEnd = Geometry.RotatePosition(segments[i + 1], Angle2.Zero, tilt);
+                var tiltedStart = GeometryMath.RotatePosition(segments[i], Angle2.Zero, tilt);
+                var tiltedEnd = GeometryMath.RotatePosition(segments[i + 1], Angle2.Zero, tilt);
 
                 // Location components are swapped and signed to match the segment axes:
                 // location[1] is subtracted from X and location[0] is added to Y.
-                var pitchedStart = Geometry.RotatePositionFromDistance(tiltedStart.X - location[1], tiltedStart.Y + location[0], tiltedStart.Z + location[2], Angle2.Zero, pitch);
-                var pitchedEnd = Geometry.RotatePositionFromDistance(tiltedEnd.X - location[1], tiltedEnd.Y + location[0], tiltedEnd.Z + location[2], Angle2.Zero, pitch);
+                var pitchedStart = GeometryMath.RotatePositionFromDistance(tiltedStart.X - location[1], tiltedStart.Y + location[0], tiltedStart.Z + location[2], Angle2.Zero, pitch);
+                var pitchedEnd = GeometryMath.RotatePositionFromDistance(tiltedEnd.X - location[1], tiltedEnd.Y + location[0], tiltedEnd.Z + location[2], Angle2.Zero, pitch);
 
-                var rotatedStart = Geometry.RotatePoint(pitchedStart[0], pitchedStart[1], rotation);
-                var rotatedEnd = Geometry.RotatePoint(pitchedEnd[0], pitchedEnd[1], rotation);
+                var rotatedStart = GeometryMath.RotatePoint(pitchedStart[0], pitchedStart[1], rotation);
+                var rotatedEnd = GeometryMath.RotatePoint(pitchedEnd[0], pitchedEnd[1], rotation);
 
                 // RotatePoint turns only the horizontal pair, so Z is taken from the pitched
                 // point.
-                var startPoint = Geometry.ProjectPoint(origin.X + rotatedStart[0], origin.Y + rotatedStart[1], origin.Z + pitchedStart[2], offsetX, offsetY, viewAngle);
-                var endPoint = Geometry.ProjectPoint(origin.X + rotatedEnd[0], origin.Y + rotatedEnd[1], origin.Z + pitchedEnd[2], offsetX, offsetY, viewAngle);
+                var startPoint = GeometryMath.ProjectPoint(origin.X + rotatedStart[0], origin.Y + rotatedStart[1], origin.Z + pitchedStart[2], offsetX, offsetY, viewAngle);
+                var endPoint = GeometryMath.ProjectPoint(origin.X + rotatedEnd[0], origin.Y + rotatedEnd[1], origin.Z + pitchedEnd[2], offsetX, offsetY, viewAngle);
 
                 var line = new System.Drawing.Drawing2D.GraphicsPath();
                 line.AddLine(startPoint, endPoint);
@@ -325,15 +325,15 @@ namespace LineArrayPlugin
 
             for (int i = 0; i < segments.Count - 1; i += 2)
             {
-                var tiltedStart = Geometry.RotatePosition(segments[i], Angle2.Zero, tilt);
-                var tiltedEnd = Geometry.RotatePosition(segments[i + 1], Angle2.Zero, tilt);
+                var tiltedStart = GeometryMath.RotatePosition(segments[i], Angle2.Zero, tilt);
+                var tiltedEnd = GeometryMath.RotatePosition(segments[i + 1], Angle2.Zero, tilt);
 
-                var rotatedStart = Geometry.RotatePoint(tiltedStart.X, tiltedStart.Y, rotation);
-                var rotatedEnd = Geometry.RotatePoint(tiltedEnd.X, tiltedEnd.Y, rotation);
+                var rotatedStart = GeometryMath.RotatePoint(tiltedStart.X, tiltedStart.Y, rotation);
+                var rotatedEnd = GeometryMath.RotatePoint(tiltedEnd.X, tiltedEnd.Y, rotation);
 
                 // Rotation turns only X and Y, so Z is taken from the tilted point.
-                var startPoint = Geometry.ProjectPoint(origin.X + rotatedStart[0], origin.Y + rotatedStart[1], origin.Z + tiltedStart.Z, offsetX, offsetY, viewAngle);
-                var endPoint = Geometry.ProjectPoint(origin.X + rotatedEnd[0], origin.Y + rotatedEnd[1], origin.Z + tiltedEnd.Z, offsetX, offsetY, viewAngle);
+                var startPoint = GeometryMath.ProjectPoint(origin.X + rotatedStart[0], origin.Y + rotatedStart[1], origin.Z + tiltedStart.Z, offsetX, offsetY, viewAngle);
+                var endPoint = GeometryMath.ProjectPoint(origin.X + rotatedEnd[0], origin.Y + rotatedEnd[1], origin.Z + tiltedEnd.Z, offsetX, offsetY, viewAngle);
 
                 var line = new System.Drawing.Drawing2D.GraphicsPath();
                 line.AddLine(startPoint, endPoint);
@@ -510,7 +510,7 @@ namespace LineArrayPlugin
                     ArrayPosition first = new ArrayPosition(mesh.Vertices[vertexMap[i]].Position[0], mesh.Vertices[vertexMap[i]].Position[1], mesh.Vertices[vertexMap[i]].Position[2]);
                     ArrayPosition second = new ArrayPosition(mesh.Vertices[j].Position[0], mesh.Vertices[j].Position[1], mesh.Vertices[j].Position[2]);
 
-                    if (Geometry.Distance(first, second) < tolerance)
+                    if (GeometryMath.Distance(first, second) < tolerance)
                     {
                         vertexMap[j] = vertexMap[i];
                     }

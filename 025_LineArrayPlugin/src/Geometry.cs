@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// Static geometry helpers. X and Y are the horizontal plane and Z is height. Every Angle2
     /// built from an offset takes the Y difference first and the X difference second.
     /// </summary>
-    internal class Geometry
+    internal partial class GeometryMath
     {
         /// <summary>
         /// 두 Vector32객체 사이의 x,y,z축 절대값 거리
