@@ -28,7 +28,10 @@ public enum MouseEventKind
 {
     Press,
     Release,
-    Move
+    Move,
+    Click,
+    MouseMove = Move,
+    MouseClick = Click
 }
 
 public enum NodeStatus

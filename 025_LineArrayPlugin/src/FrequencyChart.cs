@@ -18,7 +18,7 @@ namespace LineArrayPlugin
    /// Plots one curve per visible receiver across frequency bands. When a receiver's Index equals
    /// BandIndex, every curve is drawn relative to that receiver.
    /// </summary>
-   internal class FrequencyChart : ChartControl
+   internal class FrequencyChart : ChartBase
    {
       #region Private fields
       readonly IEntryTracker tracker;

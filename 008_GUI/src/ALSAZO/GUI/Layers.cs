@@ -25,6 +25,25 @@ namespace ALSAZO.GUI
         [Category("Chart2D"), Description("Draws the layer's content.")]
         public event ResultHandler Paint;
 
+        // The views name the same paint event DrawLayer, UserPaint or Rendering.
+        public event ResultHandler DrawLayer
+        {
+            add { Paint += value; }
+            remove { Paint -= value; }
+        }
+
+        public event ResultHandler UserPaint
+        {
+            add { Paint += value; }
+            remove { Paint -= value; }
+        }
+
+        public event ResultHandler Rendering
+        {
+            add { Paint += value; }
+            remove { Paint -= value; }
+        }
+
         [DefaultValue(true)]
         public bool Visible
         {

@@ -86,6 +86,8 @@ namespace ALSAZO.GUI
         Independent = 0,
         Plot1 = 1,
         Plot2 = 2,
+        Bar = Plot1,
+        Shape = Plot1,
     }
     public enum PolarDirection
     {

@@ -1,0 +1,180 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using ALSAZO.GUI;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The x/y chart of the level and frequency views: 008's ChartControl with the axes as
+    /// AxisLabel, the colours and paddings under the views' names, and mouse events that tell what
+    /// happened where (ChartMouseArgs). ActiveLayer is the layer the grid is drawn under.
+    /// </summary>
+    public class ChartBase : ChartControl
+    {
+        private AxisLabel xAxis;
+        private AxisLabel yAxis;
+
+        public ChartBase()
+        {
+            XAxis = new AxisLabel();
+            YAxis = new AxisLabel();
+            base.MouseEvent += OnChartControlMouse;
+        }
+
+        /// <summary>A mouse action on the chart.</summary>
+        public new event ChartPaintHandler MouseEvent;
+
+        /// <summary>The same mouse actions, under the frequency view's name.</summary>
+        public event ChartPaintHandler ChartMouse;
+
+        internal Axis BaseXAxis => base.XAxis;
+
+        public new AxisLabel XAxis
+        {
+            get { return xAxis; }
+            set
+            {
+                xAxis = value;
+                value.Attach(this, true);
+            }
+        }
+
+        public AxisLabel YAxis
+        {
+            get { return yAxis; }
+            set
+            {
+                yAxis = value;
+                value.Attach(this, false);
+            }
+        }
+
+        public LayerForChart ActiveLayer
+        {
+            get { return GridLayer; }
+            set { GridLayer = value; }
+        }
+
+        /// <summary>Grid lines at the ticks of both axes.</summary>
+        public bool ShowGrid
+        {
+            get { return BaseXAxis.ShowGrid && LeftYAxis.ShowGrid; }
+            set
+            {
+                BaseXAxis.ShowGrid = value;
+                LeftYAxis.ShowGrid = value;
+                Invalidate();
+            }
+        }
+
+        public Color FrameColor
+        {
+            get { return AxisColor; }
+            set { AxisColor = value; Invalidate(); }
+        }
+
+        public Color TextColor
+        {
+            get { return AxisTextColor; }
+            set { AxisTextColor = value; Invalidate(); }
+        }
+
+        public Color ChartBackColor
+        {
+            get { return BackColor; }
+            set { BackColor = value; }
+        }
+
+        public Padding PlotPadding
+        {
+            get { return ChartMargin; }
+            set { ChartMargin = value; }
+        }
+
+        public Padding ChartPadding
+        {
+            get { return ChartMargin; }
+            set { ChartMargin = value; }
+        }
+
+        public void BeginUpdate()
+        {
+            SuspendUpdate();
+        }
+
+        public void EndUpdate()
+        {
+            ResumeUpdate();
+        }
+
+        public Bitmap RenderBitmap(int width, int height)
+        {
+            return CreateBitmap(width, height);
+        }
+
+        /// <summary>
+        /// Sets the ticks of the x axis: a tick for each point, its label shown where the point's
+        /// label flags ask for one; major ticks and labels take the higher priority.
+        /// </summary>
+        public void SetPoints(List<ChartPoint> points)
+        {
+            var ticks = new List<PriorityLabel>();
+            foreach (ChartPoint point in points)
+            {
+                string label = (point.LabelFlags & ChartColor.Label) != 0 ? point.Label : "";
+                Features priority = (point.TickFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
+                Features gridPriority = (point.LabelFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
+                ticks.Add(new PriorityLabel(point.Value, label, priority, gridPriority));
+            }
+            SetXAxisTicks(ticks);
+            Invalidate();
+        }
+
+        private void OnChartControlMouse(object sender, ChartMouseEventArgs e)
+        {
+            MouseEventKind kind;
+            switch (e.Panel)
+            {
+                case global::Stage.Step1:
+                case global::Stage.Step2:
+                    kind = MouseEventKind.Click;
+                    break;
+                case global::Stage.Step3:
+                    kind = MouseEventKind.Move;
+                    break;
+                case global::Stage.Step4:
+                    kind = MouseEventKind.Release;
+                    break;
+                case global::Stage.Step5:
+                    kind = MouseEventKind.Press;
+                    break;
+                default:
+                    return;
+            }
+            var args = new ChartMouseArgs(kind, e.MouseArgs, ToArea(e.ChartArea), e.Plot1);
+            MouseEvent?.Invoke(this, args);
+            ChartMouse?.Invoke(this, args);
+        }
+
+        // 008's hit regions: plot Down, x-axis band East, y-axis bands South/West, title Up,
+        // the free border North.
+        private static CursorKind2 ToArea(global::Direction region)
+        {
+            switch (region)
+            {
+                case global::Direction.Down:
+                    return CursorKind2.PlotArea;
+                case global::Direction.East:
+                    return CursorKind2.XAxis;
+                case global::Direction.South:
+                case global::Direction.West:
+                    return CursorKind2.YAxis;
+                case global::Direction.Up:
+                    return CursorKind2.Title;
+                default:
+                    return CursorKind2.ZoomableArea;
+            }
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A 3-D position (x, y, z) of a loudspeaker's outline, read by index.
+    /// </summary>
+    public class Location2
+    {
+        private readonly double[] values;
+
+        public Location2(double x, double y, double z)
+        {
+            values = new[] { x, y, z };
+        }
+
+        public double this[int index] => values[index];
+    }
+
+    /// <summary>
+    /// A named corner of a box outline mesh. Position holds x, y, z; a mirrored vertex also stands
+    /// reflected across x = 0.
+    /// </summary>
+    public class Vertex
+    {
+        public Vertex(string name, double x, double y, double z)
+        {
+            Name = name;
+            Position = new[] { x, y, z };
+        }
+
+        public string Name { get; }
+
+        public double[] Position { get; }
+
+        public bool IsMirrored { get; set; }
+
+        public double this[int index] => Position[index];
+
+        /// <summary>The position as a location.</summary>
+        public Location2 gtif => new Location2(Position[0], Position[1], Position[2]);
+    }
+
+    /// <summary>
+    /// A named line between two vertices of a mesh. The indices are 1-based, and a negative one
+    /// stands for the mirrored vertex; a mirrored edge also stands reflected across x = 0.
+    /// </summary>
+    public class Edge
+    {
+        public Edge(string name, int start, int end)
+        {
+            Name = name;
+            VertexIndices = new[] { start, end };
+        }
+
+        public string Name { get; }
+
+        public int[] VertexIndices { get; }
+
+        public int[] Indices => VertexIndices;
+
+        public bool IsMirrored { get; set; }
+
+        public int this[int index] => VertexIndices[index];
+    }
+
+    /// <summary>The edges of a mesh, in order.</summary>
+    public class EdgeList : List<Edge>
+    {
+    }
+
+    /// <summary>
+    /// A closed loop through vertices of a mesh (signed 1-based indices, as in Edge).
+    /// </summary>
+    public class Cycle
+    {
+        public Cycle(string name, int[] vertexIndices)
+        {
+            Name = name;
+            VertexIndices = vertexIndices;
+        }
+
+        public string Name { get; }
+
+        public int[] VertexIndices { get; }
+    }
+
+    /// <summary>
+    /// The outline mesh of a loudspeaker box: its vertices, the edges between them and the closed
+    /// cycles (faces) they form. The views project it to draw the box's contour.
+    /// </summary>
+    public class Mesh
+    {
+        public List<Vertex> Vertices { get; } = new List<Vertex>();
+
+        public EdgeList Edges { get; } = new EdgeList();
+
+        public List<Cycle> Cycles { get; } = new List<Cycle>();
+
+        /// <summary>The vertices, as the system definition's model names them.</summary>
+        public IList<Vertex> nxaf => Vertices;
+    }
+}
