@@ -21,6 +21,11 @@ public struct Point2D
 
     public double Y => ppnm;
 
+    // The level view names the coordinates CoordinateX / CoordinateY.
+    public double CoordinateX => ppnl;
+
+    public double CoordinateY => ppnm;
+
     public double this[int index] => index == 0 ? ppnl : index == 1 ? ppnm : throw new IndexOutOfRangeException();
 
     /// <summary>

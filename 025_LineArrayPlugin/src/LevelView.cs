@@ -59,15 +59,15 @@ namespace LineArrayPlugin {
 
         public void RequestNavigation() => MouseMagnify();
 
-        public void ItemEntered(IInteractionInput input) { }
+        public void ApplyStyle(IInteractionInput input) { }
 
-        public void ItemLeft(IInteractionInput input) { }
+        public void ApplyOutline(IInteractionInput input) { }
 
-        public void ItemHovered(IInteractionInput input) { }
+        public void ApplyFill(IInteractionInput input) { }
 
-        public void ClearHover() { }
+        public void ClearStyles() { }
 
-        public void ResendMouseMove(Point2D from, Point2D to) {
+        public void SetRange(Point2D from, Point2D to) {
             var oldMousePosition = MousePosition;
             var oldMousePositionInControl = PointToClient(oldMousePosition);
             // Replays a move at the cursor's current position with no button pressed, so the hover
@@ -79,20 +79,20 @@ namespace LineArrayPlugin {
 
         public void ResetSelection() { }
 
-        public void SelectionStarted(IPlotSelection selection) { }
+        public void InsertShape(IPlotSelection selection) { }
 
-        public void SelectionEnded(IPlotSelection selection) { }
+        public void RemoveShape(IPlotSelection selection) { }
 
-        public bool TryGetItem(out ChartItem item) {
+        public bool TryHitTest(out ChartItem item) {
             item = null;
             return false;
         }
 
-        public void SetDataBounds(AnnotationList bounds) { }
+        public void FocusItem(AnnotationList bounds) { }
 
-        public void SetScale(double x, double y) { }
+        public void MoveTo(double x, double y) { }
 
-        public AnnotationList DataBounds => dataBounds;
+        AnnotationList IChartElement.Anchor => dataBounds;
 
         public void BindSource(IChangeSource source) {
             source.Changed += SourceChanged;

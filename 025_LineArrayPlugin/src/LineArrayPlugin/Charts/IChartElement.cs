@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A part of a chart view that takes the view's interaction: hover styles (ApplyStyle on
+    /// entering, ApplyOutline on leaving, ApplyFill while hovering, ClearStyles), the shown range,
+    /// selection shapes, hit tests, the focused item (Anchor) and the view's offset.
+    /// </summary>
+    public interface IChartElement
+    {
+        AnnotationList Anchor { get; }
+
+        void ApplyStyle(IInteractionInput input);
+
+        void ApplyOutline(IInteractionInput input);
+
+        void ApplyFill(IInteractionInput input);
+
+        void ClearStyles();
+
+        void SetRange(Point2D start, Point2D end);
+
+        void ResetSelection();
+
+        void InsertShape(IPlotSelection selection);
+
+        void RemoveShape(IPlotSelection selection);
+
+        bool TryHitTest(out ChartItem item);
+
+        void FocusItem(AnnotationList key);
+
+        void MoveTo(double x, double y);
+    }
+
+    /// <summary>The pointer input a chart element reacts to.</summary>
+    public interface IInteractionInput
+    {
+    }
+
+    /// <summary>
+    /// The interaction options of the chart tools: snapping switched off (NoSnapping,
+    /// DisableSnapping) and the modifier that connects items.
+    /// </summary>
+    public enum IPlotSelection
+    {
+        None,
+        NoSnapping,
+        DisableSnapping,
+        ConnectModifier
+    }
+
+    /// <summary>
+    /// Holds the items of a side-view layer: adds and removes them, keeps which are selected, and
+    /// can be switched off.
+    /// </summary>
+    internal interface ChildrenHost
+    {
+        bool IsEnabled { get; set; }
+
+        SortedSet<int> SelectedIndices { get; }
+
+        ElementOptions Selection { get; }
+
+        void SelectIndex(int index);
+
+        void DeselectIndex(int index);
+
+        void AddItems(IEnumerable<AudienceEditor> items);
+
+        void RemoveItems(IEnumerable<AnnotationList> keys);
+    }
+}
