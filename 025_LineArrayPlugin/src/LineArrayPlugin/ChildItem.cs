@@ -32,3 +32,14 @@ namespace LineArrayPlugin
     {
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// An editor node of the side view (a handle tracker, a coverage layer, a venue node) as the
+    /// view's layer takes it: an item mirror that the view disposes when it drops it.
+    /// </summary>
+    internal interface IHandlerBase : IItemMirror
+    {
+    }
+}
