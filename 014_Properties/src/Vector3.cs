@@ -54,6 +54,11 @@ public struct Vector3
     public Vector3 qbyr(Vector3 other) => Cross(other);
 
     /// <summary>
+    /// The same vector with the second component replaced.
+    /// </summary>
+    public Vector3 qbys(double y) => new Vector3(quht, y, quhv);
+
+    /// <summary>
     /// This vector with its Z replaced by the given value.
     /// </summary>
     public Vector3 qbyt(double z) => new Vector3(quht, quhu, z);
@@ -66,6 +71,8 @@ public struct Vector3
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.quht + b.quht, a.quhu + b.quhu, a.quhv + b.quhv);
 
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.quht - b.quht, a.quhu - b.quhu, a.quhv - b.quhv);
+
+    public static Vector3 operator -(Vector3 a) => new Vector3(-a.quht, -a.quhu, -a.quhv);
 
     public static Vector3 operator *(Vector3 a, double f) => new Vector3(a.quht * f, a.quhu * f, a.quhv * f);
 

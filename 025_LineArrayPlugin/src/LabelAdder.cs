@@ -4,6 +4,7 @@ using BRASATRA.Focus.Model;
 
 namespace LineArrayPlugin
 {
+    using Point3D = global::Vector3;
     internal class LabelAdder : IPlacementWriter
     {
         private IDocumentContext context;
