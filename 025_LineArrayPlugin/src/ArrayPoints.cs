@@ -3,6 +3,7 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    using Point3D = global::Vector3;
     /// <summary>
     /// Formatting is computed once at construction from the section's handle points.
     /// </summary>
@@ -15,7 +16,7 @@ namespace LineArrayPlugin
             formatting = this.CreateFormatting(section);
         }
 
-        public FormattingStyle Formatting
+        public FormattingStyle Bounds
         {
             get { return formatting; }
             private set { formatting = value; }

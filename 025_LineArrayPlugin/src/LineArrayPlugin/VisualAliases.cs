@@ -3,3 +3,5 @@
 // ChildItem / IChildView. Both names reach the one type.
 global using ElementVisu = LineArrayPlugin.ChildItem;
 global using ElementVisuBase = LineArrayPlugin.IChildView;
+// An edit tool's Options (IShape2) is its tool state (ToolState: scale, cursor limits, ToPoint).
+global using IShape2 = LineArrayPlugin.ToolState;
