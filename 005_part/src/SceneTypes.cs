@@ -36,7 +36,10 @@ public enum MouseEventKind
 {
     Press,
     Release,
-    Move
+    Move,
+    Click,
+    MouseMove = Move,
+    MouseClick = Click
 }
 
 public enum NodeStatus

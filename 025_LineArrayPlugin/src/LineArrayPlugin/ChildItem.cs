@@ -1,0 +1,45 @@
+using System;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A visual of the 2-D views as a child of its scene (also named ElementVisu): qvgd is the
+    /// placement that puts it in its parent's coordinates.
+    /// </summary>
+    public interface ChildItem
+    {
+        ParentPosition qvgd { get; }
+    }
+
+    /// <summary>
+    /// A visual that a view owns and disposes when it drops it (also named ElementVisuBase).
+    /// </summary>
+    public interface IChildView : IDisposable
+    {
+    }
+
+    /// <summary>
+    /// A line-drawn part of an overlay (a path of points with colour, width and line ends).
+    /// </summary>
+    public interface IShape
+    {
+    }
+
+    /// <summary>
+    /// An image of an overlay (a warning or status symbol).
+    /// </summary>
+    public interface IWarningElement
+    {
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// An editor node of the side view (a handle tracker, a coverage layer, a venue node) as the
+    /// view's layer takes it: an item mirror that the view disposes when it drops it.
+    /// </summary>
+    internal interface IHandlerBase : IItemMirror
+    {
+    }
+}
