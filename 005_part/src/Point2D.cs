@@ -33,6 +33,31 @@ public struct Point2D
     /// </summary>
     public static double remv(Point2D a, Point2D b) => Math.Atan2(a.ppnl * b.ppnm - a.ppnm * b.ppnl, a * b);
 
+    // The names 025 calls the same members by: the origin, the signed angle, the coordinates.
+    public static Point2D Origin() => remv();
+
+    public static Point2D Zero() => remv();
+
+    public static Point2D Empty() => remv();
+
+    public static double Angle(Point2D a, Point2D b) => remv(a, b);
+
+    public double CoordinateX => ppnl;
+
+    public double CoordinateY => ppnm;
+
+    /// <summary>This point with X replaced.</summary>
+    public Point2D WithX(double x) => new Point2D(x, ppnm);
+
+    /// <summary>This point with Y replaced.</summary>
+    public Point2D WithY(double y) => new Point2D(ppnl, y);
+
+    /// <summary>The unit vector of this direction.</summary>
+    public Point2D Normalize() => this / Length;
+
+    /// <summary>The distance from the origin.</summary>
+    public double Length => Math.Sqrt(ppnl * ppnl + ppnm * ppnm);
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.ppnl - b.ppnl, a.ppnm - b.ppnm);

@@ -81,7 +81,7 @@ namespace LineArrayPlugin
       double lineWidth = SelectionState == ColorRole.Highlighted || SelectionState == ColorRole.SelectedAndHighlighted ? HighlightedLineWidth : NormalLineWidth;
 
       var outlineColor = theme.GetColor("TopView_SoundSource_OutlineColor");
-      outlines = new List<Shape>() { new OutlineVisu(new Point2D[]{ Point2D.Normalize(), direction }, outlineColor, lineWidth, FillMode.None, LineCap.Flat) };
+      outlines = new List<Shape>() { new OutlineVisu(new Point2D[]{ Point2D.Origin(), direction }, outlineColor, lineWidth, FillMode.None, LineCap.Flat) };
       // A new outline collection is built, the geometry change is signalled, and then the rotation
       // is applied again.
       NotifyGeometryChanged();

@@ -1,0 +1,6 @@
+// Other names under which 025's files use the theme types (ThemeInterfaces.cs): ThemeResources is
+// the theme (IDockPanel), ThemeColor one of its colours (IColorSetting).
+global using ThemeResources = LineArrayPlugin.IDockPanel;
+global using ThemeColor = LineArrayPlugin.IColorSetting;
+// A visual's point list is 005's PolygonData (the points of a polygon or line, read by index).
+global using PointList = PolygonData;

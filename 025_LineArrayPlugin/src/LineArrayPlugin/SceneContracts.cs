@@ -1,0 +1,71 @@
+using System;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A node of a view's interactive scene tree (005's ISceneNode under 025's names): what the
+    /// view's mouse handling walks. Its implementers each name their children, position, tools and
+    /// events themselves; nothing in 025 reads them through this interface yet, so it declares no
+    /// members.
+    /// </summary>
+    internal interface IItemMirror
+    {
+    }
+
+    /// <summary>
+    /// A mouse tool or edit handle of a scene node (005's IEditSession under 025's names). Like
+    /// IItemMirror, nothing in 025 calls its implementers through it yet.
+    /// </summary>
+    internal interface ITool
+    {
+    }
+
+    /// <summary>
+    /// A 2-D visual that owns resources (event subscriptions) and is disposed with its view.
+    /// </summary>
+    internal interface ElementVisuBase : IDisposable
+    {
+    }
+
+    /// <summary>
+    /// The drawable measure of a view's scene (its bounds), as a view's mouse handling hands it
+    /// out.
+    /// </summary>
+    internal interface Visu
+    {
+    }
+
+    /// <summary>
+    /// An item a view shows and follows: where it is, what it carries, and when it changed.
+    /// </summary>
+    internal interface IContentItem
+    {
+        Point2D Position { get; }
+
+        object Data { get; }
+
+        object Tag { get; }
+
+        event Action Changed;
+    }
+
+    /// <summary>A text label of a visual (005's TextLabelBase).</summary>
+    internal interface IChartLabel
+    {
+    }
+
+    /// <summary>A filled polygon of a visual (005's FilledPolygonBase).</summary>
+    internal interface Visu2
+    {
+    }
+
+    /// <summary>A polygon with fill and outline of a visual (005's StyledPolygonBase).</summary>
+    internal interface IBorderShape
+    {
+    }
+
+    /// <summary>A polygon filled with a colour per corner (005's ColoredPolygonBase).</summary>
+    internal interface IShapePath
+    {
+    }
+}
