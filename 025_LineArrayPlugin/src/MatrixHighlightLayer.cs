@@ -30,7 +30,7 @@ namespace LineArrayPlugin
         private readonly int zIndex;
         private readonly MatrixBar columnBar;
 
-        public override ICollection<ElementVisu> Marks => items;
+        public override ICollection<ElementVisu> Children => items;
 
         public override int ZIndex => zIndex;
 

@@ -20,7 +20,7 @@ namespace LineArrayPlugin
       };
     }
 
-    public override ICollection<IChartLabel> Items => items;
+    public override ICollection<IChartLabel> Labels => items;
 
     public override Axis Category => Axis.None;
 

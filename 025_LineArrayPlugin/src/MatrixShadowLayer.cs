@@ -41,7 +41,7 @@ namespace LineArrayPlugin
             IsVisible = selection.IsSelected;
         }
 
-        public override ICollection<IShapePath> Shapes => shadows;
+        public override ICollection<IShapePath> Paths => shadows;
 
         public override Axis Fill => Axis.None;
 

@@ -42,7 +42,7 @@ namespace LineArrayPlugin
       this.items.Add(this.origin);
     }
 
-    public override ICollection<ElementVisu> Items => this.items;
+    public override ICollection<ElementVisu> Children => this.items;
 
     /// <summary>
     /// Both handlers re-read the color; SetColorStyle ignores a setting with the same key.

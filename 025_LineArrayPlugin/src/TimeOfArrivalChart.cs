@@ -190,6 +190,9 @@ namespace LineArrayPlugin
             SetColors();
         }
 
+        // The theme reports the ids of the colours that changed; the chart takes all its colours anew.
+        private void SetColors(List<long> changedIds) => SetColors();
+
         private void SetColors()
         {
             GridColor = _gridColorDefinition.Value;

@@ -4,3 +4,6 @@ global using ThemeResources = LineArrayPlugin.IDockPanel;
 global using ThemeColor = LineArrayPlugin.IColorSetting;
 // A visual's point list is 005's PolygonData (the points of a polygon or line, read by index).
 global using PointList = PolygonData;
+// The chart layers' paint event (008): its handler and arguments under the names 025 uses.
+global using PaintArgs = LayerPaintArgs;
+global using ILayerEventHandler = ALSAZO.GUI.ResultHandler;

@@ -45,6 +45,8 @@ namespace LineArrayPlugin
 
         public IColorSetting GetRgbaThemeBy(string name) => GetColor(name);
 
+        public IColorSetting GetColorSetting(string name) => GetColor(name);
+
         /// <summary>The theme gradient of that name.</summary>
         public IGradientStyle xlph(string name) => GetGradientStyle(name);
 

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The open project as views, tools and reports see it (ProjectModel implements it): its
+    /// parts (sources, zones, receivers, section planes, the virtual DSP), the selected object,
+    /// its settings, and the events of opening, reloading, saving and changing.
+    /// </summary>
+    internal interface IDocumentContext
+    {
+        /// <summary>The project's name and file path.</summary>
+        string Name { get; }
+
+        string Path { get; }
+
+        /// <summary>The project-wide signal chain settings.</summary>
+        ChainConfig Options { get; }
+
+        /// <summary>The sound sources, audience zones, receivers, section planes and the DSP.</summary>
+        IWorkspace Layout { get; }
+
+        IDiagram Diagram { get; }
+
+        IStrokeSet StrokeSet { get; }
+
+        IItemSet ItemSet { get; }
+
+        IWindowHost2 Canvas { get; }
+
+        /// <summary>The selected object, and the same as a source, a zone or a receiver (else null).</summary>
+        IShapeModel Parameters { get; }
+
+        IWorkspaceItem Workspace { get; }
+
+        AudienceZoneBase Root { get; }
+
+        ReceiverModel Stroke { get; }
+
+        event Action Opened;
+
+        event Action Closed;
+
+        event Action Saved;
+
+        event EventHandler Reloaded;
+
+        event NodeChangedHandler Changed;
+
+        List<IShapeModel> GetShapes();
+
+        void Attach(object sender, IShapeModel item);
+
+        void SelectItem(object sender);
+
+        void AddStroke(ReceiverModel receiver);
+
+        /// <summary>Tells every listener that project settings changed (see ProjectStateEventArgs.Flags).</summary>
+        void Apply(ProjectStateEventArgs args);
+
+        bool Validate();
+    }
+
+    /// <summary>What a project change touched.</summary>
+    [Flags]
+    internal enum EdgeFlags
+    {
+        None = 0,
+        Top = 1,
+        Center = 2,
+
+        /// <summary>Calculation settings (temperature, pressure, humidity): the render context is rebuilt.</summary>
+        Modified = 4,
+
+        Mask = Top | Center | Modified,
+    }
+
+    /// <summary>How far an edit has come: a step of a drag or drawing, or a finished change.</summary>
+    internal enum ProjectChangedStage
+    {
+        None,
+        MouseMove,
+        MouseLeave,
+        ClickOnly,
+        Drag,
+        DrawingObject,
+        FinishedDragging,
+        FinishedDrawing,
+        FromGUI,
+        ExplicitShowObjectProperties,
+    }
+
+    /// <summary>
+    /// A change of project settings: what it touched (Flags) and the stage it came at (efle);
+    /// settings applied from the project's panels are finished changes (FromGUI).
+    /// </summary>
+    internal class ProjectStateEventArgs : EventArgs
+    {
+        public ProjectStateEventArgs(EdgeFlags flags)
+            : this(flags, ProjectChangedStage.FromGUI)
+        {
+        }
+
+        public ProjectStateEventArgs(EdgeFlags flags, ProjectChangedStage stage)
+        {
+            Flags = flags;
+            efle = stage;
+        }
+
+        public EdgeFlags Flags { get; }
+
+        public ProjectChangedStage efle { get; }
+    }
+}
