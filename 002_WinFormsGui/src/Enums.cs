@@ -37,7 +37,13 @@ public enum CursorKind
     CursorNo, CursorNoMove2D, CursorNoMoveHoriz, CursorNoMoveVert, CursorPanEast, CursorPanNE,
     CursorPanNorth, CursorPanNW, CursorPanSE, CursorPanSouth, CursorPanSW, CursorPanWest,
     CursorSizeAll, CursorSizeNESW, CursorSizeNS, CursorSizeNWSE, CursorSizeWE, CursorUpArrow,
-    CursorVSplit, CursorWaitCursor, CursorMoveGrab, CursorMoveGrabbed
+    CursorVSplit, CursorWaitCursor, CursorMoveGrab, CursorMoveGrabbed,
+
+    // The names 025's tools use for the same cursors: the zoom tools show the cross, a view
+    // starts with the arrow (sfts).
+    Default = CursorDefault, Hand = CursorHand, SizeAll = CursorSizeAll, SizeNESW = CursorSizeNESW,
+    SizeNS = CursorSizeNS, SizeNWSE = CursorSizeNWSE, SizeWE = CursorSizeWE,
+    Zoom = CursorCross, ZoomDrag = CursorCross, sfts = CursorArrow
 }
 
 public enum RenderQuality

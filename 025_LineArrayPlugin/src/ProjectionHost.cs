@@ -14,7 +14,7 @@ namespace LineArrayPlugin
         /// </summary>
         public ProjectionHost()
         {
-            visibleSection = new BoundingBox(default(Point2D), default(Point2D));
+            visibleSection = new Rectangle2(default(Point2D), default(Point2D));
             InitializeDependencies();
             Synchronize();
         }
@@ -99,6 +99,6 @@ namespace LineArrayPlugin
 
         private IProvidedItem projectionSource = new ScenePresenter();
 
-        private readonly BoundingBox visibleSection;
+        private readonly Rectangle2 visibleSection;
     }
 }

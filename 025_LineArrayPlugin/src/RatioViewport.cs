@@ -83,6 +83,6 @@ namespace LineArrayPlugin
 
         private readonly IFader actualScreenRatio;
 
-        private readonly BoundingBox modelSection = new BoundingBox(new Point2D(0, 0), new Point2D(1, 1));
+        private readonly Rectangle2 modelSection = new Rectangle2(new Point2D(0, 0), new Point2D(1, 1));
     }
 }

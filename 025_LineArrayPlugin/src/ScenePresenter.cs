@@ -10,7 +10,7 @@ namespace LineArrayPlugin
 		{
 			get { return frame; }
 		}
-		readonly BoundingBox bounds;
+		readonly Rectangle2 bounds;
 		public IBoundingBox Source
 		{
 			get { return bounds; }
@@ -23,7 +23,7 @@ namespace LineArrayPlugin
 		{
 			var dir = new Plane3D(new Point3D(0, 1, 0), 0);
 			frame = new CoordinateFrame(dir);
-			bounds = new BoundingBox(new Point2D(0, 0), new Point2D(20, 10));
+			bounds = new Rectangle2(new Point2D(0, 0), new Point2D(20, 10));
 		}
 		public event Action Updated;
 		public void Dispose()

@@ -9,3 +9,6 @@ global using PaintArgs = LayerPaintArgs;
 global using ILayerEventHandler = ALSAZO.GUI.ResultHandler;
 // A value with the label a list shows for it (a frequency or pressure preset) is h4's FieldArgument.
 global using PriceTier = FieldArgument;
+// A view's projection frame and its plane go by two names each (CoordinateFrame.cs).
+global using ProjectionTransform = LineArrayPlugin.CoordinateFrame;
+global using ScreenTransform = LineArrayPlugin.Plane3D;

@@ -1,0 +1,18 @@
+// The S4.Utils namespaces that 025's files import. The library they came from is not part of the
+// project; the types those files use from it are written under the names the files call (most in
+// namespace LineArrayPlugin), so the namespaces are declared here for the imports to resolve.
+namespace S4.Utils
+{
+}
+
+namespace S4.Utils.Log
+{
+}
+
+namespace S4.Utils.TwoD
+{
+}
+
+namespace S4.Utils.UnmanagedTypes
+{
+}
