@@ -37,12 +37,12 @@ namespace LineArrayPlugin
 
     private readonly ITableBuilder tableBuilder;
 
-    private readonly IElementFactory elementFactory;
+    private readonly S4.Report.IElementFactory elementFactory;
     private readonly IPluginLookup pluginLookup;
     private readonly IFactory documentFactory;
 
     public LineArrayReport(IToolWorkspace workspace, IVisibilityState visibility, ITableProvider tableProvider, IResolver resolver,
-                ITableBuilder tableBuilder, IElementFactory elementFactory, IPluginLookup pluginLookup, IFactory documentFactory)
+                ITableBuilder tableBuilder, S4.Report.IElementFactory elementFactory, IPluginLookup pluginLookup, IFactory documentFactory)
     {
       this.documentFactory = documentFactory;
       this.elementFactory = elementFactory;

@@ -35,9 +35,9 @@ namespace LineArrayPlugin
 
     private readonly ITableBuilder tableBuilder;
 
-    private IElementFactory elementFactory;
+    private S4.Report.IElementFactory elementFactory;
 
-    public LoudspeakerReport(IDocumentEditor loudspeaker, IRunInput runInput, IHandlerResolver loudspeakerInputConfigurationsFactory, IConnectionChecker inputConfigurationsHasAnyChoices, IVisibilityState visibility, IRunner runner, ITableBuilder tableBuilder, IElementFactory elementFactory)
+    public LoudspeakerReport(IDocumentEditor loudspeaker, IRunInput runInput, IHandlerResolver loudspeakerInputConfigurationsFactory, IConnectionChecker inputConfigurationsHasAnyChoices, IVisibilityState visibility, IRunner runner, ITableBuilder tableBuilder, S4.Report.IElementFactory elementFactory)
     {
       this.elementFactory = elementFactory;
       

@@ -93,7 +93,7 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Text is written before the style. ReportTable.Configure calls this for every cell.
+        /// Text is written before the style. ReportTableWriter.Configure calls this for every cell.
         /// </summary>
         public void Write()
         {

@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// Writers are created for every cell up front. They write into the model only when Configure
     /// runs.
     /// </summary>
-    internal class ReportTable : ITableWriterCell, S4.Plugin.Report.ITable
+    internal class ReportTableWriter : ITableWriterCell, S4.Plugin.Report.ITable
     {
         private readonly TableModel        table;
         private readonly ICellFactory      cellFactory;
@@ -18,7 +18,7 @@ namespace LineArrayPlugin
         private          double?           width;
         private          bool              evenlySpaced;
 
-        public ReportTable(int rows, int columns, IElementFactory elementFactory, ICellFactory cellFactory)
+        public ReportTableWriter(int rows, int columns, S4.Report.IElementFactory elementFactory, ICellFactory cellFactory)
         {
             Guard.NotNull(elementFactory, "tableFactory");
             Guard.NotNull(cellFactory, "cellBuilderFactory");

@@ -9,10 +9,10 @@ namespace LineArrayPlugin
     [Export]
     internal class ReportTableFactory : ITableFactory
     {
-        private readonly IElementFactory elementFactory;
+        private readonly S4.Report.IElementFactory elementFactory;
         private readonly ICellFactory cellFactory;
 
-        public ReportTableFactory(IElementFactory elementFactory, ICellFactory cellFactory)
+        public ReportTableFactory(S4.Report.IElementFactory elementFactory, ICellFactory cellFactory)
         {
             this.cellFactory = cellFactory;
             this.elementFactory = elementFactory;
@@ -20,7 +20,7 @@ namespace LineArrayPlugin
 
         public ITableWriterCell CreateTable(int rows, int columns)
         {
-            return new ReportTable(rows, columns, this.elementFactory, this.cellFactory);
+            return new ReportTableWriter(rows, columns, this.elementFactory, this.cellFactory);
         }
     }
 }

@@ -13,10 +13,10 @@ namespace LineArrayPlugin
     internal class SeverityMessagesReport : ReportSection
     {
         private readonly IBatch          messages;
-        private readonly IElementFactory elementFactory;
+        private readonly S4.Report.IElementFactory elementFactory;
         private TableModel               table;
 
-        public SeverityMessagesReport(IBatch messages, IElementFactory elementFactory)
+        public SeverityMessagesReport(IBatch messages, S4.Report.IElementFactory elementFactory)
         {
             Guard.NotNull(messages, "messagesProvider");
             Guard.NotNull(elementFactory, "elementFactory");

@@ -5,9 +5,9 @@ namespace LineArrayPlugin
     /// </summary>
     internal class SeverityMessagesReportFactory : ITableBuilder
     {
-        private readonly IElementFactory elementFactory;
+        private readonly S4.Report.IElementFactory elementFactory;
 
-        public SeverityMessagesReportFactory(IElementFactory elementFactory)
+        public SeverityMessagesReportFactory(S4.Report.IElementFactory elementFactory)
         {
             this.elementFactory = elementFactory;
         }

@@ -7,6 +7,7 @@ using BRASATRA.Focus;
 using BRASATRA.Focus.Model;
 using S4.Report.ReportModel;   //Namepsace of the Reporting classes
 using S4.SoundSources.DllInterfaceTypes;
+using CellType = S4.Report.ReportModel.CellType;
 
 namespace LineArrayPlugin
 {
@@ -19,7 +20,7 @@ namespace LineArrayPlugin
     private readonly ExternalSoundSource source;
     private readonly IRequestHandler requestHandler;
     private readonly ITableBuilder tableBuilder;
-    private IElementFactory elementFactory;
+    private S4.Report.IElementFactory elementFactory;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="SystemReportProvider"/> class.
@@ -29,7 +30,7 @@ namespace LineArrayPlugin
     /// <param name="requestHandler">Handler that creates the data batch of the source.</param>
     /// <param name="tableBuilder">Builder that creates the report of a data batch.</param>
     /// <param name="elementFactory">The report element factory.</param>
-    public SystemReportProvider( ExternalSoundSource source, IVisibilityState visibilityState, IRequestHandler requestHandler, ITableBuilder tableBuilder, IElementFactory elementFactory )
+    public SystemReportProvider( ExternalSoundSource source, IVisibilityState visibilityState, IRequestHandler requestHandler, ITableBuilder tableBuilder, S4.Report.IElementFactory elementFactory )
     {
       this.elementFactory = elementFactory;
       this.tableBuilder = tableBuilder;
