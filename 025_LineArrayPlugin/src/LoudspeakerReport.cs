@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using S4.Core.CoordinateSystem;
 using BRASATRA.Focus;
-using BRASATRA.Focus.Model.SoundObjects;
 using BRASATRA.Focus.Model.Validation;
 using S4.Plugin.Report;
 using S4.Report;
@@ -62,10 +61,10 @@ namespace LineArrayPlugin
     /// Both properties read inputConfiguration on each access, so they work only after
     /// ReportContent has resolved it.
     /// </summary>
-    private IEnumerable<string> OptionCaptions => this.inputConfiguration.Selected.Entries.Select(entry => entry.Caption).ToArray();
+    private IEnumerable<string> OptionCaptions => this.inputConfiguration.Selected.Children.Select(entry => entry.Caption).ToArray();
 
     private IEnumerable<string> DefaultOptionLabels =>
-      from entry in this.inputConfiguration.Selected.Entries
+      from entry in this.inputConfiguration.Selected.Children
       select entry.DefaultOption == null ? "" : entry.DefaultOption.Label;
 
     protected override ICollection<IReportElement> ReportContent()
@@ -251,7 +250,7 @@ namespace LineArrayPlugin
     /// </summary>
     private string GetSelectionText(int index)
     {
-      if (inputConfiguration.Selected.Entries.ElementAt(index).Options.Count() <= 0)
+      if (inputConfiguration.Selected.Children.ElementAt(index).Options.Count() <= 0)
         return Strings.sepk;
       return DefaultOptionLabels.ElementAt(index);
     }

@@ -31,7 +31,7 @@ namespace LineArrayPlugin
         {
             // Every Show call makes the label visible again.
             this.label.Visible = true;
-            this.label.Text = this.formatter.xtys(point, value);
+            this.label.Text = this.formatter.Format(point, value);
         }
 
         public void ShowPoint2DWithValue(
@@ -39,19 +39,19 @@ namespace LineArrayPlugin
             double value)
         {
             this.label.Visible = true;
-            this.label.Text = this.formatter.xtys(point, value);
+            this.label.Text = this.formatter.Format(point, value);
         }
 
         public void ShowPoint(Point3D point)
         {
             this.label.Visible = true;
-            this.label.Text = this.formatter.xtys(point);
+            this.label.Text = this.formatter.Format(point);
         }
 
         public void ShowPoint2D(Point2D point)
         {
             this.label.Visible = true;
-            this.label.Text = this.formatter.xtys(point);
+            this.label.Text = this.formatter.Format(point);
         }
 
         public void ClearText()

@@ -9,16 +9,9 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// The source whose validation messages the loudspeaker chapter reports (IRunner.Run's input).
-    /// </summary>
-    internal interface IRunInput : ISourceEntry
-    {
-    }
-
-    /// <summary>
     /// A section item that stands for a placed loudspeaker and can be validated.
     /// </summary>
-    internal interface IEnabledUnit : IRunInput
+    internal interface IEnabledUnit : BRASATRA.Focus.Model.Validation.IRunInput
     {
     }
 
@@ -53,5 +46,17 @@ namespace LineArrayPlugin
         {
             get { return OriginY; }
         }
+    }
+}
+
+namespace BRASATRA.Focus.Model.Validation
+{
+    using LineArrayPlugin;
+
+    /// <summary>
+    /// The source whose validation messages the loudspeaker chapter reports (IRunner.Run's input).
+    /// </summary>
+    internal interface IRunInput : ISourceEntry
+    {
     }
 }
