@@ -28,8 +28,6 @@ public abstract class Guard
 
     public static void RequireNotNull(object value) => NotNull(value, "value");
 
-    public static void NotNull(object value) => NotNull(value, "value");
-
     public static void AssertIsNotNull(object value, string name) => NotNull(value, name);
 
     public static void EnsureIsNotNull(object value, string name) => NotNull(value, name);
