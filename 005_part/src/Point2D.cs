@@ -21,6 +21,11 @@ public struct Point2D
 
     public double Y => ppnm;
 
+    // The level view names the coordinates CoordinateX / CoordinateY.
+    public double CoordinateX => ppnl;
+
+    public double CoordinateY => ppnm;
+
     public double this[int index] => index == 0 ? ppnl : index == 1 ? ppnm : throw new IndexOutOfRangeException();
 
     /// <summary>
@@ -32,6 +37,46 @@ public struct Point2D
     /// The signed angle in radians that turns a onto b, counter-clockwise positive, in (-π, π].
     /// </summary>
     public static double remv(Point2D a, Point2D b) => Math.Atan2(a.ppnl * b.ppnm - a.ppnm * b.ppnl, a * b);
+
+    /// <summary>
+    /// The origin (025's name).
+    /// </summary>
+    public static Point2D Zero() => new Point2D(0, 0);
+
+    /// <summary>
+    /// The counter-clockwise angle in radians that turns a onto b, in [0, 2π) (025's name).
+    /// </summary>
+    public static double Angle(Point2D a, Point2D b)
+    {
+        var angle = remv(a, b);
+        return angle < 0 ? angle + 2 * Math.PI : angle;
+    }
+
+    /// <summary>
+    /// The distance to the other point (025's name).
+    /// </summary>
+    public double DistanceTo(Point2D other)
+    {
+        var d = other - this;
+        return Math.Sqrt(d * d);
+    }
+
+    // Other names 025 calls the same members by.
+    public static Point2D Origin() => remv();
+
+    public static Point2D Empty() => remv();
+
+    /// <summary>This point with X replaced.</summary>
+    public Point2D WithX(double x) => new Point2D(x, ppnm);
+
+    /// <summary>This point with Y replaced.</summary>
+    public Point2D WithY(double y) => new Point2D(ppnl, y);
+
+    /// <summary>The unit vector of this direction.</summary>
+    public Point2D Normalize() => this / Length;
+
+    /// <summary>The distance from the origin.</summary>
+    public double Length => Math.Sqrt(ppnl * ppnl + ppnm * ppnm);
 
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
