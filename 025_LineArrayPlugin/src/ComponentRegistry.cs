@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using LineArrayPlugin;
 
 /// <summary>
 /// A snapshot of a routing matrix: its input and output counts and the links from inputs to

@@ -2,38 +2,37 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using LineArrayPlugin;
+using S4.ObjectModel.Interfaces;
 
 /// <summary>
-/// A data object of 025's calculation (mapping points, level spectra, channel buffers): its kind,
-/// and the notice that its data was updated.
+/// A data object of 025's calculation (mapping points, level spectra, channel buffers): a data
+/// object of the data flow (DataObjectBase: its sinks hear Updated), with property notices.
 /// </summary>
-public abstract class DataObject2 : IDataSource, System.ComponentModel.INotifyPropertyChanged
+public abstract class DataObject2 : DataObjectBase, IDataSource, System.ComponentModel.INotifyPropertyChanged
 {
-    protected DataObject2(DataObjectType type)
+    protected DataObject2(DataObjectType type) : base(type)
     {
-        Type = type;
     }
-
-    public DataObjectType Type { get; private set; }
-
-    /// <summary>Raised each time the data was updated.</summary>
-    public event Action DataUpdated;
 
     public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
-    /// <summary>Tells the readers of this object that its data changed.</summary>
+    /// <summary>Marks the data done and tells the sinks reading this object.</summary>
     protected void NotifyUpdated()
     {
-        Action handler = DataUpdated;
-        if (handler != null)
-        {
-            handler();
-        }
+        xerj();
     }
 
-    /// <summary>Tells the readers of this object that its data changed.</summary>
+    /// <summary>Marks the data done and tells the sinks reading this object.</summary>
     protected void MarkChanged()
     {
+        NotifyUpdated();
+    }
+
+    /// <summary>Tells the listeners that every property changed, and the sinks that the data did.</summary>
+    protected void InvokePropertyChanged()
+    {
+        RaisePropertyChanged(string.Empty);
         NotifyUpdated();
     }
 
@@ -60,9 +59,21 @@ public class AudioChannel
 
     public SoundPath Spectrum { get; private set; }
 
+    /// <summary>The channel's spectrum (025's name).</summary>
+    public SoundPath osqc
+    {
+        get { return Spectrum; }
+    }
+
     public void SetSpectrum(ComplexSignal spectrum)
     {
         Spectrum = new SoundPath(spectrum);
+    }
+
+    /// <summary>Sets one value of the channel's spectrum.</summary>
+    public void set_osqc(int index, System.Numerics.Complex value)
+    {
+        Spectrum[index] = value;
     }
 }
 
@@ -88,6 +99,18 @@ public class ChannelInfo2 : DataObject2
     public IList<AudioChannel> Channels
     {
         get { return channels.AsReadOnly(); }
+    }
+
+    /// <summary>The channels (025's name).</summary>
+    public IList<AudioChannel> qbiq
+    {
+        get { return Channels; }
+    }
+
+    /// <summary>The channels' spectra.</summary>
+    public IList<SoundPath> Spectra
+    {
+        get { return channels.Select(channel => channel.Spectrum).ToList(); }
     }
 
     /// <summary>Makes the buffer hold <paramref name="channelCount"/> channels (new ones silent).</summary>
@@ -193,7 +216,7 @@ public class Convolution
         this.block = block;
         this.input = input;
         this.output = output;
-        input.DataUpdated += Request;
+        input.Updated += Request;
         block.Changed += Request;
         Run();
     }
@@ -218,7 +241,7 @@ public class Convolution
         lock (gate)
         {
             detached = true;
-            input.DataUpdated -= Request;
+            input.Updated -= Request;
             block.Changed -= Request;
             block.Detach();
             if (timer != null)

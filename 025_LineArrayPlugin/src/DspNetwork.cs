@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LineArrayPlugin;
 
 /// <summary>
 /// A block of 025's signal network as the wiring sees it: its outputs (Results) and inputs
@@ -12,6 +13,9 @@ public interface SimulationSource
     IList<Output> Results { get; }
 
     IList<Input> Sources { get; }
+
+    /// <summary>The keys of the block's inputs (a sound source's boxes; one a channel).</summary>
+    IList<SurfaceMaterial> Surfaces { get; }
 
     void Process(List<SoundPath> inputs, List<SoundPath> outputs);
 }
@@ -36,6 +40,11 @@ public sealed class ProcessorPorts : SimulationSource
         get { return Processor.Inputs; }
     }
 
+    public IList<SurfaceMaterial> Surfaces
+    {
+        get { return NetworkSignals.SurfacesOf(Sources); }
+    }
+
     public void Process(List<SoundPath> inputs, List<SoundPath> outputs)
     {
         NetworkSignals.Process(Processor, inputs, outputs);
@@ -56,6 +65,15 @@ internal static class NetworkSignals
             outputs.Add(new SoundPath(inputs.Count > 0 ? inputs[0].Length : 0));
         }
         processor.ProcessSignals(inputs.Cast<ComplexSignal>().ToList(), outputs.Cast<ComplexSignal>().ToList());
+    }
+
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Input, SurfaceMaterial> Keys =
+        new System.Runtime.CompilerServices.ConditionalWeakTable<Input, SurfaceMaterial>();
+
+    /// <summary>The key of each input: one SurfaceMaterial an input, kept for as long as the input lives.</summary>
+    public static IList<SurfaceMaterial> SurfacesOf(IList<Input> inputs)
+    {
+        return inputs.Select(input => Keys.GetValue(input, i => new SurfaceMaterial(i.Name))).ToList().AsReadOnly();
     }
 
     public static IProcessor ProcessorOf(SimulationSource block)
@@ -494,6 +512,11 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
         get { return Sources; }
     }
 
+    public IList<SurfaceMaterial> Surfaces
+    {
+        get { return NetworkSignals.SurfacesOf(Sources); }
+    }
+
     public event Action StructureChanged;
 
     public void Add(T item)
@@ -697,6 +720,11 @@ public class MatrixData : MatrixMxNProcessor, SimulationSource, IMatrixContainer
     public IList<Input> Sources
     {
         get { return Inputs; }
+    }
+
+    public IList<SurfaceMaterial> Surfaces
+    {
+        get { return NetworkSignals.SurfacesOf(Inputs); }
     }
 
     FrameInfo IKeyed.Id

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using LineArrayPlugin;
 
 /// <summary>
 /// A frequency axis that 025 saves with a model (the reference filter grid of a sound source

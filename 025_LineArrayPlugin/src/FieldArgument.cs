@@ -13,6 +13,18 @@ public class FieldArgument
 
     public string Label { get; private set; }
 
+    /// <summary>The value (025's name).</summary>
+    public double kcqc
+    {
+        get { return Value; }
+    }
+
+    /// <summary>The label (025's name).</summary>
+    public string Text
+    {
+        get { return Label; }
+    }
+
     /// <summary>The index of the entry holding <paramref name="value"/>, or -1.</summary>
     public static int IndexOf(double value, FieldArgument[] entries)
     {
@@ -24,6 +36,20 @@ public class FieldArgument
             }
         }
         return -1;
+    }
+
+    /// <summary>The index of the entry whose value is nearest <paramref name="value"/>, or -1 when there is none.</summary>
+    public static int FindClosestIndex(double value, FieldArgument[] entries)
+    {
+        int best = -1;
+        for (int i = 0; i < entries.Length; i++)
+        {
+            if (best < 0 || System.Math.Abs(entries[i].Value - value) < System.Math.Abs(entries[best].Value - value))
+            {
+                best = i;
+            }
+        }
+        return best;
     }
 
     public override string ToString()

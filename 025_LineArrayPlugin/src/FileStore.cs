@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using LineArrayPlugin;
 
 /// <summary>
 /// Where 025's model objects save and load their state: a data source that is also a property store

@@ -1,10 +1,11 @@
 using System;
+using LineArrayPlugin;
 
 /// <summary>
 /// The sound source at the end of a network (saved with it): its channels (009 Inputs) receive the network's
 /// outputs, and it spreads a channel's spectrum to receiver positions.
 /// </summary>
-public interface IFlowGroup : IMatrixContainer
+internal interface IFlowGroup : IMatrixContainer
 {
     /// <summary>Raised when the source's channels are (re)built.</summary>
     event Action Ready;

@@ -1,3 +1,4 @@
+using LineArrayPlugin;
 /// <summary>
 /// A splayable line array as the beam steering sees it (SystemAdapter presents a plugin's
 /// system so): its first boxes, its placement, the axis it turns about, and its tilt handling.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using LineArrayPlugin;
 
 /// <summary>How a receiver area counts for the optimizer.</summary>
 public enum ReceiverAreaKind
@@ -186,7 +187,7 @@ public interface IResultMap
 }
 
 /// <summary>A receiver area as a triangle mesh.</summary>
-public interface IMeshArea
+internal interface IMeshArea
 {
     IList<EdgeLoop> Triangles { get; }
 
@@ -196,7 +197,7 @@ public interface IMeshArea
 }
 
 /// <summary>The receiver areas of the project as meshes.</summary>
-public interface IAreaCollection
+internal interface IAreaCollection
 {
     IList<IMeshArea> Areas { get; }
 }

@@ -995,7 +995,7 @@ CalculationContext calculationContext = context as CalculationContext;
 foreach (IDocumentSession session in calculationContext.Sessions) {
 IList<IDataObjectSource> inputs = session.Inputs;
 IList<FrameInfo> ids = session.Ids;
-IList<SurfaceMaterial> channels = inputs[0].Storage.Sources;
+IList<SurfaceMaterial> channels = inputs[0].Storage.Surfaces;
 for (int inputIndex = 0; inputIndex < ids.Count; inputIndex++) {
 // The position of the matching id in the session is used as the active channel index.
 if (ids[inputIndex].Value == input.Item1.Value) {
@@ -1035,7 +1035,7 @@ next = swap;
 }
 SoundPath[] result = new SoundPath[receivers.Length];
 SoundPath[] partial = new SoundPath[receivers.Length];
-IList<SurfaceMaterial> surfaces = ((SimulationSource)group).Sources;
+IList<SurfaceMaterial> surfaces = ((SimulationSource)group).Surfaces;
 IPosition[] positions = new IPosition[receivers.Length];
 for (int receiverIndex = 0; receiverIndex < receivers.Length; receiverIndex++) {
 positions[receiverIndex] = receivers[receiverIndex].Position;

@@ -1,4 +1,5 @@
 using System.Linq;
+using LineArrayPlugin;
 
 /// <summary>Takes a transfer function onto another frequency grid.</summary>
 public interface ITransferFunctionResampler

@@ -29,6 +29,19 @@ public class FileFilter
         get { return string.Join(";", System.Array.ConvertAll(Extensions, e => e == "*" ? "*.*" : "*." + e)); }
     }
 
+    /// <summary>Filters are equal when their extensions and description are.</summary>
+    public override bool Equals(object obj)
+    {
+        FileFilter other = obj as FileFilter;
+        return other != null && other.Description == Description
+            && System.Linq.Enumerable.SequenceEqual(other.Extensions, Extensions);
+    }
+
+    public override int GetHashCode()
+    {
+        return (Description ?? "").GetHashCode() ^ string.Join(";", Extensions).GetHashCode();
+    }
+
     public override string ToString()
     {
         return Description + " (" + Pattern + ")|" + Pattern;

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using LineArrayPlugin;
 
 /// <summary>The symbol a message box shows.</summary>
 public enum MessageIcon
@@ -15,9 +16,16 @@ public enum MessageIcon
 /// A message box filled in before it is shown: caption (cljy), text (cljx), icon (cljw) and
 /// buttons (cljv); Show/ttes shows it modally and gives the button pressed.
 /// </summary>
-public class MessageBox
+internal class MessageBox
 {
     public string Caption { get; set; }
+
+    /// <summary>The caption (025's other name).</summary>
+    public string Title
+    {
+        get { return Caption; }
+        set { Caption = value; }
+    }
 
     public string Text { get; set; }
 
@@ -52,7 +60,19 @@ public class MessageBox
     public DialogOutcome Show()
     {
         DialogResult result = System.Windows.Forms.MessageBox.Show(Text ?? "", Caption ?? "", ToButtons(Buttons), ToIcon(Icon));
-        return (DialogOutcome)Enum.Parse(typeof(DialogOutcome), result.ToString(), true);
+        switch (result)
+        {
+            case DialogResult.OK:
+                return DialogOutcome.Ok;
+            case DialogResult.Cancel:
+                return DialogOutcome.Cancel;
+            case DialogResult.Yes:
+                return DialogOutcome.Yes;
+            case DialogResult.No:
+                return DialogOutcome.No;
+            default:
+                return DialogOutcome.None;
+        }
     }
 
     public DialogOutcome ttes()
@@ -62,13 +82,13 @@ public class MessageBox
 
     private static MessageBoxButtons ToButtons(MessageButtons buttons)
     {
-        switch (buttons.ToString().ToLowerInvariant())
+        switch (buttons)
         {
-            case "okcancel":
+            case MessageButtons.OkCancel:
                 return MessageBoxButtons.OKCancel;
-            case "yesno":
+            case MessageButtons.YesNo:
                 return MessageBoxButtons.YesNo;
-            case "yesnocancel":
+            case MessageButtons.YesNoCancel:
                 return MessageBoxButtons.YesNoCancel;
             default:
                 return MessageBoxButtons.OK;
@@ -94,16 +114,32 @@ public class MessageBox
 }
 
 /// <summary>Makes the message boxes the program shows.</summary>
-public interface IMessageBoxFactory
+internal interface IMessageBoxFactory
 {
     MessageBox Create();
 
     MessageBox vdpx();
 }
 
-/// <summary>Makes a new, empty message box each time.</summary>
-public class MessageBoxFactory : IMessageBoxFactory
+/// <summary>
+/// Makes a new, empty message box each time; it is also the factory 025 resolves as ITimer.
+/// </summary>
+[System.ComponentModel.Composition.Export]
+internal class MessageBoxFactory : LineArrayPlugin.ITimer
 {
+    public MessageBox CreateMessageBox()
+    {
+        return Create();
+    }
+
+    /// <summary>A message box with the defaults: an OK button and no icon.</summary>
+    public MessageBox CreateDefaultMessageBoxSupplies()
+    {
+        MessageBox box = Create();
+        box.Icon = MessageIcon.None;
+        return box;
+    }
+
     public MessageBox Create()
     {
         return new MessageBox();
