@@ -814,5 +814,6 @@ internal static class DspTypes
         MatrixData.Register();
         Spectrum.Register();
         PathAttenuation.Register();
+        FilterCache.Register();
     }
 }

@@ -12,3 +12,5 @@ global using BeamCalculation = PathSmoother;
 global using BeamCalculationInput = FitArguments;
 // ExecutionContext: the frequency axis a chain of channel buffers computes on is a Spectrum.
 global using ExecutionContext = Spectrum;
+// ChannelLayoutImpl: what a FilterCache (003's FilterBank) is made with is 003's FilterBankFactory.
+global using ChannelLayoutImpl = FilterBankFactory;
