@@ -767,6 +767,17 @@ public class MatrixData : MatrixMxNProcessor, SimulationSource, IMatrixContainer
         DisconnectOutput(output);
     }
 
+    /// <summary>
+    /// The smallest level change (dB) the matrix gives <paramref name="path"/> on the way from
+    /// the channel <paramref name="material"/>: a routing matrix passes levels unchanged, so it is
+    /// 0 dB for one of its channels; <paramref name="found"/> tells whether it is one.
+    /// </summary>
+    public SimulationResult Locate(SurfaceMaterial material, SoundPath path, out bool found)
+    {
+        found = Surfaces.Contains(material);
+        return new SimulationResult(found ? 0d : double.MaxValue);
+    }
+
     /// <summary>The outputs that input <paramref name="input"/> feeds.</summary>
     public ICollection<int> GetLinks(int input)
     {

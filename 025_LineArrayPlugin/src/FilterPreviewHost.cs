@@ -46,7 +46,7 @@ namespace LineArrayPlugin
         /// </summary>
         internal Bitmap RenderPreview(int index, int width, int height)
         {
-            FilterController previewController = new FilterController(model.Views[index].Surface.yfek, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), null, false);
+            FilterController previewController = new FilterController(model.Views[index].Surface.Palette, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), null, false);
 
             Bitmap bitmap = new Bitmap(width, height);
             Graphics graphics = Graphics.FromImage(bitmap);
@@ -78,7 +78,7 @@ namespace LineArrayPlugin
                     controller.Dispose();
                 }
 
-                controller = new FilterController(current.Surface.yfek, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), state, false);
+                controller = new FilterController(current.Surface.Palette, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), state, false);
                 view.odko(controller.keom());
             }
         }
@@ -128,7 +128,7 @@ namespace LineArrayPlugin
                     controller.Dispose();
                 }
 
-                controller = new FilterController(current.Surface.yfek, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), state, false);
+                controller = new FilterController(current.Surface.Palette, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), state, false);
                 view.odko(controller.keom());
             }
         }

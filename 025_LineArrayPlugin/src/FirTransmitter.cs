@@ -44,7 +44,7 @@ namespace LineArrayPlugin
 
                 // The factor is computed before the dialog, because the dialog is told whether the
                 // data is oversampled.
-                var normalizationFactor = TransferFunctionNormalizer.GetNormalizationFactor(item.Surface.yfei);
+                var normalizationFactor = TransferFunctionNormalizer.GetNormalizationFactor(item.Surface.Layers);
                 // If the user does not commit, the method returns without a message.
                 if (!this.ValidateSettings(settings, normalizationFactor))
                     return;
@@ -58,7 +58,7 @@ namespace LineArrayPlugin
                 // The schema is read first because the tap count depends on it.
                 settings.Index = this.driver.GetTapCount(cabinetKey, schema);
 
-                var channelTargets = ChannelSplitter.tbrx(item.Surface.yfei, settings);
+                var channelTargets = ChannelSplitter.tbrx(item.Surface.Layers, settings);
                 // A null result is turned into an exception so the generic handler reports it.
                 if (channelTargets == null)
                     throw new Exception();

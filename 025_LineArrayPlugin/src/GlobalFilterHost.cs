@@ -20,7 +20,7 @@ namespace LineArrayPlugin
             this.model = model;
             // The view is looked up once; only its content is replaced on refresh.
             view = ServiceLocator.riwg().pohw(BRASATRA.Focus.Strings.sent, "GlobalFilter");
-            controller = new FilterController(model.Options.ocjw, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), null, false);
+            controller = new FilterController(model.Options.Filter, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), null, false);
             view.pyck(controller.keom());
             model.Refreshed += OnRefreshed;
         }
@@ -37,7 +37,7 @@ namespace LineArrayPlugin
         private void OnRefreshed()
         {
             controller.Dispose();
-            controller = new FilterController(model.Options.ocjw, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), null, false);
+            controller = new FilterController(model.Options.Filter, ServiceLocator.zu(), ServiceLocator.zv(), ThemeManager.ActiveTheme, new DefaultFilterOptions(), null, false);
             view.pyck(controller.keom());
         }
     }
