@@ -243,6 +243,12 @@ public class PathAttenuation : SampledSignal, PathNode, IMatrixContainer
         get { return Axis; }
     }
 
+    /// <summary>The frequency axis of the response.</summary>
+    public Spectrum Data
+    {
+        get { return new Spectrum(Axis); }
+    }
+
     public FrameInfo Id
     {
         get { return id; }

@@ -15,6 +15,12 @@ namespace LineArrayPlugin
             Coefficients = coefficients.ToList().AsReadOnly();
         }
 
+        /// <summary>A filter at the sample rate of a DSP schema (017's nssz).</summary>
+        public ChannelTarget(BRASATRA.VirtualDSP.Schema.nssz sampleRate, ICollection<double> coefficients)
+            : this(sampleRate.lwpn, coefficients)
+        {
+        }
+
         public double SampleRate { get; private set; }
 
         public ICollection<double> Coefficients { get; private set; }
