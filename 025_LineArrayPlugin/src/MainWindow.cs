@@ -464,20 +464,20 @@ namespace LineArrayPlugin
             globalFilterContent = (DockContent)globalFilterHost.GetFilterView();
             InitializeViews();
             soundSourcesRefresher = new ProjectSoundSourcesRefresher(plotSettings, services.mwaq, project);
-            surfaceHolder = services.mwde.injv(project);
+            surfaceHolder = services.mwde.ReadValue(project);
             GlobalState.Context = surfaceHolder.Value;
             surfaceControl = surfaceHolder.Value as Control;
             surfaceControl.VisibleChanged += new EventHandler(OnSurfaceVisibleChanged);
             _statusStrip.Items.Add(new ToolStripControlHost(surfaceControl));
-            project.Layout.vgor(services.mwbj);
-            project.Layout.vgor(services.mwat);
-            project.Layout.vgor(services.mwbu);
-            project.Layout.vgor(services.mwah);
-            project.Layout.vgor(services.mwcg);
-            project.Layout.vgor(services.mwcp);
-            project.Layout.vgor(services.mwaq);
-            project.Layout.vgor(services.mwcx);
-            project.Layout.vgor(services.mwcy);
+            project.Layout.Apply(services.mwbj);
+            project.Layout.Apply(services.mwat);
+            project.Layout.Apply(services.mwbu);
+            project.Layout.Apply(services.mwah);
+            project.Layout.Apply(services.mwcg);
+            project.Layout.Apply(services.mwcp);
+            project.Layout.Apply(services.mwaq);
+            project.Layout.Apply(services.mwcx);
+            project.Layout.Apply(services.mwcy);
             topView.OptionsRequestedHandler = new EventHandler(OnTopViewOptionsRequested);
             topView.EditRequested += new ObjectEventHandler(OnDeviceInfoChanged);
             plotSettings.bcqg(project.Nodes);
@@ -1287,20 +1287,20 @@ namespace LineArrayPlugin
         /// </summary>
         private void OnTransmitFirClick(object sender, EventArgs e)
         {
-            services.mwbf.shcj(project.Views);
+            services.mwbf.RecordAll(project.Views);
         }
 
         private void OnAddLineArrayClick(object sender, EventArgs e)
         {
             IWorkspaceItem source;
-            using (CreateSoundSourceController controller = services.mwca.ehhq())
+            using (CreateSoundSourceController controller = services.mwca.CreateFormatter())
             {
                 OptionalValue<IEntry> entry = controller.CollectEntries();
                 if (entry.mypk)
                 {
                     return;
                 }
-                source = services.mwcf.rabn(entry.mypi, project.Layout, project.Canvas.pwvy);
+                source = services.mwcf.CreateRelation(entry.mypi, project.Layout, project.Canvas.pwvy);
             }
             if (source == null)
             {
@@ -1327,7 +1327,7 @@ namespace LineArrayPlugin
             {
                 return;
             }
-            using (IApplier applier = services.mwcb.qyyz())
+            using (IApplier applier = services.mwcb.GetApplier())
             {
                 applier.Apply();
             }
@@ -1372,7 +1372,7 @@ namespace LineArrayPlugin
         {
             // SingleOrDefault throws if more than one item has this source as its payload. The
             // payload is compared by reference.
-            ISectionItem item = services.mwaq.xtrn.SingleOrDefault(p => p.Payload == (object)source);
+            ISectionItem item = services.mwaq.Items.SingleOrDefault(p => p.Payload == (object)source);
 
             if (item != null)
             {
@@ -1715,7 +1715,7 @@ namespace LineArrayPlugin
         {
             ProgressCounter counter = new ProgressCounter();
             Geometry.GuiFramework framework = global::ServiceLocator.riwg().pohv(typeof(Geometry.GuiFramework)) as Geometry.GuiFramework;
-            IStepper<int> stepper = services.mwdo.xbnf(counter);
+            IStepper<int> stepper = services.mwdo.Bind(counter);
             FileImportController controller = new FileImportController(fileNames, fileLoader, systemDefinitions, framework, counter, stepper, services.mwat, new MessageDialog(services.mwat));
             controller.ImportFiles();
         }
@@ -1730,9 +1730,9 @@ namespace LineArrayPlugin
             dockPanel.Extender.DockPaneStripFactory = (DockPanelExtender.IDockPaneStripFactory)new DockPaneStripFactory();
             container = new AppContainer(global::ServiceLocator.riwg(), ThemeManager.ActiveTheme, project, calculation, mappingToggle, primaryState, auxiliaryState, propertyState, this.ColorSpectrum, project.Diagram, toolStripStatusLabelMouseSPL, new Action(ShowProjectSettings), project.ActiveSources, project.ActiveElements, projectInfo, database, _panelLogo, errorReporter, systemDefinitionConverter, systemDefinitions, optionsDispatcher);
             services = container.ResolveRoot();
-            services.mwbw.kils += new Action<IEnumerable<ISectionItem>>(OnActiveSourcesChanged);
+            services.mwbw.SectionsChanged += new Action<IEnumerable<ISectionItem>>(OnActiveSourcesChanged);
             new DataTypeSync(services.mwcj, services.mwci, services.mwch, services.mwck, services.mwcl, services.mwdp, services.mwdq).ProcessAll();
-            services.mwbm.wdat();
+            services.mwbm.Start();
             busyWindow = services.mwbl;
             project.SetPlanView(services.mwce);
             CreateTopView();
@@ -1771,7 +1771,7 @@ namespace LineArrayPlugin
 
         private void OnActiveSourcesChanged(IEnumerable<ISectionItem> items)
         {
-            moveActiveSourcesToolStripMenuItem.Enabled = services.mwbw.enrt;
+            moveActiveSourcesToolStripMenuItem.Enabled = services.mwbw.IsReady;
         }
 
         private void AssignExportMenuTags()
@@ -2002,7 +2002,7 @@ namespace LineArrayPlugin
                 binaryStream.Close();
             }
             project.SourceRegistry.wiqc();
-            List<IItemView> itemViews = services.mwcu.uabi(document).ToList();
+            List<IItemView> itemViews = services.mwcu.Import(document).ToList();
             if (itemViews.Count > 0)
             {
                 // The splash is closed before each dialog during loading so the dialog is not
@@ -3097,7 +3097,7 @@ namespace LineArrayPlugin
 
         private void OnExportXldClick(object sender, EventArgs e)
         {
-            services.mwdr.cpqd(project);
+            services.mwdr.Submit(project);
         }
 
         /// <summary>
@@ -3383,12 +3383,12 @@ namespace LineArrayPlugin
 
         private void OnMoveActiveSourcesClick(object sender, EventArgs e)
         {
-            services.mwbv.lmep().osvg();
+            services.mwbv.GetState().Show();
         }
 
         private void OnManageSystemDefinitionsClick(object sender, EventArgs e)
         {
-            using (ISession session = services.mwcd.ugql())
+            using (ISession session = services.mwcd.OpenSession())
             {
                 session.Commit();
             }
@@ -3401,7 +3401,7 @@ namespace LineArrayPlugin
 
         private void OnShowProjectStatusClick(object sender, EventArgs e)
         {
-            services.mwdi.lluf(project).oyni();
+            services.mwdi.CreateFinalizer(project).Finish();
         }
 
         public LogoPanel GetLogoPanel()

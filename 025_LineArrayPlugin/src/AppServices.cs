@@ -1,0 +1,360 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The root the main window resolves from the container (AppContainer.ResolveRoot): every
+    /// service the window uses, handed in by Windsor through the constructor. Disposing it
+    /// disposes the services it holds that are disposable (before the container goes), but not
+    /// the database service, which the launcher owns.
+    /// </summary>
+    internal class AppServices : IDisposable
+    {
+        private bool disposed;
+
+        public AppServices(IClipFactory mwah,
+            IObjectCollection mwak,
+            IItemCollection2<ISectionItem> mwaq,
+            IObjectCollection mwar,
+            ITimer mwat,
+            IViewFactory2 mwax,
+            LevelViewDockContent mwaz,
+            IValueSource mwbd,
+            IBatchRecorder mwbf,
+            IInstantiatorTry mwbj,
+            IWindowHost mwbl,
+            IStartable mwbm,
+            IQueryEngine mwbu,
+            IStateProvider mwbv,
+            ISectionSource mwbw,
+            IEntryFormatter mwca,
+            IApplierProvider mwcb,
+            ISessionProvider mwcd,
+            IVectorProvider mwce,
+            IRelationFactory mwcf,
+            IRecordLookup mwcg,
+            IOrderService mwch,
+            IQueryObjectFactory mwci,
+            DatabaseService mwcj,
+            IServiceTwentyFour mwck,
+            IServiceTwentyFive mwcl,
+            IReader mwcp,
+            IItemProvider mwcu,
+            IFileLoader mwcv,
+            System.IO.Abstractions.IFileSystem mwcw,
+            ISelectionSource mwcx,
+            IPluginLookup mwcy,
+            IAuditLogger mwda,
+            IValueReader mwde,
+            IImportViewFactory mwdg,
+            IFinalizerFactory mwdi,
+            IBinder<int> mwdo,
+            IHashFromFileBundle mwdp,
+            IWorkflowContext mwdq,
+            ISubmitter mwdr)
+        {
+            this.mwah = mwah;
+            this.mwak = mwak;
+            this.mwaq = mwaq;
+            this.mwar = mwar;
+            this.mwat = mwat;
+            this.mwax = mwax;
+            this.mwaz = mwaz;
+            this.mwbd = mwbd;
+            this.mwbf = mwbf;
+            this.mwbj = mwbj;
+            this.mwbl = mwbl;
+            this.mwbm = mwbm;
+            this.mwbu = mwbu;
+            this.mwbv = mwbv;
+            this.mwbw = mwbw;
+            this.mwca = mwca;
+            this.mwcb = mwcb;
+            this.mwcd = mwcd;
+            this.mwce = mwce;
+            this.mwcf = mwcf;
+            this.mwcg = mwcg;
+            this.mwch = mwch;
+            this.mwci = mwci;
+            this.mwcj = mwcj;
+            this.mwck = mwck;
+            this.mwcl = mwcl;
+            this.mwcp = mwcp;
+            this.mwcu = mwcu;
+            this.mwcv = mwcv;
+            this.mwcw = mwcw;
+            this.mwcx = mwcx;
+            this.mwcy = mwcy;
+            this.mwda = mwda;
+            this.mwde = mwde;
+            this.mwdg = mwdg;
+            this.mwdi = mwdi;
+            this.mwdo = mwdo;
+            this.mwdp = mwdp;
+            this.mwdq = mwdq;
+            this.mwdr = mwdr;
+        }
+
+        /// <summary>
+        /// The clip factory the project's workspace takes.
+        /// </summary>
+        public IClipFactory mwah { get; }
+
+        /// <summary>
+        /// The first object store (ComponentKey17).
+        /// </summary>
+        public IObjectCollection mwak { get; }
+
+        /// <summary>
+        /// The the project's sound sources as sections.
+        /// </summary>
+        public IItemCollection2<ISectionItem> mwaq { get; }
+
+        /// <summary>
+        /// The the selection (ComponentKey18, ProjectSelectionService).
+        /// </summary>
+        public IObjectCollection mwar { get; }
+
+        /// <summary>
+        /// The message box factory.
+        /// </summary>
+        public ITimer mwat { get; }
+
+        /// <summary>
+        /// The beam-steering view factory.
+        /// </summary>
+        public IViewFactory2 mwax { get; }
+
+        /// <summary>
+        /// The level view.
+        /// </summary>
+        public LevelViewDockContent mwaz { get; }
+
+        /// <summary>
+        /// The options source.
+        /// </summary>
+        public IValueSource mwbd { get; }
+
+        /// <summary>
+        /// The FIR transmission of all sources.
+        /// </summary>
+        public IBatchRecorder mwbf { get; }
+
+        /// <summary>
+        /// The source instantiator.
+        /// </summary>
+        public IInstantiatorTry mwbj { get; }
+
+        /// <summary>
+        /// The busy window.
+        /// </summary>
+        public IWindowHost mwbl { get; }
+
+        /// <summary>
+        /// The start-up initializer.
+        /// </summary>
+        public IStartable mwbm { get; }
+
+        /// <summary>
+        /// The query engine the workspace takes.
+        /// </summary>
+        public IQueryEngine mwbu { get; }
+
+        /// <summary>
+        /// The move-active-sources window.
+        /// </summary>
+        public IStateProvider mwbv { get; }
+
+        /// <summary>
+        /// The active sound sources.
+        /// </summary>
+        public ISectionSource mwbw { get; }
+
+        /// <summary>
+        /// The create-sound-source dialog.
+        /// </summary>
+        public IEntryFormatter mwca { get; }
+
+        /// <summary>
+        /// The sound-source query applier.
+        /// </summary>
+        public IApplierProvider mwcb { get; }
+
+        /// <summary>
+        /// The manage-system-definitions session.
+        /// </summary>
+        public ISessionProvider mwcd { get; }
+
+        /// <summary>
+        /// The plan view bounds.
+        /// </summary>
+        public IVectorProvider mwce { get; }
+
+        /// <summary>
+        /// The creates a source from a system definition entry.
+        /// </summary>
+        public IRelationFactory mwcf { get; }
+
+        /// <summary>
+        /// The record lookup the workspace takes.
+        /// </summary>
+        public IRecordLookup mwcg { get; }
+
+        /// <summary>
+        /// The database command objects.
+        /// </summary>
+        public IOrderService mwch { get; }
+
+        /// <summary>
+        /// The database query objects.
+        /// </summary>
+        public IQueryObjectFactory mwci { get; }
+
+        /// <summary>
+        /// The the local database service.
+        /// </summary>
+        public DatabaseService mwcj { get; }
+
+        /// <summary>
+        /// The database item factory.
+        /// </summary>
+        public IServiceTwentyFour mwck { get; }
+
+        /// <summary>
+        /// The database image factory.
+        /// </summary>
+        public IServiceTwentyFive mwcl { get; }
+
+        /// <summary>
+        /// The reader the workspace takes.
+        /// </summary>
+        public IReader mwcp { get; }
+
+        /// <summary>
+        /// The system definitions stored in a project.
+        /// </summary>
+        public IItemProvider mwcu { get; }
+
+        /// <summary>
+        /// The system-definition file importer.
+        /// </summary>
+        public IFileLoader mwcv { get; }
+
+        /// <summary>
+        /// The file system.
+        /// </summary>
+        public System.IO.Abstractions.IFileSystem mwcw { get; }
+
+        /// <summary>
+        /// The plugin selections of a system definition.
+        /// </summary>
+        public ISelectionSource mwcx { get; }
+
+        /// <summary>
+        /// The plugin instances by source.
+        /// </summary>
+        public IPluginLookup mwcy { get; }
+
+        /// <summary>
+        /// The modal host factory.
+        /// </summary>
+        public IAuditLogger mwda { get; }
+
+        /// <summary>
+        /// The status-bar surface of a project.
+        /// </summary>
+        public IValueReader mwde { get; }
+
+        /// <summary>
+        /// The import dialog views.
+        /// </summary>
+        public IImportViewFactory mwdg { get; }
+
+        /// <summary>
+        /// The project status dialog.
+        /// </summary>
+        public IFinalizerFactory mwdi { get; }
+
+        /// <summary>
+        /// The progress stepper.
+        /// </summary>
+        public IBinder<int> mwdo { get; }
+
+        /// <summary>
+        /// The bundle hashes.
+        /// </summary>
+        public IHashFromFileBundle mwdp { get; }
+
+        /// <summary>
+        /// The data types of the database.
+        /// </summary>
+        public IWorkflowContext mwdq { get; }
+
+        /// <summary>
+        /// The speaker layout (.xld) export.
+        /// </summary>
+        public ISubmitter mwdr { get; }
+
+        public void Dispose()
+        {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
+            foreach (IDisposable service in Services().OfType<IDisposable>().Distinct())
+            {
+                service.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The services to dispose: all but the database service, which the launcher owns and
+        /// stops itself.
+        /// </summary>
+        private IEnumerable<object> Services()
+        {
+            yield return mwah;
+            yield return mwak;
+            yield return mwaq;
+            yield return mwar;
+            yield return mwat;
+            yield return mwax;
+            yield return mwaz;
+            yield return mwbd;
+            yield return mwbf;
+            yield return mwbj;
+            yield return mwbl;
+            yield return mwbm;
+            yield return mwbu;
+            yield return mwbv;
+            yield return mwbw;
+            yield return mwca;
+            yield return mwcb;
+            yield return mwcd;
+            yield return mwce;
+            yield return mwcf;
+            yield return mwcg;
+            yield return mwch;
+            yield return mwci;
+            yield return mwck;
+            yield return mwcl;
+            yield return mwcp;
+            yield return mwcu;
+            yield return mwcv;
+            yield return mwcw;
+            yield return mwcx;
+            yield return mwcy;
+            yield return mwda;
+            yield return mwde;
+            yield return mwdg;
+            yield return mwdi;
+            yield return mwdo;
+            yield return mwdp;
+            yield return mwdq;
+            yield return mwdr;
+        }
+    }
+}
