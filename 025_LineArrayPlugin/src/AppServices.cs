@@ -18,6 +18,7 @@ namespace LineArrayPlugin
             IObjectCollection mwak,
             IItemCollection2<ISectionItem> mwaq,
             IObjectCollection mwar,
+            IToggle mwas,
             ITimer mwat,
             IViewFactory2 mwax,
             LevelViewDockContent mwaz,
@@ -49,6 +50,7 @@ namespace LineArrayPlugin
             IAuditLogger mwda,
             IValueReader mwde,
             IImportViewFactory mwdg,
+            ITagProvider mwdj,
             IFinalizerFactory mwdi,
             IBinder<int> mwdo,
             IHashFromFileBundle mwdp,
@@ -59,6 +61,7 @@ namespace LineArrayPlugin
             this.mwak = mwak;
             this.mwaq = mwaq;
             this.mwar = mwar;
+            this.mwas = mwas;
             this.mwat = mwat;
             this.mwax = mwax;
             this.mwaz = mwaz;
@@ -90,6 +93,7 @@ namespace LineArrayPlugin
             this.mwda = mwda;
             this.mwde = mwde;
             this.mwdg = mwdg;
+            this.mwdj = mwdj;
             this.mwdi = mwdi;
             this.mwdo = mwdo;
             this.mwdp = mwdp;
@@ -116,6 +120,11 @@ namespace LineArrayPlugin
         /// The the selection (ComponentKey18, ProjectSelectionService).
         /// </summary>
         public IObjectCollection mwar { get; }
+
+        /// <summary>
+        /// The side view's image export.
+        /// </summary>
+        public IToggle mwas { get; }
 
         /// <summary>
         /// The message box factory.
@@ -273,6 +282,11 @@ namespace LineArrayPlugin
         public IImportViewFactory mwdg { get; }
 
         /// <summary>
+        /// The secondary-properties view of the selection.
+        /// </summary>
+        public ITagProvider mwdj { get; }
+
+        /// <summary>
         /// The project status dialog.
         /// </summary>
         public IFinalizerFactory mwdi { get; }
@@ -320,6 +334,7 @@ namespace LineArrayPlugin
             yield return mwak;
             yield return mwaq;
             yield return mwar;
+            yield return mwas;
             yield return mwat;
             yield return mwax;
             yield return mwaz;
@@ -350,6 +365,7 @@ namespace LineArrayPlugin
             yield return mwda;
             yield return mwde;
             yield return mwdg;
+            yield return mwdj;
             yield return mwdi;
             yield return mwdo;
             yield return mwdp;

@@ -1848,7 +1848,7 @@ namespace LineArrayPlugin
 
         private void CreateSecondaryPropertiesView()
         {
-            secondaryPropertiesView = (DockContent)services.mwdj.nayi(services.mwar).roqt;
+            secondaryPropertiesView = (DockContent)services.mwdj.GetTag(services.mwar).Tag;
             secondaryPropertiesView.Show(riggingView.Pane, riggingView);
         }
 
@@ -3019,7 +3019,7 @@ namespace LineArrayPlugin
                 {
                     // The side view is exported through services.mwas when it supplies no image
                     // itself.
-                    services.mwas.tnev();
+                    services.mwas.SaveToFile();
                 }
             }
         }
