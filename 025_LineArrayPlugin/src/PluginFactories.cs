@@ -7,6 +7,9 @@ using S4.SoundSources;
 
 namespace LineArrayPlugin
 {
+    using euwb = TransferFunctionExtractor;
+    using euwc = SignalProcConverter;
+
     /// <summary>
     /// Each call returns a new provider, and all providers share the same item collection and
     /// document context.
