@@ -351,7 +351,7 @@ public class PathSmoother {
         }
     }
 }
-internal static class PathExtensions {
+internal static partial class PathExtensions {
     /// <summary>
     /// Obtain the frame of a circuit.
     /// </summary>

@@ -169,15 +169,17 @@ namespace LineArrayPlugin
             container.Register(Classes.FromThisAssembly().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
                 .WithServiceAllInterfaces().LifestyleSingleton());
             // Unlike the neighbouring scans, this one omits IncludeNonPublicTypes, so only public
-            // exported types in that assembly are registered.
-            container.Register(Classes.FromAssemblyContaining<DialogModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<PluginModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
+            // exported types in that assembly are registered. These assemblies are now this one,
+            // so each scan skips the types an earlier scan registered (Windsor rejects a second
+            // component of the same name).
+            container.Register(Classes.FromAssemblyContaining<DialogModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces().LifestyleSingleton());
+            container.Register(Classes.FromAssemblyContaining<PluginModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName))
                 .WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<ssogw.OrientationModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
+            container.Register(Classes.FromAssemblyContaining<ssogw.OrientationModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName))
                 .WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<AppHost.HostModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
+            container.Register(Classes.FromAssemblyContaining<AppHost.HostModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName))
                 .WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<s4fsg.GuiModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
+            container.Register(Classes.FromAssemblyContaining<s4fsg.GuiModule>().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName))
                 .WithServiceAllInterfaces().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<ChannelFactory, DefaultChannelFactory>(container);
             ContainerExtensions.RegisterSingleton<Geometry.IViewFactory, ReportFactoryBase.ViewFactory>(container);
@@ -207,9 +209,9 @@ namespace LineArrayPlugin
             RegisterBuilders();
             SecondaryRegistrar.RegisterSecondary(container);
             // Public exported types only, as with the scan of DialogModule's assembly.
-            container.Register(Classes.FromAssemblyContaining<HandlerModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute)).WithServiceAllInterfaces()
+            container.Register(Classes.FromAssemblyContaining<HandlerModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.CommandModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute)).WithServiceAllInterfaces()
+            container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.CommandModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<sssogi.IOrientationSource, ssogw.OrientationSource>(container);
             RegisterSelectionCommand();
@@ -530,7 +532,7 @@ namespace LineArrayPlugin
 
         private void RegisterGui()
         {
-            container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.EditorModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute)).WithServiceAllInterfaces()
+            container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.EditorModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<DialogFactory, ExportDialogImpl>(container);
             ContainerExtensions.RegisterSingleton<Geometry.GuiFramework, ReportFactoryBase.GuiFrameworkImpl>(container);
