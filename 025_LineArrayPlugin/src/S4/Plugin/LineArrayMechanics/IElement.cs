@@ -1,23 +1,6 @@
 namespace S4.Plugin.LineArrayMechanics
 {
     /// <summary>
-    /// A splay angle as a plugin sees it: the label the system definition gives it and its value
-    /// in degrees.
-    /// </summary>
-    public class Angle
-    {
-        public Angle(string label, double value)
-        {
-            Label = label;
-            Value = value;
-        }
-
-        public string Label { get; }
-
-        public double Value { get; }
-    }
-
-    /// <summary>
     /// One box of the line array, with the angle to the box that follows it.
     /// </summary>
     public interface IElement
