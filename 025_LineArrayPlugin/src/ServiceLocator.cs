@@ -34,5 +34,42 @@ namespace LineArrayPlugin
 
             return projectInfo;
         }
+
+        // Inside this namespace this class hides the global ServiceLocator; its services are
+        // reached through it as well.
+        public static Castle.Windsor.IWindsorContainer Current()
+        {
+            return global::ServiceLocator.Current();
+        }
+
+        public static Castle.Windsor.IWindsorContainer GetCurrent()
+        {
+            return global::ServiceLocator.GetCurrent();
+        }
+
+        public static ServiceResolver zv()
+        {
+            return global::ServiceLocator.zv();
+        }
+
+        public static ServiceResolver zu()
+        {
+            return global::ServiceLocator.zu();
+        }
+
+        public static ServiceResolver GetSettings()
+        {
+            return global::ServiceLocator.GetSettings();
+        }
+
+        public static ServiceResolver GetUnits()
+        {
+            return global::ServiceLocator.GetUnits();
+        }
+
+        public static Geometry.IViewMessenger riwg()
+        {
+            return global::ServiceLocator.riwg();
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 
@@ -8,7 +7,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// Keeps an object handed across the plugin domain boundary alive (it sponsors the object's
     /// remoting lease) until the host releases it with cgxk. pjng tells that the object was
-    /// disposed on its own (an IComponent's Disposed), after which it needs no release.
+    /// disposed on its own (a component's Disposed), after which it needs no release.
     /// </summary>
     public class eetl : MarshalByRefObject, ISponsor
     {
@@ -27,7 +26,7 @@ namespace LineArrayPlugin
             {
                 lease.Register(this);
             }
-            IComponent component = target as IComponent;
+            System.ComponentModel.IComponent component = target as System.ComponentModel.IComponent;
             if (component != null)
             {
                 component.Disposed += OnTargetDisposed;
@@ -51,7 +50,7 @@ namespace LineArrayPlugin
                 return;
             }
             released = true;
-            IComponent component = target as IComponent;
+            System.ComponentModel.IComponent component = target as System.ComponentModel.IComponent;
             if (component != null)
             {
                 component.Disposed -= OnTargetDisposed;
