@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A box of a splayable system as the splay tools see it: its acoustic axis and centre, its
+    /// place and aiming, the axis it turns about and the angles it may take, chained to the next
+    /// box (null ends the chain).
+    /// </summary>
+    internal interface IBoxView
+    {
+        string Label { get; }
+
+        bool HasSource { get; }
+
+        Point3D AcousticAxis { get; }
+
+        Point3D AcousticCenter { get; }
+
+        Position3D Position { get; }
+
+        Rotation2 Orientation { get; }
+
+        Point3D RotationAxis { get; }
+
+        IList<double> AllowedRotationAngles { get; }
+
+        int RotationIndex { get; set; }
+
+        IBoxView Next { get; }
+    }
+}
