@@ -35,3 +35,15 @@ namespace LineArrayPlugin
         public string Value { get; }
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>A source was added to or removed from the project's selection or layout.</summary>
+    internal delegate void NodeChangedHandler(object sender, ModelChangedArgs args);
+
+    /// <summary>Sources were taken out of the project's layout (RemoveArgs says how many it keeps).</summary>
+    internal delegate void NodeRemovedHandler(object sender, RemoveArgs args);
+
+    /// <summary>The display units changed (DisplayUnits.Changed).</summary>
+    internal delegate void SelectionChangedHandler(bool changed);
+}
