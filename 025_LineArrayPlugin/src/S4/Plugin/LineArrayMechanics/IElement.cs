@@ -1,10 +1,7 @@
-using System;
-
 namespace S4.Plugin.LineArrayMechanics
 {
     /// <summary>
-    /// One element of a line array as a mechanics plugin sees it: its type, label, whether it
-    /// carries an acoustic source, and the angle to the next element.
+    /// One box of the line array, with the angle to the box that follows it.
     /// </summary>
     public interface IElement
     {
@@ -16,6 +13,20 @@ namespace S4.Plugin.LineArrayMechanics
 
         Angle AngleToNextElement { get; }
 
-        event Action AngleChanged;
+        event System.Action AngleChanged;
+    }
+
+    /// <summary>
+    /// The boxes of the line array and whether it is flown; raises its events when either changes.
+    /// </summary>
+    public interface ILineArrayMechanics
+    {
+        bool IsFlown { get; }
+
+        System.Collections.Generic.IEnumerable<IElement> Elements { get; }
+
+        event System.Action ElementsChanged;
+
+        event System.Action IsFlownChanged;
     }
 }
