@@ -1,8 +1,10 @@
 using System.Collections.Generic;
-using S4.Plugin.LineArrayMechanics;
 
 namespace LineArrayPlugin
 {
+    // Inside the namespace, so its Angle is found before 014's global Angle.
+    using S4.Plugin.LineArrayMechanics;
+
     /// <summary>
     /// Changes to the element list and changes to angles are reported through separate events.
     /// </summary>
