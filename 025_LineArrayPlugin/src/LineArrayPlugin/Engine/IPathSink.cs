@@ -32,6 +32,16 @@ namespace LineArrayPlugin
             throw new ArgumentOutOfRangeException(nameof(row), row, "The source holds no boxes.");
         }
 
+        /// <summary>
+        /// What the boxes in the given row and columns make of the input at 1 m on their axes:
+        /// the first box's output, the output of all of them summed in power, and the lowest and
+        /// highest level of that sum (dB). This base holds no box, so every row is out of range.
+        /// </summary>
+        public virtual void xfig(int row, int[] columns, bool flag, BandSet bands, ISegment input, out IPathPair first, out IPathPair output, out double lowest, out double highest)
+        {
+            throw new ArgumentOutOfRangeException(nameof(row), row, "The source holds no boxes.");
+        }
+
         /// <summary>A copy that evaluates like this one.</summary>
         public virtual IPathSink Clone()
         {

@@ -83,6 +83,27 @@ namespace LineArrayPlugin
             travelTime = s4fs.PointSource.TravelTime(distance, SpeedOfSound);
         }
 
+        public override void xfig(int row, int[] columns, bool flag, BandSet bands, ISegment input, out IPathPair first, out IPathPair output, out double lowest, out double highest)
+        {
+            input.Input.xehy(out var inputBands, out var inputLevels);
+            double[] sum = new double[inputLevels.Length];
+            double[] firstLevels = null;
+            foreach (int column in columns)
+            {
+                var box = ((BoxPath)groups[row][column]).Box;
+                double[] levels = inputLevels.Select(level => level + box.Sensitivity).ToArray();
+                if (firstLevels == null)
+                    firstLevels = levels;
+                for (int i = 0; i < sum.Length; i++)
+                    sum[i] += Math.Pow(10.0, levels[i] / 10.0);
+            }
+            double[] summed = sum.Select(power => 10.0 * Math.Log10(power)).ToArray();
+            first = new IPathPair(inputBands, firstLevels ?? summed);
+            output = new IPathPair(inputBands, summed);
+            lowest = summed.Length == 0 ? double.NaN : summed.Min();
+            highest = summed.Length == 0 ? double.NaN : summed.Max();
+        }
+
         public override IPathSink Clone()
         {
             var copy = (PointSourceDefinition)base.Clone();
