@@ -114,7 +114,7 @@ namespace LineArrayPlugin
             }
         } // #Segments
 
-        public override global::ArrayElement Context
+        public override ArrayElement Context
         {
             get { return definition.GetElement(0); }
         } // #Context
@@ -782,7 +782,7 @@ namespace LineArrayPlugin
         /// <summary>
         /// The parameter is typed object, so == compares references, not values.
         /// </summary>
-        private int IndexOfElement(IList<global::ArrayElement> items, object value)
+        private int IndexOfElement(IList<ArrayElement> items, object value)
         {
             for (int i = 0; i < items.Count; ++i)
             {

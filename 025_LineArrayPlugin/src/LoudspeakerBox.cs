@@ -140,6 +140,24 @@ namespace LineArrayPlugin
             }
         }
 
+        /// <summary>
+        /// The top of the combined bounds of the side-view outlines at the box's own X and Y, as
+        /// for the other sources.
+        /// </summary>
+        public override double Progress
+        {
+            get
+            {
+                var outlines = GetOutlines(Settings.X, Settings.Y, false);
+                var path = new System.Drawing.Drawing2D.GraphicsPath();
+                foreach (var outline in outlines)
+                {
+                    path.AddPath(outline, false);
+                }
+                return path.GetBounds().Top;
+            }
+        }
+
         public override double Depth
         {
             get
@@ -636,7 +654,7 @@ namespace LineArrayPlugin
 namespace LineArrayPlugin
 {
 
-    internal class SoundSourceProcessor : IFlowGroup, SimulationSource, IPersistable, IKeyed, IContainer2, IMatrixContainer
+    internal class SoundSourceProcessor : IFlowGroup, SimulationSource, IPersistable, global::IKeyed, IContainer2, IMatrixContainer
     {
 
 
@@ -851,6 +869,13 @@ namespace LineArrayPlugin
         {
             Attach(sink);
         }
+
+        // The save/load contract's names for the members above.
+        ModelVersion IContainer2.Version => Size;
+
+        void IPersistable.Load(IDataSource source, KeyPrefix prefix, LoadCallback callback) => LoadSources(source, prefix, callback);
+
+        void IMatrixContainer.Save(IDataSource source, KeyPrefix prefix, SaveCallback callback) => LoadSourcesFiltered(source, prefix, callback);
 
         #region // .ctor
 

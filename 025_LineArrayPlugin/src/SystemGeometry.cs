@@ -25,7 +25,7 @@ namespace LineArrayPlugin
         public static IEnumerable<Point3D> GetSpeakerPoints(LinearArraySource source)
         {
             DefaultSolver solver = CreateSolver(source);
-            return GetPoints((IEnumerable<global::ArrayElement>)source.BoxCoordinates.ellq.ygxm, (CoordinateSource)solver);
+            return GetPoints((IEnumerable<ArrayElement>)source.BoxCoordinates.ellq.ygxm, (CoordinateSource)solver);
         }
 
         public static IEnumerable<Point3D> GetCompoundPoints(LoudspeakerBox box)
@@ -135,7 +135,7 @@ namespace LineArrayPlugin
             double offset = 0d;
             for (int i = 0; i < layout.suie.febv.ncoj.Count; i++)
             {
-                global::ArrayElement element = layout.suie.febv.ncoj[i];
+                ArrayElement element = layout.suie.febv.ncoj[i];
                 offset += element.qgxu.Item2;
                 IOperation rotation = AngleCalculator.fmeg(0d, 0d, -offset);
                 rotation.xpcn((IDrawable)solver.mtgm);
@@ -155,10 +155,10 @@ namespace LineArrayPlugin
 
         private static IEnumerable<Point3D> GetPoints(ArrayLayout layout, CoordinateSource transform)
         {
-            return GetPoints((IEnumerable<global::ArrayElement>)layout.icyi.ygxm, transform);
+            return GetPoints((IEnumerable<ArrayElement>)layout.icyi.ygxm, transform);
         }
 
-        private static IEnumerable<Point3D> GetPoints(IEnumerable<global::ArrayElement> elements, CoordinateSource transform)
+        private static IEnumerable<Point3D> GetPoints(IEnumerable<ArrayElement> elements, CoordinateSource transform)
         {
             foreach (var element in elements)
             {

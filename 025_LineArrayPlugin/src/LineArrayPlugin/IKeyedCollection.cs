@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// A sound source as the mapping calculation sees it: its acoustic inputs (Keys) and, for one
     /// of them, the sound it gives at a set of positions (Insert).
     /// </summary>
-    internal interface IKeyedCollection
+    internal interface IKeyedCollection : IPayloadHolder
     {
         IEnumerable<SurfaceMaterial> Keys { get; }
 
