@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// A point in the loudspeaker data engine's frame (metres), as a box position or a receiver
     /// position is handed to it; also read by index (0 = X, 1 = Y, 2 = Z).
     /// </summary>
-    internal class IEdgeRef
+    public class IEdgeRef
     {
         public IEdgeRef(double x, double y, double z)
         {

@@ -4,7 +4,7 @@ namespace LineArrayPlugin
     /// A position in model space (metres): X, Y and Z, also read as lghq, lghr and lghs. It is
     /// changed in place, so copies are taken with Clone or qkau.
     /// </summary>
-    internal class Vector32
+    public class Vector32
     {
         public Vector32()
         {
@@ -43,6 +43,12 @@ namespace LineArrayPlugin
         public double ScaleX => X;
 
         public double ScaleY => Y;
+
+        public double DistanceTo(Vector32 other)
+        {
+            double dx = X - other.X, dy = Y - other.Y, dz = Z - other.Z;
+            return System.Math.Sqrt(dx * dx + dy * dy + dz * dz);
+        }
 
         public Vector32 Clone()
         {
