@@ -35,24 +35,24 @@ namespace LineArrayPlugin
         /// Returns a zero offset when worldPosition lies inside the area's Position, and the fixed
         /// offset (2, 0) otherwise.
         /// </summary>
-        public Point2D GetSnapOffset(Point2D worldPosition)
+        public Point2D ToPoint(Point2D worldPosition)
         {
             return GeometryHelper.IsInside(_coverageArea.Position, worldPosition) ?
                     Point2D.Zero()
                     : new Point2D(2, 0);
         }
 
-        public double Tolerance
+        public double Scale
         {
             get { return 0; }
         }
 
-        public Axis MinimumExtent
+        public Axis MinimumCursor
         {
             get { return Axis.None; }
         }
 
-        public Axis MaximumExtent
+        public Axis MaximumCursor
         {
             get { return Axis.None; }
         }

@@ -22,7 +22,7 @@ namespace LineArrayPlugin
             {
                 if ((object)zone == item)
                 {
-                    DrawCalibration(skin, zone.nbac);
+                    DrawCalibration(skin, zone.Placement);
                 }
             }
 
@@ -30,7 +30,7 @@ namespace LineArrayPlugin
             {
                 if ((object)segment == item)
                 {
-                    DrawCalibration(skin, segment.jslx);
+                    DrawCalibration(skin, segment.Placement);
                 }
             }
         }
@@ -41,7 +41,7 @@ namespace LineArrayPlugin
             {
                 if ((object)zone == item)
                 {
-                    Refresh(zone.nbac);
+                    Refresh(zone.Placement);
                 }
             }
 
@@ -49,7 +49,7 @@ namespace LineArrayPlugin
             {
                 if ((object)segment == item)
                 {
-                    Refresh(segment.jslx);
+                    Refresh(segment.Placement);
                 }
             }
         }

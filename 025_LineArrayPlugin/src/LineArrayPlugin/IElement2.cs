@@ -38,7 +38,7 @@ namespace LineArrayPlugin
         /// </summary>
         bool IsLocked { get; }
 
-        Alignment3 Alignment { get; }
+        Alignment3 Alignment { get; set; }
 
         double Left { get; }
 
