@@ -4,7 +4,7 @@ namespace LineArrayPlugin
     /// What the snap grid snaps to: Low snaps to grid points (and both line sets), Medium to the
     /// horizontal lines, VerticalLines to the vertical lines, Best to both line sets.
     /// </summary>
-    internal enum Quality
+    public enum Quality
     {
         None,
         Low,

@@ -16,6 +16,22 @@ namespace LineArrayPlugin
         public Point2D End { get; }
 
         /// <summary>
+        /// The start point.
+        /// </summary>
+        public Point2D cvav => Start;
+
+        /// <summary>
+        /// The distance from the point to the nearest point of the segment.
+        /// </summary>
+        public double wdid(Point2D point)
+        {
+            Point2D direction = End - Start;
+            double lengthSquared = direction * direction;
+            double t = lengthSquared == 0.0 ? 0.0 : System.Math.Max(0.0, System.Math.Min(1.0, ((point - Start) * direction) / lengthSquared));
+            return point.DistanceTo(Start + direction * t);
+        }
+
+        /// <summary>
         /// True when the two segments cross; the crossing point is written to intersection.
         /// Parallel segments never cross.
         /// </summary>

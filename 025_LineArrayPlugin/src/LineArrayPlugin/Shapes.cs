@@ -22,6 +22,12 @@ namespace LineArrayPlugin
 
         public IColorSetting Color { get; set; }
 
+        public IColorSetting LineColor
+        {
+            get { return Color; }
+            set { Color = value; }
+        }
+
         public double LineWidth { get; set; }
 
         public FillMode FillMode { get; set; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Linq;
 using BRASATRA.Focus.Model;
 
@@ -211,6 +212,55 @@ namespace LineArrayPlugin
             Update();
             AudienceAreaChangedTypes types = stage == ProjectChangedStage.FinishedDragging ? AudienceAreaChangedTypes.Location : AudienceAreaChangedTypes.ChangeInProgress | AudienceAreaChangedTypes.Location;
             OnAreaChanged(owner, types, stage);
+        }
+
+        /// <summary>
+        /// Each area's profile in the vertical cut along the line through (x, y) at angle (the
+        /// zone's axis): one line from the area's start to its end, at floor height, or raised by
+        /// the area's ear height.
+        /// </summary>
+        public List<GraphicsPath> BuildOutlines(double x, double y, Angle2 angle, AudienceZoneBase owner, bool raised)
+        {
+            List<GraphicsPath> paths = new List<GraphicsPath>();
+            foreach (IElement2 element in elements)
+            {
+                double lift = raised ? element.Opacity : 0.0;
+                PointF start = GeometryMath.ProjectPoint(owner.MeasureAngle(element), owner.MeasureWeight(element), element.Y + lift, x, y, angle);
+                PointF end = GeometryMath.ProjectPoint(owner.MeasureRatio(element), owner.MeasureMinimum(element), element.Scale + lift, x, y, angle);
+                GraphicsPath path = new GraphicsPath();
+                path.AddLine(start, end);
+                paths.Add(path);
+            }
+            return paths;
+        }
+
+        /// <summary>
+        /// The listener points along the line from (x1, y1) to (x2, y2), one every step, that lie
+        /// on an area: at the area's floor height there plus its ear height, owned by the area.
+        /// </summary>
+        public List<IDeviceInfo> BuildSegments(double x1, double y1, double x2, double y2, Alignment4 alignment, double step)
+        {
+            List<IDeviceInfo> markers = new List<IDeviceInfo>();
+            double length = Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1));
+            if (step <= 0.0)
+            {
+                return markers;
+            }
+            int count = (int)Math.Floor(length / step);
+            for (int i = 0; i <= count; i++)
+            {
+                double t = length == 0.0 ? 0.0 : i * step / length;
+                double x = x1 + (x2 - x1) * t;
+                double y = y1 + (y2 - y1) * t;
+                foreach (IElement2 element in elements)
+                {
+                    if (element.Intersects(x, y, 0.0))
+                    {
+                        markers.Add(new BeamMarker(new Vector32(x, y, element.Distance(x, y, true) + element.Opacity), alignment, element));
+                    }
+                }
+            }
+            return markers;
         }
 
         /// <summary>
