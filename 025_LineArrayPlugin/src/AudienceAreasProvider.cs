@@ -36,7 +36,7 @@ namespace LineArrayPlugin
             private string name;
             private IEnumerable<S4.Plugin.AudienceAreas.IAudienceArea> areas;
             public string Name { get { return name; } set { name = value; } }
-            public IEnumerable<IAudienceArea> Areas { get { return areas; } set { areas = value; } }
+            public IEnumerable<S4.Plugin.AudienceAreas.IAudienceArea> Areas { get { return areas; } set { areas = value; } }
         }
 
         private class AudienceAreaItem : S4.Plugin.AudienceAreas.IAudienceArea

@@ -27,10 +27,10 @@ namespace LineArrayPlugin
             remove { UnitSystemChanged -= value; }
         }
 
-        public static event UnitSystemChangedHandler Changed
+        public static event SelectionChangedHandler Changed
         {
-            add { UnitSystemChanged += value; }
-            remove { UnitSystemChanged -= value; }
+            add { UnitSystemChanged += new UnitSystemChangedHandler(value); }
+            remove { UnitSystemChanged -= new UnitSystemChangedHandler(value); }
         }
 
         public static event UnitSystemChangedHandler adwv
