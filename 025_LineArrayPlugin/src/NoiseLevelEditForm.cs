@@ -155,7 +155,7 @@ namespace LineArrayPlugin
 			levelEditor.TypeConverter = new DevAge.ComponentModel.Converter.NumberTypeConverter(typeof(decimal), "0.0");
 			levelEditor.AllowStringConversion = true;
 			levelEditor.Control.DecimalPlaces = 1;
-			levelEditor.Control.TextAlign = HorizontalAlignment.Right;
+			levelEditor.Control.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
 		}
 
 		private void RefreshGrid()
@@ -212,15 +212,15 @@ namespace LineArrayPlugin
 			}
 			catch (NoiseFileLoadException ex)
 			{
-				ShowMessage(Strings.ImportFailed + Environment.NewLine + Environment.NewLine + string.Format(Strings.LoadErrorFormat, ex.Details), MainWindow.AppSettings, MessageIcon.Error);
+				ShowMessage(Strings.ImportFailed + Environment.NewLine + Environment.NewLine + string.Format(Strings.LoadErrorFormat, ex.Details), Strings.ImportCaption, MessageIcon.Error);
 			}
 			catch (NoiseFileSaveException ex2)
 			{
-				ShowMessage(Strings.ImportFailed + Environment.NewLine + Environment.NewLine + string.Format(Strings.SaveErrorFormat, ex2.Details), MainWindow.AppSettings, MessageIcon.Error);
+				ShowMessage(Strings.ImportFailed + Environment.NewLine + Environment.NewLine + string.Format(Strings.SaveErrorFormat, ex2.Details), Strings.ImportCaption, MessageIcon.Error);
 			}
 			catch (Exception ex3)
 			{
-				ShowMessage(Strings.ImportFailed + Environment.NewLine + Environment.NewLine + ex3.Message, MainWindow.AppSettings, MessageIcon.Error);
+				ShowMessage(Strings.ImportFailed + Environment.NewLine + Environment.NewLine + ex3.Message, Strings.ImportCaption, MessageIcon.Error);
 			}
 		}
 

@@ -1,7 +1,8 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A 2-D line segment in model coordinates, from Start to End.
+    /// A 2-D line segment in model coordinates, from Start to End (also called Range2: the
+    /// barrier records, clipped connector stretches and drawn segments of the views).
     /// </summary>
     internal class Segment2D
     {
@@ -19,6 +20,15 @@ namespace LineArrayPlugin
         /// The start point.
         /// </summary>
         public Point2D cvav => Start;
+
+        public Point2D Direction => End - Start;
+
+        public double Length => System.Math.Sqrt(Direction * Direction);
+
+        /// <summary>
+        /// The point at fraction t of the way from Start (0) to End (1).
+        /// </summary>
+        public Point2D At(double t) => Start + Direction * t;
 
         /// <summary>
         /// The distance from the point to the nearest point of the segment.
