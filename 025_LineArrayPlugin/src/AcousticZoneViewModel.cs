@@ -32,7 +32,7 @@ namespace LineArrayPlugin
             {
                 AudienceZoneBase.ZoneChangeFlags.XChanged,
                 AudienceZoneBase.ZoneChangeFlags.YChanged,
-                AudienceZoneBase.ZoneChangeFlags.RotationChanged,
+                AudienceZoneBase.ZoneChangeFlags.OrientationChanged,
                 AudienceZoneBase.ZoneChangeFlags.ReferenceChanged,
                 AudienceZoneBase.ZoneChangeFlags.ProfileChanged,
             };
@@ -43,7 +43,7 @@ namespace LineArrayPlugin
         private static readonly AudienceZoneBase.ZoneChangeFlags[] ShapeFlags =
             {
                 AudienceZoneBase.ZoneChangeFlags.ProfileChanged,
-                AudienceZoneBase.ZoneChangeFlags.ShapeChanged,
+                AudienceZoneBase.ZoneChangeFlags.LayoutChanged,
                 AudienceZoneBase.ZoneChangeFlags.SizeChanged,
                 AudienceZoneBase.ZoneChangeFlags.AreaChanged
             };

@@ -264,6 +264,51 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
+        /// The listener points of the whole zone, on a grid step apart over its outline: each
+        /// grid point on an area, at the area's floor height there plus its ear height; with full,
+        /// points within half a step of an area count too. Stops early, with the points so far,
+        /// when the worker is cancelled, and reports its progress in percent.
+        /// </summary>
+        public List<IDeviceInfo> BuildSegmentsAsync(Alignment4 alignment, double step, bool full, System.ComponentModel.BackgroundWorker worker)
+        {
+            List<IDeviceInfo> markers = new List<IDeviceInfo>();
+            if (step <= 0.0)
+            {
+                return markers;
+            }
+            RectangleF bounds;
+            using (GraphicsPath outline = zone.GetPath())
+            {
+                bounds = outline.GetBounds();
+            }
+            double tolerance = full ? step / 2.0 : 0.0;
+            int rows = (int)Math.Floor(bounds.Height / step) + 1;
+            for (int row = 0; row < rows; row++)
+            {
+                if (worker != null && worker.CancellationPending)
+                {
+                    break;
+                }
+                double y = bounds.Top + row * step;
+                for (double x = bounds.Left; x <= bounds.Right; x += step)
+                {
+                    foreach (IElement2 element in elements)
+                    {
+                        if (element.Intersects(x, y, tolerance))
+                        {
+                            markers.Add(new BeamMarker(new Vector32(x, y, element.Distance(x, y, true) + element.Opacity), alignment, element));
+                        }
+                    }
+                }
+                if (worker != null && worker.WorkerReportsProgress)
+                {
+                    worker.ReportProgress((row + 1) * 100 / rows);
+                }
+            }
+            return markers;
+        }
+
+        /// <summary>
         /// Writes the areas under key; the constructor taking a store reads them back.
         /// </summary>
         public void Unassign(DataStore store, string key)
