@@ -21,6 +21,11 @@ public struct Point2D
 
     public double Y => ppnm;
 
+    // The level view names the coordinates CoordinateX / CoordinateY.
+    public double CoordinateX => ppnl;
+
+    public double CoordinateY => ppnm;
+
     public double this[int index] => index == 0 ? ppnl : index == 1 ? ppnm : throw new IndexOutOfRangeException();
 
     /// <summary>
@@ -55,6 +60,23 @@ public struct Point2D
         var d = other - this;
         return Math.Sqrt(d * d);
     }
+
+    // Other names 025 calls the same members by.
+    public static Point2D Origin() => remv();
+
+    public static Point2D Empty() => remv();
+
+    /// <summary>This point with X replaced.</summary>
+    public Point2D WithX(double x) => new Point2D(x, ppnm);
+
+    /// <summary>This point with Y replaced.</summary>
+    public Point2D WithY(double y) => new Point2D(ppnl, y);
+
+    /// <summary>The unit vector of this direction.</summary>
+    public Point2D Normalize() => this / Length;
+
+    /// <summary>The distance from the origin.</summary>
+    public double Length => Math.Sqrt(ppnl * ppnl + ppnm * ppnm);
 
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
