@@ -95,7 +95,7 @@ namespace LineArrayPlugin
         public ICollection<EdgeLoop> Shapes => _shapes;
         public double Scale => _zone.Size;
         public Point3D Position => new Point3D(1, 0, 0);
-        public AnnotationList Key => _zone.Content;
+        public FrameInfo Key => _zone.Content;
 
         public void Update() => _zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.All, ProjectChangedStage.FromGUI);
 
