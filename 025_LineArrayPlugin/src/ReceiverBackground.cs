@@ -86,7 +86,7 @@ namespace LineArrayPlugin
 				return;
 
 			mode = newMode;
-			qkoj();
+			NotifyStateChanged();
 		}
 
 		private void loadColors()
@@ -126,7 +126,7 @@ namespace LineArrayPlugin
 			draggableShape.qjva = is_flag ? 2 : 1;
 			draggableShape.qjvd = getFlagColor();
 
-			qkol();
+			Invalidate();
 		}
 
 		private IColorSetting getFlagColor()
@@ -163,7 +163,7 @@ namespace LineArrayPlugin
 
 			graphicObjects.Add(draggableShape);
 
-			qkol();
+			Invalidate();
 		}
 		#endregion
 

@@ -17,7 +17,7 @@ namespace LineArrayPlugin
 		{
 			this.layerInfo = layerInfo.Index17;
 			this.soundSource = soundSource;
-			this.soundSource.Activated += qkol;
+			this.soundSource.Activated += Invalidate;
 			this.selectedItem = selectedItem;
 			this.selectedItem.ValueChanged += onSelectionChanged;
 			this.regionColorSet = regionColorSet;
@@ -62,7 +62,7 @@ namespace LineArrayPlugin
 
 		public void Dispose()
 		{
-			soundSource.Activated -= qkol;
+			soundSource.Activated -= Invalidate;
 			selectedItem.ValueChanged -= onSelectionChanged;
 			regionColorSet.laxy -= onColorsChanged;
 			regionColorSet.laxz -= onColorsChanged;
@@ -95,7 +95,7 @@ namespace LineArrayPlugin
 		private void updateMode()
 		{
 			mode = selectedItem.Value == soundSource.Payload ? ColorRole.Highlighted : ColorRole.Normal;
-			qkoj();
+			NotifyStateChanged();
 		}
 
 		private void updateColors()
@@ -139,7 +139,7 @@ namespace LineArrayPlugin
 			graphicShapeOfSmallSoundSources.Add(new OutlineVisu(new List<Point2D>() { v12, v22 }, graphicCrossObject));
 
 
-			qkol();
+			Invalidate();
 		}
 
 		#endregion

@@ -70,7 +70,7 @@ namespace LineArrayPlugin
 			// Cleared first so exactly one label remains after each redraw.
 			graphicObjects.Clear();
 			graphicObjects.Add(nameReceiver);
-			qkol();
+			Invalidate();
 		}
 		#endregion
 

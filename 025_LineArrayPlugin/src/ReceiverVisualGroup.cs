@@ -26,7 +26,7 @@ namespace LineArrayPlugin
 			// The group owns these three children and disposes them in Dispose.
 			groupOfElements.AddRange(new List<ElementVisu>() { soundSource2DView, soundSource3DView, receiverNameVisu });
 
-			qkoi(groupOfElements);
+			AddChildren(groupOfElements);
 		}
 
 		public override int Order => layerInfo.Index17;
