@@ -96,7 +96,7 @@ namespace LineArrayPlugin
             HitPoint hit;
             if (this.TryHit(position, out hit))
             {
-                return position.SnappedTo(hit.Distance + hit.Distance.Opacity);
+                return position.qbyt(hit.Distance + hit.Item.Opacity);
             }
             return position;
         }
@@ -135,7 +135,7 @@ namespace LineArrayPlugin
             // target instead, and the target stays null when snapping is off or nothing is hit.
             if (this.IsSnappingEnabled() && this.TryHit(position, out hit))
             {
-                target = hit.Distance;
+                target = hit.Item;
             }
             this.insertReceiverOperation.AddLabel(position, this.Direction(), target);
         }

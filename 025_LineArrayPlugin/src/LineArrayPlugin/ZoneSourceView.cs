@@ -94,11 +94,14 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Rebuilds the triangles after the zone's geometry changed.
+        /// Rebuilds the triangles after the zone's geometry changed, and tells the listeners of
+        /// StateChanged that the area changed (Running) and is settled again (Stopped).
         /// </summary>
         public void Invalidate()
         {
             shapes = zone.CollectMarkers(element);
+            StateChanged?.Invoke(PlaybackState.Running);
+            StateChanged?.Invoke(PlaybackState.Stopped);
         }
     }
 }
