@@ -186,7 +186,7 @@ namespace LineArrayPlugin
                 return;
             }
 
-            string text = string.Format(Strings.segr, this.receiver.hogo); 
+            string text = string.Format(Strings.segr, this.receiver.Number); 
             if (this.groupBoxReceiver.Text != text)
             {
                 this.groupBoxReceiver.Text = text;
@@ -194,7 +194,7 @@ namespace LineArrayPlugin
 
             this.textBoxX.Text = DisplayUnits.jgxw(ConversionMath.lpkl(this.receiver.Width)).ToString("0.00");
             this.textBoxY.Text = DisplayUnits.jgxw(ConversionMath.lpkm(this.receiver.Height)).ToString("0.00");
-            this.textBoxZ.Text = DisplayUnits.jgxw(this.receiver.hogo).ToString("0.00");
+            this.textBoxZ.Text = DisplayUnits.jgxw(this.receiver.Z).ToString("0.00");
             // The displayed angle is the stored angle plus 180, wrapped once. Stored 90 shows as
             // -90, and stored 0 shows as 180. Stored values in (-360, 360] display within (-180,
             // 180].
@@ -209,7 +209,7 @@ namespace LineArrayPlugin
             this.labelY.Text = string.Format("Y [{0}]:", DisplayUnits.utwn);
             this.labelZ.Text = string.Format("Z [{0}]:", DisplayUnits.utwn);
 
-            this.checkBoxAnchored.Checked = this.receiver.hogo;
+            this.checkBoxAnchored.Checked = this.receiver.IsAnchored;
             // Anchoring can be toggled only when some zone finds a zone near the receiver.
             var any = this.project.Nodes.Any(this.HasZoneNearReceiver);
             this.checkBoxAnchored.Enabled = any;
@@ -280,14 +280,14 @@ namespace LineArrayPlugin
         /// </summary>
         private void ApplyZ()
         {
-            double z = DisplayUnits.jgxv(ValueParser.scoz(this.textBoxZ.Text, this.receiver.hogo));
-            if (Math.Abs(this.receiver.hogo - z) <= 0.01)
+            double z = DisplayUnits.jgxv(ValueParser.scoz(this.textBoxZ.Text, this.receiver.Z));
+            if (Math.Abs(this.receiver.Z - z) <= 0.01)
             {
                 return;
             }
 
-            this.receiver.hogo = null;
-            this.receiver.hogo = z;
+            this.receiver.Anchor = null;
+            this.receiver.Z = z;
             this.receiver.tlpj(this, AccessFlags.pcan, ProjectChangedStage.FromGUI);
         }
 
@@ -325,19 +325,19 @@ namespace LineArrayPlugin
                 return;
             }
 
-            // Unchecking clears hogo and sets hogp. When checking, if no zone contains the
-            // receiver or none is found near it, hogo becomes null and hogp keeps its value.
+            // Unchecking clears Anchor and sets hogp. When checking, if no zone contains the
+            // receiver or none is found near it, Anchor becomes null and hogp keeps its value.
             // Otherwise hogp is cleared.
             if (!this.checkBoxAnchored.Checked)
             {
-                this.receiver.hogo = null;
+                this.receiver.Anchor = null;
                 this.receiver.hogp = true;
             }
             else
             {
                 var surface = this.project.Nodes.FirstOrDefault(this.ContainsReceiver);
-                var z = surface == null ? null : surface.FindZoneNear(this.receiver.hogo, this.receiver.hogo);
-                this.receiver.hogo = z;
+                var z = surface == null ? null : surface.FindZoneNear(this.receiver.Position, this.receiver.Z);
+                this.receiver.Anchor = z;
                 this.receiver.hogp = this.receiver.hogp && z == null;
             }
 
@@ -469,12 +469,12 @@ namespace LineArrayPlugin
         /// </summary>
         private bool HasZoneNearReceiver(AudienceZoneBase zone)
         {
-            return zone.FindZoneNear(this.receiver.hogo, this.receiver.hogo) != null;
+            return zone.FindZoneNear(this.receiver.Position, this.receiver.Z) != null;
         }
 
         private bool ContainsReceiver(AudienceZoneBase zone)
         {
-            return zone.ContainsPoint(this.receiver.hogo);
+            return zone.ContainsPoint(this.receiver.Position);
         }
     }
 }

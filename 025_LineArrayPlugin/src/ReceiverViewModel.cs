@@ -28,7 +28,7 @@ namespace LineArrayPlugin {
 
         public int Index {
             get {
-                return receiver.hogo;
+                return receiver.Index;
             }
         }
 
@@ -40,7 +40,7 @@ namespace LineArrayPlugin {
         }
 
         private void updateLabel() {
-            string label = string.Format(BRASATRA.Focus.Strings.segr, receiver.hogo);
+            string label = string.Format(BRASATRA.Focus.Strings.segr, receiver.Number);
             if (label == Label) {
                 return;
             }
@@ -50,7 +50,7 @@ namespace LineArrayPlugin {
         }
 
         private void updateLocation() {
-            IPosition newLocation = new IPosition(receiver.Width, receiver.Height, receiver.hogo);
+            IPosition newLocation = new IPosition(receiver.Width, receiver.Height, receiver.Z);
             // A change at or below double.Epsilon, or a NaN difference, counts as unchanged.
             if (!((newLocation - location).quhx > double.Epsilon)) {
                 return;
