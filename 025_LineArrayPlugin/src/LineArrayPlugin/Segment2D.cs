@@ -1,7 +1,8 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A 2-D line segment in model coordinates, from Start to End.
+    /// A 2-D line segment in model coordinates, from Start to End (also called Range2: the
+    /// barrier records, clipped connector stretches and drawn segments of the views).
     /// </summary>
     internal class Segment2D
     {
@@ -14,6 +15,31 @@ namespace LineArrayPlugin
         public Point2D Start { get; }
 
         public Point2D End { get; }
+
+        /// <summary>
+        /// The start point.
+        /// </summary>
+        public Point2D cvav => Start;
+
+        public Point2D Direction => End - Start;
+
+        public double Length => System.Math.Sqrt(Direction * Direction);
+
+        /// <summary>
+        /// The point at fraction t of the way from Start (0) to End (1).
+        /// </summary>
+        public Point2D At(double t) => Start + Direction * t;
+
+        /// <summary>
+        /// The distance from the point to the nearest point of the segment.
+        /// </summary>
+        public double wdid(Point2D point)
+        {
+            Point2D direction = End - Start;
+            double lengthSquared = direction * direction;
+            double t = lengthSquared == 0.0 ? 0.0 : System.Math.Max(0.0, System.Math.Min(1.0, ((point - Start) * direction) / lengthSquared));
+            return point.DistanceTo(Start + direction * t);
+        }
 
         /// <summary>
         /// True when the two segments cross; the crossing point is written to intersection.
