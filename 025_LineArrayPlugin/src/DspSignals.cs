@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using LineArrayPlugin;
 
 /// <summary>
 /// A frequency axis that 025 saves with a model (the reference filter grid of a sound source
@@ -178,6 +179,9 @@ public interface PathNode
     Complex this[int index] { get; set; }
 
     SampleGrid Axis { get; }
+
+    /// <summary>The frequencies (Hz) of the values.</summary>
+    IReadOnlyList<double> FrequenciesInHz { get; }
 }
 
 /// <summary>
@@ -232,6 +236,11 @@ public class PathAttenuation : SampledSignal, PathNode, IMatrixContainer
     public int Count
     {
         get { return Length; }
+    }
+
+    public IReadOnlyList<double> FrequenciesInHz
+    {
+        get { return Axis; }
     }
 
     public FrameInfo Id
