@@ -103,7 +103,7 @@ namespace LineArrayPlugin
             // immediately.
             if (containsKey && oldId != newId)
             {
-                fixOperationFactory.Open(project, oldId, newId).Execute();
+                fixOperationFactory.Open(project, oldId, newId).Dismiss();
             }
         }
 
