@@ -1,0 +1,14 @@
+// Other names under which 025's files use the theme types (ThemeInterfaces.cs): ThemeResources is
+// the theme (IDockPanel), ThemeColor one of its colours (IColorSetting).
+global using ThemeResources = LineArrayPlugin.IDockPanel;
+global using ThemeColor = LineArrayPlugin.IColorSetting;
+// A visual's point list is 005's PolygonData (the points of a polygon or line, read by index).
+global using PointList = PolygonData;
+// The chart layers' paint event (008): its handler and arguments under the names 025 uses.
+global using PaintArgs = LayerPaintArgs;
+global using ILayerEventHandler = ALSAZO.GUI.ResultHandler;
+// A value with the label a list shows for it (a frequency or pressure preset) is h4's FieldArgument.
+global using PriceTier = FieldArgument;
+// A view's projection frame and its plane go by two names each (CoordinateFrame.cs).
+global using ProjectionTransform = LineArrayPlugin.CoordinateFrame;
+global using ScreenTransform = LineArrayPlugin.Plane3D;
