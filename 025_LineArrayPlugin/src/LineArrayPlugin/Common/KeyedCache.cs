@@ -88,6 +88,19 @@ namespace LineArrayPlugin
             return byValue[value];
         }
 
+        /// <summary>
+        /// Looks up either way: the value of a key, or the key of a value.
+        /// </summary>
+        public TValue slwf(TKey key)
+        {
+            return byKey[key];
+        }
+
+        public TKey slwf(TValue value)
+        {
+            return byValue[value];
+        }
+
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
         {
             return byKey.GetEnumerator();

@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// The sound-source type a system definition declares ("Loudspeaker", "Line array", ...).
     /// </summary>
-    public interface ISoundSourceTypeMapper
+    internal interface ISoundSourceTypeMapper
     {
         string GetSoundSourceType(AcousticModel systemSpec);
     }

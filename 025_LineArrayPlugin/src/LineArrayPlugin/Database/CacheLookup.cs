@@ -33,7 +33,10 @@ namespace LineArrayPlugin
             }
         }
 
-        public T mypi => Value;
+        /// <summary>
+        /// The value, or the default of T when there is none (it does not throw, unlike Value).
+        /// </summary>
+        public T mypi => value;
 
         public bool mypj => hasValue;
 
@@ -74,6 +77,17 @@ namespace LineArrayPlugin
         public static OptionalValue<T> ihkt(T value)
         {
             return new OptionalValue<T>(value);
+        }
+    }
+
+    /// <summary>
+    /// The same maybe type as the result of a look-up that may find nothing (a registry value).
+    /// </summary>
+    public class Result<T> : CacheLookup<T>
+    {
+        public Result(T value)
+            : base(value)
+        {
         }
     }
 }

@@ -5,42 +5,6 @@ namespace LineArrayPlugin
     using System.Drawing;
 
     /// <summary>
-    /// What a dialog host shows: its title, the view inside, the name its size and place are kept
-    /// under, and whether its size is fixed.
-    /// </summary>
-    public class DialogDefinition
-    {
-        public DialogDefinition(string title, object view, string name, bool fixedSize)
-        {
-            Title = title;
-            View = view;
-            Name = name;
-            FixedSize = fixedSize;
-        }
-
-        public string Title { get; private set; }
-
-        public object View { get; private set; }
-
-        public string Name { get; private set; }
-
-        public bool FixedSize { get; private set; }
-    }
-
-    /// <summary>
-    /// A dialog window around a view: Show opens it, Close closes it, CloseRequested tells that
-    /// the user asked to close it.
-    /// </summary>
-    public interface IResizableHost
-    {
-        event Action CloseRequested;
-
-        void Show();
-
-        void Close();
-    }
-
-    /// <summary>
     /// One system definition offered for import, as the import dialog lists it.
     /// </summary>
     public class ImportItemModel
@@ -85,12 +49,12 @@ namespace LineArrayPlugin
     {
         private readonly IAuditLogger modalHostControllerFactory;
 
-        private IResizableHost modalHostController;
+        private ModalHost modalHostController;
     }
 
     internal partial class ManageSystemDefinitionsController
     {
-        private IResizableHost modalHostController;
+        private ModalHost modalHostController;
     }
 }
 

@@ -11,7 +11,7 @@ namespace LineArrayPlugin
     /// source (LevelsBySource), the summed levels (Levels) and the single value the statistics
     /// and colour map use (Level, NaN until evaluated).
     /// </summary>
-    public class BeamMarker
+    internal class BeamMarker
     {
         public BeamMarker(Vector32 position, Alignment4 alignment, object owner)
         {

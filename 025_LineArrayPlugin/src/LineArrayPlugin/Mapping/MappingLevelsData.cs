@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// counted, the histogram's bin width in dB (Points), and the selected elements whose markers
     /// make the second (selection) statistics; Selection may be null.
     /// </summary>
-    public class MappingLevelsData
+    internal class MappingLevelsData
     {
         public MappingLevelsData(IList<BeamMarker> markers, Alignment4 mask, float points, IList<IElement2> selection)
         {

@@ -3,7 +3,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// Decodes the bytes of a system definition (.gll) into its model.
     /// </summary>
-    public interface IBlobDecoder
+    internal interface IBlobDecoder
     {
         AcousticModel Decode(byte[] data);
     }
