@@ -66,7 +66,7 @@ namespace LineArrayPlugin
             // fail are dropped. en-US is always added, with no de-duplication, so a folder named
             // en-US lists it twice. ToArray reads the file system once, at construction.
             return
-                fileSystem.FileInfo.FromFileName(Assembly.GetAssembly(typeof(MainWindow)).Location).Directory
+                fileSystem.FileInfo.New(Assembly.GetAssembly(typeof(MainWindow)).Location).Directory
                     .GetDirectories()
                     .Select(directory => directory.Name)
                     .Concat(new[] {NeutralLanguage})

@@ -139,7 +139,7 @@ namespace LineArrayPlugin
             lock (accessActiveSoundSources)
             {
                 DependOn(activeSoundSource);
-                DependOn(levelSpectra.SoundSourceDelays);
+                DependOn(levelSpectra.SpectraDataObject);
                 DependOn(levelSpectra.SoundSourceDelays);
                 // Registering the same source again replaces its spectra and delays.
                 activeSoundSources[activeSoundSource] = levelSpectra;
@@ -157,7 +157,7 @@ namespace LineArrayPlugin
                 FreeFrom(activeSoundSource);
                 // Throws KeyNotFoundException for a source never registered through Process, after
                 // FreeFrom on the previous line has already run.
-                FreeFrom(activeSoundSources[activeSoundSource].SoundSourceDelays);
+                FreeFrom(activeSoundSources[activeSoundSource].SpectraDataObject);
                 FreeFrom(activeSoundSources[activeSoundSource].SoundSourceDelays);
                 activeSoundSources.Remove(activeSoundSource);
             }
@@ -369,7 +369,7 @@ namespace LineArrayPlugin
                 // All sources share the frequencies of this first spectrum; UpdateSink has checked
                 // this beforehand.
                 directSoundResults[targetPoint] =
-                    new SoundPath(activeSoundSourcesForFrequencyResult.Values.First().SoundSourceDelays.Spectra.First().Frequencies);
+                    new SoundPath(activeSoundSourcesForFrequencyResult.Values.First().SpectraDataObject.Spectra.First().Frequencies);
 
                 // One linear power accumulator per result frequency, starting at zero.
                 levelSpectraResult[targetPoint] = new double[resultFrequenciesDataObject.Value.Count];
@@ -407,7 +407,7 @@ namespace LineArrayPlugin
             IList<IDeviceInfo> targetPointsInGroup)
         {
             var levelSpectrum = sourceSpectrumProvider;
-            var spectra = levelSpectrum.SoundSourceDelays.Spectra;
+            var spectra = levelSpectrum.SpectraDataObject.Spectra;
             var inputSpectrumFrequencies = spectra.First().Frequencies;
 
             // The attenuations in the result are read by index, in the order of
@@ -417,7 +417,7 @@ namespace LineArrayPlugin
                 targetPointsInGroup,
                 inputSpectrumFrequencies,
                 spectra,
-                levelSpectrum.SoundSourceDelays.GetDelays(),
+                levelSpectrum.SoundSourceDelays.GetValues(),
                 airPropertiesDataObject.Bounds,
                 resultFrequenciesDataObject.Value);
 
@@ -628,10 +628,10 @@ namespace LineArrayPlugin
         {
             // Needs at least one source, each with at least one spectrum; First() throws
             // otherwise.
-            var frequencyOfFirstSpectra = activeSoundSources.Values.First().SoundSourceDelays.Spectra.First().Frequencies;
+            var frequencyOfFirstSpectra = activeSoundSources.Values.First().SpectraDataObject.Spectra.First().Frequencies;
 
             return activeSoundSources.Values
-                .SelectMany(spectraAndDelays => spectraAndDelays.SoundSourceDelays.Spectra)
+                .SelectMany(spectraAndDelays => spectraAndDelays.SpectraDataObject.Spectra)
                 .Select(spectrum => spectrum.Frequencies)
                 .Any(frequencies => !frequencies.Matches(frequencyOfFirstSpectra));
         }

@@ -60,3 +60,21 @@ namespace LineArrayPlugin
         IDismissable Open(SourceTarget projectSettings, string idToBeReplaced, string replacementId);
     }
 }
+
+namespace LineArrayPlugin
+{
+    using System.Collections.Generic;
+    using System.Linq;
+
+    internal static class SequenceContainment
+    {
+        /// <summary>
+        /// True when every item of items is in source (an empty items is always contained).
+        /// </summary>
+        public static bool ContainsAll<T>(this IEnumerable<T> source, IEnumerable<T> items)
+        {
+            var set = new HashSet<T>(source);
+            return items.All(set.Contains);
+        }
+    }
+}

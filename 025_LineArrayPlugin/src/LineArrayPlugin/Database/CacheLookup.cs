@@ -21,6 +21,8 @@ namespace LineArrayPlugin
 
         public bool IsEmpty => !hasValue;
 
+        public bool IsHit => hasValue;
+
         public T Value
         {
             get

@@ -52,6 +52,16 @@ namespace LineArrayPlugin
         private ModalHost modalHostController;
     }
 
+    internal partial class ImportDialogControllerFactory
+    {
+        private readonly IAuditLogger modalHostControllerFactory;
+    }
+
+    internal partial class ManageSystemDefinitionsControllerFactory
+    {
+        private readonly IAuditLogger modalHostControllerFactory;
+    }
+
     internal partial class ManageSystemDefinitionsController
     {
         private ModalHost modalHostController;

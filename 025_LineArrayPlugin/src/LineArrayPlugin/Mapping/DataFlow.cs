@@ -114,6 +114,20 @@ namespace LineArrayPlugin
             }
         }
 
+        protected void RemoveSource(TSource source)
+        {
+            bool removed;
+            lock (sync)
+            {
+                removed = sources.Remove(source);
+            }
+            var notifier = source as IChangeNotifier;
+            if (removed && notifier != null)
+            {
+                notifier.Updated -= OnSourceUpdated;
+            }
+        }
+
         protected void SetUpdateDelay(int milliseconds)
         {
             updateDelay = Math.Max(0, milliseconds);
@@ -265,6 +279,18 @@ namespace LineArrayPlugin
             var dataSource = source as IDataSource;
             Guard.NotNull(dataSource, "source");
             AddSource(dataSource);
+        }
+
+        /// <summary>
+        /// Drops a source added by DependOn.
+        /// </summary>
+        protected void FreeFrom(object source)
+        {
+            var dataSource = source as IDataSource;
+            if (dataSource != null)
+            {
+                RemoveSource(dataSource);
+            }
         }
 
         public void Start()

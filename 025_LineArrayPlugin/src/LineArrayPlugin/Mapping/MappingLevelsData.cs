@@ -54,6 +54,10 @@ namespace LineArrayPlugin
 
         public float txua { get; set; }
 
+        public float Minimum => txtv;
+
+        public float Maximum => txtw;
+
         public float TimeShift => txtx;
 
         public float Scale => txua;
