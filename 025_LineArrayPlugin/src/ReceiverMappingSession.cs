@@ -191,7 +191,7 @@ namespace LineArrayPlugin
 				BeamMarker marker = new BeamMarker(new ArrayPosition(position.quht, position.quhu, position.quhv), Alignment4.Center, receiver);
 				// Each marker starts with fresh PointResultData, so no earlier result is carried
 				// over.
-				marker.Result = new PointResultData();
+				marker.LevelsBySource = new PointResultData();
 
 				markers.Add(marker);
 			}

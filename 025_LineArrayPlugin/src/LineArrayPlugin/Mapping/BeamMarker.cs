@@ -20,7 +20,7 @@ namespace LineArrayPlugin
             Owner = owner;
             Level = double.NaN;
             SpectraBySource = new Dictionary<IWorkspaceItem, SoundPath>();
-            LevelsBySource = new SourceLevels();
+            LevelsBySource = new PointResultData();
         }
 
         public Vector32 Position { get; private set; }
@@ -48,20 +48,15 @@ namespace LineArrayPlugin
 
         public IDictionary<IWorkspaceItem, SoundPath> SpectraBySource { get; private set; }
 
-        public SourceLevels LevelsBySource { get; private set; }
+        public PointResultData LevelsBySource { get; set; }
 
-        public SourceLevels LevelProvider => LevelsBySource;
-
-        /// <summary>
-        /// The receiver result shown at this point, when it belongs to a receiver.
-        /// </summary>
-        public PointResultData Result { get; set; }
+        public PointResultData LevelProvider => LevelsBySource;
     }
 
     /// <summary>
     /// The level spectrum (dB per band) each source gives at a mapping point.
     /// </summary>
-    public class SourceLevels
+    public class PointResultData
     {
         private readonly Dictionary<object, IList<double>> levels = new Dictionary<object, IList<double>>();
 
