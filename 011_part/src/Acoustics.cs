@@ -4,7 +4,7 @@ using System;
 /// Static acoustic helpers. The band routines assume 7 octave bands, each built from 3 consecutive
 /// entries of 21-entry third-octave arrays.
 /// </summary>
-public class Acoustics
+public partial class Acoustics
 {
     /// <summary>
     /// One reception threshold per octave band. MaskingSlopes holds six steps picked by the level

@@ -1,0 +1,52 @@
+using LineArrayPlugin;
+
+/// <summary>
+/// The frequency band sets the program computes and shows in (011's Acoustics, with the
+/// program's band sets). All start from 7.8125 Hz (1 kHz / 2^7), so their bands line up:
+/// Standard (and semd) is the calculation grid, 24 bands an octave up to 20 kHz; Octave and
+/// ThirdOctave are the display resolutions (FrequencyView_BandResolution 1 and 2).
+/// </summary>
+public partial class Acoustics
+{
+    public enum PathKind
+    {
+        Standard = 0,
+        Octave = 1,
+        ThirdOctave = 2,
+        semd = Standard,
+    }
+
+    private const double LowestBand = 7.8125;
+
+    /// <summary>
+    /// The third-octave bands 100 Hz to 10 kHz (011's SpectrumFactory.mevb()).
+    /// </summary>
+    public static BandSet mevb()
+    {
+        return new BandSet(100, 3, SpectrumFactory.mevb().npuf);
+    }
+
+    public static BandSet mevb(PathKind kind)
+    {
+        return CreateBands(kind);
+    }
+
+    public static BandSet GetBands(PathKind kind)
+    {
+        return CreateBands(kind);
+    }
+
+    public static BandSet CreateBands(PathKind kind)
+    {
+        switch (kind)
+        {
+            case PathKind.Octave:
+                return new BandSet(LowestBand, 1, 12);
+            case PathKind.ThirdOctave:
+                return new BandSet(LowestBand, 3, 75);
+            case PathKind.Standard:
+                return new BandSet(LowestBand, 24, 593);
+        }
+        throw new System.ArgumentOutOfRangeException("kind");
+    }
+}
