@@ -78,3 +78,161 @@ namespace LineArrayPlugin
         }
     }
 }
+
+namespace LineArrayPlugin
+{
+    using System;
+
+    /// <summary>
+    /// A step that copies or applies something when run.
+    /// </summary>
+    internal interface IStepRunner
+    {
+        void Run();
+    }
+
+    internal interface IStepFactory
+    {
+        IStepRunner Create(ISectionItem source, ISectionItem target, IFlagSet settings);
+    }
+
+    internal interface IApplierFactory
+    {
+        IApplier2 Create(ISectionItem soundSource, CompositeSnapper zone);
+    }
+
+    /// <summary>
+    /// A compatibility flag computed from a decoded system definition: FieldName is the field it
+    /// is stored under.
+    /// </summary>
+    internal interface ISettingsFieldProvider
+    {
+        string FieldName { get; }
+
+        AppHost.MetadataEntry CreateField(AcousticModel systemSpec);
+    }
+
+    /// <summary>
+    /// A batch import of system-definition files: CandidateFileCount files, FilesProcessed
+    /// after each (the number done), FileStarted with its path, ErrorOccurred for a file that
+    /// failed, Finished at the end.
+    /// </summary>
+    internal interface IBatchImporter
+    {
+        int CandidateFileCount { get; }
+
+        event Action<string> FileStarted;
+
+        event Action<int> FilesProcessed;
+
+        event Action Finished;
+
+        event Action<Exception> ErrorOccurred;
+
+        void Run();
+    }
+
+    /// <summary>
+    /// An import whose progress a dialog shows: Count steps, ProgressChanged with the steps done,
+    /// Completed at the end.
+    /// </summary>
+    internal interface ISystemDefinitionImport
+    {
+        int Count { get; }
+
+        event Action<int> ProgressChanged;
+
+        event Action Completed;
+
+        void Run();
+    }
+
+    /// <summary>
+    /// A batch import seen as a progress-reporting import.
+    /// </summary>
+    internal class BatchImportProgress : ISystemDefinitionImport
+    {
+        private readonly IBatchImporter importer;
+
+        public BatchImportProgress(IBatchImporter importer)
+        {
+            Guard.NotNull(importer, "importer");
+            this.importer = importer;
+        }
+
+        public int Count => importer.CandidateFileCount;
+
+        public event Action<int> ProgressChanged
+        {
+            add { importer.FilesProcessed += value; }
+            remove { importer.FilesProcessed -= value; }
+        }
+
+        public event Action Completed
+        {
+            add { importer.Finished += value; }
+            remove { importer.Finished -= value; }
+        }
+
+        public void Run()
+        {
+            importer.Run();
+        }
+    }
+
+    /// <summary>
+    /// Follows a calculation's progress where nothing shows it: X is the part done (MoveBy adds
+    /// to it), Y the latest scale (ScaleBy); Begin presses, End releases, Cancel exits.
+    /// </summary>
+    internal class CalculationObserver : ITouchTarget
+    {
+        public float X { get; private set; }
+
+        public float Y { get; private set; }
+
+        public bool IsRunning { get; private set; }
+
+        public event Action Pressed;
+
+        public event Action Released;
+
+        public event Action Moved;
+
+        public event Action Entered;
+
+        public event Action Exited;
+
+        public void Begin()
+        {
+            X = 0f;
+            Y = 0f;
+            IsRunning = true;
+            EventHelper.Raise(Entered);
+            EventHelper.Raise(Pressed);
+        }
+
+        public void End()
+        {
+            IsRunning = false;
+            EventHelper.Raise(Released);
+        }
+
+        public void Cancel()
+        {
+            IsRunning = false;
+            EventHelper.Raise(Exited);
+        }
+
+        public void MoveBy(float delta)
+        {
+            X += delta;
+            EventHelper.Raise(Moved);
+        }
+
+        public void ScaleBy(float factor)
+        {
+            Y = factor;
+            EventHelper.Raise(Moved);
+        }
+    }
+}
