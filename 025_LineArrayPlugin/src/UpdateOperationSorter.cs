@@ -5,7 +5,6 @@ namespace LineArrayPlugin
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using System.Linq;
-    using MongoDB.Driver.Linq;
 
     /// <summary>
     /// Orders the flag update operations so that each runs after its dependencies.

@@ -4,7 +4,7 @@ namespace LineArrayPlugin
     /// The project's air (011's SoundAtmosphere over the project's band set): temperature in °C,
     /// pressure in Pa, relative humidity in %, and the air absorption of each band.
     /// </summary>
-    public class AtmosphereModel : SoundAtmosphere
+    internal class AtmosphereModel : SoundAtmosphere, IPathRef
     {
         public AtmosphereModel(IAtmosphericConditions conditions, IFrequencySet frequencies)
             : base(conditions, frequencies)

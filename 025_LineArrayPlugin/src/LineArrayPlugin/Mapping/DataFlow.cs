@@ -72,7 +72,7 @@ namespace LineArrayPlugin
     /// one run at a time) if every source is valid; the target is marked as being recomputed
     /// meanwhile. Dispose stops it (IsTerminating) and calls Terminate.
     /// </summary>
-    public abstract class CalculationStep<TSource> : IDisposable
+    public abstract class CalculationStep<TSource> : IDataObjectLink, IDisposable
         where TSource : class
     {
         private readonly object sync = new object();
@@ -160,6 +160,14 @@ namespace LineArrayPlugin
                 }
                 timer.Change(Math.Max(0, delayMilliseconds), Timeout.Infinite);
             }
+        }
+
+        /// <summary>
+        /// Stops the step (as Dispose).
+        /// </summary>
+        public void rvih()
+        {
+            Dispose();
         }
 
         public void Dispose()
