@@ -37,7 +37,13 @@ public enum CursorKind
     CursorNo, CursorNoMove2D, CursorNoMoveHoriz, CursorNoMoveVert, CursorPanEast, CursorPanNE,
     CursorPanNorth, CursorPanNW, CursorPanSE, CursorPanSouth, CursorPanSW, CursorPanWest,
     CursorSizeAll, CursorSizeNESW, CursorSizeNS, CursorSizeNWSE, CursorSizeWE, CursorUpArrow,
-    CursorVSplit, CursorWaitCursor, CursorMoveGrab, CursorMoveGrabbed
+    CursorVSplit, CursorWaitCursor, CursorMoveGrab, CursorMoveGrabbed,
+
+    // The names the line-array views use for the same cursors; zooming shows the cross, a zoom
+    // drag the closed hand.
+    Default = CursorDefault, Hand = CursorHand, SizeAll = CursorSizeAll, SizeNESW = CursorSizeNESW,
+    SizeNS = CursorSizeNS, SizeNWSE = CursorSizeNWSE, SizeWE = CursorSizeWE,
+    Zoom = CursorCross, ZoomDrag = CursorMoveGrabbed
 }
 
 public enum RenderQuality

@@ -3,12 +3,11 @@ using System.Threading;
 
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     /// <summary>
     /// Builds a frame from the source extent, rotated against the x direction of system. Resized is
     /// raised only when an axis moves by more than 1e-9.
     /// </summary>
-    class AlignedPlane : PlaneBase, IExtentSource, IDisposable
+    class AlignedPlane : PlaneBase, IProjectionBinding, IExtentSource, IDisposable
     {
         private readonly FrameProvider system;
 

@@ -3,7 +3,6 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     /// <summary>
     /// Formatting is computed once at construction from the section's handle points.
     /// </summary>

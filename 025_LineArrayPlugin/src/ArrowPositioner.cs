@@ -1,6 +1,5 @@
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     using System;
     using S4.Core;
     using BRASATRA.Drawing.TwoD.GuiInterfaces;

@@ -1,7 +1,6 @@
 using System;
 
 namespace LineArrayPlugin {
-    using Point3D = global::Vector3;
     static class GeometryExtensions {
 
         static readonly AxisAngle quarterTurn = new AxisAngle(new Point3D(0, 0, 1), Math.PI / 2);

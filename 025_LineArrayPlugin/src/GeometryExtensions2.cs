@@ -5,7 +5,6 @@ using S4.Geometry;
 
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     internal static class GeometryExtensions2
     {
         /// <summary>

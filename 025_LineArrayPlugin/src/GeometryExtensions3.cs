@@ -2,7 +2,6 @@ using S4.SoundSources.DllInterfaceTypes;
 
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     /// <summary>
     /// Component-by-component conversions between the DLL interface types and the plug-in's
     /// geometry types.

@@ -4,7 +4,6 @@ using BRASATRA.Focus.Model;
 
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     internal class LabelAdder : IPlacementWriter
     {
         private IDocumentContext context;

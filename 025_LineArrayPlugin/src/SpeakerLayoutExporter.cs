@@ -8,7 +8,6 @@ using BRASATRA.Focus;
 
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     /// <summary>
     /// Implementation of system export: a loudspeaker file (.xld) including the array settings is created
     /// </summary>

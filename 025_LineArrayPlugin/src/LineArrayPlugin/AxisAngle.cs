@@ -24,12 +24,16 @@ namespace LineArrayPlugin
             this.angle = length == 0 ? 0 : angle;
         }
 
+        public AxisAngle(Point3D axis, double angle) : this(ToVector(axis), angle)
+        {
+        }
+
         public AxisAngle(AxisAngle other) : this(other.axis, other.angle)
         {
         }
 
         /// <summary>The unit axis of the rotation.</summary>
-        public Vector3 nbxb => axis;
+        public Point3D nbxb => new Point3D(axis.quht, axis.quhu, axis.quhv);
 
         /// <summary>The angle of the rotation, in radians.</summary>
         public double nbxc => angle;
@@ -75,6 +79,11 @@ namespace LineArrayPlugin
             return new AxisAngle(cross, Math.Acos(cos));
         }
 
+        public static AxisAngle xpck(Point3D from, Point3D to)
+        {
+            return xpck(ToVector(from), ToVector(to));
+        }
+
         public static AxisAngle Combine(AxisAngle first, AxisAngle second)
         {
             return xpck(first, second);
@@ -85,6 +94,19 @@ namespace LineArrayPlugin
         {
             double c = Math.Cos(angle), s = Math.Sin(angle);
             return v * c + axis.Cross(v) * s + axis * ((axis * v) * (1 - c));
+        }
+
+        /// <summary>Turns the point p by this rotation.</summary>
+        public Point3D Apply(Point3D p)
+        {
+            Vector3 turned = Apply(ToVector(p));
+            return new Point3D(turned.quht, turned.quhu, turned.quhv);
+        }
+
+        // Component by component (Point3D's own Vector3 constructor swaps the axes).
+        private static Vector3 ToVector(Point3D p)
+        {
+            return new Vector3(p.X, p.Y, p.Z);
         }
 
         public static implicit operator RotationAboutPoint(AxisAngle rotation)

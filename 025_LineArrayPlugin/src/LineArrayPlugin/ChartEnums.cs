@@ -34,3 +34,25 @@ namespace LineArrayPlugin
         IActivatable2 Acquire();
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Something kept alive for its effect on item changes (the unlocker that clears the lock of
+    /// removed items); holders do not call it.
+    /// </summary>
+    internal interface ChangeTracker
+    {
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A projection plane of the views (the plane of a source, tilted or aligned): the extent it
+    /// maps model points onto, disposed with the visual that uses it.
+    /// </summary>
+    internal interface PlaneBase : IExtentSource, System.IDisposable
+    {
+    }
+}

@@ -62,19 +62,19 @@ namespace LineArrayPlugin
     /// </summary>
     public class FormattingStyle
     {
-        public FormattingStyle(IEnumerable<Vector3> points)
+        public FormattingStyle(IEnumerable<Point3D> points)
         {
             var list = points.ToList();
             if (list.Count == 0)
             {
                 throw new ArgumentException("A box needs at least one point.", "points");
             }
-            MinX = list.Min(p => p.quht);
-            MaxX = list.Max(p => p.quht);
-            MinY = list.Min(p => p.quhu);
-            MaxY = list.Max(p => p.quhu);
-            MinZ = list.Min(p => p.quhv);
-            MaxZ = list.Max(p => p.quhv);
+            MinX = list.Min(p => p.X);
+            MaxX = list.Max(p => p.X);
+            MinY = list.Min(p => p.Y);
+            MaxY = list.Max(p => p.Y);
+            MinZ = list.Min(p => p.Z);
+            MaxZ = list.Max(p => p.Z);
         }
 
         public double MinX { get; }

@@ -6,15 +6,15 @@ namespace LineArrayPlugin
     /// </summary>
     public class ISurface
     {
-        public ISurface(Vector3 start, Vector3 end)
+        public ISurface(Point3D start, Point3D end)
         {
             Start = start;
             End = end;
         }
 
-        public Vector3 Start { get; }
+        public Point3D Start { get; }
 
-        public Vector3 End { get; }
+        public Point3D End { get; }
     }
 
     /// <summary>

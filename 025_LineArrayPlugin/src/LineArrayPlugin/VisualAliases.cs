@@ -5,3 +5,5 @@ global using ElementVisu = LineArrayPlugin.ChildItem;
 global using ElementVisuBase = LineArrayPlugin.IChildView;
 // An edit tool's Options (IShape2) is its tool state (ToolState: scale, cursor limits, ToPoint).
 global using IShape2 = LineArrayPlugin.ToolState;
+// A visual's placement in its parent is named ElementMetrics where the wire factories hand it on.
+global using ElementMetrics = LineArrayPlugin.ParentPosition;

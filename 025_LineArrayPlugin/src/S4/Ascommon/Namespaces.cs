@@ -1,5 +1,5 @@
 // The files that import S4.Ascommon.Utils find the types they use elsewhere; the import itself
 // needs the namespace to exist.
-namespace S4.Ascommon.Utils
+namespace S4.Ascommon.Utils.Cs
 {
 }
