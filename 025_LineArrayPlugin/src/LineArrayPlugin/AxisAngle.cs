@@ -45,6 +45,12 @@ namespace LineArrayPlugin
             angle = other.angle;
         }
 
+        /// <summary>Follows this rotation by the given one, in place.</summary>
+        public void xpcn(AxisAngle then)
+        {
+            xpco(xpck(then, this));
+        }
+
         /// <summary>The inverse rotation.</summary>
         public AxisAngle xpck()
         {
@@ -101,6 +107,11 @@ namespace LineArrayPlugin
         {
             Vector3 turned = Apply(ToVector(p));
             return new Point3D(turned.quht, turned.quhu, turned.quhv);
+        }
+
+        public Point3D xpcl(Point3D p)
+        {
+            return Apply(p);
         }
 
         // Component by component (Point3D's own Vector3 constructor swaps the axes).

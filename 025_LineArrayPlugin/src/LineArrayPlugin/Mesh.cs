@@ -35,6 +35,9 @@ namespace LineArrayPlugin
 
         public bool IsMirrored { get; set; }
 
+        /// <summary>True for a mirrored vertex (its face normals are reversed).</summary>
+        public bool rnyv => IsMirrored;
+
         public double this[int index] => Position[index];
 
         /// <summary>The position as a location.</summary>
@@ -83,6 +86,8 @@ namespace LineArrayPlugin
         public string Name { get; }
 
         public int[] VertexIndices { get; }
+
+        public int[] Indices => VertexIndices;
     }
 
     /// <summary>

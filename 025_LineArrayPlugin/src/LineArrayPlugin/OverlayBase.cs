@@ -93,7 +93,6 @@ namespace LineArrayPlugin
         public virtual ChartAlignment SecondLayer => ChartAlignment.None;
         public virtual ChartAlignment ThirdLayer => ChartAlignment.None;
         public virtual ChartAlignment StrokeMode => ChartAlignment.None;
-        public virtual ChartAlignment FillMode => ChartAlignment.None;
         public virtual ChartAlignment TitleAlignment => ChartAlignment.None;
         public virtual ChartAlignment LegendAlignment => ChartAlignment.None;
         public virtual ChartAlignment LabelAlignment => ChartAlignment.None;

@@ -49,6 +49,8 @@ namespace LineArrayPlugin
 
         public MouseEventKind MouseEvent => Kind;
 
+        public MouseEventKind Action => Kind;
+
         public MouseEventArgs MouseArgs { get; }
 
         public CursorKind2 Area { get; }
@@ -58,5 +60,9 @@ namespace LineArrayPlugin
         public CursorKind2 RegionCode => Area;
 
         public PointF Position { get; }
+
+        public PointF Location => Position;
+
+        public PointF Coordinates => Position;
     }
 }

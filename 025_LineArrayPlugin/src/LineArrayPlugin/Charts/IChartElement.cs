@@ -72,3 +72,23 @@ namespace LineArrayPlugin
         void RemoveItems(IEnumerable<AnnotationList> keys);
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The other names the views give ChildrenHost.AddItems: AddRange where a host takes its mouse
+    /// controllers, SetItems where a bounds host gets its items on load.
+    /// </summary>
+    internal static class ChildrenHostExtensions
+    {
+        public static void AddRange(this ChildrenHost host, IEnumerable<AudienceEditor> items)
+        {
+            host.AddItems(items);
+        }
+
+        public static void SetItems(this ChildrenHost host, IEnumerable<AudienceEditor> items)
+        {
+            host.AddItems(items);
+        }
+    }
+}
