@@ -29,3 +29,24 @@ namespace LineArrayPlugin
     {
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A placement frame (a header's anchor): maps points given in its local coordinates to the
+    /// model's (ToWorld; ToGlobal, PositionOf and Transform are the same mapping under the
+    /// callers' names) and tells when the placement changes.
+    /// </summary>
+    internal interface IRenderTarget
+    {
+        event System.Action Changed;
+
+        IPosition ToWorld(IPosition local);
+
+        IPosition ToGlobal(IPosition local);
+
+        IPosition PositionOf(IPosition local);
+
+        IPosition Transform(IPosition local);
+    }
+}
