@@ -126,7 +126,7 @@ namespace LineArrayPlugin
         /// </summary>
         private static IEnumerable<SpeakerDescriptor> GetSpeakers(IWorkspaceItem item, IDocumentContext document, larn filter)
         {
-            SpectralTransform response = item.Surface.yfek.hxli().roes(StandardBands);
+            SpectralTransform response = item.Surface.Palette.hxli().roes(StandardBands);
             ((larn)response).aouk(filter);
 
             if (item is LinearArraySource array)
