@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+
+namespace Geometry
+{
+    /// <summary>
+    /// The side view's panel: it hosts the view (tayx), the two toolbars (tayy, tayz) and the
+    /// calculation progress bar (taza); tazb is the panel itself.
+    /// </summary>
+    public interface ngev
+    {
+        void tayx(object view);
+
+        void tayy(object primaryToolbar);
+
+        void tayz(object secondaryToolbar);
+
+        void taza(object progressBar);
+
+        object tazb();
+    }
+
+    /// <summary>Finds a view part by its contract type.</summary>
+    public interface ngfh
+    {
+        object pohv(Type contract);
+    }
+
+    /// <summary>
+    /// The colour legend panel: its legend content (fykg), the frame around it (fykf), and
+    /// whether the import hint shows (fykh, when nothing is selected).
+    /// </summary>
+    public interface ngeu
+    {
+        void fykg(object legend);
+
+        void fykf(object frame);
+
+        void fykh(bool showImportHint);
+    }
+
+    /// <summary>
+    /// A list view whose items can be shown or hidden: tfvp when the user asks to activate it,
+    /// knwq / knwr to show or hide, knws the items selected in it.
+    /// </summary>
+    public interface ngec
+    {
+        event Action tfvp;
+
+        void knwq();
+
+        void knwr();
+
+        IEnumerable<object> knws();
+    }
+
+    /// <summary>A view with cut (ummi), copy (ummj) and paste (ummk) commands; dyig gives its selected items.</summary>
+    public interface ngfs
+    {
+        event Action ummi;
+
+        event Action ummj;
+
+        event Action ummk;
+
+        IEnumerable<object> dyig();
+    }
+
+    /// <summary>
+    /// The label selection view: msnu is its lock toggle (fnoi when the user flips it), epeg the
+    /// labels selected in it.
+    /// </summary>
+    public interface nged
+    {
+        bool msnu { get; set; }
+
+        event Action fnoi;
+
+        IEnumerable<object> epeg();
+    }
+
+    /// <summary>Makes the label selection view.</summary>
+    public interface nggw
+    {
+        nged rgmn();
+    }
+}
