@@ -39,11 +39,11 @@ public enum CursorKind
     CursorSizeAll, CursorSizeNESW, CursorSizeNS, CursorSizeNWSE, CursorSizeWE, CursorUpArrow,
     CursorVSplit, CursorWaitCursor, CursorMoveGrab, CursorMoveGrabbed,
 
-    // The names the line-array views use for the same cursors; zooming shows the cross, a zoom
-    // drag the closed hand.
+    // The names 025's tools use for the same cursors: the zoom tools show the cross, a view
+    // starts with the arrow (sfts).
     Default = CursorDefault, Hand = CursorHand, SizeAll = CursorSizeAll, SizeNESW = CursorSizeNESW,
     SizeNS = CursorSizeNS, SizeNWSE = CursorSizeNWSE, SizeWE = CursorSizeWE,
-    Zoom = CursorCross, ZoomDrag = CursorMoveGrabbed
+    Zoom = CursorCross, ZoomDrag = CursorCross, sfts = CursorArrow
 }
 
 public enum RenderQuality

@@ -1,0 +1,9 @@
+// 025's names for lower-part types that are the same thing (h4's joins).
+// IPosition: a 3-D point (quht, quhu, quhv = x, y, z) is 014's Point3D.
+global using IPosition = Point3D;
+// SimulationResult: a level in dB (sqkj = the dB value) is 003's Decibels, as FilterBank.GlobalGain takes it.
+global using SimulationResult = Decibels;
+// ChannelDefinition: a block of the signal network taken as a stage of a convolution chain.
+global using ChannelDefinition = IDataObjectSource;
+// SpectrumData: a frequency axis (Spectrum), as BandConverter reads it.
+global using SpectrumData = Spectrum;
