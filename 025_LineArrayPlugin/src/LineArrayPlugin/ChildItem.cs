@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// A visual of the 2-D views as a child of its scene (also named ElementVisu): qvgd is the
     /// placement that puts it in its parent's coordinates.
     /// </summary>
-    public interface ChildItem
+    internal interface ChildItem
     {
         ParentPosition qvgd { get; }
     }
@@ -14,21 +14,21 @@ namespace LineArrayPlugin
     /// <summary>
     /// A visual that a view owns and disposes when it drops it (also named ElementVisuBase).
     /// </summary>
-    public interface IChildView : IDisposable
+    internal interface IChildView : IDisposable
     {
     }
 
     /// <summary>
     /// A line-drawn part of an overlay (a path of points with colour, width and line ends).
     /// </summary>
-    public interface IShape
+    internal interface IShape
     {
     }
 
     /// <summary>
     /// An image of an overlay (a warning or status symbol).
     /// </summary>
-    public interface IWarningElement
+    internal interface IWarningElement
     {
     }
 }

@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// draws; the view redraws it on Changed, and adds or drops its child visuals on
     /// ChildrenAdded / ChildrenRemoved. Its placement in the parent is qvgd; qvga hides it.
     /// </summary>
-    public abstract class OverlayBase : ChildItem
+    internal abstract class OverlayBase : ChildItem
     {
         private readonly ParentPosition placement = new ParentPosition();
         private bool hidden;

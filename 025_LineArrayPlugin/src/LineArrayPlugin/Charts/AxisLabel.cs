@@ -8,20 +8,20 @@ namespace LineArrayPlugin
     /// its settings itself; once set, it reads and writes the chart's own axis (008's Axis, which
     /// the chart replaces at each layout) and redraws the chart on a change.
     /// </summary>
-    public class AxisLabel
+    internal class AxisLabel
     {
-        private readonly Axis detached = new Axis();
+        private readonly ALSAZO.GUI.Axis detached = new ALSAZO.GUI.Axis();
         private ChartBase chart;
         private bool horizontal;
 
-        private Axis Target => chart == null ? detached : (horizontal ? chart.BaseXAxis : chart.LeftYAxis);
+        private ALSAZO.GUI.Axis Target => chart == null ? detached : (horizontal ? chart.BaseXAxis : chart.LeftYAxis);
 
         internal void Attach(ChartBase owner, bool isXAxis)
         {
-            Axis from = Target;
+            ALSAZO.GUI.Axis from = Target;
             chart = owner;
             horizontal = isXAxis;
-            Axis to = Target;
+            ALSAZO.GUI.Axis to = Target;
             to.axis_MinVal = from.axis_MinVal;
             to.Maximum = from.Maximum;
             to.axis_Caption = from.axis_Caption;

@@ -10,7 +10,7 @@ namespace LineArrayPlugin
     /// AxisLabel, the colours and paddings under the views' names, and mouse events that tell what
     /// happened where (ChartMouseArgs). ActiveLayer is the layer the grid is drawn under.
     /// </summary>
-    public class ChartBase : ChartControl
+    internal class ChartBase : ChartControl
     {
         private AxisLabel xAxis;
         private AxisLabel yAxis;
@@ -28,7 +28,7 @@ namespace LineArrayPlugin
         /// <summary>The same mouse actions, under the frequency view's name.</summary>
         public event ChartPaintHandler ChartMouse;
 
-        internal Axis BaseXAxis => base.XAxis;
+        internal ALSAZO.GUI.Axis BaseXAxis => base.XAxis;
 
         public new AxisLabel XAxis
         {

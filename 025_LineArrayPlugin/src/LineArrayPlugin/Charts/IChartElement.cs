@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// entering, ApplyOutline on leaving, ApplyFill while hovering, ClearStyles), the shown range,
     /// selection shapes, hit tests, the focused item (Anchor) and the view's offset.
     /// </summary>
-    public interface IChartElement
+    internal interface IChartElement
     {
         AnnotationList Anchor { get; }
 
@@ -35,7 +35,7 @@ namespace LineArrayPlugin
     }
 
     /// <summary>The pointer input a chart element reacts to.</summary>
-    public interface IInteractionInput
+    internal interface IInteractionInput
     {
     }
 

@@ -90,15 +90,10 @@ namespace LineArrayPlugin
             }
         }
 
-        // "Description (*.a;*.b)|*.a;*.b", the form the WinForms dialogs take.
+        // "Description (*.ext)|*.ext", the form the WinForms dialogs take.
         private static string ToFilterText(FileFilter fileType)
         {
-            string patterns = string.Join(";", fileType.Extensions.Select(extension => "*." + extension.TrimStart('*', '.')));
-            if (patterns == "*.")
-            {
-                patterns = "*.*";
-            }
-            return fileType.Description + " (" + patterns + ")|" + patterns;
+            return fileType.ToString();
         }
     }
 
