@@ -12,13 +12,6 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A visual that a view owns and disposes when it drops it (also named ElementVisuBase).
-    /// </summary>
-    internal interface IChildView : IDisposable
-    {
-    }
-
-    /// <summary>
     /// A line-drawn part of an overlay (a path of points with colour, width and line ends).
     /// </summary>
     internal interface IShape

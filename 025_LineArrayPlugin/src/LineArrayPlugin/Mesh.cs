@@ -3,21 +3,6 @@ using System.Collections.Generic;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A 3-D position (x, y, z) of a loudspeaker's outline, read by index.
-    /// </summary>
-    public class Location2
-    {
-        private readonly double[] values;
-
-        public Location2(double x, double y, double z)
-        {
-            values = new[] { x, y, z };
-        }
-
-        public double this[int index] => values[index];
-    }
-
-    /// <summary>
     /// A named corner of a box outline mesh. Position holds x, y, z; a mirrored vertex also stands
     /// reflected across x = 0.
     /// </summary>
