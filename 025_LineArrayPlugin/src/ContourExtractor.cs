@@ -253,7 +253,7 @@ namespace LineArrayPlugin
             // the same angle about +Y.
             var yRotation = new AxisAngle(new Point3D(0, -1, 0), yAngle);
             var zRotation = new AxisAngle(new Point3D(0, 0, 1), zAngle);
-            IOperation rotation = AxisAngle.Combine((IDrawable)AxisAngle.Combine(xRotation, yRotation), zRotation);
+            AxisAngle rotation = AxisAngle.Combine(AxisAngle.Combine(xRotation, yRotation), zRotation);
 
             for (int i = 0; i < segments.Count - 1; i += 2)
             {
@@ -267,8 +267,8 @@ namespace LineArrayPlugin
                     segments[i + 1].Y,
                     segments[i + 1].Z);
 
-                var rotatedStart = ((ITransform)rotation).Transform(start);
-                var rotatedEnd = ((ITransform)rotation).Transform(end);
+                var rotatedStart = rotation.Apply(start);
+                var rotatedEnd = rotation.Apply(end);
 
                 var startPoint = GeometryMath.ProjectPoint(origin.X + rotatedStart.X, origin.Y + rotatedStart.Y, origin.Z + rotatedStart.Z, offsetX, offsetY, viewAngle);
                 var endPoint = GeometryMath.ProjectPoint(origin.X + rotatedEnd.X, origin.Y + rotatedEnd.Y, origin.Z + rotatedEnd.Z, offsetX, offsetY, viewAngle);

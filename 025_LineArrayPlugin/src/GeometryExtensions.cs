@@ -28,19 +28,19 @@ namespace LineArrayPlugin {
         /// The two methods differ only in which side of the operation gets quarterTurn.xpck().
         /// Swapping them changes the result.
         /// </summary>
-        public static IOperation InvertRotation(this IOperation operation) {
+        public static AxisAngle InvertRotation(this AxisAngle operation) {
             return AxisAngle.xpck(quarterTurn.xpck(), AxisAngle.xpck(operation, quarterTurn));
         }
 
-        public static IOperation ReverseRotation(this IOperation operation) {
+        public static AxisAngle ReverseRotation(this AxisAngle operation) {
             return AxisAngle.xpck(quarterTurn, AxisAngle.xpck(operation, quarterTurn.xpck()));
         }
 
-        public static IOperation FromLasuPoints(this lasu points) {
+        public static AxisAngle FromLasuPoints(this lasu points) {
             return AngleCalculator.fmeg(points[0], points[1], points[2]);
         }
 
-        public static IOperation FromQnqrPoints(this AxisVectors axes) {
+        public static AxisAngle FromQnqrPoints(this AxisVectors axes) {
             return AngleCalculator.fmeg(axes.elof.oelb, axes.eloh.oelb, axes.elog.oelb);
         }
 

@@ -148,7 +148,7 @@ namespace LineArrayPlugin
         /// <summary>
         /// Format rotation as vertical, horizontal and roll angles to be used in the export file
         /// </summary>
-        public static string FormatRotation(IOperation rotation)
+        public static string FormatRotation(AxisAngle rotation)
         {
             // A quarter turn around Z is combined with the rotation before it is converted to
             // Euler angles in TargetFrame.
@@ -262,11 +262,11 @@ namespace LineArrayPlugin
             private readonly string label;
             private readonly SpectralTransform response;
             private readonly Point3D position;
-            private readonly IOperation rotation;
+            private readonly AxisAngle rotation;
             private readonly string speaker;
             private readonly double yOffset;
 
-            public SpeakerDescriptor(string label, SpectralTransform response, Point3D position, IOperation rotation, string speaker, double yOffset = 0)
+            public SpeakerDescriptor(string label, SpectralTransform response, Point3D position, AxisAngle rotation, string speaker, double yOffset = 0)
             {
                 this.label = label;
                 this.response = response;
@@ -279,7 +279,7 @@ namespace LineArrayPlugin
             public string Label => this.label;
             public SpectralTransform Response => this.response;
             public Point3D Position => this.position;
-            public IOperation Rotation => this.rotation;
+            public AxisAngle Rotation => this.rotation;
             public string Speaker => this.speaker;
             public double YOffset => this.yOffset;
         }
