@@ -114,14 +114,14 @@ namespace LineArrayPlugin
         private FileDescriptor CreateFileDescriptor()
         {
             List<FileChannelItem> channelItems = new List<FileChannelItem>();
-            for (int index = 0; index < item.Surface.yfei.Count; index++)
+            for (int index = 0; index < item.Surface.Layers.Count; index++)
             {
-                // One entry per channel, in the order of yfei; the cast throws if an element is
+                // One entry per channel, in the order of Layers; the cast throws if an element is
                 // not a ChannelInfo.
-                channelItems.Add(new FileChannelItem("", "", (ChannelInfo)item.Surface.yfei[index], null));
+                channelItems.Add(new FileChannelItem("", "", (ChannelInfo)item.Surface.Layers[index], null));
             }
 
-            return new FileDescriptor(item.Info.nhss, "", "", "", channelItems);
+            return new FileDescriptor(item.Info.Description, "", "", "", channelItems);
         }
 
         private void ExportFilters()
@@ -135,7 +135,7 @@ namespace LineArrayPlugin
             SharedValueBinder valueBinder = new SharedValueBinder(channelView, exportSettings);
             CheckValueBinder checkBinder = new CheckValueBinder(checkControl, exportSettings);
 
-            double normalizationFactor = TransferFunctionNormalizer.GetNormalizationFactor(item.Surface.yfei);
+            double normalizationFactor = TransferFunctionNormalizer.GetNormalizationFactor(item.Surface.Layers);
             // A factor within 1e-8 of 1 counts as no normalization, so the option is only offered
             // when it would change something.
             bool isNormalizable = Math.Abs(normalizationFactor - 1d) > 1e-08;
@@ -207,7 +207,7 @@ namespace LineArrayPlugin
         private void WriteFiles(string basePath, IFileWriter writer)
         {
             // A null result ends the export without writing any file.
-            List<ChannelTarget> channels = ChannelSplitter.tbrx(item.Surface.yfei, exportSettings);
+            List<ChannelTarget> channels = ChannelSplitter.tbrx(item.Surface.Layers, exportSettings);
             if (channels == null)
             {
                 return;

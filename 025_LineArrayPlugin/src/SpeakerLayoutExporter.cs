@@ -137,11 +137,11 @@ namespace LineArrayPlugin
 
                 // The loop is bounded by offsets, so positions must hold at least as many samples.
                 for (int i = 0; i < offsets.Count; i++)
-                    yield return new SpeakerDescriptor(string.Format("{0} #{1}", item.Label, i + 1), response.lvsp(), item.Settings.qkau() + positions[i], item.Controller.tvyx.mtgm, item.Info.nhss, offsets[i]);
+                    yield return new SpeakerDescriptor(string.Format("{0} #{1}", item.Label, i + 1), response.lvsp(), item.Settings.qkau() + positions[i], item.Controller.tvyx.mtgm, item.Info.Description, offsets[i]);
             }
             else
             {
-                yield return new SpeakerDescriptor(item.Label, response.lvsp(), item.Settings.qkau(), item.Controller.tvyx.mtgm, item.Info.nhss);
+                yield return new SpeakerDescriptor(item.Label, response.lvsp(), item.Settings.qkau(), item.Controller.tvyx.mtgm, item.Info.Description);
             }
         }
 
