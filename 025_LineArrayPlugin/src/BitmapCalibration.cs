@@ -100,7 +100,7 @@ namespace LineArrayPlugin
             // image 1000 px high and height 20, that is 50 px per unit; points 100 px apart give
             // CalibrationLength 2.
             var pixelsPerUnit = image.Height / height;
-            options.CalibrationLength = (float)((end - start).Length() / pixelsPerUnit);
+            options.CalibrationLength = (float)((end - start).Length / pixelsPerUnit);
             // The options are changed in place before invalidation, so handlers read the new
             // values.
             RaiseInvalidated();

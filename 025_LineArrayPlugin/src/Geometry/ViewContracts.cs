@@ -85,3 +85,35 @@ namespace Geometry
         nged rgmn();
     }
 }
+
+namespace Geometry
+{
+    /// <summary>
+    /// The background-image calibration dialog: lope fills it (the image, its width and height in
+    /// model units, the shown section, the three calibration points); lopf is raised when the user
+    /// confirms and lopg when the dialog is to close. kbfg tells whether an image is set, and
+    /// kbfh..kbff are the edited image, width, height and the three points.
+    /// </summary>
+    public interface ngft
+    {
+        System.Action lopf { get; set; }
+
+        System.Action lopg { get; set; }
+
+        void lope(System.Drawing.Bitmap image, double width, double height, object section, Point2D primary, Point2D secondary, Point2D accent);
+
+        bool kbfg { get; }
+
+        System.Drawing.Bitmap kbfh { get; }
+
+        double kbfi { get; }
+
+        double kbfj { get; }
+
+        Point2D kbfk { get; }
+
+        Point2D kbfe { get; }
+
+        Point2D kbff { get; }
+    }
+}
