@@ -1,4 +1,5 @@
 using System;
+using LineArrayPlugin;
 using System.Collections.Generic;
 
 namespace Geometry
@@ -115,5 +116,28 @@ namespace Geometry
         Point2D kbfe { get; }
 
         Point2D kbff { get; }
+    }
+}
+
+namespace Geometry
+{
+    /// <summary>
+    /// The routing matrix view: a chart (Chart) with a row label list (Labels), the selected row
+    /// (SelectedIndex; SelectionChanged when the user picks another) and a reset command
+    /// (ResetRequested); GetControl gives the control to host.
+    /// </summary>
+    internal interface ChartView
+    {
+        event Action<int> SelectionChanged;
+
+        event Action ResetRequested;
+
+        IChartContainer Chart { get; }
+
+        IEnumerable<string> Labels { get; set; }
+
+        int SelectedIndex { get; set; }
+
+        object GetControl();
     }
 }
