@@ -141,3 +141,18 @@ namespace Geometry
         object GetControl();
     }
 }
+
+namespace Geometry
+{
+    /// <summary>Makes the project messages view.</summary>
+    internal interface IViewFactory
+    {
+        IProjectMessagesView CreateProjectMessagesView();
+    }
+
+    /// <summary>Makes the progress dialog of a long task.</summary>
+    internal interface IProgressViewFactory
+    {
+        IProgressDialog CreateView();
+    }
+}

@@ -71,3 +71,28 @@ namespace Geometry
         void Close();
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>Builds a new background-image skin (when the selected item has none yet).</summary>
+    internal interface IBuilderFactory
+    {
+        ISkin Build();
+    }
+
+    /// <summary>
+    /// The store a rigging layout keeps its computed state in (held by the layouts, not called
+    /// through this name).
+    /// </summary>
+    internal interface IPersistence
+    {
+    }
+
+    /// <summary>
+    /// Keeps a grid's range in step with the view (held by the grid binder, not called through
+    /// this name).
+    /// </summary>
+    internal interface IGridRangeSync
+    {
+    }
+}
