@@ -51,7 +51,7 @@ namespace LineArrayPlugin
 			updateVisibility();
 		}
 
-		private void showImage(object sender, ynse e)
+		private void showImage(object sender, ElementChangedArgs e)
 		{
 			// The offset is the per-axis difference of the two points carried by the image.
 			double offsetX = e.oivy.siwk.ppnl - e.oivy.siwj.ppnl;

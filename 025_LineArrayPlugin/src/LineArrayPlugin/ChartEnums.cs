@@ -12,6 +12,12 @@ namespace LineArrayPlugin
         Hidden
     }
 
+    /// <summary>How a visual is drawn: Default is the plain kind every visual starts with.</summary>
+    public enum briz
+    {
+        Default
+    }
+
     /// <summary>
     /// How a system definition's data compares to the project's: matching, or the crosstalk or
     /// room resonance data unequal.
