@@ -12,6 +12,12 @@ namespace LineArrayPlugin
         Hidden
     }
 
+    /// <summary>How a visual is drawn: Default is the plain kind every visual starts with.</summary>
+    public enum briz
+    {
+        Default
+    }
+
     /// <summary>
     /// How a system definition's data compares to the project's: matching, or the crosstalk or
     /// room resonance data unequal.
@@ -32,5 +38,27 @@ namespace LineArrayPlugin
     internal interface IAcceptorProvider
     {
         IActivatable2 Acquire();
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Something kept alive for its effect on item changes (the unlocker that clears the lock of
+    /// removed items); holders do not call it.
+    /// </summary>
+    internal interface ChangeTracker
+    {
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A projection plane of the views (the plane of a source, tilted or aligned): the extent it
+    /// maps model points onto, disposed with the visual that uses it.
+    /// </summary>
+    internal interface PlaneBase : IExtentSource, System.IDisposable
+    {
     }
 }
