@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// recomputed, and Resized raised, whenever either the inner system or the source plane
     /// changes.
     /// </summary>
-    class TransformedPlane : PlaneBase, IExtentSource, IDisposable
+    class TransformedPlane : PlaneBase, IProjectionBinding
     {
         private readonly IExtentSource sourcePlane;
 
