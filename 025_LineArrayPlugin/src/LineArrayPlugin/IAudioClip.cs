@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A linear sub-array of a source as its presenters, reports and copy commands see it
+    /// (SoundSourceSession implements it): the number of boxes (Index), their spacing (Pitch),
+    /// the coverage angle (Gain), the horizontal angle (Offset), the stacking (IsMuted: centred),
+    /// the box positions, its names, and the event telling it was renamed.
+    /// </summary>
+    internal interface IAudioClip
+    {
+        int Index { get; set; }
+
+        double Pitch { get; set; }
+
+        double Gain { get; set; }
+
+        double Offset { get; set; }
+
+        bool IsMuted { get; set; }
+
+        Point3D Source { get; set; }
+
+        List<Point3D> Samples { get; }
+
+        List<double> Values { get; }
+
+        double Duration { get; }
+
+        string Title { get; }
+
+        string Name { get; }
+
+        string Text { get; set; }
+
+        string Key2 { get; }
+
+        event Action<string> Renamed;
+    }
+}
