@@ -44,7 +44,7 @@ namespace LineArrayPlugin
         /// Every call creates a new ViewNode. ViewNode takes the data manager and line-array ops
         /// before the coordinate system, which differs from the field order.
         /// </summary>
-        public AudienceEditor LinkPorts(IPlacedItem setupObject, ElementOptions wpCoordSys)
+        public IItemMirror LinkPorts(IPlacedItem setupObject, ElementOptions wpCoordSys)
         {
             return new ViewNode(setupObject, _dataManager, _lineArrayOps, _coordSystem, wpCoordSys, _arrayComputer, _lineSegmentsComputer, _projectCollection, _selectedObject, _elementPropertyAccess);
         }

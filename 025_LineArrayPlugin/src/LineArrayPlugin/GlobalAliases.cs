@@ -6,7 +6,7 @@ global using ThemeColor = LineArrayPlugin.IColorSetting;
 global using PointList = PolygonData;
 // The chart layers' paint event (008): its handler and arguments under the names 025 uses.
 global using PaintArgs = LayerPaintArgs;
-global using ILayerEventHandler = ALSAZO.GUI.ResultHandler;
+global using ILayerEventHandler = ResultHandler;
 // A value with the label a list shows for it (a frequency or pressure preset) is h4's FieldArgument.
 global using PriceTier = FieldArgument;
 // A view's projection frame and its plane go by two names each (CoordinateFrame.cs).

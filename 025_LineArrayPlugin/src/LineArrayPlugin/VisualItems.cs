@@ -107,8 +107,8 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A line through points of an overlay (005's Polyline): its theme colour (which may be
-    /// changed), width, fill and end caps.
+    /// A line through points of an overlay (005's Polyline): its theme colour, width (haam) and
+    /// fill (haan, e.g. hatched), which may be changed, and its end caps.
     /// </summary>
     internal class BarPath : IShape
     {
@@ -130,11 +130,23 @@ namespace LineArrayPlugin
 
         public IColorSetting Color { get; set; }
 
-        public double Width { get; }
+        public double Width { get; set; }
 
-        public FillMode FillMode { get; }
+        public FillMode FillMode { get; set; }
 
         public LineCap LineCap { get; }
+
+        public double haam
+        {
+            get => Width;
+            set => Width = value;
+        }
+
+        public FillMode haan
+        {
+            get => FillMode;
+            set => FillMode = value;
+        }
     }
 
     /// <summary>
@@ -164,5 +176,22 @@ namespace LineArrayPlugin
         public AxisScale Alignment { get; }
 
         public double Opacity { get; }
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The thing a view's pointer rests on or shows while a tool is active (a hit item, a hover
+    /// style): its key, by which the view finds the item again.
+    /// </summary>
+    internal class ChartItem
+    {
+        public ChartItem(object key)
+        {
+            Key = key;
+        }
+
+        public object Key { get; }
     }
 }
