@@ -33,14 +33,10 @@ public struct Point2D
     /// </summary>
     public static double remv(Point2D a, Point2D b) => Math.Atan2(a.ppnl * b.ppnm - a.ppnm * b.ppnl, a * b);
 
-    // The names 025 calls the same members by: the origin, the signed angle, the coordinates.
+    // The names 025 calls the same members by: the origin, the coordinates.
     public static Point2D Origin() => remv();
 
-    public static Point2D Zero() => remv();
-
     public static Point2D Empty() => remv();
-
-    public static double Angle(Point2D a, Point2D b) => remv(a, b);
 
     public double CoordinateX => ppnl;
 

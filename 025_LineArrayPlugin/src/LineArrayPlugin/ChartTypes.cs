@@ -1,13 +1,13 @@
 namespace LineArrayPlugin
 {
     /// <summary>Handles a mouse event on a chart (a click on a bar, a move over the plot).</summary>
-    internal delegate void ChartPaintHandler(object sender, ChartMouseArgs e);
+    public delegate void ChartPaintHandler(object sender, ChartMouseArgs e);
 
     /// <summary>
     /// One category point of a chart axis: its position, its label, and flags telling how its
     /// label and tick are drawn (ChartColor: Default, Tick, Label, Major).
     /// </summary>
-    internal class ChartPoint
+    public class ChartPoint
     {
         public ChartPoint(double value, string label, ChartColor flags)
         {

@@ -12,3 +12,6 @@ global using PriceTier = FieldArgument;
 // A view's projection frame and its plane go by two names each (CoordinateFrame.cs).
 global using ProjectionTransform = LineArrayPlugin.CoordinateFrame;
 global using ScreenTransform = LineArrayPlugin.Plane3D;
+// The item a view's side-view layer edits is the scene node itself (PanelFactory hands one out,
+// ChildrenHost.AddItems takes them).
+global using AudienceEditor = LineArrayPlugin.IItemMirror;

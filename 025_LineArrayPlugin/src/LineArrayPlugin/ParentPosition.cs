@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// shift. ToParent maps a point of the node into the parent, ToLocal back. Anchor, Placement
     /// and Transform are views of the same shift and turn; every change raises Changed.
     /// </summary>
-    internal class ParentPosition
+    public class ParentPosition
     {
         private readonly Translation translation;
         private readonly PlacementView view;
@@ -43,6 +43,12 @@ namespace LineArrayPlugin
 
         /// <summary>The point the node's origin sits on (Anchor.Value).</summary>
         public PlacementView Anchor => view;
+
+        /// <summary>The point the node's origin sits on (Origin.Location).</summary>
+        public PlacementView Origin => view;
+
+        /// <summary>Shift (chsv.dqde) and turn (chsv.pvkp).</summary>
+        public PlacementView chsv => view;
 
         public Point2D ToParent(Point2D point) => Turn(point, angle) + translation.Offset;
 
@@ -96,6 +102,18 @@ namespace LineArrayPlugin
                 set => Translation = value;
             }
 
+            public Point2D Location
+            {
+                get => Translation;
+                set => Translation = value;
+            }
+
+            public Point2D dqde
+            {
+                get => Translation;
+                set => Translation = value;
+            }
+
             public double Rotation
             {
                 get => owner.angle;
@@ -116,13 +134,19 @@ namespace LineArrayPlugin
                 get => Rotation;
                 set => Rotation = value;
             }
+
+            public double pvkp
+            {
+                get => Rotation;
+                set => Rotation = value;
+            }
         }
     }
 
     /// <summary>
     /// A shift in the plane. Setting Offset (or Origin, the same) to a new value raises Changed.
     /// </summary>
-    internal class Translation
+    public class Translation
     {
         private Point2D offset;
 

@@ -8,7 +8,7 @@ namespace LineArrayPlugin
     /// events themselves; nothing in 025 reads them through this interface yet, so it declares no
     /// members.
     /// </summary>
-    internal interface IItemMirror
+    public interface IItemMirror
     {
     }
 
@@ -16,14 +16,7 @@ namespace LineArrayPlugin
     /// A mouse tool or edit handle of a scene node (005's IEditSession under 025's names). Like
     /// IItemMirror, nothing in 025 calls its implementers through it yet.
     /// </summary>
-    internal interface ITool
-    {
-    }
-
-    /// <summary>
-    /// A 2-D visual that owns resources (event subscriptions) and is disposed with its view.
-    /// </summary>
-    internal interface ElementVisuBase : IDisposable
+    public interface ITool
     {
     }
 

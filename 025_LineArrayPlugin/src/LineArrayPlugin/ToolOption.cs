@@ -158,7 +158,7 @@ namespace LineArrayPlugin
     /// The keyboard options a view's tools consult (snapping off, connect modifier): which are
     /// set now, and events when one is set or cleared.
     /// </summary>
-    internal class ElementOptions
+    public class ElementOptions
     {
         private readonly HashSet<IPlotSelection> set = new HashSet<IPlotSelection>();
 

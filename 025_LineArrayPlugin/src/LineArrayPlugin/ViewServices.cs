@@ -8,7 +8,7 @@ namespace LineArrayPlugin
     /// A projection plane that follows an item (a tilted or shifted plane of a source) and is
     /// released with it.
     /// </summary>
-    internal interface IProjectionBinding : IExtentSource, IDisposable
+    internal interface IProjectionBinding : PlaneBase
     {
     }
 

@@ -39,6 +39,8 @@ namespace LineArrayPlugin
 
         public ParentPosition Transform => placement;
 
+        public ParentPosition qvgd => placement;
+
         // Layout modes set by the subclass.
         public Axis Alignment { get; set; }
 

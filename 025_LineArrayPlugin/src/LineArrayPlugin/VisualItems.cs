@@ -185,7 +185,7 @@ namespace LineArrayPlugin
     /// The thing a view's pointer rests on or shows while a tool is active (a hit item, a hover
     /// style): its key, by which the view finds the item again.
     /// </summary>
-    internal class ChartItem
+    public class ChartItem
     {
         public ChartItem(object key)
         {
