@@ -14,7 +14,15 @@ public enum LineCap
 {
     Flat,
     Round,
-    Square
+    Square,
+    /// <summary>
+    /// 025's outlines: a flat-capped stroke centred on the outline.
+    /// </summary>
+    Center,
+    /// <summary>
+    /// 025's outlines: a flat-capped stroke drawn inside the outline.
+    /// </summary>
+    Inside
 }
 
 public enum LineJoin
@@ -28,7 +36,10 @@ public enum MouseEventKind
 {
     Press,
     Release,
-    Move
+    Move,
+    Click,
+    MouseMove = Move,
+    MouseClick = Click
 }
 
 public enum NodeStatus
