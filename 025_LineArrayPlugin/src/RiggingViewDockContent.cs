@@ -85,7 +85,7 @@ namespace LineArrayPlugin
         /// Required designer component.
         /// </summary>
         private System.ComponentModel.IContainer components;
-        private ChartControl chart2D;
+        private ChartBase chart2D;
         private LayerForChart backgroundLayer;
         private LayerForChart drawingLayer;
         private System.Windows.Forms.Label labelViewNotAvailable;
@@ -752,7 +752,7 @@ namespace LineArrayPlugin
             this.components = new System.ComponentModel.Container();
             ComponentResourceManager resources =
                new ComponentResourceManager(typeof(RiggingViewDockContent));
-            this.chart2D = new ChartControl();
+            this.chart2D = new ChartBase();
             this.contextMenuStrip = new ContextMenuStrip(this.components);
             this.exportPictureMenuItem = new ToolStripMenuItem();
             this.copyPictureMenuItem = new ToolStripMenuItem();

@@ -12,7 +12,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// Chart for time response of main sound sources. The values are set external by a renderer. The Chart just shows these values. 
     /// </summary>
-    internal class TimeOfArrivalChart : ChartControl
+    internal class TimeOfArrivalChart : ChartBase
     {
         // State
         private readonly IEntryTracker _resultModel;

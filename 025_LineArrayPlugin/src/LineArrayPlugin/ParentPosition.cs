@@ -18,7 +18,7 @@ namespace LineArrayPlugin
         {
         }
 
-        public ParentPosition(Rotation rotation, Translation translation)
+        internal ParentPosition(Rotation rotation, Translation translation)
         {
             this.angle = rotation == null ? 0.0 : rotation.Angle;
             this.translation = translation ?? new Translation();

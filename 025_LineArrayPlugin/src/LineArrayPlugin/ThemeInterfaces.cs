@@ -51,7 +51,7 @@ namespace LineArrayPlugin
         public IGradientStyle xlph(string name) => GetGradientStyle(name);
 
         /// <summary>The theme image of that name.</summary>
-        public ResourceImage GetImage(string name) => new ResourceImage(GetImageStyle(name));
+        internal ResourceImage GetImage(string name) => new ResourceImage(GetImageStyle(name));
     }
 
     /// <summary>
