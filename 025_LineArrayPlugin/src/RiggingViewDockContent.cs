@@ -700,6 +700,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// Listens to change colors.
         /// </summary>
+        // The theme reports the ids of the colours that changed; the view takes all its colours anew.
+        private void OnThemeColorsChanged(List<long> changedIds) => OnThemeColorsChanged();
+
         private void OnThemeColorsChanged()
         {
             this.ApplyColors();

@@ -66,7 +66,7 @@ namespace LineArrayPlugin
 
             _soundSourcesZeroToHigh = new List<IWorkspaceItem>();
 
-            GlobalState.CultureName = this;
+            GlobalState.TimeOfArrivalChart = this;
             _verticalOffset = 0;
             BeginUpdate();
             InitializeComponent();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BRASATRA.Focus.Model;
 
 namespace LineArrayPlugin
 {
@@ -74,21 +75,6 @@ namespace LineArrayPlugin
         Modified = 4,
 
         Mask = Top | Center | Modified,
-    }
-
-    /// <summary>How far an edit has come: a step of a drag or drawing, or a finished change.</summary>
-    internal enum ProjectChangedStage
-    {
-        None,
-        MouseMove,
-        MouseLeave,
-        ClickOnly,
-        Drag,
-        DrawingObject,
-        FinishedDragging,
-        FinishedDrawing,
-        FromGUI,
-        ExplicitShowObjectProperties,
     }
 
     /// <summary>
