@@ -46,6 +46,10 @@ namespace LineArrayPlugin
 
         public Point2D Max => max;
 
+        public Point2D Minimum => min;
+
+        public Point2D Maximum => max;
+
         public Point2D siwj
         {
             get => min;
