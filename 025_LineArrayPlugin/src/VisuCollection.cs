@@ -33,7 +33,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// A live view of the dictionary values that changes as items come and go.
     /// </summary>
-    public override ICollection<ElementVisu> Items => this.visus.Values;
+    public override ICollection<ElementVisu> Children => this.visus.Values;
 
     /// <summary>
     /// Listeners hear of the removal before the visuals are disposed. removedItems is enumerated

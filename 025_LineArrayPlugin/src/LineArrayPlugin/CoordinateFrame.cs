@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// A plane in space (023's Plane on 025's points): through a point and spanned by two
     /// directions, or given by its normal and its distance from the origin along that normal.
     /// </summary>
-    internal class Plane3D
+    public class Plane3D
     {
         public Plane3D(Point3D normal, double distance)
         {
@@ -26,6 +26,12 @@ namespace LineArrayPlugin
             Distance = CoordinateFrame.Dot(Normal, point);
         }
 
+        /// <summary>The plane through three points given as 014 vectors (the same x, y, z).</summary>
+        public Plane3D(Vector3 point, Vector3 first, Vector3 second)
+            : this(ToPoint(point), ToPoint(first), ToPoint(second))
+        {
+        }
+
         /// <summary>A point of the plane.</summary>
         public Point3D Point { get; }
 
@@ -38,6 +44,8 @@ namespace LineArrayPlugin
 
         /// <summary>The distance of the plane from the origin along Normal.</summary>
         public double Distance { get; }
+
+        internal static Point3D ToPoint(Vector3 v) => new Point3D(v.quht, v.quhu, v.quhv);
     }
 
     /// <summary>
@@ -47,7 +55,7 @@ namespace LineArrayPlugin
     /// point, ToWorld). The axes may carry a scale, as a screen frame does; a point off the plane
     /// maps to the coordinates of its foot on the plane.
     /// </summary>
-    internal class CoordinateFrame
+    public class CoordinateFrame
     {
         private readonly Point3D origin;
         private readonly Point3D xAxis;

@@ -15,3 +15,5 @@ global using ScreenTransform = LineArrayPlugin.Plane3D;
 // The item a view's side-view layer edits is the scene node itself (PanelFactory hands one out,
 // ChildrenHost.AddItems takes them).
 global using AudienceEditor = LineArrayPlugin.IItemMirror;
+// A straight piece of a line in a view's plane is h3's Segment2D (Start, End).
+global using Range2 = LineArrayPlugin.Segment2D;

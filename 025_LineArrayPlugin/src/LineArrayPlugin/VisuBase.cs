@@ -50,6 +50,8 @@ namespace LineArrayPlugin
 
         public Axis LayoutMode { get; set; }
 
+        public Axis qvgf { get; set; }
+
         public virtual bool IsVisible
         {
             get => isVisible;
@@ -242,6 +244,10 @@ namespace LineArrayPlugin
         protected void OnChildrenRemoved(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
 
         protected void AddChildren(ICollection<ElementVisu> items) => RaiseItemsAdded(items);
+
+        protected void NotifyAdded(ICollection<ElementVisu> items) => RaiseItemsAdded(items);
+
+        protected void NotifyRemoved(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
 
         protected void RemoveChildren(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
     }

@@ -167,6 +167,8 @@ namespace LineArrayPlugin
 
         public Image Image { get; }
 
+        public Image Picture => Image;
+
         public double Width { get; }
 
         public double Height { get; }
