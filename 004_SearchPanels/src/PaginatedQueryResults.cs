@@ -11,7 +11,7 @@ namespace SearchPanels
     /// <summary>
     /// Stacks result rows top-down and reports how many rows fit. Arrow keys page back and forth.
     /// </summary>
-    public class PaginatedQueryResults : UserControl, IPaginationEvents, IPaginatedResultsView, IInputForwarder
+    public class PaginatedQueryResults : UserControl, IPaginationEvents, ScrollSelectionControl, IPaginatedResultsView, IInputForwarder
     {
         private const int LABEL_WIDTH = 200;
         private const int LABEL_HEIGHT = 50;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Support;
 using SupportUi;
+using sui;
 
 namespace LineArrayPlugin
 {

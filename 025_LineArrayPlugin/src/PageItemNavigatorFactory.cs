@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using Support;
 using SupportUi;
+using sui;
 
 namespace LineArrayPlugin
 {

@@ -46,6 +46,14 @@ namespace sui
     }
 
     /// <summary>
+    /// The control that steps through a list of items a page at a time (the line-array program's
+    /// item navigators listen to its previous/next requests).
+    /// </summary>
+    public interface ScrollSelectionControl : IPaginationEvents
+    {
+    }
+
+    /// <summary>
     /// Shows one page of results, or a message when there are none.
     /// </summary>
     public interface IPaginatedResultsView : ISelfProvider
