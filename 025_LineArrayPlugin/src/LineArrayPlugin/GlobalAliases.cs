@@ -17,3 +17,5 @@ global using ScreenTransform = LineArrayPlugin.Plane3D;
 global using AudienceEditor = LineArrayPlugin.IItemMirror;
 // A straight piece of a line in a view's plane is h3's Segment2D (Start, End).
 global using Range2 = LineArrayPlugin.Segment2D;
+// The chart element a view's mouse handling measures is h6's IChartElement.
+global using Visu = LineArrayPlugin.IChartElement;

@@ -16,6 +16,25 @@ namespace LineArrayPlugin
 
         string Path { get; }
 
+        string Author { get; }
+
+        string Version { get; }
+
+        DocumentSettings Settings { get; }
+
+        double Width { get; }
+
+        double Height { get; }
+
+        double Scale { get; }
+
+        /// <summary>The sound sources, audience zones and receivers as lists.</summary>
+        List<IWorkspaceItem> Views { get; }
+
+        List<AudienceZoneBase> Nodes { get; }
+
+        List<ReceiverModel> Strokes { get; }
+
         /// <summary>The project-wide signal chain settings.</summary>
         ChainConfig Options { get; }
 

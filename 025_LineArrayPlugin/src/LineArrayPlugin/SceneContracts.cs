@@ -21,10 +21,9 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// The drawable measure of a view's scene (its bounds), as a view's mouse handling hands it
-    /// out.
+    /// A 2-D visual that owns resources (event subscriptions) and is disposed with its view.
     /// </summary>
-    internal interface Visu
+    public interface ElementVisuBase : IDisposable
     {
     }
 
