@@ -46,7 +46,7 @@ namespace LineArrayPlugin
         {
             Point3D normal = frame.pinl;
 
-            double distance = normal.qbyr(frame.pink);
+            double distance = normal * frame.pink;
 
             // The sign of distance moves onto the vector so the Plane3D always gets a non-negative
             // distance. For example, -2.5 becomes the negated vector with 2.5.

@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// A complex value of a spectrum (a sound pressure): its parts, its magnitude (kypu) and its
     /// phase in radians (rhyc).
     /// </summary>
-    internal struct ComplexNumber
+    public struct ComplexNumber
     {
         public ComplexNumber(double real)
             : this(real, 0.0)
@@ -34,7 +34,7 @@ namespace LineArrayPlugin
     /// relative to another (Level, 20·log10 of the magnitudes' ratio). A zero magnitude gives
     /// negative infinity.
     /// </summary>
-    internal struct ComplexDistance
+    public struct ComplexDistance
     {
         public ComplexDistance(ComplexNumber value)
         {
