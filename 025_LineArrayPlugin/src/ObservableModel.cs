@@ -39,8 +39,8 @@ namespace LineArrayPlugin
 				OnChanged();
 			}
 		}
-		readonly AnnotationList content = new AnnotationList();
-		public AnnotationList Content
+		readonly FrameInfo content = new FrameInfo();
+		public FrameInfo Content
 		{
 			get { return content; }
 		}

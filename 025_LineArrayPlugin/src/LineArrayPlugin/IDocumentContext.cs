@@ -28,6 +28,16 @@ namespace LineArrayPlugin
 
         double Scale { get; }
 
+        /// <summary>The top view's zoom and offset, as saved with the project.</summary>
+        double Zoom { get; }
+
+        double OffsetX { get; }
+
+        double OffsetY { get; }
+
+        /// <summary>The frequency band the mapping starts at.</summary>
+        BandSet StartMarker { get; }
+
         /// <summary>The sound sources, audience zones and receivers as lists.</summary>
         List<IWorkspaceItem> Views { get; }
 
@@ -80,6 +90,9 @@ namespace LineArrayPlugin
         void Apply(ProjectStateEventArgs args);
 
         bool Validate();
+
+        /// <summary>The mapping points along a line from (x1, y1) to (x2, y2) at the given height.</summary>
+        List<IDeviceInfo> BuildSegments(double x1, double y1, double x2, double y2, Alignment4 alignment, double height);
     }
 
     /// <summary>What a project change touched.</summary>

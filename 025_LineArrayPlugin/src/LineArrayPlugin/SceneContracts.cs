@@ -34,6 +34,9 @@ namespace LineArrayPlugin
     {
         Point2D Position { get; }
 
+        /// <summary>The item's identity, by which views find the visual they made for it.</summary>
+        FrameInfo Content { get; }
+
         object Data { get; }
 
         object Tag { get; }
