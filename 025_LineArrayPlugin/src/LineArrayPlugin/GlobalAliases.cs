@@ -19,3 +19,6 @@ global using AudienceEditor = LineArrayPlugin.IItemMirror;
 global using Range2 = LineArrayPlugin.Segment2D;
 // The chart element a view's mouse handling measures is h6's IChartElement.
 global using Visu = LineArrayPlugin.IChartElement;
+// The view sections' interface goes by two names: IRectangle in the contracts (IProvidedItem,
+// IOrigin), IBoundingBox in their implementers.
+global using IRectangle = LineArrayPlugin.IBoundingBox;
