@@ -156,7 +156,7 @@ namespace LineArrayPlugin
         // Text is drawn upright: the Y flip of the model transform is undone around the anchor.
         private static void DrawLabel(Graphics graphics, string text, PointF anchor, float height)
         {
-            GraphicsState state = graphics.Save();
+            System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
             try
             {
                 graphics.TranslateTransform(anchor.X, anchor.Y);
