@@ -44,4 +44,21 @@ public class ObjectIdentity : IEquatable<ObjectIdentity>
     {
         return _value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
+
+    // The line-array views call an identity FrameInfo: Create() makes a new one, and its number
+    // serves as an unsigned key (Id, or the identity itself where a ulong is asked).
+    public static ObjectIdentity Create()
+    {
+        return new ObjectIdentity();
+    }
+
+    public ulong Id
+    {
+        get { return (ulong)_value; }
+    }
+
+    public static implicit operator ulong(ObjectIdentity id)
+    {
+        return (ulong)id._value;
+    }
 }

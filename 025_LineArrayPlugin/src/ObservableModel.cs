@@ -39,8 +39,8 @@ namespace LineArrayPlugin
 				OnChanged();
 			}
 		}
-		readonly FrameInfo content = new FrameInfo();
-		public FrameInfo Content
+		readonly AnnotationList content = new AnnotationList();
+		public AnnotationList Content
 		{
 			get { return content; }
 		}

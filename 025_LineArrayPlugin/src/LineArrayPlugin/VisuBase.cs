@@ -247,6 +247,16 @@ namespace LineArrayPlugin
 
         protected void NotifyAdded(ICollection<ElementVisu> items) => RaiseItemsAdded(items);
 
+        // The same under the short names some visuals use: qkol redraws, qkoj() tells of new
+        // colours, qkoi adds and qkoj(items) removes children.
+        protected void qkol() => Invalidate();
+
+        protected void qkoj() => NotifyStateChanged();
+
+        protected void qkoi(ICollection<ElementVisu> items) => RaiseItemsAdded(items);
+
+        protected void qkoj(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
+
         protected void NotifyRemoved(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
 
         protected void RemoveChildren(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
