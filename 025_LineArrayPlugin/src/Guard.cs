@@ -20,13 +20,13 @@ public abstract class Guard
         }
     }
 
+    public static void NotNull(object value) => NotNull(value, "value");
+
     public static void vtib(object value, string name) => NotNull(value, name);
 
     public static void RequireNotNull(object value, string name) => NotNull(value, name);
 
     public static void RequireNotNull(object value) => NotNull(value, "value");
-
-    public static void NotNull(object value) => NotNull(value, "value");
 
     public static void AssertIsNotNull(object value, string name) => NotNull(value, name);
 
