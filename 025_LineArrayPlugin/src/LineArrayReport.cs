@@ -57,7 +57,7 @@ namespace LineArrayPlugin
 
       // The filter section is built once, from the network and visibility state at construction,
       // and every ReportContent call reuses it.
-      this.filterSection = tableProvider.CreateReport(workspace.Surface.Network, visibility);
+      this.filterSection = tableProvider.CreateReport(workspace.Surface.Palette, visibility);
     }
 
     protected override ICollection<IReportElement> ReportContent()
@@ -469,12 +469,12 @@ namespace LineArrayPlugin
     private IEnumerable<string[]> GetFilterRows()
     {
       var tuples = new List<string[]>();
-      if (source.Surface.FilterState != SoundSourceNetwork2.FilterMode.Filtered)
+      if (source.Surface.Mode != SoundSourceNetwork2.FilterMode.Filtered)
       {
         return tuples;
       }
       // While filtering is on, SelectedFilterId must appear in Filters, or First throws.
-      tuples.Add(new[] { $"{Strings.sejr}:", source.Surface.Filters.First(filter => filter.Item1 == source.Surface.SelectedFilterId).Item2 });
+      tuples.Add(new[] { $"{Strings.sejr}:", source.Surface.Names.First(filter => filter.Item1 == source.Surface.Version).Item2 });
       return tuples;
     }
 

@@ -54,7 +54,7 @@ namespace LineArrayPlugin
       this.inputConfigurationsFactory = loudspeakerInputConfigurationsFactory;
       this.connectionChecker = inputConfigurationsHasAnyChoices;
       // Built once at construction and reused by every ReportContent call.
-      this.filterReport = new FilterInfoReport(loudspeaker.Surface.Network, visibility);
+      this.filterReport = new FilterInfoReport(loudspeaker.Surface.Palette, visibility);
     }
 
     /// <summary>
@@ -135,9 +135,9 @@ namespace LineArrayPlugin
                   };
       // The selected filter gets a row unless its name equals Strings.sefm. FilterState is not
       // consulted here.
-      foreach (var current in this.loudspeaker.Surface.Filters)
+      foreach (var current in this.loudspeaker.Surface.Names)
       {
-        if (current.Item1 == this.loudspeaker.Surface.SelectedFilterId && current.Item2 != Strings.sefm)
+        if (current.Item1 == this.loudspeaker.Surface.Version && current.Item2 != Strings.sefm)
         {
           lines.Add(new List<string> {$"{Strings.sejr}:", current.Item2});
         }

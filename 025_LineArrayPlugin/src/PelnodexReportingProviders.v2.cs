@@ -31,7 +31,7 @@ namespace LineArrayPlugin
 		/// <returns>The completed report content.</returns>
 		protected override ICollection<IReportElement> ReportContent()
 		{
-			IReportProviderV2 report = source.Style;
+			IReportProviderV2 report = source.ReportProviderV2;
 			ICollection<IReportElement> content = new List<IReportElement>();
 
 			// A source without a style yields an empty report.

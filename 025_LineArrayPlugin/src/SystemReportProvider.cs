@@ -37,7 +37,7 @@ namespace LineArrayPlugin
       this.requestHandler = requestHandler;
       this.source = source;
       // Created once, so every call to ReportContent refers to the same filter report instance.
-      this.filterInfoReport = new FilterInfoReport( this.source.Surface.yfek, visibilityState );
+      this.filterInfoReport = new FilterInfoReport( this.source.Surface.Palette, visibilityState );
     }
 
     /// <summary>
@@ -51,8 +51,8 @@ namespace LineArrayPlugin
 
       tgd.ocfh( SummarySimulation() );
 
-      // Style takes precedence over thumbnails. The notice is used only when neither exists.
-      if( this.source.Style != null )
+      // The report provider takes precedence over thumbnails. The notice is used only when neither exists.
+      if( this.source.ReportProviderV2 != null )
       {
         tgd.ocfh( ProviderSummary() );
       }
@@ -67,7 +67,7 @@ namespace LineArrayPlugin
         }
 
       // add beamsteering
-      if( this.source.Info.nhsv == SystemDefinitionType.Linearray )
+      if( this.source.Info.Kind == SystemDefinitionType.Linearray )
       {
         tgd.ocfh( Beamsteering() );
       }
@@ -314,8 +314,8 @@ namespace LineArrayPlugin
       ReportPanel section = new ReportPanel( 0.5 );
 
       List<String[]> mnwz = new List<String[]>();
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.semf ), this.source.Info.nhss } );
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.sejg ), this.source.Info.nhsr } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.semf ), this.source.Info.Description } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.sejg ), this.source.Info.Title } );
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.sekg ), this.source.Label } );
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.selb ), String.Format( "X={0} {1}", DisplayUnits.jgxw( ConversionMath.lpkl( this.source.Settings.lghq ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
       mnwz.Add( new String[] { String.Empty, String.Format( "Y={0} {1}", DisplayUnits.jgxw( ConversionMath.lpkm( this.source.Settings.lghr ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
@@ -329,9 +329,9 @@ namespace LineArrayPlugin
 
       // One row is added for each entry whose key equals yfeu, so duplicate keys give repeated
       // rows. Entries whose text equals sefm are left out.
-      foreach( Tuple<UInt64, String> xcwt in source.Surface.yfet )
+      foreach( Tuple<UInt64, String> xcwt in source.Surface.Names )
       {
-        if( xcwt.Item1 == source.Surface.yfeu && xcwt.Item2 != Strings.sefm )
+        if( xcwt.Item1 == source.Surface.Version && xcwt.Item2 != Strings.sefm )
         {
           mnwz.Add( new String[] { String.Format( "{0}:", Strings.sejr ), xcwt.Item2 } );
         }
@@ -451,7 +451,7 @@ namespace LineArrayPlugin
     private List<String[]> ElementProperties( ExternalSoundSource source )
     {
       List<String[]> abv;
-      switch( source.Info.nhsv )
+      switch( source.Info.Kind )
       {
         case SystemDefinitionType.Loudspeaker:
           List<TableRow> asl = source.GetReportTable();
@@ -489,12 +489,12 @@ namespace LineArrayPlugin
       if( source.PinPointMode != PinPointMode.Bottom )
       {
         ElementName[] labels = source.LinearraySystem.suie.febv.ncoi.vvoi.osok.ToArray();
-        mnwz.Add( new String[] { String.Format( "{0}:", Strings.sekz ), labels[source.Style].hmjt } );                // Bottom pin
+        mnwz.Add( new String[] { String.Format( "{0}:", Strings.sekz ), labels[source.LowPin].hmjt } );                // Bottom pin
         if( source.PinPointMode == PinPointMode.Lowest )
         {
-          mnwz.Add( new String[] { String.Format( "{0}:", Strings.selq ), labels[source.Mouse].hmjt } );                // Top pin
+          mnwz.Add( new String[] { String.Format( "{0}:", Strings.selq ), labels[source.HighPin].hmjt } );                // Top pin
         }
-        mnwz.Add( new String[] { String.Format( "{0}:", Strings.selk ), String.Format( "{0}°", source.Style.oela.ToString( "0.0" ) ) } );
+        mnwz.Add( new String[] { String.Format( "{0}:", Strings.selk ), String.Format( "{0}°", source.SelectedPinPointSplayAngle.oela.ToString( "0.0" ) ) } );
       }
       if( source.IsReady )
       {
