@@ -135,7 +135,7 @@ namespace LineArrayPlugin
 			}
 
 			/* Contents */
-			foreach (IElement2 profile in zone.Profiles.Items) {
+			foreach (IElement2 profile in zone.Layout.Items) {
 				var profileValues = new List<string>();
 				profileValues.Add(profile.Label);
 				profileValues.Add(
@@ -175,16 +175,16 @@ namespace LineArrayPlugin
 			var audienceArea = zone.BuildPaths(
 			zone.Left,
 			zone.Top,
-			zone.Profiles);
+			zone.Orientation);
 			var innerZoneInner = zone.BuildOutlines(
 			zone.Left,
 			zone.Top,
-			zone.Profiles,
+			zone.Orientation,
 			false);
 			var innerZoneOuter = zone.BuildOutlines(
 			zone.Left,
 			zone.Top,
-			zone.Profiles,
+			zone.Orientation,
 			true);
 
 			// The bounds start as an empty rectangle at the origin, so the union always includes
@@ -273,8 +273,8 @@ namespace LineArrayPlugin
 
 						/* Zone Labels */
 						fillBrush.Color = this.labelColor.Color;
-						for (int iAud = 0; iAud < zone.Profiles.Count; ++iAud) {
-							var ap = zone.Profiles.GetAt(iAud);
+						for (int iAud = 0; iAud < zone.Layout.Count; ++iAud) {
+							var ap = zone.Layout.GetAt(iAud);
 							GraphicsPath stringPath = new GraphicsPath();
 							stringPath.AddString(
 							ap.Label,
