@@ -71,19 +71,19 @@ namespace LineArrayPlugin
                 row[0] = $"{BRASATRA.Focus.Strings.selb}:";
                 // X and Y pass through CoordinateConverter before jgxw, but Z does not, so the
                 // three axes are converted differently.
-                row[1] = $"X={UnitConverter.jgxw(CoordinateConverter.lpkl(subArrayInfo.Point.quht)).ToString("0.00")} {UnitConverter.utwn}";
+                row[1] = $"X={DisplayUnits.jgxw(CoordinateConverter.lpkl(subArrayInfo.Point.quht)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Y={UnitConverter.jgxw(CoordinateConverter.lpkm(subArrayInfo.Point.quhu)).ToString("0.00")} {UnitConverter.utwn}";
+                row[1] = $"Y={DisplayUnits.jgxw(CoordinateConverter.lpkm(subArrayInfo.Point.quhu)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Z={UnitConverter.jgxw(subArrayInfo.Point.quhv).ToString("0.00")} {UnitConverter.utwn}";
+                row[1] = $"Z={DisplayUnits.jgxw(subArrayInfo.Point.quhv).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
@@ -121,7 +121,7 @@ namespace LineArrayPlugin
                 row[0] = $"{BRASATRA.Focus.Strings.sefi}:";
                 // Index elements have Index - 1 gaps between them. For example, 8 elements at a
                 // pitch of 0.25 give 1.75.
-                row[1] = $"{UnitConverter.jgxw(subArray.Pitch * (subArray.Index - 1)).ToString("0.00")} {UnitConverter.utwn}";
+                row[1] = $"{DisplayUnits.jgxw(subArray.Pitch * (subArray.Index - 1)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
@@ -135,7 +135,7 @@ namespace LineArrayPlugin
             {
                 string[] row = new string[2];
                 row[0] = $"{BRASATRA.Focus.Strings.setp}:";
-                row[1] = $"{UnitConverter.jgxw(subArray.Pitch).ToString("0.00")} {UnitConverter.utwn}";
+                row[1] = $"{DisplayUnits.jgxw(subArray.Pitch).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
@@ -173,9 +173,9 @@ namespace LineArrayPlugin
                 var header = new System.Collections.Generic.List<string>();
                 {
                     header.Add("");
-                    header.Add("X [" + UnitConverter.utwn + "]");
-                    header.Add("Y [" + UnitConverter.utwn + "]");
-                    header.Add("Z [" + UnitConverter.utwn + "]");
+                    header.Add("X [" + DisplayUnits.utwn + "]");
+                    header.Add("Y [" + DisplayUnits.utwn + "]");
+                    header.Add("Z [" + DisplayUnits.utwn + "]");
                     header.Add($"{BRASATRA.Focus.Strings.sejk} [ms]");
                     // The header and the data rows both check ExpertMode. Every data row is read
                     // up to the header width, so the two checks must agree.
@@ -201,9 +201,9 @@ namespace LineArrayPlugin
                 var row = new System.Collections.Generic.List<string>();
                 // Element labels are one-based.
                 row.Add(string.Format(BRASATRA.Focus.Strings.sejb, i + 1, 1));
-                row.Add(UnitConverter.jgxw(points[i].get_quhw(0)).ToString("0.00"));
-                row.Add(UnitConverter.jgxw(points[i].get_quhw(1)).ToString("0.00"));
-                row.Add(UnitConverter.jgxw(points[i].get_quhw(2)).ToString("0.00"));
+                row.Add(DisplayUnits.jgxw(points[i].get_quhw(0)).ToString("0.00"));
+                row.Add(DisplayUnits.jgxw(points[i].get_quhw(1)).ToString("0.00"));
+                row.Add(DisplayUnits.jgxw(points[i].get_quhw(2)).ToString("0.00"));
                 // Seconds to milliseconds with one decimal. For example, 0.0123 gives "12.3".
                 row.Add((1000 * delays[i]).ToString("0.0"));
                 if (MainWindow.AppSettings.ExpertMode)

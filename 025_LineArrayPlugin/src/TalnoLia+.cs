@@ -251,9 +251,9 @@ namespace LineArrayPlugin
                 cells.Add(string.Format(Strings.seli, receiver.Number));
                 // The position is mapped to the display axis and then to display units, with two
                 // decimals. For example, 3.456 is shown as 3.46 followed by the distance symbol.
-                cells.Add($"{UnitConverter.DisplayDistance(CoordinateConverter.ToDisplayX(receiver.X)).ToString("0.00")} {UnitConverter.DistanceSymbol}");
-                cells.Add($"{UnitConverter.DisplayDistance(CoordinateConverter.ToDisplayY(receiver.Y)).ToString("0.00")} {UnitConverter.DistanceSymbol}");
-                cells.Add($"{UnitConverter.DisplayDistance(receiver.Number).ToString("0.00")} {UnitConverter.DistanceSymbol}");
+                cells.Add($"{DisplayUnits.ToDisplayLength(CoordinateConverter.ToDisplayX(receiver.X)).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
+                cells.Add($"{DisplayUnits.ToDisplayLength(CoordinateConverter.ToDisplayY(receiver.Y)).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
+                cells.Add($"{DisplayUnits.ToDisplayLength(receiver.Number).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
                 coordinates.Add(cells);
             }
 
@@ -448,7 +448,7 @@ namespace LineArrayPlugin
             if (context.Author != "")
                 listedData.Add(new string[] { Strings.seks + ":", context.Author });
 
-            listedData.Add(new string[] { Strings.semh + ":", $"{UnitConverter.DisplayTemperature(context.Height):F1}{UnitConverter.TemperatureSymbol}" });
+            listedData.Add(new string[] { Strings.semh + ":", $"{DisplayUnits.ToDisplayTemperature(context.Height):F1}{DisplayUnits.TemperatureUnit}" });
 
             var humidityUnit = "";
             // Matching uses a tolerance rather than ==, so that floating-point values equal to a
