@@ -23,7 +23,8 @@ namespace S4.Report
         private const float Margin = 70f;
         private const float Gap = 8f;
 
-        private readonly List<Bitmap> pages = new List<Bitmap>();
+        private readonly List<byte[]> pages = new List<byte[]>();
+        private Bitmap page;
         private Graphics graphics;
         private float y;
 
@@ -39,33 +40,22 @@ namespace S4.Report
 
         public void Write(string path, IList<Block> blocks)
         {
-            try
+            this.NewPage();
+            foreach (var block in blocks)
             {
-                this.NewPage();
-                foreach (var block in blocks)
-                {
-                    this.Place(block, Margin, PageWidth - (2 * Margin));
-                }
+                this.Place(block, Margin, PageWidth - (2 * Margin));
+            }
 
-                this.FinishPage();
-                this.WritePdf(path);
-            }
-            finally
-            {
-                foreach (var page in this.pages)
-                {
-                    page.Dispose();
-                }
-            }
+            this.FinishPage();
+            this.WritePdf(path);
         }
 
         private void NewPage()
         {
             this.FinishPage();
-            var page = new Bitmap(PageWidth, PageHeight);
-            page.SetResolution(Dpi, Dpi);
-            this.pages.Add(page);
-            this.graphics = Graphics.FromImage(page);
+            this.page = new Bitmap(PageWidth, PageHeight);
+            this.page.SetResolution(Dpi, Dpi);
+            this.graphics = Graphics.FromImage(this.page);
             this.graphics.Clear(Color.White);
             this.graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
             this.y = Margin;
@@ -92,6 +82,11 @@ namespace S4.Report
 
             this.graphics.Dispose();
             this.graphics = null;
+            // Each finished page is kept as its JPEG only, so long reports do not hold every
+            // page bitmap at once.
+            this.pages.Add(ImageBytes(this.page, ImageFormat.Jpeg));
+            this.page.Dispose();
+            this.page = null;
         }
 
         private Font Font(TextType type, FontStyle style)
@@ -451,7 +446,7 @@ namespace S4.Report
                     write("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /XObject << /Im0 " + (pageNumber + 2) + " 0 R >> >> /Contents " + (pageNumber + 1) + " 0 R >>\nendobj\n");
                     begin(pageNumber + 1);
                     write("<< /Length " + content.Length + " >>\nstream\n" + content + "endstream\nendobj\n");
-                    var jpeg = ImageBytes(this.pages[i], ImageFormat.Jpeg);
+                    var jpeg = this.pages[i];
                     begin(pageNumber + 2);
                     write(string.Format(CultureInfo.InvariantCulture, "<< /Type /XObject /Subtype /Image /Width {0} /Height {1} /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode /Length {2} >>\nstream\n", PageWidth, PageHeight, jpeg.Length));
                     stream.Write(jpeg, 0, jpeg.Length);
