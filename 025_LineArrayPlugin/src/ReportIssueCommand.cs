@@ -34,12 +34,12 @@ namespace LineArrayPlugin
         {
             // Names are resolved when the command runs, so the message shows the current parent
             // and tag.
-            var parentName = opener.Open(item.Parent).DisplayName;
-            var tagName = opener.Open(item.Tag).DisplayName;
+            var parentName = opener.Open(item.Parent).Label;
+            var tagName = opener.Open(item.Tag).Label;
             var messageBox = messageBoxFactory.CreateMessageBox();
             var assemblyName = Assembly.GetExecutingAssembly().GetName();
-            // Title is the executing assembly's name and version, separated by a comma.
-            messageBox.Title = string.Concat(assemblyName.Name, ", ", assemblyName.Version);
+            // The caption is the executing assembly's name and version, separated by a comma.
+            messageBox.Caption = string.Concat(assemblyName.Name, ", ", assemblyName.Version);
             // Parent name fills {0} and tag name fills {1}.
             messageBox.Text = string.Format(BRASATRA.Focus.Strings.ReportIssueFormat, (object)parentName, (object)tagName);
             messageBox.Icon = MessageIcon.Warning;
