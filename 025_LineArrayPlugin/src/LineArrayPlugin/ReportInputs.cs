@@ -18,7 +18,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// A named element position of a cabinet; hmjt is the name.
     /// </summary>
-    public class ElementName
+    internal class ElementName
     {
         public ElementName(string name, IEdgeRef location)
         {
