@@ -34,7 +34,7 @@ namespace LineArrayPlugin
         {
             // Names are resolved when the command runs, so the message shows the current parent
             // and tag.
-            var parentName = opener.Open(item.Parent).Label;
+            var parentName = opener.Open(item.Data).Label;
             var tagName = opener.Open(item.Tag).Label;
             var messageBox = messageBoxFactory.CreateMessageBox();
             var assemblyName = Assembly.GetExecutingAssembly().GetName();
