@@ -36,6 +36,7 @@ namespace S4.Report
             var relations = new StringBuilder("<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">");
             relations.Append("<Relationship Id=\"rIdH\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/header\" Target=\"header1.xml\"/>");
             relations.Append("<Relationship Id=\"rIdF\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/footer\" Target=\"footer1.xml\"/>");
+            relations.Append("<Relationship Id=\"rIdS\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles\" Target=\"styles.xml\"/>");
             for (var i = 0; i < this.images.Count; i++)
             {
                 relations.AppendFormat("<Relationship Id=\"rIdI{0}\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image{0}.png\"/>", i);
@@ -58,7 +59,7 @@ namespace S4.Report
                     + "<Override PartName=\"/word/header1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.header+xml\"/>"
                     + "<Override PartName=\"/word/footer1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.footer+xml\"/></Types>");
                 Add(zip, "_rels/.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>");
-                Add(zip, "word/_rels/document.xml.rels", relations.ToString().Replace("</Relationships>", "<Relationship Id=\"rIdS\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles\" Target=\"styles.xml\"/></Relationships>"));
+                Add(zip, "word/_rels/document.xml.rels", relations.ToString());
                 Add(zip, "word/document.xml", document);
                 Add(zip, "word/styles.xml", styles);
                 Add(zip, "word/header1.xml", header);
@@ -104,11 +105,43 @@ namespace S4.Report
             return result.Append("</w:r>").ToString();
         }
 
-        private static string Run(TableCellText text, bool bold, bool italic, bool underline, bool strike)
+        /// <summary>
+        /// The run properties in the order WordprocessingML requires: b, i, strike, color, sz, u.
+        /// </summary>
+        private static string Run(TableCellText text, bool bold, bool italic, bool underline, bool strike, string color = null, int size = 0)
         {
-            var properties = (bold || text.TextType == TextType.Bold ? "<w:b/>" : "") + (italic || text.TextType == TextType.Italic ? "<w:i/>" : "")
-                + (strike || text.IsStrikethrough ? "<w:strike/>" : "") + (underline || text.IsUnderline ? "<w:u w:val=\"single\"/>" : "");
-            return Run(text.Text, properties);
+            var properties = new StringBuilder();
+            if (bold || text.TextType == TextType.Bold)
+            {
+                properties.Append("<w:b/>");
+            }
+
+            if (italic || text.TextType == TextType.Italic)
+            {
+                properties.Append("<w:i/>");
+            }
+
+            if (strike || text.IsStrikethrough)
+            {
+                properties.Append("<w:strike/>");
+            }
+
+            if (color != null)
+            {
+                properties.Append("<w:color w:val=\"").Append(color).Append("\"/>");
+            }
+
+            if (size > 0)
+            {
+                properties.Append("<w:sz w:val=\"").Append(size).Append("\"/>");
+            }
+
+            if (underline || text.IsUnderline)
+            {
+                properties.Append("<w:u w:val=\"single\"/>");
+            }
+
+            return Run(text.Text, properties.ToString());
         }
 
         private static string Justification(BorderStyle2 alignment)
@@ -140,7 +173,7 @@ namespace S4.Report
                 xml.Append("<w:p><w:pPr>").Append(Justification(paragraph.Alignment)).Append("</w:pPr>");
                 foreach (var run in paragraph.Runs)
                 {
-                    xml.Append(Run(run, false, false, false, false).Replace("<w:r>", "<w:r><w:rPr><w:sz w:val=\"" + size + "\"/></w:rPr>").Replace("</w:rPr><w:rPr>", ""));
+                    xml.Append(Run(run, false, false, false, false, null, size));
                 }
 
                 xml.Append("</w:p>");
@@ -251,14 +284,8 @@ namespace S4.Report
                     xml.Append("</w:tcPr><w:p><w:pPr>").Append(Justification(style != null ? style.Alignment : BorderStyle2.Left)).Append("</w:pPr>");
                     if (owner.Item1 == row)
                     {
-                        var run = Run(table.GetText(row, column), IsBold(style), IsItalic(style), IsUnderline(style), IsStrikethrough(style));
-                        if (style != null && style.ForeColor.HasValue)
-                        {
-                            var color = string.Format("<w:color w:val=\"{0:X2}{1:X2}{2:X2}\"/>", style.ForeColor.Value.R, style.ForeColor.Value.G, style.ForeColor.Value.B);
-                            run = run.Contains("<w:rPr>") ? run.Replace("<w:rPr>", "<w:rPr>" + color) : run.Replace("<w:r>", "<w:r><w:rPr>" + color + "</w:rPr>");
-                        }
-
-                        xml.Append(run);
+                        var color = style != null && style.ForeColor.HasValue ? string.Format("{0:X2}{1:X2}{2:X2}", style.ForeColor.Value.R, style.ForeColor.Value.G, style.ForeColor.Value.B) : null;
+                        xml.Append(Run(table.GetText(row, column), IsBold(style), IsItalic(style), IsUnderline(style), IsStrikethrough(style), color));
                     }
 
                     xml.Append("</w:p></w:tc>");
