@@ -6,15 +6,19 @@ namespace LineArrayPlugin
     /// </summary>
     public class ISurface
     {
-        public ISurface(Vector3 start, Vector3 end)
+        public ISurface(Point3D start, Point3D end)
         {
             Start = start;
             End = end;
         }
 
-        public Vector3 Start { get; }
+        public Point3D Start { get; }
 
-        public Vector3 End { get; }
+        public Point3D End { get; }
+
+        public Point3D wofe => Start;
+
+        public Point3D woff => End;
     }
 
     /// <summary>
@@ -23,5 +27,26 @@ namespace LineArrayPlugin
     /// </summary>
     internal interface ObjectBase
     {
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A placement frame (a header's anchor): maps points given in its local coordinates to the
+    /// model's (ToWorld; ToGlobal, PositionOf and Transform are the same mapping under the
+    /// callers' names) and tells when the placement changes.
+    /// </summary>
+    internal interface IRenderTarget
+    {
+        event System.Action Changed;
+
+        IPosition ToWorld(IPosition local);
+
+        IPosition ToGlobal(IPosition local);
+
+        IPosition PositionOf(IPosition local);
+
+        IPosition Transform(IPosition local);
     }
 }

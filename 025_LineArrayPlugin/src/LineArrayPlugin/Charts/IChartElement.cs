@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// entering, ApplyOutline on leaving, ApplyFill while hovering, ClearStyles), the shown range,
     /// selection shapes, hit tests, the focused item (Anchor) and the view's offset.
     /// </summary>
-    public interface IChartElement
+    internal interface IChartElement
     {
         AnnotationList Anchor { get; }
 
@@ -35,7 +35,7 @@ namespace LineArrayPlugin
     }
 
     /// <summary>The pointer input a chart element reacts to.</summary>
-    public interface IInteractionInput
+    internal interface IInteractionInput
     {
     }
 
@@ -70,5 +70,25 @@ namespace LineArrayPlugin
         void AddItems(IEnumerable<AudienceEditor> items);
 
         void RemoveItems(IEnumerable<AnnotationList> keys);
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The other names the views give ChildrenHost.AddItems: AddRange where a host takes its mouse
+    /// controllers, SetItems where a bounds host gets its items on load.
+    /// </summary>
+    internal static class ChildrenHostExtensions
+    {
+        public static void AddRange(this ChildrenHost host, IEnumerable<AudienceEditor> items)
+        {
+            host.AddItems(items);
+        }
+
+        public static void SetItems(this ChildrenHost host, IEnumerable<AudienceEditor> items)
+        {
+            host.AddItems(items);
+        }
     }
 }
