@@ -154,7 +154,7 @@ namespace LineArrayPlugin {
     /// </summary>
     public ulong Key {
       get {
-        return id.Value;
+        return id.Id;
       }
     }
 

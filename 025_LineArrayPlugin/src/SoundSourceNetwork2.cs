@@ -540,7 +540,7 @@ namespace LineArrayPlugin
 
                 if (itemPos > -1)
                 {
-                    ulong active = this.m_FilterSetItems[itemPos].Id.Value;
+                    ulong active = this.m_FilterSetItems[itemPos].Key;
                     this._SetActiveFilterSet(active);
                     this._SetActiveFilter(other.m_ActiveFilterMode);
                 }
