@@ -1,4 +1,5 @@
 using System;
+using LineArrayPlugin;
 
 /// <summary>
 /// An optimization run as a modal window: Hide opens it and waits until it closes, Show ends the
