@@ -281,9 +281,14 @@ public class FileStore : PersistenceHelper
             get { return Value.TypeName; }
         }
 
+        /// <summary>The object's own identity (IKeyed.Id: a FrameInfo is an ObjectIdentity), or one kept beside it.</summary>
         public ObjectIdentity Id
         {
-            get { return Identities.GetValue(Value, v => new ObjectIdentity()); }
+            get
+            {
+                IKeyed keyed = Value as IKeyed;
+                return keyed != null && keyed.Id != null ? keyed.Id : Identities.GetValue(Value, v => new ObjectIdentity());
+            }
         }
 
         public void Save(IPropertyStore store, StoreKey key, SaveContext context)
