@@ -274,6 +274,9 @@ public class Point3D : Spatial
 
     public double Length => Math.Sqrt(quhx);
 
+    /// <summary>The distance from the origin (the length).</summary>
+    public double Distance => Length;
+
     /// <summary>The component by index: 0 = X, 1 = Y, 2 = Z.</summary>
     public double get_quhw(int index)
     {

@@ -9,4 +9,10 @@ public static class Point3DExtensions
         double length = v.Length;
         return length == 0 ? new Point3D() : v / length;
     }
+
+    /// <summary>The unit vector (the same as qbyr()).</summary>
+    public static Point3D Normalized(this Point3D v)
+    {
+        return v.qbyr();
+    }
 }

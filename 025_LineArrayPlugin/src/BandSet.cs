@@ -40,6 +40,17 @@ namespace LineArrayPlugin
             return centres[index];
         }
 
+        public double GetFrequency(int index)
+        {
+            return centres[index];
+        }
+
+        /// <summary>The index of the band nearest to <paramref name="frequency"/>.</summary>
+        public int IndexOf(double frequency)
+        {
+            return bahz(frequency);
+        }
+
         /// <summary>The centre frequencies (Hz).</summary>
         public double[] bahz()
         {

@@ -94,6 +94,28 @@ public class Spectrum : IMatrixContainer, IReadOnlyList<double>
         return GetEnumerator();
     }
 
+    /// <summary>Two axes are equal when they hold the same frequencies.</summary>
+    public override bool Equals(object obj)
+    {
+        Spectrum other = obj as Spectrum;
+        return other != null && grid.IsDirectlyCoupled(other.grid);
+    }
+
+    public override int GetHashCode()
+    {
+        return grid.Count == 0 ? 0 : grid.Count ^ grid[0].GetHashCode();
+    }
+
+    public static bool operator ==(Spectrum a, Spectrum b)
+    {
+        return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b));
+    }
+
+    public static bool operator !=(Spectrum a, Spectrum b)
+    {
+        return !(a == b);
+    }
+
     public static implicit operator SampleGrid(Spectrum spectrum)
     {
         return spectrum == null ? null : spectrum.grid;
@@ -157,6 +179,17 @@ public class SoundPath : ComplexSignal
     public IReadOnlyList<double> Frequencies
     {
         get { return BaseFrequencies; }
+    }
+
+    /// <summary>The frequency axis of the path (025's names).</summary>
+    public Spectrum osqc
+    {
+        get { return new Spectrum(Axis); }
+    }
+
+    public Spectrum FrequencySet
+    {
+        get { return osqc; }
     }
 
     /// <summary>A flat path of 1 + 0i on the grid (the excitation a source response starts from).</summary>
@@ -247,6 +280,28 @@ public class PathAttenuation : SampledSignal, PathNode, IMatrixContainer
     public Spectrum Data
     {
         get { return new Spectrum(Axis); }
+    }
+
+    /// <summary>The frequencies (Hz) of the values (025's name).</summary>
+    public IReadOnlyList<double> snlv
+    {
+        get { return Axis; }
+    }
+
+    /// <summary>The number of values (025's name).</summary>
+    public int snlw
+    {
+        get { return Length; }
+    }
+
+    public Complex get_snlx(int index)
+    {
+        return this[index];
+    }
+
+    public void set_snlx(int index, Complex value)
+    {
+        this[index] = value;
     }
 
     public FrameInfo Id

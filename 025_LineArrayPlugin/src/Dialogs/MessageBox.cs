@@ -29,6 +29,16 @@ internal class MessageBox
 
     public string Text { get; set; }
 
+    /// <summary>The text (025's other name).</summary>
+    public string Message
+    {
+        get { return Text; }
+        set { Text = value; }
+    }
+
+    /// <summary>The button that is focused when the box opens.</summary>
+    public MessageButtons DefaultButton { get; set; }
+
     public MessageIcon Icon { get; set; }
 
     public MessageButtons Buttons { get; set; }
