@@ -435,7 +435,6 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
     private const string ItemsKey = "I";
     private static readonly Dictionary<Type, string> TypeNames = new Dictionary<Type, string>();
     private readonly FrameInfo id = new FrameInfo();
-    private readonly ObjectIdentity identity = new ObjectIdentity();
     private readonly List<T> items = new List<T>();
     private readonly List<Input> inputs = new List<Input>();
     private readonly List<Output> outputs = new List<Output>();
@@ -467,7 +466,7 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
 
     ObjectIdentity IIdentifiable.Id
     {
-        get { return identity; }
+        get { return id; }
     }
 
     public string TypeName
@@ -702,8 +701,6 @@ public class MatrixData : MatrixMxNProcessor, SimulationSource, IMatrixContainer
 {
     private const string TypeId = "S4.Focus.Model.MatrixData";
     private static readonly ModelVersion CurrentVersion = new ModelVersion(1, 0);
-    private readonly FrameInfo id = new FrameInfo();
-
     private MatrixData() : base(0, 0)
     {
     }
@@ -729,7 +726,7 @@ public class MatrixData : MatrixMxNProcessor, SimulationSource, IMatrixContainer
 
     FrameInfo IKeyed.Id
     {
-        get { return id; }
+        get { return Id; }
     }
 
     string IPersistable.TypeName

@@ -13,7 +13,6 @@ public class FilterCache : FilterBank, IDataObjectSource
     private const string TypeId = "S4.Focus.Model.VirtualEQ";
     private const string BankKey = "B";
     private static readonly ModelVersion CurrentVersion = new ModelVersion(1, 0);
-    private readonly FrameInfo id = new FrameInfo();
     private readonly ResponseProcessor processor;
     private Action structureChanged;
 
@@ -36,7 +35,7 @@ public class FilterCache : FilterBank, IDataObjectSource
 
     FrameInfo IKeyed.Id
     {
-        get { return id; }
+        get { return Id; }
     }
 
     string IPersistable.TypeName
