@@ -22,6 +22,3 @@ global using Visu = LineArrayPlugin.IChartElement;
 // The view sections' interface goes by two names: IRectangle in the contracts (IProvidedItem,
 // IOrigin), IBoundingBox in their implementers.
 global using IRectangle = LineArrayPlugin.IBoundingBox;
-// An identity (a scene node's, a tool trigger's, a filter set's, a content item's) is 003's
-// ObjectIdentity, which 025 also calls AnnotationList.
-global using FrameInfo = ObjectIdentity;
