@@ -75,9 +75,16 @@ public class FilterCache : FilterBank, IDataObjectSource
     }
 
     /// <summary>The bank's settings (band settings, gain, delay, polarity, bypass).</summary>
-    public BankState GetState()
+    public FilterState GetState()
     {
-        return Snapshot();
+        BankState snapshot = Snapshot();
+        FilterState state = new FilterState();
+        state.Bands.AddRange(snapshot.Bands);
+        state.Bypass = snapshot.Bypass;
+        state.Gain = snapshot.Gain;
+        state.Delay = snapshot.Delay;
+        state.InvertPolarity = snapshot.InvertPolarity;
+        return state;
     }
 
     public void SetState(BankState state)

@@ -73,7 +73,7 @@ namespace LineArrayPlugin
             ConversionStatus status = null;
             // Only ConversionResult.Failed aborts the design; every other result continues with
             // the filter as returned.
-            if (FilterConverter.CreateFir(transform, false, parameters.Index, parameters.Unit.Length, ref filter, ref status) == ConversionResult.Failed)
+            if (FilterConverter.CreateFir(transform, false, parameters.Index, parameters.Unit.lwpn, ref filter, ref status) == ConversionResult.Failed)
             {
                 throw new Exception("FIR Creation failed.");
             }

@@ -3,14 +3,14 @@ using System;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The settings of a FIR export or transmission: the target's sample-rate settings (Unit), the
+    /// The settings of a FIR export or transmission: the target's sample rate (Unit), the
     /// tap count (Index), the gain at 0 Hz (Offset, a factor), whether the normalization is applied
     /// (Enabled) and the overall scale. Each setting but Scale tells its change: Unit Started, Index
     /// Stopped, Offset Paused, Enabled Resumed.
     /// </summary>
     internal class ExportSettings : IParameterSet2
     {
-        private Bounds unit;
+        private BRASATRA.VirtualDSP.Schema.nssz unit;
         private int index;
         private double offset = 1d;
         private bool enabled;
@@ -23,7 +23,7 @@ namespace LineArrayPlugin
 
         public event Action Resumed;
 
-        public Bounds Unit
+        public BRASATRA.VirtualDSP.Schema.nssz Unit
         {
             get { return unit; }
             set { unit = value; Raise(Started); }
