@@ -46,7 +46,7 @@ namespace LineArrayPlugin
             // A new list is assigned instead of clearing the old one, so a list handed out earlier
             // keeps its old content.
             this.channelInfos = new List<IChannel>();
-            foreach (SurfaceMaterial key in ((SimulationSource)this.soundSource.Owner3).Sources)
+            foreach (SurfaceMaterial key in ((SimulationSource)this.soundSource.Owner3).Surfaces)
             {
                 // ChannelInfo takes the box index first and the input index second, so IndexOf gives
                 // BoxIndex and Find gives InputIndex.
@@ -118,7 +118,7 @@ namespace LineArrayPlugin
         /// <summary>
         /// The collection with output filters.
         /// </summary>
-        private MappingPointCollection<FilterEntry> Filters => this.soundSource.Surface.yfeh;
+        private MappingPointCollection<FilterEntry> Filters => this.soundSource.Surface.Cache;
         private readonly IWorkspaceItem soundSource;
     }
     [System.ComponentModel.Composition.Export]
