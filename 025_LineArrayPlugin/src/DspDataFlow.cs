@@ -134,28 +134,23 @@ public class ChannelInfo2 : DataObject2
 }
 
 /// <summary>
-/// A network block as a stage of a convolution chain: the block's changes tell the stage to run
-/// again, unless suspended.
+/// A network block as a stage of a convolution chain, and a data object of the data flow: the
+/// block's changes mark it updated (its sinks and the stage run again), unless suspended.
 /// </summary>
-public class ConvolutionInput
+public class ConvolutionInput : DataObjectBase
 {
     private int suspended;
 
-    public ConvolutionInput(ChannelDefinition block, DataObjectType kind)
+    public ConvolutionInput(ChannelDefinition block, DataObjectType kind) : base(kind)
     {
         Block = block;
-        Kind = kind;
         if (block != null)
         {
             block.StructureChanged += OnBlockChanged;
         }
     }
 
-    public event Action Changed;
-
     public ChannelDefinition Block { get; private set; }
-
-    public DataObjectType Kind { get; private set; }
 
     public void Suspend()
     {
@@ -186,11 +181,7 @@ public class ConvolutionInput
         {
             return;
         }
-        Action handler = Changed;
-        if (handler != null)
-        {
-            handler();
-        }
+        Changed();
     }
 }
 
@@ -217,7 +208,7 @@ public class Convolution
         this.input = input;
         this.output = output;
         input.Updated += Request;
-        block.Changed += Request;
+        block.Updated += Request;
         Run();
     }
 
@@ -242,7 +233,7 @@ public class Convolution
         {
             detached = true;
             input.Updated -= Request;
-            block.Changed -= Request;
+            block.Updated -= Request;
             block.Detach();
             if (timer != null)
             {

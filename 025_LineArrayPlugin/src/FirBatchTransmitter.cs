@@ -92,7 +92,7 @@ namespace LineArrayPlugin
 
                 // One factor is computed across the responses of all items, so every system is
                 // scaled alike.
-                var normalizationFactor = TransferFunctionNormalizer.GetNormalizationFactor(items.SelectMany(xx => xx.Surface.yfei));
+                var normalizationFactor = TransferFunctionNormalizer.GetNormalizationFactor(items.SelectMany(xx => xx.Surface.Layers));
                 var isOversampled = Math.Abs(normalizationFactor - 1) > 1e-8;
                 var commitTracker = new CommitTracker(this.settingsEditorFactory, sharedBinder, checkBinder, settings, isOversampled);
                 commitTracker.Finish();

@@ -16,9 +16,9 @@ namespace LineArrayPlugin {
         public IList<PathNode> Results { get; private set; }
 
         private static PathNode Invert(PathNode source) {
-            PathAttenuation result = new PathAttenuation(source.snlv);
-            for (int i = 0; i < source.snlw; i++) {
-                result.set_snlx(i, Invert(source.get_snlx(i)));
+            PathAttenuation result = new PathAttenuation(new Spectrum(source.FrequenciesInHz));
+            for (int i = 0; i < source.Count; i++) {
+                result[i] = Invert(source[i]);
             }
 
             return result;
