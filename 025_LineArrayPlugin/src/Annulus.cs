@@ -376,7 +376,7 @@ namespace LineArrayPlugin
         public override object Clone()
         {
             Annulus copy = new Annulus(this.BaseX, this.BaseY, this.Radius, Orientation.alfd(), SweepAngle.alfd(), this.Thickness);
-            Container.AddClone(copy);
+            Layout.AddClone(copy);
             return copy;
         }
 

@@ -66,7 +66,11 @@ namespace LineArrayPlugin
 
         double Opacity { get; }
 
-        double Weight { get; }
+        /// <summary>
+        /// The ear height above the floor; Alignment says which of the project's ear heights it
+        /// follows (Left sitting, Center standing, Right custom).
+        /// </summary>
+        double Weight { get; set; }
 
         /// <summary>
         /// The height of the area at the model point (x, y).

@@ -224,7 +224,7 @@ namespace LineArrayPlugin
             List<GraphicsPath> paths = new List<GraphicsPath>();
             foreach (IElement2 element in elements)
             {
-                double lift = raised ? element.Opacity : 0.0;
+                double lift = raised ? element.Weight : 0.0;
                 PointF start = GeometryMath.ProjectPoint(owner.MeasureAngle(element), owner.MeasureWeight(element), element.Y + lift, x, y, angle);
                 PointF end = GeometryMath.ProjectPoint(owner.MeasureRatio(element), owner.MeasureMinimum(element), element.Scale + lift, x, y, angle);
                 GraphicsPath path = new GraphicsPath();
@@ -256,7 +256,7 @@ namespace LineArrayPlugin
                 {
                     if (element.Intersects(x, y, 0.0))
                     {
-                        markers.Add(new BeamMarker(new Vector32(x, y, element.Distance(x, y, true) + element.Opacity), alignment, element));
+                        markers.Add(new BeamMarker(new Vector32(x, y, element.Distance(x, y, true) + element.Weight), alignment, element));
                     }
                 }
             }
@@ -296,7 +296,7 @@ namespace LineArrayPlugin
                     {
                         if (element.Intersects(x, y, tolerance))
                         {
-                            markers.Add(new BeamMarker(new Vector32(x, y, element.Distance(x, y, true) + element.Opacity), alignment, element));
+                            markers.Add(new BeamMarker(new Vector32(x, y, element.Distance(x, y, true) + element.Weight), alignment, element));
                         }
                     }
                 }
@@ -306,6 +306,19 @@ namespace LineArrayPlugin
                 }
             }
             return markers;
+        }
+
+        /// <summary>
+        /// Gives every area that follows the ear height of this kind (sitting, standing, custom)
+        /// the new height.
+        /// </summary>
+        public void ApplyBounds(Alignment3 alignment, double value)
+        {
+            foreach (IElement2 element in elements.Where(e => e.Alignment == alignment))
+            {
+                element.Weight = value;
+                OnAreaChanged(element, AudienceAreaChangedTypes.Earheight, ProjectChangedStage.FromGUI);
+            }
         }
 
         /// <summary>

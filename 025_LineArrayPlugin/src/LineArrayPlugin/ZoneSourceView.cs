@@ -55,7 +55,7 @@ namespace LineArrayPlugin
 
         public Point2D Border { get; set; }
 
-        public double Opacity => element.Opacity;
+        public double Opacity => element.Weight;
 
         public Alignment3 Style
         {
