@@ -62,6 +62,28 @@ namespace LineArrayPlugin
             set { Radians = value; }
         }
 
+        /// <summary>
+        /// Degrees (the sources' azimuth, elevation and splay angles).
+        /// </summary>
+        public double Value
+        {
+            get { return Degrees; }
+            set { Degrees = value; }
+        }
+
+        public double Angle
+        {
+            get { return Degrees; }
+            set { Degrees = value; }
+        }
+
+        /// <summary>
+        /// The unit vector of the direction: X = cos, Y = sin.
+        /// </summary>
+        public double DirectionX => Cosine;
+
+        public double DirectionY => Sine;
+
         public double Cos => Cosine;
 
         public double Sin => Sine;
@@ -110,6 +132,15 @@ namespace LineArrayPlugin
         public Angle2 Normalize()
         {
             return new Angle2(Degrees);
+        }
+
+        /// <summary>
+        /// Makes an angle given relative to the reference (a splay angle relative to the vertical
+        /// aim) absolute, by adding the reference.
+        /// </summary>
+        public void ApplyReference(Angle reference)
+        {
+            Add(reference);
         }
 
         public void CopyFrom(Angle other)
