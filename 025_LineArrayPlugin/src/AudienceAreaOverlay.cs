@@ -240,8 +240,8 @@ namespace LineArrayPlugin
 		{
 			// children[0] is the front-drag handle, placed at Background; children[1] is the
 			// back-drag handle, placed at Foreground.
-			this.children[0].Transform.Translation.Offset = this.area.Background;
-			this.children[1].Transform.Translation.Offset = this.area.Foreground;
+			this.children[0].qvgd.Translation.Offset = this.area.Background;
+			this.children[1].qvgd.Translation.Offset = this.area.Foreground;
 		}
 
 		private bool isHighlighted()

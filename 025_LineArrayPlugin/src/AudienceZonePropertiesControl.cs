@@ -24,8 +24,8 @@ namespace LineArrayPlugin
 
 		public AudienceZonePropertiesControl(IDocumentContext project, IItemCollection2<IItemContainer> allAudienceZones, IObjectCollection highlightedObject, ISourceRefProvider controllerFactory)
 		{
-			errorImage = ThemeManager.ActiveTheme.xlpi("error");
-			warningImage = ThemeManager.ActiveTheme.xlpi("warning");
+			errorImage = ThemeManager.ActiveTheme.GetImage("error");
+			warningImage = ThemeManager.ActiveTheme.GetImage("warning");
 
 			if (project == null)
 				throw new ArgumentNullException("project");
@@ -54,7 +54,7 @@ namespace LineArrayPlugin
 		{
 			get
 			{
-				return zone.Content.gyap;
+				return zone.Content.Id;
 			}
 		}
 
@@ -536,7 +536,7 @@ namespace LineArrayPlugin
 						Label icon = new Label
 						{
 							Text = "",
-							Image = zoneWarning.Caption ? warningImage.ayfe : errorImage.ayfe,
+							Image = zoneWarning.IsWarning ? warningImage.ayfe : errorImage.ayfe,
 							AutoSize = false,
 							Size = new System.Drawing.Size(16, 16)
 						};
