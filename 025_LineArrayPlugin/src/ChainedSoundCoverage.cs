@@ -133,7 +133,7 @@ namespace LineArrayPlugin
 			IHeaderItem neighbour = upperSoundSourceElement;
 			while (neighbour.Body != null)
 			{
-				neighbour = neighbour.Body.Base;
+				neighbour = neighbour.Body.Parent;
 				if (neighbour.IsOpen)
 				{
 					baseElement = neighbour;
@@ -174,7 +174,7 @@ namespace LineArrayPlugin
 				{
 					break;
 				}
-				el = el.Body.Base;
+				el = el.Body.Parent;
 			}
 			return elements;
 		}

@@ -473,7 +473,7 @@ namespace LineArrayPlugin
 					}
 				}
 			}
-			return intPoly;
+			return new OptionalValue<RayHit>(intPoly);
 		}
 		/// <summary>
 		/// n points give n-1 segments, and segment i joins Points[i] and Points[i+1]. A path with
