@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace LineArrayPlugin
 {
 	/// <summary>
-	/// Coverage between an element and the nearest open element below it along the Body.Base chain.
+	/// Coverage between an element and the nearest open element below it along the Body.Parent chain.
 	/// With no such element, Position is empty, Dx and Dy are 0, and Payload is a placeholder
 	/// object, never null.
 	/// </summary>
