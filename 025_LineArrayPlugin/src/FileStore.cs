@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using LineArrayPlugin;
 
 /// <summary>
 /// Where 025's model objects save and load their state: a data source that is also a property store
@@ -47,6 +48,16 @@ public static class DataSourceExtensions
     {
         value = defaultValue;
         source.AsStore().Read(key, ref value, defaultValue);
+    }
+
+    public static void WriteValue<T>(this IDataSource source, StoreKey key, T value)
+    {
+        source.Write(key, value);
+    }
+
+    public static void ReadValue<T>(this IDataSource source, StoreKey key, ref T value, T defaultValue)
+    {
+        source.Read(key, ref value, defaultValue);
     }
 
     public static void Read<T>(this IDataSource source, StoreKey key, ICollection<T> target, ICollection<T> defaultValue)

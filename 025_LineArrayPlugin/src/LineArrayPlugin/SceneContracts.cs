@@ -8,7 +8,7 @@ namespace LineArrayPlugin
     /// events themselves; nothing in 025 reads them through this interface yet, so it declares no
     /// members.
     /// </summary>
-    internal interface IItemMirror
+    public interface IItemMirror
     {
     }
 
@@ -16,22 +16,14 @@ namespace LineArrayPlugin
     /// A mouse tool or edit handle of a scene node (005's IEditSession under 025's names). Like
     /// IItemMirror, nothing in 025 calls its implementers through it yet.
     /// </summary>
-    internal interface ITool
+    public interface ITool
     {
     }
 
     /// <summary>
     /// A 2-D visual that owns resources (event subscriptions) and is disposed with its view.
     /// </summary>
-    internal interface ElementVisuBase : IDisposable
-    {
-    }
-
-    /// <summary>
-    /// The drawable measure of a view's scene (its bounds), as a view's mouse handling hands it
-    /// out.
-    /// </summary>
-    internal interface Visu
+    public interface ElementVisuBase : IDisposable
     {
     }
 
@@ -41,6 +33,9 @@ namespace LineArrayPlugin
     internal interface IContentItem
     {
         Point2D Position { get; }
+
+        /// <summary>The item's identity, by which views find the visual they made for it.</summary>
+        FrameInfo Content { get; }
 
         object Data { get; }
 

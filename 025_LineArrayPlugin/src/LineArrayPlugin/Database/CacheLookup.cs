@@ -21,6 +21,8 @@ namespace LineArrayPlugin
 
         public bool IsEmpty => !hasValue;
 
+        public bool IsHit => hasValue;
+
         public T Value
         {
             get
@@ -33,7 +35,10 @@ namespace LineArrayPlugin
             }
         }
 
-        public T mypi => Value;
+        /// <summary>
+        /// The value, or the default of T when there is none (it does not throw, unlike Value).
+        /// </summary>
+        public T mypi => value;
 
         public bool mypj => hasValue;
 
@@ -74,6 +79,17 @@ namespace LineArrayPlugin
         public static OptionalValue<T> ihkt(T value)
         {
             return new OptionalValue<T>(value);
+        }
+    }
+
+    /// <summary>
+    /// The same maybe type as the result of a look-up that may find nothing (a registry value).
+    /// </summary>
+    public class Result<T> : CacheLookup<T>
+    {
+        public Result(T value)
+            : base(value)
+        {
         }
     }
 }
