@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// A closed loop of 3-D points (the zones hand their areas on as triangles): X along the
     /// zone, Y across it, Z the height.
     /// </summary>
-    internal class EdgeLoop
+    internal partial class EdgeLoop
     {
         private readonly List<Point3D> points;
 
@@ -33,49 +33,6 @@ namespace LineArrayPlugin
         public Point3D get_ekyg(int index)
         {
             return points[index];
-        }
-
-        /// <summary>
-        /// Where the plane cuts the loop: the piece between the two points where the loop's edges
-        /// cross the plane, or null when the plane misses the loop (or only touches one corner).
-        /// </summary>
-        public ISurface tnth(Plane3D plane)
-        {
-            List<Vector3> hits = new List<Vector3>();
-            for (int i = 0; i < points.Count; i++)
-            {
-                Point3D a = points[i];
-                Point3D b = points[(i + 1) % points.Count];
-                double da = Side(plane, a);
-                double db = Side(plane, b);
-                if (da == 0.0)
-                {
-                    AddHit(hits, new Vector3(a.X, a.Y, a.Z));
-                }
-                if (da * db < 0.0)
-                {
-                    double t = da / (da - db);
-                    AddHit(hits, new Vector3(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t));
-                }
-            }
-            return hits.Count < 2 ? null : new ISurface(hits[0], hits[hits.Count - 1]);
-        }
-
-        private static double Side(Plane3D plane, Point3D p)
-        {
-            return plane.Normal.X * p.X + plane.Normal.Y * p.Y + plane.Normal.Z * p.Z - plane.Distance;
-        }
-
-        private static void AddHit(List<Vector3> hits, Vector3 point)
-        {
-            foreach (Vector3 hit in hits)
-            {
-                if (hit.quht == point.quht && hit.quhu == point.quhu && hit.quhv == point.quhv)
-                {
-                    return;
-                }
-            }
-            hits.Add(point);
         }
     }
 }
