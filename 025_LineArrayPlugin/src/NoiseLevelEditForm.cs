@@ -227,7 +227,7 @@ namespace LineArrayPlugin
 		private void ShowMessage(string message, string caption, MessageIcon icon)
 		{
 			MessageBox messageBox = CreateMessageBox();
-			messageBox.Message = message;
+			messageBox.Text = message;
 			messageBox.Caption = caption;
 			messageBox.Icon = icon;
 			messageBox.Show();

@@ -153,14 +153,14 @@ namespace LineArrayPlugin
 
             if (this.receiver != null)
             {
-                this.receiver.lbog -= this.OnReceiverChanged;
+                this.receiver.Changed -= this.OnReceiverChanged;
             }
 
             this.receiver = this.project.Stroke;
 
             if (this.receiver != null)
             {
-                this.receiver.lbog += this.OnReceiverChanged;
+                this.receiver.Changed += this.OnReceiverChanged;
             }
 
             this.FillReceiver();
@@ -170,8 +170,8 @@ namespace LineArrayPlugin
         /// Handles the receiver position changed event.
         /// </summary>
         /// <param name="sender">The sender.</param>
-        /// <param name="e">The <see cref="ChangeArgs2"/> instance containing the event data.</param>
-        private void OnReceiverChanged(object sender, ChangeArgs2 e)
+        /// <param name="e">The <see cref="ChangeArgs"/> instance containing the event data.</param>
+        private void OnReceiverChanged(object sender, ChangeArgs e)
         {
             this.FillReceiver();
         }
@@ -257,7 +257,7 @@ namespace LineArrayPlugin
             }
 
             this.receiver.Width = x;
-            this.receiver.tlpj(this, AccessFlags.pcam, ProjectChangedStage.FromGUI);
+            this.receiver.Update(this, (int)AccessFlags.pcam, ProjectChangedStage.FromGUI);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace LineArrayPlugin
             }
 
             this.receiver.Height = y;
-            this.receiver.tlpj(this, AccessFlags.pcam, ProjectChangedStage.FromGUI);
+            this.receiver.Update(this, (int)AccessFlags.pcam, ProjectChangedStage.FromGUI);
         }
 
         /// <summary>
@@ -288,7 +288,7 @@ namespace LineArrayPlugin
 
             this.receiver.Anchor = null;
             this.receiver.Z = z;
-            this.receiver.tlpj(this, AccessFlags.pcan, ProjectChangedStage.FromGUI);
+            this.receiver.Update(this, (int)AccessFlags.pcan, ProjectChangedStage.FromGUI);
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace LineArrayPlugin
             }
 
             this.receiver.Fill.oela = angle;
-            this.receiver.tlpj(this, AccessFlags.Execute, ProjectChangedStage.FromGUI);
+            this.receiver.Update(this, (int)AccessFlags.Execute, ProjectChangedStage.FromGUI);
         }
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace LineArrayPlugin
                 this.receiver.hogp = this.receiver.hogp && z == null;
             }
 
-            this.receiver.tlpj(this, AccessFlags.pcan, ProjectChangedStage.FromGUI);
+            this.receiver.Update(this, (int)AccessFlags.pcan, ProjectChangedStage.FromGUI);
         }
 
         /// <summary>

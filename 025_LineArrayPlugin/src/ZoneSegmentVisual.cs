@@ -127,10 +127,10 @@ namespace LineArrayPlugin
         // points become owner positions, then 2D view points. Pieces are sorted by start X so
         // touching ones can be chained left to right.
         var query = from loop in zone.Shapes
-                    let intersection = loop.Intersect(transform)
+                    let intersection = loop.tnth(transform)
                     where intersection != null
-                    let start = zone.Owner.ToPosition(intersection.FirstPoint)
-                    let end = zone.Owner.ToPosition(intersection.SecondPoint)
+                    let start = zone.Owner.ToPosition(intersection.Start)
+                    let end = zone.Owner.ToPosition(intersection.End)
                     let segment = new Range2(extentSource.Extent.Project(start), extentSource.Extent.Project(end))
                     orderby segment.Start.X
                     select segment;

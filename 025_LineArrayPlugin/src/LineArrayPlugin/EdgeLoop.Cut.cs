@@ -13,7 +13,7 @@ namespace LineArrayPlugin
         /// </summary>
         public ISurface tnth(Plane3D plane)
         {
-            List<Vector3> hits = new List<Vector3>();
+            List<Point3D> hits = new List<Point3D>();
             for (int i = 0; i < points.Count; i++)
             {
                 Point3D a = points[i];
@@ -22,12 +22,12 @@ namespace LineArrayPlugin
                 double db = Side(plane, b);
                 if (da == 0.0)
                 {
-                    AddHit(hits, new Vector3(a.X, a.Y, a.Z));
+                    AddHit(hits, new Point3D(a.X, a.Y, a.Z));
                 }
                 if (da * db < 0.0)
                 {
                     double t = da / (da - db);
-                    AddHit(hits, new Vector3(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t));
+                    AddHit(hits, new Point3D(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t));
                 }
             }
             return hits.Count < 2 ? null : new ISurface(hits[0], hits[hits.Count - 1]);
@@ -38,11 +38,11 @@ namespace LineArrayPlugin
             return plane.Normal.X * p.X + plane.Normal.Y * p.Y + plane.Normal.Z * p.Z - plane.Distance;
         }
 
-        private static void AddHit(List<Vector3> hits, Vector3 point)
+        private static void AddHit(List<Point3D> hits, Point3D point)
         {
-            foreach (Vector3 hit in hits)
+            foreach (Point3D hit in hits)
             {
-                if (hit.quht == point.quht && hit.quhu == point.quhu && hit.quhv == point.quhv)
+                if (hit.X == point.X && hit.Y == point.Y && hit.Z == point.Z)
                 {
                     return;
                 }
