@@ -30,6 +30,8 @@ namespace LineArrayPlugin
             IQueryEngine mwbu,
             IStateProvider mwbv,
             ISectionSource mwbw,
+            IViewSettings mwby,
+            IFileDialogFactory mwbz,
             IEntryFormatter mwca,
             IApplierProvider mwcb,
             ISessionProvider mwcd,
@@ -73,6 +75,8 @@ namespace LineArrayPlugin
             this.mwbu = mwbu;
             this.mwbv = mwbv;
             this.mwbw = mwbw;
+            this.mwby = mwby;
+            this.mwbz = mwbz;
             this.mwca = mwca;
             this.mwcb = mwcb;
             this.mwcd = mwcd;
@@ -180,6 +184,16 @@ namespace LineArrayPlugin
         /// The active sound sources.
         /// </summary>
         public ISectionSource mwbw { get; }
+
+        /// <summary>
+        /// The save-file dialogs of the exports.
+        /// </summary>
+        public IViewSettings mwby { get; }
+
+        /// <summary>
+        /// The open-file dialogs.
+        /// </summary>
+        public IFileDialogFactory mwbz { get; }
 
         /// <summary>
         /// The create-sound-source dialog.
@@ -346,6 +360,8 @@ namespace LineArrayPlugin
             yield return mwbu;
             yield return mwbv;
             yield return mwbw;
+            yield return mwby;
+            yield return mwbz;
             yield return mwca;
             yield return mwcb;
             yield return mwcd;

@@ -106,7 +106,7 @@ namespace LineArrayPlugin
             MessageBox messageBox = global::ServiceLocator.zv().uaxr<MessageBox>();
             messageBox.cljx = Owner.edca + Environment.NewLine + Environment.NewLine + Owner.edcb;
             messageBox.cljw = MessageIcon.Error;
-            messageBox.cljy = ServiceLocator.GetServices().wbbq + " - Startup";
+            messageBox.cljy = ServiceLocator.GetServices().Title + " - Startup";
             messageBox.ttes();
         }
 

@@ -399,11 +399,11 @@ namespace LineArrayPlugin
             mappingWeighting = Settings.Default.MappingSettingsWeighting;
             DocumentSettings.DefaultNoiseLevelBroadband = Settings.Default.DefaultNoiseLevelBroadband;
             DocumentSettings.DefaultNoiseLevel = Settings.Default.DefaultNoiseLevel;
-            UnitConverter.utwn = Settings.Default.MetricUnits;
-            ProjectModel.LevelFunction = new CurveFunction(ComputeLevel);
-            ProjectModel.SourceLevelFunction = new WeightFunction(ComputeSourceLevel);
-            ProjectModel.BandLevelsFunction = new ArrayFunction(ComputeBandLevels);
-            ProjectModel.FrequencyRangeFunction = new SplitHandler(GetRecommendedFrequencyRange);
+            UnitConverter.UseMetric = Settings.Default.MetricUnits;
+            ProjectModel.GlobalCurveFunction = new CurveFunction(ComputeLevel);
+            ProjectModel.GlobalWeightFunction = new WeightFunction(ComputeSourceLevel);
+            ProjectModel.GlobalArrayFunction = new ArrayFunction(ComputeBandLevels);
+            ProjectModel.GlobalSplitHandler = new SplitHandler(GetRecommendedFrequencyRange);
 
             AudienceZoneState audienceZoneState = new AudienceZoneState();
             MainWindowHost windowHost = new MainWindowHost();
@@ -428,8 +428,8 @@ namespace LineArrayPlugin
             project.ZoneChanged += new ClickHandler(OnAudienceZoneChanged);
             project.Modified2 += new EventHandler(OnProjectModified);
             project.Layout.igwg += new NodeRemovedHandler(OnSourceRemoved);
-            project.InputSignalType = (LayoutBitmap.LayoutKind)Settings.Default.CalculationInputSignalType;
-            project.Accuracy = (Acoustics.PathKind)Settings.Default.CalculationAccuracy;
+            project.BitmapKind = (LayoutBitmap.LayoutKind)Settings.Default.CalculationInputSignalType;
+            project.BandPathKind = (Acoustics.PathKind)Settings.Default.CalculationAccuracy;
             InitializeCalculation();
             // InitializeCalculation comes before InitializeComponent, and the calculation must
             // exist before InitializeViews passes it on to AppContainer and the top view.
@@ -731,7 +731,7 @@ namespace LineArrayPlugin
             {
                 // Sources that are not active yield NaN. This is kept apart from the 0 returned
                 // for a marker without data.
-                if (!project.ActiveSources.Contains(source))
+                if (!project.MappingSoundSources.Contains(source))
                 {
                     return double.NaN;
                 }
@@ -755,14 +755,14 @@ namespace LineArrayPlugin
                     level = levels[first];
                     if (applyWeighting)
                     {
-                        level += project.WeightingCurve[first];
+                        level += project.AWeighting[first];
                     }
                 }
                 else
                 {
                     for (int i = first; i <= last; i++)
                     {
-                        double value = applyWeighting ? levels[i] + project.WeightingCurve[i] : levels[i];
+                        double value = applyWeighting ? levels[i] + project.AWeighting[i] : levels[i];
                         // Bins are combined as powers, not as decibels. Each level L adds
                         // 10^(L/10), and PowerToDb turns the sum back: two bins at 90 add 2·10^9.
                         // Weighting is added in decibels before the conversion.
@@ -920,14 +920,14 @@ namespace LineArrayPlugin
                     level = levels[first];
                     if (applyWeighting)
                     {
-                        level += project.WeightingCurve[first];
+                        level += project.AWeighting[first];
                     }
                 }
                 else
                 {
                     for (int i = first; i <= last; i++)
                     {
-                        double value = applyWeighting ? levels[i] + project.WeightingCurve[i] : levels[i];
+                        double value = applyWeighting ? levels[i] + project.AWeighting[i] : levels[i];
                         level += Math.Pow(10, 0.1 * value);
                     }
                     level = DecibelConverter.PowerToDb(level);
@@ -1095,7 +1095,7 @@ namespace LineArrayPlugin
             if (project.IsModified)
             {
                 // A project without a file path is shown under projectInfo.Author.
-                string projectName = project.FilePath == "" ? projectInfo.Author : project.FilePath;
+                string projectName = project.Path == "" ? projectInfo.Author : project.Path;
                 MessageBox messageBox = CreateMessageBox();
                 messageBox.cljx = string.Format(Strings.serk, projectName);
                 messageBox.cljy = ProductTitle;
@@ -1110,7 +1110,7 @@ namespace LineArrayPlugin
                 }
                 if (outcome == DialogOutcome.Yes)
                 {
-                    if (project.FilePath == "")
+                    if (project.Path == "")
                     {
                         return SaveProjectAs();
                     }
@@ -1163,14 +1163,14 @@ namespace LineArrayPlugin
                     level = levels[first];
                     if (this.UseWeighting)
                     {
-                        level += project.WeightingCurve[first];
+                        level += project.AWeighting[first];
                     }
                 }
                 else
                 {
                     for (int m = first; m <= last; m++)
                     {
-                        double value = this.UseWeighting ? levels[m] + project.WeightingCurve[m] : levels[m];
+                        double value = this.UseWeighting ? levels[m] + project.AWeighting[m] : levels[m];
                         level += Math.Pow(10, 0.1 * value);
                     }
                     level = DecibelConverter.PowerToDb(level);
@@ -1188,7 +1188,7 @@ namespace LineArrayPlugin
         private void GetRecommendedFrequencyRange(out double minimum, out double maximum)
         {
             SpectrumCollector collector = new SpectrumCollector();
-            foreach (IWorkspaceItem source in project.ActiveSources)
+            foreach (IWorkspaceItem source in project.MappingSoundSources)
             {
                 SourceGroup group = source.Clone2() as SourceGroup;
                 if (group != null)
@@ -1627,7 +1627,7 @@ namespace LineArrayPlugin
             {
                 // Gives "[Name*] - product title". The star appears only while the project is
                 // modified, and a project without a file uses projectInfo.Author as its name.
-                this.Text = string.Format("[{0}{1}] - {2}", project.FilePath == "" ? projectInfo.Author : Path.GetFileName(project.FilePath), project.IsModified ? "*" : "", ProductTitle);
+                this.Text = string.Format("[{0}{1}] - {2}", project.Path == "" ? projectInfo.Author : Path.GetFileName(project.Path), project.IsModified ? "*" : "", ProductTitle);
             }
         }
 
@@ -1728,7 +1728,7 @@ namespace LineArrayPlugin
         private void InitializeViews()
         {
             dockPanel.Extender.DockPaneStripFactory = (DockPanelExtender.IDockPaneStripFactory)new DockPaneStripFactory();
-            container = new AppContainer(global::ServiceLocator.riwg(), ThemeManager.ActiveTheme, project, calculation, mappingToggle, primaryState, auxiliaryState, propertyState, this.ColorSpectrum, project.Diagram, toolStripStatusLabelMouseSPL, new Action(ShowProjectSettings), project.ActiveSources, project.ActiveElements, projectInfo, database, _panelLogo, errorReporter, systemDefinitionConverter, systemDefinitions, optionsDispatcher);
+            container = new AppContainer(global::ServiceLocator.riwg(), ThemeManager.ActiveTheme, project, calculation, mappingToggle, primaryState, auxiliaryState, propertyState, this.ColorSpectrum, project.Diagram, toolStripStatusLabelMouseSPL, new Action(ShowProjectSettings), project.MappingSoundSources, project.MappingAudienceAreas, projectInfo, database, _panelLogo, errorReporter, systemDefinitionConverter, systemDefinitions, optionsDispatcher);
             services = container.ResolveRoot();
             services.mwbw.SectionsChanged += new Action<IEnumerable<ISectionItem>>(OnActiveSourcesChanged);
             new DataTypeSync(services.mwcj, services.mwci, services.mwch, services.mwck, services.mwcl, services.mwdp, services.mwdq).ProcessAll();
@@ -2027,7 +2027,7 @@ namespace LineArrayPlugin
                 messageBox.cljw = MessageIcon.Warning;
                 messageBox.ttes();
             }
-            project.FilePath = fileName;
+            project.Path = fileName;
             calculation.nlmb();
             ApplyLoadedProject();
         }
@@ -2080,8 +2080,8 @@ namespace LineArrayPlugin
         {
             // The active lists are copied, and a null list leaves the matching plot setting
             // unchanged.
-            List<IWorkspaceItem> sources = project.ActiveSources == null ? null : new List<IWorkspaceItem>(project.ActiveSources);
-            List<IElement2> elements = project.ActiveElements == null ? null : new List<IElement2>(project.ActiveElements);
+            List<IWorkspaceItem> sources = project.MappingSoundSources == null ? null : new List<IWorkspaceItem>(project.MappingSoundSources);
+            List<IElement2> elements = project.MappingAudienceAreas == null ? null : new List<IElement2>(project.MappingAudienceAreas);
             plotSettings.AllSources = project.Layout.dydi;
             if (sources != null)
             {
@@ -2105,10 +2105,10 @@ namespace LineArrayPlugin
             Settings.Default.MappingSettingsWeighting = (int)plotSettings.Weighting;
             Settings.Default.MappingSettingsRelative = plotSettings.Relative;
             Settings.Default.MappingSettingsRelativeRangeDb = plotSettings.RelativeRangeDb;
-            project.ActiveSources = (IList<IWorkspaceItem>)plotSettings.SelectedSources;
-            project.ActiveElements = (IList<IElement2>)plotSettings.SelectedElements;
+            project.MappingSoundSources = (IList<IWorkspaceItem>)plotSettings.SelectedSources;
+            project.MappingAudienceAreas = (IList<IElement2>)plotSettings.SelectedElements;
             // With no active source left, the color legend is refreshed here.
-            if (project.ActiveSources.Count == 0)
+            if (project.MappingSoundSources.Count == 0)
             {
                 topView.RefreshColorLegend();
             }
@@ -2249,7 +2249,7 @@ namespace LineArrayPlugin
             document.miur(fileName);
             project.Save(document, "Project");
             document.miur(fileName, ProjectDocument.upqf.Compressed, true);
-            project.FilePath = fileName;
+            project.Path = fileName;
             project.CaptureState();
             UpdateTitle();
         }
@@ -2362,15 +2362,15 @@ namespace LineArrayPlugin
             dialog.ywfj(projectInfo.Author);
             dialog.ywfh(Strings.sewk);
             dialog.ywfe(projectInfo.SecondaryFilters);
-            if (project != null && project.FilePath != "")
+            if (project != null && project.Path != "")
             {
-                if (Directory.Exists(Path.GetDirectoryName(project.FilePath)))
+                if (Directory.Exists(Path.GetDirectoryName(project.Path)))
                 {
-                    dialog.ywfi(Path.GetDirectoryName(project.FilePath));
+                    dialog.ywfi(Path.GetDirectoryName(project.Path));
                 }
                 // The suggested name keeps the current file name with its extension changed to
                 // projectInfo.Category. The folder is used only if it still exists.
-                string fileName = Path.ChangeExtension(project.FilePath, projectInfo.Category);
+                string fileName = Path.ChangeExtension(project.Path, projectInfo.Category);
                 dialog.ywfj(Path.GetFileName(fileName));
             }
             if (!dialog.ywfk())
@@ -2400,16 +2400,16 @@ namespace LineArrayPlugin
         {
             // Only a path that already has the projectInfo.Category extension is saved in place.
             // An empty path or any other extension goes through Save As.
-            if (project.FilePath.Length > 0 && project.FilePath.EndsWith("." + projectInfo.Category))
+            if (project.Path.Length > 0 && project.Path.EndsWith("." + projectInfo.Category))
             {
                 try
                 {
-                    SaveProject(project.FilePath);
+                    SaveProject(project.Path);
                 }
                 catch (Exception ex)
                 {
                     MessageBox messageBox = CreateMessageBox();
-                    messageBox.cljx = string.Format(Strings.seic, project.FilePath, ex.Message);
+                    messageBox.cljx = string.Format(Strings.seic, project.Path, ex.Message);
                     messageBox.cljy = ProductTitle;
                     messageBox.cljw = MessageIcon.Error;
                     messageBox.ttes();
@@ -2458,7 +2458,7 @@ namespace LineArrayPlugin
             switch (e.PropertyName)
             {
                 case "MetricUnits":
-                    UnitConverter.utwn = Settings.Default.MetricUnits;
+                    UnitConverter.UseMetric = Settings.Default.MetricUnits;
                     break;
                 case "MappingSettingsResolution":
                     project.Diagram.Clear();
@@ -2476,10 +2476,10 @@ namespace LineArrayPlugin
                     mappingFrequency = Settings.Default.MappingSettingsFrequency;
                     break;
                 case "CalculationInputSignalType":
-                    project.InputSignalType = (LayoutBitmap.LayoutKind)Settings.Default.CalculationInputSignalType;
+                    project.BitmapKind = (LayoutBitmap.LayoutKind)Settings.Default.CalculationInputSignalType;
                     break;
                 case "CalculationAccuracy":
-                    project.Accuracy = (Acoustics.PathKind)Settings.Default.CalculationAccuracy;
+                    project.BandPathKind = (Acoustics.PathKind)Settings.Default.CalculationAccuracy;
                     topView.ClearCopiedSoundSource();
                     break;
                 case "ExpertMode":
@@ -3182,7 +3182,7 @@ namespace LineArrayPlugin
                 string date = DateTime.Now.ToString("d", Thread.CurrentThread.CurrentUICulture);
                 // The project name is the last path segment, or projectInfo.Author for an unsaved
                 // project.
-                string projectName = string.IsNullOrEmpty(project.FilePath) ? projectInfo.Author : project.FilePath.Split(new char[] { '\\' }).Last();
+                string projectName = string.IsNullOrEmpty(project.Path) ? projectInfo.Author : project.Path.Split(new char[] { '\\' }).Last();
                 // An empty project name drops this part of the header.
                 string modelName = string.IsNullOrEmpty(project.Name) ? "" : string.Format("- {0} ", project.Name);
                 ReportHeader leftHeader = new ReportHeader(string.Format("{0} {1}- {2}", date, modelName, projectName));

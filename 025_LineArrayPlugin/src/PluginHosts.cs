@@ -287,7 +287,8 @@ namespace LineArrayPlugin
 
             // Matching compares full names and looks only at interfaces recorded on the type
             // itself; interfaces reached through a base class are not listed there.
-            return candidate.Interfaces.Any(predicate);
+            // Mono.Cecil lists each interface as an InterfaceImplementation holding the reference.
+            return candidate.Interfaces.Select(implementation => implementation.InterfaceType).Any(predicate);
         }
     }
 }

@@ -227,7 +227,17 @@ namespace LineArrayPlugin
     /// </summary>
     public enum WindowsVersion
     {
+        // Versions before XP rank below it, and an unknown system (Other) below Windows 7.
+        Windows95 = -8,
+        Windows98 = -7,
+        Windows98SecondEdition = -6,
+        WindowsMe = -5,
+        WindowsNT351 = -4,
+        WindowsNT40 = -3,
+        Windows2000 = -2,
+        Other = 0,
         WindowsXp = 1,
+        WindowsXP = WindowsXp,
         WindowsVista = 2,
         Windows7 = 3,
         Windows8 = 4,
