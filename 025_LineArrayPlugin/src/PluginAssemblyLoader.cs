@@ -84,7 +84,7 @@ namespace LineArrayPlugin
                     // Matches on the interface's simple name only. Single throws when no type or
                     // more than one type matches, and both cases surface as
                     // InvalidOperationException.
-                    type = module.MainModule.Types.Single(_ => _.Interfaces.Any(__ => __.Name == typeof(T).Name)).FullName;
+                    type = module.MainModule.Types.Single(_ => _.Interfaces.Any(__ => __.InterfaceType.Name == typeof(T).Name)).FullName;
                 }
                 catch (Exception exception)
                 {
