@@ -84,7 +84,25 @@ public static class ServiceLocator
         created.Register(Classes.FromAssemblyContaining<ServiceResolver>().IncludeNonPublicTypes()
             .Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
             .WithServiceAllInterfaces().LifestyleSingleton());
+        // Message boxes and dialogs are asked for by their class: each request gets a new one.
+        created.Register(Component.For<Castle.MicroKernel.Resolvers.ILazyComponentLoader>().ImplementedBy<ConcreteClassLoader>());
         return created;
+    }
+
+    /// <summary>
+    /// Registers a concrete class the first time it is asked for, as its own service, a new
+    /// instance on every request.
+    /// </summary>
+    private class ConcreteClassLoader : Castle.MicroKernel.Resolvers.ILazyComponentLoader
+    {
+        public IRegistration Load(string name, Type service, Arguments arguments)
+        {
+            if (service == null || !service.IsClass || service.IsAbstract || service.IsGenericTypeDefinition)
+            {
+                return null;
+            }
+            return Component.For(service).ImplementedBy(service).LifestyleTransient();
+        }
     }
 
     /// <summary>
