@@ -2,6 +2,10 @@ using System.Collections.Generic;
 
 namespace LineArrayPlugin
 {
+    // A layout's kind of array and its boxes, as FilterProjectView/FilterProjectWriter give them.
+    using LayoutMode = ArrayType;
+    using LayoutItem = BoxReference;
+
     internal interface ITransformer
     {
         IBatch Transform(IBatch batch);
@@ -1675,7 +1679,7 @@ namespace LineArrayPlugin
     internal interface IEditTransaction
       : System.IDisposable
     {
-        Geometry.EditResult Result
+        Geometry.IAreaView Result
         {
             get;
         }
