@@ -247,7 +247,7 @@ namespace LineArrayPlugin
                 .DependsOn(Dependency.OnComponent(typeof(IObjectCollection), ServiceKeys.ComponentKey18)).LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<ITryLookup, BoxElementFilter>(container);
             ContainerExtensions.RegisterSingleton<IRefreshable, LogoSyncer>(container);
-            ContainerExtensions.RegisterSingleton<IAuditLogger, AuditLogger>(container);
+            ContainerExtensions.RegisterSingleton<IAuditLogger, ModalHostFactory>(container);
             // Pinning Key26 gives the factory the project's item container collection rather than
             // the selection tracker that unpinned resolution would supply.
             container.Register(Component.For<IAudienceAreaProvider>().ImplementedBy<AudienceAreasFactory>()

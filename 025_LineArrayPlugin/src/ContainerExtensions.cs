@@ -84,6 +84,13 @@ namespace LineArrayPlugin
         /// </summary>
         public static void RegisterSingleton<TService, TImpl>(this WindsorContainer container) where TService : class where TImpl : TService
         {
+            // The registrars once lived in separate assemblies; now one implementation can be
+            // registered twice (the modal host factory is), and Windsor rejects a second component
+            // of the same name. The first registration already serves TService.
+            if (container.Kernel.HasComponent(typeof(TImpl).FullName))
+            {
+                return;
+            }
             container.Register(Component.For<TService>().ImplementedBy<TImpl>().LifestyleSingleton());
         }
 

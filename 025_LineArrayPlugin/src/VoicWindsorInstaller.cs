@@ -88,7 +88,7 @@ namespace LineArrayPlugin
 
         private void RegisterSecondary()
         {
-            _wsc.RegisterSingleton<IAuditLogger, AuditLogger>();
+            _wsc.RegisterSingleton<IAuditLogger, ModalHostFactory>();
             // SourceSelectionCommands receives the IObjectCollection registered under
             // ComponentKey18.
             _wsc.RegisterWithOverride<ITransaction, SourceSelectionCommands>(Dependency.OnComponent(typeof(IObjectCollection), ServiceKeys.ComponentKey18));
