@@ -350,3 +350,43 @@ namespace LineArrayPlugin
         public string Text { get; set; }
     }
 }
+
+namespace LineArrayPlugin
+{
+    using S4.SoundSources.DllInterfaceTypes;
+
+    /// <summary>
+    /// A legacy plugin's mouse handles as the source hands them to the views: every call goes to
+    /// the plugin's handles, and MouseHandlesChanged is raised when they report a change and when
+    /// the plugin's configuration changes (the handles follow the configuration).
+    /// </summary>
+    internal class MouseHandlesAdapter : IMouseHandles
+    {
+        private readonly IMouseHandles inner;
+
+        public MouseHandlesAdapter(IMouseHandles inner, IConfiguration configuration)
+        {
+            this.inner = inner;
+            inner.MouseHandlesChanged += (sender, e) => MouseHandlesChanged?.Invoke(this, e);
+            if (configuration != null)
+                configuration.GllConfigurationChanged += (sender, e) => MouseHandlesChanged?.Invoke(this, new MouseHandlesChangedEventArgs());
+        }
+
+        public event EventHandler<MouseHandlesChangedEventArgs> MouseHandlesChanged;
+
+        public int GetMouseHandleCount()
+        {
+            return inner.GetMouseHandleCount();
+        }
+
+        public MouseHandleProperties GetMouseHandleProperties(int index)
+        {
+            return inner.GetMouseHandleProperties(index);
+        }
+
+        public void SetMouseHandleProperties(int index, MouseHandleProperties properties, bool finished)
+        {
+            inner.SetMouseHandleProperties(index, properties, finished);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// Makes a sound source from a catalog entry when its licence allows (LicensedSourceFactory):
+    /// an unlicensed source is not made (null, with isLicensed false).
+    /// </summary>
+    internal interface IInstantiatorTry
+    {
+        IWorkspaceItem TryCreate(IArchiveEntry entry, IPlacement placement, ChannelInfo2 input, ChannelInfo2 output, ChainConfig chain, IObjectCollection selection, out bool isLicensed);
+
+        IWorkspaceItem TryCreate(IArchiveEntry entry, IPlacement placement, ChannelInfo2 input, ChannelInfo2 output, ChainConfig chain, out bool isLicensed);
+    }
+
+    /// <summary>Makes a line array's filter table (FilterAccessorFactory).</summary>
+    internal interface ITableFactory2
+    {
+        IStringTable Create(LinearArraySource source);
+    }
+
+    /// <summary>Gives the element selector of a line array's sub-array.</summary>
+    internal interface ISessionResolver
+    {
+        IItemSelector Resolve(IAudioClip subArray);
+    }
+
+    /// <summary>
+    /// A plugin's optimisation run in the line array editor: Run gives its view (a control),
+    /// Completed is raised when it ends, Dispose ends it.
+    /// </summary>
+    internal interface IRunner2 : IDisposable
+    {
+        object Run();
+
+        event Action Completed;
+    }
+
+    internal interface IRunnerFactory2
+    {
+        IRunner2 CreateRunner(IToolWorkspace workspace);
+    }
+}
