@@ -8,7 +8,6 @@ using BRASATRA.Focus;
 
 namespace LineArrayPlugin
 {
-    using Point3D = global::Vector3;
     /// <summary>
     /// Implementation of system export: a loudspeaker file (.xld) including the array settings is created
     /// </summary>
@@ -127,7 +126,7 @@ namespace LineArrayPlugin
         /// </summary>
         private static IEnumerable<SpeakerDescriptor> GetSpeakers(IWorkspaceItem item, IDocumentContext document, larn filter)
         {
-            SpectralTransform response = item.Surface.yfek.hxli().roes(StandardBands);
+            SpectralTransform response = item.Surface.Palette.hxli().roes(StandardBands);
             ((larn)response).aouk(filter);
 
             if (item is LinearArraySource array)
@@ -138,18 +137,18 @@ namespace LineArrayPlugin
 
                 // The loop is bounded by offsets, so positions must hold at least as many samples.
                 for (int i = 0; i < offsets.Count; i++)
-                    yield return new SpeakerDescriptor(string.Format("{0} #{1}", item.Label, i + 1), response.lvsp(), item.Settings.qkau() + positions[i], item.Controller.tvyx.mtgm, item.Info.nhss, offsets[i]);
+                    yield return new SpeakerDescriptor(string.Format("{0} #{1}", item.Label, i + 1), response.lvsp(), item.Settings.qkau() + positions[i], item.Controller.tvyx.mtgm, item.Info.Description, offsets[i]);
             }
             else
             {
-                yield return new SpeakerDescriptor(item.Label, response.lvsp(), item.Settings.qkau(), item.Controller.tvyx.mtgm, item.Info.nhss);
+                yield return new SpeakerDescriptor(item.Label, response.lvsp(), item.Settings.qkau(), item.Controller.tvyx.mtgm, item.Info.Description);
             }
         }
 
         /// <summary>
         /// Format rotation as vertical, horizontal and roll angles to be used in the export file
         /// </summary>
-        public static string FormatRotation(IOperation rotation)
+        public static string FormatRotation(AxisAngle rotation)
         {
             // A quarter turn around Z is combined with the rotation before it is converted to
             // Euler angles in TargetFrame.
@@ -263,11 +262,11 @@ namespace LineArrayPlugin
             private readonly string label;
             private readonly SpectralTransform response;
             private readonly Point3D position;
-            private readonly IOperation rotation;
+            private readonly AxisAngle rotation;
             private readonly string speaker;
             private readonly double yOffset;
 
-            public SpeakerDescriptor(string label, SpectralTransform response, Point3D position, IOperation rotation, string speaker, double yOffset = 0)
+            public SpeakerDescriptor(string label, SpectralTransform response, Point3D position, AxisAngle rotation, string speaker, double yOffset = 0)
             {
                 this.label = label;
                 this.response = response;
@@ -280,7 +279,7 @@ namespace LineArrayPlugin
             public string Label => this.label;
             public SpectralTransform Response => this.response;
             public Point3D Position => this.position;
-            public IOperation Rotation => this.rotation;
+            public AxisAngle Rotation => this.rotation;
             public string Speaker => this.speaker;
             public double YOffset => this.yOffset;
         }

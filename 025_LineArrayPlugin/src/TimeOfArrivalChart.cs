@@ -12,7 +12,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// Chart for time response of main sound sources. The values are set external by a renderer. The Chart just shows these values. 
     /// </summary>
-    internal class TimeOfArrivalChart : ChartControl
+    internal class TimeOfArrivalChart : ChartBase
     {
         // State
         private readonly IEntryTracker _resultModel;
@@ -66,7 +66,7 @@ namespace LineArrayPlugin
 
             _soundSourcesZeroToHigh = new List<IWorkspaceItem>();
 
-            GlobalState.CultureName = this;
+            GlobalState.TimeOfArrivalChart = this;
             _verticalOffset = 0;
             BeginUpdate();
             InitializeComponent();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BRASATRA.Focus.Model;
 
 namespace LineArrayPlugin
 {
@@ -14,6 +15,35 @@ namespace LineArrayPlugin
         string Name { get; }
 
         string Path { get; }
+
+        string Author { get; }
+
+        string Version { get; }
+
+        DocumentSettings Settings { get; }
+
+        double Width { get; }
+
+        double Height { get; }
+
+        double Scale { get; }
+
+        /// <summary>The top view's zoom and offset, as saved with the project.</summary>
+        double Zoom { get; }
+
+        double OffsetX { get; }
+
+        double OffsetY { get; }
+
+        /// <summary>The frequency band the mapping starts at.</summary>
+        BandSet StartMarker { get; }
+
+        /// <summary>The sound sources, audience zones and receivers as lists.</summary>
+        List<IWorkspaceItem> Views { get; }
+
+        List<AudienceZoneBase> Nodes { get; }
+
+        List<ReceiverModel> Strokes { get; }
 
         /// <summary>The project-wide signal chain settings.</summary>
         ChainConfig Options { get; }
@@ -60,6 +90,9 @@ namespace LineArrayPlugin
         void Apply(ProjectStateEventArgs args);
 
         bool Validate();
+
+        /// <summary>The mapping points along a line from (x1, y1) to (x2, y2) at the given height.</summary>
+        List<IDeviceInfo> BuildSegments(double x1, double y1, double x2, double y2, Alignment4 alignment, double height);
     }
 
     /// <summary>What a project change touched.</summary>
@@ -74,21 +107,6 @@ namespace LineArrayPlugin
         Modified = 4,
 
         Mask = Top | Center | Modified,
-    }
-
-    /// <summary>How far an edit has come: a step of a drag or drawing, or a finished change.</summary>
-    internal enum ProjectChangedStage
-    {
-        None,
-        MouseMove,
-        MouseLeave,
-        ClickOnly,
-        Drag,
-        DrawingObject,
-        FinishedDragging,
-        FinishedDrawing,
-        FromGUI,
-        ExplicitShowObjectProperties,
     }
 
     /// <summary>

@@ -3,21 +3,6 @@ using System.Collections.Generic;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A 3-D position (x, y, z) of a loudspeaker's outline, read by index.
-    /// </summary>
-    public class Location2
-    {
-        private readonly double[] values;
-
-        public Location2(double x, double y, double z)
-        {
-            values = new[] { x, y, z };
-        }
-
-        public double this[int index] => values[index];
-    }
-
-    /// <summary>
     /// A named corner of a box outline mesh. Position holds x, y, z; a mirrored vertex also stands
     /// reflected across x = 0.
     /// </summary>
@@ -34,6 +19,9 @@ namespace LineArrayPlugin
         public double[] Position { get; }
 
         public bool IsMirrored { get; set; }
+
+        /// <summary>True for a mirrored vertex (its face normals are reversed).</summary>
+        public bool rnyv => IsMirrored;
 
         public double this[int index] => Position[index];
 
@@ -83,6 +71,8 @@ namespace LineArrayPlugin
         public string Name { get; }
 
         public int[] VertexIndices { get; }
+
+        public int[] Indices => VertexIndices;
     }
 
     /// <summary>

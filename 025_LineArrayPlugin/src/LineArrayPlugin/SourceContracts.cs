@@ -1,43 +1,63 @@
-using System;
-
 namespace LineArrayPlugin
 {
-    /// <summary>
-    /// Makes a sound source from a catalog entry when its licence allows (LicensedSourceFactory):
-    /// an unlicensed source is not made (null, with isLicensed false).
-    /// </summary>
-    internal interface IInstantiatorTry
+    /// <summary>Makes the sound source of a system-definition entry (SoundSourceFactory2).</summary>
+    internal interface IInstantiator
     {
-        IWorkspaceItem TryCreate(IArchiveEntry entry, IPlacement placement, ChannelInfo2 input, ChannelInfo2 output, ChainConfig chain, IObjectCollection selection, out bool isLicensed);
+        IWorkspaceItem Create(IArchiveEntry entry, IPlacement placement, ChannelInfo2 input, ChannelInfo2 output, ChainConfig chain, IObjectCollection objects);
 
-        IWorkspaceItem TryCreate(IArchiveEntry entry, IPlacement placement, ChannelInfo2 input, ChannelInfo2 output, ChainConfig chain, out bool isLicensed);
+        IWorkspaceItem Create(IArchiveEntry entry, IPlacement placement, ChannelInfo2 input, ChannelInfo2 output, ChainConfig chain);
     }
 
-    /// <summary>Makes a line array's filter table (FilterAccessorFactory).</summary>
-    internal interface ITableFactory2
+    /// <summary>Reads the loudspeaker data of a system-definition entry (SystemDefinitionProvider).</summary>
+    internal interface IReader2
     {
-        IStringTable Create(LinearArraySource source);
+        AcousticModel Load(IArchiveEntry entry);
     }
 
-    /// <summary>Gives the element selector of a line array's sub-array.</summary>
-    internal interface ISessionResolver
+    /// <summary>Gives the flag filter of the edition's system-definition listing (FlagsFilterProvider).</summary>
+    internal interface ISupplier
     {
-        IItemSelector Resolve(IAudioClip subArray);
+        Support.FlagFilter Supply();
     }
 
     /// <summary>
-    /// A plugin's optimisation run in the line array editor: Run gives its view (a control),
-    /// Completed is raised when it ends, Dispose ends it.
+    /// The filter choices of a line array's boxes by index (FilterAccessor): the stage filters and
+    /// the input configuration of each box, read and set by key.
     /// </summary>
-    internal interface IRunner2 : IDisposable
+    internal interface IStringTable
     {
-        object Run();
+        /// <summary>Sets the filter of stage <paramref name="stageIndex"/> of a box to the definition <paramref name="key"/>.</summary>
+        void Insert(int boxIndex, int stageIndex, string key);
 
-        event Action Completed;
+        /// <summary>The key of the filter that stage <paramref name="stageIndex"/> of a box has.</summary>
+        string Slice(int boxIndex, int stageIndex);
+
+        /// <summary>The number of filter stages of a box.</summary>
+        int Length(int boxIndex);
+
+        /// <summary>Sets the input configuration of a box to <paramref name="key"/>.</summary>
+        void Set(int boxIndex, string key);
+
+        /// <summary>The key of a box's input configuration.</summary>
+        string Get(int boxIndex);
+
+        /// <summary>The number of filter definitions stage <paramref name="stageIndex"/> of a box can take.</summary>
+        int Compare(int boxIndex, int stageIndex);
     }
 
-    internal interface IRunnerFactory2
+    /// <summary>Groups the filter channels of a sound source under its label.</summary>
+    internal interface IFilterChannelGroupFactory
     {
-        IRunner2 CreateRunner(IToolWorkspace workspace);
+        ChannelGroupMember uhef(System.Collections.Generic.IEnumerable<IFilterChannel> channels, string label);
+    }
+
+    /// <summary>Puts all channels of a sound source into one group labelled with its name.</summary>
+    [System.ComponentModel.Composition.Export]
+    internal class FilterChannelGroupFactory : IFilterChannelGroupFactory
+    {
+        public ChannelGroupMember uhef(System.Collections.Generic.IEnumerable<IFilterChannel> channels, string label)
+        {
+            return new ChannelGroupBuilder().Build(channels, label);
+        }
     }
 }
