@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// Orientation, mtgm), and moving it by Translation (also Position, mtgl) plus each of
     /// Constraints. Moved (also yogo) is raised after every change.
     /// </summary>
-    internal class DefaultSolver : IScene, CoordinateSource
+    internal class DefaultSolver : IScene, CoordinateSource, FrameProvider
     {
         public DefaultSolver()
         {

@@ -91,10 +91,12 @@ namespace Support
     internal class QueryResultsController : IQueryResultsController
     {
         private readonly IItemPanels panels;
+        private readonly ResultsScrollControl scrollControl;
 
         public QueryResultsController(IItemPanels panels)
         {
             this.panels = panels;
+            scrollControl = new ResultsScrollControl(panels.PanelsView);
             panels.ItemClicked += OnItemClicked;
         }
 
@@ -106,7 +108,7 @@ namespace Support
 
         public sui.ScrollSelectionControl GetItemView()
         {
-            return (sui.ScrollSelectionControl)(object)panels.GetView();
+            return scrollControl;
         }
 
         public sui.ScrollSelectionControl GetScrollTarget()
@@ -121,6 +123,44 @@ namespace Support
                 return;
             ItemActivated?.Invoke(file);
             ItemChosen?.Invoke(file);
+        }
+    }
+
+    /// <summary>
+    /// The result list's item stepping: the Up and Down keys in the list ask for the previous and
+    /// the next item (the rows per page are fixed by the listing, so RowsPerPageChanged is never
+    /// raised).
+    /// </summary>
+    internal class ResultsScrollControl : sui.ScrollSelectionControl
+    {
+        public ResultsScrollControl(object view)
+        {
+            var control = view as System.Windows.Forms.Control;
+            if (control != null)
+            {
+                control.KeyDown += OnKeyDown;
+                control.ControlAdded += (sender, e) => e.Control.KeyDown += OnKeyDown;
+            }
+        }
+
+        public event Action<int> RowsPerPageChanged;
+
+        public event Action PreviousRequested;
+
+        public event Action NextRequested;
+
+        private void OnKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        {
+            if (e.KeyCode == System.Windows.Forms.Keys.Up)
+            {
+                PreviousRequested?.Invoke();
+                e.Handled = true;
+            }
+            else if (e.KeyCode == System.Windows.Forms.Keys.Down)
+            {
+                NextRequested?.Invoke();
+                e.Handled = true;
+            }
         }
     }
 

@@ -29,6 +29,7 @@ namespace LineArrayPlugin
             ColorArgb = data.Colour;
             EnableForSubArrays = data.EnableForSubArrays;
             Logos = data.Logos.Select(logo => logo.Data).ToList().AsReadOnly();
+            Header = new ModelHeader(data.Logos);
             Boxes = data.Boxes.ToList().AsReadOnly();
             Entries = new NamedItemList<EaseEntry>(entry => entry.Name);
             foreach (var box in Boxes)
@@ -65,6 +66,26 @@ namespace LineArrayPlugin
 
         public IList<s4fs.BoxData> Boxes { get; }
 
+        /// <summary>The version of the model's data (the file's revision).</summary>
+        public double Model => Revision;
+
+        /// <summary>Where the data comes from (the file's source).</summary>
+        public string Description => Source;
+
+        public int ArgbColor => ColorArgb;
+
+        /// <summary>The images the file carries (its logos).</summary>
+        public ModelHeader Header { get; }
+
+        /// <summary>
+        /// Whether the definition grants the credential. The system-definition file carries no
+        /// credentials, so none is granted.
+        /// </summary>
+        public bool HasCredential(ChannelMode.CredentialFlag flag)
+        {
+            return false;
+        }
+
         /// <summary>The boxes as catalog entries, found by name.</summary>
         public NamedItemList<EaseEntry> Entries { get; }
 
@@ -80,6 +101,17 @@ namespace LineArrayPlugin
                 throw new InvalidDataException("The system definition can't be decoded.");
             return new AcousticModel(decoded);
         }
+    }
+
+    /// <summary>The images a system-definition file carries, in file order.</summary>
+    internal class ModelHeader
+    {
+        public ModelHeader(IEnumerable<s4fs.SourceImage> images)
+        {
+            Images = images.ToList().AsReadOnly();
+        }
+
+        public IList<s4fs.SourceImage> Images { get; }
     }
 
     /// <summary>

@@ -6,6 +6,14 @@ namespace S4.SoundSources
     /// </summary>
     internal interface ILibrary
     {
+        /// <summary>The language the plugin shows its texts in (a culture name).</summary>
+        void SetLanguage(string language);
+
+        /// <summary>How the plugin formats numbers.</summary>
+        void SetFormatProvider(System.IFormatProvider formatProvider);
+
+        /// <summary>The files the library consists of.</summary>
+        System.Collections.Generic.IEnumerable<string> GetFiles();
     }
 
     /// <summary>Lets a plugin mark an undo checkpoint in the host.</summary>
