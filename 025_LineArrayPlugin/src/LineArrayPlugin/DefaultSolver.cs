@@ -78,6 +78,42 @@ namespace LineArrayPlugin
             return Transform(point);
         }
 
+        // The same mappings for the program's Point3D (X, Y, Z as they are).
+        public Point3D Transform(Point3D point)
+        {
+            return ToPoint(Transform(ToVector(point)));
+        }
+
+        public Point3D ToGlobal(Point3D point)
+        {
+            return Transform(point);
+        }
+
+        public Point3D ToWorld(Point3D point)
+        {
+            return Transform(point);
+        }
+
+        public Point3D wdlw(Point3D point)
+        {
+            return Transform(point);
+        }
+
+        public Point3D wdlv(Point3D point)
+        {
+            return ToPoint(wdlv(ToVector(point)));
+        }
+
+        internal static Vector3 ToVector(Point3D point)
+        {
+            return new Vector3(point.X, point.Y, point.Z);
+        }
+
+        internal static Point3D ToPoint(Vector3 vector)
+        {
+            return new Point3D(vector.quht, vector.quhu, vector.quhv);
+        }
+
         public Vector3 ToWorld(Vector3 point)
         {
             return Transform(point);
@@ -125,15 +161,22 @@ namespace LineArrayPlugin
                 }
             }
 
-            public Vector3 reni { get => Offset; set => Offset = value; }
+            public Point3D reni { get => ToPoint(Offset); set => Offset = ToVector(value); }
 
-            public Vector3 Position { get => Offset; set => Offset = value; }
+            public Point3D Position { get => ToPoint(Offset); set => Offset = ToVector(value); }
 
             public double X => offset.quht;
 
             public double Y => offset.quhu;
 
             public double Z => offset.quhv;
+
+            /// <summary>The shift's X, Y and Z, each set on its own.</summary>
+            public double renf { get => offset.quht; set => Offset = new Vector3(value, offset.quhu, offset.quhv); }
+
+            public double reng { get => offset.quhu; set => Offset = new Vector3(offset.quht, value, offset.quhv); }
+
+            public double renh { get => offset.quhv; set => Offset = new Vector3(offset.quht, offset.quhu, value); }
 
             public event Action Changed;
 
@@ -155,7 +198,7 @@ namespace LineArrayPlugin
 
             public AxisAngle Value => current;
 
-            public Vector3 Axis
+            public Point3D Axis
             {
                 get { return current.nbxb; }
                 set { Set(new AxisAngle(value, current.nbxc)); }
@@ -234,6 +277,8 @@ namespace LineArrayPlugin
     internal interface IScene
     {
         Vector3 ToGlobal(Vector3 point);
+
+        Point3D ToGlobal(Point3D point);
 
         event Action Moved;
     }
