@@ -15,4 +15,13 @@ public class NumericComparer
 
         return value.CompareTo(other);
     }
+
+    /// <summary>
+    /// True when the two values differ by less than 10^-digits; with 5 digits, 1.000004 and
+    /// 1.000001 are equal but 1.00002 and 1 are not.
+    /// </summary>
+    public static bool AreEqual(double value, double other, int digits)
+    {
+        return Math.Abs(value - other) < Math.Pow(10, -digits);
+    }
 }

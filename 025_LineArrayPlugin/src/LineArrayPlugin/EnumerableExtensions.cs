@@ -23,6 +23,15 @@ namespace LineArrayPlugin
             return Best(items, key, 1);
         }
 
+        /// <summary>True for a null sequence or one without items.</summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> items)
+        {
+            if (items == null)
+                return true;
+            using (var e = items.GetEnumerator())
+                return !e.MoveNext();
+        }
+
         private static T Best<T, TKey>(IEnumerable<T> items, Func<T, TKey> key, int sign)
         {
             var comparer = Comparer<TKey>.Default;
