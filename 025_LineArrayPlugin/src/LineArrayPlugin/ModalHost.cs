@@ -19,6 +19,12 @@ namespace LineArrayPlugin
         ModalHost CreateResizableHost(ModalHostSettings settings);
 
         ModalHost CreateToolHost(ModalHostSettings settings);
+
+        /// <summary>The window of a FIR (middle-stage) optimization.</summary>
+        IOptimizerWindow CreateStandardWindow(WindowSpec spec);
+
+        /// <summary>The window of a vendor optimization.</summary>
+        IOptimizerWindow CreateVendorWindow(WindowSpec spec);
     }
 
     /// <summary>
@@ -64,6 +70,52 @@ namespace LineArrayPlugin
         public ModalHost CreateToolHost(ModalHostSettings settings)
         {
             return new ModalHost(settings, settings.IsResizable ? FormBorderStyle.SizableToolWindow : FormBorderStyle.FixedToolWindow);
+        }
+
+        public IOptimizerWindow CreateStandardWindow(WindowSpec spec)
+        {
+            return new OptimizerWindow(spec);
+        }
+
+        public IOptimizerWindow CreateVendorWindow(WindowSpec spec)
+        {
+            return new OptimizerWindow(spec);
+        }
+    }
+
+    /// <summary>
+    /// An optimization's modal window: it shows the optimization when that is a control;
+    /// RefreshView redraws it.
+    /// </summary>
+    internal class OptimizerWindow : IOptimizerWindow
+    {
+        private readonly ModalHost host;
+        private readonly Control view;
+
+        public OptimizerWindow(WindowSpec spec)
+        {
+            view = spec.Optimization as Control;
+            host = new ModalHost(new ModalHostSettings(spec.Title, view, spec.Name, spec.Resizable), spec.Resizable ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog);
+        }
+
+        /// <summary>
+        /// The window only shows the optimization's own control, which redraws itself, so it
+        /// reports no content change of its own.
+        /// </summary>
+        public event Action ContentChanged
+        {
+            add { }
+            remove { }
+        }
+
+        public void ShowDialog()
+        {
+            host.ShowModal();
+        }
+
+        public void RefreshView()
+        {
+            view?.Invalidate(true);
         }
     }
 
