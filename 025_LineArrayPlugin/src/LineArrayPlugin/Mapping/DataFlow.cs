@@ -67,8 +67,8 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A calculation step of the data flow: it depends on source data objects and writes a target
-    /// one. When a source is updated, UpdateSink runs (after the update delay, on a worker thread,
+    /// A calculation step of the data flow: it depends on source data objects (IChangeNotifier or
+    /// DataObject2) and writes a target one. When a source is updated, UpdateSink runs (after the update delay, on a worker thread,
     /// one run at a time) if every source is valid; the target is marked as being recomputed
     /// meanwhile. Dispose stops it (IsTerminating) and calls Terminate.
     /// </summary>
@@ -112,6 +112,11 @@ namespace LineArrayPlugin
             {
                 notifier.Updated += OnSourceUpdated;
             }
+            var dataObject = source as DataObject2;
+            if (dataObject != null)
+            {
+                dataObject.DataUpdated += OnSourceUpdated;
+            }
         }
 
         protected void RemoveSource(TSource source)
@@ -125,6 +130,11 @@ namespace LineArrayPlugin
             if (removed && notifier != null)
             {
                 notifier.Updated -= OnSourceUpdated;
+            }
+            var dataObject = source as DataObject2;
+            if (removed && dataObject != null)
+            {
+                dataObject.DataUpdated -= OnSourceUpdated;
             }
         }
 
@@ -182,6 +192,10 @@ namespace LineArrayPlugin
                 foreach (var notifier in sources.OfType<IChangeNotifier>())
                 {
                     notifier.Updated -= OnSourceUpdated;
+                }
+                foreach (var dataObject in sources.OfType<DataObject2>())
+                {
+                    dataObject.DataUpdated -= OnSourceUpdated;
                 }
                 if (timer != null)
                 {

@@ -130,6 +130,11 @@ namespace LineArrayPlugin
         public override string Symbol => Factor == 100d ? "hPa" : Factor == 1000d ? "kPa" : "Pa";
     }
 
+    public class AngleUnit : ScaledUnit
+    {
+        public AngleUnit() : base("°", 1d) { }
+    }
+
     public class TimeUnit : ScaledUnit
     {
         public TimeUnit() : base("s", 1d) { }
