@@ -5,6 +5,7 @@ using System.Linq;
 using System.IO.Abstractions;
 using BRASATRA.Focus.Model;
 using BRASATRA.Focus.GUI.WinForms;
+using hrek = LineArrayPlugin.ProjectAttachment;
 
 namespace LineArrayPlugin
 {

@@ -90,9 +90,9 @@ namespace LineArrayPlugin {
             return          library;
         }
         public static string ExtractAssembly(IArchiveEntry entry, INameStore store) {
-            string directory = store.GetTargetDirectory(entry);
+            string directory = store.GetName(entry);
             DirectoryHelper.EnsureExists(directory);
-            store.WriteFiles(entry, directory);
+            store.SetName(entry, directory);
             // The returned path is the DLL named after the entry comment, inside the target
             // directory.
             return Path.Combine(directory, Path.ChangeExtension(entry.Comment, ".dll"));
