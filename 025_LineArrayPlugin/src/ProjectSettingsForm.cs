@@ -93,7 +93,7 @@ namespace LineArrayPlugin
 				{
 					return this.limitRange;
 				}
-				this.limitRange.IsActive = DisplayUnits.FromDisplayLength((double)this.numericUpDownUpperHeightLimit.Value);
+				this.limitRange.UpperLimit = DisplayUnits.FromDisplayLength((double)this.numericUpDownUpperHeightLimit.Value);
 				this.limitRange.LowerLimit = DisplayUnits.FromDisplayLength((double)this.numericUpDownLowerHeightLimit.Value);
 				this.limitRange.LowerLimitEnabled = this.checkBoxLowerHeightLimit.Checked;
 				this.limitRange.UpperLimitEnabled = this.checkBoxUpperHeightLimit.Checked;
@@ -205,7 +205,7 @@ namespace LineArrayPlugin
 				this.checkBoxLowerHeightLimit.Checked = this.limitRange.LowerLimitEnabled;
 				this.checkBoxUpperHeightLimit.Checked = this.limitRange.UpperLimitEnabled;
 				this.numericUpDownLowerHeightLimit.Value = (decimal)DisplayUnits.ToDisplayLength(this.limitRange.LowerLimit);
-				this.numericUpDownUpperHeightLimit.Value = (decimal)DisplayUnits.ToDisplayLength(this.limitRange.IsActive);
+				this.numericUpDownUpperHeightLimit.Value = (decimal)DisplayUnits.ToDisplayLength(this.limitRange.UpperLimit);
 			}
 			// Called directly because CheckedChanged does not fire when a box stays unchecked,
 			// which would leave the numeric fields' Enabled state out of step with the boxes.
