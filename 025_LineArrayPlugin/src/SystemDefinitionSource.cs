@@ -12,7 +12,7 @@ namespace LineArrayPlugin
         /// </summary>
         private const string NullId = "null";
 
-        public CacheLookup<IBinaryPayload> GetItem(SourceTarget project, int index)
+        public OptionalValue<IBinaryPayload> GetItem(SourceTarget project, int index)
         {
             var databaseId = SystemDefinitionSource.GetDatabaseId(project, index);
             if (databaseId == NullId)

@@ -4,7 +4,7 @@ namespace LineArrayPlugin {
     /// Maps system types to display text and placement kinds to types. Anything not in the maps
     /// gives Unknown or "Unknown" instead of throwing.
     /// </summary>
-    public static class SystemTypeMapper {
+    internal static class SystemTypeMapper {
         private static readonly BiMap<string, SystemDefinitionType> typeNames = new BiMap<string, SystemDefinitionType>{
             {
                 "Cluster", SystemDefinitionType.Cluster

@@ -54,7 +54,7 @@ namespace LineArrayPlugin
             return new CacheLookup<T>(default(T));
         }
 
-        public static explicit operator CacheLookup<T>(T value)
+        public static implicit operator CacheLookup<T>(T value)
         {
             return new CacheLookup<T>(value);
         }
@@ -77,6 +77,11 @@ namespace LineArrayPlugin
         }
 
         public static OptionalValue<T> ihkt(T value)
+        {
+            return new OptionalValue<T>(value);
+        }
+
+        public static implicit operator OptionalValue<T>(T value)
         {
             return new OptionalValue<T>(value);
         }

@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// </summary>
     internal class MappingLevelsData
     {
-        public MappingLevelsData(IList<BeamMarker> markers, Alignment4 mask, float points, IList<IElement2> selection)
+        public MappingLevelsData(IList<BeamMarker> markers, Alignment4 mask, double points, IList<IElement2> selection)
         {
             Markers = markers;
             Mask = mask;
@@ -21,7 +21,7 @@ namespace LineArrayPlugin
 
         public Alignment4 Mask { get; private set; }
 
-        public float Points { get; private set; }
+        public double Points { get; private set; }
 
         public IList<IElement2> Selection { get; private set; }
     }
@@ -37,9 +37,9 @@ namespace LineArrayPlugin
     {
         private readonly SortedDictionary<int, int> bins = new SortedDictionary<int, int>();
 
-        public EnergyHistogram(float binWidth)
+        public EnergyHistogram(double binWidth)
         {
-            BinWidth = binWidth > 0 ? binWidth : 1f;
+            BinWidth = binWidth > 0 ? (float)binWidth : 1f;
             FirstBin = 0;
             LastBin = -1;
         }
