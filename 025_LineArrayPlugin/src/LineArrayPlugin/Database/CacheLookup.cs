@@ -23,6 +23,8 @@ namespace LineArrayPlugin
 
         public bool IsHit => hasValue;
 
+        public bool Exists => hasValue;
+
         public T Value
         {
             get
