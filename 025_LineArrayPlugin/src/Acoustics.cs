@@ -636,7 +636,7 @@ namespace LineArrayPlugin
 
     internal interface IParameterSet2
     {
-        Bounds Unit { get; set; }
+        BRASATRA.VirtualDSP.Schema.nssz Unit { get; set; }
         int Index { get; set; }
         double Offset { get; set; }
         bool Enabled { get; set; }
@@ -1045,12 +1045,12 @@ namespace LineArrayPlugin
     /// </summary>
     internal delegate void SplitHandler(out double first, out double second);
 
-    public interface ISourceItem : IDataSource
+    internal interface ISourceItem : IDataSource
     {
         IKeyedCollection Source { get; }
     }
 
-    public interface IItemFactory
+    internal interface IItemFactory
     {
         ISourceItem Create(IKeyedCollection collection);
     }

@@ -134,16 +134,23 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// The side-view bitmaps are ready (Bitmaps) or were removed (null).
+    /// A level snapshot image is ready: oivy is the image, siwj and siwk the corners (in m) it is
+    /// placed between (the lower left and upper right).
     /// </summary>
     internal class ElementChangedArgs : EventArgs
     {
-        public ElementChangedArgs(BitmapCache bitmaps)
+        public ElementChangedArgs(Bitmap image, Point2D lowerLeft, Point2D upperRight)
         {
-            Bitmaps = bitmaps;
+            oivy = image;
+            siwj = lowerLeft;
+            siwk = upperRight;
         }
 
-        public BitmapCache Bitmaps { get; private set; }
+        public Bitmap oivy { get; private set; }
+
+        public Point2D siwj { get; private set; }
+
+        public Point2D siwk { get; private set; }
     }
 
     /// <summary>

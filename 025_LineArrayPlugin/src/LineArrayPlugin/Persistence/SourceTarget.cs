@@ -12,7 +12,8 @@ namespace LineArrayPlugin
     /// </summary>
     public class SourceTarget : SettingsStore
     {
-        private readonly ArchiveStore files = new ArchiveStore();
+        private readonly ArchiveSection files = new ArchiveSection();
+        private readonly List<LoadMessage> messages = new List<LoadMessage>();
 
         /// <summary>
         /// True while the store's content is being read back into objects (set when content was
@@ -20,9 +21,25 @@ namespace LineArrayPlugin
         /// </summary>
         public bool IsLoading { get; set; }
 
-        public ArchiveStore Files => files;
+        public ArchiveSection Files => files;
 
-        public ArchiveStore Root => files;
+        public ArchiveSection Root => files;
+
+        /// <summary>
+        /// The load pass of the objects FileStore reads from Files (shared references come back as
+        /// one instance), one a store.
+        /// </summary>
+        public LoadCallback Reader { get; } = new LoadCallback();
+
+        /// <summary>
+        /// The save pass of the objects FileStore writes to Files.
+        /// </summary>
+        public SaveCallback Writer { get; } = new SaveCallback();
+
+        /// <summary>
+        /// What loading found worth telling the user (missing plug-in data, ...).
+        /// </summary>
+        public IList<LoadMessage> Messages => messages;
 
         public bool Exists(string key)
         {
@@ -97,5 +114,13 @@ namespace LineArrayPlugin
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// The archive of a store's saved objects: a property store that FileStore reads and writes as
+    /// its data source.
+    /// </summary>
+    public class ArchiveSection : ArchiveStore, IDataSource
+    {
     }
 }
