@@ -85,7 +85,7 @@ namespace LineArrayPlugin
         /// Required designer component.
         /// </summary>
         private System.ComponentModel.IContainer components;
-        private ChartControl chart2D;
+        private ChartBase chart2D;
         private LayerForChart backgroundLayer;
         private LayerForChart drawingLayer;
         private System.Windows.Forms.Label labelViewNotAvailable;
@@ -700,6 +700,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// Listens to change colors.
         /// </summary>
+        // The theme reports the ids of the colours that changed; the view takes all its colours anew.
+        private void OnThemeColorsChanged(List<long> changedIds) => OnThemeColorsChanged();
+
         private void OnThemeColorsChanged()
         {
             this.ApplyColors();
@@ -752,7 +755,7 @@ namespace LineArrayPlugin
             this.components = new System.ComponentModel.Container();
             ComponentResourceManager resources =
                new ComponentResourceManager(typeof(RiggingViewDockContent));
-            this.chart2D = new ChartControl();
+            this.chart2D = new ChartBase();
             this.contextMenuStrip = new ContextMenuStrip(this.components);
             this.exportPictureMenuItem = new ToolStripMenuItem();
             this.copyPictureMenuItem = new ToolStripMenuItem();

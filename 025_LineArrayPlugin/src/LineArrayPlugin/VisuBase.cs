@@ -39,6 +39,8 @@ namespace LineArrayPlugin
 
         public ParentPosition Transform => placement;
 
+        public ParentPosition qvgd => placement;
+
         // Layout modes set by the subclass.
         public Axis Alignment { get; set; }
 
@@ -47,6 +49,8 @@ namespace LineArrayPlugin
         public Axis SortingAxis { get; set; }
 
         public Axis LayoutMode { get; set; }
+
+        public Axis qvgf { get; set; }
 
         public virtual bool IsVisible
         {
@@ -240,6 +244,20 @@ namespace LineArrayPlugin
         protected void OnChildrenRemoved(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
 
         protected void AddChildren(ICollection<ElementVisu> items) => RaiseItemsAdded(items);
+
+        protected void NotifyAdded(ICollection<ElementVisu> items) => RaiseItemsAdded(items);
+
+        // The same under the short names some visuals use: qkol redraws, qkoj() tells of new
+        // colours, qkoi adds and qkoj(items) removes children.
+        protected void qkol() => Invalidate();
+
+        protected void qkoj() => NotifyStateChanged();
+
+        protected void qkoi(ICollection<ElementVisu> items) => RaiseItemsAdded(items);
+
+        protected void qkoj(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
+
+        protected void NotifyRemoved(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
 
         protected void RemoveChildren(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
     }
