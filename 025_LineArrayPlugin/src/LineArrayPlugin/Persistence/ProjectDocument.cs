@@ -82,7 +82,7 @@ namespace LineArrayPlugin
                 {
                     writer.Write(Magic);
                     writer.Write(mius(false));
-                    byte[] archive = withFiles ? Files.Serialize(false) : new byte[0];
+                    byte[] archive = withFiles ? FileArchive.Serialize(false) : new byte[0];
                     writer.Write(archive.Length);
                     writer.Write(archive);
                 }
@@ -103,7 +103,7 @@ namespace LineArrayPlugin
                 int length = reader.ReadInt32();
                 if (length > 0)
                 {
-                    Files.Deserialize(reader.ReadBytes(length), false);
+                    FileArchive.Deserialize(reader.ReadBytes(length), false);
                 }
             }
             IsLoading = true;

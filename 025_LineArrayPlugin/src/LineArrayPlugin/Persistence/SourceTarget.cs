@@ -10,10 +10,9 @@ namespace LineArrayPlugin
     /// IsLoading tells ArchiveValues.Exchange whether a call reads or writes. Files is the archive
     /// the objects FileStore saves go to, kept with the document.
     /// </summary>
-    public class SourceTarget : SettingsStore
+    public partial class SourceTarget : SettingsStore
     {
         private readonly ArchiveSection files = new ArchiveSection();
-        private readonly List<LoadMessage> messages = new List<LoadMessage>();
 
         /// <summary>
         /// True while the store's content is being read back into objects (set when content was
@@ -21,25 +20,10 @@ namespace LineArrayPlugin
         /// </summary>
         public bool IsLoading { get; set; }
 
-        public ArchiveSection Files => files;
-
-        public ArchiveSection Root => files;
-
         /// <summary>
-        /// The load pass of the objects FileStore reads from Files (shared references come back as
-        /// one instance), one a store.
+        /// The archive of the objects saved with the store (Files).
         /// </summary>
-        public LoadCallback Reader { get; } = new LoadCallback();
-
-        /// <summary>
-        /// The save pass of the objects FileStore writes to Files.
-        /// </summary>
-        public SaveCallback Writer { get; } = new SaveCallback();
-
-        /// <summary>
-        /// What loading found worth telling the user (missing plug-in data, ...).
-        /// </summary>
-        public IList<LoadMessage> Messages => messages;
+        internal ArchiveStore FileArchive => files;
 
         public bool Exists(string key)
         {
@@ -120,7 +104,7 @@ namespace LineArrayPlugin
     /// The archive of a store's saved objects: a property store that FileStore reads and writes as
     /// its data source.
     /// </summary>
-    public class ArchiveSection : ArchiveStore, IDataSource
+    public partial class ArchiveSection : ArchiveStore
     {
     }
 }
