@@ -75,6 +75,15 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
+        /// Drops every Changed and Ready listener (the project does this when it is reset).
+        /// </summary>
+        public void Detach()
+        {
+            changed = null;
+            ready = null;
+        }
+
+        /// <summary>
         /// Clearing pending before cancelling keeps the completed handler from starting another
         /// run.
         /// </summary>

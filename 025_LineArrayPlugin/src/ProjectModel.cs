@@ -113,6 +113,20 @@ namespace LineArrayPlugin
         /// Gets/Sets the global definitions (see Main Plugin).
         /// </summary>
         public static SplitHandler GlobalSplitHandler { get; set; }
+
+        // The main window installs the four functions under these names (MainWindow 403-406);
+        // the charts call two of them by what they give.
+        public static CurveFunction LevelFunction { get { return GlobalCurveFunction; } set { GlobalCurveFunction = value; } }
+
+        public static WeightFunction SourceLevelFunction { get { return GlobalWeightFunction; } set { GlobalWeightFunction = value; } }
+
+        public static ArrayFunction BandLevelsFunction { get { return GlobalArrayFunction; } set { GlobalArrayFunction = value; } }
+
+        public static SplitHandler FrequencyRangeFunction { get { return GlobalSplitHandler; } set { GlobalSplitHandler = value; } }
+
+        public static ArrayFunction BandLevelsProvider => GlobalArrayFunction;
+
+        public static SplitHandler RatedBandwidthProvider => GlobalSplitHandler;
         #endregion
 
         #region INSTANCE PROPERTIES
@@ -244,9 +258,9 @@ namespace LineArrayPlugin
                 {
                     backgroundCalculator = new BackgroundCalculator();
                     // Evaluator is static on BackgroundCalculator and is set only when this model
-                    // first creates its calculator. It keeps whatever GlobalArrayFunction held at
-                    // that moment.
-                    BackgroundCalculator.Evaluator = GlobalArrayFunction;
+                    // first creates its calculator. It keeps whatever GlobalCurveFunction (the level
+                    // at a marker) held at that moment.
+                    BackgroundCalculator.Evaluator = GlobalCurveFunction;
                 }
                 return backgroundCalculator;
             }

@@ -46,6 +46,14 @@ namespace EASE.SB.Base
         }
 
         /// <summary>
+        /// Whether the other snapshot holds the same content as this one (the same as i).
+        /// </summary>
+        public bool ContentEquals(CompressedBytes other)
+        {
+            return i(other);
+        }
+
+        /// <summary>
         /// Whether the other snapshot holds the same content as this one.
         /// </summary>
         public bool i(CompressedBytes other)
