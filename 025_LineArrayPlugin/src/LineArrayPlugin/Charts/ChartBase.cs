@@ -74,6 +74,12 @@ namespace LineArrayPlugin
             set { AxisColor = value; Invalidate(); }
         }
 
+        public Color AxisLineColor
+        {
+            get { return AxisColor; }
+            set { AxisColor = value; Invalidate(); }
+        }
+
         public Color TextColor
         {
             get { return AxisTextColor; }
