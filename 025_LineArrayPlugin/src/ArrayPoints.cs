@@ -21,6 +21,8 @@ namespace LineArrayPlugin
             private set { formatting = value; }
         }
 
+        public FormattingStyle BorderBox => Bounds;
+
         private FormattingStyle CreateFormatting(ISectionItem section)
         {
             var positionList = CollectPoints(section);

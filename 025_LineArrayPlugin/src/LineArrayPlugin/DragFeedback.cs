@@ -98,9 +98,11 @@ namespace LineArrayPlugin
         public double Bottom => MaxY;
     }
 
-    /// <summary>The box of one sound source.</summary>
+    /// <summary>The box of one sound source (the stacking code names it BorderBox).</summary>
     internal interface IFormatting
     {
         FormattingStyle Bounds { get; }
+
+        FormattingStyle BorderBox { get; }
     }
 }

@@ -15,6 +15,10 @@ namespace LineArrayPlugin
         public string Name { get; }
 
         public byte[] Content { get; }
+
+        public string khik => Name;
+
+        public byte[] khij => Content;
     }
 
     /// <summary>The files packed into a system definition.</summary>
