@@ -46,8 +46,8 @@ namespace LineArrayPlugin
         public void WriteFile(byte[] data, string baseName)
         {
             var dialog = viewSettings.yvwj();
-            var filter = new FileFilter("xglc", Strings.seur);
-            dialog.ywfe(new[] { filter, new FileFilter("*", "") });
+            var filter = new FileFilter(new[] { "xglc" }, Strings.seur);
+            dialog.ywfe(new[] { filter, new FileFilter(new[] { "*" }, "") });
             dialog.ywff(filter);
             dialog.ywfg(false);
             dialog.ywfh(Strings.sevb);
