@@ -94,6 +94,8 @@ namespace LineArrayPlugin
             }
         }
 
+        public ElementOptions Context => Selection;
+
         public AnnotationList Anchor
         {
             get

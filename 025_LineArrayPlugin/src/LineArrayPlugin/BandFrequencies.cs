@@ -18,11 +18,9 @@ namespace LineArrayPlugin
 
         protected BandFrequencies(double lowestFrequency, int bandsPerOctave, int count)
         {
-            if (lowestFrequency <= 0) throw new ArgumentOutOfRangeException("lowestFrequency");
-            if (bandsPerOctave <= 0) throw new ArgumentOutOfRangeException("bandsPerOctave");
             lowest = lowestFrequency;
             this.bandsPerOctave = bandsPerOctave;
-            this.count = count;
+            this.count = Math.Max(count, 0);
         }
 
         /// <summary>Bands per octave.</summary>
@@ -62,9 +60,10 @@ namespace LineArrayPlugin
             return Math.Log(frequency / lowest, 2.0) * bandsPerOctave;
         }
 
-        /// <summary>The band whose centre is nearest to the frequency.</summary>
+        /// <summary>The band whose centre is nearest to the frequency (-1 when there are none).</summary>
         public int bahz(double frequency)
         {
+            if (count == 0) return -1;
             int index = (int)Math.Round(GetPosition(frequency));
             return Math.Max(0, Math.Min(count - 1, index));
         }

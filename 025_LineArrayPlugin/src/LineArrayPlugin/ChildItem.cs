@@ -4,11 +4,13 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A visual of the 2-D views as a child of its scene (also named ElementVisu): qvgd is the
-    /// placement that puts it in its parent's coordinates.
+    /// placement that puts it in its parent's coordinates (also named Transform).
     /// </summary>
     internal interface ChildItem
     {
         ParentPosition qvgd { get; }
+
+        ParentPosition Transform { get; }
     }
 
     /// <summary>

@@ -84,6 +84,18 @@ namespace LineArrayPlugin
             set { Target.axis_DefaultLength = value; Changed(); }
         }
 
+        public Color LabelColor
+        {
+            get { return Color; }
+            set { Color = value; }
+        }
+
+        public string LabelStringFormat
+        {
+            get { return LabelWidthSample; }
+            set { LabelWidthSample = value; }
+        }
+
         public bool ShowLabels { get; set; } = true;
 
         public bool UnitVisible { get; set; } = true;

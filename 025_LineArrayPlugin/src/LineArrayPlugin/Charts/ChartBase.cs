@@ -14,6 +14,8 @@ namespace LineArrayPlugin
     {
         private AxisLabel xAxis;
         private AxisLabel yAxis;
+        private LayerForChart paintingLayer;
+        private ResultHandler painting;
 
         public ChartBase()
         {
@@ -104,6 +106,34 @@ namespace LineArrayPlugin
             set { ChartMargin = value; }
         }
 
+        /// <summary>Whether the chart answers the mouse (its mouse events are raised only then).</summary>
+        public bool IsInteractive { get; set; } = true;
+
+        /// <summary>
+        /// Raised while the chart paints, after its layers, with the plot area, the graphics and
+        /// the axis maps (the views draw their own content here).
+        /// </summary>
+        public event ResultHandler Painting
+        {
+            add
+            {
+                if (paintingLayer == null)
+                {
+                    paintingLayer = new LayerForChart();
+                    paintingLayer.Paint += (sender, args) => painting?.Invoke(this, args);
+                    Layers.Add(paintingLayer);
+                }
+                painting += value;
+            }
+            remove { painting -= value; }
+        }
+
+        /// <summary>Paints the whole chart into graphics at the given size (a metafile, a picture).</summary>
+        public void DrawTo(Graphics graphics, int width, int height)
+        {
+            PaintChart(graphics, width, height);
+        }
+
         public void BeginUpdate()
         {
             SuspendUpdate();
@@ -139,6 +169,7 @@ namespace LineArrayPlugin
 
         private void OnChartControlMouse(object sender, ChartMouseEventArgs e)
         {
+            if (!IsInteractive) return;
             MouseEventKind kind;
             switch (e.Panel)
             {

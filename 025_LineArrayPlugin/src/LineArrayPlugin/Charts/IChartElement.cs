@@ -63,6 +63,9 @@ namespace LineArrayPlugin
 
         ElementOptions Selection { get; }
 
+        /// <summary>The host's options, as the port linkers take them (the same as Selection).</summary>
+        ElementOptions Context { get; }
+
         void SelectIndex(int index);
 
         void DeselectIndex(int index);
