@@ -83,7 +83,7 @@ namespace LineArrayPlugin
         {
             // Pixel distance between the start and end points divided by CalibrationLength. A zero
             // length or coincident points give infinity or NaN.
-            return (new Point2D((double)options.EndPoint.X, (double)options.EndPoint.Y) - new Point2D((double)options.StartPoint.X, (double)options.StartPoint.Y)).Length() / options.CalibrationLength;
+            return (new Point2D((double)options.EndPoint.X, (double)options.EndPoint.Y) - new Point2D((double)options.StartPoint.X, (double)options.StartPoint.Y)).Length / options.CalibrationLength;
         }
 
         public void Draw(Bitmap image, double width, double height, Point2D offset, Point2D start, Point2D end)

@@ -3,3 +3,7 @@
 namespace S4.Ascommon.Utils.Cs
 {
 }
+
+namespace S4.Ascommon.Utils.Cs.Internal
+{
+}
