@@ -1,4 +1,4 @@
-// The files that import S4.Ascommon.Utils find the types they use elsewhere; the import itself
+// The files that import S4.Ascommon.Utils.Cs(.Internal) find the types they use elsewhere; the import itself
 // needs the namespace to exist.
 namespace S4.Ascommon.Utils.Cs
 {
