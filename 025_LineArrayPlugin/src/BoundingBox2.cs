@@ -71,6 +71,12 @@ namespace LineArrayPlugin
         /// <summary>
         /// Origin (1,2) with opposite corner (4,6) gives width 3 and height 4.
         /// </summary>
+        /// <summary>The origin corner (the smallest x and y for a box made from min to max).</summary>
+        public Point2D wovw => TopLeft;
+
+        /// <summary>The corner opposite the origin (the largest x and y for a box made from min to max).</summary>
+        public Point2D wovx => BottomRight;
+
         public BoundingBox2(Point2D origin, Point2D oppositeCorner)
             : this(origin, oppositeCorner.X - origin.X, oppositeCorner.Y - origin.Y)
         {
