@@ -1,7 +1,7 @@
-using S4.SoundSources.DllInterfaceTypes;
-
 namespace LineArrayPlugin
 {
+    using S4.SoundSources.DllInterfaceTypes;
+
     /// <summary>
     /// Component-by-component conversions between the DLL interface types and the plug-in's
     /// geometry types.

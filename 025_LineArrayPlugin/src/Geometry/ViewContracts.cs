@@ -156,3 +156,25 @@ namespace Geometry
         IProgressDialog CreateView();
     }
 }
+
+namespace Geometry
+{
+    /// <summary>
+    /// The commit dialog of a filter export: it hosts the value control and, when offered, the
+    /// option control; Confirmed / Aborted end it.
+    /// </summary>
+    public interface ActionControl
+    {
+        event Action Confirmed;
+
+        event Action Aborted;
+
+        void SetMainControl(object control);
+
+        void SetOptionControl(object control);
+
+        void Show();
+
+        void Close();
+    }
+}

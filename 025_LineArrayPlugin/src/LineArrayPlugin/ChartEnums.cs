@@ -62,3 +62,14 @@ namespace LineArrayPlugin
     {
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A two-way table (EnumMapping's system modes): slwf maps either way. It is the keyed
+    /// caches' BiMap.
+    /// </summary>
+    public class exhv<TFirst, TSecond> : BiMap<TFirst, TSecond>
+    {
+    }
+}

@@ -88,6 +88,9 @@ namespace ALSAZO.GUI
         Plot2 = 2,
         Bar = Plot1,
         Shape = Plot1,
+        BackgroundLight = Plot1,
+        Underlay = Plot1,
+        Overlay = Plot1,
     }
     public enum PolarDirection
     {

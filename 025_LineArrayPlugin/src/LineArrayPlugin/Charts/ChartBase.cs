@@ -30,6 +30,37 @@ namespace LineArrayPlugin
         /// <summary>The same mouse actions, under the frequency view's name.</summary>
         public event ChartPaintHandler ChartMouse;
 
+        /// <summary>The clicks on the chart (as ChartMouse, clicks only).</summary>
+        public event ChartPaintHandler ChartClicked;
+
+        /// <summary>The x axis under the time-of-arrival view's name.</summary>
+        public AxisLabel DataSource => XAxis;
+
+        /// <summary>Whether the axes are drawn and answer the mouse.</summary>
+        public bool AxisActivated { get; set; } = true;
+
+        /// <summary>Whether a watermark may be drawn on the chart's pictures.</summary>
+        public bool WatermarkActivated { get; set; }
+
+        public Color BackgroundColor
+        {
+            get { return ChartBackColor; }
+            set { ChartBackColor = value; }
+        }
+
+        /// <summary>The colour of the axis lines (the x and y axes share it).</summary>
+        public Color XAxisColor
+        {
+            get { return AxisColor; }
+            set { AxisColor = value; Invalidate(); }
+        }
+
+        public Color YAxisColor
+        {
+            get { return AxisColor; }
+            set { AxisColor = value; Invalidate(); }
+        }
+
         internal ALSAZO.GUI.Axis BaseXAxis => base.XAxis;
 
         public new AxisLabel XAxis
@@ -192,6 +223,10 @@ namespace LineArrayPlugin
             var args = new ChartMouseArgs(kind, e.MouseArgs, ToArea(e.ChartArea), e.Plot1);
             MouseEvent?.Invoke(this, args);
             ChartMouse?.Invoke(this, args);
+            if (kind == MouseEventKind.Click)
+            {
+                ChartClicked?.Invoke(this, args);
+            }
         }
 
         // 008's hit regions: plot Down, x-axis band East, y-axis bands South/West, title Up,
