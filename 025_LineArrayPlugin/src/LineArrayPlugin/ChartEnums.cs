@@ -73,3 +73,15 @@ namespace LineArrayPlugin
     {
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A transfer function that a filter can be applied to: aouk multiplies it, band by band, by
+    /// the filter's complex response (the speaker export filters each speaker's response so).
+    /// </summary>
+    internal interface larn
+    {
+        void aouk(larn filter);
+    }
+}
