@@ -29,8 +29,11 @@ namespace LineArrayPlugin
         RoomResonanceUnequal
     }
 
-    /// <summary>A new item a tool places (a receiver to insert).</summary>
-    internal interface IActivatable2
+    /// <summary>
+    /// A new item a tool places (a receiver to insert): a placed item, as the joint and port
+    /// factories take it.
+    /// </summary>
+    internal interface IActivatable2 : IPlacedItem
     {
     }
 
