@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using ALSAZO.GUI;
 
 namespace LineArrayPlugin
@@ -12,15 +15,38 @@ namespace LineArrayPlugin
     {
         private readonly ALSAZO.GUI.Axis detached = new ALSAZO.GUI.Axis();
         private ChartBase chart;
-        private bool horizontal;
+        private AxisPlace place;
 
-        private ALSAZO.GUI.Axis Target => chart == null ? detached : (horizontal ? chart.BaseXAxis : chart.LeftYAxis);
+        /// <summary>Which of the chart's axes a label stands for.</summary>
+        internal enum AxisPlace
+        {
+            X,
+            Left,
+            Right
+        }
 
-        internal void Attach(ChartBase owner, bool isXAxis)
+        private ALSAZO.GUI.Axis Target
+        {
+            get
+            {
+                if (chart == null) return detached;
+                switch (place)
+                {
+                    case AxisPlace.X:
+                        return chart.BaseXAxis;
+                    case AxisPlace.Left:
+                        return chart.LeftYAxis;
+                    default:
+                        return chart.RightYAxis;
+                }
+            }
+        }
+
+        internal void Attach(ChartBase owner, AxisPlace axis)
         {
             ALSAZO.GUI.Axis from = Target;
             chart = owner;
-            horizontal = isXAxis;
+            place = axis;
             ALSAZO.GUI.Axis to = Target;
             to.axis_MinVal = from.axis_MinVal;
             to.Maximum = from.Maximum;
@@ -94,6 +120,27 @@ namespace LineArrayPlugin
         {
             get { return LabelWidthSample; }
             set { LabelWidthSample = value; }
+        }
+
+        /// <summary>Whether Add widens the range to take in the points it is given.</summary>
+        public bool AutoRescale { get; set; } = true;
+
+        /// <summary>
+        /// Puts labelled ticks on this axis at the points' values (the labels shown where the
+        /// points' label flags ask for them), widening the range to them while AutoRescale is set.
+        /// </summary>
+        public void Add(IEnumerable<ChartPoint> points)
+        {
+            var list = points.ToList();
+            if (AutoRescale && list.Count > 0)
+            {
+                Minimum = (float)Math.Min(Minimum, list.Min(point => point.Value));
+                Maximum = (float)Math.Max(Maximum, list.Max(point => point.Value));
+            }
+            if (chart != null)
+            {
+                chart.SetTicks(place, list);
+            }
         }
 
         public bool ShowLabels { get; set; } = true;

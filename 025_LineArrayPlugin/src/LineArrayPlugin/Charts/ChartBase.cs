@@ -15,6 +15,7 @@ namespace LineArrayPlugin
         private AxisLabel xAxis;
         private AxisLabel yAxis;
         private LayerForChart paintingLayer;
+        private AxisLabel dataSource;
         private ResultHandler painting;
 
         public ChartBase()
@@ -33,8 +34,22 @@ namespace LineArrayPlugin
         /// <summary>The clicks on the chart (as ChartMouse, clicks only).</summary>
         public event ChartPaintHandler ChartClicked;
 
-        /// <summary>The x axis under the time-of-arrival view's name.</summary>
-        public AxisLabel DataSource => XAxis;
+        /// <summary>
+        /// The third axis, on the right: the rows of a bar chart (one labelled tick a row; the
+        /// time-of-arrival view's sources).
+        /// </summary>
+        public AxisLabel DataSource
+        {
+            get
+            {
+                if (dataSource == null)
+                {
+                    dataSource = new AxisLabel();
+                    dataSource.Attach(this, AxisLabel.AxisPlace.Right);
+                }
+                return dataSource;
+            }
+        }
 
         /// <summary>Whether the axes are drawn and answer the mouse.</summary>
         public bool AxisActivated { get; set; } = true;
@@ -69,7 +84,7 @@ namespace LineArrayPlugin
             set
             {
                 xAxis = value;
-                value.Attach(this, true);
+                value.Attach(this, AxisLabel.AxisPlace.X);
             }
         }
 
@@ -79,7 +94,7 @@ namespace LineArrayPlugin
             set
             {
                 yAxis = value;
-                value.Attach(this, false);
+                value.Attach(this, AxisLabel.AxisPlace.Left);
             }
         }
 
@@ -182,19 +197,37 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// Sets the ticks of the x axis: a tick for each point, its label shown where the point's
-        /// label flags ask for one; major ticks and labels take the higher priority.
+        /// label flags ask for one (or carry no flags at all); major ticks and labels take the
+        /// higher priority.
         /// </summary>
         public void SetPoints(List<ChartPoint> points)
+        {
+            SetTicks(AxisLabel.AxisPlace.X, points);
+        }
+
+        internal void SetTicks(AxisLabel.AxisPlace axis, IEnumerable<ChartPoint> points)
         {
             var ticks = new List<PriorityLabel>();
             foreach (ChartPoint point in points)
             {
-                string label = (point.LabelFlags & ChartColor.Label) != 0 ? point.Label : "";
+                string label = (point.LabelFlags & ChartColor.Label) != 0 || point.LabelFlags == ChartColor.Default ? point.Label : "";
                 Features priority = (point.TickFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
                 Features gridPriority = (point.LabelFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
                 ticks.Add(new PriorityLabel(point.Value, label, priority, gridPriority));
             }
-            SetXAxisTicks(ticks);
+            switch (axis)
+            {
+                case AxisLabel.AxisPlace.X:
+                    SetXAxisTicks(ticks);
+                    break;
+                case AxisLabel.AxisPlace.Left:
+                    SetLeftYAxisTicks(ticks);
+                    break;
+                default:
+                    SetRightYAxisTicks(ticks);
+                    ShowRightYAxis = true;
+                    break;
+            }
             Invalidate();
         }
 
