@@ -26,7 +26,7 @@ namespace Geometry
     }
 
     /// <summary>Whether the remaining calculation time is shown for the whole run or the current level.</summary>
-    internal enum TimeDisplayMode
+    public enum TimeDisplayMode
     {
         Overall,
         CurrentLevel,

@@ -25,7 +25,7 @@ namespace LineArrayPlugin
     /// Which ear height a profile line or an audience area follows: sitting (Left), standing
     /// (Center) or custom (Right).
     /// </summary>
-    internal enum Alignment3
+    public enum Alignment3
     {
         Default,
         Left,

@@ -17,6 +17,8 @@ namespace LineArrayPlugin
         Point2D siwk { get; }
 
         event Action Changed;
+
+        event Action vdjl;
     }
 
     /// <summary>
@@ -41,6 +43,12 @@ namespace LineArrayPlugin
         }
 
         public event Action Changed;
+
+        public event Action vdjl
+        {
+            add { Changed += value; }
+            remove { Changed -= value; }
+        }
 
         public Point2D Min => min;
 

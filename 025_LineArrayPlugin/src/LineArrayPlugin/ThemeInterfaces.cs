@@ -52,6 +52,8 @@ namespace LineArrayPlugin
 
         /// <summary>The theme image of that name.</summary>
         internal ResourceImage GetImage(string name) => new ResourceImage(GetImageStyle(name));
+
+        internal ResourceImage xlpi(string name) => GetImage(name);
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace LineArrayPlugin
     }
 
     /// <summary>The presenter of one input filter's settings: its view, released with it.</summary>
-    internal interface IFilterSelectionPresenter : IDisposable
+    public interface IFilterSelectionPresenter : IDisposable
     {
         object View { get; }
     }

@@ -165,9 +165,13 @@ namespace LineArrayPlugin
             Opacity = opacity;
         }
 
-        public Image Image { get; }
+        public Image Image { get; set; }
 
-        public Image Picture => Image;
+        public Image Picture
+        {
+            get => Image;
+            set => Image = value;
+        }
 
         public double Width { get; }
 
