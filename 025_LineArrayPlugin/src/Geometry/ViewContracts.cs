@@ -32,8 +32,13 @@ namespace Geometry
         CurrentLevel,
     }
 
+    /// <summary>What an edit presenter hands out as its result: the view it edits through.</summary>
+    internal interface EditResult : IDisposable
+    {
+    }
+
     /// <summary>An area's view, as its presenter hands it out.</summary>
-    internal interface IAreaView : IDisposable
+    internal interface IAreaView : EditResult
     {
     }
 
