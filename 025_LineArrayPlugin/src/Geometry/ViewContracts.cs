@@ -201,3 +201,12 @@ namespace LineArrayPlugin
         }
     }
 }
+
+namespace Geometry
+{
+    /// <summary>Makes the filter panel of a line array (h2's FilterControl).</summary>
+    internal interface IFilterControlFactory
+    {
+        FilterControl Create();
+    }
+}
