@@ -215,12 +215,12 @@ ParentPosition metrics, ISlider slider, UndoRedoHandler undoRedo) : base(
             }
 
             int nearest = 0;
-            double nearestDistance = this.segments[0].DistanceTo(position);
+            double nearestDistance = this.segments[0].wdid(position);
 
             // Strict less-than keeps the lower index on ties.
             for (int i = 1; i < this.segments.Count; i++)
             {
-                double distance = this.segments[i].DistanceTo(position);
+                double distance = this.segments[i].wdid(position);
                 if (distance < nearestDistance)
                 {
                     nearest = i;

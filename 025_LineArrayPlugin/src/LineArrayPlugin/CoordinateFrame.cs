@@ -140,6 +140,9 @@ namespace LineArrayPlugin
 
         public Point2D sojr(Point3D point) => ToFrame(point);
 
+        /// <summary>A point of space (metres) where the frame shows it.</summary>
+        public Point2D TransformMeterInPixelLoc(Point3D point) => ToFrame(point);
+
         public Point3D sojr(Point2D point) => ToWorld(point);
 
         internal static double Dot(Point3D a, Point3D b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;

@@ -12,6 +12,9 @@ namespace LineArrayPlugin
 
         Point2D Max { get; }
 
+        /// <summary>Where the section starts (its lower-left corner, Min).</summary>
+        Point2D Location { get; }
+
         Point2D siwj { get; }
 
         Point2D siwk { get; }
@@ -56,6 +59,8 @@ namespace LineArrayPlugin
 
         public Point2D Minimum => min;
 
+        public Point2D Location => min;
+
         public Point2D Maximum => max;
 
         public Point2D siwj
@@ -87,6 +92,13 @@ namespace LineArrayPlugin
         }
 
         public void uudi(Point2D newMin, Point2D newMax) => SetBounds(newMin, newMax);
+
+        /// <summary>Grows the section just enough to cover the point.</summary>
+        public void Include(Point2D point)
+        {
+            SetBounds(new Point2D(Math.Min(min.X, point.X), Math.Min(min.Y, point.Y)),
+                new Point2D(Math.Max(max.X, point.X), Math.Max(max.Y, point.Y)));
+        }
 
         private static bool Same(Point2D a, Point2D b) => a.X == b.X && a.Y == b.Y;
     }

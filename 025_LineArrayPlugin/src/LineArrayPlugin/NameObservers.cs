@@ -12,6 +12,11 @@ namespace LineArrayPlugin
         public static void DoNothing<T>(T argument)
         {
         }
+
+        /// <summary>An event handler that ignores what it is told.</summary>
+        public static void Ignore<TSender, TArgs>(TSender sender, TArgs args)
+        {
+        }
     }
 
     /// <summary>
