@@ -32,7 +32,7 @@ namespace LineArrayPlugin
             {
                 AudienceZoneBase.ZoneChangeFlags.XChanged,
                 AudienceZoneBase.ZoneChangeFlags.YChanged,
-                AudienceZoneBase.ZoneChangeFlags.RotationChanged,
+                AudienceZoneBase.ZoneChangeFlags.OrientationChanged,
                 AudienceZoneBase.ZoneChangeFlags.ReferenceChanged,
                 AudienceZoneBase.ZoneChangeFlags.ProfileChanged,
             };
@@ -43,7 +43,7 @@ namespace LineArrayPlugin
         private static readonly AudienceZoneBase.ZoneChangeFlags[] ShapeFlags =
             {
                 AudienceZoneBase.ZoneChangeFlags.ProfileChanged,
-                AudienceZoneBase.ZoneChangeFlags.ShapeChanged,
+                AudienceZoneBase.ZoneChangeFlags.LayoutChanged,
                 AudienceZoneBase.ZoneChangeFlags.SizeChanged,
                 AudienceZoneBase.ZoneChangeFlags.AreaChanged
             };
@@ -95,7 +95,7 @@ namespace LineArrayPlugin
         public ICollection<EdgeLoop> Shapes => _shapes;
         public double Scale => _zone.Size;
         public Point3D Position => new Point3D(1, 0, 0);
-        public AnnotationList Key => _zone.Content;
+        public FrameInfo Key => _zone.Content;
 
         public void Update() => _zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.All, ProjectChangedStage.FromGUI);
 

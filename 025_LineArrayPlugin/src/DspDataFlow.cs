@@ -2,46 +2,48 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using LineArrayPlugin;
+using S4.ObjectModel.Interfaces;
 
 /// <summary>
-/// A data object of 025's calculation (mapping points, level spectra, channel buffers): its kind,
-/// and the notice that its data was updated.
+/// A data object of 025's calculation (mapping points, level spectra, channel buffers): a data
+/// object of the data flow (DataObjectBase: its sinks hear Updated), with property notices.
 /// </summary>
-public abstract class DataObject2 : IDataSource
+public abstract class DataObject2 : DataObjectBase, IDataSource, System.ComponentModel.INotifyPropertyChanged
 {
-    protected DataObject2(DataObjectType type)
+    protected DataObject2(DataObjectType type) : base(type)
     {
-        Type = type;
     }
 
-    public DataObjectType Type { get; private set; }
+    public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
-    /// <summary>Raised each time the data was updated.</summary>
-    public event Action DataUpdated;
-
-    /// <summary>Tells the readers of this object that its data changed.</summary>
+    /// <summary>Marks the data done and tells the sinks reading this object.</summary>
     protected void NotifyUpdated()
     {
-        Action handler = DataUpdated;
+        xerj();
+    }
+
+    /// <summary>Marks the data done and tells the sinks reading this object.</summary>
+    protected void MarkChanged()
+    {
+        NotifyUpdated();
+    }
+
+    /// <summary>Tells the listeners that every property changed, and the sinks that the data did.</summary>
+    protected void InvokePropertyChanged()
+    {
+        RaisePropertyChanged(string.Empty);
+        NotifyUpdated();
+    }
+
+    protected void RaisePropertyChanged(string propertyName)
+    {
+        System.ComponentModel.PropertyChangedEventHandler handler = PropertyChanged;
         if (handler != null)
         {
-            handler();
+            handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }
     }
-}
-
-/// <summary>
-/// The frequency axis a chain of channel buffers computes on; buffers made in one context share
-/// their grid.
-/// </summary>
-public class ExecutionContext
-{
-    public ExecutionContext(Spectrum frequencies)
-    {
-        Frequencies = frequencies;
-    }
-
-    public Spectrum Frequencies { get; private set; }
 }
 
 /// <summary>One channel of a buffer: its spectrum on the buffer's frequency axis.</summary>
@@ -50,16 +52,28 @@ public class AudioChannel
     public AudioChannel(ExecutionContext context)
     {
         Context = context;
-        Spectrum = new SoundPath(context.Frequencies);
+        Spectrum = new SoundPath(context);
     }
 
     public ExecutionContext Context { get; private set; }
 
     public SoundPath Spectrum { get; private set; }
 
+    /// <summary>The channel's spectrum (025's name).</summary>
+    public SoundPath osqc
+    {
+        get { return Spectrum; }
+    }
+
     public void SetSpectrum(ComplexSignal spectrum)
     {
         Spectrum = new SoundPath(spectrum);
+    }
+
+    /// <summary>Sets one value of the channel's spectrum.</summary>
+    public void set_osqc(int index, System.Numerics.Complex value)
+    {
+        Spectrum[index] = value;
     }
 }
 
@@ -78,11 +92,6 @@ public class ChannelInfo2 : DataObject2
         Resize(channelCount);
     }
 
-    public ChannelInfo2(int channelCount, bool isSource, Spectrum frequencies)
-        : this(channelCount, isSource, new ExecutionContext(frequencies))
-    {
-    }
-
     public bool IsSource { get; private set; }
 
     public ExecutionContext Context { get; private set; }
@@ -90,6 +99,18 @@ public class ChannelInfo2 : DataObject2
     public IList<AudioChannel> Channels
     {
         get { return channels.AsReadOnly(); }
+    }
+
+    /// <summary>The channels (025's name).</summary>
+    public IList<AudioChannel> qbiq
+    {
+        get { return Channels; }
+    }
+
+    /// <summary>The channels' spectra.</summary>
+    public IList<SoundPath> Spectra
+    {
+        get { return channels.Select(channel => channel.Spectrum).ToList(); }
     }
 
     /// <summary>Makes the buffer hold <paramref name="channelCount"/> channels (new ones silent).</summary>
@@ -195,7 +216,7 @@ public class Convolution
         this.block = block;
         this.input = input;
         this.output = output;
-        input.DataUpdated += Request;
+        input.Updated += Request;
         block.Changed += Request;
         Run();
     }
@@ -220,7 +241,7 @@ public class Convolution
         lock (gate)
         {
             detached = true;
-            input.DataUpdated -= Request;
+            input.Updated -= Request;
             block.Changed -= Request;
             block.Detach();
             if (timer != null)

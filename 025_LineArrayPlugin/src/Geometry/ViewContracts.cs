@@ -1,212 +1,158 @@
 using System;
+using LineArrayPlugin;
 using System.Collections.Generic;
 
 namespace Geometry
 {
-    /// <summary>Which ear height an area's profile line follows, as its edit view offers it.</summary>
-    internal enum AreaAlignment
+    /// <summary>
+    /// The side view's panel: it hosts the view (tayx), the two toolbars (tayy, tayz) and the
+    /// calculation progress bar (taza); tazb is the panel itself.
+    /// </summary>
+    public interface ngev
     {
-        Left,
-        Center,
-        Right,
+        void tayx(object view);
+
+        void tayy(object primaryToolbar);
+
+        void tayz(object secondaryToolbar);
+
+        void taza(object progressBar);
+
+        object tazb();
     }
 
-    /// <summary>What changed in a speaker configuration: its definition, or the choices it offers.</summary>
-    internal enum ContentChangeKind
+    /// <summary>Finds a view part by its contract type.</summary>
+    public interface ngfh
     {
-        DefinitionChanged,
-        ChoicesChanged,
-    }
-
-    /// <summary>How the boxes of a linear sub-array stand: aligned on one side, or centred.</summary>
-    internal enum StackMode
-    {
-        Aligned,
-        Centered,
-    }
-
-    /// <summary>Whether the remaining calculation time is shown for the whole run or the current level.</summary>
-    public enum TimeDisplayMode
-    {
-        Overall,
-        CurrentLevel,
-    }
-
-    /// <summary>What an edit presenter hands out as its result: the view it edits through.</summary>
-    internal interface EditResult : IDisposable
-    {
-    }
-
-    /// <summary>An area's view, as its presenter hands it out.</summary>
-    internal interface IAreaView : EditResult
-    {
+        object pohv(Type contract);
     }
 
     /// <summary>
-    /// The edit view of an area's profile line: the presenter sets the fields, and the view tells
-    /// each edit, the delete request, and the guide toggles (VisibleChanges ...) back.
+    /// The colour legend panel: its legend content (fykg), the frame around it (fykf), and
+    /// whether the import hint shows (fykh, when nothing is selected).
     /// </summary>
-    internal interface IAreaEditView : IAreaView
+    public interface ngeu
     {
-        event Action<string> TextEdited;
+        void fykg(object legend);
 
-        event Action<double> BackgroundXEdited;
+        void fykf(object frame);
 
-        event Action<double> BackgroundYEdited;
-
-        event Action<double> ForegroundXEdited;
-
-        event Action<double> ForegroundYEdited;
-
-        event Action<AreaAlignment> AlignmentEdited;
-
-        event Action<double> LengthEdited;
-
-        event Action<double> AngleEdited;
-
-        event Action DeleteRequested;
-
-        IObservable<bool> VisibleChanges { get; }
-
-        IObservable<bool> EnabledChanges { get; }
-
-        IObservable<bool> HiddenChanges { get; }
-
-        IObservable<bool> GroupedChanges { get; }
-
-        IObservable<bool> PinnedChanges { get; }
-
-        IObservable<bool> ExpandedChanges { get; }
-
-        void SetText(string text);
-
-        void SetTitle(string title);
-
-        void SetSubtitle(string subtitle);
-
-        void SetBackgroundX(double value);
-
-        void SetBackgroundY(double value);
-
-        void SetForegroundX(double value);
-
-        void SetForegroundY(double value);
-
-        void SetAlignment(AreaAlignment alignment);
-
-        void SetLength(double value);
-
-        void SetAngle(double value);
-
-        void Highlight();
-
-        void Unhighlight();
-
-        void Undo();
-
-        void Redo();
-    }
-
-    internal interface IAreaViewFactory
-    {
-        IAreaEditView CreateView();
+        void fykh(bool showImportHint);
     }
 
     /// <summary>
-    /// The input-configuration chooser of a source: the names to choose from, the chosen one,
-    /// and the filter views of the chosen configuration.
+    /// A list view whose items can be shown or hidden: tfvp when the user asks to activate it,
+    /// knwq / knwr to show or hide, knws the items selected in it.
     /// </summary>
-    internal interface IInputConfigurationView : IDisposable
+    public interface ngec
     {
-        event Action<string> NameSelected;
+        event Action tfvp;
 
-        object GetHandle();
+        void knwq();
 
-        void SetNames(IEnumerable<string> names);
+        void knwr();
 
-        void SetSelectedName(string name);
-
-        void ShowNoChoices();
-
-        void ClearFilterViews();
-
-        void AddFilterView(object filterView);
+        IEnumerable<object> knws();
     }
 
-    internal interface IInputConfigurationViewFactory
+    /// <summary>A view with cut (ummi), copy (ummj) and paste (ummk) commands; dyig gives its selected items.</summary>
+    public interface ngfs
     {
-        IInputConfigurationView CreateView();
-    }
+        event Action ummi;
 
-    /// <summary>One element row of an array editor: its name at its index, and its filter kind.</summary>
-    internal interface IElementView
-    {
-        void SetName(int index, string name);
+        event Action ummj;
 
-        void SetMode(FilterKind mode);
-    }
+        event Action ummk;
 
-    /// <summary>A box type a speaker configuration offers (key and label).</summary>
-    internal interface ISpeakerItem
-    {
-        string Key { get; }
-
-        string Label { get; }
+        IEnumerable<object> dyig();
     }
 
     /// <summary>
-    /// The speaker configuration an element editor shows: the box types, the chosen definition,
-    /// the preset choices, and an event when they change.
+    /// The label selection view: msnu is its lock toggle (fnoi when the user flips it), epeg the
+    /// labels selected in it.
     /// </summary>
-    internal interface ISpeakerConfiguration
+    public interface nged
     {
-        IList<ISpeakerItem> Speakers { get; }
+        bool msnu { get; set; }
 
-        string SelectedDefinition { get; set; }
+        event Action fnoi;
 
-        IList<FilterDefinitionSet> Choices { get; }
-
-        event Action<ContentChangeKind> ContentChanged;
+        IEnumerable<object> epeg();
     }
-}
 
-namespace LineArrayPlugin
-{
-    /// <summary>Subscribes a plain handler to an observable value (a view's toggle).</summary>
-    internal static class ObservableExtensions
+    /// <summary>Makes the label selection view.</summary>
+    public interface nggw
     {
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
-        {
-            return source.Subscribe(new ActionObserver<T>(onNext));
-        }
-
-        private class ActionObserver<T> : IObserver<T>
-        {
-            private readonly Action<T> onNext;
-
-            public ActionObserver(Action<T> onNext)
-            {
-                this.onNext = onNext;
-            }
-
-            public void OnNext(T value) => onNext(value);
-
-            public void OnError(Exception error)
-            {
-            }
-
-            public void OnCompleted()
-            {
-            }
-        }
+        nged rgmn();
     }
 }
 
 namespace Geometry
 {
-    /// <summary>Makes the filter panel of a line array (h2's FilterControl).</summary>
-    internal interface IFilterControlFactory
+    /// <summary>
+    /// The background-image calibration dialog: lope fills it (the image, its width and height in
+    /// model units, the shown section, the three calibration points); lopf is raised when the user
+    /// confirms and lopg when the dialog is to close. kbfg tells whether an image is set, and
+    /// kbfh..kbff are the edited image, width, height and the three points.
+    /// </summary>
+    public interface ngft
     {
-        FilterControl Create();
+        System.Action lopf { get; set; }
+
+        System.Action lopg { get; set; }
+
+        void lope(System.Drawing.Bitmap image, double width, double height, object section, Point2D primary, Point2D secondary, Point2D accent);
+
+        bool kbfg { get; }
+
+        System.Drawing.Bitmap kbfh { get; }
+
+        double kbfi { get; }
+
+        double kbfj { get; }
+
+        Point2D kbfk { get; }
+
+        Point2D kbfe { get; }
+
+        Point2D kbff { get; }
+    }
+}
+
+namespace Geometry
+{
+    /// <summary>
+    /// The routing matrix view: a chart (Chart) with a row label list (Labels), the selected row
+    /// (SelectedIndex; SelectionChanged when the user picks another) and a reset command
+    /// (ResetRequested); GetControl gives the control to host.
+    /// </summary>
+    internal interface ChartView
+    {
+        event Action<int> SelectionChanged;
+
+        event Action ResetRequested;
+
+        IChartContainer Chart { get; }
+
+        IEnumerable<string> Labels { get; set; }
+
+        int SelectedIndex { get; set; }
+
+        object GetControl();
+    }
+}
+
+namespace Geometry
+{
+    /// <summary>Makes the project messages view.</summary>
+    internal interface IViewFactory
+    {
+        IProjectMessagesView CreateProjectMessagesView();
+    }
+
+    /// <summary>Makes the progress dialog of a long task.</summary>
+    internal interface IProgressViewFactory
+    {
+        IProgressDialog CreateView();
     }
 }

@@ -72,7 +72,7 @@ namespace LineArrayPlugin
     /// one run at a time) if every source is valid; the target is marked as being recomputed
     /// meanwhile. Dispose stops it (IsTerminating) and calls Terminate.
     /// </summary>
-    public abstract class CalculationStep<TSource> : IDisposable
+    public abstract class CalculationStep<TSource> : IDataObjectLink, IDisposable
         where TSource : class
     {
         private readonly object sync = new object();
@@ -114,6 +114,20 @@ namespace LineArrayPlugin
             }
         }
 
+        protected void RemoveSource(TSource source)
+        {
+            bool removed;
+            lock (sync)
+            {
+                removed = sources.Remove(source);
+            }
+            var notifier = source as IChangeNotifier;
+            if (removed && notifier != null)
+            {
+                notifier.Updated -= OnSourceUpdated;
+            }
+        }
+
         protected void SetUpdateDelay(int milliseconds)
         {
             updateDelay = Math.Max(0, milliseconds);
@@ -146,6 +160,14 @@ namespace LineArrayPlugin
                 }
                 timer.Change(Math.Max(0, delayMilliseconds), Timeout.Infinite);
             }
+        }
+
+        /// <summary>
+        /// Stops the step (as Dispose).
+        /// </summary>
+        public void rvih()
+        {
+            Dispose();
         }
 
         public void Dispose()
@@ -265,6 +287,18 @@ namespace LineArrayPlugin
             var dataSource = source as IDataSource;
             Guard.NotNull(dataSource, "source");
             AddSource(dataSource);
+        }
+
+        /// <summary>
+        /// Drops a source added by DependOn.
+        /// </summary>
+        protected void FreeFrom(object source)
+        {
+            var dataSource = source as IDataSource;
+            if (dataSource != null)
+            {
+                RemoveSource(dataSource);
+            }
         }
 
         public void Start()
