@@ -20,18 +20,17 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// Shows an object by a name a delegate gives (Label). While someone listens to Message, it
-    /// is subscribed through the given subscribe delegate and reports the new name each time the
-    /// object tells of a change.
+    /// Shows an object by a name a delegate gives (Label). Handlers of Message are handed to the
+    /// subscribe delegate (which attaches them to the object's own rename event) and to the
+    /// unsubscribe delegate when they leave, so they hear each new name.
     /// </summary>
     internal class DelegateNameObserver : INotice
     {
         private readonly Func<string> getName;
-        private readonly Action<Action> subscribe;
-        private readonly Action<Action> unsubscribe;
-        private Action<string> message;
+        private readonly Action<Action<string>> subscribe;
+        private readonly Action<Action<string>> unsubscribe;
 
-        public DelegateNameObserver(Func<string> getName, Action<Action> subscribe, Action<Action> unsubscribe)
+        public DelegateNameObserver(Func<string> getName, Action<Action<string>> subscribe, Action<Action<string>> unsubscribe)
         {
             this.getName = getName;
             this.subscribe = subscribe;
@@ -42,28 +41,8 @@ namespace LineArrayPlugin
 
         public event Action<string> Message
         {
-            add
-            {
-                if (message == null)
-                {
-                    subscribe(OnChanged);
-                }
-
-                message += value;
-            }
-            remove
-            {
-                message -= value;
-                if (message == null)
-                {
-                    unsubscribe(OnChanged);
-                }
-            }
-        }
-
-        private void OnChanged()
-        {
-            EventHelper.Raise(message, Label);
+            add { subscribe(value); }
+            remove { unsubscribe(value); }
         }
     }
 }

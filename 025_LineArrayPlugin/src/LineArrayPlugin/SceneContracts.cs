@@ -21,13 +21,6 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A 2-D visual that owns resources (event subscriptions) and is disposed with its view.
-    /// </summary>
-    public interface ElementVisuBase : IDisposable
-    {
-    }
-
-    /// <summary>
     /// An item a view shows and follows: where it is, what it carries, and when it changed.
     /// </summary>
     internal interface IContentItem
