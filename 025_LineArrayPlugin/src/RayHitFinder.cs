@@ -76,7 +76,7 @@ namespace LineArrayPlugin
                 // The plane runs through the first three vertices, and the vertical segment spans
                 // z from -999 to 999 through the point. The height is the intersection's z.
                 Plane3D plane = new Plane3D(shape[0], shape[1] - shape[0], shape[2] - shape[0]);
-                ISurface ray = new ISurface(new Vector3(point.ppnl, point.ppnm, -999d), new Vector3(point.ppnl, point.ppnm, 999d));
+                ISurface ray = new ISurface(new Point3D(point.ppnl, point.ppnm, -999d), new Point3D(point.ppnl, point.ppnm, 999d));
                 nmhk state = default(nmhk);
                 return nmhl.xqex(ray, plane, ref state).quhv;
             }

@@ -82,11 +82,11 @@ namespace LineArrayPlugin
         /// tells whether they meet and the point's fraction along the line (0 at Start, 1 at
         /// End). A line parallel to the plane gives Start and no hit.
         /// </summary>
-        public static Vector3 xqex(ISurface line, Plane3D plane, ref nmhk state)
+        public static Point3D xqex(ISurface line, Plane3D plane, ref nmhk state)
         {
-            Vector3 normal = new Vector3(plane.Normal.X, plane.Normal.Y, plane.Normal.Z);
-            Vector3 direction = line.End - line.Start;
-            double along = direction * normal;
+            Point3D normal = plane.Normal;
+            Point3D direction = line.End - line.Start;
+            double along = Dot(direction, normal);
             if (Math.Abs(along) < 1e-12)
             {
                 state.Hit = false;
@@ -94,10 +94,12 @@ namespace LineArrayPlugin
                 return line.Start;
             }
 
-            double t = (plane.Distance - line.Start * normal) / along;
+            double t = (plane.Distance - Dot(line.Start, normal)) / along;
             state.Hit = true;
             state.Parameter = t;
             return line.Start + direction * t;
         }
+
+        private static double Dot(Point3D a, Point3D b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
     }
 }
