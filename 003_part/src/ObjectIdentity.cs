@@ -57,6 +57,11 @@ public class ObjectIdentity : IEquatable<ObjectIdentity>
         get { return (ulong)_value; }
     }
 
+    public ulong gyap
+    {
+        get { return Id; }
+    }
+
     public static implicit operator ulong(ObjectIdentity id)
     {
         return (ulong)id._value;
