@@ -24,7 +24,7 @@ namespace LineArrayPlugin
 
             if (!this.sourceLevel.IsBypassed)
             {
-                dataComponents.Add(new string[] { Strings.GainLabel + ":", this.sourceLevel.Gain.Decibels.ToString("0.0") + " dB" });
+                dataComponents.Add(new string[] { Strings.GainLabel + ":", this.sourceLevel.Gain.DB.ToString("0.0") + " dB" });
                 // The value is multiplied by 1000 and shown in ms, e.g. 0.0025 becomes "2.500 ms".
                 dataComponents.Add(new string[] { Strings.DelayLabel + ":", (this.sourceLevel.Delay * 1000).ToString("0.000") + " ms" });
                 dataComponents.Add(new string[] { Strings.PolarityLabel + ":", this.sourceLevel.IsInverted ? "Inverted" : "Normal" });
