@@ -104,11 +104,11 @@ namespace LineArrayPlugin
         {
             try
             {
-                return (T)Activator.CreateInstance(type);
+                return CacheLookup<T>.Hit((T)Activator.CreateInstance(type));
             }
             catch (Exception)
             {
-                return default(T);
+                return CacheLookup<T>.Miss();
             }
         }
     }

@@ -124,6 +124,24 @@ namespace LineArrayPlugin
 
         private readonly IEnumerable<string> allNames;
 
+        /// <summary>
+        /// The SDK sections a plugin of each kind of system is bound to: every source takes the
+        /// common ones, a line array also the line-array ones (the module bindings of
+        /// IToolWorkspace).
+        /// </summary>
+        public PluginSettings()
+        {
+            string[] common = { "Persistence", "UndoHistory", "Units", "SecondaryProperties", "PositionOrientation" };
+            string[] lineArray = { "AudienceAreas", "SystemDefinitionFilterData", "LineArrayElements", "LineArrayMechanics", "LineArraySplayAngles", "LineArraySuspension", "LineArraySuspension_v02", "VirtualDSP.ChangeOutCountOp" };
+            namesByKey = new Dictionary<Severity2, IEnumerable<string>>
+            {
+                { Severity2.Low, common },
+                { Severity2.Medium, common },
+                { Severity2.Critical, common.Concat(lineArray).ToArray() },
+            };
+            allNames = common.Concat(lineArray).ToArray();
+        }
+
         public IDictionary<Severity2, IEnumerable<string>> NamesByKey => namesByKey;
         public IEnumerable<string> AllNames => allNames;
     }

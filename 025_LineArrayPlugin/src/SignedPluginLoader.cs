@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
+using s4sig;
 
 namespace LineArrayPlugin
 {
