@@ -4,7 +4,7 @@ namespace LineArrayPlugin
     /// A line-array source: a workspace item whose boxes, rigging and presets come from a system
     /// definition (LinearArray).
     /// </summary>
-    internal interface IToolWorkspace : IWorkspaceItem
+    internal interface IToolWorkspace : IWorkspaceItem, IShapeModel
     {
         IChannelModel Selection { get; set; }
 

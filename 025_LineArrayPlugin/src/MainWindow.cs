@@ -413,7 +413,7 @@ namespace LineArrayPlugin
             errorReporter = new ErrorReporter((ErrorReporterBase)importContext);
             systemDefinitionConverter = new SystemDefinitionConverter();
             systemDefinitions = new SystemDefinitionRepository(errorReporter, database, systemDefinitionConverter);
-            SystemDefinitionRepository.HasSystemDefinitions = (IArchiveCodec)systemDefinitions;
+            SystemDefinitionRepository.Current = (IArchiveCodec)systemDefinitions;
             project = new ProjectModel(primaryState, audienceZoneState, windowHost, calculationSettings, systemDefinitions, spectrumSettings, projectInfo.Author, new ItemFactory(projectInfo));
             ProjectModel.Current = project;
             project.Width = PriceTierCatalog.GetPremiumTiers()[1].kcqc;
@@ -886,7 +886,7 @@ namespace LineArrayPlugin
         {
             ProgressCounter counter = new ProgressCounter();
             gllImporter = new GllFileImporter(services.mwcw, SystemFileLoader.GetSearchDirectories().Select(directory => directory.FullName), services.mwcv, services.mwci);
-            importRunner = new ImportProgressRunner(gllImporter, new ProgressDialogPresenter(new ReportFactoryBase.tuek(), counter), counter, new ReportFactoryBase.tudu());
+            importRunner = new ImportProgressRunner(new BatchImportProgress(gllImporter), new ProgressDialogPresenter(new ReportFactoryBase.tuek(), counter), counter, new ReportFactoryBase.tudu());
             importRunner.RunImport();
         }
 
@@ -3111,7 +3111,7 @@ namespace LineArrayPlugin
             {
                 return;
             }
-            ReportDocument document = new ReportDocument();
+            S4.Report.ReportDocument document = new S4.Report.ReportDocument();
             ExportDialog dialog = services.mwby.yvwj();
             dialog.ywfh(Strings.sewl);
             DateTime now = DateTime.Now;

@@ -128,7 +128,7 @@ namespace LineArrayPlugin
 
         protected virtual CredentialTileBase ResolveDefinition(IArchiveEntry entry)
         {
-            return SystemDefinitionRepository.HasSystemDefinitions.Wrap(entry, true);
+            return SystemDefinitionRepository.Current.Wrap(entry, true);
         }
     }
 }

@@ -571,7 +571,7 @@ namespace LineArrayPlugin
 
     internal interface IPartSource
     {
-        IEnumerable<sui.PartItem> GetParts(ProjectFile project);
+        IEnumerable<SupportUi.IPluginInfo> GetParts(ProjectFile project);
     }
 
     internal interface IApplier

@@ -277,10 +277,10 @@ namespace BRASATRA.Focus.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool GllsEnabled_Feature_01 {
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string GllsEnabled_Feature_01 {
             get {
-                return ((bool)(this["GllsEnabled_Feature_01"]));
+                return ((string)(this["GllsEnabled_Feature_01"]));
             }
             set {
                 this["GllsEnabled_Feature_01"] = value;
@@ -289,10 +289,10 @@ namespace BRASATRA.Focus.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool GllsEnabled_Feature_02 {
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string GllsEnabled_Feature_02 {
             get {
-                return ((bool)(this["GllsEnabled_Feature_02"]));
+                return ((string)(this["GllsEnabled_Feature_02"]));
             }
             set {
                 this["GllsEnabled_Feature_02"] = value;
@@ -301,10 +301,10 @@ namespace BRASATRA.Focus.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
-        public bool GllsEnabled_Feature_03 {
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string GllsEnabled_Feature_03 {
             get {
-                return ((bool)(this["GllsEnabled_Feature_03"]));
+                return ((string)(this["GllsEnabled_Feature_03"]));
             }
             set {
                 this["GllsEnabled_Feature_03"] = value;
@@ -842,9 +842,9 @@ namespace BRASATRA.Focus.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("20")]
-        public double Snap_Distance_LargeSensitivity {
+        public int Snap_Distance_LargeSensitivity {
             get {
-                return ((double)(this["Snap_Distance_LargeSensitivity"]));
+                return ((int)(this["Snap_Distance_LargeSensitivity"]));
             }
             set {
                 this["Snap_Distance_LargeSensitivity"] = value;
@@ -854,9 +854,9 @@ namespace BRASATRA.Focus.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("10")]
-        public double Snap_Distance_MediumSensitivity {
+        public int Snap_Distance_MediumSensitivity {
             get {
-                return ((double)(this["Snap_Distance_MediumSensitivity"]));
+                return ((int)(this["Snap_Distance_MediumSensitivity"]));
             }
             set {
                 this["Snap_Distance_MediumSensitivity"] = value;
@@ -866,9 +866,9 @@ namespace BRASATRA.Focus.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("5")]
-        public double Snap_Distance_SmallSensitivity {
+        public int Snap_Distance_SmallSensitivity {
             get {
-                return ((double)(this["Snap_Distance_SmallSensitivity"]));
+                return ((int)(this["Snap_Distance_SmallSensitivity"]));
             }
             set {
                 this["Snap_Distance_SmallSensitivity"] = value;
