@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace LineArrayPlugin
 {
 	/// <summary>
-	/// Coverage between an element and the nearest open element below it along the Body.Base chain.
+	/// Coverage between an element and the nearest open element below it along the Body.Parent chain.
 	/// With no such element, Position is empty, Dx and Dy are 0, and Payload is a placeholder
 	/// object, never null.
 	/// </summary>
@@ -133,7 +133,7 @@ namespace LineArrayPlugin
 			IHeaderItem neighbour = upperSoundSourceElement;
 			while (neighbour.Body != null)
 			{
-				neighbour = neighbour.Body.Base;
+				neighbour = neighbour.Body.Parent;
 				if (neighbour.IsOpen)
 				{
 					baseElement = neighbour;
@@ -174,7 +174,7 @@ namespace LineArrayPlugin
 				{
 					break;
 				}
-				el = el.Body.Base;
+				el = el.Body.Parent;
 			}
 			return elements;
 		}
