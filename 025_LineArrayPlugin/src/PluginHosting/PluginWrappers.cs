@@ -408,6 +408,21 @@ namespace LineArrayPlugin
         {
             this.inner = inner;
         }
+
+        public void SetLanguage(string language)
+        {
+            inner.SetLanguage(language);
+        }
+
+        public void SetFormatProvider(IFormatProvider formatProvider)
+        {
+            inner.SetFormatProvider(formatProvider);
+        }
+
+        public IEnumerable<string> GetFiles()
+        {
+            return inner.GetFiles();
+        }
     }
 
     internal class eetd : MarshalByRefObject, S4.SoundSources.DllInterfaceTypes.IReportProviderV2
