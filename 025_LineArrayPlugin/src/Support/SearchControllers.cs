@@ -9,23 +9,31 @@ using LineArrayPlugin;
 // result list and the flag filter, each built on the listing bindings of App.Listing.
 namespace Support
 {
-    /// <summary>The search box of a search dialog.</summary>
-    internal interface ISearchTermBoxController
+    /// <summary>The search box of a search dialog (also named ISearchTermBoxController).</summary>
+    internal interface SearchTermBoxController
     {
         object View { get; }
     }
 
-    /// <summary>The flag and manufacturer prefilter of a search dialog.</summary>
-    internal interface IPrefilterController
+    internal interface ISearchTermBoxController : SearchTermBoxController
+    {
+    }
+
+    /// <summary>The flag and manufacturer prefilter of a search dialog (also named IPrefilterController).</summary>
+    internal interface PrefilterViewController
     {
         object View { get; }
+    }
+
+    internal interface IPrefilterController : PrefilterViewController
+    {
     }
 
     /// <summary>
     /// The result list of a search dialog; an item clicked in it is reported as ItemActivated
     /// and ItemChosen.
     /// </summary>
-    internal interface IQueryResultsController
+    internal interface QueryResultsController
     {
         object View { get; }
 
@@ -38,10 +46,18 @@ namespace Support
         event Action<ProjectFile> ItemChosen;
     }
 
-    /// <summary>The check box that applies a fixed set of flags to a search.</summary>
-    internal interface IFlagFilterController
+    internal interface IQueryResultsController : QueryResultsController
+    {
+    }
+
+    /// <summary>The check box that applies a fixed set of flags to a search (also named IFlagFilterController).</summary>
+    internal interface FlagFilterController
     {
         object View { get; }
+    }
+
+    internal interface IFlagFilterController : FlagFilterController
+    {
     }
 
     internal interface IServiceSeven
@@ -64,11 +80,11 @@ namespace Support
         IFlagFilterController Create(IEnumerable<ItemFilterOption> options, FlagFilter flags, Shared.ItemFilterModel view);
     }
 
-    internal class SearchTermBoxController : ISearchTermBoxController
+    internal class SearchTermBox : ISearchTermBoxController
     {
         private readonly ISearchTextViewProvider binding;
 
-        public SearchTermBoxController(ISearchTextViewProvider binding)
+        public SearchTermBox(ISearchTextViewProvider binding)
         {
             this.binding = binding;
         }
@@ -76,11 +92,11 @@ namespace Support
         public object View => binding.SearchTextView;
     }
 
-    internal class PrefilterViewController : IPrefilterController
+    internal class Prefilter : IPrefilterController
     {
         private readonly IFlagsViewModel flags;
 
-        public PrefilterViewController(IFlagsViewModel flags)
+        public Prefilter(IFlagsViewModel flags)
         {
             this.flags = flags;
         }
@@ -88,12 +104,12 @@ namespace Support
         public object View => flags.FlagsView;
     }
 
-    internal class QueryResultsController : IQueryResultsController
+    internal class QueryResults : IQueryResultsController
     {
         private readonly IItemPanels panels;
         private readonly ResultsScrollControl scrollControl;
 
-        public QueryResultsController(IItemPanels panels)
+        public QueryResults(IItemPanels panels)
         {
             this.panels = panels;
             scrollControl = new ResultsScrollControl(panels.PanelsView);
@@ -164,12 +180,12 @@ namespace Support
         }
     }
 
-    internal class FlagFilterController : IFlagFilterController
+    internal class FlagFilterCheck : IFlagFilterController
     {
         private readonly IFlagMatchState state;
         private readonly Shared.ItemFilterModel view;
 
-        public FlagFilterController(IFlagMatchState state, Shared.ItemFilterModel view)
+        public FlagFilterCheck(IFlagMatchState state, Shared.ItemFilterModel view)
         {
             this.state = state;
             this.view = view;
@@ -189,7 +205,7 @@ namespace Support
 
         public ISearchTermBoxController Create(SearchTermBoxFilter searchText)
         {
-            return new SearchTermBoxController(binderFactory.CreateSearchTextBinding(searchText));
+            return new SearchTermBox(binderFactory.CreateSearchTextBinding(searchText));
         }
     }
 
@@ -204,7 +220,7 @@ namespace Support
 
         public IPrefilterController Create(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState)
         {
-            return new PrefilterViewController(flagsFactory.CreateFlagsViewModel(flags, manufacturers, serverState));
+            return new Prefilter(flagsFactory.CreateFlagsViewModel(flags, manufacturers, serverState));
         }
     }
 
@@ -219,7 +235,7 @@ namespace Support
 
         public IQueryResultsController Create(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer)
         {
-            return new QueryResultsController(listingFactory.CreateItemListing(selection, serverState, pagination, pageItems, indexer));
+            return new QueryResults(listingFactory.CreateItemListing(selection, serverState, pagination, pageItems, indexer));
         }
     }
 
@@ -235,7 +251,7 @@ namespace Support
         public IFlagFilterController Create(IEnumerable<ItemFilterOption> options, FlagFilter flags, Shared.ItemFilterModel view)
         {
             var state = filterFactory.CreateMatchState(options.Select(option => (Flag)option).ToList(), flags, view);
-            return new FlagFilterController(state, view);
+            return new FlagFilterCheck(state, view);
         }
     }
 }
