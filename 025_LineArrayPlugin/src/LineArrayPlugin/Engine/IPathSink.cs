@@ -42,10 +42,12 @@ namespace LineArrayPlugin
             throw new ArgumentOutOfRangeException(nameof(row), row, "The source holds no boxes.");
         }
 
-        /// <summary>A copy that evaluates like this one.</summary>
+        /// <summary>A copy that evaluates like this one, without this one's Changed subscribers.</summary>
         public virtual IPathSink Clone()
         {
-            return (IPathSink)MemberwiseClone();
+            var copy = (IPathSink)MemberwiseClone();
+            copy.Changed = null;
+            return copy;
         }
 
         protected void RaiseChanged()
