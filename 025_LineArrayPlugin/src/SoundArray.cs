@@ -845,7 +845,7 @@ namespace LineArrayPlugin
         /// The three checks run in order on each progress report, and each may add its own entry to
         /// the item.
         /// </summary>
-        void OnItemProgressed(object sender, CalculationContext context)
+        void OnItemProgressed(object sender, SourceCheckContext context)
         {
             CheckHeightLimits(context);
             CheckReferenceOverlay(context);
@@ -856,7 +856,7 @@ namespace LineArrayPlugin
         /// Each enabled side of an active limit is checked on its own. An item outside the range
         /// gets an entry carrying the limit it crossed.
         /// </summary>
-        void CheckHeightLimits(CalculationContext context)
+        void CheckHeightLimits(SourceCheckContext context)
         {
             LimitRange limit = GetOwner(context.Item);
             if (limit.IsActive)
@@ -866,16 +866,16 @@ namespace LineArrayPlugin
                 // one.
                 if (limit.LowerLimitEnabled && bounds.RightCoordinate < limit.LowerLimit)
                 {
-                    context.Item.Add(new IProjectElement(PaletteSlot.Slot8, "", "", limit.LowerLimit));
+                    context.Items.Add(new IProjectElement(PaletteSlot.Slot8, "", "", limit.LowerLimit));
                 }
                 if (limit.UpperLimitEnabled && bounds.BottomLeft > limit.UpperLimit)
                 {
-                    context.Item.Add(new IProjectElement(PaletteSlot.Slot7, "", "", limit.UpperLimit));
+                    context.Items.Add(new IProjectElement(PaletteSlot.Slot7, "", "", limit.UpperLimit));
                 }
             }
         }
 
-        void CheckReferenceOverlay(CalculationContext context)
+        void CheckReferenceOverlay(SourceCheckContext context)
         {
             // Overlays are checked only while locked. The subscription is disposed before its
             // state is used.
@@ -889,20 +889,20 @@ namespace LineArrayPlugin
                     subscription.Dispose();
                     if (isActive)
                     {
-                        context.Item.Add(new IProjectElement(PaletteSlot.Slot9, "", 0.0, ""));
+                        context.Items.Add(new IProjectElement(PaletteSlot.Slot9, "", 0.0, ""));
                     }
                 }
             }
         }
 
-        void CheckClientVersion(CalculationContext context)
+        void CheckClientVersion(SourceCheckContext context)
         {
             SystemDefinitionView view = context.Item.Info as SystemDefinitionView;
             // An entry is added when the definition recommends a newer client version than this
             // assembly.
             if (view != null && view.Color.GetRecommendedClientVersion("Focus2").CompareTo(AssemblyVersion) > 0)
             {
-                context.Item.Add(new IProjectElement(PaletteSlot.Slot11, "", 0.0, ""));
+                context.Items.Add(new IProjectElement(PaletteSlot.Slot11, "", 0.0, ""));
             }
         }
 

@@ -277,7 +277,7 @@ namespace LineArrayPlugin
                 {
                     return segments;
                 }
-                CalculationContext context = new CalculationContext(this);
+                SourceCheckContext context = new SourceCheckContext(this);
                 Progressed(this, context);
                 if (context.Items.Count > 0)
                 {

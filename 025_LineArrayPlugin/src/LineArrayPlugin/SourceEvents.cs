@@ -1,10 +1,29 @@
+using System.Collections.Generic;
+
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// Asks the subscribers to add what they know about a source to the context (the height-limit
+    /// Asks the subscribers to add what they find about a source to the context (the height-limit
     /// segments, SourceBase.Segments).
     /// </summary>
-    internal delegate void ProgressHandler2(object sender, CalculationContext context);
+    internal delegate void ProgressHandler2(object sender, SourceCheckContext context);
+
+    /// <summary>
+    /// A check of one source (Item) by the project: the findings (Items) the checks add
+    /// (SourceBase.Segments hands them on).
+    /// </summary>
+    internal class SourceCheckContext
+    {
+        public SourceCheckContext(IWorkspaceItem item)
+        {
+            Item = item;
+            Items = new List<IProjectElement>();
+        }
+
+        public IWorkspaceItem Item { get; }
+
+        public List<IProjectElement> Items { get; }
+    }
 
     /// <summary>
     /// Hands the subscribers a source's segments after they were set (SourceBase.SetSegments).
