@@ -26,14 +26,19 @@ namespace Geometry
     }
 
     /// <summary>Whether the remaining calculation time is shown for the whole run or the current level.</summary>
-    internal enum TimeDisplayMode
+    public enum TimeDisplayMode
     {
         Overall,
         CurrentLevel,
     }
 
+    /// <summary>What an edit presenter hands out as its result: the view it edits through.</summary>
+    internal interface EditResult : IDisposable
+    {
+    }
+
     /// <summary>An area's view, as its presenter hands it out.</summary>
-    internal interface IAreaView : IDisposable
+    internal interface IAreaView : EditResult
     {
     }
 
@@ -194,5 +199,14 @@ namespace LineArrayPlugin
             {
             }
         }
+    }
+}
+
+namespace Geometry
+{
+    /// <summary>Makes the filter panel of a line array (h2's FilterControl).</summary>
+    internal interface IFilterControlFactory
+    {
+        FilterControl Create();
     }
 }

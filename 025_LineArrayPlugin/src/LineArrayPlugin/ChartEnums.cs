@@ -29,8 +29,11 @@ namespace LineArrayPlugin
         RoomResonanceUnequal
     }
 
-    /// <summary>A new item a tool places (a receiver to insert).</summary>
-    internal interface IActivatable2
+    /// <summary>
+    /// A new item a tool places (a receiver to insert): a placed item, as the joint and port
+    /// factories take it.
+    /// </summary>
+    internal interface IActivatable2 : IPlacedItem
     {
     }
 
@@ -60,5 +63,28 @@ namespace LineArrayPlugin
     /// </summary>
     internal interface PlaneBase : IExtentSource, System.IDisposable
     {
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A two-way table (EnumMapping's system modes): slwf maps either way. It is the keyed
+    /// caches' BiMap.
+    /// </summary>
+    public class exhv<TFirst, TSecond> : BiMap<TFirst, TSecond>
+    {
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A transfer function that a filter can be applied to: aouk multiplies it, band by band, by
+    /// the filter's complex response (the speaker export filters each speaker's response so).
+    /// </summary>
+    internal interface larn
+    {
+        void aouk(larn filter);
     }
 }

@@ -10,9 +10,9 @@ namespace LineArrayPlugin
     /// IsLoading tells ArchiveValues.Exchange whether a call reads or writes. Files is the archive
     /// the objects FileStore saves go to, kept with the document.
     /// </summary>
-    public class SourceTarget : SettingsStore
+    public partial class SourceTarget : SettingsStore
     {
-        private readonly ArchiveStore files = new ArchiveStore();
+        private readonly ArchiveSection files = new ArchiveSection();
 
         /// <summary>
         /// True while the store's content is being read back into objects (set when content was
@@ -20,9 +20,10 @@ namespace LineArrayPlugin
         /// </summary>
         public bool IsLoading { get; set; }
 
-        public ArchiveStore Files => files;
-
-        public ArchiveStore Root => files;
+        /// <summary>
+        /// The archive of the objects saved with the store (Files).
+        /// </summary>
+        internal ArchiveStore FileArchive => files;
 
         public bool Exists(string key)
         {
@@ -97,5 +98,13 @@ namespace LineArrayPlugin
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// The archive of a store's saved objects: a property store that FileStore reads and writes as
+    /// its data source.
+    /// </summary>
+    public partial class ArchiveSection : ArchiveStore
+    {
     }
 }
