@@ -90,7 +90,7 @@ namespace LineArrayPlugin
 				_rowSource = connector.Connect(mouse);
 				// Each connected source serves as both a header and a viewport, so it is added to
 				// both sets and removed from both together.
-				_headers.UnionWith(_rowSource.Items.Select<SourceAssignment, IHeaderItem>(link => link.Source));
+				_headers.UnionWith(_rowSource.Items.Select<SourceAssignment, IHeaderItem>(link => link.Header));
 				_views.UnionWith(_rowSource.Items.Select<SourceAssignment, IToggleViewport>(link => link.Source));
 				_rowSource.Added += OnSourcesAdded;
 				_rowSource.Removed += OnSourcesRemoved;
@@ -604,17 +604,17 @@ namespace LineArrayPlugin
 
 		private void OnSourcesRemoved(IEnumerable<SourceAssignment> removed)
 		{
-			_headers.ExceptWith(removed.Select<SourceAssignment, IHeaderItem>(link => link.Source));
+			_headers.ExceptWith(removed.Select<SourceAssignment, IHeaderItem>(link => link.Header));
 			_views.ExceptWith(removed.Select<SourceAssignment, IToggleViewport>(link => link.Source));
-			EventHelper.Raise(_headersRemoved, removed.Select<SourceAssignment, IHeaderItem>(link => link.Source));
+			EventHelper.Raise(_headersRemoved, removed.Select<SourceAssignment, IHeaderItem>(link => link.Header));
 			EventHelper.Raise(_viewsRemoved, removed.Select<SourceAssignment, IToggleViewport>(link => link.Source));
 		}
 
 		private void OnSourcesAdded(IEnumerable<SourceAssignment> added)
 		{
-			_headers.UnionWith(added.Select<SourceAssignment, IHeaderItem>(link => link.Source));
+			_headers.UnionWith(added.Select<SourceAssignment, IHeaderItem>(link => link.Header));
 			_views.UnionWith(added.Select<SourceAssignment, IToggleViewport>(link => link.Source));
-			EventHelper.Raise(_headersAdded, added.Select<SourceAssignment, IHeaderItem>(link => link.Source));
+			EventHelper.Raise(_headersAdded, added.Select<SourceAssignment, IHeaderItem>(link => link.Header));
 			EventHelper.Raise(_viewsAdded, added.Select<SourceAssignment, IToggleViewport>(link => link.Source));
 		}
 
