@@ -174,3 +174,4 @@ namespace LineArrayPlugin
         void rvih();
     }
 }
+
