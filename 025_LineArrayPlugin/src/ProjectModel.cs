@@ -329,6 +329,26 @@ namespace LineArrayPlugin
         }
         #endregion
 
+        /// <summary>
+        /// The mapped sound sources and audience areas under the names the operations and area
+        /// providers read them by.
+        /// </summary>
+        public IList<IWorkspaceItem> ydqy
+        {
+            get { return MappingSoundSources; }
+            set { MappingSoundSources = value; }
+        }
+
+        public IList<IElement2> ydqz => MappingAudienceAreas;
+
+        /// <summary>
+        /// The project's sound sources (Views), and the one selected now (null when the selection
+        /// is no sound source).
+        /// </summary>
+        public List<IWorkspaceItem> WorkspaceItems => Views;
+
+        public IWorkspaceItem CurrentView => Parameters as IWorkspaceItem;
+
         #region Items
         /// <summary>
         /// Gets the mapped sound sources as objects.
