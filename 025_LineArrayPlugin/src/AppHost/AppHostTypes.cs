@@ -75,9 +75,18 @@ namespace AppHost
             scap = new Dictionary<string, byte[]>(files ?? new Dictionary<string, byte[]>());
         }
 
-        public byte[] scao { get; private set; }
+        public byte[] scao { get; protected set; }
 
-        public IDictionary<string, byte[]> scap { get; private set; }
+        public IDictionary<string, byte[]> scap { get; protected set; }
+
+        /// <summary>
+        /// Registers the stored system-definition content with FileStore, so a project's saved
+        /// payloads load back as AbSystemDefinition.
+        /// </summary>
+        public static void rvaz()
+        {
+            FileStore.Register(LineArrayPlugin.AbSystemDefinition.TypeId, new ModelVersion(1, 0), () => new LineArrayPlugin.AbSystemDefinition(new byte[0], null));
+        }
     }
 
     /// <summary>
@@ -185,11 +194,47 @@ namespace LineArrayPlugin
         public IDictionary<string, byte[]> Externals => scap;
     }
 
-    public class AbSystemDefinition : SourceContext
+    /// <summary>
+    /// The stored content as FileStore saves it: the definition's bytes under "Data", the names of
+    /// its sound-source files under "Files" and each file under "File[i]".
+    /// </summary>
+    public class AbSystemDefinition : SourceContext, IPersistable
     {
+        public const string TypeId = "AbSystemDefinition";
+
         public AbSystemDefinition(byte[] data, IDictionary<string, byte[]> files)
             : base(data, files)
         {
+        }
+
+        public string TypeName => TypeId;
+
+        public void Load(IDataSource source, KeyPrefix prefix, LoadCallback callback)
+        {
+            byte[] data = null;
+            source.Read(prefix + "Data", ref data, new byte[0]);
+            string[] names = null;
+            source.Read(prefix + "Files", ref names, new string[0]);
+            var files = new Dictionary<string, byte[]>();
+            for (int i = 0; i < names.Length; i++)
+            {
+                byte[] file = null;
+                source.Read(prefix + ("File[" + i + "]"), ref file, new byte[0]);
+                files[names[i]] = file;
+            }
+            scao = data;
+            scap = files;
+        }
+
+        public void Save(IDataSource source, KeyPrefix prefix, SaveCallback callback)
+        {
+            var names = new List<string>(scap.Keys);
+            source.Write(prefix + "Data", scao);
+            source.Write(prefix + "Files", names.ToArray());
+            for (int i = 0; i < names.Count; i++)
+            {
+                source.Write(prefix + ("File[" + i + "]"), scap[names[i]]);
+            }
         }
     }
 }
