@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace LineArrayPlugin
 {
     /// <summary>
@@ -69,11 +72,52 @@ namespace LineArrayPlugin
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A two-way table (EnumMapping's system modes): slwf maps either way. It is the keyed
-    /// caches' BiMap.
+    /// A two-way table (EnumMapping's system modes, a line array's elements and their headers):
+    /// slwf maps either way, Keys lists the first sides in the order they were added.
     /// </summary>
-    public class exhv<TFirst, TSecond> : BiMap<TFirst, TSecond>
+    public class exhv<TFirst, TSecond> : IEnumerable<KeyValuePair<TFirst, TSecond>>
     {
+        private readonly List<TFirst> order = new List<TFirst>();
+        private readonly Dictionary<TFirst, TSecond> forward = new Dictionary<TFirst, TSecond>();
+        private readonly Dictionary<TSecond, TFirst> backward = new Dictionary<TSecond, TFirst>();
+
+        public IEnumerable<TFirst> Keys => order;
+
+        public TSecond this[TFirst first] => forward[first];
+
+        public void Add(TFirst first, TSecond second)
+        {
+            forward.Add(first, second);
+            backward.Add(second, first);
+            order.Add(first);
+        }
+
+        public TSecond slwf(TFirst first)
+        {
+            return forward[first];
+        }
+
+        public TFirst slwf(TSecond second)
+        {
+            return backward[second];
+        }
+
+        public void Clear()
+        {
+            order.Clear();
+            forward.Clear();
+            backward.Clear();
+        }
+
+        public IEnumerator<KeyValuePair<TFirst, TSecond>> GetEnumerator()
+        {
+            return order.Select(first => new KeyValuePair<TFirst, TSecond>(first, forward[first])).GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
     }
 }
 
