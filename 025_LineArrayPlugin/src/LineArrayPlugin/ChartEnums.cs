@@ -132,3 +132,22 @@ namespace LineArrayPlugin
         void aouk(larn filter);
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A source's three turning angles in radians (about the vertical, then the side, then the
+    /// forward axis), as the data engine is handed them; read by index 0..2.
+    /// </summary>
+    internal class lasu
+    {
+        private readonly double[] angles;
+
+        public lasu(double first, double second, double third)
+        {
+            angles = new[] { first, second, third };
+        }
+
+        public double this[int index] => angles[index];
+    }
+}
