@@ -82,7 +82,7 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Every flag is set, so gain, priority, placement, extent, name and all kixx options carry
+        /// Every flag is set, so gain, priority, placement, extent, name and all coordinate flags carry
         /// over.
         /// </summary>
         private static CopyOptions CreateCopyOptions()
@@ -93,12 +93,12 @@ namespace LineArrayPlugin
             options.CopyPlacement = true;
             options.CopyExtent = true;
             options.CopyName = true;
-            options.kixx.sxer = true;
-            options.kixx.sxes = true;
-            options.kixx.sxet = true;
-            options.kixx.sxeu = true;
-            options.kixx.sxev = true;
-            options.kixx.sxew = true;
+            options.Coordinates.IsSoloed = true;
+            options.Coordinates.IsMuted = true;
+            options.Coordinates.IsArmed = true;
+            options.Coordinates.IsLocked = true;
+            options.Coordinates.IsPinned = true;
+            options.Coordinates.IsHidden = true;
             return options;
         }
 
