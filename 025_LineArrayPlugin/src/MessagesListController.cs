@@ -48,7 +48,7 @@ namespace LineArrayPlugin
         {
             // Entries are replaced with a new list each time. The ordering uses the Severity
             // enum's numeric values, highest first.
-            guiView.Entries = messagesProvider.Items.OrderByDescending(m => m.Message).Select(m => new WarningItem(Convert(m.Message), m.Message)).ToList();
+            guiView.Entries = messagesProvider.Items.OrderByDescending(m => m.Severity).Select(m => new WarningItem(Convert(m.Severity), m.Message)).ToList();
         }
 
         private WarningKind Convert(Severity s)

@@ -53,10 +53,10 @@ namespace LineArrayPlugin
         private void UpdateCounts()
         {
             ValidationIssue[] messages = projectMessages.Items.ToArray();
-            int errors = messages.Count(message => message.Message == Severity.Error);
-            int warnings = messages.Count(message => message.Message == Severity.Warning);
-            int infos = messages.Count(message => message.Message == Severity.Info);
-            int successes = messages.Count(message => message.Message == Severity.Success);
+            int errors = messages.Count(message => message.Severity == Severity.Error);
+            int warnings = messages.Count(message => message.Severity == Severity.Warning);
+            int infos = messages.Count(message => message.Severity == Severity.Info);
+            int successes = messages.Count(message => message.Severity == Severity.Success);
             view.SetErrorCount(errors);
             view.SetWarningCount(warnings);
             view.SetInfoCount(infos);
