@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     {
         #region WndProc
 
-        protected override void WndProc(ref Message message)
+        protected override void WndProc(ref System.Windows.Forms.Message message)
         {
             const int WM_LBUTTONDBLCLK = 0x0203;
 

@@ -8,6 +8,8 @@ namespace LineArrayPlugin
     {
         private readonly IEventSourceProvider formViewGuiFactory;
 
+        private readonly IAuditLogger modalHostControllerFactory;
+
         private readonly IDocumentContext project;
 
         private IGenerator systemDefinition;

@@ -11,6 +11,8 @@ namespace LineArrayPlugin
         /// </summary>
         private readonly IEventSourceProvider formViewGuiFactory;
 
+        private readonly IAuditLogger modalHostControllerFactory;
+
         private IGenerator systemDefinition;
 
         private ILoader sdefIdentifier;

@@ -292,7 +292,7 @@ namespace LineArrayPlugin
          {
             Font = projectInfo.Font
          };
-         GlobalState.CultureName = z;
+         GlobalState.ProjectSettingsForm = z;
          z.SetHeights(project.Zoom,
                project.OffsetX, 
                project.OffsetY);
