@@ -7,7 +7,7 @@ namespace LineArrayPlugin
 		/// Custom, Standard and LineArray map to Low, Medium and Critical. A placement missing from
 		/// the table throws KeyNotFoundException.
 		/// </summary>
-		public static Severity2 GetPlacement(this AcousticModel model)
+		internal static Severity2 GetPlacement(this AcousticModel model)
 		{
 			return severities[model.Placement];
 		}

@@ -8,10 +8,10 @@ namespace LineArrayPlugin
     {
         public IItemSelector Resolve(IDocumentEditor editor)
         {
-            // Builds a selector over the editor's iocj, backed by a SpeakerAdapter for the same
+            // Builds a selector over the editor's Context, backed by a SpeakerAdapter for the same
             // editor.
             var loadContext = new SpeakerAdapter(editor);
-            var loadedProject = new InputConfigurationSelector(editor.iocj, loadContext);
+            var loadedProject = new InputConfigurationSelector(editor.Context, loadContext);
             return loadedProject;
         }
     }

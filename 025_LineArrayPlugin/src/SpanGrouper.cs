@@ -105,8 +105,8 @@ namespace LineArrayPlugin
             foreach (var item in segments)
             {
                 // A segment continues the current path when its start lies within 1E-6 of the
-                // path's swsz point. Any larger gap starts a new path.
-                if ((item.cvav - adjacentBetweenLineLocations.swsz).ppnn < 1E-6)
+                // path's last point. Any larger gap starts a new path.
+                if ((item.cvav - adjacentBetweenLineLocations.LastPoint).ppnn < 1E-6)
                 {
                     adjacentBetweenLineLocations.AddPoint(item.cvaw);
                     continue;

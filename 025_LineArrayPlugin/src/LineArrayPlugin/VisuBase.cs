@@ -207,6 +207,9 @@ namespace LineArrayPlugin
 
         protected void NotifyChanged() => Invalidate();
 
+        /// <summary>Announces child visuals that leave Children (the collection visuals' name).</summary>
+        protected void NotifyChanged(ICollection<ElementVisu> items) => RaiseItemsRemoved(items);
+
         protected void RaiseVisualsChanged() => Invalidate();
 
         /// <summary>Tells the view that the colours or the highlight changed.</summary>
