@@ -105,6 +105,16 @@ public class UnitConverter
         return UseMetric ? value : value / FeetPerMeter;
     }
 
+    // The names the line-array program's validation messages use: a distance or a height (both
+    // lengths) in display units, and the label of that unit.
+    public static double ToDisplayDistance(double value) => ConvertDistanceToDisplay(value);
+
+    public static double ToDisplayHeight(double value) => ConvertDistanceToDisplay(value);
+
+    public static string DistanceUnit => DistanceUnitLabel;
+
+    public static string HeightUnit => DistanceUnitLabel;
+
     /// <summary>
     ///     Takes metres and returns length in appropriate currently selected unit
     /// </summary>
