@@ -115,14 +115,14 @@ namespace LineArrayPlugin
             IRenderer renderer)
         {
             zone = renderer.Render(container);
-            zone.nbac.xufj += OnConnectionsChanged;
+            zone.Layout.xufj += OnConnectionsChanged;
             Rebuild();
         }
 
         private void Rebuild()
         {
             items = new List<ObservableModel>();
-            foreach (var connection in zone.nbac.uvep())
+            foreach (var connection in zone.Layout.uvep())
             {
                 AddItem(connection);
             }
@@ -143,19 +143,19 @@ namespace LineArrayPlugin
         /// </summary>
         private void OnConnectionsChanged()
         {
-            UpdateAll(zone.nbac.krdj);
-            Truncate(zone.nbac.krdj.Count());
-            AppendNew(zone.nbac.krdj);
+            UpdateAll(zone.Layout.krdj);
+            Truncate(zone.Layout.krdj.Count());
+            AppendNew(zone.Layout.krdj);
         }
 
         private void Update(
             ObservableModel item,
             Connection connection)
         {
-            item.Elements = new Point2D(connection.FirstNode.X, connection.FirstNode.Y);
+            item.Position = new Point2D(connection.FirstNode.X, connection.FirstNode.Y);
             item.Elements = connection.FirstNode.xpxm;
             item.Barriers = connection.SecondNode.xpxm;
-            item.Barriers = connection.FirstNode;
+            item.Data = connection.FirstNode;
             item.Tag = connection.SecondNode;
         }
 
@@ -215,7 +215,7 @@ namespace LineArrayPlugin
         public void Dispose()
         {
             // Detaches the handler so the zone stops calling into a disposed model.
-            zone.nbac.xufj -= OnConnectionsChanged;
+            zone.Layout.xufj -= OnConnectionsChanged;
         }
     }
 }
