@@ -14,6 +14,9 @@ namespace LineArrayPlugin
     {
         private AxisLabel xAxis;
         private AxisLabel yAxis;
+        private LayerForChart paintingLayer;
+        private AxisLabel dataSource;
+        private ResultHandler painting;
 
         public ChartBase()
         {
@@ -28,6 +31,51 @@ namespace LineArrayPlugin
         /// <summary>The same mouse actions, under the frequency view's name.</summary>
         public event ChartPaintHandler ChartMouse;
 
+        /// <summary>The clicks on the chart (as ChartMouse, clicks only).</summary>
+        public event ChartPaintHandler ChartClicked;
+
+        /// <summary>
+        /// The third axis, on the right: the rows of a bar chart (one labelled tick a row; the
+        /// time-of-arrival view's sources).
+        /// </summary>
+        public AxisLabel DataSource
+        {
+            get
+            {
+                if (dataSource == null)
+                {
+                    dataSource = new AxisLabel();
+                    dataSource.Attach(this, AxisLabel.AxisPlace.Right);
+                }
+                return dataSource;
+            }
+        }
+
+        /// <summary>Whether the axes are drawn and answer the mouse.</summary>
+        public bool AxisActivated { get; set; } = true;
+
+        /// <summary>Whether a watermark may be drawn on the chart's pictures.</summary>
+        public bool WatermarkActivated { get; set; }
+
+        public Color BackgroundColor
+        {
+            get { return ChartBackColor; }
+            set { ChartBackColor = value; }
+        }
+
+        /// <summary>The colour of the axis lines (the x and y axes share it).</summary>
+        public Color XAxisColor
+        {
+            get { return AxisColor; }
+            set { AxisColor = value; Invalidate(); }
+        }
+
+        public Color YAxisColor
+        {
+            get { return AxisColor; }
+            set { AxisColor = value; Invalidate(); }
+        }
+
         internal ALSAZO.GUI.Axis BaseXAxis => base.XAxis;
 
         public new AxisLabel XAxis
@@ -36,7 +84,7 @@ namespace LineArrayPlugin
             set
             {
                 xAxis = value;
-                value.Attach(this, true);
+                value.Attach(this, AxisLabel.AxisPlace.X);
             }
         }
 
@@ -46,7 +94,7 @@ namespace LineArrayPlugin
             set
             {
                 yAxis = value;
-                value.Attach(this, false);
+                value.Attach(this, AxisLabel.AxisPlace.Left);
             }
         }
 
@@ -69,6 +117,12 @@ namespace LineArrayPlugin
         }
 
         public Color FrameColor
+        {
+            get { return AxisColor; }
+            set { AxisColor = value; Invalidate(); }
+        }
+
+        public Color AxisLineColor
         {
             get { return AxisColor; }
             set { AxisColor = value; Invalidate(); }
@@ -98,6 +152,34 @@ namespace LineArrayPlugin
             set { ChartMargin = value; }
         }
 
+        /// <summary>Whether the chart answers the mouse (its mouse events are raised only then).</summary>
+        public bool IsInteractive { get; set; } = true;
+
+        /// <summary>
+        /// Raised while the chart paints, after its layers, with the plot area, the graphics and
+        /// the axis maps (the views draw their own content here).
+        /// </summary>
+        public event ResultHandler Painting
+        {
+            add
+            {
+                if (paintingLayer == null)
+                {
+                    paintingLayer = new LayerForChart();
+                    paintingLayer.Paint += (sender, args) => painting?.Invoke(this, args);
+                    Layers.Add(paintingLayer);
+                }
+                painting += value;
+            }
+            remove { painting -= value; }
+        }
+
+        /// <summary>Paints the whole chart into graphics at the given size (a metafile, a picture).</summary>
+        public void DrawTo(Graphics graphics, int width, int height)
+        {
+            PaintChart(graphics, width, height);
+        }
+
         public void BeginUpdate()
         {
             SuspendUpdate();
@@ -115,24 +197,43 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// Sets the ticks of the x axis: a tick for each point, its label shown where the point's
-        /// label flags ask for one; major ticks and labels take the higher priority.
+        /// label flags ask for one (or carry no flags at all); major ticks and labels take the
+        /// higher priority.
         /// </summary>
         public void SetPoints(List<ChartPoint> points)
+        {
+            SetTicks(AxisLabel.AxisPlace.X, points);
+        }
+
+        internal void SetTicks(AxisLabel.AxisPlace axis, IEnumerable<ChartPoint> points)
         {
             var ticks = new List<PriorityLabel>();
             foreach (ChartPoint point in points)
             {
-                string label = (point.LabelFlags & ChartColor.Label) != 0 ? point.Label : "";
+                string label = (point.LabelFlags & ChartColor.Label) != 0 || point.LabelFlags == ChartColor.Default ? point.Label : "";
                 Features priority = (point.TickFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
                 Features gridPriority = (point.LabelFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
                 ticks.Add(new PriorityLabel(point.Value, label, priority, gridPriority));
             }
-            SetXAxisTicks(ticks);
+            switch (axis)
+            {
+                case AxisLabel.AxisPlace.X:
+                    SetXAxisTicks(ticks);
+                    break;
+                case AxisLabel.AxisPlace.Left:
+                    SetLeftYAxisTicks(ticks);
+                    break;
+                default:
+                    SetRightYAxisTicks(ticks);
+                    ShowRightYAxis = true;
+                    break;
+            }
             Invalidate();
         }
 
         private void OnChartControlMouse(object sender, ChartMouseEventArgs e)
         {
+            if (!IsInteractive) return;
             MouseEventKind kind;
             switch (e.Panel)
             {
@@ -155,6 +256,10 @@ namespace LineArrayPlugin
             var args = new ChartMouseArgs(kind, e.MouseArgs, ToArea(e.ChartArea), e.Plot1);
             MouseEvent?.Invoke(this, args);
             ChartMouse?.Invoke(this, args);
+            if (kind == MouseEventKind.Click)
+            {
+                ChartClicked?.Invoke(this, args);
+            }
         }
 
         // 008's hit regions: plot Down, x-axis band East, y-axis bands South/West, title Up,
