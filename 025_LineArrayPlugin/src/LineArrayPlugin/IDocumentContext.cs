@@ -45,6 +45,19 @@ namespace LineArrayPlugin
 
         List<ReceiverModel> Strokes { get; }
 
+        /// <summary>The sources and audience areas the mapping covers (ydqy, ydqz).</summary>
+        IList<IWorkspaceItem> ydqy { get; set; }
+
+        IList<IElement2> ydqz { get; }
+
+        List<IWorkspaceItem> WorkspaceItems { get; }
+
+        /// <summary>The selected sound source, or null.</summary>
+        IWorkspaceItem CurrentView { get; }
+
+        /// <summary>The weighting curve the mapping applies.</summary>
+        CurveFunction Viewport { get; }
+
         /// <summary>The project-wide signal chain settings.</summary>
         ChainConfig Options { get; }
 
