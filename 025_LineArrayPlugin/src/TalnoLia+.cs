@@ -91,8 +91,8 @@ namespace LineArrayPlugin
             resolver = services.Resolver;
             requestHandler = services.RequestHandler;
             runner = services.Runner;
-            sectionItems = services.SectionItems;
-            pluginLookup = services.PluginLookup;
+            sectionItems = services.mwaq;
+            pluginLookup = services.mwcy;
         }
 
         protected override ICollection<IReportElement> ReportContent()
