@@ -70,6 +70,12 @@ public class AudioChannel
         Spectrum = new SoundPath(spectrum);
     }
 
+    /// <summary>A channel stands for its spectrum where a spectrum is asked.</summary>
+    public static implicit operator SoundPath(AudioChannel channel)
+    {
+        return channel == null ? null : channel.Spectrum;
+    }
+
     /// <summary>Sets one value of the channel's spectrum.</summary>
     public void set_osqc(int index, System.Numerics.Complex value)
     {

@@ -192,6 +192,12 @@ public class SoundPath : ComplexSignal
         get { return osqc; }
     }
 
+    /// <summary>A copy of this path (grid and values).</summary>
+    public SoundPath Clone()
+    {
+        return new SoundPath(this);
+    }
+
     /// <summary>A flat path of 1 + 0i on the grid (the excitation a source response starts from).</summary>
     public static SoundPath FromSpectrum(Spectrum grid)
     {

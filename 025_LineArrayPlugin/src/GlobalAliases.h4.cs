@@ -14,3 +14,5 @@ global using BeamCalculationInput = FitArguments;
 global using ExecutionContext = Spectrum;
 // ChannelLayoutImpl: what a FilterCache (003's FilterBank) is made with is 003's FilterBankFactory.
 global using ChannelLayoutImpl = FilterBankFactory;
+// ComplexSpectrum: a channel's complex spectrum on its frequency axis is a SoundPath (h10).
+global using ComplexSpectrum = SoundPath;

@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// composes two rotations (the second applied first), turns one direction onto another, or
     /// gives the inverse; xpco sets a rotation in place. It converts to 023's RotationAboutPoint.
     /// </summary>
-    public class AxisAngle
+    public class AxisAngle : IExtentBase
     {
         private Vector3 axis;
         private double angle;

@@ -1,0 +1,56 @@
+using System.ComponentModel.Composition;
+using System.Windows.Forms;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The filter preview pane: shows one content control (odko), or nothing while oarj is set.
+    /// </summary>
+    internal interface IPreviewView
+    {
+        /// <summary>The pane's own control, to dock in the window.</summary>
+        object odkp();
+
+        /// <summary>Shows <paramref name="content"/> (a Control) in place of the previous one.</summary>
+        void odko(object content);
+
+        /// <summary>True while there is nothing to preview: the content is hidden.</summary>
+        bool oarj { get; set; }
+    }
+
+    [Export]
+    internal class PreviewView : UserControl, IPreviewView
+    {
+        public object odkp()
+        {
+            return this;
+        }
+
+        public void odko(object content)
+        {
+            Controls.Clear();
+            Control control = content as Control;
+            if (control != null)
+            {
+                control.Dock = DockStyle.Fill;
+                control.Visible = !oarj;
+                Controls.Add(control);
+            }
+        }
+
+        public bool oarj
+        {
+            get { return isEmpty; }
+            set
+            {
+                isEmpty = value;
+                foreach (Control control in Controls)
+                {
+                    control.Visible = !value;
+                }
+            }
+        }
+
+        private bool isEmpty;
+    }
+}
