@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Numerics;
 using LineArrayPlugin;
 
@@ -15,6 +16,7 @@ public class FilterCache : FilterBank, IDataObjectSource
     private static readonly ModelVersion CurrentVersion = new ModelVersion(1, 0);
     private readonly ResponseProcessor processor;
     private Action structureChanged;
+    private IList<FilterItem> filters;
 
     private FilterCache() : this(new FilterBankFactory())
     {
@@ -74,6 +76,21 @@ public class FilterCache : FilterBank, IDataObjectSource
         get { return InvertPolarity; }
     }
 
+    /// <summary>
+    /// The bank's bands as filters, in band order; the list is made again when the bands change.
+    /// </summary>
+    internal IList<FilterItem> Filters
+    {
+        get
+        {
+            if (filters == null || filters.Count != Bands.Count || Enumerable.Range(0, Bands.Count).Any(i => (object)((FilterParameters)filters[i]).Band != Bands[i]))
+            {
+                filters = Bands.Select(band => (FilterItem)new FilterParameters((IFilterBandSettings)band)).ToList().AsReadOnly();
+            }
+            return filters;
+        }
+    }
+
     /// <summary>The bank's settings (band settings, gain, delay, polarity, bypass).</summary>
     public FilterState GetState()
     {
@@ -90,6 +107,12 @@ public class FilterCache : FilterBank, IDataObjectSource
     public void SetState(BankState state)
     {
         Restore(state);
+    }
+
+    /// <summary>The bank's response, to sample on a band set (roes).</summary>
+    internal FilterResponse hxli()
+    {
+        return new FilterResponse(this);
     }
 
     /// <summary>The bank's complex response at <paramref name="frequency"/> (Hz).</summary>
@@ -196,5 +219,35 @@ public class FilterCache : FilterBank, IDataObjectSource
         {
             owner.Save(store, key, context);
         }
+    }
+}
+
+/// <summary>
+/// A FilterCache's response: roes samples it at the centre frequencies of a band set, with the
+/// bank's delay (seconds).
+/// </summary>
+internal class FilterResponse
+{
+    private readonly FilterCache filter;
+
+    public FilterResponse(FilterCache filter)
+    {
+        this.filter = filter;
+    }
+
+    public SpectralTransform roes(BandSet bands)
+    {
+        double[] frequencies = bands.GetFrequencies();
+        double[] realParts = new double[frequencies.Length];
+        double[] imaginaryParts = new double[frequencies.Length];
+        for (int i = 0; i < frequencies.Length; i++)
+        {
+            Complex value = filter.GetResponse(frequencies[i]);
+            realParts[i] = value.Real;
+            imaginaryParts[i] = value.Imaginary;
+        }
+        SpectralTransform transform = new SpectralTransform(bands);
+        transform.SetSpectrum(bands, realParts, imaginaryParts, filter.Delay);
+        return transform;
     }
 }
