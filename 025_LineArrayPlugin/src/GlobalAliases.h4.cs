@@ -16,3 +16,6 @@ global using ExecutionContext = Spectrum;
 global using ChannelLayoutImpl = FilterBankFactory;
 // ComplexSpectrum: a channel's complex spectrum on its frequency axis is a SoundPath (h10).
 global using ComplexSpectrum = SoundPath;
+// ChannelInfo: one channel's filter response (an element of IChannelModel.Layers, a preset's
+// filter, a transfer-function export channel) is a PathAttenuation (h10).
+global using ChannelInfo = PathAttenuation;
