@@ -23,6 +23,13 @@ namespace LineArrayPlugin
             return Best(items, key, 1);
         }
 
+        /// <summary>Calls the action for each item, in order.</summary>
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (T item in items)
+                action(item);
+        }
+
         /// <summary>True for a null sequence or one without items.</summary>
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> items)
         {

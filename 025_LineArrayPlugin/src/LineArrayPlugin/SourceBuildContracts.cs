@@ -41,3 +41,14 @@ namespace LineArrayPlugin
         IRunner2 CreateRunner(IToolWorkspace workspace);
     }
 }
+
+namespace LineArrayPlugin
+{
+    /// <summary>Makes the profile elements of an audience zone, new or read from a store (SoundSourceFactory).</summary>
+    internal interface IElementFactory2
+    {
+        IElement2 Create(AudienceZoneBase zone, string name, double x, double y, double width, double height, Alignment3 alignment, bool visible);
+
+        IElement2 Create(SourceTarget store, string prefix, AudienceZoneBase zone);
+    }
+}
