@@ -42,7 +42,7 @@ namespace LineArrayPlugin
         /// </summary>
         private void OnOpenRequested()
         {
-            projectMessagesControllerFactory.CreateFinalizer(project).Show();
+            projectMessagesControllerFactory.CreateFinalizer(project).Finish();
         }
 
         /// <summary>
