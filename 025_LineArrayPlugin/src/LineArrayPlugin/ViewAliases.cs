@@ -1,0 +1,3 @@
+// The factory a label selection view is made with (QueryViewFactory hands it to
+// LabelSelectionView) is Geometry.nggw.
+global using ILabelSelectionViewFactory = Geometry.nggw;
