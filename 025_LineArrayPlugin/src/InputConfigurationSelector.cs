@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// Offers the speaker's input configurations as tree items and writes the chosen one's path
     /// back to the speaker data port.
     /// </summary>
-    internal class InputConfigurationSelector : IItemSelector
+    internal partial class InputConfigurationSelector : IItemSelector
     {
         private readonly IDataPort speaker;
         private ITreeItem selected;
