@@ -1,24 +1,24 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// Every per-index accessor reads the same list, system.phhk.cccu. So index i names the same
+    /// Every per-index accessor reads the same list, system.Entries. So index i names the same
     /// entry in togi, togj and togk.
     /// </summary>
     internal class BaseLicenseChecking : IStringLookup
     {
         public int togi(AcousticModel system)
         {
-            return ((ItemList<EaseEntry>)system.phhk.cccu).Count;
+            return ((ItemList<EaseEntry>)system.Entries).Count;
         }
 
         public string togj(AcousticModel system, int i)
         {
-            return ((ItemList<EaseEntry>)system.phhk.cccu)[i].afwv;
+            return ((ItemList<EaseEntry>)system.Entries)[i].afwv;
         }
 
         public string togk(AcousticModel system, int i)
         {
-            return ((ItemList<EaseEntry>)system.phhk.cccu)[i].nrtw;
+            return ((ItemList<EaseEntry>)system.Entries)[i].nrtw;
         }
 
         public bool togl(AcousticModel system, ChannelMode.CredentialFlag flag, string group, string model)

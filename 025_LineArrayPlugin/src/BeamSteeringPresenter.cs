@@ -58,12 +58,12 @@ namespace LineArrayPlugin
             int frameCount = frames.Count;
             view.irkm = frames;
 
-            // upTo is the last frame index when UseLastFrame is set, else the stored value clamped
+            // upTo is the last frame index when Active is set, else the stored value clamped
             // to it, e.g. 8 frames with stored 10 give 7.
-            int upTo = settings.UseLastFrame ? frameCount - 1 : Math.Min(settings.UpToFrame, frameCount - 1);
+            int upTo = settings.Active ? frameCount - 1 : Math.Min(settings.LastBox, frameCount - 1);
             // from is the smallest of the stored value, frameCount - 2 and upTo, e.g. 8 frames,
             // stored 9 and upTo 7 give 6.
-            int from = new[] { settings.FromFrame, frameCount - 2, upTo }.Min();
+            int from = new[] { settings.FirstBox, frameCount - 2, upTo }.Min();
 
             // set the "from" and "upto" index of the frame sections
             view.irkn = from;
@@ -79,7 +79,7 @@ namespace LineArrayPlugin
             // Only ids that still exist in a receiver group are kept from the stored selection.
             foreach (IReceiverItem item in groups.SelectMany(group => group.Items))
             {
-                if (settings.SelectedReceivers.Contains(item.Id))
+                if (settings.SelectedAreas.Contains(item.Id))
                 {
                     selectedIds.Add(item.Id);
                 }
@@ -88,13 +88,13 @@ namespace LineArrayPlugin
 
             // If none of the stored receivers exist any more, all receivers start selected.
             view.irkq = selectedIds.Count > 0 ? selectedIds : allIds;
-            view.irkt = settings.Mode;
+            view.irkt = settings.Strategy;
             view.irku = false;
 
             ApplyTiltHandling();
 
-            view.irkv = settings.nohr;
-            view.irkw = settings.nohs;
+            view.irkv = settings.StrategySectionExpanded;
+            view.irkw = settings.TargetAreasSectionExpanded;
 
             view.trxv += Calculate;
             view.trxw += CloseView;
@@ -130,7 +130,7 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// Only the selectable modes make the option editable (irks true); Zero takes the mode's
-        /// default, while Free and unjo force false and true.
+        /// default, while Free and Keep force false and true.
         /// </summary>
         private void UseSelectableTilt(bool fixedByDefault)
         {
@@ -139,7 +139,7 @@ namespace LineArrayPlugin
                 case AreaSelectionState.TiltAngleMode.Free:
                     view.irkr = false;
                     break;
-                case AreaSelectionState.TiltAngleMode.unjo:
+                case AreaSelectionState.TiltAngleMode.Keep:
                     view.irkr = true;
                     break;
                 case AreaSelectionState.TiltAngleMode.Zero:
@@ -245,9 +245,9 @@ namespace LineArrayPlugin
             {
                 foreach (ulong id in selectedIds)
                 {
-                    // accd must be a ProfileLine, or the cast yields null and Content throws; a
+                    // Owner must be a ProfileLine, or the cast yields null and Content throws; a
                     // marker is added once for each matching id.
-                    if (id == (marker.accd as ProfileLine).Content.gyap)
+                    if (id == (marker.Owner as ProfileLine).Content.gyap)
                     {
                         selectedMarkers.Add(marker);
                     }
@@ -266,7 +266,7 @@ namespace LineArrayPlugin
             List<BeamMarker> markers = GetSelectedMarkers();
             BeamCalculation calculation = new BeamCalculation(new BeamCalculationInput(
                 lineArray,
-                markers.ConvertAll(marker => new Point3D(marker.accd.lghq, marker.accd.lghr, marker.accd.lghs)),
+                markers.ConvertAll(marker => new Point3D(marker.Position.lghq, marker.Position.lghr, marker.Position.lghs)),
                 view.irkn,
                 view.irko,
                 EnumMapping.ToGteu(view.irkt),
@@ -283,8 +283,8 @@ namespace LineArrayPlugin
 
         private void SaveSettings()
         {
-            settings.FromFrame = view.irkn;
-            settings.UpToFrame = view.irko;
+            settings.FirstBox = view.irkn;
+            settings.LastBox = view.irko;
 
             int boxCount = 0;
             foreach (IBoxView firstBox in lineArray.Boxes)
@@ -297,16 +297,16 @@ namespace LineArrayPlugin
                 } while (box != null);
             }
 
-            // UseLastFrame is set when upto is the last box, so a later session reopens at the
+            // Active is set when upto is the last box, so a later session reopens at the
             // last frame even if boxes were added.
-            settings.UseLastFrame = view.irko == boxCount - 1;
-            settings.Mode = view.irkt;
-            // Only unjo or Free is written back; Zero is never stored from here.
-            settings.TiltMode = view.irkr ? AreaSelectionState.TiltAngleMode.unjo : AreaSelectionState.TiltAngleMode.Free;
-            settings.nohr = view.irkv;
-            settings.nohs = view.irkw;
+            settings.Active = view.irko == boxCount - 1;
+            settings.Strategy = view.irkt;
+            // Only Keep or Free is written back; Zero is never stored from here.
+            settings.TiltMode = view.irkr ? AreaSelectionState.TiltAngleMode.Keep : AreaSelectionState.TiltAngleMode.Free;
+            settings.StrategySectionExpanded = view.irkv;
+            settings.TargetAreasSectionExpanded = view.irkw;
             // Copied, so later edits to the view's list do not change the stored settings.
-            settings.SelectedReceivers = new List<ulong>(view.irkq);
+            settings.SelectedAreas = new List<ulong>(view.irkq);
         }
 
         private class ChannelGroupAdapter : IReceiverGroup

@@ -180,10 +180,10 @@ namespace LineArrayPlugin
         private void BuildPointGroups()
         {
             pointGroups = new Dictionary<string, ISceneInfo>();
-            var count = model.phhk.cccu.vdhk;
+            var count = model.Entries.vdhk;
             for (var i = 0; i < count; i++)
             {
-                var field = model.phhk.cccu[i];
+                var field = model.Entries[i];
                 var array = new FieldArgument[field.paxq.vdhk];
                 for (var j = 0; j < array.Length; j++)
                 {
@@ -217,10 +217,10 @@ namespace LineArrayPlugin
         private void BuildProfiles()
         {
             Profiles = new Dictionary<string, ILayoutShape>();
-            var count = model.phhk.cccu.vdhk;
+            var count = model.Entries.vdhk;
             for (var i = 0; i < count; i++)
             {
-                var control = model.phhk.cccu[i];
+                var control = model.Entries[i];
                 var list = new List<ArrayPosition>();
                 for (var j = 0; j < control.orom.vdhk; j++)
                 {
@@ -253,10 +253,10 @@ namespace LineArrayPlugin
         private void BuildSections()
         {
             Sections = new Dictionary<string, IGeometry>();
-            var count = model.phhk.cccu.vdhk;
+            var count = model.Entries.vdhk;
             for (var i = 0; i < count; i++)
             {
-                var entry = model.phhk.cccu[i];
+                var entry = model.Entries[i];
                 // Set when any entry of any group has a dyfj other than NoInput. The outer loop
                 // stops as soon as one is found.
                 var flag = false;
@@ -298,13 +298,13 @@ namespace LineArrayPlugin
         private void BuildElements()
         {
             elements = new List<IProjectElement>();
-            var count = model.phhk.cccu.vdhk;
+            var count = model.Entries.vdhk;
             for (var i = 0; i < count; i++)
             {
                 AddDisplayElement(i);
             }
 
-            count = model.phhk.cccu.vdhk;
+            count = model.Entries.vdhk;
             for (var j = 0; j < count; j++)
             {
                 AddFieldElement(j);
@@ -314,7 +314,7 @@ namespace LineArrayPlugin
         private void InitDefaultName()
         {
             // Empty when the definition has no records.
-            DefaultName = model.phhk.cccu.vdhk > 0 ? model.phhk.cccu[0].nrtw : "";
+            DefaultName = model.Entries.vdhk > 0 ? model.Entries[0].nrtw : "";
         }
 
         private void BuildControls()
@@ -330,14 +330,14 @@ namespace LineArrayPlugin
         private void BuildLabels()
         {
             Labels = new Dictionary<string, string>();
-            var count = model.phhk.cccu.vdhk;
+            var count = model.Entries.vdhk;
             for (var i = 0; i < count; i++)
             {
                 // Dictionary.Add throws on a repeated nrtw, so a definition with duplicate names
                 // makes the constructor throw. Profiles and Sections skip duplicates instead.
                 Labels.Add(
-                    model.phhk.cccu[i].nrtw,
-                    model.phhk.cccu[i].opxw);
+                    model.Entries[i].nrtw,
+                    model.Entries[i].opxw);
             }
         }
 
@@ -348,8 +348,8 @@ namespace LineArrayPlugin
         /// </summary>
         private void InitColor()
         {
-            var c = Color.FromArgb(model.phhk);
-            if ((model.phhk & 16777215) != 0)
+            var c = Color.FromArgb(model.ColorArgb);
+            if ((model.ColorArgb & 16777215) != 0)
             {
                 color = Color.FromArgb(
                     255,
@@ -472,7 +472,7 @@ namespace LineArrayPlugin
         private void AddFieldElement(int index)
         {
             IProjectElement value = null;
-            var field = model.phhk.cccu[index];
+            var field = model.Entries[index];
             switch (field.hdkq)
             {
                 case FieldRecord.FieldKind.Primary:
@@ -529,7 +529,7 @@ namespace LineArrayPlugin
         private void AddDisplayElement(int index)
         {
             IProjectElement value = null;
-            var definition = model.phhk.cccu[index];
+            var definition = model.Entries[index];
             switch (definition.oscf)
             {
                 case global::ElementDefinition.ElementDisplayKind.Secondary:
@@ -574,7 +574,7 @@ namespace LineArrayPlugin
         public virtual List<ActionGroup> GetViewGroups(string controlName)
         {
             var list = new List<ActionGroup>();
-            var entry = model.phhk.cccu.uskh(controlName);
+            var entry = model.Entries.uskh(controlName);
             for (var i = 0; i < entry.afwv.vdhk; i++)
             {
                 list.Add(entry.afwv[i]);
@@ -589,12 +589,12 @@ namespace LineArrayPlugin
         /// </summary>
         public virtual ActionResult GetActionResult(string controlName, string groupName, int index)
         {
-            model.phhk.cccu.uskh(controlName)
+            model.Entries.uskh(controlName)
                 .afwv
                 .uskh(groupName)
                 .dogy[index]
                 .dtjs(out _, out var text);
-            var record = model.phhk.cccu.uskh(text);
+            var record = model.Entries.uskh(text);
             if (record == null)
             {
                 return new ActionResult();
@@ -616,7 +616,7 @@ namespace LineArrayPlugin
             }
 
             var flag = false;
-            var value = model.phhk.cccu.uskh(controlName);
+            var value = model.Entries.uskh(controlName);
             if (value.afwv.vdhk != 0)
             {
                 if (value.afwv.vdhk == 1)
@@ -625,7 +625,7 @@ namespace LineArrayPlugin
                     for (var i = 0; i < count; i++)
                     {
                         value.afwv[0].dogy[i].dtjs(out _, out var text);
-                        var record = model.phhk.cccu.uskh(text);
+                        var record = model.Entries.uskh(text);
                         if (record == null || record.fdcl.vdhk <= 1)
                         {
                             continue;

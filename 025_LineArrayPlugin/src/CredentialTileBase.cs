@@ -107,9 +107,9 @@ namespace LineArrayPlugin
 
             try
             {
-                if (model.phhk.cccu[1].wunl.Length != 0)
+                if (model.Header.Images[1].Data.Length != 0)
                 {
-                    var memoryStream = new System.IO.MemoryStream(model.phhk.cccu[1].wunl);
+                    var memoryStream = new System.IO.MemoryStream(model.Header.Images[1].Data);
                     var bitmap = new Bitmap(memoryStream);
                     // The copy no longer depends on the stream, which GDI+ needs open for as long
                     // as a stream-backed bitmap lives. That is what allows the source bitmap and
@@ -131,7 +131,7 @@ namespace LineArrayPlugin
 
             result = new Bitmap(234, 60);
             var graphics = Graphics.FromImage(result);
-            using (var solidBrush = new SolidBrush(Color.FromArgb(model.phhk)))
+            using (var solidBrush = new SolidBrush(Color.FromArgb(model.ColorArgb)))
             {
                 graphics.FillRectangle(solidBrush, 0, 0, 235, 61);
             }

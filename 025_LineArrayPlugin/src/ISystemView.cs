@@ -25,3 +25,43 @@ internal interface IReceiverGroup
 
     System.Collections.Generic.IEnumerable<IReceiverItem> Items { get; }
 }
+
+/// <summary>
+/// The beam steering dialog: the box labels (irkm), the chosen frame range from irkn up to irko,
+/// the receiver groups (irkp) and the chosen receiver ids (irkq), whether the array keeps its
+/// tilt (irkr; irks whether that can be changed), the selection strategy (irkt), whether a result
+/// is shown (irku), the two sections' expanded state (irkv strategy, irkw target areas); trxv
+/// asks for the calculation, trxw for closing; uqqj shows it, uqqi closes it.
+/// </summary>
+internal interface IBeamPresenterView
+{
+    System.Collections.Generic.List<string> irkm { get; set; }
+
+    int irkn { get; set; }
+
+    int irko { get; set; }
+
+    System.Collections.Generic.List<IReceiverGroup> irkp { get; set; }
+
+    System.Collections.Generic.List<ulong> irkq { get; set; }
+
+    bool irkr { get; set; }
+
+    bool irks { get; set; }
+
+    Geometry.SelectionStrategy irkt { get; set; }
+
+    bool irku { get; set; }
+
+    bool irkv { get; set; }
+
+    bool irkw { get; set; }
+
+    event System.Action trxv;
+
+    event System.Action trxw;
+
+    void uqqj();
+
+    void uqqi();
+}

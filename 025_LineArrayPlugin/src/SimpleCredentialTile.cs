@@ -39,10 +39,10 @@ namespace LineArrayPlugin
                     return color;
                 }
 
-                var baseColor = Color.FromArgb(model.phhk);
+                var baseColor = Color.FromArgb(model.ColorArgb);
                 // Same rule as CredentialTile. Any nonzero RGB bit forces alpha to 255; otherwise
                 // the stored value is kept as is.
-                color = (model.phhk & 16777215) != 0
+                color = (model.ColorArgb & 16777215) != 0
                            ? Color.FromArgb(
                                255,
                                baseColor.R,
@@ -69,7 +69,7 @@ namespace LineArrayPlugin
         public virtual IEnumerable<ActionGroup> GetViewGroups(string controlName)
         {
             var list = new List<ActionGroup>();
-            var entry = model.phhk.cccu.uskh(controlName);
+            var entry = model.Entries.uskh(controlName);
             for (var i = 0; i < entry.afwv.vdhk; i++)
             {
                 list.Add(entry.afwv[i]);
@@ -84,13 +84,12 @@ namespace LineArrayPlugin
         /// </summary>
         public ActionResult ReadActionResult(string controlName, string groupName, int index)
         {
-            model.phhk
-                .cccu.uskh(controlName)
+            model.Entries.uskh(controlName)
                 .afwv
                 .uskh(groupName)
                 .dogy[index]
                 .dtjs(out _, out var text);
-            var record = model.phhk.cccu.uskh(text);
+            var record = model.Entries.uskh(text);
             if (record == null)
             {
                 return new ActionResult();
