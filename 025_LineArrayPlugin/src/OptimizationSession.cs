@@ -20,7 +20,7 @@ namespace LineArrayPlugin {
             // anything is built.
             if (item.Style == Stage.Middle) {
                 optimization = firFactory.Create();
-            } else if (item.Style == Stage.Late) {
+            } else if (item.Style == Stage.End) {
                 optimization = vendorFactory.Create();
             } else {
                 throw new Exception("Cannot start optimization without license");
@@ -33,7 +33,7 @@ namespace LineArrayPlugin {
             settings = state.Status;
             // Must run before the window spec, because the FIR window title depends on the scope.
             UpdateScope(target, hitTester);
-            if (item.Style == Stage.Late) {
+            if (item.Style == Stage.End) {
                 viewFactory = vendorViewFactory;
                 windowSpec = new WindowSpec(FocusStrings.seua, optimization, "DrarovoOptimizerWindow", false);
             } else {

@@ -64,7 +64,7 @@ namespace LineArrayPlugin {
                 if (item != value) {
                     item = value;
                     if (item != null) {
-                        if (item.Style == Stage.Late || permissions.CanEdit(item)) {
+                        if (item.Style == Stage.End || permissions.CanEdit(item)) {
                             optimizer.EnableFilterExport = true;
                         } else {
                             optimizer.EnableFilterExport = false;

@@ -385,7 +385,7 @@ triangles = Triangulate(zone as ArcShape, element);
 } else {
 throw new NotSupportedException();
 }
-areaId = element.Content.Value;
+areaId = element.Content.Id;
 name = zone.Shape + " - " + element.Label;
 }
 
@@ -421,7 +421,7 @@ arc, IElement2 element)
 {
 double angleStep = (5d / 180d) * Math.PI;
 double radialStep = 1d;
-double opening = arc.OpeningAngle.Radians;
+double opening = arc.SweepAngle.Radians;
 Point2D center = new Point2D(arc.CenterX, arc.CenterY);
 Point2D inner = new Point2D(element.Margin, element.Padding);
 Point2D outer = new Point2D(element.Spacing, element.Baseline);
@@ -447,19 +447,19 @@ double radius = innerRadius + radiusIndex * radiusIncrement;
 for (int angleIndex = 0; angleIndex < angleCount; angleIndex++) {
 double angle = angleIndex * angleIncrement;
 // Angles start at orientation minus half the opening, so the sweep is centred on the orientation.
-x = arc.CenterX + radius * Math.Cos(angle + angleIncrement + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
-y = arc.CenterY + radius * Math.Sin(angle + angleIncrement + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
+x = arc.CenterX + radius * Math.Cos(angle + angleIncrement + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
+y = arc.CenterY + radius * Math.Sin(angle + angleIncrement + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
 IPosition innerNext = new IPosition(x, y, element.Distance(x, y, true));
 
-x = arc.CenterX + radius * Math.Cos(angle + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
-y = arc.CenterY + radius * Math.Sin(angle + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
+x = arc.CenterX + radius * Math.Cos(angle + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
+y = arc.CenterY + radius * Math.Sin(angle + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
 IPosition innerCurrent = new IPosition(x, y, element.Distance(x, y, true));
 
-x = arc.CenterX + (radius + radiusIncrement) * Math.Cos(angle + angleIncrement + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
-y = arc.CenterY + (radius + radiusIncrement) * Math.Sin(angle + angleIncrement + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
+x = arc.CenterX + (radius + radiusIncrement) * Math.Cos(angle + angleIncrement + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
+y = arc.CenterY + (radius + radiusIncrement) * Math.Sin(angle + angleIncrement + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
 IPosition outerNext = new IPosition(x, y, element.Distance(x, y, true));
-x = arc.CenterX + (radius + radiusIncrement) * Math.Cos(angle + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
-y = arc.CenterY + (radius + radiusIncrement) * Math.Sin(angle + arc.Orientation.Radians - arc.OpeningAngle.Radians / 2d);
+x = arc.CenterX + (radius + radiusIncrement) * Math.Cos(angle + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
+y = arc.CenterY + (radius + radiusIncrement) * Math.Sin(angle + arc.Orientation.Radians - arc.SweepAngle.Radians / 2d);
 IPosition outerCurrent = new IPosition(x, y, element.Distance(x, y, true));
 
 // Each ring cell is split into two triangles, giving 2 x angleCount x radiusCount triangles in
