@@ -17,5 +17,8 @@ namespace LineArrayPlugin
         public string Name { get; }
 
         public IDictionary<string, global::FilterDefinition> FilterDefinitions { get; }
+
+        /// <summary>The filter definitions (FilterSelector's name for them).</summary>
+        public IDictionary<string, global::FilterDefinition> Filters => FilterDefinitions;
     }
 }
