@@ -4,6 +4,7 @@ namespace LineArrayPlugin {
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using System.Linq;
+    using Key = SurfaceMaterial;
 
     /// <summary>
     /// Resamples every input filter onto targetFrequencies once, in the constructor, keeping the

@@ -2,6 +2,7 @@ namespace LineArrayPlugin {
     using S4.ObjectModel.Interfaces;
     using System.Collections.Generic;
     using System.Linq;
+    using Key = SurfaceMaterial;
 
     /// <summary>
     /// Builds one filter channel per key of signalProcessor and wraps them all in a single member
