@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A 2-D view's chart container (the top, side, level and routing views each get one from
+    /// ConfigurationBuilder): the visuals it shows (AddElements/AddVisuals/SetItems, removed by
+    /// RemoveElements), the editor hosts and chart elements attached to it, the shown section
+    /// (Viewport, Range, View and Extent are that one section), its scale, axis kind and scale,
+    /// whether it zooms, pans or takes input at all, and the control that hosts it.
+    /// </summary>
+    internal interface IChartContainer
+    {
+        bool Enabled { get; set; }
+
+        bool ZoomEnabled { get; set; }
+
+        bool PanEnabled { get; set; }
+
+        AxisKind Kind { get; set; }
+
+        AxisScale Scale { get; set; }
+
+        ChartSection Viewport { get; }
+
+        ChartSection Range { get; }
+
+        ChartSection View { get; }
+
+        ChartSection Extent { get; }
+
+        double ScaleX { get; set; }
+
+        double ScaleY { get; set; }
+
+        object AxisX { get; set; }
+
+        object AxisY { get; set; }
+
+        object Style { get; set; }
+
+        object GridOptions { get; set; }
+
+        IList<ElementVisu> Elements { get; }
+
+        IList<ChildrenHost> Hosts { get; }
+
+        IList<IChartElement> Attached { get; }
+
+        void AddElements(IEnumerable<ElementVisu> elements);
+
+        void AddVisuals(IEnumerable<ElementVisu> visuals);
+
+        void SetItems(IEnumerable<ElementVisu> items);
+
+        void RemoveElements(IEnumerable<ElementVisu> elements);
+
+        void AddElement(ChildrenHost host);
+
+        void Attach(IChartElement element);
+
+        object GetView();
+
+        object CreateView();
+
+        event Action Changed;
+    }
+
+    /// <summary>
+    /// The section of the model plane a chart container shows: its lower-left (Start, Min) and
+    /// upper-right (End, Max) corners; every change raises Changed.
+    /// </summary>
+    internal class ChartSection
+    {
+        private Point2D start = new Point2D(0, 0);
+        private Point2D end = new Point2D(1, 1);
+
+        public event Action Changed;
+
+        public Point2D Start
+        {
+            get => start;
+            set => SetRange(value, end);
+        }
+
+        public Point2D End
+        {
+            get => end;
+            set => SetRange(start, value);
+        }
+
+        public Point2D Min
+        {
+            get => start;
+            set => SetRange(value, end);
+        }
+
+        public Point2D Max
+        {
+            get => end;
+            set => SetRange(start, value);
+        }
+
+        public void SetRange(Point2D min, Point2D max)
+        {
+            if (min.X == start.X && min.Y == start.Y && max.X == end.X && max.Y == end.Y)
+            {
+                return;
+            }
+
+            start = min;
+            end = max;
+            EventHelper.Raise(Changed);
+        }
+    }
+
+    /// <summary>The marker of the services the container bootstraps the chart containers with.</summary>
+    internal interface IBootstrapService
+    {
+    }
+
+    /// <summary>
+    /// Builds a new chart container (Build, nmvb): every view gets its own.
+    /// </summary>
+    internal class ConfigurationBuilder : IBootstrapService
+    {
+        public IChartContainer Build() => new ChartContainer();
+
+        public IChartContainer nmvb() => Build();
+    }
+
+    /// <summary>
+    /// The chart container: keeps what is shown and attached, and one hosting control that is
+    /// repainted (and enabled or not) as they change.
+    /// </summary>
+    internal class ChartContainer : IChartContainer
+    {
+        private readonly ChartSection section = new ChartSection();
+        private readonly List<ElementVisu> elements = new List<ElementVisu>();
+        private readonly List<ChildrenHost> hosts = new List<ChildrenHost>();
+        private readonly List<IChartElement> attached = new List<IChartElement>();
+        private UserControl view;
+        private bool enabled;
+
+        public ChartContainer()
+        {
+            section.Changed += OnChanged;
+        }
+
+        public event Action Changed;
+
+        public bool Enabled
+        {
+            get => enabled;
+            set
+            {
+                enabled = value;
+                if (view != null)
+                {
+                    view.Enabled = value;
+                }
+            }
+        }
+
+        public bool ZoomEnabled { get; set; }
+
+        public bool PanEnabled { get; set; }
+
+        public AxisKind Kind { get; set; }
+
+        public AxisScale Scale { get; set; }
+
+        public ChartSection Viewport => section;
+
+        public ChartSection Range => section;
+
+        public ChartSection View => section;
+
+        public ChartSection Extent => section;
+
+        public double ScaleX { get; set; } = 1d;
+
+        public double ScaleY { get; set; } = 1d;
+
+        public object AxisX { get; set; }
+
+        public object AxisY { get; set; }
+
+        public object Style { get; set; }
+
+        public object GridOptions { get; set; }
+
+        public IList<ElementVisu> Elements => elements;
+
+        public IList<ChildrenHost> Hosts => hosts;
+
+        public IList<IChartElement> Attached => attached;
+
+        public void AddElements(IEnumerable<ElementVisu> items)
+        {
+            elements.AddRange(items);
+            OnChanged();
+        }
+
+        public void AddVisuals(IEnumerable<ElementVisu> visuals) => AddElements(visuals);
+
+        public void SetItems(IEnumerable<ElementVisu> items)
+        {
+            elements.Clear();
+            AddElements(items);
+        }
+
+        public void RemoveElements(IEnumerable<ElementVisu> items)
+        {
+            foreach (ElementVisu item in items)
+            {
+                elements.Remove(item);
+            }
+
+            OnChanged();
+        }
+
+        public void AddElement(ChildrenHost host)
+        {
+            hosts.Add(host);
+            OnChanged();
+        }
+
+        public void Attach(IChartElement element)
+        {
+            attached.Add(element);
+            OnChanged();
+        }
+
+        public object GetView() => view ?? CreateView();
+
+        public object CreateView()
+        {
+            view = new UserControl { Dock = DockStyle.Fill, Enabled = enabled };
+            return view;
+        }
+
+        private void OnChanged()
+        {
+            view?.Invalidate();
+            EventHelper.Raise(Changed);
+        }
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The view an element editor is attached to, dragged in and detached from (IElementEditor).
+    /// </summary>
+    internal interface IEditorView
+    {
+    }
+}
