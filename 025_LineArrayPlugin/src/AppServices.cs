@@ -57,8 +57,22 @@ namespace LineArrayPlugin
             IBinder<int> mwdo,
             IHashFromFileBundle mwdp,
             IWorkflowContext mwdq,
-            ISubmitter mwdr)
+            ISubmitter mwdr,
+            IVisibilityState visibilityState,
+            IResolver resolver,
+            IRequestHandler requestHandler,
+            IRunner runner,
+            IFactory lineArraySettings,
+            IPositionHolder positionHolder,
+            IEntryTracker mwbb)
         {
+            this.mwbb = mwbb;
+            VisibilityState = visibilityState;
+            Resolver = resolver;
+            RequestHandler = requestHandler;
+            Runner = runner;
+            LineArraySettings = lineArraySettings;
+            PositionHolder = positionHolder;
             this.mwah = mwah;
             this.mwak = mwak;
             this.mwaq = mwaq;
@@ -324,6 +338,35 @@ namespace LineArrayPlugin
         /// The speaker layout (.xld) export.
         /// </summary>
         public ISubmitter mwdr { get; }
+
+        /// <summary>
+        /// Whether the expert-only parts show (the reports ask it).
+        /// </summary>
+        public IVisibilityState VisibilityState { get; }
+
+        /// <summary>
+        /// The reports' resolver, request handler and runner (SoundSourceReport).
+        /// </summary>
+        public IResolver Resolver { get; }
+
+        public IRequestHandler RequestHandler { get; }
+
+        public IRunner Runner { get; }
+
+        /// <summary>
+        /// The report document factory the line array report takes.
+        /// </summary>
+        public IFactory LineArraySettings { get; }
+
+        /// <summary>
+        /// The side view's shown section (the side view report).
+        /// </summary>
+        public IPositionHolder PositionHolder { get; }
+
+        /// <summary>
+        /// The receivers' direct sound results (the frequency response and time-of-arrival views).
+        /// </summary>
+        public IEntryTracker mwbb { get; }
 
         public void Dispose()
         {

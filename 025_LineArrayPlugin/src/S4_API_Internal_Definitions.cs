@@ -74,7 +74,13 @@ namespace LineArrayPlugin
         Renamed = 5,
         Selected = 6,
         Reordered = 7,
-        Reset = 8
+        Reset = 8,
+        // The options pages a view asks for (MainWindow.OpenOptions): the frequency chart's, the
+        // time-of-arrival chart's, the level view's axes and the top view's.
+        Activate = 9,
+        ActiveChart = 10,
+        AxisSystem = 11,
+        nkit = 12
     }
 
     internal interface IStartable

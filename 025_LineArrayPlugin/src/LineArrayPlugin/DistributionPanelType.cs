@@ -53,6 +53,24 @@ namespace LineArrayPlugin
             plot.Invalidate();
         }
 
+        /// <summary>The distribution the report shows: the latest one shown, or null.</summary>
+        public EnergyHistogram GetOptions() => histograms.Count > 0 ? histograms[histograms.Count - 1] : null;
+
+        /// <summary>Whether the window shows a distribution (the report then takes its picture).</summary>
+        public bool IsTopViewVisible() => histograms.Count > 0;
+
+        /// <summary>The distribution drawn on a new picture of the given size.</summary>
+        public Bitmap RenderImage(int width, int height)
+        {
+            Bitmap image = new Bitmap(width, height);
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                Draw(graphics, new Size(width, height));
+            }
+
+            return image;
+        }
+
         private bool TryGetRange(out int firstBin, out int lastBin, out int maxCount)
         {
             List<KeyValuePair<int, int>> bins = histograms.SelectMany(h => h.Bins).ToList();
@@ -106,13 +124,7 @@ namespace LineArrayPlugin
                 return;
             }
 
-            Bitmap image = new Bitmap(plot.ClientSize.Width, plot.ClientSize.Height);
-            using (Graphics graphics = Graphics.FromImage(image))
-            {
-                Draw(graphics, plot.ClientSize);
-            }
-
-            ImageHandler(image);
+            ImageHandler(RenderImage(plot.ClientSize.Width, plot.ClientSize.Height));
         }
     }
 }

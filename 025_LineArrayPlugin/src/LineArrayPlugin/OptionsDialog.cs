@@ -1,0 +1,93 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using FocusSettings = BRASATRA.Focus.Properties.Settings;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The options dialog: the program's settings (a property grid over Settings.Default), the
+    /// language and the options value of the main window. bmjm opens it at the page a view asked
+    /// for (the charts' pages, the level view's axes, the top view's). OK saves the settings and
+    /// sets the language and value; Cancel reloads the saved settings.
+    /// </summary>
+    internal class OptionsDialog : Form
+    {
+        private readonly IValueSource options;
+        private readonly INamed languageSelector;
+        private readonly TabControl pages = new TabControl { Dock = DockStyle.Fill };
+        private readonly PropertyGrid settingsGrid = new PropertyGrid { Dock = DockStyle.Fill };
+        private readonly TextBox language = new TextBox { Dock = DockStyle.Top };
+        private readonly NumericUpDown value = new NumericUpDown { Dock = DockStyle.Top, DecimalPlaces = 2, Minimum = decimal.MinValue, Maximum = decimal.MaxValue };
+
+        public OptionsDialog(IValueSource options, IProjectInfo projectInfo, INamed languageSelector)
+        {
+            this.options = options;
+            this.languageSelector = languageSelector;
+            Text = "Options";
+            Font = projectInfo?.Font ?? Font;
+            Size = new Size(520, 560);
+            StartPosition = FormStartPosition.CenterParent;
+
+            settingsGrid.SelectedObject = FocusSettings.Default;
+            TabPage settingsPage = new TabPage("Settings");
+            settingsPage.Controls.Add(settingsGrid);
+            pages.TabPages.Add(settingsPage);
+
+            TabPage generalPage = new TabPage("General");
+            language.Text = languageSelector?.Name ?? string.Empty;
+            generalPage.Controls.Add(value);
+            generalPage.Controls.Add(new Label { Text = "Value", Dock = DockStyle.Top });
+            generalPage.Controls.Add(language);
+            generalPage.Controls.Add(new Label { Text = "Language", Dock = DockStyle.Top });
+            if (options != null)
+            {
+                value.Value = (decimal)options.Value;
+                value.Enabled = !options.IsLocked;
+            }
+
+            pages.TabPages.Add(generalPage);
+
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            buttons.Controls.Add(cancel);
+            buttons.Controls.Add(ok);
+            AcceptButton = ok;
+            CancelButton = cancel;
+            Controls.Add(pages);
+            Controls.Add(buttons);
+            FormClosed += OnFormClosed;
+        }
+
+        /// <summary>The page the dialog opened at (what the view asked for).</summary>
+        public ChangeKind Page { get; private set; }
+
+        /// <summary>Opens the dialog at the page of the given kind: the settings for a view's page.</summary>
+        public void bmjm(ChangeKind page)
+        {
+            Page = page;
+            pages.SelectedIndex = page == ChangeKind.Activate || page == ChangeKind.ActiveChart || page == ChangeKind.AxisSystem || page == ChangeKind.nkit ? 0 : 1;
+        }
+
+        private void OnFormClosed(object sender, FormClosedEventArgs e)
+        {
+            if (DialogResult != DialogResult.OK)
+            {
+                FocusSettings.Default.Reload();
+                return;
+            }
+
+            FocusSettings.Default.Save();
+            if (languageSelector != null)
+            {
+                languageSelector.Name = language.Text;
+            }
+
+            if (options != null && !options.IsLocked)
+            {
+                options.Value = (double)value.Value;
+            }
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System.Drawing;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The frequency response window: hosts the FrequencyChart of the receivers' levels for the
+    /// project. uvoe gets the chart's status text, fgit the picture "Save image" takes; adgg
+    /// reloads the band values after a mapping change and adgc redraws.
+    /// </summary>
+    internal class ExportOptions : DockContent
+    {
+        private readonly FrequencyChart chart;
+
+        public ExportOptions(ProjectModel project, IEntryTracker entryTracker, IChangeReceiver changeReceiver)
+        {
+            Text = "Frequency Response";
+            TabText = Text;
+            chart = new FrequencyChart(entryTracker, changeReceiver) { Dock = DockStyle.Fill, Project = project };
+            Controls.Add(chart);
+            ContextMenuStrip menu = new ContextMenuStrip();
+            menu.Items.Add("Save image", null, (sender, e) => fgit?.Invoke(chart.RenderBitmap(chart.Width, chart.Height)));
+            chart.ContextMenuStrip = menu;
+        }
+
+        public MessageHandler uvoe
+        {
+            get => chart.StatusHandler;
+            set => chart.StatusHandler = value;
+        }
+
+        public BitmapHandler fgit { get; set; }
+
+        public void adgg() => chart.LoadBandValues();
+
+        public void adgc() => chart.RefreshChart();
+
+        /// <summary>The receivers' frequency responses drawn on a new picture (the report's).</summary>
+        public Bitmap RenderReceiverMap(int width, int height) => chart.RenderBitmap(width, height);
+    }
+
+    /// <summary>
+    /// The time-of-arrival window: hosts the TimeOfArrivalChart of the project's sources; a click
+    /// on the chart's axes opens the main window's options at the chart's page. xcgb gets the zoom text, kenn the
+    /// picture "Save image" takes; rykr takes up the project's sources anew, rykq redraws.
+    /// </summary>
+    internal class TimeOfArrivalPanelType : DockContent, IChangeReceiver
+    {
+        private readonly ProjectModel project;
+        private readonly TimeOfArrivalChart chart;
+
+        public TimeOfArrivalPanelType(ProjectModel project, IEntryTracker entryTracker, IObjectCollection soundSources)
+        {
+            this.project = project;
+            Text = "Time of Arrival";
+            TabText = Text;
+            chart = new TimeOfArrivalChart(entryTracker, soundSources, this) { Dock = DockStyle.Fill, Project = project };
+            Controls.Add(chart);
+            ContextMenuStrip menu = new ContextMenuStrip();
+            menu.Items.Add("Save image", null, (sender, e) => kenn?.Invoke(chart.RenderBitmap(chart.Width, chart.Height)));
+            chart.ContextMenuStrip = menu;
+        }
+
+        public MessageHandler xcgb
+        {
+            get => chart.ZoomInfo;
+            set => chart.ZoomInfo = value;
+        }
+
+        public BitmapHandler kenn { get; set; }
+
+        public void rykr() => chart.Project = project;
+
+        public void rykq() => chart.RefreshChart();
+
+        public void ReceiveChange(ChangeKind kind)
+        {
+            (MainWindowHost.pwvx as MainWindow)?.OpenOptions(kind);
+        }
+    }
+}
