@@ -406,7 +406,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IBitmapFactory, SystemRenderer>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSource, SideViewBitmapRenderer>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSink, WatermarkAdder>(container);
-            ContainerExtensions.RegisterSingleton<IBitmapCombiner, BitmapCombiner>(container);
+            ContainerExtensions.RegisterSingleton<IBitmapCombiner, SideViewProjection>(container);
             ContainerExtensions.RegisterSingleton<IImageFactory, BitmapRenderer>(container);
         }
 
