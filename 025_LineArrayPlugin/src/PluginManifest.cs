@@ -70,5 +70,17 @@ namespace LineArrayPlugin
                 return this.tags;
             }
         }
+
+        // The loader passes (name, version, necessary for the GLL, mandatory modules, optional
+        // modules, exceptions from the necessity): the readable names the metadata writer reads.
+        internal string DefaultPluginName => this.id;
+
+        internal string PluginVersion => this.name;
+
+        internal bool PluginNecessaryForGll => this.isOptional;
+
+        internal System.Collections.Generic.IEnumerable<string> AllStandardModules => this.requires;
+
+        internal System.Collections.Generic.IEnumerable<string> AllOptionalModules => this.provides;
     }
 }

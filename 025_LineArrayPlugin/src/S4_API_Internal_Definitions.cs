@@ -587,7 +587,7 @@ namespace LineArrayPlugin
     internal interface IStringSource
     {
         string ItemName { get; }
-        AppHost.tgmb CreateMetadataItem(AcousticModel model);
+        AppHost.MetadataEntry CreateMetadataItem(AcousticModel model);
     }
 
     internal interface IResettable
@@ -599,7 +599,7 @@ namespace LineArrayPlugin
     {
         string CompatibilityKey { get; }
         IEnumerable<string> RequiredMetadataKeys { get; }
-        AppHost.tgmb CreateCompatibilityEntry(IEnumerable<AppHost.tgmb> items);
+        AppHost.MetadataEntry CreateCompatibilityEntry(IEnumerable<AppHost.MetadataEntry> items);
     }
 
     internal interface IPrepare
@@ -615,7 +615,7 @@ namespace LineArrayPlugin
     internal interface IIdentified
     {
         string CustomizationName { get; }
-        AppHost.tgmb CheckLicense(AcousticModel model);
+        AppHost.MetadataEntry CheckLicense(AcousticModel model);
     }
 
     internal interface IBinaryPayload
@@ -627,7 +627,7 @@ namespace LineArrayPlugin
 
     internal interface IReducer
     {
-        AppHost.tgmb GetSoundSourceTypeItem(AcousticModel model);
+        AppHost.MetadataEntry GetSoundSourceTypeItem(AcousticModel model);
     }
 
     internal interface IStringEnumerator
