@@ -21,3 +21,14 @@ namespace Geometry
         object GetControl();
     }
 }
+
+namespace Geometry
+{
+    /// <summary>
+    /// The editor view of an audience zone's source reference (ISourceRef.Source): a control the
+    /// zone's properties panel shows.
+    /// </summary>
+    internal interface SourceReference
+    {
+    }
+}
