@@ -20,9 +20,9 @@ namespace LineArrayPlugin
         public GlobalFilterReport(IDocumentContext context, IVisibilityState visibility)
         {
             this.visibilityState = visibility;
-            this.channelSettingsReport = new ChannelSettingsReport(context.Options.FilterData);
-            this.pageRenderer = new PageRenderer(context.Options.FilterData);
-            filterSettingsReport = new FilterSettingsReport(context.Options.FilterData);
+            this.channelSettingsReport = new ChannelSettingsReport(context.Options.Filter);
+            this.pageRenderer = new PageRenderer(context.Options.Filter);
+            filterSettingsReport = new FilterSettingsReport(context.Options.Filter);
         }
 
         protected override ICollection<IReportElement> ReportContent()
@@ -251,9 +251,9 @@ namespace LineArrayPlugin
                 cells.Add(string.Format(Strings.seli, receiver.Number));
                 // The position is mapped to the display axis and then to display units, with two
                 // decimals. For example, 3.456 is shown as 3.46 followed by the distance symbol.
-                cells.Add($"{DisplayUnits.ToDisplayLength(CoordinateConverter.ToDisplayX(receiver.X)).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
-                cells.Add($"{DisplayUnits.ToDisplayLength(CoordinateConverter.ToDisplayY(receiver.Y)).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
-                cells.Add($"{DisplayUnits.ToDisplayLength(receiver.Number).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
+                cells.Add($"{DisplayUnits.ToDisplayLength(CoordinateConverter.ToDisplayX(receiver.Position.X)).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
+                cells.Add($"{DisplayUnits.ToDisplayLength(CoordinateConverter.ToDisplayY(receiver.Position.Y)).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
+                cells.Add($"{DisplayUnits.ToDisplayLength(receiver.Z).ToString("0.00")} {DisplayUnits.LengthUnitSymbol}");
                 coordinates.Add(cells);
             }
 
