@@ -74,7 +74,13 @@ namespace LineArrayPlugin
         Renamed = 5,
         Selected = 6,
         Reordered = 7,
-        Reset = 8
+        Reset = 8,
+        // The options pages a view asks for (MainWindow.OpenOptions): the frequency chart's, the
+        // time-of-arrival chart's, the level view's axes and the top view's.
+        Activate = 9,
+        ActiveChart = 10,
+        AxisSystem = 11,
+        nkit = 12
     }
 
     internal interface IStartable
@@ -581,7 +587,7 @@ namespace LineArrayPlugin
     internal interface IStringSource
     {
         string ItemName { get; }
-        AppHost.tgmb CreateMetadataItem(AcousticModel model);
+        AppHost.MetadataEntry CreateMetadataItem(AcousticModel model);
     }
 
     internal interface IResettable
@@ -593,7 +599,7 @@ namespace LineArrayPlugin
     {
         string CompatibilityKey { get; }
         IEnumerable<string> RequiredMetadataKeys { get; }
-        AppHost.tgmb CreateCompatibilityEntry(IEnumerable<AppHost.tgmb> items);
+        AppHost.MetadataEntry CreateCompatibilityEntry(IEnumerable<AppHost.MetadataEntry> items);
     }
 
     internal interface IPrepare
@@ -609,7 +615,7 @@ namespace LineArrayPlugin
     internal interface IIdentified
     {
         string CustomizationName { get; }
-        AppHost.tgmb CheckLicense(AcousticModel model);
+        AppHost.MetadataEntry CheckLicense(AcousticModel model);
     }
 
     internal interface IBinaryPayload
@@ -621,7 +627,7 @@ namespace LineArrayPlugin
 
     internal interface IReducer
     {
-        AppHost.tgmb GetSoundSourceTypeItem(AcousticModel model);
+        AppHost.MetadataEntry GetSoundSourceTypeItem(AcousticModel model);
     }
 
     internal interface IStringEnumerator
