@@ -431,10 +431,10 @@ namespace LineArrayPlugin
             this.chart2D.BeginUpdate();
             // The Y minimum takes Top, the smaller Y value of the rectangle, and the maximum takes
             // Bottom.
-            this.chart2D.XAxis.Minimum = DisplayUnits.ToAxis(bounds.Left);
-            this.chart2D.XAxis.Maximum = DisplayUnits.ToAxis(bounds.Right);
-            this.chart2D.YAxis.Minimum = DisplayUnits.ToAxis(bounds.Top);
-            this.chart2D.YAxis.Maximum = DisplayUnits.ToAxis(bounds.Bottom);
+            this.chart2D.XAxis.Minimum = (float)DisplayUnits.ToAxis(bounds.Left);
+            this.chart2D.XAxis.Maximum = (float)DisplayUnits.ToAxis(bounds.Right);
+            this.chart2D.YAxis.Minimum = (float)DisplayUnits.ToAxis(bounds.Top);
+            this.chart2D.YAxis.Maximum = (float)DisplayUnits.ToAxis(bounds.Bottom);
             this.chart2D.XAxis.Title = "D [" + DisplayUnits.UnitSymbol + "]";
             this.chart2D.YAxis.Title = "Z [" + DisplayUnits.UnitSymbol + "]";
             this.chart2D.EndUpdate();

@@ -44,7 +44,7 @@ namespace LineArrayPlugin
             {
                 string[] row = new string[2];
                 row[0] = $"{BRASATRA.Focus.Strings.semf}:";
-                row[1] = subArray.tvyw;
+                row[1] = subArray.Text;
                 rows.Add(row);
             }
             {
@@ -93,8 +93,8 @@ namespace LineArrayPlugin
                 row[1] = string.Format(BRASATRA.Focus.Strings.selz, (subArrayInfo.Value / System.Math.PI * 180).ToString("0.00"));
                 rows.Add(row);
             }
-            // The label for the Index row depends on whether nybg exceeds 1.
-            if (subArray.nybg <= 1)
+            // The label for the Index row depends on whether Stack exceeds 1.
+            if (subArray.Stack <= 1)
             {
                 string[] row = new string[2];
                 row[0] = $"{BRASATRA.Focus.Strings.sefj}:";
@@ -108,12 +108,12 @@ namespace LineArrayPlugin
                 row[1] = $"{subArray.Index}";
                 rows.Add(row);
             }
-            // The nybg row only appears when nybg is greater than 1.
-            if (subArray.nybg > 1)
+            // The Stack row only appears when Stack is greater than 1.
+            if (subArray.Stack > 1)
             {
                 string[] row = new string[2];
                 row[0] = $"{BRASATRA.Focus.Strings.setq}:";
-                row[1] = $"{subArray.nybg}";
+                row[1] = $"{subArray.Stack}";
                 rows.Add(row);
             }
             {

@@ -32,10 +32,10 @@ namespace LineArrayPlugin
                 case Alignment4.Center:
                     return Alignment4.Bottom;
                 case Alignment4.Bottom:
-                    return Alignment4.Lower;
-                case Alignment4.Lower:
-                    return Alignment4.Upper;
-                case Alignment4.Upper:
+                    return Alignment4.Right;
+                case Alignment4.Right:
+                    return Alignment4.Left;
+                case Alignment4.Left:
                     return Alignment4.Top;
                 default:
                     return Alignment4.None;
@@ -61,10 +61,10 @@ namespace LineArrayPlugin
             switch (state)
             {
                 case Alignment4.Top:
-                    return Alignment4.Upper;
-                case Alignment4.Upper:
-                    return Alignment4.Lower;
-                case Alignment4.Lower:
+                    return Alignment4.Left;
+                case Alignment4.Left:
+                    return Alignment4.Right;
+                case Alignment4.Right:
                     return Alignment4.Bottom;
                 case Alignment4.Bottom:
                     return Alignment4.Center;
@@ -91,14 +91,14 @@ namespace LineArrayPlugin
                 return mask;
             }
 
-            mask |= Alignment4.Lower;
-            if (state == Alignment4.Lower)
+            mask |= Alignment4.Right;
+            if (state == Alignment4.Right)
             {
                 return mask;
             }
 
-            mask |= Alignment4.Upper;
-            if (state == Alignment4.Upper)
+            mask |= Alignment4.Left;
+            if (state == Alignment4.Left)
             {
                 return mask;
             }
@@ -124,9 +124,9 @@ namespace LineArrayPlugin
                     return 1;
                 case Alignment4.Bottom:
                     return 3;
-                case Alignment4.Lower:
+                case Alignment4.Right:
                     return 9;
-                case Alignment4.Upper:
+                case Alignment4.Left:
                     return 27;
                 case Alignment4.Top:
                     return 81;

@@ -101,9 +101,8 @@ namespace Geometry
     }
 
     /// <summary>A node of the project tree whose messages a panel shows: its title.</summary>
-    internal interface ISourceNode
+    internal interface ISourceNode : LineArrayPlugin.ISourceEntry
     {
-        string Title { get; }
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// A linear sub-array of a source as its presenters, reports and copy commands see it
     /// (SoundSourceSession implements it): the number of boxes (Index), their spacing (Pitch),
-    /// the coverage angle (Gain), the horizontal angle (Offset), the stacking (IsMuted: centred),
+    /// the coverage angle (Gain), the horizontal angle (Offset), the stacking (IsMuted: centred; Stack: boxes stacked per position),
     /// the box positions, its names, and the event telling it was renamed.
     /// </summary>
     internal interface IAudioClip
@@ -20,6 +20,8 @@ namespace LineArrayPlugin
         double Offset { get; set; }
 
         bool IsMuted { get; set; }
+
+        int Stack { get; set; }
 
         Point3D Source { get; set; }
 
