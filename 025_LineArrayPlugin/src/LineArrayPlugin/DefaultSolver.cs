@@ -6,8 +6,8 @@ namespace LineArrayPlugin
     /// <summary>
     /// A placed frame of the scene (a source, an element, a zone): it maps a local point to the
     /// global frame by turning it by each of Drawables in order, then by Rotation (also
-    /// Orientation, mtgm), and moving it by Translation (also Position, mtgl) plus each of
-    /// Constraints. Moved (also yogo) is raised after every change.
+    /// Orientation, mtgm), and moving it by Translation (also Position, Location, mtgl) plus each of
+    /// Constraints. Moved (also yogo, Changed) is raised after every change.
     /// </summary>
     internal class DefaultSolver : IScene, CoordinateSource, FrameProvider
     {
@@ -49,6 +49,8 @@ namespace LineArrayPlugin
 
         public SolverRotation mtgm => Rotation;
 
+        public SolverTranslation Location => Translation;
+
         /// <summary>Further shifts, added to Translation.</summary>
         public PartList<Placement> Constraints { get; }
 
@@ -58,6 +60,12 @@ namespace LineArrayPlugin
         public event Action Moved;
 
         public event Action yogo
+        {
+            add { Moved += value; }
+            remove { Moved -= value; }
+        }
+
+        public event Action Changed
         {
             add { Moved += value; }
             remove { Moved -= value; }
@@ -211,6 +219,14 @@ namespace LineArrayPlugin
                 set { Set(new AxisAngle(current.nbxb, value)); }
             }
 
+            public Point3D RotationAxis => Axis;
+
+            public double RotationAngle => Angle;
+
+            public Point3D nbxb => Axis;
+
+            public double nbxc => Angle;
+
             public event Action Changed;
 
             public void Set(AxisAngle rotation)
@@ -232,6 +248,11 @@ namespace LineArrayPlugin
             public Vector3 Apply(Vector3 point)
             {
                 return current.Apply(point);
+            }
+
+            public Point3D Apply(Point3D point)
+            {
+                return ToPoint(current.Apply(ToVector(point)));
             }
 
             public static implicit operator AxisAngle(SolverRotation rotation)
@@ -272,7 +293,8 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A placed frame's mapping to the global frame, and its Moved event.
+    /// A placed frame's mapping to the global frame, its turn (Orientation, mtgm) and shift
+    /// (Location), and its Moved event (also Changed).
     /// </summary>
     internal interface IScene
     {
@@ -280,7 +302,15 @@ namespace LineArrayPlugin
 
         Point3D ToGlobal(Point3D point);
 
+        DefaultSolver.SolverRotation Orientation { get; }
+
+        DefaultSolver.SolverRotation mtgm { get; }
+
+        DefaultSolver.SolverTranslation Location { get; }
+
         event Action Moved;
+
+        event Action Changed;
     }
 
     /// <summary>
