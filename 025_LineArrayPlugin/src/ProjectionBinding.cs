@@ -2,6 +2,8 @@ using S4.Core;
 
 namespace LineArrayPlugin
 {
+  using BoundingBox = DefaultSolver;
+
   /// <summary>
   /// Keeps the translation of the target at the projected origin of the source.
   /// </summary>

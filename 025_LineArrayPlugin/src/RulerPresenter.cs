@@ -4,6 +4,8 @@ using Geometry;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = Rectangle2;
+
     /// <summary>
     /// Controller for the vertical Ruler
     /// </summary>

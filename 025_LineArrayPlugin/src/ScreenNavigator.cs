@@ -3,6 +3,8 @@ using System.ComponentModel.Composition;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = Rectangle2;
+
     /// <summary>
     /// <para>Zooms and drags the editable section within the maximum visible part of the model.</para>
     /// </summary>

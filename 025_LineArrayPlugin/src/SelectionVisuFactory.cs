@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 namespace LineArrayPlugin
 {
+  using BoundingBox = DefaultSolver;
+
   internal class SelectionVisuFactory : IWireLister
   {
     private readonly IWireFactory wireFactory;
