@@ -297,8 +297,20 @@ namespace S4.SoundSources.DllInterfaceTypes
         public double AngleDegrees { get; set; }
     }
 
+    /// <summary>Which mouse handle changed: its index, or -1 when the set itself changed.</summary>
     internal class MouseHandlesChangedEventArgs : EventArgs
     {
+        public MouseHandlesChangedEventArgs()
+            : this(-1)
+        {
+        }
+
+        public MouseHandlesChangedEventArgs(int handleIndex)
+        {
+            HandleIndex = handleIndex;
+        }
+
+        public int HandleIndex { get; }
     }
 
     internal interface IMouseHandles
