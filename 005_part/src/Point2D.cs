@@ -78,6 +78,8 @@ public struct Point2D
     /// <summary>The distance from the origin.</summary>
     public double Length => Math.Sqrt(ppnl * ppnl + ppnm * ppnm);
 
+    public double ppnn => Length;
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
 
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.ppnl - b.ppnl, a.ppnm - b.ppnm);

@@ -690,7 +690,7 @@ namespace LineArrayPlugin
     internal interface IPlacedItem : IPayloadHolder
     {
         FrameInfo Key { get; }
-        BoundingBox Owner { get; }
+        DefaultSolver Owner { get; }
         IPosition Position { get; }
         bool IsVisible { get; }
         int Index { get; }
@@ -737,7 +737,7 @@ namespace LineArrayPlugin
     internal interface IItemContainer : IPayloadHolder
     {
         FrameInfo Key { get; }
-        BoundingBox Owner { get; }
+        DefaultSolver Owner { get; }
         ICollection<IEditableItem> Children { get; }
         double Scale { get; }
         IPosition Position { get; }
@@ -783,7 +783,7 @@ namespace LineArrayPlugin
 
     internal interface ISectionItem : IPayloadHolder, IKeyed
     {
-        BoundingBox Owner { get; }
+        DefaultSolver Owner { get; }
         IEnumerable<IHeaderItem> Headers { get; }
         IEnumerable<IRowItem> Rows { get; }
         IEnumerable<IViewport> Views { get; }

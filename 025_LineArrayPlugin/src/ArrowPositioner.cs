@@ -1,5 +1,7 @@
 namespace LineArrayPlugin
 {
+    using BoundingBox = LineArrayPlugin.SectionBounds;
+
     using System;
     using S4.Core;
     using BRASATRA.Drawing.TwoD.GuiInterfaces;
@@ -65,7 +67,7 @@ namespace LineArrayPlugin
 
         private void UpdateExtent()
         {
-            var width = (this.labelItem.Background - this.labelItem.Foreground).remv();
+            var width = (this.labelItem.Background - this.labelItem.Foreground).Length;
             // The width comes from the Background minus Foreground difference, and the height is
             // the current length.
             this.bounds.siwk = new Point2D(width, this.lengthSource.Length);

@@ -29,7 +29,7 @@ namespace LineArrayPlugin
 			this.childFactory = childFactory;
 		}
 
-		public IWire GetEndpoint(IEditableItem area, BoundingBox bounds)
+		public IWire GetEndpoint(IEditableItem area, DefaultSolver bounds)
 		{
 			this.checkNotNull(area);
 			// Both arguments must be non-null. The ArgumentNullException thrown carries no

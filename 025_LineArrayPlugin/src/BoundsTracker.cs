@@ -1,5 +1,7 @@
 namespace LineArrayPlugin
 {
+    using BoundingBox = LineArrayPlugin.SectionBounds;
+
     /// <summary>
     /// <para>Follows the bounds of another plane while it is observed.</para>
     /// </summary>

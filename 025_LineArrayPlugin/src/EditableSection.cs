@@ -13,10 +13,9 @@ namespace LineArrayPlugin
         /// </summary>
         public void SetBounds(double left, double top, double right, double bottom)
         {
-            area.Min = new Point2D(left, top);
-            area.Max = new Point2D(right, bottom);
+            area.SetBounds(new Point2D(left, top), new Point2D(right, bottom));
         }
 
-        private readonly BoundingBox area = new BoundingBox(new Point2D(0, 0), new Point2D(40, 20));
+        private readonly Rectangle2 area = new Rectangle2(new Point2D(0, 0), new Point2D(40, 20));
     }
 }

@@ -19,6 +19,6 @@ namespace LineArrayPlugin
         /// The grid sink sets this to the area covered by its evaluation grid, in the coordinates
         /// of the projection's bounds.
         /// </summary>
-        public BoundingBox Position { get; set; }
+        public Rectangle2 Position { get; set; }
     }
 }

@@ -127,7 +127,7 @@ namespace LineArrayPlugin
             double right = SnapUp(projection.Source.Max.X, step) - layout.CellSize / 2d;
             double bottom = SnapUp(projection.Source.Max.Y, step) - layout.CellSize / 2d;
 
-            layout.Area = new BoundingBox(new Point2D(left, top), new Point2D(right, bottom));
+            layout.Area = new Rectangle2(new Point2D(left, top), new Point2D(right, bottom));
             // Width is a whole number of cells when maxWeight is a multiple of Scale. The extra
             // half cell absorbs rounding, so ceil yields width/cell + 1. Example: width 3.5 and
             // cell 0.5 give 8 columns, the last on the right edge.
@@ -194,7 +194,7 @@ namespace LineArrayPlugin
 
             public int Scale { get; set; }
 
-            public BoundingBox Area { get; set; }
+            public Rectangle2 Area { get; set; }
         }
     }
 }

@@ -6,6 +6,8 @@ using S4.ObjectModel.Interfaces;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = LineArrayPlugin.SectionBounds;
+
     internal class ProjectionView : DataObjectBase, IChannelReader, IChangeNotifier, IDisposable
     {
         public ProjectionView(IProvidedItem projection)

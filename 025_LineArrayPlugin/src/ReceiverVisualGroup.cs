@@ -68,7 +68,7 @@ namespace LineArrayPlugin
 
 		private readonly List<ElementVisu> groupOfElements = new List<ElementVisu>();
 		private readonly IExtentSource projectionPlane;
-		private readonly BoundingBox soundSourcePlacement;
+		private readonly DefaultSolver soundSourcePlacement;
 		private readonly IChannelIndices layerInfo;
 
 		private readonly ReceiverMarker soundSource2DView;

@@ -4,6 +4,8 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = LineArrayPlugin.SectionBounds;
+
     /// <summary>
     /// All five dependencies are checked once here. Each Provide shares them with the new
     /// ReceiverProjection, which does not check them again.

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = LineArrayPlugin.SectionBounds;
+
     /// <summary>
     /// Section frame through an audience zone. Its bounds come from three points, so they track
     /// zone moves, resizes and the global max height.

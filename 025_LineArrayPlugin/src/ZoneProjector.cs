@@ -6,6 +6,8 @@ using S4.ObjectModel.Interfaces;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = LineArrayPlugin.SectionBounds;
+
     /// <summary>
     /// Projects an audience area into a zone's frame. Triangles, edges and 2D bounds are cached
     /// until the zone owner or the area's state changes.
