@@ -6,6 +6,8 @@ using BRASATRA.Focus;
 
 namespace LineArrayPlugin
 {
+    using ComplexSpectrum = AudioChannel;
+
     internal class ArrayResultExporter
     {
         private const double Tolerance = 1.0E-05;

@@ -7,6 +7,8 @@ using BRASATRA.Focus.Model;
 
 namespace LineArrayPlugin
 {
+    using ComplexSpectrum = SoundPath;
+
     internal class ProjectModel : IDocumentContext, ObjectBase, IDisposable
     {
         #region CONSTANTS

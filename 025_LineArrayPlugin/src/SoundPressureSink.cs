@@ -2,6 +2,8 @@ using System.Collections.Generic;
 
 namespace LineArrayPlugin
 {
+    using ComplexSpectrum = AudioChannel;
+
 	/// <summary>
 	/// Sink that writes the overall levels of two spectra to a sound pressure output.
 	/// </summary>

@@ -6,6 +6,8 @@ using System.Threading;
 
 namespace LineArrayPlugin
 {
+    using Scalar = ComplexNumber;
+
     /// <summary>
     /// Implementation of a level mapping calculator.
     /// </summary>

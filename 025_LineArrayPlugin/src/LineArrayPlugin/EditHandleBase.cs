@@ -26,22 +26,84 @@ namespace LineArrayPlugin
 
         public IList<ToolOption> ToolOptions => toolOptions.AsReadOnly();
 
+        /// <summary>
+        /// The tool's hit area or drag constraint. The tools name it Shape, DragBehaviour, Options
+        /// or Behavior; each name reads the next (Shape -> DragBehaviour -> Options), so a tool may
+        /// override any one of them, and setting any one sets it.
+        /// </summary>
         public virtual ToolState Shape
+        {
+            get { return DragBehaviour; }
+            protected set { shape = value; }
+        }
+
+        public virtual ToolState DragBehaviour
+        {
+            get { return Options; }
+            protected set { shape = value; }
+        }
+
+        public virtual ToolState Options
         {
             get { return shape; }
             protected set { shape = value; }
         }
 
-        protected ToolState DragBehaviour
+        protected ToolState Behavior
         {
             get { return Shape; }
-            set { Shape = value; }
+            set { shape = value; }
         }
 
-        protected ToolState Options
+        // A drag's steps under the tools' several names: the first name of each step calls the
+        // next, so a tool overrides the one it uses.
+        public virtual void Press(FrameInfo frame, Point2D position)
         {
-            get { return Shape; }
-            set { Shape = value; }
+        }
+
+        public virtual void OnDragStart(FrameInfo frame, Point2D position)
+        {
+            BeginDrag(frame, position);
+        }
+
+        public virtual void BeginDrag(FrameInfo frame, Point2D position)
+        {
+        }
+
+        public virtual void OnDragMove(FrameInfo frame, Point2D position)
+        {
+            Move(frame, position);
+        }
+
+        public virtual void Move(FrameInfo frame, Point2D position)
+        {
+            Drag(frame, position);
+        }
+
+        public virtual void Drag(FrameInfo frame, Point2D position)
+        {
+        }
+
+        public virtual void OnDragEnd(FrameInfo frame, Point2D position)
+        {
+            Drop(frame, position);
+        }
+
+        public virtual void Drop(FrameInfo frame, Point2D position)
+        {
+            EndDrag(frame, position);
+        }
+
+        public virtual void EndDrag(FrameInfo frame, Point2D position)
+        {
+        }
+
+        public virtual void Release(FrameInfo frame, Point2D position)
+        {
+        }
+
+        public virtual void Cancel(FrameInfo frame, Point2D position)
+        {
         }
 
         public virtual void OnHoverEnter(FrameInfo frame, Point2D position)

@@ -98,6 +98,35 @@ namespace LineArrayPlugin
 
         public bool hogp { get; set; }
 
+        /// <summary>
+        /// The first commit's one name for Position (a PointF), Z (a double), Anchor (an
+        /// IElement2; null clears it) and Number (an int): the value's type picks the member.
+        /// </summary>
+        public object hogo
+        {
+            set
+            {
+                switch (value)
+                {
+                    case PointF point: Position = point; break;
+                    case double z: Z = z; break;
+                    case int number: Number = number; break;
+                    default: Anchor = (IElement2)value; break;
+                }
+            }
+        }
+
+        /// <summary>The receiver's content key (also xpxm).</summary>
+        public FrameInfo Key => Content;
+
+        public FrameInfo xpxm => Content;
+
+        /// <summary>Tells the receiver's listeners that the flagged part changed.</summary>
+        public void tlpj(object source, AccessFlags kind, BRASATRA.Focus.Model.ProjectChangedStage stage)
+        {
+            Update(source, (int)kind, stage);
+        }
+
         public bool IsDetached
         {
             get { return hogp; }
