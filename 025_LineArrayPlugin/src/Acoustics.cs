@@ -385,6 +385,7 @@ namespace LineArrayPlugin
 
     internal interface ITransform
     {
+        event Action Changed;
         IFilterChannelGroup Transform(SimulationSource source, IWorkspaceItem item, IPlacement placement);
     }
 

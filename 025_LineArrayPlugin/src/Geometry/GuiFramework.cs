@@ -16,3 +16,19 @@ namespace Geometry
         object WrapView(object view);
     }
 }
+
+namespace LineArrayPlugin
+{
+    using System;
+
+    /// <summary>
+    /// GuiFramework's other name for Invoke&lt;T&gt; (ZoneProjector).
+    /// </summary>
+    public static class GuiFrameworkExtensions
+    {
+        public static T mgwm<T>(this global::Geometry.GuiFramework gui, Func<T> function)
+        {
+            return gui.Invoke(function);
+        }
+    }
+}

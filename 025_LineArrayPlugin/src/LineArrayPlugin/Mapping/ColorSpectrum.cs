@@ -158,30 +158,54 @@ namespace LineArrayPlugin
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (settings == null || ClientSize.Width <= 0 || ClientSize.Height <= 0)
+            DrawLegend(e.Graphics, ClientSize);
+        }
+
+        /// <summary>
+        /// Draws the legend into a picture of the view (width x height pixels, as the snapshot
+        /// renderers call it), where the control stands in its view, at its own size.
+        /// </summary>
+        public void bxnk(Graphics graphics, int width, int height)
+        {
+            var place = new Rectangle(Location, ClientSize);
+            place.Intersect(new Rectangle(0, 0, width, height));
+            if (place.IsEmpty)
             {
                 return;
             }
-            int barWidth = Math.Max(8, ClientSize.Width / 4);
-            var bar = new Rectangle(0, 0, barWidth, ClientSize.Height);
+            var state = graphics.Save();
+            graphics.SetClip(place);
+            graphics.TranslateTransform(Left, Top);
+            DrawLegend(graphics, ClientSize);
+            graphics.Restore(state);
+        }
+
+        private void DrawLegend(Graphics graphics, Size size)
+        {
+            if (settings == null || size.Width <= 0 || size.Height <= 0)
+            {
+                return;
+            }
+            int barWidth = Math.Max(8, size.Width / 4);
+            var bar = new Rectangle(0, 0, barWidth, size.Height);
             for (int y = 0; y < bar.Height; y++)
             {
                 double level = settings.Maximum - (settings.Maximum - settings.Minimum) * y / Math.Max(1, bar.Height - 1);
                 using (var pen = new Pen(settings.GetColor(level)))
                 {
-                    e.Graphics.DrawLine(pen, bar.Left, y, bar.Right, y);
+                    graphics.DrawLine(pen, bar.Left, y, bar.Right, y);
                 }
             }
             if (BorderStyle != BorderStyle.None)
             {
-                ControlPaint.DrawBorder(e.Graphics, ClientRectangle, ForeColor, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(graphics, new Rectangle(Point.Empty, size), ForeColor, ButtonBorderStyle.Solid);
             }
             using (var brush = new SolidBrush(TextColor))
             {
                 float x = bar.Right + 2;
-                DrawLabel(e.Graphics, brush, settings.Maximum, x, 0);
-                DrawLabel(e.Graphics, brush, (settings.Minimum + settings.Maximum) / 2, x, (ClientSize.Height - LabelFont.Height) / 2f);
-                DrawLabel(e.Graphics, brush, settings.Minimum, x, ClientSize.Height - LabelFont.Height);
+                DrawLabel(graphics, brush, settings.Maximum, x, 0);
+                DrawLabel(graphics, brush, (settings.Minimum + settings.Maximum) / 2, x, (size.Height - LabelFont.Height) / 2f);
+                DrawLabel(graphics, brush, settings.Minimum, x, size.Height - LabelFont.Height);
             }
         }
 
