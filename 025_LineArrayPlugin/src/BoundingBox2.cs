@@ -77,6 +77,11 @@ namespace LineArrayPlugin
         /// <summary>The corner opposite the origin (the largest x and y for a box made from min to max).</summary>
         public Point2D wovx => BottomRight;
 
+        /// <summary>The origin corner (wovw) and its opposite (wovx), as ProjectModel reads them.</summary>
+        public Point2D Min => wovw;
+
+        public Point2D Max => wovx;
+
         public BoundingBox2(Point2D origin, Point2D oppositeCorner)
             : this(origin, oppositeCorner.X - origin.X, oppositeCorner.Y - origin.Y)
         {

@@ -77,6 +77,14 @@ namespace LineArrayPlugin
             return elements[index];
         }
 
+        public IElement2 uveg(int index) => GetElement(index);
+
+        public IElement2 uveb(AudienceZoneBase owner, string name, double start, double end, double startHeight, double endHeight, Alignment3 alignment, bool visible)
+            => Add(owner, name, start, end, startHeight, endHeight, alignment, visible);
+
+        public List<GraphicsPath> uveh(double x, double y, Angle2 angle, AudienceZoneBase owner, bool raised)
+            => BuildOutlines(x, y, angle, owner, raised);
+
         public List<Connection> uvep()
         {
             return Connections;
