@@ -11,6 +11,15 @@ namespace LineArrayPlugin
 
         FrameInfo Content { get; }
 
+        /// <summary>The content key again (TileListModel's name).</summary>
+        FrameInfo xpxm { get; }
+
+        /// <summary>
+        /// The receivers anchored to this area (ProjectModel hands them back to the project's
+        /// receiver list when the zone goes).
+        /// </summary>
+        System.Collections.Generic.List<ReceiverModel> Strokes { get; }
+
         string Label { get; set; }
 
         /// <summary>

@@ -64,6 +64,11 @@ namespace LineArrayPlugin
         {
             xerj();
         }
+
+        protected void NotifyChanged()
+        {
+            Changed();
+        }
     }
 
     /// <summary>

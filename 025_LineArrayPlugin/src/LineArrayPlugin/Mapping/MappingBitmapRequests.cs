@@ -141,16 +141,34 @@ namespace LineArrayPlugin
     {
         public ElementChangedArgs(Bitmap image, Point2D lowerLeft, Point2D upperRight)
         {
-            oivy = image;
-            siwj = lowerLeft;
-            siwk = upperRight;
+            oivy = new PlacedImage(image, lowerLeft, upperRight);
         }
 
-        public Bitmap oivy { get; private set; }
+        /// <summary>The image with its corners (SnapshotLayer reads them on it).</summary>
+        public PlacedImage oivy { get; private set; }
 
-        public Point2D siwj { get; private set; }
+        public Point2D siwj => oivy.siwj;
 
-        public Point2D siwk { get; private set; }
+        public Point2D siwk => oivy.siwk;
+
+        /// <summary>A snapshot image and the corners it is placed between; it is the image.</summary>
+        internal class PlacedImage
+        {
+            public PlacedImage(Bitmap image, Point2D lowerLeft, Point2D upperRight)
+            {
+                Image = image;
+                siwj = lowerLeft;
+                siwk = upperRight;
+            }
+
+            public Bitmap Image { get; }
+
+            public Point2D siwj { get; }
+
+            public Point2D siwk { get; }
+
+            public static implicit operator Bitmap(PlacedImage placed) => placed?.Image;
+        }
     }
 
     /// <summary>
