@@ -14,12 +14,6 @@ namespace LineArrayPlugin
         /// <summary>The content key again (TileListModel's name).</summary>
         FrameInfo xpxm { get; }
 
-        /// <summary>
-        /// The receivers anchored to this area (ProjectModel hands them back to the project's
-        /// receiver list when the zone goes).
-        /// </summary>
-        System.Collections.Generic.List<ReceiverModel> Strokes { get; }
-
         string Label { get; set; }
 
         /// <summary>
