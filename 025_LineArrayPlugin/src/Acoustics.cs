@@ -714,6 +714,7 @@ namespace LineArrayPlugin
     public enum PlaybackState
     {
         Idle = 0,
+        None = Idle,
         Starting = 1,
         Running = 2,
         Stopping = 3,
