@@ -50,6 +50,8 @@ namespace LineArrayPlugin
         public int Kind { get; }
 
         public ProjectChangedStage Stage { get; }
+
+        public ProjectChangedStage wqxe => Stage;
     }
 
     /// <summary>

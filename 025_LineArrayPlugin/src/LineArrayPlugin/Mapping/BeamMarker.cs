@@ -36,6 +36,9 @@ namespace LineArrayPlugin
         /// </summary>
         public object GroupKey => Owner;
 
+        /// <summary>The line the marker belongs to (LevelView groups its lines by it).</summary>
+        public object MeasurementSecond => Owner;
+
         public bool IsActive { get; set; }
 
         public double Level { get; set; }

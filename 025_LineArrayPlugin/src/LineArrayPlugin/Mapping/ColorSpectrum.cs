@@ -85,6 +85,13 @@ namespace LineArrayPlugin
             return colors[colors.Length - 1];
         }
 
+        /// <summary>Sets the level range the colours run over (dB).</summary>
+        public void SetRange(double minimum, double maximum)
+        {
+            Minimum = (float)minimum;
+            Maximum = (float)maximum;
+        }
+
         public void CopyTo(ColorBlendSettings other)
         {
             Guard.NotNull(other, "other");
