@@ -853,7 +853,7 @@ namespace LineArrayPlugin
 
     internal interface IParser
     {
-        ParseResult Parse(IDocumentEditor editor);
+        ISpatialSource Parse(IDocumentEditor editor);
     }
 
     internal interface IBounds
