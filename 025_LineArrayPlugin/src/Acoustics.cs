@@ -64,6 +64,9 @@ namespace LineArrayPlugin
         void Move(IWorkspaceItem item, IShapeWorkspace target);
         void Move(IWorkspaceItem item, IWorkspaceItem target);
         IShapeWorkspace HitTest(LinearArraySource source);
+        int Count { get; }
+        void Load(SourceTarget store, string prefix);
+        void Save(SourceTarget store, string prefix);
     }
 
     public interface IDisplayable

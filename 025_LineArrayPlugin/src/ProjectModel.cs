@@ -738,7 +738,7 @@ namespace LineArrayPlugin
                 allGeometryElements.Add(this.Diagram.Nodes[i]);
             }
 
-            for (int i = 0; i < this.Layout.ElementCount; i++)
+            for (int i = 0; i < this.Layout.Count; i++)
             {
                 allGeometryElements.Add(this.Layout.Elements[i]);
             }
@@ -936,7 +936,7 @@ namespace LineArrayPlugin
 
             // Loaded after the area mapping and before the sound source mapping, whose GUIDs are
             // resolved with FindById against these elements.
-            workspace.LoadFrom(store,
+            workspace.Load(store,
                 string.Format("{0}.{1}", prefix, "SoundSourcesManager"));
             sectionPlanes.LoadFrom(store,
                 string.Format("{0}.{1}", prefix, "SectionPlaneManager"));
@@ -1568,7 +1568,7 @@ namespace LineArrayPlugin
                 }
             }
 
-            for (int i = 0; i < Layout.ElementCount; ++i)
+            for (int i = 0; i < Layout.Count; ++i)
             {
                 if (Layout.Elements[i].Id == id)
                 {
