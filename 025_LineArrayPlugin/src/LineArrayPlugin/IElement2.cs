@@ -11,6 +11,9 @@ namespace LineArrayPlugin
 
         FrameInfo Content { get; }
 
+        /// <summary>The content key again (TileListModel's name).</summary>
+        FrameInfo xpxm { get; }
+
         string Label { get; set; }
 
         /// <summary>
