@@ -64,6 +64,9 @@ namespace LineArrayPlugin
         void Move(IWorkspaceItem item, IShapeWorkspace target);
         void Move(IWorkspaceItem item, IWorkspaceItem target);
         IShapeWorkspace HitTest(LinearArraySource source);
+        int Count { get; }
+        void Load(SourceTarget store, string prefix);
+        void Save(SourceTarget store, string prefix);
     }
 
     public interface IDisplayable
@@ -385,6 +388,7 @@ namespace LineArrayPlugin
 
     internal interface ITransform
     {
+        event Action Changed;
         IFilterChannelGroup Transform(SimulationSource source, IWorkspaceItem item, IPlacement placement);
     }
 
@@ -690,7 +694,7 @@ namespace LineArrayPlugin
     internal interface IPlacedItem : IPayloadHolder
     {
         FrameInfo Key { get; }
-        BoundingBox Owner { get; }
+        DefaultSolver Owner { get; }
         IPosition Position { get; }
         bool IsVisible { get; }
         int Index { get; }
@@ -713,6 +717,7 @@ namespace LineArrayPlugin
     public enum PlaybackState
     {
         Idle = 0,
+        None = Idle,
         Starting = 1,
         Running = 2,
         Stopping = 3,
@@ -737,7 +742,7 @@ namespace LineArrayPlugin
     internal interface IItemContainer : IPayloadHolder
     {
         FrameInfo Key { get; }
-        BoundingBox Owner { get; }
+        DefaultSolver Owner { get; }
         ICollection<IEditableItem> Children { get; }
         double Scale { get; }
         IPosition Position { get; }
@@ -783,7 +788,7 @@ namespace LineArrayPlugin
 
     internal interface ISectionItem : IPayloadHolder, IKeyed
     {
-        BoundingBox Owner { get; }
+        DefaultSolver Owner { get; }
         IEnumerable<IHeaderItem> Headers { get; }
         IEnumerable<IRowItem> Rows { get; }
         IEnumerable<IViewport> Views { get; }
@@ -851,7 +856,7 @@ namespace LineArrayPlugin
 
     internal interface IParser
     {
-        ParseResult Parse(IDocumentEditor editor);
+        ISpatialSource Parse(IDocumentEditor editor);
     }
 
     internal interface IBounds
