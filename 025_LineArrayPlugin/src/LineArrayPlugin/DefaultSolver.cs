@@ -173,6 +173,8 @@ namespace LineArrayPlugin
 
             public Point3D Position { get => ToPoint(Offset); set => Offset = ToVector(value); }
 
+            public Point3D Value { get => Position; set => Position = value; }
+
             public double X => offset.quht;
 
             public double Y => offset.quhu;
