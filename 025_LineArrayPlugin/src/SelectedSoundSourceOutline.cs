@@ -40,7 +40,7 @@ namespace LineArrayPlugin
       selectionState = GetSelectionState();
       UpdateOutline();
       // Every handler subscribed here is removed in Dispose; keep both lists in step.
-      Node.Owner.Transform.Changed += UpdateRotation;
+      Node.Owner.Rotation.Changed += UpdateRotation;
       this.selection.ValueChanged += OnSelectionChanged;
       this.highlighting.ValueChanged += OnSelectionChanged;
       this.theme.Changed += UpdateOutline;
@@ -53,7 +53,7 @@ namespace LineArrayPlugin
 
     public void Dispose()
     {
-      Node.Owner.Transform.Changed -= UpdateRotation;
+      Node.Owner.Rotation.Changed -= UpdateRotation;
       selection.ValueChanged -= OnSelectionChanged;
       highlighting.ValueChanged -= OnSelectionChanged;
       theme.Changed -= UpdateOutline;
@@ -119,7 +119,7 @@ namespace LineArrayPlugin
     private void UpdateRotation()
     {
       // Uses the first angle of the reversed owner transform.
-      Placement.Rotation.Angle = AngleCalculator.GetAngles(GeometryExtensions.ReverseRotation(Node.Owner.Transform)).Item1;
+      Placement.Rotation.Angle = AngleCalculator.GetAngles(GeometryExtensions.ReverseRotation(Node.Owner.Rotation)).Item1;
     }
   }
 }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 namespace LineArrayPlugin
 {
+  using BoundingBox = DefaultSolver;
+
   internal class SoundSourceShiftedVisuFactory : IWireLister
   {
     private readonly IExtentSource plane;
