@@ -323,6 +323,8 @@ namespace LineArrayPlugin
     {
         Vector3 wdlw(Vector3 point);
 
+        Point3D wdlw(Point3D point);
+
         Vector3 ToWorld(Vector3 point);
 
         DefaultSolver.SolverRotation mtgm { get; }
