@@ -34,6 +34,7 @@ namespace LineArrayPlugin
             Entries = new NamedItemList<EaseEntry>(entry => entry.Name);
             foreach (var box in Boxes)
                 Entries.Add(new EaseEntry(box));
+            Catalog = new EaseCatalog(this);
             switch (data.Kind)
             {
                 case s4fs.SourceData.SourceKind.line:
@@ -88,6 +89,11 @@ namespace LineArrayPlugin
 
         /// <summary>The boxes as catalog entries, found by name.</summary>
         public NamedItemList<EaseEntry> Entries { get; }
+
+        /// <summary>The catalog over the entries (also phhk).</summary>
+        public EaseCatalog Catalog { get; }
+
+        public EaseCatalog phhk => Catalog;
 
         /// <summary>
         /// Decodes a system-definition file; throws InvalidDataException when it can't be read.
