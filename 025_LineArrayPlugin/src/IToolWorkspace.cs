@@ -24,5 +24,18 @@ namespace LineArrayPlugin
         bool Validate();
 
         void Place(Quality2 quality, int gain, int count);
+
+        /// <summary>
+        /// True while the rigging or its shape is missing, or the shape is valid (LinearArray).
+        /// </summary>
+        bool IsBusy { get; }
+
+        Angle2 Brush { get; }
+
+        double Progress { get; }
+
+        void Hide();
+
+        void Rename(SourceTarget store, string key);
     }
 }

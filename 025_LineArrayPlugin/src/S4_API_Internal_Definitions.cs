@@ -519,12 +519,12 @@ namespace LineArrayPlugin
 
     internal interface IStringLookup
     {
-        int GetCount(AcousticModel model);
-        string GetName(AcousticModel model, int index);
-        string GetLabel(AcousticModel model, int index);
-        bool Check(AcousticModel model, ChannelMode.CredentialFlag flag, string first, string second);
-        bool IsAvailable(AcousticModel model);
-        bool IsDefault(AcousticModel model);
+        int togi(AcousticModel model);
+        string togj(AcousticModel model, int index);
+        string togk(AcousticModel model, int index);
+        bool togl(AcousticModel model, ChannelMode.CredentialFlag flag, string first, string second);
+        bool togm(AcousticModel model);
+        bool togn(AcousticModel model);
     }
 
     internal interface IFlagCheck

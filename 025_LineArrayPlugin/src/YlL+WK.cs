@@ -5,6 +5,7 @@ namespace LineArrayPlugin
     // A layout's kind of array and its boxes, as FilterProjectView/FilterProjectWriter give them.
     using LayoutMode = ArrayType;
     using LayoutItem = BoxReference;
+    using BoundingBox = LineArrayPlugin.DefaultSolver;
 
     internal interface ITransformer
     {
