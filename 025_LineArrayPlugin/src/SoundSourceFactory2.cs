@@ -29,7 +29,7 @@ namespace LineArrayPlugin
         private readonly IGenericBuilder<IDocumentEditor, CredentialTileBase, GroupImplementation> groupBuilder;
         private readonly IPermissions permissions;
         private IViewSettings viewSettings;
-        private IMessageBoxFactory messageBoxFactory;
+        private ITimer messageBoxFactory;
 
         public SoundSourceFactory2(
             IUndoStack undoStack,
@@ -48,7 +48,7 @@ namespace LineArrayPlugin
             sssogi.IRotationSource rotationSource,
             IPermissions permissions,
             IViewSettings viewSettings,
-            IMessageBoxFactory messageBoxFactory
+            ITimer messageBoxFactory
         )
         {
             // Built here rather than injected; the protected virtual hooks are the way to
