@@ -1353,17 +1353,17 @@ namespace LineArrayPlugin
                 HeightPassProcessor processor = new HeightPassProcessor();
                 if (linedToolStripMenuItem.Equals(sender))
                 {
-                    processor.ypud(paths.mypi);
+                    processor.ResetSelections(paths.mypi);
                     return;
                 }
                 if (curvedToolStripMenuItem.Equals(sender))
                 {
-                    processor.ypue(paths.mypi);
+                    processor.CenterSelections(paths.mypi);
                     return;
                 }
                 if (jArrayToolStripMenuItem.Equals(sender))
                 {
-                    processor.ypuf(paths.mypi);
+                    processor.SplitSelections(paths.mypi);
                 }
             }
         }
@@ -1376,9 +1376,9 @@ namespace LineArrayPlugin
 
             if (item != null)
             {
-                return (IPathCollection)new PathCollection(item);
+                return new OptionalValue<IPathCollection>(new PathCollection(item));
             }
-            return (IPathCollection)null;
+            return OptionalValue<IPathCollection>.ihkt();
         }
 
         /// <summary>

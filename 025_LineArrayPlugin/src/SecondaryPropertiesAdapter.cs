@@ -21,7 +21,7 @@ namespace LineArrayPlugin
             // as another boxed value, returns empty.
             if (!(id == this.pluginId))
             {
-                return (IKeyValue)null;
+                return OptionalValue<IKeyValue>.ihkt();
             }
             return new OptionalValue<IKeyValue>(this.keyValue);
         }

@@ -1623,7 +1623,7 @@ namespace LineArrayPlugin
 
     internal interface IKeyValueSource
     {
-        CacheLookup<IKeyValue> GetKeyValues(object owner);
+        OptionalValue<IKeyValue> GetKeyValues(object owner);
     }
 
     /// <summary>
