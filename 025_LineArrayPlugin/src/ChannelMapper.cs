@@ -103,7 +103,7 @@ namespace LineArrayPlugin
                 m_Disposed = true;
                 // The chain is detached before the sink that reads from it.
                 m_Chain.Dispose();
-                m_Sink.Detach();
+                m_Sink.Dispose();
             }
         }
     }
