@@ -145,7 +145,7 @@ namespace LineArrayPlugin
         /// </summary>
         /// <param name="sender">Parameter specified by corresponding delegate.</param>
         /// <param name="e">Parameter specified by corresponding delegate.</param>
-        private void OnChannelsChanged(object sender, ChannelsChangedArgs e)
+        private void OnChannelsChanged(object sender, ProjectStateEventArgs e)
         {
             // On saving, the flag needs ydqy non-empty and at least one stroke.
             view.rrpy = model.ydqy.Count > 0 && model.Strokes.Count > 0;

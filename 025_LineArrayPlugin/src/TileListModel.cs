@@ -143,9 +143,9 @@ namespace LineArrayPlugin
         /// </summary>
         private void OnConnectionsChanged()
         {
-            UpdateAll(zone.Layout.krdj);
-            Truncate(zone.Layout.krdj.Count());
-            AppendNew(zone.Layout.krdj);
+            UpdateAll(zone.Layout.Connections);
+            Truncate(zone.Layout.Connections.Count());
+            AppendNew(zone.Layout.Connections);
         }
 
         private void Update(

@@ -54,6 +54,11 @@ namespace LineArrayPlugin
 
         public event EventHandler ElementsChanged;
 
+        /// <summary>
+        /// Raised with DataChanged, when the crossings (Connections) change.
+        /// </summary>
+        public event Action xufj;
+
         public IList<IElement2> Elements => elements.AsReadOnly();
 
         public IList<IElement2> Items => Elements;
@@ -355,6 +360,7 @@ namespace LineArrayPlugin
             if (!same)
             {
                 DataChanged?.Invoke(this, new ConnectionList(Connections));
+                xufj?.Invoke();
             }
         }
 
