@@ -21,6 +21,8 @@ namespace LineArrayPlugin
         /// </summary>
         public Point2D cvav => Start;
 
+        public Point2D cvaw => End;
+
         public Point2D Direction => End - Start;
 
         public double Length => System.Math.Sqrt(Direction * Direction);
