@@ -47,6 +47,11 @@ namespace LineArrayPlugin
         {
         }
 
+        public OutlineVisu(IEnumerable<Point2D> points, IColorSetting color, double lineWidth)
+            : this(points, color, lineWidth, FillMode.Solid, LineCap.Flat)
+        {
+        }
+
         public OutlineVisu(IEnumerable<Point2D> points, IColorSetting color, double lineWidth, FillMode fillMode, LineCap lineCap)
             : base(points, color, lineWidth, fillMode, lineCap)
         {
@@ -59,6 +64,11 @@ namespace LineArrayPlugin
     /// </summary>
     internal class ArrowShape : IBorderShape
     {
+        public ArrowShape(PointList points, IColorSetting fillColor, IColorSetting outlineColor)
+            : this(points, fillColor, outlineColor, 1.0, FillMode.Solid, LineCap.Flat)
+        {
+        }
+
         public ArrowShape(PointList points, IColorSetting fillColor, IColorSetting outlineColor, double lineWidth, FillMode fillMode, LineCap lineCap)
         {
             Points = points;
