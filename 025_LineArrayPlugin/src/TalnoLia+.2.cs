@@ -94,7 +94,7 @@ namespace LineArrayPlugin
 			dialog.Closed += UpdateTitles;
 		}
 
-		public global::Geometry.EditResult Result
+		public global::Geometry.IAreaView Result
 		{
 			get
 			{
