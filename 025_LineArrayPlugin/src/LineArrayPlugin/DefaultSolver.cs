@@ -149,6 +149,18 @@ namespace LineArrayPlugin
             Translation.Offset = Translation.Offset + shift.Offset;
         }
 
+        /// <summary>Turns the frame further by the rotation, after its own turn.</summary>
+        public void crte(AxisAngle turn)
+        {
+            Rotation.Set(AxisAngle.xpck(turn, Rotation.Value));
+        }
+
+        /// <summary>Moves the frame by the placement's offset.</summary>
+        public void crte(Placement shift)
+        {
+            Transform(shift);
+        }
+
         private void RaiseMoved()
         {
             EventHelper.Raise(Moved);

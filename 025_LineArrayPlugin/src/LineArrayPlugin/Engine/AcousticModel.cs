@@ -121,13 +121,22 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// One box of a system definition's catalog: its name (also nrtw) and acoustic data.
+    /// One box of a system definition's catalog: its name (also nrtw), acoustic data and its
+    /// input configurations by name (Groups, also afwv; none unless the definition gives some).
     /// </summary>
     internal class EaseEntry
     {
         public EaseEntry(s4fs.BoxData box)
+            : this(box, new ActionGroup[0])
+        {
+        }
+
+        public EaseEntry(s4fs.BoxData box, IEnumerable<ActionGroup> groups)
         {
             Box = box;
+            Groups = new NamedItemList<ActionGroup>(group => group.Name);
+            foreach (ActionGroup group in groups)
+                Groups.Add(group);
         }
 
         public s4fs.BoxData Box { get; }
@@ -135,5 +144,9 @@ namespace LineArrayPlugin
         public string Name => Box.Name;
 
         public string nrtw => Name;
+
+        public NamedItemList<ActionGroup> Groups { get; }
+
+        public object afwv => Groups;
     }
 }
