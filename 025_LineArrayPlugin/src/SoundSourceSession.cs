@@ -72,7 +72,7 @@ namespace LineArrayPlugin
 			set { }
 		}
 
-		public string Title { get { return _model.Title; } }
+		public string Title { get { return _model.Description; } }
 
 		public string Name
 		{ get { return _name; } }
@@ -142,28 +142,28 @@ namespace LineArrayPlugin
 
 		public List<Point3D> Samples
 		{
-			get { return _model.Samples; }
+			get { return _model.Positions; }
 		}
 
-		public List<double> Values { get { return _model.Values; } }
-		public double Duration { get { return _model.Duration; } }
+		public List<double> Values { get { return _model.Delays; } }
+		public double Duration { get { return _model.Minimum; } }
 
 		public Point3D Source
 		{
-			get { return _model.Source; }
-			set { _model.Source = value; }
+			get { return _model.Position; }
+			set { _model.Position = value; }
 		}
 
 		public double Offset
 		{
-			get { return _model.Offset; }
-			set { _model.Offset = value; }
+			get { return _model.GlobalHorizontalAngle; }
+			set { _model.GlobalHorizontalAngle = value; }
 		}
 
 		public int Index
 		{
-			get { return _model.Index; }
-			set { _model.Index = value; }
+			get { return _model.BoxCount; }
+			set { _model.BoxCount = value; }
 		}
 
 		/// <summary>
@@ -177,8 +177,14 @@ namespace LineArrayPlugin
 
 		public bool IsMuted
 		{
-			get { return _model.IsMuted; }
-			set { _model.IsMuted = value; }
+			get { return _model.Centered; }
+			set { _model.Centered = value; }
+		}
+
+		public int Stack
+		{
+			get { return _model.Stack; }
+			set { _model.Stack = value; }
 		}
 
 		/// <summary>
@@ -191,7 +197,7 @@ namespace LineArrayPlugin
 		}
 
 		public object Payload
-		{ get { return _model.Payload; } }
+		{ get { return _model.Configuration; } }
 
 		/// <summary>
 		/// Assign loads settings from the store and Unassign saves them, both under the same id.
@@ -210,7 +216,7 @@ namespace LineArrayPlugin
 		#region Local Props
 
 		public string Value
-		{ get { return _model.Value; } set { _model.Value = value; } }
+		{ get { return _model.FilterConfiguration; } set { _model.FilterConfiguration = value; } }
 
 		#endregion
 

@@ -36,6 +36,12 @@ namespace LineArrayPlugin
 
         public Angle2 elof => Azimuth;
 
+        /// <summary>The aiming itself (read as a source's Mode.Orientation).</summary>
+        public AxisVectors Orientation => this;
+
+        /// <summary>The azimuth in radians.</summary>
+        public double HorizontalAngle => Azimuth.Radians;
+
         public Angle2 eloh => Elevation;
 
         public Angle2 elog => Roll;
