@@ -377,7 +377,7 @@ namespace LineArrayPlugin
 		{
 			get
 			{
-				return _item.Info.Name;
+				return _item.Info.Title;
 			}
 		}
 
@@ -404,7 +404,7 @@ namespace LineArrayPlugin
 
 		private bool IsLineArraySource()
 		{
-			return _item is ExternalSoundSource && _item.Info.DefinitionType == SystemDefinitionType.Linearray;
+			return _item is ExternalSoundSource && _item.Info.Kind == SystemDefinitionType.Linearray;
 		}
 
 		/// <summary>

@@ -15,7 +15,7 @@ namespace LineArrayPlugin
             rows.ItemsRemoved += OnRowsRemoved;
             IWorkspaceItem source = workspaceItem;
             item = source;
-            currentText = source.Text;
+            currentText = source.Label;
             var geometries = source.Host.Model.GetCollection<ArrayGeometry>().Snapshot();
             // A placeholder header exists only when there is exactly one geometry; otherwise
             // placeholder stays null.
@@ -66,9 +66,9 @@ SortedDictionary<ArrayElement, AcousticComponentViewModel>(new KeyComparer());
         public IEnumerable<IRowItem> Rows { get { return rows; } }
         public Point3D Start { get { return new Point3D(1, 0, 0); } }
         public Point3D End { get { return new Point3D(0, 0, 1); } }
-        public string Text { get { return item.Text; } set { throw new ArgumentException("Readonly!"); } }
+        public string Text { get { return item.Label; } set { throw new ArgumentException("Readonly!"); } }
         public IEnumerable<IViewport> Views { get { return views; } }
-        public string Title { get { return item.Info.DisplayName; } }
+        public string Title { get { return item.Info.Title; } }
         public IHeaderItem Header { get; private set; }
         public event Action<IEnumerable<IHeaderItem>> HeadersAdded;
         public event Action<IEnumerable<IHeaderItem>> HeadersRemoved;
@@ -92,9 +92,9 @@ SortedDictionary<ArrayElement, AcousticComponentViewModel>(new KeyComparer());
         {
             if (args.Kind != ChangeFlags.Style)
                 return;
-            if (item.Text == currentText)
+            if (item.Label == currentText)
                 return;
-            currentText = item.Text;
+            currentText = item.Label;
             EventHelper.Raise(TextChanged, currentText);
         }
         private void OnElementsRemoved(IEnumerable<ArrayElement> removed) { RemoveElements(removed); }
