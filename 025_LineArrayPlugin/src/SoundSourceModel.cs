@@ -79,7 +79,7 @@ SortedDictionary<ArrayElement, AcousticComponentViewModel>(new KeyComparer());
         public event Action<IEnumerable<IViewport>> ViewsRemoved;
         public void Rebuild() { throw new ArgumentException("Readonly!"); }
         public TiltHandling Layout { get { return TiltHandling.Locked; } }
-        public AnnotationList Key { get { return item.Key; } }
+        public AnnotationList Key { get { return item.Content; } }
         private void SubscribeItem()
         {
             item.Updated2 += OnItemUpdated;

@@ -211,6 +211,11 @@ namespace LineArrayPlugin
             {
                 Set(placement);
             }
+
+            public void CopyFrom(SolverTranslation other)
+            {
+                Offset = other.Offset;
+            }
         }
 
         /// <summary>The turn of a DefaultSolver; Changed is raised when it is set.</summary>
