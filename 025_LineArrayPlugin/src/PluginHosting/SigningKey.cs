@@ -46,16 +46,11 @@ namespace LineArrayPlugin
                     return ecdsa.VerifyData(data, signature, HashAlgorithmName.SHA384);
                 }
             }
-            catch (CryptographicException)
+            catch (SystemException)
             {
-                return false;
-            }
-            catch (PlatformNotSupportedException)
-            {
-                return false;
-            }
-            catch (NotImplementedException)
-            {
+                // A bad key or signature throws CryptographicException; a platform without ECDSA
+                // (Mono's ECDsa.Create throws on this) throws another SystemException. Either way
+                // the signature does not count as valid.
                 return false;
             }
         }
