@@ -37,6 +37,11 @@ public class ChannelSchema : ISerializableData, IFromSerialized, SerializableStr
     public IEnumerable<MultiFirSchema> MultiFIRSchemas => multiFirSchemas;
     public IEnumerable<DelaySchema> DelaySchemas => delaySchemas;
 
+    /// <summary>The sample rates and the default one's index, as 025 reads them.</summary>
+    public IList<nssz> TapBounds => SampleRates;
+    public int TapKey => defaultSampleRateIndex;
+    public IEnumerable<FirSchema> Groups => firSchemas;
+
     /// <summary>
     /// Not part of Save or Load; an instance created by Load leaves these at their type defaults.
     /// </summary>

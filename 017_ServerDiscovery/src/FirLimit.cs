@@ -117,6 +117,9 @@ public class FirLimit : ISerializableData, IFromSerialized, SerializableStreamed
         throw new Exception("Unknown limit type: " + limitType);
     }
 
+    /// <summary>The name 025 calls GetLargestTapCount by.</summary>
+    public int GetTapCount() => GetLargestTapCount();
+
     void SetSingleTapCount(nssz sampleRate, int tapCount)
     {
         limitType = FIRLimitType.List;

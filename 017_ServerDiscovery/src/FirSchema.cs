@@ -67,6 +67,11 @@ public class FirSchema : ISerializableData, IFromSerialized, SerializableStreame
         return limits.Where(f => nssz.uwvf(f.SampleRate, sampleRate) < 0.00001);
     }
 
+    /// <summary>The names 025 calls GetLimitsForSampleRate and GetLargestSampleRate by.</summary>
+    public IEnumerable<FirLimit> GetRanges(nssz sampleRate) => GetLimitsForSampleRate(sampleRate);
+
+    public nssz GetDefaultUnit() => GetLargestSampleRate();
+
     public UUId Id => id;
 
     public void Load(IStorage data, UUId uuid, IReferenceProvider referenceProvider)

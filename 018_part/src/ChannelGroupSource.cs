@@ -1,15 +1,16 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// A group of DSP devices that is configured together.
 /// </summary>
 public class ChannelGroupSource
 {
-    public ChannelGroupSource(long id, string name, IList<DspNode> nodes)
+    public ChannelGroupSource(long id, string name, IEnumerable<DspNode> nodes)
     {
         Id = id;
         Name = name;
-        tcfu = nodes;
+        tcfu = nodes.ToList();
     }
 
     public long Id { get; }

@@ -16,11 +16,14 @@ public class DspNode
 
     public DspDescriptor yxvr { get; }
 
-    public string Label { get; }
+    public string Label { get; set; }
 
     /// <summary>Delay of each output in seconds.</summary>
-    public IList<double> OutputDelays { get; }
+    public virtual IList<double> OutputDelays { get; }
 
     /// <summary>FIR taps of each output; null where an output gets none.</summary>
-    public IList<double[]> OutputFirs { get; }
+    public virtual IList<double[]> OutputFirs { get; }
+
+    /// <summary>Gain of each output in dB; null where no output gets one.</summary>
+    public virtual IList<double> OutputGains => null;
 }

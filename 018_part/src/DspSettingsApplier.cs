@@ -4,8 +4,8 @@ using PowersoftSDK.Audio.Common.WCFService.DataContracts.ProcessingConfiguration
 internal static class DspSettingsApplier
 {
     /// <summary>
-    /// Copies the node's label and, for each output the DSP has, the node's delay and FIR taps
-    /// for that output index. Outputs the node gives no value for keep theirs.
+    /// Copies the node's label and, for each output the DSP has, the node's delay, FIR taps and
+    /// gain for that output index. Outputs the node gives no value for keep theirs.
     /// </summary>
     public static void gbho(DspNode node, DSP dsp)
     {
@@ -16,6 +16,8 @@ internal static class DspSettingsApplier
                 output.DelayInSeconds = node.OutputDelays[output.Index];
             if (node.OutputFirs != null && output.Index < node.OutputFirs.Count && node.OutputFirs[output.Index] != null)
                 output.FIRTaps = node.OutputFirs[output.Index];
+            if (node.OutputGains != null && output.Index < node.OutputGains.Count)
+                output.GainInDb = node.OutputGains[output.Index];
         }
     }
 }

@@ -140,6 +140,10 @@ namespace LineArrayPlugin
     internal interface IDocumentSession : IPersistable, global::IKeyed, IContainer2, IMatrixContainer, IDisposable
     {
         IList<PathAttenuation> Layers { get; }
+        IList<PathAttenuation> Channels { get; }
+        SoundSourceInputMatrix InputMatrix { get; }
+        OutputElement Output { get; }
+        IEnumerable<double> ryhf();
         MappingPointCollection<MappingPoint> Bindings { get; }
         SourceLevel Palette { get; }
         SoundSourceNetwork2.FilterMode Mode { get; set; }

@@ -5,6 +5,13 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    using Bounds = BRASATRA.VirtualDSP.Schema.nssz;
+    using CabinetSet = ChannelGroupSource;
+    using ChannelFactory = ChannelProvider;
+    using ChannelSchemaSource = DspSchemaRepository;
+    using FirSource = BRASATRA.VirtualDSP.Schema.ChannelSchema;
+    using ISchemaSource = SchemaRepositoryBase;
+    using Schema2 = BRASATRA.VirtualDSP.Schema.DspDescriptor;
 
     /// <summary>
     /// Exported through MEF. Writes FIR filters into cabinet groups of a named schema and answers
@@ -70,7 +77,7 @@ namespace LineArrayPlugin
                 {
                     if (filters[index].TapCount != order)
                         throw new Exception("Tried to set FIR with invalid tap count");
-                    if (Bounds.GetDifference(filters[index].TapCount, param) > 0.00001)
+                    if (Bounds.GetDifference(new Bounds(filters[index].SampleRate), param) > 0.00001)
                         throw new Exception("Sample rate mismatch.");
 
                     if (i == lastGroup)

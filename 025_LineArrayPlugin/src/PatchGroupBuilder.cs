@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using CabinetSet = ChannelGroupSource;
+using ISchemaSource = SchemaRepositoryBase;
+using Schema2 = BRASATRA.VirtualDSP.Schema.DspDescriptor;
 namespace LineArrayPlugin {
     /// <summary>
     /// Turns workspace items into cabinet sets by spreading each item's channels over the active
@@ -44,7 +47,7 @@ namespace LineArrayPlugin {
             int channelCount    = channels.Count;
             for (int cabinetIndex = 0; cabinetIndex < cabinetCount; cabinetIndex++) {
                 var cabinet = new Cabinet(schema) {
-                    Name = item.Text
+                    Name = item.Label
                 };
                 foreach (var slot in cabinet.Slots.Where((candidate) => candidate.Definition.Kind == SlotKind.Active)) {
                     // Stops once every channel is placed. The remaining slots of the last cabinet
@@ -55,7 +58,7 @@ namespace LineArrayPlugin {
                     // Input links are indexed by channel, so the matrix needs at least as many
                     // inputs as there are channels.
                     slot.Inputs = inputs[channelIndex];
-                    FilterGroup group = slot.Group;
+                    FirStageGroup group = slot.Group;
                     if (group != null) {
                         if (bypass) {
                             group.Bypassed = true;
@@ -66,7 +69,7 @@ namespace LineArrayPlugin {
                             ConfigureGroup(group, channels[channelIndex], parameters);
                         }
                     }
-                    FilterStage stage = slot.Filter;
+                    FirStage stage = slot.Filter;
                     if (stage != null) {
                         if (bypass) {
                             stage.Bypassed = true;
@@ -78,9 +81,9 @@ namespace LineArrayPlugin {
                 }
                 cabinets.Add(cabinet);
             }
-            return new CabinetSet(item.Key.Id, item.Text, cabinets);
+            return new CabinetSet(item.Content.Value, item.Label, cabinets);
         }
-        private static void ConfigureFilter(FilterStage filter, PathAttenuation channel, IParameterSet2 parameters) {
+        private static void ConfigureFilter(FirStage filter, PathAttenuation channel, IParameterSet2 parameters) {
             filter.Bypassed = false;
             parameters.Unit = filter.Target.GetDefaultUnit();
             var ranges = filter.Target.GetRanges(parameters.Unit).ToArray();
@@ -93,14 +96,14 @@ namespace LineArrayPlugin {
             target.SelectRange(selected.Value);
             filter.Target = target;
         }
-        private static void ConfigureGroup(FilterGroup group, PathAttenuation channel, IParameterSet2 parameters) {
+        private static void ConfigureGroup(FirStageGroup group, PathAttenuation channel, IParameterSet2 parameters) {
             group.Bypassed = false;
-            foreach (FilterStage filter in group.Filters) {
+            foreach (FirStage filter in group.Filters) {
                 ConfigureFilter(filter, channel, parameters);
             }
         }
         private static List<List<InputNode>> BuildInputLinks(IWorkspaceItem item) {
-            var available  = CollectInputs(item.Host, item.Text, item.Key.Id);
+            var available  = CollectInputs(item.Host, item.Label, item.Content.Value);
             var matrix     = item.Surface.InputMatrix;
             int inputCount = matrix.InputCount;
             var links      = new List<List<InputNode>>();
@@ -133,11 +136,11 @@ namespace LineArrayPlugin {
                         Kind = NodeKind.Source,
                         Child = new InputNode {
                             Name  = $"{pathIndex + 1}",
-                            Id    = FrameInfo.Create().Id,
+                            Id    = FrameInfo.Create().Value,
                             Kind  = NodeKind.Path,
                             Child = new InputNode {
                                 Name = $"{entryIndex + 1}",
-                                Id   = FrameInfo.Create().Id,
+                                Id   = FrameInfo.Create().Value,
                                 Kind = NodeKind.Input
                             }
                         }

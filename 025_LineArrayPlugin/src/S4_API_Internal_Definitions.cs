@@ -4,6 +4,7 @@ using System.Drawing;
 
 namespace LineArrayPlugin
 {
+    using Bounds = BRASATRA.VirtualDSP.Schema.nssz;
     #region Export declarations
 
     internal delegate void ProgressHandler(bool isRunning, double progress, double elapsed, double remaining);

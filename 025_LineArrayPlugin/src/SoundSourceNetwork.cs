@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using Scalar = LowerBound;
 
 namespace LineArrayPlugin
 {
@@ -109,6 +110,45 @@ namespace LineArrayPlugin
             {
                 return network.Filters;
             }
+        }
+
+        /// <summary>The output channels' filters: Layers by the name the DSP export reads.</summary>
+        public IList<PathAttenuation> Channels
+        {
+            get
+            {
+                return Layers;
+            }
+        }
+
+        /// <summary>The input matrix: Model by the name the DSP export reads.</summary>
+        public SoundSourceInputMatrix InputMatrix
+        {
+            get
+            {
+                return Model;
+            }
+        }
+
+        /// <summary>The filter bank of the source's output, its VEQ.</summary>
+        public OutputElement Output
+        {
+            get
+            {
+                return Palette;
+            }
+        }
+
+        /// <summary>The gain of each output in dB, in order.</summary>
+        public IEnumerable<double> ryhf()
+        {
+            var gainsInDb = new List<double>();
+            for (int index = 0; index < gains.Source.Count; index++)
+            {
+                gainsInDb.Add(GetValue(index));
+            }
+
+            return gainsInDb;
         }
 
         public MappingPointCollection<MappingPoint> Bindings

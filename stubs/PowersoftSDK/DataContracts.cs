@@ -136,6 +136,7 @@ namespace PowersoftSDK.Audio.Common.WCFService.DataContracts.ProcessingConfigura
         [DataMember] public int Index { get; set; }
         [DataMember] public double DelayInSeconds { get; set; }
         [DataMember] public double[] FIRTaps { get; set; }
+        [DataMember] public double GainInDb { get; set; }
     }
 
     /// <summary>

@@ -47,6 +47,17 @@ namespace BRASATRA.VirtualDSP.Schema
         /// <summary>The DSP type's unique name.</summary>
         public string pesn => typeName;
 
+        /// <summary>The name 025 looks a schema up by: the DSP type's name.</summary>
+        public string Name => typeName;
+
+        /// <summary>How many output channels (slots) one device of this type has.</summary>
+        public int SlotCount => outputCount;
+
+        public int SlotsPerCabinet => outputCount;
+
+        /// <summary>The channel schemas, as 025 reads them.</summary>
+        public IEnumerable<ChannelSchema> Sources => channels;
+
         public UUId Id => id;
 
         public void Load(IPropertyStore data, UUId uuid, LoadContext referenceProvider)

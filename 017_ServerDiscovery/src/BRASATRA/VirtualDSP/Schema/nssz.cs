@@ -20,5 +20,7 @@ namespace BRASATRA.VirtualDSP.Schema
 
         /// <summary>How far apart two rates are, in Hz.</summary>
         public static double uwvf(nssz a, nssz b) => Math.Abs(a.hertz - b.hertz);
+
+        public static double GetDifference(nssz a, nssz b) => uwvf(a, b);
     }
 }
