@@ -356,12 +356,13 @@ namespace LineArrayPlugin
         bool IsMuted { get; }
         double Gain { get; set; }
         string Name { get; }
-        Geometry.FilterKind Mode { get; }
+        Geometry.ITransform Mode { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> PropertyChanged;
     }
 
     internal interface IOptionSet
     {
+        IEnumerable<IElementState> tofk { get; }
         bool IsOpen { get; }
         int Count { get; }
         event Action<ChannelMask> ModeChanged;

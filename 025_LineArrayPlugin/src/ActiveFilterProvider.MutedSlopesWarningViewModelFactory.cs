@@ -41,7 +41,7 @@ class ActiveFilterProvider
     /// <summary>
     /// Document entries always come before the source or element entries.
     /// </summary>
-    public ISubscription Collect(ISourceItem soundSource) => Combine(GetDocumentEntries().Concat(GetSourceEntries(soundSource)));
+    public ISubscription Collect(ISourceEntry soundSource) => Combine(GetDocumentEntries().Concat(GetSourceEntries(soundSource)));
     public ISubscription Read(ISectionItem lineArrayElement) => Combine(GetDocumentEntries().Concat(GetElementEntries(lineArrayElement)));
 
     /// <summary>
@@ -57,7 +57,7 @@ class ActiveFilterProvider
         yield return entryFactory.CreateEntry(output);
     }
 
-    IEnumerable<ISubscription> GetSourceEntries(ISourceItem soundSource)
+    IEnumerable<ISubscription> GetSourceEntries(ISourceEntry soundSource)
     {
         var
             element = meshBuilder.GetSourceElement(soundSource);

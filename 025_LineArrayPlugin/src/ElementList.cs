@@ -96,6 +96,8 @@ namespace LineArrayPlugin {
 
         public IEnumerable<IElementState> ElementStates => sessions;
 
+        public IEnumerable<IElementState> tofk => ElementStates;
+
         public bool IsOpen => isOpen;
 
         public event System.Action<ChannelMask> ModeChanged;

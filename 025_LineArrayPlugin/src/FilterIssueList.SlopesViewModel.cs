@@ -81,7 +81,7 @@ class FilterIssueList
     IEnumerable<ValidationIssue> items;
 
     public FilterIssueList(
-        ISourceItem soundSource,
+        ISourceEntry soundSource,
         IVisibilityState systemExpertMode,
         ICollector filterActiveFactory,
         IPreparer heightLimitFactory,
@@ -281,7 +281,7 @@ class FilterIssueListFactory
     /// <summary>
     /// The list is handed to the transformer, and only its result goes back to the caller.
     /// </summary>
-    public IBatch Run(ISourceItem soundSource) =>
+    public IBatch Run(ISourceEntry soundSource) =>
         this.transformer.Transform(
             new FilterIssueList(
                 soundSource,

@@ -675,6 +675,9 @@ namespace LineArrayPlugin
             }
         }
 
+        /// <summary>The channel keys (Sources) under the name the filter evaluators read.</summary>
+        public System.Collections.Generic.IList<SurfaceMaterial> xfpy => Sources;
+
         public System.Collections.Generic.IList<ykew> Results
         {
             get

@@ -830,6 +830,16 @@ namespace LineArrayPlugin
 			}
 		}
 
+		public IList<global::Geometry.ISpeakerItem> gruv => Speakers;
+
+		public string gruw
+		{
+			get { return SelectedDefinition; }
+			set { SelectedDefinition = value; }
+		}
+
+		public IList<global::Geometry.FilterDefinitionSet> grux => Choices;
+
 		public event Action<global::Geometry.ContentChangeKind> ContentChanged
 		{
 			add
@@ -896,6 +906,8 @@ namespace LineArrayPlugin
 		public string Key { get; private set; }
 
 		public string Label { get; private set; }
+
+		public string sotr => Key;
 
 		internal SpeakerEntry(string key, string label)
 		{

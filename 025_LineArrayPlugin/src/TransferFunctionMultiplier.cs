@@ -9,7 +9,7 @@ namespace LineArrayPlugin
         {
             BandSet inputBands = BandConverter.ToBands((SpectrumData)(object)spectrum.Values);
             BandSet templateBands = BandConverter.ToBands((SpectrumData)(object)filterTemplate);
-            Convolver convolver = new Convolver(inputBands);
+            IPathPair convolver = new IPathPair(inputBands);
             double[] realParts = new double[spectrum.Values.Count];
             LevelSpectrum result;
             double[] output;

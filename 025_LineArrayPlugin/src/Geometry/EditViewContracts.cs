@@ -152,13 +152,33 @@ namespace Geometry
         string Key { get; }
 
         string Label { get; }
+
+        string sotr { get; }
+    }
+
+    /// <summary>
+    /// The speaker configuration under the names an element state's mode is read by: gruv the
+    /// box types, gruw the chosen definition, grux the preset choices.
+    /// </summary>
+    internal interface nghf
+    {
+        IList<ISpeakerItem> gruv { get; }
+
+        string gruw { get; set; }
+
+        IList<FilterDefinitionSet> grux { get; }
+    }
+
+    /// <summary>The speaker configuration as an element state's mode (IElementState.Mode).</summary>
+    internal interface ITransform : nghf
+    {
     }
 
     /// <summary>
     /// The speaker configuration an element editor shows: the box types, the chosen definition,
     /// the preset choices, and an event when they change.
     /// </summary>
-    internal interface ISpeakerConfiguration
+    internal interface ISpeakerConfiguration : ITransform
     {
         IList<ISpeakerItem> Speakers { get; }
 

@@ -14,5 +14,8 @@ namespace LineArrayPlugin
         public FilterCache Filter { get; }
 
         public FilterCache ocjw => Filter;
+
+        /// <summary>The global filter as the document's output filter bank.</summary>
+        public FilterCache Output => Filter;
     }
 }

@@ -66,6 +66,50 @@ namespace LineArrayPlugin
         {
             xehy(bands, values);
         }
+
+        /// <summary>
+        /// The values carried onto other bands: each target band takes the mean of the values
+        /// whose frequencies fall within its band edges, or, when none do, the value interpolated
+        /// over log frequency (held at the ends).
+        /// </summary>
+        public IPathPair Convolve(BandSet target)
+        {
+            double[] sourceFrequencies = bands.GetFrequencies();
+            double[] targetFrequencies = target.GetFrequencies();
+            double halfBand = Math.Pow(2.0, 0.5 / target.BandsPerOctave);
+            var result = new double[targetFrequencies.Length];
+            for (int index = 0; index < targetFrequencies.Length; index++)
+            {
+                double low = targetFrequencies[index] / halfBand;
+                double high = targetFrequencies[index] * halfBand;
+                double sum = 0.0;
+                int count = 0;
+                for (int source = 0; source < sourceFrequencies.Length; source++)
+                {
+                    if (sourceFrequencies[source] >= low && sourceFrequencies[source] < high)
+                    {
+                        sum += levels[source];
+                        count++;
+                    }
+                }
+                result[index] = count > 0 ? sum / count : Interpolate(sourceFrequencies, targetFrequencies[index]);
+            }
+            return new IPathPair(target, result);
+        }
+
+        private double Interpolate(double[] frequencies, double frequency)
+        {
+            if (frequency <= frequencies[0])
+                return levels[0];
+            int last = frequencies.Length - 1;
+            if (frequency >= frequencies[last])
+                return levels[last];
+            int upper = 1;
+            while (frequencies[upper] < frequency)
+                upper++;
+            double position = Math.Log(frequency / frequencies[upper - 1]) / Math.Log(frequencies[upper] / frequencies[upper - 1]);
+            return levels[upper - 1] + position * (levels[upper] - levels[upper - 1]);
+        }
     }
 
     /// <summary>The signal fed to a source's boxes (xfig).</summary>

@@ -117,11 +117,6 @@ namespace LineArrayPlugin
             {
                 notifier.Updated += OnSourceUpdated;
             }
-            var dataObject = source as DataObject2;
-            if (dataObject != null)
-            {
-                dataObject.DataUpdated += OnSourceUpdated;
-            }
         }
 
         protected void RemoveSource(TSource source)
@@ -135,11 +130,6 @@ namespace LineArrayPlugin
             if (removed && notifier != null)
             {
                 notifier.Updated -= OnSourceUpdated;
-            }
-            var dataObject = source as DataObject2;
-            if (removed && dataObject != null)
-            {
-                dataObject.DataUpdated -= OnSourceUpdated;
             }
         }
 
@@ -197,10 +187,6 @@ namespace LineArrayPlugin
                 foreach (var notifier in sources.OfType<IChangeNotifier>())
                 {
                     notifier.Updated -= OnSourceUpdated;
-                }
-                foreach (var dataObject in sources.OfType<DataObject2>())
-                {
-                    dataObject.DataUpdated -= OnSourceUpdated;
                 }
                 if (timer != null)
                 {

@@ -209,7 +209,7 @@ namespace S4.SoundSources.DllInterfaceTypes
     {
     }
 
-    internal interface IOptimizerWithFilterExport
+    public interface IOptimizerWithFilterExport
     {
         IEnumerable<string> PreferredVirtualDSPModelUniqueIdentifier { get; }
 
