@@ -484,6 +484,8 @@ namespace LineArrayPlugin
         Start = 0,
         Middle = 1,
         End = 2,
+        /// <summary>End as the picture/filter export reads it: a source run by its vendor's engine.</summary>
+        ybag = End,
     }
 
     internal interface IReadinessSource

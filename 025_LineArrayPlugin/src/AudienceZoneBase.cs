@@ -321,6 +321,11 @@ namespace LineArrayPlugin
 			get { return label; }
 		}
 
+		public string Name
+		{
+			get { return label; }
+		}
+
 		public IValueControl Coordinates
 		{
 			get { return coordinates; }

@@ -77,7 +77,7 @@ namespace LineArrayPlugin
             List<ulong> allIds = new List<ulong>();
 
             // Only ids that still exist in a receiver group are kept from the stored selection.
-            foreach (IReceiverItem item in groups.SelectMany(group => group.Items))
+            foreach (ITargetReceiver item in groups.SelectMany(group => group.Items))
             {
                 if (settings.SelectedAreas.Contains(item.Id))
                 {
@@ -323,12 +323,12 @@ namespace LineArrayPlugin
                 get { return zone.Name; }
             }
 
-            public IEnumerable<IReceiverItem> Items
+            public IEnumerable<ITargetReceiver> Items
             {
                 // A new list of adapters is built on every read.
                 get
                 {
-                    List<IReceiverItem> items = new List<IReceiverItem>();
+                    List<ITargetReceiver> items = new List<ITargetReceiver>();
                     foreach (ProfileLine line in zone.nbac.krdj)
                     {
                         items.Add(new ChannelItemAdapter(line));
@@ -337,7 +337,7 @@ namespace LineArrayPlugin
                 }
             }
 
-            private class ChannelItemAdapter : IReceiverItem
+            private class ChannelItemAdapter : ITargetReceiver
             {
                 private readonly ProfileLine line;
 

@@ -7,9 +7,9 @@ global using SimulationResult = Decibels;
 global using ChannelDefinition = IDataObjectSource;
 // SpectrumData: a frequency axis (Spectrum), as BandConverter reads it.
 global using SpectrumData = Spectrum;
-// BeamCalculation/BeamCalculationInput: the splay fit of a line array to target points is 023's PathSmoother/FitArguments (gahz = Run).
+// BeamCalculation: the splay fit of a line array to target points is 023's PathSmoother (gahz = Run);
+// its input (BeamCalculationInput) is a FitArguments made from the array (SystemPath.cs).
 global using BeamCalculation = PathSmoother;
-global using BeamCalculationInput = FitArguments;
 // ExecutionContext: the frequency axis a chain of channel buffers computes on is a Spectrum.
 global using ExecutionContext = Spectrum;
 // ChannelLayoutImpl: what a FilterCache (003's FilterBank) is made with is 003's FilterBankFactory.

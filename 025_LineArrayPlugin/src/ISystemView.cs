@@ -23,7 +23,15 @@ internal interface IReceiverGroup
 {
     string Label { get; }
 
-    System.Collections.Generic.IEnumerable<IReceiverItem> Items { get; }
+    System.Collections.Generic.IEnumerable<ITargetReceiver> Items { get; }
+}
+
+/// <summary>A receiver line the beam steering may aim at: its name and its content id.</summary>
+internal interface ITargetReceiver
+{
+    string Name { get; }
+
+    ulong Id { get; }
 }
 
 /// <summary>

@@ -467,7 +467,9 @@ namespace LineArrayPlugin
     internal enum Alignment2
     {
         Horizontal = 0,
-        Vertical = 1
+        Vertical = 1,
+        /// <summary>Beside, on the right: Horizontal.</summary>
+        Right = Horizontal
     }
 
     internal interface ITableWriter

@@ -114,6 +114,8 @@ namespace LineArrayPlugin
 			_item.Controller = this;
 		}
     
+		public DefaultSolver tvyx => Owner;
+
 		public DefaultSolver Owner
 		{
 			get

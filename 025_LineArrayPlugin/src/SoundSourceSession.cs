@@ -84,6 +84,8 @@ namespace LineArrayPlugin
 
 		#region IDocumentView
 
+		public DefaultSolver tvyx => Owner;
+
 		public DefaultSolver Owner
 		{ get { return _view.Owner; } }
 

@@ -59,5 +59,11 @@ namespace LineArrayPlugin
 
 		public string Label
 		{ get { return _splayBox.Label; } }
+
+		public string nyyg
+		{ get { return Label; } }
+
+		public IBoxView nyyf
+		{ get { return Next; } }
 	}
 }

@@ -150,6 +150,12 @@ namespace Geometry
         IProjectMessagesView CreateProjectMessagesView();
     }
 
+    /// <summary>Makes the beam steering dialog.</summary>
+    internal interface IViewFactory2
+    {
+        IBeamPresenterView jdpf();
+    }
+
     /// <summary>Makes the progress dialog of a long task.</summary>
     internal interface IProgressViewFactory
     {

@@ -49,6 +49,19 @@ namespace LineArrayPlugin
 
         public double Scale { get; set; } = 1d;
 
+        /// <summary>Enabled and Scale under the names the filter export reads.</summary>
+        public bool wlfi
+        {
+            get { return Enabled; }
+            set { Enabled = value; }
+        }
+
+        public double wlfj
+        {
+            get { return Scale; }
+            set { Scale = value; }
+        }
+
         private static void Raise(Action handler)
         {
             if (handler != null)

@@ -28,5 +28,10 @@ namespace LineArrayPlugin
         int RotationIndex { get; set; }
 
         IBoxView Next { get; }
+
+        /// <summary>Label and Next under the names the beam steering reads.</summary>
+        string nyyg { get; }
+
+        IBoxView nyyf { get; }
     }
 }

@@ -12,6 +12,9 @@ namespace LineArrayPlugin
     {
         DefaultSolver Owner { get; }
 
+        /// <summary>Owner, under the name the layout export reads the source's placement by.</summary>
+        DefaultSolver tvyx { get; }
+
         IEnumerable<IHeaderItem> Headers { get; }
 
         IEnumerable<IRowItem> Rows { get; }

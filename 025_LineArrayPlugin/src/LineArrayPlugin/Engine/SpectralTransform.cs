@@ -67,6 +67,14 @@ namespace LineArrayPlugin
             delay = this.delay;
         }
 
+        /// <summary>A copy of the spectrum, changed apart from this one.</summary>
+        public SpectralTransform lvsp()
+        {
+            var copy = new SpectralTransform(bands);
+            copy.SetSpectrum(bands, realParts, imaginaryParts, delay);
+            return copy;
+        }
+
         public double xkab()
         {
             return realParts.Length == 0 ? double.NegativeInfinity : Enumerable.Range(0, realParts.Length).Max(i => LevelAt(i));

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// What the beam steering hands 023's splay fit (BeamCalculation): the array as a circuit, the
+    /// target points, the range of boxes to splay, the selection strategy as the fit's mode,
+    /// whether the array keeps its tilt, and the gap at which points form separate clusters.
+    /// </summary>
+    internal class BeamCalculationInput : FitArguments
+    {
+        public BeamCalculationInput(ISystemView system, List<Point3D> points, int startIndex, int endIndex, gteu strategy, bool keepTilt, double distance)
+            : base(new SystemPath(system), points.Select(GeometryExtensions3.ToVector3), startIndex, endIndex, ToSolverMode(strategy), keepTilt, distance)
+        {
+        }
+
+        /// <summary>The strategies in the order of the fit's modes.</summary>
+        private static SolverMode ToSolverMode(gteu strategy)
+        {
+            switch (strategy)
+            {
+                case gteu.Matching:
+                    return SolverMode.Nearest;
+                case gteu.CrosstalkUnequal:
+                    return SolverMode.Approximate;
+                default:
+                    return SolverMode.Optimized;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A splayable array (ISystemView) as 023's circuit: a segment for each first box, the array's
+    /// placement as the circuit's transform; an offset turns the array about its rotation axis,
+    /// and Finish refreshes it.
+    /// </summary>
+    internal class SystemPath : IPath
+    {
+        private readonly ISystemView system;
+
+        public SystemPath(ISystemView system)
+        {
+            this.system = system;
+        }
+
+        public IList<PathSegment> Segments
+        {
+            get { return system.Boxes.Select(box => (PathSegment)new BoxSegment(box)).ToList(); }
+        }
+
+        public AffineTransform Transform
+        {
+            get
+            {
+                DefaultSolver placement = system.Transform;
+                return new AffineTransform(placement.Rotation.Value, new ScaleStep(placement.Translation.Offset));
+            }
+        }
+
+        public Vector3 Origin
+        {
+            get { return GeometryExtensions3.ToVector3(system.RotationAxis); }
+        }
+
+        /// <summary>The array belongs to no context the fit would hand on.</summary>
+        public IContext Context
+        {
+            get { return null; }
+        }
+
+        public void AddOffset(double value)
+        {
+            system.Rotate(value);
+        }
+
+        public void Finish()
+        {
+            system.RefreshSystem();
+        }
+
+        /// <summary>
+        /// A box as a peg: its acoustic axis (StartPoint), acoustic centre (CenterPoint) and
+        /// rotation axis (EndPoint), placed by its position and turned by its orientation, both
+        /// from the box before it; its allowed angles are the candidates. A box that makes no sound
+        /// is closed.
+        /// </summary>
+        private class BoxSegment : PathSegment
+        {
+            private readonly IBoxView box;
+
+            public BoxSegment(IBoxView box)
+            {
+                this.box = box;
+            }
+
+            public bool IsClosed => !box.HasSource;
+
+            public Vector3 StartPoint => GeometryExtensions3.ToVector3(box.AcousticAxis);
+
+            public Vector3 CenterPoint => GeometryExtensions3.ToVector3(box.AcousticCenter);
+
+            public Vector3 EndPoint => GeometryExtensions3.ToVector3(box.RotationAxis);
+
+            public TranslationStep Translation => new TranslationStep(box.Position.Placement.Offset);
+
+            public RotationStep Rotation => new RotationStep(box.Orientation.Rotation);
+
+            public IList<double> Candidates => box.AllowedRotationAngles;
+
+            public int CandidateIndex
+            {
+                get { return box.RotationIndex; }
+                set { box.RotationIndex = value; }
+            }
+
+            public PathSegment Next => box.Next == null ? null : new BoxSegment(box.Next);
+
+            public string Label => box.Label;
+        }
+    }
+}
