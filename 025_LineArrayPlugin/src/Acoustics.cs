@@ -298,6 +298,15 @@ namespace LineArrayPlugin
     {
         int Channel { get; set; }
         IList<ArrayElement> Items { get; }
+        /// <summary>The rigging's elements, each with its gain (Weight).</summary>
+        IList<ArrayElement> Elements { get; }
+        /// <summary>Whether the elements' gains follow the reference element's.</summary>
+        bool IsCoupled { get; set; }
+        /// <summary>The index of the element the coupled gains follow.</summary>
+        int ReferenceIndex { get; set; }
+        /// <summary>Gain and Count as the layout settings read them (Place takes them so).</summary>
+        int Width { get; }
+        int Height { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }

@@ -36,6 +36,11 @@ namespace LineArrayPlugin
 
         public Angle2 elof => Azimuth;
 
+        /// <summary>Azimuth and elevation as a line array's layout settings read and write them.</summary>
+        public Angle2 Primary => Azimuth;
+
+        public Angle2 Secondary => Elevation;
+
         /// <summary>The aiming itself (read as a source's Mode.Orientation).</summary>
         public AxisVectors Orientation => this;
 

@@ -39,6 +39,13 @@ namespace LineArrayPlugin
 
         public double lghs { get => Z; set => Z = value; }
 
+        /// <summary>X, Y and Z as a line array's layout settings read and write them.</summary>
+        public double Top { get => X; set => X = value; }
+
+        public double Bottom { get => Y; set => Y = value; }
+
+        public double Left { get => Z; set => Z = value; }
+
         /// <summary>X and Y as the outline builders take them (GetOutlines).</summary>
         public double ScaleX => X;
 
