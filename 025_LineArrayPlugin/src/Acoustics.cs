@@ -49,6 +49,8 @@ namespace LineArrayPlugin
         void RemoveElement(IWorkspaceItem item);
         LimitRange GetOwner(IWorkspaceItem item);
         IResultSet GetView(FrameInfo id);
+        /// <summary>GetView under the name the layout export calls it by.</summary>
+        IResultSet vgog(FrameInfo id);
         void Select(IPlacement placement);
         double GetZoom();
         void Apply(IInstantiatorTry instantiator);

@@ -71,6 +71,8 @@ namespace LineArrayPlugin
             }
         }
 
+        public IAudioClip irrw => Source;
+
         public object GetResult()
         {
             return view;

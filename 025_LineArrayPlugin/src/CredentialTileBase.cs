@@ -41,6 +41,8 @@ namespace LineArrayPlugin
 
         public abstract AcousticModel Payload { get; }
 
+        public DefinitionContent Definition => Payload.Definition;
+
         public bool IsEnabled
         {
             get { return isEnabled; }

@@ -200,8 +200,24 @@ public class FilterCache : FilterBank, IDataObjectSource
 
         public bool ProcessSignals(IList<VectorSignal> inputSignals, IList<VectorSignal> outputSignals)
         {
-            // Magnitude and phase spectra are not processed by the equalizer block.
-            return false;
+            if (inputSignals.Count != 1 || outputSignals.Count != 1)
+            {
+                return false;
+            }
+            VectorSignal output = outputSignals[0];
+            output.CopyFrom(inputSignals[0]);
+            if (output.Axis == null)
+            {
+                return false;
+            }
+            // In polar form the bank's response multiplies the magnitude and adds its phase.
+            for (int i = 0; i < output.Length; i++)
+            {
+                Complex factor = owner.GetResponse(output.Axis[i]);
+                IntervalSample sample = output[i];
+                output[i] = new IntervalSample(new LowerBound(sample.Lower.Value * factor.Magnitude), new UpperBound(sample.Upper.Value + factor.Phase));
+            }
+            return true;
         }
 
         public Metric TryComputeLimit(Input signalInput, ComplexSignal signalVector, out bool equal)

@@ -540,6 +540,8 @@ namespace LineArrayPlugin
             return adapters[key].Item1;
         }
 
+        public IResultSet vgog(AnnotationList key) => GetView(key);
+
         public void Select(IPlacement placement)
         {
             calcSettings = placement;

@@ -299,6 +299,12 @@ namespace LineArrayPlugin
             get;
         }
 
+        /// <summary>Source under the name the layout export reads it by.</summary>
+        IAudioClip irrw
+        {
+            get;
+        }
+
         object GetResult();
     }
 

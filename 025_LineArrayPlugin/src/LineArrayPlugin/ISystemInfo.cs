@@ -18,6 +18,9 @@ namespace LineArrayPlugin
 
         AcousticModel Payload { get; }
 
+        /// <summary>The content of the decoded definition (Payload.Definition).</summary>
+        DefinitionContent Definition { get; }
+
         bool IsEnabled { get; }
 
         bool IsLocked { get; }

@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// banner colour and logos, and its boxes with their acoustic data. Decode reads the file's
     /// bytes through the data engine's decoder (s4fs.GllDecoder).
     /// </summary>
-    internal class AcousticModel
+    internal partial class AcousticModel
     {
         public enum PlacementKind
         {
@@ -146,6 +146,9 @@ namespace LineArrayPlugin
         public string nrtw => Name;
 
         public NamedItemList<ActionGroup> Groups { get; }
+
+        /// <summary>The input configurations, as the filter data reads a version's.</summary>
+        public NamedItemList<ActionGroup> SincsAndSwitchCases => Groups;
 
         public object afwv => Groups;
     }

@@ -1,0 +1,24 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// One filter of a filter set (ActionRecord): its name (also nrtw), its id, and the filter bank
+    /// state it stands for.
+    /// </summary>
+    internal class ActionItem
+    {
+        public ActionItem(string name, string id, FilterState filter)
+        {
+            Name = name;
+            Id = id;
+            Filter = filter;
+        }
+
+        public string Name { get; }
+
+        public string nrtw => Name;
+
+        public string Id { get; }
+
+        public FilterState Filter { get; }
+    }
+}
