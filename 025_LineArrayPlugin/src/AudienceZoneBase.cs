@@ -118,6 +118,8 @@ namespace LineArrayPlugin
 
 		public ZoneLayout Elements => Layout;
 
+		protected override IList<IElement2> Areas => Layout.Elements;
+
 		public ZoneLayout Layout
 		{
 			get { return layout; }

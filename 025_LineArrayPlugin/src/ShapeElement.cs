@@ -79,6 +79,15 @@ namespace LineArrayPlugin {
       get { return this; }
     }
 
+    IList<IElement2> IShapeModel.Elements {
+      get { return Areas; }
+    }
+
+    /// <summary>The shape's audience areas: an audience zone's profile; other shapes have none.</summary>
+    protected virtual IList<IElement2> Areas {
+      get { return new List<IElement2>(); }
+    }
+
     public abstract GraphicsPath GetPath();
 
     public abstract List<GraphicsPath> BuildPaths(double scale, double spacing, Angle2 rotation);

@@ -11,7 +11,7 @@ namespace LineArrayPlugin
     internal class BeamCalculationInput : FitArguments
     {
         public BeamCalculationInput(ISystemView system, List<Point3D> points, int startIndex, int endIndex, gteu strategy, bool keepTilt, double distance)
-            : base(new SystemPath(system), points.Select(GeometryExtensions3.ToVector3), startIndex, endIndex, ToSolverMode(strategy), keepTilt, distance)
+            : base(new SystemPath(system), points.Select(SystemPath.ToVector), startIndex, endIndex, ToSolverMode(strategy), keepTilt, distance)
         {
         }
 
@@ -60,7 +60,7 @@ namespace LineArrayPlugin
 
         public Vector3 Origin
         {
-            get { return GeometryExtensions3.ToVector3(system.RotationAxis); }
+            get { return ToVector(system.RotationAxis); }
         }
 
         /// <summary>The array belongs to no context the fit would hand on.</summary>
@@ -77,6 +77,12 @@ namespace LineArrayPlugin
         public void Finish()
         {
             system.RefreshSystem();
+        }
+
+        /// <summary>Component by component, as the system's points are taken from the plugin.</summary>
+        internal static Vector3 ToVector(Point3D point)
+        {
+            return new Vector3(point.X, point.Y, point.Z);
         }
 
         /// <summary>
@@ -96,11 +102,11 @@ namespace LineArrayPlugin
 
             public bool IsClosed => !box.HasSource;
 
-            public Vector3 StartPoint => GeometryExtensions3.ToVector3(box.AcousticAxis);
+            public Vector3 StartPoint => ToVector(box.AcousticAxis);
 
-            public Vector3 CenterPoint => GeometryExtensions3.ToVector3(box.AcousticCenter);
+            public Vector3 CenterPoint => ToVector(box.AcousticCenter);
 
-            public Vector3 EndPoint => GeometryExtensions3.ToVector3(box.RotationAxis);
+            public Vector3 EndPoint => ToVector(box.RotationAxis);
 
             public TranslationStep Translation => new TranslationStep(box.Position.Placement.Offset);
 

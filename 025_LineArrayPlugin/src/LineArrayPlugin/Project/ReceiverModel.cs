@@ -14,6 +14,9 @@ namespace LineArrayPlugin
     {
         Guid Id { get; }
 
+        /// <summary>The element's audience areas (an audience zone's profile); none for others.</summary>
+        IList<IElement2> Elements { get; }
+
         FrameInfo Content { get; }
 
         event Action<object, ChangeArgs> Changed;
