@@ -306,6 +306,8 @@ namespace LineArrayPlugin
         bool IsCoupled { get; set; }
         /// <summary>The index of the element the coupled gains follow.</summary>
         int ReferenceIndex { get; set; }
+        /// <summary>The elements' states (Options) as the layout settings write them.</summary>
+        IOptionSet Array { get; }
         /// <summary>Gain and Count as the layout settings read them (Place takes them so).</summary>
         int Width { get; }
         int Height { get; }
@@ -374,6 +376,7 @@ namespace LineArrayPlugin
     internal interface IOptionSet
     {
         IEnumerable<IElementState> tofk { get; }
+        IEnumerable<IElementState> States { get; }
         bool IsOpen { get; }
         int Count { get; }
         event Action<ChannelMask> ModeChanged;

@@ -14,5 +14,11 @@ namespace LineArrayPlugin
         {
             this.opener = opener;
         }
+
+        /// <summary>The operation runs each time the item's outputs are rebuilt.</summary>
+        public void ApplyOutputChange(IWorkspaceItem item, S4.Plugin.VDSP.ChangeOutCountOp.IChangeOutputsOperation operation)
+        {
+            opener.Open(item).Opened += operation.Execute;
+        }
     }
 }

@@ -98,6 +98,8 @@ namespace LineArrayPlugin {
 
         public IEnumerable<IElementState> tofk => ElementStates;
 
+        public IEnumerable<IElementState> States => ElementStates;
+
         public bool IsOpen => isOpen;
 
         public event System.Action<ChannelMask> ModeChanged;

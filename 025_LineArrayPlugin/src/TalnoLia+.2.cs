@@ -733,6 +733,12 @@ namespace LineArrayPlugin
 			}
 		}
 
+		public string FilterName
+		{
+			get { return SelectedValue; }
+			set { SelectedValue = value; }
+		}
+
 		public event Action Changed
 		{
 			add
@@ -839,6 +845,16 @@ namespace LineArrayPlugin
 		}
 
 		public IList<global::Geometry.FilterDefinitionSet> grux => Choices;
+
+		public IList<global::Geometry.ISpeakerItem> AvailableConfigurations => Speakers;
+
+		public string SelectedKey
+		{
+			get { return SelectedDefinition; }
+			set { SelectedDefinition = value; }
+		}
+
+		public IList<global::Geometry.FilterDefinitionSet> Slots => Choices;
 
 		public event Action<global::Geometry.ContentChangeKind> ContentChanged
 		{

@@ -138,12 +138,12 @@ namespace Geometry
         IInputConfigurationView CreateView();
     }
 
-    /// <summary>One element row of an array editor: its name at its index, and its filter kind.</summary>
+    /// <summary>One element row of an array editor: its name at its index, and its speaker configuration.</summary>
     internal interface IElementView
     {
         void SetName(int index, string name);
 
-        void SetMode(FilterKind mode);
+        void SetMode(ITransform mode);
     }
 
     /// <summary>A box type a speaker configuration offers (key and label).</summary>
@@ -169,9 +169,18 @@ namespace Geometry
         IList<FilterDefinitionSet> grux { get; }
     }
 
-    /// <summary>The speaker configuration as an element state's mode (IElementState.Mode).</summary>
+    /// <summary>
+    /// The speaker configuration as an element state's mode (IElementState.Mode), under the names
+    /// the layout settings write it by: the input configurations offered, the chosen one's key, and
+    /// the preset choices (slots).
+    /// </summary>
     internal interface ITransform : nghf
     {
+        IList<ISpeakerItem> AvailableConfigurations { get; }
+
+        string SelectedKey { get; set; }
+
+        IList<FilterDefinitionSet> Slots { get; }
     }
 
     /// <summary>

@@ -89,6 +89,9 @@ namespace Geometry
 
         string SelectedValue { get; set; }
 
+        /// <summary>SelectedValue as the layout settings write it.</summary>
+        string FilterName { get; set; }
+
         event Action Changed;
     }
 

@@ -1,10 +1,12 @@
 namespace S4.Plugin.VDSP.ChangeOutCountOp
 {
     /// <summary>
-    /// A plugin's request to change the number of outputs of the virtual DSP of its source; the
-    /// host applies it through IOutputChangeHandler.
+    /// A plugin's operation on the outputs of the virtual DSP of its source: the host runs it
+    /// (Execute) each time the number of the source's outputs has changed. The host applies it
+    /// through IOutputChangeHandler.
     /// </summary>
     public interface IChangeOutputsOperation
     {
+        void Execute();
     }
 }
