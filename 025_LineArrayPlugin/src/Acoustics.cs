@@ -297,7 +297,13 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
+        /// <summary>
+        /// Whether the cabinets' gains are set by group (the GroupCabinetGainsEnabled setting;
+        /// Index is the group size).
+        /// </summary>
         bool IsEnabled { get; set; }
+        /// <summary>The group gains are on (IsEnabled).</summary>
+        bool IsGainEnabled { get; }
         int Index { get; set; }
         IOptionSet Options { get; }
         Quality2 Quality { get; set; }

@@ -2,7 +2,8 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// Every per-index accessor reads the same list, system.Entries. So index i names the same
-    /// entry in togi, togj and togk.
+    /// entry in togi, togj and togk. An entry is licensed as a model (the box) of a group (the
+    /// system it belongs to).
     /// </summary>
     internal class BaseLicenseChecking : IStringLookup
     {
@@ -13,7 +14,7 @@ namespace LineArrayPlugin
 
         public string togj(AcousticModel system, int i)
         {
-            return ((ItemList<EaseEntry>)system.Entries)[i].afwv;
+            return system.Name;
         }
 
         public string togk(AcousticModel system, int i)
@@ -28,7 +29,7 @@ namespace LineArrayPlugin
 
         public bool togm(AcousticModel system)
         {
-            return system.phhn;
+            return system.HasCredential(ChannelMode.CredentialFlag.Licensed);
         }
 
         public bool togn(AcousticModel system)

@@ -36,6 +36,11 @@ namespace LineArrayPlugin
                 );
         }
 
+        public BoundingBox2 Compute()
+        {
+            return GetBounds();
+        }
+
         private FormattingStyle GetBox(ISectionItem source)
         {
             return boxFactory.Create(source).Bounds;

@@ -184,12 +184,12 @@ namespace LineArrayPlugin
             for (var i = 0; i < count; i++)
             {
                 var field = model.Entries[i];
-                var array = new FieldArgument[field.paxq.vdhk];
+                var array = new FieldArgument[field.SplayAngles.vdhk];
                 for (var j = 0; j < array.Length; j++)
                 {
                     array[j] = new FieldArgument(
-                        field.paxq[j].wjec,
-                        field.paxq[j].wjec);
+                        field.SplayAngles[j].Value,
+                        field.SplayAngles[j].Text);
                 }
 
                 var group = new PointGroup(
@@ -222,22 +222,21 @@ namespace LineArrayPlugin
             {
                 var control = model.Entries[i];
                 var list = new List<ArrayPosition>();
-                for (var j = 0; j < control.orom.vdhk; j++)
+                for (var j = 0; j < control.SuspensionPoints.vdhk; j++)
                 {
                     list.Add(new ArrayPosition(
-                        control.orom[j].sjgg,
-                        control.orom[j].sjgg));
+                        control.SuspensionPoints[j]));
                 }
 
                 var shape = new ShapeDefinition(
                     control.nrtw,
-                    control.orom,
-                    control.orom,
-                    new ArrayPosition(control.orom),
-                    new ArrayPosition(control.oron),
-                    control.orom,
+                    control.opxw,
+                    control.SplayAngles.vdhk == 0,
+                    new ArrayPosition(control.Anchor),
+                    new ArrayPosition(control.Front),
+                    control.Angle,
                     list,
-                    control.orom);
+                    control.Outline);
                 var lookup = new ControlLookup(
                     model.phhk,
                     control.nrtw);
@@ -260,13 +259,13 @@ namespace LineArrayPlugin
                 // Set when any entry of any group has a dyfj other than NoInput. The outer loop
                 // stops as soon as one is found.
                 var flag = false;
-                for (var j = 0; j < entry.afwv.vdhk && !flag; j++)
+                for (var j = 0; j < entry.Groups.vdhk && !flag; j++)
                 {
-                    for (var k = 0; k < entry.afwv[j].dogy.vdhk; k++)
+                    for (var k = 0; k < entry.Groups[j].dogy.vdhk; k++)
                     {
                         // The string == comparison is ordinal and case-sensitive, so "NoInput"
                         // counts as an input.
-                        if (!(entry.afwv[j].dogy[k].dyfj == NoInput))
+                        if (!(entry.Groups[j].dogy[k].dyfj == NoInput))
                         {
                             flag = true;
                             break;
@@ -276,13 +275,13 @@ namespace LineArrayPlugin
 
                 var element = new ElementDefinition(
                     entry.nrtw,
-                    entry.afwv,
-                    new ArrayPosition(entry.afwv),
-                    new ArrayPosition(entry.afwx),
-                    entry.afwv,
+                    entry.opxw,
+                    new ArrayPosition(entry.Anchor),
+                    new ArrayPosition(entry.Front),
+                    entry.Angle,
                     flag,
-                    entry.afwv.ckto(),
-                    entry.afwx);
+                    entry.Outline,
+                    entry.Radius);
                 // The first section with a given label wins and later duplicates are dropped.
                 if (!Sections.ContainsKey(element.Label))
                 {
@@ -478,40 +477,40 @@ namespace LineArrayPlugin
                 case FieldRecord.FieldKind.Primary:
                     value = new IProjectElement(
                         PaletteSlot.Slot1,
-                        field.hdkq,
-                        field.hdkq,
+                        "",
+                        field.nrtw,
                         field.hdkr);
                     break;
 
                 case FieldRecord.FieldKind.Quaternary:
                     value = new IProjectElement(
                         PaletteSlot.Slot5,
-                        field.hdkq,
-                        field.hdkq,
+                        "",
+                        field.nrtw,
                         field.hdkr);
                     break;
 
                 case FieldRecord.FieldKind.Tertiary:
                     value = new IProjectElement(
                         PaletteSlot.Slot4,
-                        field.hdkq,
-                        field.hdkq,
+                        "",
+                        field.nrtw,
                         field.hdkr);
                     break;
 
                 case FieldRecord.FieldKind.Secondary:
                     value = new IProjectElement(
                         PaletteSlot.Slot2,
-                        field.hdkq,
-                        field.hdkq,
+                        "",
+                        field.nrtw,
                         field.hdkr);
                     break;
 
                 case FieldRecord.FieldKind.Quinary:
                     value = new IProjectElement(
                         PaletteSlot.Slot6,
-                        field.hdkq,
-                        field.hdkq,
+                        "",
+                        field.nrtw,
                         field.hdkr);
                     break;
             }
@@ -535,33 +534,33 @@ namespace LineArrayPlugin
                 case global::ElementDefinition.ElementDisplayKind.Secondary:
                     value = new IProjectElement(
                         PaletteSlot.Slot3,
-                        definition.oscf,
+                        "",
                         definition.oscg,
-                        definition.oscf);
+                        definition.osch);
                     break;
 
                 case global::ElementDefinition.ElementDisplayKind.Quaternary:
                     value = new IProjectElement(
                         PaletteSlot.Slot5,
-                        definition.oscf,
                         "",
-                        definition.oscf);
+                        "",
+                        definition.osch);
                     break;
 
                 case global::ElementDefinition.ElementDisplayKind.Tertiary:
                     value = new IProjectElement(
                         PaletteSlot.Slot4,
-                        definition.oscf,
                         "",
-                        definition.oscf);
+                        "",
+                        definition.osch);
                     break;
 
                 case global::ElementDefinition.ElementDisplayKind.Quinary:
                     value = new IProjectElement(
                         PaletteSlot.Slot6,
-                        definition.oscf,
                         "",
-                        definition.oscf);
+                        "",
+                        definition.osch);
                     break;
             }
 
@@ -575,9 +574,9 @@ namespace LineArrayPlugin
         {
             var list = new List<ActionGroup>();
             var entry = model.Entries.uskh(controlName);
-            for (var i = 0; i < entry.afwv.vdhk; i++)
+            for (var i = 0; i < entry.Groups.vdhk; i++)
             {
-                list.Add(entry.afwv[i]);
+                list.Add(entry.Groups[i]);
             }
 
             return list;
@@ -590,7 +589,7 @@ namespace LineArrayPlugin
         public virtual ActionResult GetActionResult(string controlName, string groupName, int index)
         {
             model.Entries.uskh(controlName)
-                .afwv
+                .Groups
                 .uskh(groupName)
                 .dogy[index]
                 .dtjs(out _, out var text);
@@ -617,14 +616,14 @@ namespace LineArrayPlugin
 
             var flag = false;
             var value = model.Entries.uskh(controlName);
-            if (value.afwv.vdhk != 0)
+            if (value.Groups.vdhk != 0)
             {
-                if (value.afwv.vdhk == 1)
+                if (value.Groups.vdhk == 1)
                 {
-                    var count = value.afwv[0].dogy.vdhk;
+                    var count = value.Groups[0].dogy.vdhk;
                     for (var i = 0; i < count; i++)
                     {
-                        value.afwv[0].dogy[i].dtjs(out _, out var text);
+                        value.Groups[0].dogy[i].dtjs(out _, out var text);
                         var record = model.Entries.uskh(text);
                         if (record == null || record.fdcl.vdhk <= 1)
                         {

@@ -1003,6 +1003,16 @@ namespace LineArrayPlugin
             return false;
         }
 
+        /// <summary>
+        /// Whether the project has this array selected in the top view (ProjectModel sets it when
+        /// the selection changes).
+        /// </summary>
+        public bool IsSelectedInTopview { get; private set; }
+
+        public void SetSelectedInTopview(bool selected)
+        {
+            IsSelectedInTopview = selected;
+        }
 
         private bool IsChildOf(IProjectElement element)
         {

@@ -71,7 +71,7 @@ namespace LineArrayPlugin
             ItemsOnPageState itemsOnCurrentPage = itemsOnPageFactory.Create();
             // filterState, pageQuery and the change manager all receive the same filter and
             // pagination instances, so a change to one is seen by all three.
-            FilterState filterState = combinedFilterFactory.Create(flagFilter, manufacturerFilter, searchTermBoxFilter, pagination);
+            Support.FilterState filterState = combinedFilterFactory.Create(flagFilter, manufacturerFilter, searchTermBoxFilter, pagination);
             PageQuery pageQuery = pageQueryFactory.Create(localServer, flagFilter, manufacturerFilter, searchTermBoxFilter, pagination);
             Selection selection = multiSelection ? selectionFactory.CreateMultiSelection() : selectionFactory.CreateSingleSelection();
             // A preset project file is selected only in single selection and is ignored with

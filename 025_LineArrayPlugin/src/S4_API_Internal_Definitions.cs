@@ -212,7 +212,12 @@ namespace LineArrayPlugin
         Bit52 = 4503599627370496ul,
         Bit53 = 9007199254740992ul,
         Bit54 = 18014398509481984ul,
-        Bit55 = 36028797018963968ul
+        Bit55 = 36028797018963968ul,
+        /// <summary>
+        /// The flags the built-in licence profiles (LicenseBlock.CreateProfileN) carry. Which bits
+        /// they were is not known, so it names none: a profile grants nothing.
+        /// </summary>
+        vldf = None
     }
 
     internal interface IImageSource
@@ -269,12 +274,14 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// Disconnected is 0, so a default ConnectionState reads as disconnected.
+    /// Disconnected is 0, so a default ConnectionState reads as disconnected. Standalone is an
+    /// edition that works without a connection (TalnoLiaProfile).
     /// </summary>
     public enum ConnectionState
     {
         Disconnected = 0,
-        Connected = 1
+        Connected = 1,
+        Standalone = 2
     }
 
     public interface IProjectInfo
@@ -293,7 +300,15 @@ namespace LineArrayPlugin
         ConnectionState State { get; }
         bool IsEnabled { get; }
         IEnumerable<string> Aliases { get; }
+        /// <summary>
+        /// A backslash-separated registry key path (Software\...), not a web address.
+        /// </summary>
         string Website { get; }
+        /// <summary>
+        /// The edition's registry key path (as Website), under which ProjectPaths finds the user
+        /// data folder.
+        /// </summary>
+        string wbcd { get; }
         string Email { get; }
         string Phone { get; }
         string Address { get; }
@@ -360,6 +375,9 @@ namespace LineArrayPlugin
     internal interface IVectorSource
     {
         BoundingBox2 GetBounds();
+
+        /// <summary>The bounds (as GetBounds).</summary>
+        BoundingBox2 Compute();
     }
 
     internal interface IVectorProvider
@@ -419,6 +437,9 @@ namespace LineArrayPlugin
     internal interface IRecordLookup
     {
         ProjectFile Lookup(IArchiveEntry entry);
+
+        /// <summary>The database item of the definition (as Lookup).</summary>
+        ProjectFile Convert(IArchiveEntry entry);
     }
 
     public interface IUnitInfo

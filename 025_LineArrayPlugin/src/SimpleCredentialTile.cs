@@ -70,9 +70,9 @@ namespace LineArrayPlugin
         {
             var list = new List<ActionGroup>();
             var entry = model.Entries.uskh(controlName);
-            for (var i = 0; i < entry.afwv.vdhk; i++)
+            for (var i = 0; i < entry.Groups.vdhk; i++)
             {
-                list.Add(entry.afwv[i]);
+                list.Add(entry.Groups[i]);
             }
 
             return list;
@@ -85,7 +85,7 @@ namespace LineArrayPlugin
         public ActionResult ReadActionResult(string controlName, string groupName, int index)
         {
             model.Entries.uskh(controlName)
-                .afwv
+                .Groups
                 .uskh(groupName)
                 .dogy[index]
                 .dtjs(out _, out var text);

@@ -199,6 +199,9 @@ namespace LineArrayPlugin
 		public object Payload
 		{ get { return _model.Configuration; } }
 
+		public object xpxr
+		{ get { return Payload; } }
+
 		/// <summary>
 		/// Assign loads settings from the store and Unassign saves them, both under the same id.
 		/// </summary>

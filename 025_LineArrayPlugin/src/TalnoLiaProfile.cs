@@ -106,6 +106,11 @@ namespace LineArrayPlugin
             get { return @"Software\SylaNor\TalnoLia+"; }
         }
 
+        public string wbcd
+        {
+            get { return Website; }
+        }
+
         public String Email
         {
             get { return BRASATRA.Focus.Strings.TalnoLiaEmail; }
@@ -311,6 +316,11 @@ namespace LineArrayPlugin
         public String Website
         {
             get { return @"Software\BELREREX\EASE Focus 3"; }
+        }
+
+        public string wbcd
+        {
+            get { return Website; }
         }
 
         public String Email

@@ -12,7 +12,10 @@
 //   enableForSubArrays = true       true | false
 //   logo = iVBORw0KGgo...           an image in base64; may repeat
 //   box = X12, 131, 90, 10          a box: name, dB SPL at 1 m, horizontal and vertical
-//                                   coverage in degrees (optional, 0 = flat); may repeat
+//                                   coverage in degrees (optional, 0 = flat), then optionally
+//                                   width, height and depth in metres; may repeat
+//   splay = X12, 0, 0.5, 1, 2       the splay angles (degrees) between two boxes of a type
+//                                   named by an earlier box line; may repeat (appends)
 //
 // Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
 // lenient one skips them.
@@ -182,27 +185,62 @@ namespace s4fs
                         return false;
                     system.Boxes.Add(box);
                     return true;
+                case "splay":
+                    return ParseSplay(system, value);
                 default:
                     return !strict;
             }
         }
 
         /// <summary>
-        /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage]]"; null when the
-        /// name is empty or a number can't be read.
+        /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage[, width, height,
+        /// depth]]]"; null when the name is empty or a number can't be read.
         /// </summary>
         private static BoxData ParseBox(string value)
         {
             var parts = value.Split(',');
-            if (parts.Length < 2 || parts.Length > 4 || parts[0].Trim().Length == 0)
+            if (parts.Length < 2 || parts.Length > 7 || parts.Length == 5 || parts.Length == 6 || parts[0].Trim().Length == 0)
                 return null;
-            var numbers = new double[3];
+            var numbers = new double[6];
             for (int i = 1; i < parts.Length; i++)
             {
                 if (!double.TryParse(parts[i].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i - 1]))
                     return null;
             }
-            return new BoxData(parts[0].Trim(), numbers[0], numbers[1], numbers[2]);
+            return new BoxData(parts[0].Trim(), numbers[0], numbers[1], numbers[2])
+            {
+                Width = numbers[3],
+                Height = numbers[4],
+                Depth = numbers[5]
+            };
+        }
+
+        /// <summary>
+        /// Reads "name, angle[, angle...]" for a box named before; false when there is no such
+        /// box or an angle can't be read.
+        /// </summary>
+        private static bool ParseSplay(SourceData system, string value)
+        {
+            var parts = value.Split(',');
+            if (parts.Length < 2)
+                return false;
+            BoxData box = null;
+            foreach (var candidate in system.Boxes)
+            {
+                if (box == null && candidate.Name == parts[0].Trim())
+                    box = candidate;
+            }
+            if (box == null)
+                return false;
+            for (int i = 1; i < parts.Length; i++)
+            {
+                double angle;
+                var text = parts[i].Trim();
+                if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out angle))
+                    return false;
+                box.SplayAngles.Add(new SplayAngle(angle, text));
+            }
+            return true;
         }
     }
 }

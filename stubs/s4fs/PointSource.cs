@@ -5,12 +5,15 @@
 // half the box's coverage angle off axis, falling with the square of the angle down to a floor.
 // The box data comes from the system-definition file (GllDecoder.cs, key "box").
 using System;
+using System.Collections.Generic;
 
 namespace s4fs
 {
     /// <summary>
-    /// One box of a system definition: its name, its on-axis level at 1 m (dB SPL) and its
-    /// horizontal and vertical coverage angles in degrees (0 = no directivity, flat).
+    /// One box of a system definition: its name, its on-axis level at 1 m (dB SPL), its
+    /// horizontal and vertical coverage angles in degrees (0 = no directivity, flat), its outer
+    /// size in metres (0 = not given) and the splay angles a line array may set between two boxes
+    /// of its type (none = not given).
     /// </summary>
     public class BoxData
     {
@@ -29,6 +32,30 @@ namespace s4fs
         public double HorizontalCoverage { get; }
 
         public double VerticalCoverage { get; }
+
+        /// <summary>Width, height and depth of the cabinet in metres (0 = not given).</summary>
+        public double Width { get; set; }
+
+        public double Height { get; set; }
+
+        public double Depth { get; set; }
+
+        /// <summary>The splay angles between two boxes of this type, in file order.</summary>
+        public IList<SplayAngle> SplayAngles { get; } = new List<SplayAngle>();
+    }
+
+    /// <summary>One splay angle of a box type: its value in degrees and its text as the file writes it.</summary>
+    public class SplayAngle
+    {
+        public SplayAngle(double value, string text)
+        {
+            Value = value;
+            Text = text;
+        }
+
+        public double Value { get; }
+
+        public string Text { get; }
     }
 
     public static class PointSource

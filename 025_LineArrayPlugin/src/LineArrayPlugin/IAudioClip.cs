@@ -39,6 +39,9 @@ namespace LineArrayPlugin
 
         string Key2 { get; }
 
+        /// <summary>The source the sub-array belongs to (its parameter source, a LinearArraySource).</summary>
+        object xpxr { get; }
+
         event Action<string> Renamed;
     }
 }

@@ -5,7 +5,7 @@ namespace LineArrayPlugin
     /// a start distance X at height Y to an end distance Rotation at height Scale. The zones read
     /// these to build outlines, triangles and marker points.
     /// </summary>
-    internal interface IElement2
+    internal partial interface IElement2
     {
         System.Guid Id { get; }
 

@@ -41,6 +41,8 @@ namespace Support
 
         sui.ScrollSelectionControl GetScrollTarget();
 
+        sui.ScrollSelectionControl CreateScrollTarget();
+
         event Action<ProjectFile> ItemActivated;
 
         event Action<ProjectFile> ItemChosen;
@@ -63,16 +65,22 @@ namespace Support
     internal interface IServiceSeven
     {
         ISearchTermBoxController Create(SearchTermBoxFilter searchText);
+
+        ISearchTermBoxController CreateSearchTermBox(SearchTermBoxFilter searchText);
     }
 
     internal interface IServiceEight
     {
         IPrefilterController Create(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState);
+
+        IPrefilterController CreateManufacturerFilter(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState);
     }
 
     internal interface IServiceTen
     {
         IQueryResultsController Create(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer);
+
+        IQueryResultsController CreateQueryResult(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer);
     }
 
     internal interface IServiceEleven
@@ -128,6 +136,11 @@ namespace Support
         }
 
         public sui.ScrollSelectionControl GetScrollTarget()
+        {
+            return GetItemView();
+        }
+
+        public sui.ScrollSelectionControl CreateScrollTarget()
         {
             return GetItemView();
         }
@@ -207,6 +220,11 @@ namespace Support
         {
             return new SearchTermBox(binderFactory.CreateSearchTextBinding(searchText));
         }
+
+        public ISearchTermBoxController CreateSearchTermBox(SearchTermBoxFilter searchText)
+        {
+            return Create(searchText);
+        }
     }
 
     internal class ServiceEightImpl : IServiceEight
@@ -222,6 +240,11 @@ namespace Support
         {
             return new Prefilter(flagsFactory.CreateFlagsViewModel(flags, manufacturers, serverState));
         }
+
+        public IPrefilterController CreateManufacturerFilter(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState)
+        {
+            return Create(flags, manufacturers, serverState);
+        }
     }
 
     internal class ServiceTenImpl : IServiceTen
@@ -236,6 +259,11 @@ namespace Support
         public IQueryResultsController Create(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer)
         {
             return new QueryResults(listingFactory.CreateItemListing(selection, serverState, pagination, pageItems, indexer));
+        }
+
+        public IQueryResultsController CreateQueryResult(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer)
+        {
+            return Create(selection, serverState, pagination, pageItems, indexer);
         }
     }
 

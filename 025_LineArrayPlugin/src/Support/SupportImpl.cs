@@ -10,7 +10,7 @@ namespace Support
     /// Selected database items, compared by Id; a single selection holds at most one item, so
     /// adding one replaces the other.
     /// </summary>
-    public class ProjectFileSelection : ItemSelector
+    public class ProjectFileSelection : Selection
     {
         private readonly List<ProjectFile> items = new List<ProjectFile>();
         private readonly bool multiple;

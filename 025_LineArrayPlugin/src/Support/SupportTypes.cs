@@ -106,9 +106,10 @@ namespace Support
     }
 
     /// <summary>
-    /// The selected database items (IMutableSelection).
+    /// The selected database items (IMutableSelection); the search dialogs hand it on as the
+    /// ItemSelector their navigators step through.
     /// </summary>
-    public interface Selection : IMutableSelection
+    public interface Selection : IMutableSelection, ItemSelector
     {
         new IEnumerable<ProjectFile> SelectedItems { get; }
     }
@@ -116,8 +117,10 @@ namespace Support
     /// <summary>
     /// A selection that items are put into and taken out of one by one.
     /// </summary>
-    public interface ItemSelector : Selection
+    public interface ItemSelector
     {
+        IEnumerable<ProjectFile> SelectedItems { get; }
+
         void Select(ProjectFile item);
 
         void Deselect(ProjectFile item);

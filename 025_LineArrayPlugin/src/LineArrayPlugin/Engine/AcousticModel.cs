@@ -78,6 +78,17 @@ namespace LineArrayPlugin
         /// <summary>The images the file carries (its logos).</summary>
         public ModelHeader Header { get; }
 
+        /// <summary>The model's name, maker, file type, revision and data source as the catalog tiles show them.</summary>
+        public string phhm => Name;
+
+        public string phhn => Manufacturer;
+
+        public string phho => SpeakerBundles.FileExtensions.GllExtension.TrimStart('.');
+
+        public string phhp => Revision.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
+
+        public string phhq => Source;
+
         /// <summary>
         /// Whether the definition grants the credential. The system-definition file carries no
         /// credentials, so none is granted.
@@ -85,6 +96,11 @@ namespace LineArrayPlugin
         public bool HasCredential(ChannelMode.CredentialFlag flag)
         {
             return false;
+        }
+
+        public bool beog(ChannelMode.CredentialFlag flag)
+        {
+            return HasCredential(flag);
         }
 
         /// <summary>The boxes as catalog entries, found by name.</summary>
@@ -124,7 +140,7 @@ namespace LineArrayPlugin
     /// One box of a system definition's catalog: its name (also nrtw), acoustic data and its
     /// input configurations by name (Groups, also afwv; none unless the definition gives some).
     /// </summary>
-    internal class EaseEntry
+    internal partial class EaseEntry
     {
         public EaseEntry(s4fs.BoxData box)
             : this(box, new ActionGroup[0])
@@ -137,6 +153,16 @@ namespace LineArrayPlugin
             Groups = new NamedItemList<ActionGroup>(group => group.Name);
             foreach (ActionGroup group in groups)
                 Groups.Add(group);
+            SplayAngles = new ItemList<s4fs.SplayAngle>();
+            foreach (var angle in box.SplayAngles)
+                SplayAngles.Add(angle);
+            Outline = BuildOutline(box.Width, box.Height, box.Depth);
+            SuspensionPoints = new ItemList<Vector32>();
+            if (box.Depth > 0.0)
+            {
+                SuspensionPoints.Add(new Vector32(0.0, 0.0, 0.0));
+                SuspensionPoints.Add(new Vector32(0.0, -box.Depth, 0.0));
+            }
         }
 
         public s4fs.BoxData Box { get; }
@@ -148,5 +174,89 @@ namespace LineArrayPlugin
         public NamedItemList<ActionGroup> Groups { get; }
 
         public object afwv => Groups;
+
+        /// <summary>The label the catalog shows for the entry: its name.</summary>
+        public string opxw => Name;
+
+        /// <summary>
+        /// As a point group: the splay angles hold from a box of this type (paxq) to a box of this
+        /// type (paxr) in any frame (paxs empty).
+        /// </summary>
+        public string paxq => Name;
+
+        public string paxr => Name;
+
+        public string paxs => "";
+
+        /// <summary>The splay angles between two boxes of this type, as the definition gives them.</summary>
+        public ItemList<s4fs.SplayAngle> SplayAngles { get; }
+
+        /// <summary>
+        /// The box's outline: the cuboid of its width (x, centred), depth (y, front at 0, rear at
+        /// -depth) and height (z, top at 0, bottom at -height); empty when the size is not given.
+        /// </summary>
+        public Mesh Outline { get; }
+
+        /// <summary>The rigging points: the middle of the top front and top rear edges.</summary>
+        public ItemList<Vector32> SuspensionPoints { get; }
+
+        /// <summary>The reference point of the outline (the middle of its top front edge).</summary>
+        public Vector32 Anchor => new Vector32(0.0, 0.0, 0.0);
+
+        /// <summary>From the rear of the box to its front.</summary>
+        public Vector32 Front => new Vector32(0.0, Box.Depth, 0.0);
+
+        /// <summary>The tilt of the box in its outline; the outline stands upright.</summary>
+        public double Angle => 0.0;
+
+        /// <summary>Half the box's height: from its middle to its top and bottom edges.</summary>
+        public double Radius => Box.Height / 2.0;
+
+        /// <summary>The limit the definition sets on the entry (none for a box; also hdkq, hdkr).</summary>
+        public FieldRecord Limit => null;
+
+        public FieldRecord.FieldKind hdkq => Limit == null ? FieldRecord.FieldKind.None : Limit.Kind;
+
+        public double hdkr => Limit == null ? 0.0 : Limit.Value;
+
+        /// <summary>The display the definition asks for the entry (none for a box; also oscf, oscg, osch).</summary>
+        public global::ElementDefinition Display => null;
+
+        public global::ElementDefinition.ElementDisplayKind oscf => Display == null ? global::ElementDefinition.ElementDisplayKind.None : Display.Kind;
+
+        public string oscg => Display == null ? "" : Display.Owner;
+
+        public double osch => Display == null ? 0.0 : Display.Value;
+
+        private static Mesh BuildOutline(double width, double height, double depth)
+        {
+            var mesh = new Mesh();
+            if (width <= 0.0 || height <= 0.0 || depth <= 0.0)
+                return mesh;
+            double x = width / 2.0;
+            // Vertices 1-4 on the front (y = 0), 5-8 on the rear (y = -depth), each face going
+            // top left, top right, bottom right, bottom left.
+            foreach (double y in new[] { 0.0, -depth })
+            {
+                mesh.Vertices.Add(new Vertex("", -x, y, 0.0));
+                mesh.Vertices.Add(new Vertex("", x, y, 0.0));
+                mesh.Vertices.Add(new Vertex("", x, y, -height));
+                mesh.Vertices.Add(new Vertex("", -x, y, -height));
+            }
+            for (int i = 0; i < 4; i++)
+            {
+                int next = (i + 1) % 4;
+                mesh.Edges.Add(new Edge("", i + 1, next + 1));
+                mesh.Edges.Add(new Edge("", i + 5, next + 5));
+                mesh.Edges.Add(new Edge("", i + 1, i + 5));
+            }
+            mesh.Cycles.Add(new Cycle("", new[] { 1, 2, 3, 4 }));
+            mesh.Cycles.Add(new Cycle("", new[] { 8, 7, 6, 5 }));
+            mesh.Cycles.Add(new Cycle("", new[] { 1, 5, 6, 2 }));
+            mesh.Cycles.Add(new Cycle("", new[] { 2, 6, 7, 3 }));
+            mesh.Cycles.Add(new Cycle("", new[] { 3, 7, 8, 4 }));
+            mesh.Cycles.Add(new Cycle("", new[] { 4, 8, 5, 1 }));
+            return mesh;
+        }
     }
 }

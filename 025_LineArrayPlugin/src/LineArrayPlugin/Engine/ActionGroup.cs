@@ -68,6 +68,16 @@ namespace LineArrayPlugin
             GetNames(out key, out record);
         }
 
+        /// <summary>The input the binding feeds (its first key; "noinput" for none).</summary>
+        public string dyfj
+        {
+            get
+            {
+                GetNames(out var key, out _);
+                return key;
+            }
+        }
+
         public void Split(out string key, out string record)
         {
             GetNames(out key, out record);

@@ -42,7 +42,7 @@ namespace LineArrayPlugin
         /// </summary>
         string Label { get; }
 
-        Image Preview { get; }
+        Bitmap Preview { get; }
 
         byte[] Data { get; }
 
@@ -57,7 +57,7 @@ namespace LineArrayPlugin
     {
         private readonly Dictionary<string, byte[]> attributes = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
-        public SystemDefinitionFile(string fileName, string name, string manufacturer, double version, DateTime date, Image preview, string description, SystemDefinitionType kind, byte[] data, string id)
+        public SystemDefinitionFile(string fileName, string name, string manufacturer, double version, DateTime date, Bitmap preview, string description, SystemDefinitionType kind, byte[] data, string id)
         {
             Comment = fileName ?? string.Empty;
             Name = name ?? string.Empty;
@@ -97,7 +97,7 @@ namespace LineArrayPlugin
 
         public string Label => string.IsNullOrEmpty(Id) ? Name : Id;
 
-        public Image Preview { get; private set; }
+        public Bitmap Preview { get; private set; }
 
         public byte[] Data { get; private set; }
 

@@ -66,7 +66,13 @@ namespace BRASATRA.Focus.Model
         Loudspeaker = 2,
         Linearray = 3,
         Cluster = 4,
-        Invalid = 5
+        Invalid = 5,
+        /// <summary>The definition of an amplifier (a locked tile).</summary>
+        Amplifier = 6,
+        /// <summary>The definition of a power controller (a locked tile).</summary>
+        PowerController = 7,
+        /// <summary>The definition of a virtual node of the signal network (a locked tile).</summary>
+        VirtualNode = 8
     }
     #endregion
 }
