@@ -249,6 +249,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }
+        /// <summary>The key of the box type in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Name { get; }
         Vector32 Anchor { get; }
         bool IsClosed { get; }
@@ -278,6 +280,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         bool IsVisible { get; }
         string Label { get; }
+        /// <summary>The key of the frame in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Tooltip { get; }
         List<Vector32> Points { get; }
         Vector32 Anchor { get; }
@@ -346,6 +350,8 @@ namespace LineArrayPlugin
     internal interface IMarker2
     {
         PriceTier Node { get; }
+        /// <summary>The splay angle the marker stands at (its Node).</summary>
+        PriceTier Angle { get; }
         int Index { get; set; }
         ISceneInfo Info { get; set; }
         IMarker2 Clone();

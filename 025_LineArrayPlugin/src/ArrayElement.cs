@@ -48,6 +48,9 @@ namespace LineArrayPlugin {
             }
         }
 
+        /// <summary>The element's box type (its Shape).</summary>
+        public IGeometry BoxType => Shape;
+
         public List<string> Tags {
             get => tags;
 

@@ -47,6 +47,8 @@ namespace LineArrayPlugin {
 
         public string Label => label;
 
+        public string Key => label;
+
         public string Name => name;
 
         public Vector32 Anchor => anchor;

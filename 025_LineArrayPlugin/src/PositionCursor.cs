@@ -24,6 +24,8 @@ namespace LineArrayPlugin {
             }
         }
 
+        public PriceTier Angle => Node;
+
         public int Index {
             get => index;
 

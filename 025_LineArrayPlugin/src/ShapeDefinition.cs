@@ -80,6 +80,8 @@ namespace LineArrayPlugin {
         /// </summary>
         public string Label => label;
 
+        public string Key => label;
+
         /// <summary>
         /// Name of element type within limitline.
         /// </summary>

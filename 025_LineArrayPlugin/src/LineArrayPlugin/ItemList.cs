@@ -61,5 +61,22 @@ namespace LineArrayPlugin
         {
             return Find(name);
         }
+
+        /// <summary>The item with the name (as Find); null when none has it.</summary>
+        public T GetByKey(string name)
+        {
+            return Find(name);
+        }
+
+        /// <summary>The index of the first item with the name, or -1.</summary>
+        public int IndexOfKey(string name)
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                if (nameOf(this[i]) == name)
+                    return i;
+            }
+            return -1;
+        }
     }
 }

@@ -109,6 +109,9 @@ namespace LineArrayPlugin
         /// <summary>The catalog over the entries (also phhk).</summary>
         public EaseCatalog Catalog { get; }
 
+        /// <summary>The definition as a line-array system: its frames and box types.</summary>
+        public ArraySystem ArraySystem => new ArraySystem(Entries);
+
         public EaseCatalog phhk => Catalog;
 
         /// <summary>
@@ -174,6 +177,9 @@ namespace LineArrayPlugin
         public NamedItemList<ActionGroup> Groups { get; }
 
         public object afwv => Groups;
+
+        /// <summary>The box's input configurations (Groups).</summary>
+        public NamedItemList<ActionGroup> Configurations => Groups;
 
         /// <summary>The label the catalog shows for the entry: its name.</summary>
         public string opxw => Name;
