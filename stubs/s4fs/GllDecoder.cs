@@ -16,6 +16,8 @@
 //                                   width, height and depth in metres; may repeat
 //   splay = X12, 0, 0.5, 1, 2       the splay angles (degrees) between two boxes of a type
 //                                   named by an earlier box line; may repeat (appends)
+//   steps = X12, 30, 1              the optimizer's number of steps and step size (cm) for
+//                                   an array of a type named by an earlier box line
 //
 // Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
 // lenient one skips them.
@@ -187,6 +189,8 @@ namespace s4fs
                     return true;
                 case "splay":
                     return ParseSplay(system, value);
+                case "steps":
+                    return ParseSteps(system, value);
                 default:
                     return !strict;
             }
@@ -224,12 +228,7 @@ namespace s4fs
             var parts = value.Split(',');
             if (parts.Length < 2)
                 return false;
-            BoxData box = null;
-            foreach (var candidate in system.Boxes)
-            {
-                if (box == null && candidate.Name == parts[0].Trim())
-                    box = candidate;
-            }
+            BoxData box = FindBox(system, parts[0].Trim());
             if (box == null)
                 return false;
             for (int i = 1; i < parts.Length; i++)
@@ -241,6 +240,37 @@ namespace s4fs
                 box.SplayAngles.Add(new SplayAngle(angle, text));
             }
             return true;
+        }
+
+        /// <summary>
+        /// Reads "name, number of steps, step size" for a box named before; false when there is
+        /// no such box or a number can't be read.
+        /// </summary>
+        private static bool ParseSteps(SourceData system, string value)
+        {
+            var parts = value.Split(',');
+            int count, size;
+            if (parts.Length != 3
+                || !int.TryParse(parts[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out count)
+                || !int.TryParse(parts[2].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out size))
+                return false;
+            BoxData box = FindBox(system, parts[0].Trim());
+            if (box == null)
+                return false;
+            box.StepCount = count;
+            box.StepSize = size;
+            return true;
+        }
+
+        /// <summary>The first box with the name, or null.</summary>
+        private static BoxData FindBox(SourceData system, string name)
+        {
+            foreach (var candidate in system.Boxes)
+            {
+                if (candidate.Name == name)
+                    return candidate;
+            }
+            return null;
         }
     }
 }

@@ -42,6 +42,14 @@ namespace s4fs
 
         /// <summary>The splay angles between two boxes of this type, in file order.</summary>
         public IList<SplayAngle> SplayAngles { get; } = new List<SplayAngle>();
+
+        /// <summary>
+        /// The optimizer's steps for an array of this type: their number and their size in
+        /// centimetres (-1 = not given).
+        /// </summary>
+        public int StepCount { get; set; } = -1;
+
+        public int StepSize { get; set; } = -1;
     }
 
     /// <summary>One splay angle of a box type: its value in degrees and its text as the file writes it.</summary>
