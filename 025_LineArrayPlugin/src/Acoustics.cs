@@ -199,6 +199,9 @@ namespace LineArrayPlugin
         Low = 1,
         Medium = 2,
         High = 3,
+        // The highest and the free setting under the names the scene's rotation uses.
+        Best = High,
+        Reduced = Draft,
     }
 
     internal interface IJobScheduler

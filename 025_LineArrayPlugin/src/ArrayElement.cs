@@ -7,7 +7,7 @@ namespace LineArrayPlugin {
     /// Start and End are derived from Offset, the rotation and the shape's points. They are cached
     /// until Reset.
     /// </summary>
-    internal class ArrayElement : IItemModel {
+    internal partial class ArrayElement : IItemModel {
         private readonly object syncRoot = new object();
         private IGeometry shape;
         private Vector32 end;

@@ -13,6 +13,14 @@ namespace LineArrayPlugin {
             return new Location2(-location[1], location[0], location[2]);
         }
 
+        /// <summary>
+        /// The aiming (azimuth, elevation, roll) as a rotation, followed by the same quarter turn
+        /// about the third axis, so it is in the frame RotateQuarterCcw takes points to.
+        /// </summary>
+        public static AxisAngle RotateQuarterCcw(AxisVectors orientation) {
+            return AxisAngle.xpck(quarterTurn, orientation.FromQnqrPoints());
+        }
+
         public static Location2 RotateQuarterCw(Location2 location) {
             return new Location2(location[1], -location[0], location[2]);
         }

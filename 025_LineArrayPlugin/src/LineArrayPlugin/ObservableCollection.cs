@@ -70,9 +70,10 @@ namespace LineArrayPlugin
             return items.ToList();
         }
 
-        public IEnumerable<T> Snapshot()
+        /// <summary>The items as they are now, in a list of their own.</summary>
+        public IList<T> Snapshot()
         {
-            return GetItems();
+            return items.ToList();
         }
 
         public void Start()

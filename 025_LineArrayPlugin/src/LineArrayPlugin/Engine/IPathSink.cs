@@ -11,6 +11,16 @@ namespace LineArrayPlugin
     /// </summary>
     internal abstract class IPathSink
     {
+        protected IPathSink()
+        {
+            Model = new PatchFactory(new PathState());
+        }
+
+        /// <summary>Makes the patches that place the source, and holds its model items.</summary>
+        public PatchFactory Model { get; protected set; }
+
+        public PatchFactory Document => Model;
+
         /// <summary>Raised when the boxes or their placement change.</summary>
         public event Action Changed;
 

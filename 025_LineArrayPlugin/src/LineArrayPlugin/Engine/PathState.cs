@@ -1,3 +1,7 @@
+// The views name a source's engine model, through which they read its items and apply changes,
+// Clock (SplayAngleViewModel).
+global using Clock = LineArrayPlugin.PatchFactory;
+
 using System;
 using System.Collections.Generic;
 
@@ -6,10 +10,13 @@ namespace LineArrayPlugin
     /// <summary>
     /// Where the data engine has a source: its position (metres, in the engine's frame, which the
     /// program hands over as (y, −x, z)), its aiming (the program's azimuth, elevation and roll in
-    /// degrees) and its configuration data. Changed through patches (Apply, also mvkb).
+    /// degrees) and its configuration data. Changed through patches (Apply, also mvkb). It also
+    /// holds the source's model items by type (elements, poses, geometries: GetCollection).
     /// </summary>
     internal class PathState
     {
+        private readonly Dictionary<Type, object> collections = new Dictionary<Type, object>();
+
         public PathState()
         {
             Position = new IEdgeRef(0, 0, 0);
@@ -43,6 +50,24 @@ namespace LineArrayPlugin
         {
             Apply(patches);
         }
+
+        /// <summary>The live collection of the model items of type T (made empty on first use).</summary>
+        public ObservableCollection<T> GetCollection<T>()
+        {
+            object collection;
+            if (!collections.TryGetValue(typeof(T), out collection))
+            {
+                collection = new ObservableCollection<T>();
+                collections.Add(typeof(T), collection);
+            }
+            return (ObservableCollection<T>)collection;
+        }
+
+        /// <summary>The items of type T, to be watched for property changes once started.</summary>
+        public ObservableCollection<T> CreateObservable<T>()
+        {
+            return GetCollection<T>();
+        }
     }
 
     /// <summary>
@@ -66,10 +91,35 @@ namespace LineArrayPlugin
     /// <summary>
     /// Makes the patches that place a source in the data engine: its configuration data
     /// (CreateDataPatch, also wcvo), its position (CreatePositionPatch, also wolw) and its aiming
-    /// (CreateOrientationPatch).
+    /// (CreateOrientationPatch). Through it the views read the source's model items and apply
+    /// their changes (GetCollection, Observe, Apply).
     /// </summary>
     internal class PatchFactory
     {
+        private readonly PathState state;
+
+        public PatchFactory(PathState state)
+        {
+            this.state = state;
+        }
+
+        /// <summary>The live collection of the source's model items of type T.</summary>
+        public ObservableCollection<T> GetCollection<T>()
+        {
+            return state.GetCollection<T>();
+        }
+
+        public ObservableCollection<T> Observe<T>()
+        {
+            return state.CreateObservable<T>();
+        }
+
+        /// <summary>Applies one change to the source's state.</summary>
+        public void Apply(FilterPatch patch)
+        {
+            state.Apply(patch);
+        }
+
         public FilterPatch CreateDataPatch(byte[] data)
         {
             var copy = (byte[])data.Clone();

@@ -21,17 +21,14 @@ namespace LineArrayPlugin
             groups = boxGroups
                 .Select(group => (IList<IPathItem>)group.Select(box => (IPathItem)new BoxPath(box)).ToList().AsReadOnly())
                 .ToList();
-            Model = new PatchFactory();
             State = new PathState();
+            Model = new PatchFactory(State);
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
 
         /// <summary>The decoded system definition the boxes come from.</summary>
         public AcousticModel Spec { get; }
-
-        /// <summary>Makes the patches that place the source.</summary>
-        public PatchFactory Model { get; }
 
         public PatchFactory loum => Model;
 
@@ -114,6 +111,7 @@ namespace LineArrayPlugin
                 Data = State.Data,
             };
             copy.State.Changed += copy.RaiseChanged;
+            copy.Model = new PatchFactory(copy.State);
             return copy;
         }
 
