@@ -296,6 +296,8 @@ namespace LineArrayPlugin
         public enum ChainMode
         {
             None = 0,
+            // Nothing skipped, as a chain is built by default.
+            Default = None,
             SkipOptions = 1,
             SkipSources = 2,
         }

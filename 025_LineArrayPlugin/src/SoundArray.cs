@@ -460,10 +460,10 @@ namespace LineArrayPlugin
                         // already holds a non-empty EASEFocusVersion.
                         if (!string.IsNullOrEmpty(store.GetValue("EASEFocusVersion", "")))
                         {
-                            byte[] installationData = view.Color.GetInstallationData();
+                            byte[] installationData = view.Library.GetInstallationData();
                             store.SetBytes($"Enclosures.SystemDefinition[{count}].InstallationData", installationData);
 
-                            var files = view.Color.GetFiles();
+                            var files = view.Library.GetFiles();
                             // The definition file itself is already stored as Data, so it is
                             // dropped from the extra files.
                             files.Remove(Path.GetFileName(entry.Comment));
@@ -574,6 +574,8 @@ namespace LineArrayPlugin
         {
             this.messageBoxFactory = messageBoxFactory;
         }
+
+        void IWorkspace.Apply(ITimer timer) => Apply((IMessageBoxFactory)timer);
 
         public void Apply(IQueryEngine queryEngine)
         {
@@ -868,7 +870,7 @@ namespace LineArrayPlugin
                 {
                     context.Items.Add(new IProjectElement(PaletteSlot.Slot8, "", "", limit.LowerLimit));
                 }
-                if (limit.UpperLimitEnabled && bounds.BottomLeft > limit.UpperLimit)
+                if (limit.UpperLimitEnabled && bounds.BottomLeft.Y > limit.UpperLimit)
                 {
                     context.Items.Add(new IProjectElement(PaletteSlot.Slot7, "", "", limit.UpperLimit));
                 }
@@ -900,7 +902,7 @@ namespace LineArrayPlugin
             SystemDefinitionView view = context.Item.Info as SystemDefinitionView;
             // An entry is added when the definition recommends a newer client version than this
             // assembly.
-            if (view != null && view.Color.GetRecommendedClientVersion("Focus2").CompareTo(AssemblyVersion) > 0)
+            if (view != null && view.Library.GetRecommendedClientVersion("Focus2").CompareTo(AssemblyVersion) > 0)
             {
                 context.Items.Add(new IProjectElement(PaletteSlot.Slot11, "", 0.0, ""));
             }

@@ -671,7 +671,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return ((SimulationSource)Network).Sources;
+                return ((SimulationSource)Network).Surfaces;
             }
         }
 
@@ -698,7 +698,7 @@ namespace LineArrayPlugin
             try
             {
                 var path = SoundPath.FromSpectrum(spectrum);
-                var contained = ((SimulationSource)Network).Sources.Contains(key);
+                var contained = ((SimulationSource)Network).Surfaces.Contains(key);
                 IList<PathNode> nodes = null;
                 double[] weights = null;
                 // When the key is not among the network's sources, nodes and weights stay null and
@@ -967,7 +967,7 @@ namespace LineArrayPlugin
 
             // A long ray along the aim, clipped to the visible area.
             System.Drawing.Drawing2D.GraphicsPath ray = new System.Drawing.Drawing2D.GraphicsPath(new[] { new System.Drawing.PointF((float)Settings.X, (float)Settings.Y), new System.Drawing.PointF((float)(Settings.X + Mode.Horizontal.DirectionX * 10000), (float)(Settings.Y + Mode.Horizontal.DirectionY * 10000)) }, new[] { (byte)System.Drawing.Drawing2D.PathPointType.Line, (byte)System.Drawing.Drawing2D.PathPointType.Line });
-            paths.Add(Geometry.ClipPathEnds(ray, area, true));
+            paths.Add(GeometryMath.ClipPathEnds(ray, area, true));
 
             return paths;
         }

@@ -67,13 +67,16 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A sound source's part of the project as a workspace entry: what it holds (Payload) and
-    /// storing it (Assign).
+    /// A sound source's part of the project as a workspace entry (a line array's sub-array
+    /// session, with its view and its sub-array settings): what it holds (Payload), reading it
+    /// back (Assign) and storing it (Unassign).
     /// </summary>
-    internal interface IShapeWorkspace
+    internal interface IShapeWorkspace : IDocumentView, IAudioClip
     {
         object Payload { get; }
 
         void Assign(DataStore store, string id);
+
+        void Unassign(DataStore store, string id);
     }
 }

@@ -419,9 +419,19 @@ namespace LineArrayPlugin
             inner.SetFormatProvider(formatProvider);
         }
 
-        public IEnumerable<string> GetFiles()
+        public IList<string> GetFiles()
         {
             return inner.GetFiles();
+        }
+
+        public byte[] GetInstallationData()
+        {
+            return inner.GetInstallationData();
+        }
+
+        public Version GetRecommendedClientVersion(string client)
+        {
+            return inner.GetRecommendedClientVersion(client);
         }
     }
 

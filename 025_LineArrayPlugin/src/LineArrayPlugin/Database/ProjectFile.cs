@@ -88,6 +88,9 @@ namespace LineArrayPlugin
 
         public string prbq => Id;
 
+        /// <summary>The item's id in the database (Id).</summary>
+        public string DatabaseId => Id;
+
         public string SoundSourceType
         {
             get

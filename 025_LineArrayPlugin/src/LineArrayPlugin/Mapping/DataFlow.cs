@@ -24,11 +24,12 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A data object of the data flow, of a DataObjectType; starts valid.
+    /// A data object of the data flow, of a DataObjectType; starts valid. State tells whether it
+    /// is valid (done), being recomputed or failed.
     /// </summary>
     public abstract class DataObjectBase : IChangeNotifier
     {
-        private volatile bool isValid = true;
+        private volatile DataObjectState state = DataObjectState.Valid;
 
         protected DataObjectBase(DataObjectType type)
         {
@@ -39,22 +40,24 @@ namespace LineArrayPlugin
 
         public DataObjectType Type { get; private set; }
 
-        public bool IsValid => isValid;
+        public bool IsValid => state == DataObjectState.Valid;
+
+        public DataObjectState State => state;
 
         public void xerg()
         {
-            isValid = false;
+            state = DataObjectState.Computing;
         }
 
         public void xerj()
         {
-            isValid = true;
+            state = DataObjectState.Valid;
             EventHelper.Raise(Updated);
         }
 
         public void xeri()
         {
-            isValid = false;
+            state = DataObjectState.Failed;
         }
 
         /// <summary>
@@ -324,5 +327,18 @@ namespace LineArrayPlugin
         {
             Invalidate();
         }
+    }
+
+    /// <summary>
+    /// Where a data object stands: valid (its data is done; also Ready and Completed), being
+    /// recomputed, or failed.
+    /// </summary>
+    public enum DataObjectState
+    {
+        Valid,
+        Computing,
+        Failed,
+        Ready = Valid,
+        Completed = Valid,
     }
 }

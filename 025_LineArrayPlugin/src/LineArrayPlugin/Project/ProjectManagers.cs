@@ -54,7 +54,16 @@ namespace LineArrayPlugin
             Selected = selected;
         }
 
+        /// <summary>Whether the item was added to the selection (false: taken out of it).</summary>
+        public ModelChangedArgs(bool added, object selected)
+            : this(selected)
+        {
+            Added = added;
+        }
+
         public object Selected { get; private set; }
+
+        public bool Added { get; private set; }
     }
 
     /// <summary>

@@ -34,6 +34,12 @@ namespace LineArrayPlugin
             return Path.Combine(root, name);
         }
 
+        /// <summary>The folder the definition's library files are loaded from (GetName).</summary>
+        public string Resolve(IArchiveEntry entry)
+        {
+            return GetName(entry);
+        }
+
         public void SetName(IArchiveEntry entry, string directory)
         {
             Guard.NotNull(entry, "entry");

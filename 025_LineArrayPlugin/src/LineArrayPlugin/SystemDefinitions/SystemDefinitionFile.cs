@@ -42,6 +42,9 @@ namespace LineArrayPlugin
         /// </summary>
         string Label { get; }
 
+        /// <summary>The database id, empty or null when the definition came from no database.</summary>
+        string DatabaseId { get; }
+
         Image Preview { get; }
 
         byte[] Data { get; }
@@ -96,6 +99,8 @@ namespace LineArrayPlugin
         public string Id { get; private set; }
 
         public string Label => string.IsNullOrEmpty(Id) ? Name : Id;
+
+        public string DatabaseId => Id;
 
         public Image Preview { get; private set; }
 

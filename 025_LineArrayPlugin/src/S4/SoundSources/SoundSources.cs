@@ -13,7 +13,13 @@ namespace S4.SoundSources
         void SetFormatProvider(System.IFormatProvider formatProvider);
 
         /// <summary>The files the library consists of.</summary>
-        System.Collections.Generic.IEnumerable<string> GetFiles();
+        System.Collections.Generic.IList<string> GetFiles();
+
+        /// <summary>What the library needs stored with a project to be installed again.</summary>
+        byte[] GetInstallationData();
+
+        /// <summary>The version of the named host program the library recommends.</summary>
+        System.Version GetRecommendedClientVersion(string client);
     }
 
     /// <summary>Lets a plugin mark an undo checkpoint in the host.</summary>
