@@ -400,7 +400,8 @@ namespace LineArrayPlugin
         IResultSet2 Build(IGroupSource2 source);
     }
 
-    internal interface IOptimizer
+    // Renamed from IOptimizer: the sources' IOptimizer is the plugins' (S4.SoundSources.DllInterfaceTypes).
+    internal interface IOptimizer2
     {
         IResultSet2 Optimize(IResultSet2 results);
     }
@@ -482,6 +483,8 @@ namespace LineArrayPlugin
         Start = 0,
         Middle = 1,
         End = 2,
+        // A source held to its plugin's preferred optimization engine.
+        Locked = End,
     }
 
     internal interface IReadinessSource

@@ -150,6 +150,12 @@ namespace LineArrayPlugin
         public ITimer mwat { get; }
 
         /// <summary>
+        /// What sends a source's filters to the amplifiers (the exported IRecorder, FirTransmitter),
+        /// from the program-wide locator, for the sources that are made without the container.
+        /// </summary>
+        public static IRecorder Dispatcher => global::ServiceLocator.Current().Resolve<IRecorder>();
+
+        /// <summary>
         /// The beam-steering view factory.
         /// </summary>
         public IViewFactory2 mwax { get; }

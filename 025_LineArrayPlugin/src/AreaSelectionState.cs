@@ -108,6 +108,16 @@ namespace LineArrayPlugin
             }
         }
 
+        public void SaveTo(DataStore store, string prefix)
+        {
+            SaveSelection(store, prefix);
+        }
+
+        public void LoadFrom(DataStore store, string prefix)
+        {
+            LoadSelection(store, prefix);
+        }
+
         public void LoadSelection(DataStore store, string prefix)
         {
             FirstBox = store.Read(prefix + ".FirstBox", 0);

@@ -96,6 +96,11 @@ namespace LineArrayPlugin
             get { return m_Output; }
         }
 
+        public ISoundPressureOutput State
+        {
+            get { return m_Output; }
+        }
+
         public void Dispose()
         {
             if (!m_Disposed)
@@ -171,6 +176,11 @@ namespace LineArrayPlugin
         public void Pause()
         {
             m_OptionsInput.Suspend();
+        }
+
+        public void Suspend()
+        {
+            Pause();
         }
 
         public void Resume()

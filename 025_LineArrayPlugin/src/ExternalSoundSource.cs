@@ -11,6 +11,7 @@ using S4.Plugin.Interfaces;
 using S4.SoundSources;
 using S4.SoundSources.DllInterfaceTypes;
 using sssogi;
+using IPluginInstance = S4.Plugin.IPluginInstance;
 
 namespace LineArrayPlugin
 {
@@ -624,7 +625,7 @@ namespace LineArrayPlugin
 
         private void LoadPlugin(IStyleProvider styleProvider)
         {
-            ISearchSession session = SystemDefinitionRepository.HasSystemDefinitions.Build(styleProvider);
+            ISearchSession session = SystemDefinitionRepository.Current.Build(styleProvider);
             // A session that offers IPluginInfo is loaded through the plugin-instance model;
             // otherwise the legacy interface set is required.
             if (session.HasMatch(new Type[] { typeof(IPluginInfo) }))
@@ -1555,7 +1556,7 @@ namespace LineArrayPlugin
             if (dialog.ShowDialog() == DialogResult.OK && !dialog.Limit.IsEqualTo(Grid))
             {
                 dialog.Limit.CopyTo(Grid);
-                MainWindow.AppSettings.LastUpperHeightLimit = dialog.Limit.IsActive;
+                MainWindow.AppSettings.LastUpperHeightLimit = dialog.Limit.UpperLimit;
                 MainWindow.AppSettings.LastLowerHeightLimit = dialog.Limit.LowerLimit;
                 Hide();
                 Update(this, ChangeFlags.Layout, ProjectChangedStage.FromGUI);

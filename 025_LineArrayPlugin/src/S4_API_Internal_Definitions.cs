@@ -492,6 +492,9 @@ namespace LineArrayPlugin
     internal interface IDisposableSession : IDisposable
     {
         ISoundPressureOutput Session { get; }
+
+        /// <summary>The same output as Session.</summary>
+        ISoundPressureOutput State { get; }
     }
 
     internal interface ISessionFactory
@@ -508,6 +511,8 @@ namespace LineArrayPlugin
         ChannelInfo2 Input { get; }
         ChannelInfo2 Output { get; }
         void Pause();
+        /// <summary>The same as Pause, as the sources call it around an edit.</summary>
+        void Suspend();
         void Resume();
         void Stop();
     }

@@ -1106,6 +1106,12 @@ namespace LineArrayPlugin
         /// Requires the handles from GetChildren. The rotation handle sits 10000 units along the
         /// aim direction from the position.
         /// </summary>
+        /// <summary>Moves the handles to the current aim (UpdateHandles).</summary>
+        protected void RefreshOrientation()
+        {
+            UpdateHandles();
+        }
+
         protected void UpdateHandles()
         {
             Owner2.X = Settings.X;

@@ -126,6 +126,12 @@ namespace LineArrayPlugin
             return Clone();
         }
 
+        /// <summary>A copy of the same kind (Clone).</summary>
+        public new Angle2 Copy()
+        {
+            return Clone();
+        }
+
         /// <summary>
         /// A copy in the signed range (-180, 180].
         /// </summary>

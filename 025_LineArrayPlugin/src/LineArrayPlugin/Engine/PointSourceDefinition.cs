@@ -1,3 +1,6 @@
+// A line array's definition as the source views and the report name it (LinearraySystem).
+global using ClusterLayout = LineArrayPlugin.LinearrayDefinition;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -54,6 +54,12 @@ namespace LineArrayPlugin
         byte[] Payload { get; set; }
 
         IDictionary<string, byte[]> Attributes { get; }
+
+        /// <summary>
+        /// Orders definitions by their data, byte by byte and then by length: 0 when both hold
+        /// the same definition data.
+        /// </summary>
+        int CompareTo(IArchiveEntry other);
     }
 
     public class SystemDefinitionFile : IArchiveEntry
@@ -111,6 +117,21 @@ namespace LineArrayPlugin
         public byte[] Payload { get; set; }
 
         public IDictionary<string, byte[]> Attributes => attributes;
+
+        public int CompareTo(IArchiveEntry other)
+        {
+            byte[] mine = Data ?? new byte[0];
+            byte[] theirs = other?.Data ?? new byte[0];
+            int count = Math.Min(mine.Length, theirs.Length);
+            for (int i = 0; i < count; i++)
+            {
+                if (mine[i] != theirs[i])
+                {
+                    return mine[i].CompareTo(theirs[i]);
+                }
+            }
+            return mine.Length.CompareTo(theirs.Length);
+        }
     }
 
     /// <summary>

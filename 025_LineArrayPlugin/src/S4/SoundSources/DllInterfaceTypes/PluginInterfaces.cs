@@ -209,14 +209,17 @@ namespace S4.SoundSources.DllInterfaceTypes
     {
     }
 
-    internal interface IOptimizerWithFilterExport
+    /// <summary>A plugin's optimizer: the filter sets it offers, by id and name, and the selected one.</summary>
+    internal interface IOptimizer
     {
-        IEnumerable<string> PreferredVirtualDSPModelUniqueIdentifier { get; }
-
-        /// <summary>The filter sets offered, by id and name.</summary>
         List<Tuple<ulong, string>> FilterSets { get; set; }
 
         ulong SelectedSet { get; set; }
+    }
+
+    internal interface IOptimizerWithFilterExport : IOptimizer
+    {
+        IEnumerable<string> PreferredVirtualDSPModelUniqueIdentifier { get; }
 
         bool EnableFilterExport { get; set; }
 
