@@ -94,7 +94,7 @@ namespace LineArrayPlugin
     /// (CreateOrientationPatch). Through it the views read the source's model items and apply
     /// their changes (GetCollection, Observe, Apply).
     /// </summary>
-    internal class PatchFactory
+    internal partial class PatchFactory
     {
         private readonly PathState state;
 

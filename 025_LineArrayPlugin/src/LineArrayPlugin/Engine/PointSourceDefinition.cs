@@ -168,5 +168,8 @@ namespace LineArrayPlugin
             : base(spec, spec.Boxes.Count == 0 ? new s4fs.BoxData[0][] : new[] { spec.Boxes.ToArray() })
         {
         }
+
+        /// <summary>The configuration the array now has, as the plugin reads it (ASCII).</summary>
+        public byte[] AsciiConfiguration => State.Data;
     }
 }

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The source's elements as its engine model holds them (its ArrayElement items): all of them
+    /// (Elements, a copy), their number, a loudspeaker's single one (Element), and the splay angle
+    /// below an element. A line array reads them through Properties, the model itself.
+    /// </summary>
+    internal partial class PatchFactory
+    {
+        public IList<ArrayElement> Elements => GetCollection<ArrayElement>().Snapshot();
+
+        public int ElementCount => GetCollection<ArrayElement>().Count;
+
+        /// <summary>A single loudspeaker's element: the first one.</summary>
+        public ArrayElement Element => GetCollection<ArrayElement>()[0];
+
+        /// <summary>The line array's properties: its elements, their count and where it is.</summary>
+        public PatchFactory Properties => this;
+
+        /// <summary>Where the source is, in the engine's frame.</summary>
+        public IEdgeRef Location => state.Position;
+
+        /// <summary>The splay angle of the element at the index, in radians.</summary>
+        public double GetSplayAngleAt(int index)
+        {
+            return GetCollection<ArrayElement>()[index].SplayAngleRad;
+        }
+    }
+}
