@@ -6,14 +6,13 @@ namespace LineArrayPlugin {
 
     /// <summary>
     /// The element as a placed acoustic component of its source's document: its definition, its
-    /// position (engine frame) and aiming, each change raised as Changed with what changed; and
+    /// position (Offset, engine frame; also Location) and aiming (Origin; also Angles), each
+    /// change raised as Changed with what changed; its shape under the name Geometry; and
     /// its splay angle, chosen from Options (label, degrees), kept in radians in SplayAngleRad
     /// (a change raises PropertyChanged with "SplayAngleRad").
     /// </summary>
     internal partial class ArrayElement : INotifyPropertyChanged {
         private ComponentDefinition definition;
-        private Location2 position = new Location2(0, 0, 0);
-        private AxisVectors orientation = new AxisVectors();
         private IList<Tuple<string, double>> options = new List<Tuple<string, double>>();
         private double splayAngleRad;
 
@@ -30,23 +29,36 @@ namespace LineArrayPlugin {
             }
         }
 
+        /// <summary>Where the element hangs (Offset), as a point.</summary>
         public Location2 Position {
-            get => position;
+            get => Offset.qkau();
 
             set {
-                position = value;
+                Offset.CopyFrom(new Vector32(value));
+                this.Reset();
                 Changed?.Invoke(ComponentEvent.PositionChanged);
             }
         }
 
+        /// <summary>How the element is aimed (Origin).</summary>
         public AxisVectors Orientation {
-            get => orientation;
+            get => Origin;
 
             set {
-                orientation = value;
+                origin = value;
+                this.Reset();
                 Changed?.Invoke(ComponentEvent.AngleChanged);
             }
         }
+
+        /// <summary>Where the element is drawn from (Position).</summary>
+        public Location2 Location => Position;
+
+        /// <summary>The aiming (Origin) in radians: azimuth, elevation (the tilt) and roll.</summary>
+        public double[] Angles => new[] { Origin.Azimuth.Radians, Origin.Elevation.Radians, Origin.Roll.Radians };
+
+        /// <summary>The element's shape (Shape).</summary>
+        public IGeometry Geometry => Shape;
 
         public IList<Tuple<string, double>> Options {
             get => options;
