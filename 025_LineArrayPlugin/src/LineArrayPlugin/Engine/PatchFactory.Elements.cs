@@ -5,11 +5,14 @@ namespace LineArrayPlugin
     /// <summary>
     /// The source's elements as its engine model holds them (its ArrayElement items): all of them
     /// (Elements, a copy), their number, a loudspeaker's single one (Element), and the splay angle
-    /// below an element. A line array reads them through Properties, the model itself.
+    /// below an element. A line array reads them, its geometry slot (Cabinet) and where it is
+    /// through Properties, the model itself.
     /// </summary>
     internal partial class PatchFactory
     {
         public IList<ArrayElement> Elements => GetCollection<ArrayElement>().Snapshot();
+
+        public IList<ArrayElement> ncoj => Elements;
 
         public int ElementCount => GetCollection<ArrayElement>().Count;
 
@@ -18,6 +21,13 @@ namespace LineArrayPlugin
 
         /// <summary>The line array's properties: its elements, their count and where it is.</summary>
         public PatchFactory Properties => this;
+
+        public PatchFactory febv => Properties;
+
+        /// <summary>The line array's geometry slot: the first of the model's array geometries.</summary>
+        public ArrayGeometry Cabinet => GetCollection<ArrayGeometry>()[0];
+
+        public ArrayGeometry ncoi => Cabinet;
 
         /// <summary>Where the source is, in the engine's frame.</summary>
         public IEdgeRef Location => state.Position;

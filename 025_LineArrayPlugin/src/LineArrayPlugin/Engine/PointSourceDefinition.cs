@@ -42,6 +42,8 @@ namespace LineArrayPlugin
 
         public PatchFactory Linearray => Model;
 
+        public PatchFactory suie => Linearray;
+
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
 
