@@ -249,6 +249,8 @@ namespace LineArrayPlugin
     internal interface IGeometry
     {
         Mesh Kind { get; }
+        /// <summary>The outline mesh (Kind), as the drawing reads it.</summary>
+        Mesh Contour { get; }
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }

@@ -41,6 +41,8 @@ namespace LineArrayPlugin {
 
         public Mesh Kind => kind;
 
+        public Mesh Contour => Kind;
+
         public Vector32 Origin => origin;
 
         public double Radius => radius;

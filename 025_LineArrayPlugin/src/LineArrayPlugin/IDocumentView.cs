@@ -4,47 +4,12 @@ using System.Collections.Generic;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The editable view of one sound source (SceneController): its frame, its element headers
-    /// and rows, its viewports, its label (Text) and the start and end of its axis; the events
-    /// report what was added or removed.
+    /// The editable view of one sound source (SceneController): the section item (its frame, its
+    /// element headers and rows, its viewports, its label and the start and end of its axis,
+    /// ISectionItem), which is disposed with the source.
     /// </summary>
-    internal interface IDocumentView : IDisposable
+    internal interface IDocumentView : ISectionItem, IDisposable
     {
-        DefaultSolver Owner { get; }
-
-        IEnumerable<IHeaderItem> Headers { get; }
-
-        IEnumerable<IRowItem> Rows { get; }
-
-        IEnumerable<IViewport> Views { get; }
-
-        IHeaderItem Header { get; }
-
-        string Text { get; set; }
-
-        Point3D Start { get; }
-
-        Point3D End { get; }
-
-        TiltHandling Layout { get; }
-
-        AnnotationList Key { get; }
-
-        event Action<IEnumerable<IHeaderItem>> HeadersAdded;
-
-        event Action<IEnumerable<IHeaderItem>> HeadersRemoved;
-
-        event Action<IEnumerable<IRowItem>> RowsAdded;
-
-        event Action<IEnumerable<IRowItem>> RowsRemoved;
-
-        event Action<IEnumerable<IViewport>> ViewsAdded;
-
-        event Action<IEnumerable<IViewport>> ViewsRemoved;
-
-        event Action<string> TextChanged;
-
-        void Rebuild();
     }
 
     /// <summary>
