@@ -4,28 +4,37 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// The frame type loaded into an array's geometry slot (ArrayGeometry.LoadedCabinet, also
-    /// vvoi): whether its elements can be splayed (IsDynamic), whether the frame hangs above its
-    /// first element (osoj, so reports list the elements from the first down), the named element
-    /// positions on it (ElementNames, also osok; engine frame) and its outline (Contour).
+    /// vvoi): its name (osoi), whether its elements can be splayed (IsDynamic), whether the frame
+    /// hangs above its first element (osoj, so reports list the elements from the first down),
+    /// the point the first element hangs from (osol) and the named element positions on it
+    /// (ElementNames, also osok), both in the engine's frame, and its outline (Contour, also osof).
     /// </summary>
     internal class CabinetType
     {
-        public CabinetType(bool isDynamic, bool osoj, IList<ElementName> elementNames, Mesh contour)
+        public CabinetType(string osoi, bool isDynamic, bool osoj, Location2 osol, IList<ElementName> elementNames, Mesh contour)
         {
+            this.osoi = osoi;
             IsDynamic = isDynamic;
             this.osoj = osoj;
+            this.osol = osol;
             ElementNames = elementNames;
             Contour = contour;
         }
 
+        public string osoi { get; }
+
         public bool IsDynamic { get; }
 
         public bool osoj { get; }
+
+        public Location2 osol { get; }
 
         public IList<ElementName> ElementNames { get; }
 
         public IList<ElementName> osok => ElementNames;
 
         public Mesh Contour { get; }
+
+        public Mesh osof => Contour;
     }
 }
