@@ -1,3 +1,6 @@
+// A line array's definition as the source views and the report name it (LinearraySystem).
+global using ClusterLayout = LineArrayPlugin.LinearrayDefinition;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,17 +24,14 @@ namespace LineArrayPlugin
             groups = boxGroups
                 .Select(group => (IList<IPathItem>)group.Select(box => (IPathItem)new BoxPath(box)).ToList().AsReadOnly())
                 .ToList();
-            Model = new PatchFactory();
             State = new PathState();
+            Model = new PatchFactory(State);
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
 
         /// <summary>The decoded system definition the boxes come from.</summary>
         public AcousticModel Spec { get; }
-
-        /// <summary>Makes the patches that place the source.</summary>
-        public PatchFactory Model { get; }
 
         public PatchFactory loum => Model;
 
@@ -41,6 +41,8 @@ namespace LineArrayPlugin
         public PatchFactory Cluster => Model;
 
         public PatchFactory Linearray => Model;
+
+        public PatchFactory suie => Linearray;
 
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
@@ -114,6 +116,7 @@ namespace LineArrayPlugin
                 Data = State.Data,
             };
             copy.State.Changed += copy.RaiseChanged;
+            copy.Model = new PatchFactory(copy.State);
             return copy;
         }
 
@@ -167,5 +170,8 @@ namespace LineArrayPlugin
             : base(spec, spec.Boxes.Count == 0 ? new s4fs.BoxData[0][] : new[] { spec.Boxes.ToArray() })
         {
         }
+
+        /// <summary>The configuration the array now has, as the plugin reads it (ASCII).</summary>
+        public byte[] AsciiConfiguration => State.Data;
     }
 }
