@@ -205,6 +205,9 @@ namespace LineArrayPlugin
         Low = 1,
         Medium = 2,
         High = 3,
+        // The highest and the free setting under the names the scene's rotation uses.
+        Best = High,
+        Reduced = Draft,
     }
 
     internal interface IJobScheduler
@@ -252,9 +255,13 @@ namespace LineArrayPlugin
     internal interface IGeometry
     {
         Mesh Kind { get; }
+        /// <summary>The outline mesh (Kind), as the drawing reads it.</summary>
+        Mesh Contour { get; }
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }
+        /// <summary>The key of the box type in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Name { get; }
         Vector32 Anchor { get; }
         bool IsClosed { get; }
@@ -284,6 +291,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         bool IsVisible { get; }
         string Label { get; }
+        /// <summary>The key of the frame in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Tooltip { get; }
         List<Vector32> Points { get; }
         Vector32 Anchor { get; }
@@ -314,7 +323,13 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
+        /// <summary>
+        /// Whether the cabinets' gains are set by group (the GroupCabinetGainsEnabled setting;
+        /// Index is the group size).
+        /// </summary>
         bool IsEnabled { get; set; }
+        /// <summary>The group gains are on (IsEnabled).</summary>
+        bool IsGainEnabled { get; }
         int Index { get; set; }
         IOptionSet Options { get; }
         Quality2 Quality { get; set; }
@@ -357,6 +372,8 @@ namespace LineArrayPlugin
     internal interface IMarker2
     {
         PriceTier Node { get; }
+        /// <summary>The splay angle the marker stands at (its Node).</summary>
+        PriceTier Angle { get; }
         int Index { get; set; }
         ISceneInfo Info { get; set; }
         IMarker2 Clone();
@@ -416,7 +433,8 @@ namespace LineArrayPlugin
         IResultSet2 Build(IGroupSource2 source);
     }
 
-    internal interface IOptimizer
+    // Renamed from IOptimizer: the sources' IOptimizer is the plugins' (S4.SoundSources.DllInterfaceTypes).
+    internal interface IOptimizer2
     {
         IResultSet2 Optimize(IResultSet2 results);
     }
@@ -498,6 +516,8 @@ namespace LineArrayPlugin
         Start = 0,
         Middle = 1,
         End = 2,
+        // A source held to its plugin's preferred optimization engine.
+        Locked = End,
         /// <summary>End as the picture/filter export reads it: a source run by its vendor's engine.</summary>
         ybag = End,
     }

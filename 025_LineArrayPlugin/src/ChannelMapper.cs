@@ -96,6 +96,11 @@ namespace LineArrayPlugin
             get { return m_Output; }
         }
 
+        public ISoundPressureOutput State
+        {
+            get { return m_Output; }
+        }
+
         public void Dispose()
         {
             if (!m_Disposed)
@@ -171,6 +176,11 @@ namespace LineArrayPlugin
         public void Pause()
         {
             m_OptionsInput.Suspend();
+        }
+
+        public void Suspend()
+        {
+            Pause();
         }
 
         public void Resume()
@@ -296,6 +306,8 @@ namespace LineArrayPlugin
         public enum ChainMode
         {
             None = 0,
+            // Nothing skipped, as a chain is built by default.
+            Default = None,
             SkipOptions = 1,
             SkipSources = 2,
         }

@@ -41,11 +41,15 @@ namespace LineArrayPlugin {
 
         public Mesh Kind => kind;
 
+        public Mesh Contour => Kind;
+
         public Vector32 Origin => origin;
 
         public double Radius => radius;
 
         public string Label => label;
+
+        public string Key => label;
 
         public string Name => name;
 

@@ -213,7 +213,12 @@ namespace LineArrayPlugin
         Bit52 = 4503599627370496ul,
         Bit53 = 9007199254740992ul,
         Bit54 = 18014398509481984ul,
-        Bit55 = 36028797018963968ul
+        Bit55 = 36028797018963968ul,
+        /// <summary>
+        /// The flags the built-in licence profiles (LicenseBlock.CreateProfileN) carry. Which bits
+        /// they were is not known, so it names none: a profile grants nothing.
+        /// </summary>
+        vldf = None
     }
 
     internal interface IImageSource
@@ -270,12 +275,14 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// Disconnected is 0, so a default ConnectionState reads as disconnected.
+    /// Disconnected is 0, so a default ConnectionState reads as disconnected. Standalone is an
+    /// edition that works without a connection (TalnoLiaProfile).
     /// </summary>
     public enum ConnectionState
     {
         Disconnected = 0,
-        Connected = 1
+        Connected = 1,
+        Standalone = 2
     }
 
     public interface IProjectInfo
@@ -294,7 +301,15 @@ namespace LineArrayPlugin
         ConnectionState State { get; }
         bool IsEnabled { get; }
         IEnumerable<string> Aliases { get; }
+        /// <summary>
+        /// A backslash-separated registry key path (Software\...), not a web address.
+        /// </summary>
         string Website { get; }
+        /// <summary>
+        /// The edition's registry key path (as Website), under which ProjectPaths finds the user
+        /// data folder.
+        /// </summary>
+        string wbcd { get; }
         string Email { get; }
         string Phone { get; }
         string Address { get; }
@@ -361,6 +376,9 @@ namespace LineArrayPlugin
     internal interface IVectorSource
     {
         BoundingBox2 GetBounds();
+
+        /// <summary>The bounds (as GetBounds).</summary>
+        BoundingBox2 Compute();
     }
 
     internal interface IVectorProvider
@@ -420,6 +438,9 @@ namespace LineArrayPlugin
     internal interface IRecordLookup
     {
         ProjectFile Lookup(IArchiveEntry entry);
+
+        /// <summary>The database item of the definition (as Lookup).</summary>
+        ProjectFile Convert(IArchiveEntry entry);
     }
 
     public interface IUnitInfo
@@ -495,6 +516,9 @@ namespace LineArrayPlugin
     internal interface IDisposableSession : IDisposable
     {
         ISoundPressureOutput Session { get; }
+
+        /// <summary>The same output as Session.</summary>
+        ISoundPressureOutput State { get; }
     }
 
     internal interface ISessionFactory
@@ -511,6 +535,8 @@ namespace LineArrayPlugin
         ChannelInfo2 Input { get; }
         ChannelInfo2 Output { get; }
         void Pause();
+        /// <summary>The same as Pause, as the sources call it around an edit.</summary>
+        void Suspend();
         void Resume();
         void Stop();
     }
