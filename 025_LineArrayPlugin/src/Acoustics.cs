@@ -184,6 +184,8 @@ namespace LineArrayPlugin
         /// every value, so test for None with == instead.
         /// </summary>
         None = 0,
+        /// <summary>The peak tier of an empty result: none.</summary>
+        ttew = None,
         Left = 1,
         Right = 2,
     }
@@ -724,7 +726,7 @@ namespace LineArrayPlugin
         Stopped = 4,
     }
 
-    public interface IEditableItem : IPayloadHolder
+    internal interface IEditableItem : IPayloadHolder
     {
         FrameInfo Key { get; }
         Point2D Background { get; set; }
@@ -986,11 +988,15 @@ namespace LineArrayPlugin
     public enum Alignment4
     {
         None = 0,
+        /// <summary>The peak tier of an empty result: none.</summary>
+        ttew = None,
         Left = 1,
         Right = 2,
         Top = 4,
         Bottom = 0x8,
         Center = 0x10,
+        /// <summary>The tier of a single evaluated point (the cursor's): the finest.</summary>
+        ttex = Center,
         /// <summary>
         /// 31 is 1 + 2 + 4 + 8 + 16, the same value as Everything. When two names share one value,
         /// ToString and Enum.GetName may return either one, so compare values, not names.
@@ -1013,6 +1019,8 @@ namespace LineArrayPlugin
     internal interface IWindowHost2
     {
         RenderContext Settings { get; set; }
+        /// <summary>The render context (Settings).</summary>
+        RenderContext pwvy { get; }
         void Apply(IEnumerable<IWorkspaceItem> items);
         /// <summary>
         /// Written fully qualified because this file imports System.Drawing but not
@@ -1121,6 +1129,12 @@ namespace LineArrayPlugin
     {
         void SetItems(IList<IDeviceInfo> items);
         IList<IDeviceInfo> Items { get; }
+        /// <summary>A calculation starts: the results held are no longer valid.</summary>
+        void ResetResults();
+        /// <summary>The items set are the results so far: tells the readers.</summary>
+        void NotifyUpdated();
+        /// <summary>A calculation ended without result: the results held are dropped.</summary>
+        void ResetAlwaysOnResults();
         event Action Started;
         event Action Finished;
     }

@@ -106,6 +106,12 @@ public class Spectrum : IMatrixContainer, IReadOnlyList<double>
         return grid.Count == 0 ? 0 : grid.Count ^ grid[0].GetHashCode();
     }
 
+    /// <summary>True when both axes hold the same frequencies (Equals).</summary>
+    public bool Matches(Spectrum other)
+    {
+        return Equals(other);
+    }
+
     public static bool operator ==(Spectrum a, Spectrum b)
     {
         return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b));
@@ -176,9 +182,9 @@ public class SoundPath : ComplexSignal
         get { return Length; }
     }
 
-    public IReadOnlyList<double> Frequencies
+    public Spectrum Frequencies
     {
-        get { return BaseFrequencies; }
+        get { return osqc; }
     }
 
     /// <summary>The frequency axis of the path (025's names).</summary>

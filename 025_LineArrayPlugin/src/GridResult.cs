@@ -20,5 +20,20 @@ namespace LineArrayPlugin
         /// of the projection's bounds.
         /// </summary>
         public Rectangle2 Position { get; set; }
+
+        public void BeginUpdate()
+        {
+            xerg();
+        }
+
+        public void Clear()
+        {
+            Items = new List<BeamMarker>();
+        }
+
+        void IChannelData.NotifyChanged()
+        {
+            NotifyChanged();
+        }
     }
 }

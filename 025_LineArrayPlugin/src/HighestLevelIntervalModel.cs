@@ -39,6 +39,8 @@ namespace LineArrayPlugin
 		}
 		public event System.Action UnitChanged;
 		public double Value => this.highestLevelInterval;
+		public Alignment4 Levels => Unit;
+		public double GridSpacing => Value;
 		public void Dispose()
 		{
 			MainWindow.AppSettings.PropertyChanged -= OnSettingsChanged;

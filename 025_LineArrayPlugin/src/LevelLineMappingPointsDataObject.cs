@@ -61,6 +61,22 @@ namespace LineArrayPlugin
             }
         }
 
+        public void BeginUpdate()
+        {
+            xerg();
+        }
+
+        /// <summary>Drops the points read, so they are read again from the group set.</summary>
+        public void Clear()
+        {
+            cachedItems = null;
+        }
+
+        public void NotifyChanged()
+        {
+            Updated();
+        }
+
         public Rectangle2 Position
         {
             get

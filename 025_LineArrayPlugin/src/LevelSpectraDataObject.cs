@@ -48,6 +48,23 @@ namespace LineArrayPlugin
 
         public event Action Started;
 
+        public void ResetResults()
+        {
+            // Being recomputed: the state change empties the items.
+            xerg();
+        }
+
+        void IItemWorker.NotifyUpdated()
+        {
+            NotifyUpdated();
+        }
+
+        public void ResetAlwaysOnResults()
+        {
+            // Failed: the state change empties the items.
+            xeri();
+        }
+
         public bool SetLevel(float level)
         {
             // Stores the level, raises Finished on the GUI thread and always returns false.

@@ -48,6 +48,21 @@ namespace LineArrayPlugin
             }
         }
 
+        public void BeginUpdate()
+        {
+            xerg();
+        }
+
+        public void Clear()
+        {
+            items = new List<IDeviceInfo>();
+        }
+
+        public void NotifyChanged()
+        {
+            ChangeNotifier();
+        }
+
         public Rectangle2 Position
         {
             get

@@ -151,7 +151,7 @@ namespace LineArrayPlugin
 		}
 		void LoadRelativeRangeDb()
 		{
-			relativeRangeDb = MainWindow.AppSettings.MappingSettingsRelativeRangeDb;
+			relativeRangeDb = (int)MainWindow.AppSettings.MappingSettingsRelativeRangeDb;
 			EventHelper.Raise(IndexChanged);
 		}
 		void LoadRelative()

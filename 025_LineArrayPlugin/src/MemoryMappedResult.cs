@@ -4,6 +4,8 @@ namespace LineArrayPlugin
     using System.IO.MemoryMappedFiles;
     using System.Linq;
     using System.Numerics;
+    using PathSegment = LevelSpectrum;
+    using Scalar = ComplexNumber;
 
     /// <summary>
     /// Calculation result whose values are stored in a block of a memory mapped file.

@@ -15,5 +15,7 @@ namespace LineArrayPlugin
         public double MinDistance { get; private set; }
 
         public Point3D Point { get; private set; }
+
+        public Point3D Location => Point;
     }
 }

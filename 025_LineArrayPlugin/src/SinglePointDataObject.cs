@@ -49,6 +49,22 @@ namespace LineArrayPlugin
             set { throw new NotSupportedException(); }
         }
 
+        public void BeginUpdate()
+        {
+            xerg();
+        }
+
+        /// <summary>Back to the state it starts in: no point until a position is set.</summary>
+        public void Clear()
+        {
+            _items = new List<IDeviceInfo>();
+        }
+
+        public void NotifyChanged()
+        {
+            InvokePropertyChanged();
+        }
+
         #endregion
 
         #region Implementation of IChannelList

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace LineArrayPlugin
 {
-    using ComplexSpectrum = AudioChannel;
+    using ComplexSpectrum = SoundPath;
 
 	/// <summary>
 	/// Sink that writes the overall levels of two spectra to a sound pressure output.
@@ -86,7 +86,7 @@ namespace LineArrayPlugin
 			}
 
 			BandSet bands = BandConverter.ToBands((object)spectrum.qmqp as SpectrumData);
-			Convolver convolver = new Convolver(bands);
+			IPathPair convolver = new IPathPair(bands);
 			((IConvolutionOperator)convolver).xehz(bands, values);
 			// The overall level is the gyxm result after the values have been passed through xehz
 			// over the bands.

@@ -6,6 +6,7 @@ using System.Threading;
 
 namespace LineArrayPlugin
 {
+    using PathSegment = LevelSpectrum;
     using Scalar = ComplexNumber;
 
     /// <summary>

@@ -296,6 +296,18 @@ namespace LineArrayPlugin
             get;
         }
 
+        /// <summary>The resolution tiers (Unit).</summary>
+        Alignment4 Levels
+        {
+            get;
+        }
+
+        /// <summary>The spacing of the finest tier's points, in metres (Value).</summary>
+        double GridSpacing
+        {
+            get;
+        }
+
         event System.Action UnitChanged;
     }
 

@@ -1458,6 +1458,15 @@ namespace LineArrayPlugin
             get;
             set;
         }
+
+        /// <summary>The points are about to be rebuilt: they are no longer valid.</summary>
+        void BeginUpdate();
+
+        /// <summary>Drops the points, without telling the readers.</summary>
+        void Clear();
+
+        /// <summary>The points are rebuilt: tells the readers.</summary>
+        void NotifyChanged();
     }
 
     internal interface IChannelReader

@@ -22,6 +22,12 @@ namespace LineArrayPlugin
 
         public double Z { get; }
 
+        /// <summary>The same point as the views' Point3D (no axis swap).</summary>
+        public static implicit operator Point3D(IEdgeRef point)
+        {
+            return new Point3D(point.X, point.Y, point.Z);
+        }
+
         public double this[int index]
         {
             get

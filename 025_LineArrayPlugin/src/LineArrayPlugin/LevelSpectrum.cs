@@ -3,8 +3,9 @@ using System.Collections.Generic;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A spectrum as values on a frequency axis (qmqp): one complex value a frequency, whose
-    /// magnitude (kypu) the level calculations read. Made empty on an axis, or from a SoundPath.
+    /// A spectrum as values on a frequency axis (qmqp, Frequencies): one complex value a frequency,
+    /// whose magnitude (kypu) the level calculations read. Made empty on an axis, as a copy, or
+    /// from a SoundPath. The mapping names it PathSegment.
     /// </summary>
     public class LevelSpectrum
     {
@@ -17,8 +18,17 @@ namespace LineArrayPlugin
             values = new ComplexNumber[frequencies.Count];
         }
 
+        /// <summary>A copy of <paramref name="other"/> (axis and values).</summary>
+        public LevelSpectrum(LevelSpectrum other)
+            : this(other.qmqp)
+        {
+            other.values.CopyTo(values, 0);
+        }
+
         /// <summary>The frequency axis, in Hz.</summary>
         public Spectrum qmqp { get; }
+
+        public Spectrum Frequencies => qmqp;
 
         /// <summary>The values, one a frequency; an entry can be replaced, the count is fixed.</summary>
         public IList<ComplexNumber> Values
@@ -29,6 +39,7 @@ namespace LineArrayPlugin
         public ComplexNumber this[int index]
         {
             get { return values[index]; }
+            set { values[index] = value; }
         }
 
         public static explicit operator LevelSpectrum(SoundPath path)

@@ -27,6 +27,12 @@ namespace LineArrayPlugin
         public double kypu => Math.Sqrt(Real * Real + Imaginary * Imaginary);
 
         public double rhyc => Math.Atan2(Imaginary, Real);
+
+        /// <summary>
+        /// The value as one real number, as a level spectrum is stored: its magnitude, which is
+        /// all the level readers take from it.
+        /// </summary>
+        public double Value => kypu;
     }
 
     /// <summary>

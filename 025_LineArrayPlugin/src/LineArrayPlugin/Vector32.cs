@@ -61,6 +61,18 @@ namespace LineArrayPlugin
             return new IEdgeRef(X, Y, Z);
         }
 
+        /// <summary>The position as the views' point (IPosition).</summary>
+        public Point3D Convert()
+        {
+            return new Point3D(X, Y, Z);
+        }
+
+        /// <summary>A position from the views' point (IPosition).</summary>
+        public static Vector32 Convert(Point3D point)
+        {
+            return new Vector32(point.X, point.Y, point.Z);
+        }
+
         public static implicit operator Vector32(IEdgeRef point)
         {
             return new Vector32(point);

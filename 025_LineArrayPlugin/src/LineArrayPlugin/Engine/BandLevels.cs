@@ -3,8 +3,8 @@ using System;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A level or sample per band over a band set: set with xehy (also Samples, xehz), read back
-    /// with xehy(out, out) (also Samples(out, out)).
+    /// A level or sample per band over a band set: set with xehy (also Samples) in dB, or with
+    /// xehz as linear magnitudes; read back with xehy(out, out) (also Samples(out, out)).
     /// </summary>
     internal interface IConvolutionOperator
     {
@@ -19,11 +19,18 @@ namespace LineArrayPlugin
         void xehz(BandSet bands, double[] values);
     }
 
+    /// <summary>The overall level of a set of band levels (gyxm).</summary>
+    internal interface lark
+    {
+        /// <summary>The bands' levels summed in power, in dB.</summary>
+        double gyxm();
+    }
+
     /// <summary>
     /// The levels (dB) of a signal per band, as the data engine takes and gives them (an input to
     /// xfig and its outputs).
     /// </summary>
-    internal class IPathPair : IConvolutionOperator
+    internal class IPathPair : IConvolutionOperator, lark
     {
         private BandSet bands;
         private double[] levels;
@@ -62,9 +69,25 @@ namespace LineArrayPlugin
             xehy(out bands, out values);
         }
 
+        /// <summary>Sets the bands from linear magnitudes (20·log10 of each).</summary>
         public void xehz(BandSet bands, double[] values)
         {
-            xehy(bands, values);
+            this.bands = bands;
+            levels = new double[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                levels[i] = 20.0 * Math.Log10(values[i]);
+            }
+        }
+
+        public double gyxm()
+        {
+            double power = 0.0;
+            foreach (double level in levels)
+            {
+                power += Math.Pow(10.0, level / 10.0);
+            }
+            return 10.0 * Math.Log10(power);
         }
     }
 

@@ -1,6 +1,7 @@
 namespace LineArrayPlugin
 {
     using System.Collections.Generic;
+    using PathSegment = LevelSpectrum;
 
     /// <summary>
     /// What the direct-sound calculation gives for a list of target points, one entry a point:

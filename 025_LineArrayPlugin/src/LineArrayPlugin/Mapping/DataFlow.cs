@@ -24,11 +24,25 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A data object of the data flow, of a DataObjectType; starts valid.
+    /// Where a data object of the data flow stands: its data is valid (also Ready, Completed),
+    /// being recomputed, or its calculation failed.
+    /// </summary>
+    public enum DataObjectState
+    {
+        Valid,
+        Ready = Valid,
+        Completed = Valid,
+        Calculating,
+        Failed
+    }
+
+    /// <summary>
+    /// A data object of the data flow, of a DataObjectType; starts valid. StateChanged is raised
+    /// each time its state changes.
     /// </summary>
     public abstract class DataObjectBase : IChangeNotifier
     {
-        private volatile bool isValid = true;
+        private volatile DataObjectState state = DataObjectState.Valid;
 
         protected DataObjectBase(DataObjectType type)
         {
@@ -37,24 +51,42 @@ namespace LineArrayPlugin
 
         public event Action Updated;
 
+        public event EventHandler StateChanged;
+
         public DataObjectType Type { get; private set; }
 
-        public bool IsValid => isValid;
+        public DataObjectState State => state;
+
+        public bool IsValid => state == DataObjectState.Valid;
 
         public void xerg()
         {
-            isValid = false;
+            SetState(DataObjectState.Calculating);
         }
 
         public void xerj()
         {
-            isValid = true;
+            SetState(DataObjectState.Valid);
             EventHelper.Raise(Updated);
         }
 
         public void xeri()
         {
-            isValid = false;
+            SetState(DataObjectState.Failed);
+        }
+
+        private void SetState(DataObjectState value)
+        {
+            if (state == value)
+            {
+                return;
+            }
+            state = value;
+            EventHandler handler = StateChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>

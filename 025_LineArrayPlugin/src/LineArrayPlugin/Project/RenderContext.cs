@@ -77,6 +77,9 @@ namespace LineArrayPlugin
 
         public Spectrum Frequencies => StartOffset;
 
+        /// <summary>The grid the results are given on (EndOffset).</summary>
+        public Spectrum vkan => EndOffset;
+
         public SoundPath Spectrum => Curve;
     }
 
