@@ -1012,6 +1012,10 @@ namespace LineArrayPlugin
         /// Edges | Center equals All.
         /// </summary>
         Sides = Left | Right | Top,
+        /// <summary>
+        /// The default mapping resolution, between Edges and Horizontal: the same value as Sides.
+        /// </summary>
+        Default = Sides,
         Edges = Left | Right | Top | Bottom,
         Everything = Left | Right | Top | Bottom | Center
     }

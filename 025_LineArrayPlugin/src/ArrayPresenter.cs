@@ -63,6 +63,8 @@ namespace LineArrayPlugin
             inputEditor.Dispose();
         }
 
+        public IAudioClip Clip => Source;
+
         public IAudioClip Source
         {
             get

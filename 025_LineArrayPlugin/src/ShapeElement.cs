@@ -47,6 +47,11 @@ namespace LineArrayPlugin {
 
     private Action<object, ChangeArgs> changed;
 
+    public event Action<object, ChangeArgs> nlmi {
+      add { Changed += value; }
+      remove { Changed -= value; }
+    }
+
     public event Action<object, ChangeArgs> Changed {
       add {
         Action<object, ChangeArgs> snapshot;

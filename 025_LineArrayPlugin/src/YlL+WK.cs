@@ -299,6 +299,12 @@ namespace LineArrayPlugin
             get;
         }
 
+        /// <summary>The sub-array shown (Source).</summary>
+        IAudioClip Clip
+        {
+            get;
+        }
+
         object GetResult();
     }
 

@@ -78,6 +78,9 @@ namespace LineArrayPlugin
 
         event Action<object, ChangeArgs> Changed;
 
+        /// <summary>The same event as Changed.</summary>
+        event Action<object, ChangeArgs> nlmi;
+
         void Update(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
         void Update(object source, int kind, BRASATRA.Focus.Model.ProjectChangedStage stage);

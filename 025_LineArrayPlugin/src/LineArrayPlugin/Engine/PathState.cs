@@ -1,21 +1,32 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LineArrayPlugin
 {
     /// <summary>
     /// Where the data engine has a source: its position (metres, in the engine's frame, which the
     /// program hands over as (y, −x, z)), its aiming (the program's azimuth, elevation and roll in
-    /// degrees) and its configuration data. Changed through patches (Apply, also mvkb).
+    /// degrees), its configuration data and its boxes as its geometry places them (Boxes, none
+    /// until a patch sets them). Changed through patches (Apply, also mvkb). mvkb&lt;T&gt; lists
+    /// the state's objects of a kind, kept in step with the patches.
     /// </summary>
     internal class PathState
     {
+        private readonly List<euuh> objects = new List<euuh>();
+
         public PathState()
         {
             Position = new IEdgeRef(0, 0, 0);
             Orientation = new Orientation();
             Data = new byte[0];
         }
+
+        /// <summary>Raised when objects of the state are replaced: the removed, then the added.</summary>
+        private event Action<IList<euuh>, IList<euuh>> ObjectsReplaced;
+
+        /// <summary>The boxes as the source's geometry places them, in the source's order.</summary>
+        public IList<BoxPlacement> Boxes => objects.OfType<BoxPlacement>().ToList().AsReadOnly();
 
         public IEdgeRef Position { get; internal set; }
 
@@ -42,6 +53,31 @@ namespace LineArrayPlugin
         public void mvkb(IEnumerable<FilterPatch> patches)
         {
             Apply(patches);
+        }
+
+        /// <summary>
+        /// The state's objects of kind T; the collection follows the patches that replace them
+        /// (its pkcq/pkcn events tell the added and removed ones).
+        /// </summary>
+        public ObservableCollection<T> mvkb<T>() where T : euuh
+        {
+            var collection = new ObservableCollection<T>(objects.OfType<T>());
+            ObjectsReplaced += (removed, added) =>
+            {
+                foreach (T item in removed.OfType<T>())
+                    collection.Remove(item);
+                collection.AddRange(added.OfType<T>());
+            };
+            return collection;
+        }
+
+        /// <summary>Replaces the placed boxes.</summary>
+        internal void SetBoxes(IList<BoxPlacement> boxes)
+        {
+            var removed = objects.OfType<BoxPlacement>().Cast<euuh>().ToList();
+            objects.RemoveAll(item => item is BoxPlacement);
+            objects.AddRange(boxes);
+            ObjectsReplaced?.Invoke(removed, boxes.Cast<euuh>().ToList());
         }
     }
 
@@ -85,6 +121,13 @@ namespace LineArrayPlugin
         {
             var copy = orientation.Clone();
             return new FilterPatch(state => state.Orientation = copy);
+        }
+
+        /// <summary>The boxes as the source's geometry places them (PathState.Boxes).</summary>
+        public FilterPatch CreateBoxesPatch(IEnumerable<BoxPlacement> boxes)
+        {
+            var copy = boxes.ToList().AsReadOnly();
+            return new FilterPatch(state => state.SetBoxes(copy));
         }
 
         public FilterPatch CreateConfigurationPatch(byte[] data)

@@ -5,11 +5,13 @@ using System.Linq;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A system definition as the data engine evaluates it: each box is a point source at the
-    /// source's position, aimed as the source is aimed. Its level falls 6 dB per doubling of
-    /// distance from the box's sensitivity at 1 m, shaped by the box's coverage angles
-    /// (s4fs.PointSource), the same in every band; the sound arrives after distance / speed of
-    /// sound.
+    /// A system definition as the data engine evaluates it: each box is a point source. Once the
+    /// source's geometry has placed its boxes (PathState.Boxes, a line array's elements with their
+    /// splay angles), they form one group and each box sits and aims where it is placed;
+    /// otherwise each box of the definition sits at the source's position, aimed as the source is
+    /// aimed. A box's level falls 6 dB per doubling of distance from its sensitivity at 1 m,
+    /// shaped by its coverage angles (s4fs.PointSource), the same in every band; the sound
+    /// arrives after distance / speed of sound, the speed following the air's temperature.
     /// </summary>
     internal abstract class PointSourceDefinition : IPathSink
     {
@@ -52,25 +54,51 @@ namespace LineArrayPlugin
 
         public override IList<IList<IPathItem>> GetPaths()
         {
-            return groups.AsReadOnly();
+            var placed = State.Boxes;
+            if (placed.Count == 0)
+            {
+                return groups.AsReadOnly();
+            }
+            var group = placed.Select(placement => (IPathItem)new BoxPath(FindBox(placement.Box), placement)).ToList().AsReadOnly();
+            return new List<IList<IPathItem>> { group }.AsReadOnly();
         }
 
         public override void xfie(int row, int column, IEdgeRef location, IPathRef atmosphere, bool flag, BandSet bands, out IResult response, out double travelTime)
         {
-            var box = ((BoxPath)groups[row][column]).Box;
-            double dx = location.X - State.Position.X;
-            double dy = location.Y - State.Position.Y;
-            double dz = location.Z - State.Position.Z;
+            var path = (BoxPath)GetPaths()[row][column];
+            var box = path.Box;
+
+            // The program's azimuth a points along (cos a, sin a) in its own frame, which is
+            // (sin a, −cos a) in the engine's (y, −x) frame; its elevation e turns that up. A
+            // placed box sits at its offset along the source's forward, left and up axes and is
+            // tilted up from the source's aim by its own angle.
+            double azimuth = State.Orientation.Horizontal.Degrees * Math.PI / 180.0;
+            double elevation = State.Orientation.Vertical.Degrees * Math.PI / 180.0;
+            double boxX = State.Position.X;
+            double boxY = State.Position.Y;
+            double boxZ = State.Position.Z;
+            double tilt = 0.0;
+            if (path.Placement != null)
+            {
+                var placement = path.Placement;
+                double sinA = Math.Sin(azimuth), cosA = Math.Cos(azimuth);
+                double sinE = Math.Sin(elevation), cosE = Math.Cos(elevation);
+                boxX += placement.Forward * cosE * sinA + placement.Left * cosA - placement.Up * sinE * sinA;
+                boxY += -placement.Forward * cosE * cosA + placement.Left * sinA + placement.Up * sinE * cosA;
+                boxZ += placement.Forward * sinE + placement.Up * cosE;
+                tilt = placement.Tilt;
+            }
+
+            double dx = location.X - boxX;
+            double dy = location.Y - boxY;
+            double dz = location.Z - boxZ;
             double horizontal = Math.Sqrt(dx * dx + dy * dy);
             double distance = Math.Sqrt(horizontal * horizontal + dz * dz);
 
-            // The program's azimuth a points along (cos a, sin a) in its own frame, which is
-            // (sin a, −cos a) in the engine's (y, −x) frame.
-            double azimuth = State.Orientation.Horizontal.Degrees * Math.PI / 180.0;
             double towards = Math.Atan2(dy, dx);
             double aimed = Math.Atan2(-Math.Cos(azimuth), Math.Sin(azimuth));
             double horizontalOff = NormalizeDegrees((towards - aimed) * 180.0 / Math.PI);
-            double verticalOff = Math.Atan2(dz, horizontal) * 180.0 / Math.PI - State.Orientation.Vertical.Degrees;
+            double verticalOff = Math.Atan2(dz, horizontal) * 180.0 / Math.PI - State.Orientation.Vertical.Degrees - tilt;
 
             double level = s4fs.PointSource.Level(box, distance, horizontalOff, verticalOff);
             double magnitude = Math.Pow(10.0, level / 20.0);
@@ -80,7 +108,8 @@ namespace LineArrayPlugin
             var transform = new SpectralTransform(bands);
             transform.SetSpectrum(bands, realParts, imaginaryParts, 0.0);
             response = transform;
-            travelTime = s4fs.PointSource.TravelTime(distance, SpeedOfSound);
+            double speedOfSound = atmosphere != null ? SoundAtmosphere.ComputeSpeedOfSound(atmosphere.Temperature) : SpeedOfSound;
+            travelTime = s4fs.PointSource.TravelTime(distance, speedOfSound);
         }
 
         public override void xfig(int row, int[] columns, bool flag, BandSet bands, ISegment input, out IPathPair first, out IPathPair output, out double lowest, out double highest)
@@ -88,9 +117,10 @@ namespace LineArrayPlugin
             input.Input.xehy(out var inputBands, out var inputLevels);
             double[] sum = new double[inputLevels.Length];
             double[] firstLevels = null;
+            var group = GetPaths()[row];
             foreach (int column in columns)
             {
-                var box = ((BoxPath)groups[row][column]).Box;
+                var box = ((BoxPath)group[column]).Box;
                 double[] levels = inputLevels.Select(level => level + box.Sensitivity).ToArray();
                 if (firstLevels == null)
                     firstLevels = levels;
@@ -113,6 +143,7 @@ namespace LineArrayPlugin
                 Orientation = State.Orientation.Clone(),
                 Data = State.Data,
             };
+            copy.State.SetBoxes(State.Boxes);
             copy.State.Changed += copy.RaiseChanged;
             return copy;
         }
@@ -128,15 +159,27 @@ namespace LineArrayPlugin
             return angle;
         }
 
-        /// <summary>One box as an engine path item.</summary>
+        /// <summary>
+        /// The definition's box of the given name; a name the definition doesn't hold gives its
+        /// first box.
+        /// </summary>
+        private s4fs.BoxData FindBox(string name)
+        {
+            return Spec.Boxes.FirstOrDefault(box => box.Name == name) ?? Spec.Boxes.First();
+        }
+
+        /// <summary>One box as an engine path item, with its placement when the geometry gives one.</summary>
         private class BoxPath : IPathItem
         {
-            public BoxPath(s4fs.BoxData box)
+            public BoxPath(s4fs.BoxData box, BoxPlacement placement = null)
             {
                 Box = box;
+                Placement = placement;
             }
 
             public s4fs.BoxData Box { get; }
+
+            public BoxPlacement Placement { get; }
 
             public string Name => Box.Name;
         }
