@@ -848,7 +848,7 @@ namespace LineArrayPlugin
                     definition.Model.CreatePositionPatch(new IEdgeRef(Settings.Y, -Settings.X, Settings.Z)),
                     definition.Model.CreateOrientationPatch(new Orientation(Mode.Azimuth.Value, Mode.Elevation.Value, Mode.Roll.Value)),
                     // Each box where the rigging places it (offset from the array's origin, splay angle).
-                    definition.Model.CreateBoxesPatch(Selection.Items.Select(element => new BoxPlacement(element.Shape.Name, element.Offset.X, element.Offset.Y, element.Offset.Z, element.Origin.Rotation.Degrees)))
+                    definition.Model.CreateObjectsPatch(Selection.Items.Select(element => element.Snapshot()))
                 };
 
                 definition.State.Apply(replacings);

@@ -21,6 +21,9 @@ namespace LineArrayPlugin
 
         public string nrtw => Name;
 
+        /// <summary>The key the catalog finds the group by: its name.</summary>
+        public string Id => Name;
+
         public ItemList<ActionBinding> Bindings { get; }
 
         public ItemList<ActionBinding> dogy => Bindings;

@@ -7,13 +7,14 @@ namespace LineArrayPlugin
     /// <summary>
     /// Where the data engine has a source: its position (metres, in the engine's frame, which the
     /// program hands over as (y, −x, z)), its aiming (the program's azimuth, elevation and roll in
-    /// degrees), its configuration data and its boxes as its geometry places them (Boxes, none
-    /// until a patch sets them). Changed through patches (Apply, also mvkb). mvkb&lt;T&gt; lists
-    /// the state's objects of a kind, kept in step with the patches.
+    /// degrees), its configuration data and its objects (the elements of its array as its
+    /// geometry places them, each box's offset from the source's origin and its splay angle; none
+    /// until a patch sets them). Changed through patches (Apply, also mvkb). CreateObservable&lt;T&gt;
+    /// (also mvkb&lt;T&gt;) lists the state's objects of a kind, kept in step with the patches.
     /// </summary>
     internal class PathState
     {
-        private readonly List<euuh> objects = new List<euuh>();
+        private readonly List<object> objects = new List<object>();
 
         public PathState()
         {
@@ -23,10 +24,16 @@ namespace LineArrayPlugin
         }
 
         /// <summary>Raised when objects of the state are replaced: the removed, then the added.</summary>
-        private event Action<IList<euuh>, IList<euuh>> ObjectsReplaced;
+        private event Action<IList<object>, IList<object>> ObjectsReplaced;
 
-        /// <summary>The boxes as the source's geometry places them, in the source's order.</summary>
-        public IList<BoxPlacement> Boxes => objects.OfType<BoxPlacement>().ToList().AsReadOnly();
+        /// <summary>
+        /// The state's objects of kind T in their order (the array's elements as its geometry
+        /// places them, for ArrayElement).
+        /// </summary>
+        public IList<T> GetObjects<T>()
+        {
+            return objects.OfType<T>().ToList().AsReadOnly();
+        }
 
         public IEdgeRef Position { get; internal set; }
 
@@ -59,7 +66,7 @@ namespace LineArrayPlugin
         /// The state's objects of kind T; the collection follows the patches that replace them
         /// (its pkcq/pkcn events tell the added and removed ones).
         /// </summary>
-        public ObservableCollection<T> mvkb<T>() where T : euuh
+        public ObservableCollection<T> CreateObservable<T>()
         {
             var collection = new ObservableCollection<T>(objects.OfType<T>());
             ObjectsReplaced += (removed, added) =>
@@ -71,13 +78,18 @@ namespace LineArrayPlugin
             return collection;
         }
 
-        /// <summary>Replaces the placed boxes.</summary>
-        internal void SetBoxes(IList<BoxPlacement> boxes)
+        public ObservableCollection<T> mvkb<T>()
         {
-            var removed = objects.OfType<BoxPlacement>().Cast<euuh>().ToList();
-            objects.RemoveAll(item => item is BoxPlacement);
-            objects.AddRange(boxes);
-            ObjectsReplaced?.Invoke(removed, boxes.Cast<euuh>().ToList());
+            return CreateObservable<T>();
+        }
+
+        /// <summary>Replaces the state's objects of kind T.</summary>
+        internal void SetObjects<T>(IList<T> items)
+        {
+            var removed = objects.OfType<T>().Cast<object>().ToList();
+            objects.RemoveAll(item => item is T);
+            objects.AddRange(items.Cast<object>());
+            ObjectsReplaced?.Invoke(removed, items.Cast<object>().ToList());
         }
     }
 
@@ -123,11 +135,14 @@ namespace LineArrayPlugin
             return new FilterPatch(state => state.Orientation = copy);
         }
 
-        /// <summary>The boxes as the source's geometry places them (PathState.Boxes).</summary>
-        public FilterPatch CreateBoxesPatch(IEnumerable<BoxPlacement> boxes)
+        /// <summary>
+        /// Replaces the state's objects of kind T (an array's elements as its geometry places
+        /// them), with the objects given.
+        /// </summary>
+        public FilterPatch CreateObjectsPatch<T>(IEnumerable<T> items)
         {
-            var copy = boxes.ToList().AsReadOnly();
-            return new FilterPatch(state => state.SetBoxes(copy));
+            var copy = items.ToList().AsReadOnly();
+            return new FilterPatch(state => state.SetObjects(copy));
         }
 
         public FilterPatch CreateConfigurationPatch(byte[] data)

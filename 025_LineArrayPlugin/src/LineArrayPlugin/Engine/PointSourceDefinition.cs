@@ -6,8 +6,9 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A system definition as the data engine evaluates it: each box is a point source. Once the
-    /// source's geometry has placed its boxes (PathState.Boxes, a line array's elements with their
-    /// splay angles), they form one group and each box sits and aims where it is placed;
+    /// source's geometry has placed its elements (the state's ArrayElement objects, a line array's boxes with
+    /// their offsets and splay angles), they form one group and each box sits and aims where it
+    /// is placed;
     /// otherwise each box of the definition sits at the source's position, aimed as the source is
     /// aimed. A box's level falls 6 dB per doubling of distance from its sensitivity at 1 m,
     /// shaped by its coverage angles (s4fs.PointSource), the same in every band; the sound
@@ -54,12 +55,12 @@ namespace LineArrayPlugin
 
         public override IList<IList<IPathItem>> GetPaths()
         {
-            var placed = State.Boxes;
+            var placed = State.GetObjects<ArrayElement>();
             if (placed.Count == 0)
             {
                 return groups.AsReadOnly();
             }
-            var group = placed.Select(placement => (IPathItem)new BoxPath(FindBox(placement.Box), placement)).ToList().AsReadOnly();
+            var group = placed.Select(element => (IPathItem)new BoxPath(FindBox(element.Shape.Name), element)).ToList().AsReadOnly();
             return new List<IList<IPathItem>> { group }.AsReadOnly();
         }
 
@@ -70,23 +71,24 @@ namespace LineArrayPlugin
 
             // The program's azimuth a points along (cos a, sin a) in its own frame, which is
             // (sin a, −cos a) in the engine's (y, −x) frame; its elevation e turns that up. A
-            // placed box sits at its offset along the source's forward, left and up axes and is
-            // tilted up from the source's aim by its own angle.
+            // placed element sits at its offset (x forward along the source's aim, y to its left,
+            // z up) and is tilted up from the source's aim by its own angle, as the side view
+            // turns it.
             double azimuth = State.Orientation.Horizontal.Degrees * Math.PI / 180.0;
             double elevation = State.Orientation.Vertical.Degrees * Math.PI / 180.0;
             double boxX = State.Position.X;
             double boxY = State.Position.Y;
             double boxZ = State.Position.Z;
             double tilt = 0.0;
-            if (path.Placement != null)
+            if (path.Element != null)
             {
-                var placement = path.Placement;
+                Vector32 offset = path.Element.Offset;
                 double sinA = Math.Sin(azimuth), cosA = Math.Cos(azimuth);
                 double sinE = Math.Sin(elevation), cosE = Math.Cos(elevation);
-                boxX += placement.Forward * cosE * sinA + placement.Left * cosA - placement.Up * sinE * sinA;
-                boxY += -placement.Forward * cosE * cosA + placement.Left * sinA + placement.Up * sinE * cosA;
-                boxZ += placement.Forward * sinE + placement.Up * cosE;
-                tilt = placement.Tilt;
+                boxX += offset.X * cosE * sinA + offset.Y * cosA - offset.Z * sinE * sinA;
+                boxY += -offset.X * cosE * cosA + offset.Y * sinA + offset.Z * sinE * cosA;
+                boxZ += offset.X * sinE + offset.Z * cosE;
+                tilt = path.Element.Origin.Rotation.Degrees;
             }
 
             double dx = location.X - boxX;
@@ -143,7 +145,7 @@ namespace LineArrayPlugin
                 Orientation = State.Orientation.Clone(),
                 Data = State.Data,
             };
-            copy.State.SetBoxes(State.Boxes);
+            copy.State.SetObjects(State.GetObjects<ArrayElement>());
             copy.State.Changed += copy.RaiseChanged;
             return copy;
         }
@@ -168,18 +170,18 @@ namespace LineArrayPlugin
             return Spec.Boxes.FirstOrDefault(box => box.Name == name) ?? Spec.Boxes.First();
         }
 
-        /// <summary>One box as an engine path item, with its placement when the geometry gives one.</summary>
+        /// <summary>One box as an engine path item, with its element when the geometry places it.</summary>
         private class BoxPath : IPathItem
         {
-            public BoxPath(s4fs.BoxData box, BoxPlacement placement = null)
+            public BoxPath(s4fs.BoxData box, ArrayElement element = null)
             {
                 Box = box;
-                Placement = placement;
+                Element = element;
             }
 
             public s4fs.BoxData Box { get; }
 
-            public BoxPlacement Placement { get; }
+            public ArrayElement Element { get; }
 
             public string Name => Box.Name;
         }
