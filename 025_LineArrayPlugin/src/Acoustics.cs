@@ -296,6 +296,16 @@ namespace LineArrayPlugin
     {
         int Channel { get; set; }
         IList<ArrayElement> Items { get; }
+        /// <summary>The elements of the array, top first (the same list as Items).</summary>
+        IList<ArrayElement> Elements { get; }
+        /// <summary>The number of elements.</summary>
+        int ElementCount { get; }
+        /// <summary>The weight of all elements, in kg.</summary>
+        double TotalWeight { get; }
+        /// <summary>The label of the first pinpoint the frame hangs from (any suspension but none).</summary>
+        string FirstDetail { get; }
+        /// <summary>The label of the second pinpoint (the two-point suspension, Medium).</summary>
+        string SecondDetail { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
