@@ -16,6 +16,11 @@ namespace LineArrayPlugin
         /// </summary>
         System.Collections.Generic.List<string> Lines { get; }
 
+        /// <summary>
+        /// The key of the loudspeaker model chosen in the system definition (its entry's name).
+        /// </summary>
+        string ModelKey { get; }
+
         void Insert(int index, string filterDefinition);
     }
 }

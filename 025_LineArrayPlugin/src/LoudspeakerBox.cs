@@ -109,6 +109,8 @@ namespace LineArrayPlugin
             }
         }
 
+        public string ModelKey => BoxType;
+
         public string Text
         {
             get

@@ -61,5 +61,11 @@ namespace LineArrayPlugin
         {
             return Find(name);
         }
+
+        /// <summary>The item whose name is the key (Find).</summary>
+        public T GetByKey(string key)
+        {
+            return Find(key);
+        }
     }
 }

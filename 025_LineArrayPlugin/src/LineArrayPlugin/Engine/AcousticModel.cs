@@ -90,6 +90,9 @@ namespace LineArrayPlugin
         /// <summary>The boxes as catalog entries, found by name.</summary>
         public NamedItemList<EaseEntry> Entries { get; }
 
+        /// <summary>The decoded data of the definition: this model (its Entries).</summary>
+        public AcousticModel Data => this;
+
         /// <summary>The catalog over the entries (also phhk).</summary>
         public EaseCatalog Catalog { get; }
 
