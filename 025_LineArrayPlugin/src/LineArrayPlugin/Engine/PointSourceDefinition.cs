@@ -6,11 +6,10 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A system definition as the data engine evaluates it: each box is a point source. Once the
-    /// source's geometry has placed its elements (the state's ArrayElement objects, a line array's boxes with
-    /// their offsets and splay angles), they form one group and each box sits and aims where it
-    /// is placed;
-    /// otherwise each box of the definition sits at the source's position, aimed as the source is
-    /// aimed. A box's level falls 6 dB per doubling of distance from its sensitivity at 1 m,
+    /// source's geometry has placed its elements (the state's ArrayElement objects: a line
+    /// array's boxes with their offsets and splay angles), they form one group and each box sits
+    /// and aims where it is placed; otherwise each box of the definition sits at the source's
+    /// position, aimed as the source is aimed. A box's level falls 6 dB per doubling of distance from its sensitivity at 1 m,
     /// shaped by its coverage angles (s4fs.PointSource), the same in every band; the sound
     /// arrives after distance / speed of sound, the speed following the air's temperature.
     /// </summary>
