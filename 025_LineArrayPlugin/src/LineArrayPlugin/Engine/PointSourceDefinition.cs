@@ -49,7 +49,7 @@ namespace LineArrayPlugin
 
         public PathState qaon => State;
 
-        /// <summary>In m/s; set from the air's temperature.</summary>
+        /// <summary>In m/s; the speed used when no air is given to xfie.</summary>
         public double SpeedOfSound { get; set; }
 
         public override IList<IList<IPathItem>> GetPaths()
