@@ -104,10 +104,11 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A calculation step of the data flow: it depends on source data objects (IChangeNotifier or
-    /// DataObject2) and writes a target one. When a source is updated, UpdateSink runs (after the update delay, on a worker thread,
-    /// one run at a time) if every source is valid; the target is marked as being recomputed
-    /// meanwhile. Dispose stops it (IsTerminating) and calls Terminate.
+    /// A calculation step of the data flow: it depends on source data objects (IChangeNotifier,
+    /// which DataObject2 is) and writes a target one. When a source is updated, UpdateSink runs
+    /// (after the update delay, on a worker thread, one run at a time) if every source is valid;
+    /// the target is marked as being recomputed meanwhile. Dispose stops it (IsTerminating) and
+    /// calls Terminate.
     /// </summary>
     public abstract class CalculationStep<TSource> : IDataObjectLink, IDisposable
         where TSource : class
@@ -149,11 +150,6 @@ namespace LineArrayPlugin
             {
                 notifier.Updated += OnSourceUpdated;
             }
-            var dataObject = source as DataObject2;
-            if (dataObject != null)
-            {
-                dataObject.DataUpdated += OnSourceUpdated;
-            }
         }
 
         protected void RemoveSource(TSource source)
@@ -167,11 +163,6 @@ namespace LineArrayPlugin
             if (removed && notifier != null)
             {
                 notifier.Updated -= OnSourceUpdated;
-            }
-            var dataObject = source as DataObject2;
-            if (removed && dataObject != null)
-            {
-                dataObject.DataUpdated -= OnSourceUpdated;
             }
         }
 
@@ -229,10 +220,6 @@ namespace LineArrayPlugin
                 foreach (var notifier in sources.OfType<IChangeNotifier>())
                 {
                     notifier.Updated -= OnSourceUpdated;
-                }
-                foreach (var dataObject in sources.OfType<DataObject2>())
-                {
-                    dataObject.DataUpdated -= OnSourceUpdated;
                 }
                 if (timer != null)
                 {
