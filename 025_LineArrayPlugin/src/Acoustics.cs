@@ -736,7 +736,7 @@ namespace LineArrayPlugin
         Stopped = 4,
     }
 
-    internal interface IEditableItem : IPayloadHolder
+    public interface IEditableItem : IPayloadHolder
     {
         FrameInfo Key { get; }
         Point2D Background { get; set; }

@@ -5,7 +5,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// The cut of a loop by a plane.
     /// </summary>
-    internal partial class EdgeLoop
+    public partial class EdgeLoop
     {
         /// <summary>
         /// Where the plane cuts the loop: the piece between the two points where the loop's edges

@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// A closed loop of 3-D points (the zones hand their areas on as triangles): X along the
     /// zone, Y across it, Z the height.
     /// </summary>
-    internal partial class EdgeLoop
+    public partial class EdgeLoop
     {
         private readonly List<Point3D> points;
 
