@@ -190,6 +190,8 @@ namespace LineArrayPlugin
         /// every value, so test for None with == instead.
         /// </summary>
         None = 0,
+        /// <summary>The peak tier of an empty result: none.</summary>
+        ttew = None,
         Left = 1,
         Right = 2,
     }
@@ -320,6 +322,14 @@ namespace LineArrayPlugin
         /// <summary>Gain and Count as the layout settings read them (Place takes them so).</summary>
         int Width { get; }
         int Height { get; }
+        /// <summary>The number of elements.</summary>
+        int ElementCount { get; }
+        /// <summary>The weight of all elements, in kg.</summary>
+        double TotalWeight { get; }
+        /// <summary>The label of the first pinpoint the frame hangs from (any suspension but none).</summary>
+        string FirstDetail { get; }
+        /// <summary>The label of the second pinpoint (the two-point suspension, Medium).</summary>
+        string SecondDetail { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
@@ -386,7 +396,7 @@ namespace LineArrayPlugin
         bool IsMuted { get; }
         double Gain { get; set; }
         string Name { get; }
-        Geometry.ITransform Mode { get; }
+        Geometry.ISpeakerConfiguration Mode { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> PropertyChanged;
     }
 
@@ -1027,11 +1037,15 @@ namespace LineArrayPlugin
     public enum Alignment4
     {
         None = 0,
+        /// <summary>The peak tier of an empty result: none.</summary>
+        ttew = None,
         Left = 1,
         Right = 2,
         Top = 4,
         Bottom = 0x8,
         Center = 0x10,
+        /// <summary>The tier of a single evaluated point (the cursor's): the finest.</summary>
+        ttex = Center,
         /// <summary>
         /// 31 is 1 + 2 + 4 + 8 + 16, the same value as Everything. When two names share one value,
         /// ToString and Enum.GetName may return either one, so compare values, not names.
@@ -1047,6 +1061,10 @@ namespace LineArrayPlugin
         /// Edges | Center equals All.
         /// </summary>
         Sides = Left | Right | Top,
+        /// <summary>
+        /// The default mapping resolution, between Edges and Horizontal: the same value as Sides.
+        /// </summary>
+        Default = Sides,
         Edges = Left | Right | Top | Bottom,
         Everything = Left | Right | Top | Bottom | Center
     }
@@ -1054,6 +1072,8 @@ namespace LineArrayPlugin
     internal interface IWindowHost2
     {
         RenderContext Settings { get; set; }
+        /// <summary>The render context (Settings).</summary>
+        RenderContext pwvy { get; }
         void Apply(IEnumerable<IWorkspaceItem> items);
         /// <summary>
         /// Written fully qualified because this file imports System.Drawing but not
@@ -1162,6 +1182,12 @@ namespace LineArrayPlugin
     {
         void SetItems(IList<IDeviceInfo> items);
         IList<IDeviceInfo> Items { get; }
+        /// <summary>A calculation starts: the results held are no longer valid.</summary>
+        void ResetResults();
+        /// <summary>The items set are the results so far: tells the readers.</summary>
+        void NotifyUpdated();
+        /// <summary>A calculation ended without result: the results held are dropped.</summary>
+        void ResetAlwaysOnResults();
         event Action Started;
         event Action Finished;
     }

@@ -846,7 +846,9 @@ namespace LineArrayPlugin
                 {
                     definition.Model.CreateDataPatch(c),
                     definition.Model.CreatePositionPatch(new IEdgeRef(Settings.Y, -Settings.X, Settings.Z)),
-                    definition.Model.CreateOrientationPatch(new Orientation(Mode.Azimuth.Value, Mode.Elevation.Value, Mode.Roll.Value))
+                    definition.Model.CreateOrientationPatch(new Orientation(Mode.Azimuth.Value, Mode.Elevation.Value, Mode.Roll.Value)),
+                    // Each box where the rigging places it (offset from the array's origin, splay angle).
+                    definition.Model.CreateObjectsPatch(Selection.Items.Select(element => element.Snapshot()))
                 };
 
                 definition.State.Apply(replacings);

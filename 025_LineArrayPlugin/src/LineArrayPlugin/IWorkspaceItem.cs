@@ -75,6 +75,9 @@ namespace LineArrayPlugin
 
         event EventHandler Completed;
 
+        /// <summary>The same event as Changed (IShapeModel).</summary>
+        event Action<object, ChangeArgs> nlmi;
+
         void Update(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
         void Update(object source, int kind, BRASATRA.Focus.Model.ProjectChangedStage stage);

@@ -25,7 +25,7 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// A data object of the data flow, of a DataObjectType; starts valid. State tells whether it
-    /// is valid (done), being recomputed or failed.
+    /// is valid (done), being recomputed or failed; StateChanged is raised each time it changes.
     /// </summary>
     public abstract class DataObjectBase : IChangeNotifier
     {
@@ -38,26 +38,42 @@ namespace LineArrayPlugin
 
         public event Action Updated;
 
-        public DataObjectType Type { get; private set; }
+        public event EventHandler StateChanged;
 
-        public bool IsValid => state == DataObjectState.Valid;
+        public DataObjectType Type { get; private set; }
 
         public DataObjectState State => state;
 
+        public bool IsValid => state == DataObjectState.Valid;
+
         public void xerg()
         {
-            state = DataObjectState.Computing;
+            SetState(DataObjectState.Computing);
         }
 
         public void xerj()
         {
-            state = DataObjectState.Valid;
+            SetState(DataObjectState.Valid);
             EventHelper.Raise(Updated);
         }
 
         public void xeri()
         {
-            state = DataObjectState.Failed;
+            SetState(DataObjectState.Failed);
+        }
+
+        private void SetState(DataObjectState value)
+        {
+            if (state == value)
+            {
+                return;
+            }
+            state = value;
+            EventHandler handler = StateChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>
@@ -75,10 +91,11 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A calculation step of the data flow: it depends on source data objects (IChangeNotifier or
-    /// DataObject2) and writes a target one. When a source is updated, UpdateSink runs (after the update delay, on a worker thread,
-    /// one run at a time) if every source is valid; the target is marked as being recomputed
-    /// meanwhile. Dispose stops it (IsTerminating) and calls Terminate.
+    /// A calculation step of the data flow: it depends on source data objects (IChangeNotifier,
+    /// which DataObject2 is) and writes a target one. When a source is updated, UpdateSink runs
+    /// (after the update delay, on a worker thread, one run at a time) if every source is valid;
+    /// the target is marked as being recomputed meanwhile. Dispose stops it (IsTerminating) and
+    /// calls Terminate.
     /// </summary>
     public abstract class CalculationStep<TSource> : IDataObjectLink, IDisposable
         where TSource : class
