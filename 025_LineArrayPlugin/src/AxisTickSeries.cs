@@ -371,7 +371,7 @@ namespace LineArrayPlugin
 
             line = new BarPath(
                 new List<Point2D> { start, end },
-                    GetGridColor(), 1, FillMode.None, LineCap.Flat);
+                    GetGridColor(), 1, global::FillMode.None, LineCap.Flat);
             shapes = new List<IShape> { line };
             base.Invalidate();
         }

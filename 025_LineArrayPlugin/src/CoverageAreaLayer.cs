@@ -9,6 +9,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class CoverageAreaLayer : IHandlerBase, IItemMirror, IDisposable
     {
+        FrameInfo IItemMirror.Surface => Transform;
+
+        FrameInfo IItemMirror.Key => Transform;
+
+        ParentPosition IItemMirror.ifsj => Style;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Children;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { Refreshed += value; }
+            remove { Refreshed -= value; }
+        }
+
         private readonly IDragTool _editHandle;
         private readonly IChannelIndices _layerInfo;
         private readonly List<ITool> _editHandles = new List<ITool>();

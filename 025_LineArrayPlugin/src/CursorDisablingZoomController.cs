@@ -23,7 +23,7 @@ namespace LineArrayPlugin
 	/// </summary>
 	internal sealed class ZoomDragMode : ZoneShapeBase
 	{
-		private static readonly ToolOption dragOption = new ToolOption("LMB Drag", ActionKind.LeftDrag) { Trigger = true };
+		private static readonly ToolOption dragOption = new ToolOption("LMB Drag", ActionKind.LeftDrag) { IsExclusive = true };
 		private static readonly ToolOption hoverOption = new ToolOption("Hover", ActionKind.Hover);
 
 		private readonly IEditCommands zoomController;

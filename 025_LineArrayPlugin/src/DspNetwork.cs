@@ -12,6 +12,9 @@ public interface SimulationSource
 {
     IList<Output> Results { get; }
 
+    /// <summary>The block's outputs (the same as Results).</summary>
+    IList<Output> Outputs { get; }
+
     IList<Input> Sources { get; }
 
     /// <summary>The keys of the block's inputs (a sound source's boxes; one a channel).</summary>
@@ -33,6 +36,11 @@ public sealed class ProcessorPorts : SimulationSource
     public IList<Output> Results
     {
         get { return Processor.Outputs; }
+    }
+
+    public IList<Output> Outputs
+    {
+        get { return Results; }
     }
 
     public IList<Input> Sources
@@ -501,7 +509,7 @@ public class FilterList<T> : MappingPointCollection<T>, IProcessor where T : cla
         get { return inputs.AsReadOnly(); }
     }
 
-    IList<Output> IProcessor.Outputs
+    public IList<Output> Outputs
     {
         get { return Results; }
     }

@@ -7,6 +7,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class ElementGroup : IItemMirror
     {
+        FrameInfo IItemMirror.Surface => Layout;
+
+        FrameInfo IItemMirror.Key => Layout;
+
+        ParentPosition IItemMirror.ifsj => Metrics;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Children;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { Updated += value; }
+            remove { Updated -= value; }
+        }
+
         /// <summary>
         /// Static, so the same list is returned by every ElementGroup. This class adds nothing to
         /// it.

@@ -159,7 +159,7 @@ namespace LineArrayPlugin
             // any other sweep raises the maximum.
             var maxRadianTemp = startAngle.Copy();
             var minRadianTemp = startAngle.Copy();
-            if (sweepAngle.Direction != null && sweepAngle.Direction < 0)
+            if (sweepAngle.Degrees < 0)
             {
                 minRadianTemp.Add(sweepAngle);
             }
@@ -169,7 +169,7 @@ namespace LineArrayPlugin
             }
             // This writes to the caller's sweepAngle, so it must stay after the bounds are read
             // from it.
-            sweepAngle.Direction = true;
+            sweepAngle.Normalized = true;
             // The direction vector is (Cos, Sin) despite the local names. It has unit length,
             // which is why the quadratic's leading term is 1.
             var angleSinTemp = direction.Cos;

@@ -49,7 +49,7 @@ namespace LineArrayPlugin {
         }
 
         public static ISurface GetOptionalFaceNormals(this Mesh mesh, int faceIndex) {
-            if (!mesh.nxaf[faceIndex].rnyv) return null;
+            if (!mesh.Edges[faceIndex].rnyv) return null;
             return BuildFaceNormals(mesh, faceIndex, true);
         }
 
@@ -65,7 +65,7 @@ namespace LineArrayPlugin {
         static ISurface BuildFaceNormals(Mesh mesh, int faceIndex, bool reversed) {
             var normals = new Point3D[2];
             for (int i = 0; i < 2; i++) {
-                int edgeIndex = mesh.nxaf[faceIndex][i];
+                int edgeIndex = mesh.Edges[faceIndex][i];
                 var vertex = mesh.nxaf[Math.Abs(edgeIndex) - 1];
                 normals[i] = vertex.gtif.ToAxisVector();
                 // This parses as reversed ^ (edgeIndex < 0). A negative entry flips the normal,

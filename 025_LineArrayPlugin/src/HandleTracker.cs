@@ -12,6 +12,20 @@ namespace LineArrayPlugin
 	/// </summary>
 	internal class HandleTracker : IHandlerBase, IItemMirror, IDisposable
 	{
+		FrameInfo IItemMirror.Surface => Origin;
+
+		FrameInfo IItemMirror.Key => Origin;
+
+		ParentPosition IItemMirror.ifsj => Handles;
+
+		System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Children;
+
+		event System.Action<IItemMirror> IItemMirror.qekf
+		{
+		    add { PositionChanged += value; }
+		    remove { PositionChanged -= value; }
+		}
+
 		private readonly ISectionItem m_system;
 		private readonly IExtentSource m_focus;
 		private readonly IChannelIndices m_undoController;

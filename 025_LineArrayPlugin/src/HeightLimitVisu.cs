@@ -200,8 +200,8 @@ namespace LineArrayPlugin
             var bottomRight = nmhp.qhoh(modelRect);
             this.outlines = new[]
             {
-                new BarPath(new[] { topLeft, modelRect.siwk }, this.outlineColor, 1, FillMode.Alternate, LineCap.Flat),
-                new BarPath(new[] { modelRect.siwj, bottomRight }, this.outlineColor, 1, FillMode.Alternate, LineCap.Flat)
+                new BarPath(new[] { topLeft, modelRect.siwk }, this.outlineColor, 1, global::FillMode.Alternate, LineCap.Flat),
+                new BarPath(new[] { modelRect.siwj, bottomRight }, this.outlineColor, 1, global::FillMode.Alternate, LineCap.Flat)
             };
         }
 

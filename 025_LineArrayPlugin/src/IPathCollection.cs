@@ -2,6 +2,8 @@ using System.Collections.Generic;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = DefaultSolver;
+
     /// <summary>
     /// The sound paths of a line-array source for beam steering (PathCollection): the chains of
     /// boxes, the source's frame and turn axis, its layout settings, and turning it by an angle.

@@ -42,6 +42,8 @@ namespace LineArrayPlugin
             return opener.Open(label);
         }
 
+        private void UpdateView(object value) => UpdateView();
+
         private void UpdateView()
         {
             view.msnu = selection.IsLocked;

@@ -82,7 +82,7 @@ namespace LineArrayPlugin
             List<Guid> knownGuids = new List<Guid>();
             foreach (AudienceZoneBase zone in zones)
             {
-                for (int i = 0; i < zone.nbac.krdj; ++i)
+                for (int i = 0; i < zone.nbac.Count; ++i)
                 {
                     knownGuids.Add(zone.nbac.uveg(i).Id);
                 }

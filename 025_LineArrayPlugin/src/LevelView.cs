@@ -52,7 +52,7 @@ namespace LineArrayPlugin {
             theme.MyThemeChanged += MyThemeChanged;
             Load += LevelViewLoad;
 
-            GlobalState.CultureName = this;
+            GlobalState.LevelView = this;
         }
 
         public event Action ValuesChanged;

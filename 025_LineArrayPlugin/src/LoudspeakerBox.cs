@@ -684,6 +684,15 @@ namespace LineArrayPlugin
             }
         }
 
+        System.Collections.Generic.IList<Output> SimulationSource.Outputs
+        {
+            get
+            {
+                // Like Results, always an empty read-only list.
+                return new System.Collections.Generic.List<Output>().AsReadOnly();
+            }
+        }
+
         #region // Plugin implementation
         public FrameInfo Id
         {

@@ -10,6 +10,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class MatrixGrid : IItemMirror
     {
+        FrameInfo IItemMirror.Surface => Canvas;
+
+        FrameInfo IItemMirror.Key => Canvas;
+
+        ParentPosition IItemMirror.ifsj => ItemIndex;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Nodes;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { Refreshed += value; }
+            remove { Refreshed -= value; }
+        }
+
         // The matrix this 'FocusObject' represents
         private readonly SoundSourceInputMatrix matrix;
         // The manager for all connection properties

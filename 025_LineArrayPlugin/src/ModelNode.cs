@@ -9,6 +9,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class ModelNode : IItemMirror
     {
+        FrameInfo IItemMirror.Surface => Layout;
+
+        FrameInfo IItemMirror.Key => Layout;
+
+        ParentPosition IItemMirror.ifsj => State;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Children;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { Refreshed += value; }
+            remove { Refreshed -= value; }
+        }
+
         private readonly IContentItem item;
         private readonly IChannelIndices indices;
         private readonly System.Collections.Generic.List<ITool> behaviors = new System.Collections.Generic.List<ITool>();

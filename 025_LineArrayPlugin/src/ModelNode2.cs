@@ -9,6 +9,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class ModelNode2 : IItemMirror
     {
+        FrameInfo IItemMirror.Surface => Metadata;
+
+        FrameInfo IItemMirror.Key => Metadata;
+
+        ParentPosition IItemMirror.ifsj => Attributes;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Children;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { Activated += value; }
+            remove { Activated -= value; }
+        }
+
         private readonly ITool _tool;
         private readonly int _priority;
 

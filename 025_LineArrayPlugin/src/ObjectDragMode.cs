@@ -105,7 +105,7 @@ namespace LineArrayPlugin
 			if ( this.m_waveguideCollisionCalculator.TryFindHit(this.m_visualScalings, new Point2D(sourceLocation.X, sourceLocation.Y), sourceLocation.Z, out HitPoint preferredLocation)
 				 && !this.m_simulationOptions.IsSet(IPlotSelection.DisableSnapping) )
 			{
-				this.m_insertSourceSuggestionController.AssignItem(this.m_modifiedSystem, preferredLocation.Distance);
+				this.m_insertSourceSuggestionController.AssignItem(this.m_modifiedSystem, preferredLocation.Item);
 			}
 			else
 			{

@@ -3,6 +3,8 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    using BoundingBox = DefaultSolver;
+
     internal class PathCollection : IPathCollection
     {
         private readonly ISectionItem section;

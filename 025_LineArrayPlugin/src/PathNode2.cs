@@ -7,6 +7,12 @@ namespace LineArrayPlugin
         private readonly IPathContext context;
         private readonly IPath child;
 
+        /// <summary>A link whose row is given directly (a chain's head passes none).</summary>
+        public PathNode2(IHeaderItem headerItem, IRowItem rowItem, IPathContext pathContext)
+            : this(headerItem, new CacheLookup<IRowItem>(rowItem), pathContext)
+        {
+        }
+
         public PathNode2(IHeaderItem headerItem, CacheLookup<IRowItem> rowItem, IPathContext pathContext)
         {
             header = headerItem;

@@ -38,13 +38,13 @@ namespace LineArrayPlugin
                 {
                     new Point2D(-ArmLength, 0),
                     new Point2D(ArmLength, 0)
-                }, gridColor, ArmLength, FillMode.None, LineCap.Flat);
+                }, gridColor, ArmLength, global::FillMode.None, LineCap.Flat);
             verticalLine = new BarPath(
                 new List<Point2D>
                 {
                     new Point2D(0, -ArmLength),
                     new Point2D(0, ArmLength)
-                }, gridColor, ArmLength, FillMode.None, LineCap.Flat);
+                }, gridColor, ArmLength, global::FillMode.None, LineCap.Flat);
 
             shapes.Add(horizontalLine);
             shapes.Add(verticalLine);

@@ -17,6 +17,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class SoundSourceEditSession : IHandlerBase, IItemMirror, IDisposable
     {
+        FrameInfo IItemMirror.Surface => Context;
+
+        FrameInfo IItemMirror.Key => Context;
+
+        ParentPosition IItemMirror.ifsj => Selection;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Nodes;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { ChildAdded += value; }
+            remove { ChildAdded -= value; }
+        }
+
         private readonly ISectionItem section;
         private readonly IBranch branch;
         private readonly IBranchBuilderFrom discreteHandleBuilder;

@@ -39,11 +39,12 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Only the tmpo playback state clears the cache; all other states leave it as it is.
+        /// Only the Stopped state (the area settled after a change) clears the cache; all other
+        /// states leave it as it is.
         /// </summary>
         private void Invalidate(PlaybackState state)
         {
-            if (state == PlaybackState.tmpo)
+            if (state == PlaybackState.Stopped)
             {
                 Invalidate();
             }

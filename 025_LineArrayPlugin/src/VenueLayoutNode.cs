@@ -11,6 +11,18 @@ namespace LineArrayPlugin
     /// </summary>
     internal class VenueLayoutNode : IHandlerBase, IItemMirror, IDisposable
     {
+        FrameInfo IItemMirror.Key => Surface;
+
+        ParentPosition IItemMirror.ifsj => Selection;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Children;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { Activated += value; }
+            remove { Activated -= value; }
+        }
+
         readonly IItemContainer container;
         readonly IPathResolver pathResolver;
         readonly IPathProvider pathProvider;

@@ -9,6 +9,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class ViewNode : IItemMirror
     {
+        FrameInfo IItemMirror.Surface => Layout;
+
+        FrameInfo IItemMirror.Key => Layout;
+
+        ParentPosition IItemMirror.ifsj => State;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Children;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { Refreshed += value; }
+            remove { Refreshed -= value; }
+        }
+
         private readonly FrameInfo layout = new FrameInfo();
         private readonly IPlacedItem placedItem;
         private readonly IExtentSource extentSource;

@@ -123,7 +123,7 @@ namespace LineArrayPlugin
         private void OnStateChanged(PlaybackState hint)
         {
             // Only these three states trigger a recompute; other states are ignored.
-            if (hint == PlaybackState.tmpo || hint == PlaybackState.Running || hint == PlaybackState.Stopping)
+            if (hint == PlaybackState.Stopped || hint == PlaybackState.Running || hint == PlaybackState.Stopping)
             {
                 Invalidate();
             }

@@ -10,6 +10,20 @@ namespace LineArrayPlugin
   /// </summary>
   internal class ZoneVisualRegistry<TItem> : IItemMirror, IEnabledState<TItem> where TItem : IPayloadHolder
   {
+    FrameInfo IItemMirror.Surface => Links;
+
+    FrameInfo IItemMirror.Key => Links;
+
+    ParentPosition IItemMirror.ifsj => Settings;
+
+    System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Items;
+
+    event System.Action<IItemMirror> IItemMirror.qekf
+    {
+        add { ContentChanged += value; }
+        remove { ContentChanged -= value; }
+    }
+
     private readonly IAccumulator<TItem> factory;
 
     private readonly Dictionary<TItem, IItemMirror> editors = new Dictionary<TItem, IItemMirror>();

@@ -4,13 +4,16 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A visual of the 2-D views as a child of its scene (also named ElementVisu): qvgd is the
-    /// placement that puts it in its parent's coordinates (also named Transform).
+    /// placement that puts it in its parent's coordinates (also named Transform); Frame is its
+    /// identity, by which a view removes it.
     /// </summary>
     internal interface ChildItem
     {
         ParentPosition qvgd { get; }
 
         ParentPosition Transform { get; }
+
+        FrameInfo Frame { get; }
     }
 
     /// <summary>

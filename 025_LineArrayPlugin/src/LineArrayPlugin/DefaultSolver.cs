@@ -51,6 +51,14 @@ namespace LineArrayPlugin
 
         public SolverTranslation Location => Translation;
 
+        /// <summary>The frame's own shift, read for where the frame sits (Reference.Position,
+        /// Frame.Origin) and set to move it (Placement.Position).</summary>
+        public SolverTranslation Reference => Translation;
+
+        public SolverTranslation Frame => Translation;
+
+        public SolverTranslation Placement => Translation;
+
         /// <summary>Further shifts, added to Translation.</summary>
         public PartList<Placement> Constraints { get; }
 
@@ -98,6 +106,11 @@ namespace LineArrayPlugin
         }
 
         public Point3D ToWorld(Point3D point)
+        {
+            return Transform(point);
+        }
+
+        public Point3D ToPosition(Point3D point)
         {
             return Transform(point);
         }
@@ -155,6 +168,12 @@ namespace LineArrayPlugin
             Rotation.Set(AxisAngle.xpck(turn, Rotation.Value));
         }
 
+        /// <summary>Turns the frame further by the turn, after its own turn.</summary>
+        public void crte(RenderCommand turn)
+        {
+            crte(new AxisAngle(turn.RotationAxis, turn.RotationAngle));
+        }
+
         /// <summary>Moves the frame by the placement's offset.</summary>
         public void crte(Placement shift)
         {
@@ -186,6 +205,8 @@ namespace LineArrayPlugin
             public Point3D Position { get => ToPoint(Offset); set => Offset = ToVector(value); }
 
             public Point3D Value { get => Position; set => Position = value; }
+
+            public Point3D Origin => Position;
 
             public double X => offset.quht;
 
@@ -321,6 +342,9 @@ namespace LineArrayPlugin
 
         Point3D ToGlobal(Point3D point);
 
+        /// <summary>The same mapping as ToGlobal.</summary>
+        Point3D Transform(Point3D point);
+
         DefaultSolver.SolverRotation Orientation { get; }
 
         DefaultSolver.SolverRotation mtgm { get; }
@@ -343,6 +367,8 @@ namespace LineArrayPlugin
         Point3D wdlw(Point3D point);
 
         Vector3 ToWorld(Vector3 point);
+
+        Point3D ToWorld(Point3D point);
 
         DefaultSolver.SolverRotation mtgm { get; }
 

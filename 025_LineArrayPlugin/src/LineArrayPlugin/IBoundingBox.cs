@@ -79,6 +79,9 @@ namespace LineArrayPlugin
 
         public double Height => max.Y - min.Y;
 
+        /// <summary>The height (as 005's PathData names it).</summary>
+        public double lwbr => Height;
+
         public void SetBounds(Point2D newMin, Point2D newMax)
         {
             if (Same(min, newMin) && Same(max, newMax))

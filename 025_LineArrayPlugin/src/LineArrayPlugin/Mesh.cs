@@ -49,6 +49,9 @@ namespace LineArrayPlugin
 
         public bool IsMirrored { get; set; }
 
+        /// <summary>True for a mirrored edge.</summary>
+        public bool rnyv => IsMirrored;
+
         public int this[int index] => VertexIndices[index];
     }
 

@@ -12,6 +12,7 @@ namespace LineArrayPlugin
     internal abstract class OverlayBase : ChildItem
     {
         private readonly ParentPosition placement = new ParentPosition();
+        private readonly FrameInfo key = new FrameInfo();
         private bool hidden;
         private ChartAlignment alignment;
 
@@ -28,6 +29,11 @@ namespace LineArrayPlugin
         public ParentPosition Transform => placement;
 
         public ParentPosition Placement => placement;
+
+        /// <summary>The overlay's identity, by which a view removes it (also named Frame).</summary>
+        public FrameInfo Key => key;
+
+        public FrameInfo Frame => key;
 
         /// <summary>True hides the overlay; a change redraws it.</summary>
         public bool qvga
@@ -92,6 +98,7 @@ namespace LineArrayPlugin
         public virtual ChartAlignment FirstLayer => ChartAlignment.None;
         public virtual ChartAlignment SecondLayer => ChartAlignment.None;
         public virtual ChartAlignment ThirdLayer => ChartAlignment.None;
+        public virtual ChartAlignment FillMode => ChartAlignment.None;
         public virtual ChartAlignment StrokeMode => ChartAlignment.None;
         public virtual ChartAlignment TitleAlignment => ChartAlignment.None;
         public virtual ChartAlignment LegendAlignment => ChartAlignment.None;

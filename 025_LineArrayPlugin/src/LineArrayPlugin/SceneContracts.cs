@@ -5,11 +5,24 @@ namespace LineArrayPlugin
     /// <summary>
     /// A node of a view's interactive scene tree (005's ISceneNode under 025's names): what the
     /// view's mouse handling walks. Its implementers each name their children, position, tools and
-    /// events themselves; nothing in 025 reads them through this interface yet, so it declares no
-    /// members.
+    /// events themselves; the views read the members below through this interface.
     /// </summary>
     public interface IItemMirror
     {
+        /// <summary>The node's identity, by which a layer removes it (also named Key).</summary>
+        FrameInfo Surface { get; }
+
+        /// <summary>The node's identity (the same as Surface).</summary>
+        FrameInfo Key { get; }
+
+        /// <summary>Where the node sits in its parent.</summary>
+        ParentPosition ifsj { get; }
+
+        /// <summary>The node's child nodes.</summary>
+        System.Collections.Generic.ICollection<IItemMirror> ifsk { get; }
+
+        /// <summary>Raised after the node's placement changed.</summary>
+        event Action<IItemMirror> qekf;
     }
 
     /// <summary>

@@ -42,6 +42,12 @@ namespace LineArrayPlugin
 
         public FrameInfo Trigger { get; }
 
+        /// <summary>
+        /// Set on an action that keeps the tool for itself while it lasts (the zoom tool's drag,
+        /// whose initializer names it Trigger, the name of the id above).
+        /// </summary>
+        public bool IsExclusive { get; set; }
+
         public override string ToString() => Label;
     }
 

@@ -14,6 +14,7 @@ namespace LineArrayPlugin
     internal abstract class VisuBase : ElementVisu
     {
         private readonly ParentPosition placement = new ParentPosition();
+        private readonly FrameInfo frame = new FrameInfo();
         private bool isVisible = true;
 
         protected VisuBase()
@@ -40,6 +41,9 @@ namespace LineArrayPlugin
         public ParentPosition Transform => placement;
 
         public ParentPosition qvgd => placement;
+
+        /// <summary>The visual's identity, by which a view removes it.</summary>
+        public FrameInfo Frame => frame;
 
         // Layout modes set by the subclass.
         public Axis Alignment { get; set; }

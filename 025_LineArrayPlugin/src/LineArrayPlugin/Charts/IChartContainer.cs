@@ -55,7 +55,8 @@ namespace LineArrayPlugin
 
         void SetItems(IEnumerable<ElementVisu> items);
 
-        void RemoveElements(IEnumerable<ElementVisu> elements);
+        /// <summary>Drops the visuals with these identities (ElementVisu.Frame).</summary>
+        void RemoveElements(IEnumerable<FrameInfo> keys);
 
         void AddElement(ChildrenHost host);
 
@@ -212,13 +213,10 @@ namespace LineArrayPlugin
             AddElements(items);
         }
 
-        public void RemoveElements(IEnumerable<ElementVisu> items)
+        public void RemoveElements(IEnumerable<FrameInfo> keys)
         {
-            foreach (ElementVisu item in items)
-            {
-                elements.Remove(item);
-            }
-
+            var gone = new HashSet<FrameInfo>(keys);
+            elements.RemoveAll(item => gone.Contains(item.Frame));
             OnChanged();
         }
 

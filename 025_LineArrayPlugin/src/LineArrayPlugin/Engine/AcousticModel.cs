@@ -59,6 +59,9 @@ namespace LineArrayPlugin
 
         public PlacementKind Kind { get; }
 
+        /// <summary>What kind of source the model is (the same as Kind).</summary>
+        public PlacementKind Placement => Kind;
+
         public int ColorArgb { get; }
 
         public bool EnableForSubArrays { get; }
