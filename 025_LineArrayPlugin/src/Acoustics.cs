@@ -21,11 +21,16 @@ namespace LineArrayPlugin
         List<IdentityGroup> Groups { get; }
         bool CanUndo { get; }
         LimitRange Selection { get; }
+        /// <summary>The project's default height limit (the same as Selection).</summary>
+        LimitRange HeightLimits { get; }
+        LimitRange HeightLimit { get; }
         bool IsDirty { get; }
         event NodeChangedHandler SelectionChanged;
         event EventHandler Loaded;
         event NodeRemovedHandler Resized;
         event Action<object, ProjectChangeArgs> ItemMoved;
+        /// <summary>An update of one of the sources (the same as ItemMoved).</summary>
+        event Action<object, ProjectChangeArgs> Changed;
         event Action<object, ChangeArgs> ItemRemoved;
         event EventHandler Saved;
         RectangleF GetBounds();
@@ -38,6 +43,8 @@ namespace LineArrayPlugin
         IWorkspaceItem FindById(Guid id);
         void Translate(double x, double y, double z);
         void Refresh();
+        /// <summary>The same as Refresh (after the height limits changed).</summary>
+        void Rebuild();
         void Connect(IVector first, IVector second, ChainConfig config);
         /// <summary>
         /// created is an out parameter, so every implementation must assign it on every normal
@@ -64,6 +71,16 @@ namespace LineArrayPlugin
         void Move(IWorkspaceItem item, IShapeWorkspace target);
         void Move(IWorkspaceItem item, IWorkspaceItem target);
         IShapeWorkspace HitTest(LinearArraySource source);
+        // The same operations under the names the project change applier calls: vgnz creates a
+        // source (CreateSource), vgoa inserts one (InsertElement), vgoc puts an item or a line
+        // array's workspace in an item's place (Move), vgod makes a line array's workspace
+        // (HitTest) and vgos gives an item's view (GetParent).
+        IWorkspaceItem vgnz(IArchiveEntry entry, IPlacement placement, out bool created);
+        IWorkspaceItem vgoa(IArchiveEntry entry, IPlacement placement, out bool created);
+        void vgoc(IWorkspaceItem item, IWorkspaceItem target);
+        void vgoc(IWorkspaceItem item, IShapeWorkspace target);
+        IShapeWorkspace vgod(LinearArraySource source);
+        ISourceModel vgos(IWorkspaceItem item);
         int Count { get; }
         void Load(SourceTarget store, string prefix);
         void Save(SourceTarget store, string prefix);
@@ -1013,6 +1030,8 @@ namespace LineArrayPlugin
     internal interface IWindowHost2
     {
         RenderContext Settings { get; set; }
+        /// <summary>The render context (the same as Settings).</summary>
+        RenderContext pwvy { get; }
         void Apply(IEnumerable<IWorkspaceItem> items);
         /// <summary>
         /// Written fully qualified because this file imports System.Drawing but not

@@ -9,6 +9,20 @@ namespace LineArrayPlugin
 	internal class ObjectMirror :
 		IHandlerBase, IItemMirror, IDisposable
 	{
+		FrameInfo IItemMirror.Surface => Owner;
+
+		FrameInfo IItemMirror.Key => Owner;
+
+		ParentPosition IItemMirror.ifsj => Pipeline;
+
+		ICollection<IItemMirror> IItemMirror.ifsk => Items;
+
+		event Action<IItemMirror> IItemMirror.qekf
+		{
+			add { Activated += value; }
+			remove { Activated -= value; }
+		}
+
 		#region Fields
 
 		private readonly IItemCollection itemCollection;

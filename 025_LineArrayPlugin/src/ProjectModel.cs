@@ -129,6 +129,12 @@ namespace LineArrayPlugin
         public static ArrayFunction BandLevelsProvider => GlobalArrayFunction;
 
         public static SplitHandler RatedBandwidthProvider => GlobalSplitHandler;
+
+        /// <summary>The level one source gives at a mapping point (GlobalWeightFunction).</summary>
+        public static double GetLevel(IDeviceInfo device, IWorkspaceItem source)
+        {
+            return GlobalWeightFunction(device, source);
+        }
         #endregion
 
         #region INSTANCE PROPERTIES
@@ -454,6 +460,9 @@ namespace LineArrayPlugin
                 return receivers.Strokes;
             }
         }
+
+        /// <summary>The receivers (the same as Strokes).</summary>
+        public List<ReceiverModel> ydrj => Strokes;
         #endregion
 
         #region Misc
@@ -493,6 +502,9 @@ namespace LineArrayPlugin
                 return workspace.Elements;
             }
         }
+
+        /// <summary>The project's sound sources (the same as Views).</summary>
+        public List<IWorkspaceItem> SoundSources => Views;
         #endregion
 
         #region Scene.Author

@@ -303,7 +303,7 @@ namespace LineArrayPlugin
          if (z.ShowDialog(this) != DialogResult.OK)
             return;
 
-         project.Zoom = z.Settings;
+         project.Zoom = z.SittingHeight;
          project.OffsetX = z.StandingHeight;
          project.OffsetY = z.CustomHeight;
 
@@ -314,7 +314,7 @@ namespace LineArrayPlugin
          // The limits must be copied into the layout before Rebuild so that it uses them.
          z.Settings.CopyTo(project.Layout.HeightLimits);
          MainWindow.AppSettings.LastLowerHeightLimit = z.Settings.LowerLimit;
-         MainWindow.AppSettings.LastUpperHeightLimit = z.Settings.IsActive;
+         MainWindow.AppSettings.LastUpperHeightLimit = z.Settings.UpperLimit;
          project.Layout.Rebuild();
 
          // A project may have no workspace, and then no change notification is sent.

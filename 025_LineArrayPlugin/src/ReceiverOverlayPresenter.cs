@@ -163,7 +163,7 @@ namespace LineArrayPlugin
                 Color color = ReceiverColorProvider.GetReceiverColor(e.Receiver.Number, false, false, false);
                 bool visible = e.Receiver.IsVisible;
                 // The colour is passed as an RGB tuple; alpha is not carried.
-                ReceiverMarker marker = new ReceiverMarker(e.Receiver.xpxm.gyap, e.Receiver.Number, new Tuple<int, int, int>(color.R, color.G, color.B));
+                FocusCore.SystemRecord marker = new FocusCore.SystemRecord(e.Receiver.xpxm.gyap, e.Receiver.Number, new Tuple<int, int, int>(color.R, color.G, color.B));
 
                 view.olss(marker, visible);
             }

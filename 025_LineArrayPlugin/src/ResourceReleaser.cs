@@ -12,5 +12,11 @@ namespace LineArrayPlugin
         {
             resource.Dispose();
         }
+
+        /// <summary>A visual's picture is released like any other resource.</summary>
+        public void Accept(ImageVisuShape shape)
+        {
+            shape.Dispose();
+        }
     }
 }

@@ -226,6 +226,10 @@ namespace LineArrayPlugin
     {
         void SetItems(List<IWorkspaceItem> items);
         void SetElements(IEnumerable<IElement2> elements);
+        /// <summary>The project's sources (the same as SetItems).</summary>
+        void SetViews(List<IWorkspaceItem> items);
+        /// <summary>The source the project has current now (null for none).</summary>
+        void SetCurrent(IWorkspaceItem item);
     }
 
     /// <summary>
@@ -266,6 +270,9 @@ namespace LineArrayPlugin
     internal interface IEventSourceProvider
     {
         IEventSource GetEventSource();
+
+        /// <summary>A new view of the project's messages (the same kind GetEventSource gives).</summary>
+        IEventSource CreateSource();
     }
 
     /// <summary>

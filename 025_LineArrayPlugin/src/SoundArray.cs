@@ -111,6 +111,12 @@ namespace LineArrayPlugin
             remove { var snapshot = itemMoved; Action<object, ChangeEventArgs> comparand; do { comparand = snapshot; var desired = (Action<object, ChangeEventArgs>)Delegate.Remove(comparand, value); snapshot = System.Threading.Interlocked.CompareExchange(ref itemMoved, desired, comparand); } while ((object)snapshot != (object)comparand); }
         }
 
+        public event Action<object, ChangeEventArgs> Changed
+        {
+            add { ItemMoved += value; }
+            remove { ItemMoved -= value; }
+        }
+
         public event Action<object, ChangeArgs> ItemRemoved
         {
             add { var snapshot = itemRemoved; Action<object, ChangeArgs> comparand; do { comparand = snapshot; var desired = (Action<object, ChangeArgs>)Delegate.Combine(comparand, value); snapshot = System.Threading.Interlocked.CompareExchange(ref itemRemoved, desired, comparand); } while ((object)snapshot != (object)comparand); }
@@ -174,6 +180,16 @@ namespace LineArrayPlugin
         }
 
         public LimitRange Selection
+        {
+            get { return defaultHeightLimit; }
+        }
+
+        public LimitRange HeightLimits
+        {
+            get { return defaultHeightLimit; }
+        }
+
+        public LimitRange HeightLimit
         {
             get { return defaultHeightLimit; }
         }
@@ -248,6 +264,11 @@ namespace LineArrayPlugin
             {
                 Elements[i].Show();
             }
+        }
+
+        public void Rebuild()
+        {
+            Refresh();
         }
 
         public void Connect(ChannelInfo2 soundSourceInput, ChannelInfo2 referenceInput, ChainConfig globalNetwork)
@@ -402,6 +423,36 @@ namespace LineArrayPlugin
         public IShapeWorkspace HitTest(LinearArraySource source)
         {
             return clipFactory.Create(source);
+        }
+
+        public IWorkspaceItem vgnz(IArchiveEntry entry, IPlacement placement, out bool created)
+        {
+            return CreateSource(entry, placement, out created);
+        }
+
+        public IWorkspaceItem vgoa(IArchiveEntry entry, IPlacement placement, out bool created)
+        {
+            return InsertElement(entry, placement, out created);
+        }
+
+        public void vgoc(IWorkspaceItem item, IWorkspaceItem target)
+        {
+            Move(item, target);
+        }
+
+        public void vgoc(IWorkspaceItem item, IShapeWorkspace target)
+        {
+            Move(item, target);
+        }
+
+        public IShapeWorkspace vgod(LinearArraySource source)
+        {
+            return HitTest(source);
+        }
+
+        public ISourceModel vgos(IWorkspaceItem item)
+        {
+            return GetParent(item);
         }
 
         public void RemoveElement(IWorkspaceItem item)

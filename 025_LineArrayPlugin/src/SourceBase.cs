@@ -977,6 +977,11 @@ namespace LineArrayPlugin
         /// cached paths. Hide raises its own update with Layout only, which fails this test, so the
         /// Show, Hide, Update cycle stops after one round.
         /// </summary>
+        public void NotifyProjectChanged(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage)
+        {
+            Update(source, flags, stage);
+        }
+
         public virtual void Update(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage)
         {
             if ((flags & ~(ChangeFlags.Layout | ChangeFlags.Selection)) != 0)

@@ -34,7 +34,7 @@ namespace LineArrayPlugin
 
         public Angle2 Rotation { get => Roll; set => Roll = value; }
 
-        public Angle2 elof => Azimuth;
+        public Angle2 elof { get => Azimuth; set => Azimuth = value; }
 
         /// <summary>The aiming itself (read as a source's Mode.Orientation).</summary>
         public AxisVectors Orientation => this;
@@ -42,9 +42,9 @@ namespace LineArrayPlugin
         /// <summary>The azimuth in radians.</summary>
         public double HorizontalAngle => Azimuth.Radians;
 
-        public Angle2 eloh => Elevation;
+        public Angle2 eloh { get => Elevation; set => Elevation = value; }
 
-        public Angle2 elog => Roll;
+        public Angle2 elog { get => Roll; set => Roll = value; }
 
         /// <summary>The unit vector of the azimuth in the horizontal plane.</summary>
         public Point2D Direction => new Point2D(Azimuth.Cos, Azimuth.Sin);

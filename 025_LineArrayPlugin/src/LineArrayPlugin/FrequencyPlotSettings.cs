@@ -277,6 +277,25 @@ namespace LineArrayPlugin
             RebuildSourceItems();
         }
 
+        public void SetViews(List<IWorkspaceItem> items)
+        {
+            SetItems(items);
+        }
+
+        /// <summary>
+        /// The mapping takes the project's current source: it becomes the one chosen source (none
+        /// when there is no current source or it is not listed).
+        /// </summary>
+        public void SetCurrent(IWorkspaceItem item)
+        {
+            selectedSources.Clear();
+            if (item != null && sources.Contains(item))
+            {
+                selectedSources.Add(item);
+            }
+            RebuildSourceItems();
+        }
+
         public void SetElements(IEnumerable<IElement2> items)
         {
             elements = items == null ? new List<IElement2>() : items.ToList();

@@ -8,7 +8,7 @@ namespace LineArrayPlugin
     /// A sound source placed in the project (a loudspeaker, a cluster or a line array), as the
     /// project, the views, the calculation and the plugins see it. SourceBase implements it.
     /// </summary>
-    internal interface IWorkspaceItem : IDisposable
+    internal interface IWorkspaceItem : IDisposable, IShapeModel
     {
         Guid Id { get; set; }
 
@@ -79,6 +79,9 @@ namespace LineArrayPlugin
         event Action<object, ChangeArgs> Changed;
 
         void Update(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
+
+        /// <summary>The same as Update with these flags.</summary>
+        void NotifyProjectChanged(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
         void Update(object source, int kind, BRASATRA.Focus.Model.ProjectChangedStage stage);
 

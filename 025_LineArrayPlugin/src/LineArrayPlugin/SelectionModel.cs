@@ -100,7 +100,8 @@ namespace LineArrayPlugin
 
         event Action<ulong> cauh;
 
-        void olss(ReceiverMarker marker, bool visible);
+        /// <summary>Shows a receiver's marker (012's SystemRecord: its id, number and colour).</summary>
+        void olss(FocusCore.SystemRecord marker, bool visible);
 
         void olst(ulong id);
 

@@ -61,6 +61,12 @@ namespace LineArrayPlugin
             return new IEdgeRef(X, Y, Z);
         }
 
+        /// <summary>Copies this position onto the target.</summary>
+        public void qkau(Vector32 target)
+        {
+            target.CopyFrom(this);
+        }
+
         public static implicit operator Vector32(IEdgeRef point)
         {
             return new Vector32(point);

@@ -151,9 +151,10 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// A picture placed in a visual (005's ImageLayer): the image, its size, the point it is placed
-    /// at, how it is aligned to that point, and its opacity.
+    /// at, how it is aligned to that point, and its opacity. Released (Dispose) when its visual
+    /// goes: it lets go of the picture, which the theme that handed it out keeps for others.
     /// </summary>
-    internal class ImageVisuShape : IWarningElement
+    internal class ImageVisuShape : IWarningElement, System.IDisposable
     {
         public ImageVisuShape(Image image, double width, double height, Point2D position, AxisScale alignment, double opacity)
         {
@@ -182,6 +183,11 @@ namespace LineArrayPlugin
         public AxisScale Alignment { get; }
 
         public double Opacity { get; }
+
+        public void Dispose()
+        {
+            Image = null;
+        }
     }
 }
 

@@ -20,6 +20,7 @@ namespace LineArrayPlugin
             Owner = owner;
             Level = double.NaN;
             SpectraBySource = new Dictionary<IWorkspaceItem, SoundPath>();
+            TimeOfArrival = new Dictionary<IWorkspaceItem, double>();
             LevelsBySource = new PointResultData();
         }
 
@@ -30,6 +31,9 @@ namespace LineArrayPlugin
         public Alignment4 Alignment { get; set; }
 
         public object Owner { get; set; }
+
+        /// <summary>What the marker was made for (the same as Owner).</summary>
+        public object Source => Owner;
 
         /// <summary>
         /// Markers are grouped by what owns them.
@@ -50,6 +54,9 @@ namespace LineArrayPlugin
         public bool JustUpdated { get; set; }
 
         public IDictionary<IWorkspaceItem, SoundPath> SpectraBySource { get; private set; }
+
+        /// <summary>When each source's direct sound arrives here (seconds).</summary>
+        public IDictionary<IWorkspaceItem, double> TimeOfArrival { get; private set; }
 
         public PointResultData LevelsBySource { get; set; }
 

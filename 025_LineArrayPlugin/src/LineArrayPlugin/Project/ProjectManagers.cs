@@ -5,7 +5,8 @@ namespace LineArrayPlugin
     using System.Drawing;
 
     /// <summary>
-    /// A drag or detach step; IsIntermediate while it goes on, false for the final one.
+    /// A change of the project's receivers: which receiver (Receiver) was added (IsAdded) or
+    /// removed, and IsIntermediate while more of the same change follow, false for the final one.
     /// </summary>
     internal class DragArgs : EventArgs
     {
@@ -14,7 +15,19 @@ namespace LineArrayPlugin
             IsIntermediate = isIntermediate;
         }
 
+        /// <summary>A receiver added (isAdded) or removed; a null receiver stands for all.</summary>
+        public DragArgs(bool isIntermediate, bool isAdded, ReceiverModel receiver)
+            : this(isIntermediate)
+        {
+            IsAdded = isAdded;
+            Receiver = receiver;
+        }
+
         public bool IsIntermediate { get; private set; }
+
+        public bool IsAdded { get; private set; }
+
+        public ReceiverModel Receiver { get; private set; }
     }
 
     internal class DetachArgs : EventArgs

@@ -16,6 +16,8 @@ namespace LineArrayPlugin
 
         FrameInfo Content { get; }
 
+        string Label { get; }
+
         event Action<object, ChangeArgs> Changed;
     }
 
@@ -132,6 +134,12 @@ namespace LineArrayPlugin
             get { return hogp; }
             set { hogp = value; }
         }
+
+        /// <summary>
+        /// The source whose arrival the time-of-arrival chart counts from at this receiver; null
+        /// counts from the earliest arrival.
+        /// </summary>
+        public IWorkspaceItem ReferenceSource { get; set; }
 
         /// <summary>
         /// Keeps the receiver inside the project's area (an empty area sets no limit).

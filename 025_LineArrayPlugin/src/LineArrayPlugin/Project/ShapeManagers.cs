@@ -85,7 +85,7 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// The project's receivers (IStrokeSet): a receiver's change goes out as Dragged and, with its
-    /// stage, as Clicked; removing one goes out as Released (final).
+    /// stage, as Clicked; adding or removing one goes out as Released (final).
     /// </summary>
     internal class CalculationSettings : ShapeManager<ReceiverModel>, IStrokeSet
     {
@@ -99,13 +99,17 @@ namespace LineArrayPlugin
 
         public IEnumerable<ReceiverModel> qlit => Items;
 
-        public void AddStroke(ReceiverModel receiver) => AddItem(receiver);
+        public void AddStroke(ReceiverModel receiver)
+        {
+            AddItem(receiver);
+            Released?.Invoke(receiver, new DragArgs(false, true, receiver));
+        }
 
         public void RemoveStroke(ReceiverModel receiver)
         {
             if (RemoveItem(receiver))
             {
-                Released?.Invoke(receiver, new DragArgs(false));
+                Released?.Invoke(receiver, new DragArgs(false, false, receiver));
             }
         }
 
