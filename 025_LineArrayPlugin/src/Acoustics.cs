@@ -55,6 +55,8 @@ namespace LineArrayPlugin
         IWorkspaceItem InsertElement(IArchiveEntry entry, IPlacement placement, out bool created);
         void RemoveElement(IWorkspaceItem item);
         LimitRange GetOwner(IWorkspaceItem item);
+        /// <summary>The height limits that hold for the item (the same as GetOwner).</summary>
+        LimitRange GetPlacement(IWorkspaceItem item);
         IResultSet GetView(FrameInfo id);
         void Select(IPlacement placement);
         double GetZoom();
@@ -314,6 +316,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
+        /// <summary>The frame kind chosen for the rigging (the same as Shape).</summary>
+        ILayoutShape SelectedDspMode { get; set; }
         bool IsEnabled { get; set; }
         int Index { get; set; }
         IOptionSet Options { get; }

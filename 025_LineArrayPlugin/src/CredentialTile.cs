@@ -87,6 +87,9 @@ namespace LineArrayPlugin
             private set { controls = value; }
         }
 
+        /// <summary>The frame kinds an array of this definition can take (the same as Controls).</summary>
+        public List<ILayoutShape> PotentialDspModeComponents => Controls;
+
         public Dictionary<string, string> Labels
         {
             get { return labels; }

@@ -1,5 +1,8 @@
 namespace LineArrayPlugin
 {
+    // The edited unit is a sample rate (017's nssz).
+    using Bounds = BRASATRA.VirtualDSP.Schema.nssz;
+
     /// <summary>
     /// Dialog with a main value control and an optional check control. State stays Idle until the
     /// user accepts or cancels. Unit and index edits are written to the parameters immediately, so

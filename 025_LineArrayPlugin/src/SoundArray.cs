@@ -586,6 +586,11 @@ namespace LineArrayPlugin
             return Selection;
         }
 
+        public LimitRange GetPlacement(IWorkspaceItem item)
+        {
+            return GetOwner(item);
+        }
+
         public IResultSet GetView(AnnotationList key)
         {
             return adapters[key].Item1;

@@ -55,15 +55,15 @@ namespace LineArrayPlugin
             object sender,
             DetachArgs args)
         {
-            if (args.fksq)
+            if (args.IsAdded)
             {
-                this.AddSource(args.fksq);
+                this.AddSource(args.Plane);
                 return;
             }
 
             // The indexer throws KeyNotFoundException for a segment that was never added.
-            var item = this.items[args.fksq];
-            this.items.Remove(args.fksq);
+            var item = this.items[args.Plane];
+            this.items.Remove(args.Plane);
             this.RaiseRemoved(Enumerable.Repeat(item, 1));
         }
 

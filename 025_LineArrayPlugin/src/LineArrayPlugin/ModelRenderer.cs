@@ -77,6 +77,33 @@ namespace LineArrayPlugin
 
         public static void Draw(IWorkspaceItem source, Graphics graphics, RenderFlags flags) => Render(source, graphics, flags);
 
+        /// <summary>
+        /// Draws the height limits that hold for the source (its own or the project's) as dashed
+        /// lines across the whole picture: the upper one at UpperLimit and the lower one at
+        /// LowerLimit, each only while it is switched on.
+        /// </summary>
+        public static void RenderLayout(LimitRange limits, IWorkspaceItem source, Graphics graphics)
+        {
+            if (limits == null)
+            {
+                return;
+            }
+
+            RectangleF visible = graphics.VisibleClipBounds;
+            using (var pen = new Pen(Color.Gray, 0f) { DashStyle = DashStyle.Dash })
+            {
+                if (limits.UpperLimitEnabled)
+                {
+                    graphics.DrawLine(pen, visible.Left, (float)limits.UpperLimit, visible.Right, (float)limits.UpperLimit);
+                }
+
+                if (limits.LowerLimitEnabled)
+                {
+                    graphics.DrawLine(pen, visible.Left, (float)limits.LowerLimit, visible.Right, (float)limits.LowerLimit);
+                }
+            }
+        }
+
         public static void yape(IWorkspaceItem source, Graphics graphics, RenderFlags flags) => Render(source, graphics, flags);
 
         /// <summary>

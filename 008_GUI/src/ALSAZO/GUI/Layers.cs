@@ -63,6 +63,18 @@ namespace ALSAZO.GUI
             if (Paint != null)
                 Paint(this, args);
         }
+
+        /// <summary>
+        /// Raised when the pointer moves over the chart the layer is in (the point in the chart's
+        /// values; 025's charts hand the move on to their layers).
+        /// </summary>
+        public event LineArrayPlugin.ChartPaintHandler MouseMoved;
+
+        public void OnMouseMoved(LineArrayPlugin.ChartMouseArgs args)
+        {
+            if (MouseMoved != null)
+                MouseMoved(this, args);
+        }
     }
 
     /// <summary>

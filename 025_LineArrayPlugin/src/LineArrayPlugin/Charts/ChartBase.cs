@@ -256,6 +256,13 @@ namespace LineArrayPlugin
             var args = new ChartMouseArgs(kind, e.MouseArgs, ToArea(e.ChartArea), e.Plot1);
             MouseEvent?.Invoke(this, args);
             ChartMouse?.Invoke(this, args);
+            if (kind == MouseEventKind.Move)
+            {
+                foreach (LayerForChart layer in Layers)
+                {
+                    layer.OnMouseMoved(args);
+                }
+            }
             if (kind == MouseEventKind.Click)
             {
                 ChartClicked?.Invoke(this, args);

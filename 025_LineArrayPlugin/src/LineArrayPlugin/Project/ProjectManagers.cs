@@ -30,6 +30,10 @@ namespace LineArrayPlugin
         public ReceiverModel Receiver { get; private set; }
     }
 
+    /// <summary>
+    /// A change of the project's section planes: which plane (Plane) was added (IsAdded) or
+    /// removed, and IsIntermediate while more of the same change follow, false for the final one.
+    /// </summary>
     internal class DetachArgs : EventArgs
     {
         public DetachArgs(bool isIntermediate)
@@ -37,7 +41,18 @@ namespace LineArrayPlugin
             IsIntermediate = isIntermediate;
         }
 
+        public DetachArgs(bool isIntermediate, bool isAdded, LineSegment plane)
+            : this(isIntermediate)
+        {
+            IsAdded = isAdded;
+            Plane = plane;
+        }
+
         public bool IsIntermediate { get; private set; }
+
+        public bool IsAdded { get; private set; }
+
+        public LineSegment Plane { get; private set; }
     }
 
     /// <summary>
@@ -118,6 +133,9 @@ namespace LineArrayPlugin
         event Action<object, ChangedEventArgs> Selected;
 
         event Action<object, DetachArgs> Detached;
+
+        /// <summary>A plane added or removed (the same as Detached).</summary>
+        event Action<object, DetachArgs> plml;
 
         event Action<object, ChangeArgs> Modified;
 

@@ -129,7 +129,7 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// The project's section planes (IItemSet): a plane's change goes out as Modified and, with
-    /// its stage, as Selected; removing one goes out as Detached (final). Commit announces the
+    /// its stage, as Selected; adding or removing one goes out as Detached (final). Commit announces the
     /// whole set once (a Modified from the set itself).
     /// </summary>
     internal class SpectrumSettings : ShapeManager<LineSegment>, IItemSet
@@ -142,13 +142,23 @@ namespace LineArrayPlugin
 
         public IEnumerable<LineSegment> nxyi => Items;
 
-        public void Add(LineSegment plane) => AddItem(plane);
+        public event Action<object, DetachArgs> plml
+        {
+            add { Detached += value; }
+            remove { Detached -= value; }
+        }
+
+        public void Add(LineSegment plane)
+        {
+            AddItem(plane);
+            Detached?.Invoke(plane, new DetachArgs(false, true, plane));
+        }
 
         public void Remove(LineSegment plane)
         {
             if (RemoveItem(plane))
             {
-                Detached?.Invoke(plane, new DetachArgs(false));
+                Detached?.Invoke(plane, new DetachArgs(false, false, plane));
             }
         }
 

@@ -10,6 +10,9 @@ namespace BRASATRA.VirtualDSP.Schema
     {
         private readonly double hertz;
 
+        /// <summary>The rate in Hz (the same as lwpn).</summary>
+        public double Value => hertz;
+
         public nssz(double hertz)
         {
             this.hertz = hertz;
