@@ -264,6 +264,8 @@ namespace LineArrayPlugin
 
     internal interface IGeometry
     {
+        /// <summary>The box type the element is (its box's name in the definition).</summary>
+        string BoxType { get; }
         Mesh Kind { get; }
         Vector32 Origin { get; }
         double Radius { get; }
@@ -321,6 +323,8 @@ namespace LineArrayPlugin
         bool IsEnabled { get; set; }
         int Index { get; set; }
         IOptionSet Options { get; }
+        /// <summary>The rigging's element list (the same as Options).</summary>
+        IOptionSet Linearray { get; }
         Quality2 Quality { get; set; }
         int Gain { get; set; }
         string Name { get; }
@@ -379,6 +383,9 @@ namespace LineArrayPlugin
 
     internal interface IOptionSet
     {
+        /// <summary>IsOpen and ModeChanged under the names the line-array presenter reads.</summary>
+        bool IsMirrored { get; }
+        event Action<ChannelMask> ChannelsChanged;
         bool IsOpen { get; }
         int Count { get; }
         event Action<ChannelMask> ModeChanged;

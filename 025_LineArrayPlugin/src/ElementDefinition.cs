@@ -49,6 +49,9 @@ namespace LineArrayPlugin {
 
         public string Name => name;
 
+        /// <summary>The box type the element is, by its name in the system definition.</summary>
+        public string BoxType => name;
+
         public Vector32 Anchor => anchor;
 
         public bool IsClosed => isClosed;

@@ -67,6 +67,14 @@ namespace LineArrayPlugin {
 
         public IList<ArrayElement> Elements => elements.AsReadOnly();
 
+        bool IOptionSet.IsMirrored => IsOpen;
+
+        event System.Action<ChannelMask> IOptionSet.ChannelsChanged
+        {
+            add { ModeChanged += value; }
+            remove { ModeChanged -= value; }
+        }
+
         /// <summary>
         /// Action to update the system.
         /// </summary>

@@ -43,6 +43,11 @@ namespace LineArrayPlugin
             {
                 return new LinearrayDefinition(model);
             }
+
+            public System.Collections.Generic.IDictionary<string, BoxDefinition> Boxes
+            {
+                get { return System.Linq.Enumerable.ToDictionary(model.Entries, entry => entry.Name, entry => new BoxDefinition(entry)); }
+            }
         }
     }
 

@@ -36,8 +36,11 @@ namespace LineArrayPlugin
 
         public double Value { get; }
 
-        /// <summary>The section of the source's definition the finding is about.</summary>
-        public int SectionIndex { get; set; }
+        /// <summary>
+        /// The section of the source's definition the finding is about (its key in the
+        /// definition's Sections).
+        /// </summary>
+        public string SectionIndex { get; set; }
 
         public bool IsWarning => Text.Length > 0;
 

@@ -41,6 +41,9 @@ namespace LineArrayPlugin
     {
         LinearrayDefinition CreateDefinition();
 
+        /// <summary>The definition's boxes by their type name, each with its input configurations.</summary>
+        System.Collections.Generic.IDictionary<string, BoxDefinition> Boxes { get; }
+
         string FormatName { get; }
     }
 }

@@ -141,6 +141,9 @@ namespace LineArrayPlugin
         /// </summary>
         public IWorkspaceItem ReferenceSource { get; set; }
 
+        /// <summary>Whether the receiver's marker is shown (a new receiver is).</summary>
+        public bool IsVisible { get; set; } = true;
+
         /// <summary>
         /// Keeps the receiver inside the project's area (an empty area sets no limit).
         /// </summary>

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A box of a decoded system definition as the line array's views read it: its type name and
+    /// its input configurations by name. A configuration's choices are the catalog's bindings of
+    /// it, in order, each offering the records its keys select.
+    /// </summary>
+    internal class BoxDefinition
+    {
+        public BoxDefinition(EaseEntry entry)
+        {
+            Name = entry.Name;
+            InputConfigurations = new Dictionary<string, InputConfiguration>();
+            foreach (ActionGroup group in entry.Groups)
+            {
+                InputConfigurations[group.Name] = new InputConfiguration(group.Name, group.Name, group.Bindings.Select(ToChoice).ToList());
+            }
+        }
+
+        public string Name { get; }
+
+        public IDictionary<string, InputConfiguration> InputConfigurations { get; }
+
+        private static ChoiceDefinition ToChoice(ActionBinding binding)
+        {
+            var definitions = new Dictionary<string, global::FilterDefinition>();
+            foreach (string key in binding.GetKeys())
+            {
+                string record = "";
+                binding.GetFilterId(key, ref record);
+                definitions[key] = new global::FilterDefinition(record, record, null);
+            }
+            return new ChoiceDefinition(binding.GetKeys().FirstOrDefault() ?? "", definitions);
+        }
+    }
+}
