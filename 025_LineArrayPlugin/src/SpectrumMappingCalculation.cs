@@ -448,6 +448,11 @@ namespace LineArrayPlugin
                 // The payload must be an IWorkspaceItem, or the cast throws. A later source with
                 // the same payload overwrites this entry.
                 targetPoint.SpectraBySource[(IWorkspaceItem)activeSoundSource.Source.Payload] = directSoundResult.Attenuations[i];
+                // The arrival time of the source's direct sound, where the calculation gave one.
+                if (i < directSoundResult.Delays.Count)
+                {
+                    targetPoint.TimeOfArrival[(IWorkspaceItem)activeSoundSource.Source.Payload] = directSoundResult.Delays[i];
+                }
                 targetPoint.JustUpdated = true;
                 UpdateDirectSoundResult(targetPoint, activeSoundSource.Source, directSoundResult.Levels[i]);
             }

@@ -7,8 +7,8 @@ namespace LineArrayPlugin
     /// <summary>
     /// The plain ChildrenHost: keeps the item mirrors a view's layer holds, in the order added,
     /// which of them are selected (by index), whether the layer is on, and the layer's interaction
-    /// options (Options; Selection and Context are the same). RemoveItems drops the items a key
-    /// names: a placed item by its Key, any item by being the key's payload.
+    /// options (Options; Selection and Context are the same). RemoveItems drops the items whose
+    /// identity (Surface) a key names.
     /// </summary>
     internal class ElementContainer : ChildrenHost
     {
@@ -66,10 +66,7 @@ namespace LineArrayPlugin
 
         private static AnnotationList KeyOf(AudienceEditor item)
         {
-            var placed = item as IPlacedItem;
-            if (placed != null) return placed.Key;
-            var holder = item as IPayloadHolder;
-            return holder != null ? holder.Payload as AnnotationList : null;
+            return item.Surface;
         }
     }
 }
