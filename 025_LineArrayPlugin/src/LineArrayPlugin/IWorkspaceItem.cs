@@ -6,11 +6,12 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A sound source placed in the project (a loudspeaker, a cluster or a line array), as the
-    /// project, the views, the calculation and the plugins see it. SourceBase implements it.
+    /// project, the views, the calculation and the plugins see it. SourceBase implements it. It is
+    /// one of the project's shapes (IShapeModel), as ProjectModel lists and selects it.
     /// </summary>
     internal interface IWorkspaceItem : IDisposable, IShapeModel
     {
-        Guid Id { get; set; }
+        new Guid Id { get; set; }
 
         string Label { get; set; }
 
@@ -41,8 +42,6 @@ namespace LineArrayPlugin
         S4.SoundSources.DllInterfaceTypes.IMouseHandles Mouse { get; }
 
         ArrayElement Context { get; }
-
-        FrameInfo Content { get; }
 
         PathState Timer { get; }
 
@@ -76,12 +75,7 @@ namespace LineArrayPlugin
 
         event EventHandler Completed;
 
-        event Action<object, ChangeArgs> Changed;
-
         void Update(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
-
-        /// <summary>The same as Update with these flags.</summary>
-        void NotifyProjectChanged(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
         void Update(object source, int kind, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
@@ -90,6 +84,9 @@ namespace LineArrayPlugin
         void Reset();
 
         void Show();
+
+        /// <summary>The same as Update with these flags.</summary>
+        void NotifyProjectChanged(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
         void Begin2();
 
