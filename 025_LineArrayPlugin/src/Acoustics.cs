@@ -58,6 +58,8 @@ namespace LineArrayPlugin
         /// <summary>The height limits that hold for the item (the same as GetOwner).</summary>
         LimitRange GetPlacement(IWorkspaceItem item);
         IResultSet GetView(FrameInfo id);
+        /// <summary>GetView under the name the layout export calls it by.</summary>
+        IResultSet vgog(FrameInfo id);
         void Select(IPlacement placement);
         double GetZoom();
         void Apply(IInstantiatorTry instantiator);
@@ -159,6 +161,10 @@ namespace LineArrayPlugin
     internal interface IDocumentSession : IPersistable, global::IKeyed, IContainer2, IMatrixContainer, IDisposable
     {
         IList<PathAttenuation> Layers { get; }
+        IList<PathAttenuation> Channels { get; }
+        SoundSourceInputMatrix InputMatrix { get; }
+        OutputElement Output { get; }
+        IEnumerable<double> ryhf();
         MappingPointCollection<MappingPoint> Bindings { get; }
         SourceLevel Palette { get; }
         SoundSourceNetwork2.FilterMode Mode { get; set; }
@@ -218,6 +224,9 @@ namespace LineArrayPlugin
         Low = 1,
         Medium = 2,
         High = 3,
+        // The highest and the free setting under the names the scene's rotation uses.
+        Best = High,
+        Reduced = Draft,
     }
 
     internal interface IJobScheduler
@@ -267,9 +276,13 @@ namespace LineArrayPlugin
         /// <summary>The box type the element is (its box's name in the definition).</summary>
         string BoxType { get; }
         Mesh Kind { get; }
+        /// <summary>The outline mesh (Kind), as the drawing reads it.</summary>
+        Mesh Contour { get; }
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }
+        /// <summary>The key of the box type in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Name { get; }
         Vector32 Anchor { get; }
         bool IsClosed { get; }
@@ -299,6 +312,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         bool IsVisible { get; }
         string Label { get; }
+        /// <summary>The key of the frame in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Tooltip { get; }
         List<Vector32> Points { get; }
         Vector32 Anchor { get; }
@@ -315,12 +330,29 @@ namespace LineArrayPlugin
     {
         int Channel { get; set; }
         IList<ArrayElement> Items { get; }
+        /// <summary>The rigging's elements, each with its gain (Weight).</summary>
+        IList<ArrayElement> Elements { get; }
+        /// <summary>Whether the elements' gains follow the reference element's.</summary>
+        bool IsCoupled { get; set; }
+        /// <summary>The index of the element the coupled gains follow.</summary>
+        int ReferenceIndex { get; set; }
+        /// <summary>The elements' states (Options) as the layout settings write them.</summary>
+        IOptionSet Array { get; }
+        /// <summary>Gain and Count as the layout settings read them (Place takes them so).</summary>
+        int Width { get; }
+        int Height { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
         /// <summary>The frame kind chosen for the rigging (the same as Shape).</summary>
         ILayoutShape SelectedDspMode { get; set; }
+        /// <summary>
+        /// Whether the cabinets' gains are set by group (the GroupCabinetGainsEnabled setting;
+        /// Index is the group size).
+        /// </summary>
         bool IsEnabled { get; set; }
+        /// <summary>The group gains are on (IsEnabled).</summary>
+        bool IsGainEnabled { get; }
         int Index { get; set; }
         IOptionSet Options { get; }
         /// <summary>The rigging's element list (the same as Options).</summary>
@@ -365,6 +397,8 @@ namespace LineArrayPlugin
     internal interface IMarker2
     {
         PriceTier Node { get; }
+        /// <summary>The splay angle the marker stands at (its Node).</summary>
+        PriceTier Angle { get; }
         int Index { get; set; }
         ISceneInfo Info { get; set; }
         IMarker2 Clone();
@@ -377,7 +411,7 @@ namespace LineArrayPlugin
         bool IsMuted { get; }
         double Gain { get; set; }
         string Name { get; }
-        Geometry.FilterKind Mode { get; }
+        Geometry.ITransform Mode { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> PropertyChanged;
     }
 
@@ -386,6 +420,8 @@ namespace LineArrayPlugin
         /// <summary>IsOpen and ModeChanged under the names the line-array presenter reads.</summary>
         bool IsMirrored { get; }
         event Action<ChannelMask> ChannelsChanged;
+        IEnumerable<IElementState> tofk { get; }
+        IEnumerable<IElementState> States { get; }
         bool IsOpen { get; }
         int Count { get; }
         event Action<ChannelMask> ModeChanged;
@@ -425,7 +461,8 @@ namespace LineArrayPlugin
         IResultSet2 Build(IGroupSource2 source);
     }
 
-    internal interface IOptimizer
+    // Renamed from IOptimizer: the sources' IOptimizer is the plugins' (S4.SoundSources.DllInterfaceTypes).
+    internal interface IOptimizer2
     {
         IResultSet2 Optimize(IResultSet2 results);
     }
@@ -507,6 +544,10 @@ namespace LineArrayPlugin
         Start = 0,
         Middle = 1,
         End = 2,
+        // A source held to its plugin's preferred optimization engine.
+        Locked = End,
+        /// <summary>End as the picture/filter export reads it: a source run by its vendor's engine.</summary>
+        ybag = End,
     }
 
     internal interface IReadinessSource

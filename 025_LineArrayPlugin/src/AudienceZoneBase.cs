@@ -118,6 +118,8 @@ namespace LineArrayPlugin
 
 		public ZoneLayout Elements => Layout;
 
+		protected override IList<IElement2> Areas => Layout.Elements;
+
 		public ZoneLayout Layout
 		{
 			get { return layout; }
@@ -317,6 +319,11 @@ namespace LineArrayPlugin
 		}
 
 		public string DisplayName
+		{
+			get { return label; }
+		}
+
+		public string Name
 		{
 			get { return label; }
 		}

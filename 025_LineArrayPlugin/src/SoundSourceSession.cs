@@ -84,6 +84,8 @@ namespace LineArrayPlugin
 
 		#region IDocumentView
 
+		public DefaultSolver tvyx => Owner;
+
 		public DefaultSolver Owner
 		{ get { return _view.Owner; } }
 
@@ -198,6 +200,9 @@ namespace LineArrayPlugin
 
 		public object Payload
 		{ get { return _model.Configuration; } }
+
+		public object xpxr
+		{ get { return Payload; } }
 
 		/// <summary>
 		/// Assign loads settings from the store and Unassign saves them, both under the same id.

@@ -733,6 +733,12 @@ namespace LineArrayPlugin
 			}
 		}
 
+		public string FilterName
+		{
+			get { return SelectedValue; }
+			set { SelectedValue = value; }
+		}
+
 		public event Action Changed
 		{
 			add
@@ -830,6 +836,26 @@ namespace LineArrayPlugin
 			}
 		}
 
+		public IList<global::Geometry.ISpeakerItem> gruv => Speakers;
+
+		public string gruw
+		{
+			get { return SelectedDefinition; }
+			set { SelectedDefinition = value; }
+		}
+
+		public IList<global::Geometry.FilterDefinitionSet> grux => Choices;
+
+		public IList<global::Geometry.ISpeakerItem> AvailableConfigurations => Speakers;
+
+		public string SelectedKey
+		{
+			get { return SelectedDefinition; }
+			set { SelectedDefinition = value; }
+		}
+
+		public IList<global::Geometry.FilterDefinitionSet> Slots => Choices;
+
 		public event Action<global::Geometry.ContentChangeKind> ContentChanged
 		{
 			add
@@ -896,6 +922,8 @@ namespace LineArrayPlugin
 		public string Key { get; private set; }
 
 		public string Label { get; private set; }
+
+		public string sotr => Key;
 
 		internal SpeakerEntry(string key, string label)
 		{

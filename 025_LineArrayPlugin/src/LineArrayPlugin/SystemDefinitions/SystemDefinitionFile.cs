@@ -42,7 +42,10 @@ namespace LineArrayPlugin
         /// </summary>
         string Label { get; }
 
-        Image Preview { get; }
+        /// <summary>The database id, empty or null when the definition came from no database.</summary>
+        string DatabaseId { get; }
+
+        Bitmap Preview { get; }
 
         byte[] Data { get; }
 
@@ -51,13 +54,19 @@ namespace LineArrayPlugin
         byte[] Payload { get; set; }
 
         IDictionary<string, byte[]> Attributes { get; }
+
+        /// <summary>
+        /// Orders definitions by their data, byte by byte and then by length: 0 when both hold
+        /// the same definition data.
+        /// </summary>
+        int CompareTo(IArchiveEntry other);
     }
 
     public class SystemDefinitionFile : IArchiveEntry
     {
         private readonly Dictionary<string, byte[]> attributes = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
-        public SystemDefinitionFile(string fileName, string name, string manufacturer, double version, DateTime date, Image preview, string description, SystemDefinitionType kind, byte[] data, string id)
+        public SystemDefinitionFile(string fileName, string name, string manufacturer, double version, DateTime date, Bitmap preview, string description, SystemDefinitionType kind, byte[] data, string id)
         {
             Comment = fileName ?? string.Empty;
             Name = name ?? string.Empty;
@@ -97,7 +106,9 @@ namespace LineArrayPlugin
 
         public string Label => string.IsNullOrEmpty(Id) ? Name : Id;
 
-        public Image Preview { get; private set; }
+        public string DatabaseId => Id;
+
+        public Bitmap Preview { get; private set; }
 
         public byte[] Data { get; private set; }
 
@@ -106,6 +117,21 @@ namespace LineArrayPlugin
         public byte[] Payload { get; set; }
 
         public IDictionary<string, byte[]> Attributes => attributes;
+
+        public int CompareTo(IArchiveEntry other)
+        {
+            byte[] mine = Data ?? new byte[0];
+            byte[] theirs = other?.Data ?? new byte[0];
+            int count = Math.Min(mine.Length, theirs.Length);
+            for (int i = 0; i < count; i++)
+            {
+                if (mine[i] != theirs[i])
+                {
+                    return mine[i].CompareTo(theirs[i]);
+                }
+            }
+            return mine.Length.CompareTo(theirs.Length);
+        }
     }
 
     /// <summary>
