@@ -19,6 +19,7 @@ namespace LineArrayPlugin
     {
         private readonly AudienceZoneBase zone;
         private readonly FrameInfo content = new FrameInfo();
+        private readonly System.Collections.Generic.List<ReceiverModel> strokes = new System.Collections.Generic.List<ReceiverModel>();
         private PointF[] corners;
         private double start;
         private double end;
@@ -64,6 +65,12 @@ namespace LineArrayPlugin
         public FrameInfo xpxm => content;
 
         public string Label { get; set; }
+
+        /// <summary>
+        /// The receivers the area holds (anchored to it and not in the project's receiver list);
+        /// the project's list takes them back when the area's zone goes.
+        /// </summary>
+        public System.Collections.Generic.List<ReceiverModel> Strokes => strokes;
 
         /// <summary>The zone the area belongs to.</summary>
         public object Shape => zone;
@@ -214,11 +221,16 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Takes the area out of its zone; the project's receivers anchored to it are let go.
+        /// Takes the area out of its zone: the receivers it held go back to the project, and the
+        /// project's receivers anchored to it are let go.
         /// </summary>
         public void Contains(IDocumentContext document)
         {
             zone.Layout.Remove(this);
+            foreach (ReceiverModel receiver in strokes.ToList())
+            {
+                document.AddStroke(receiver);
+            }
             foreach (ReceiverModel receiver in document.StrokeSet.qlit.Where(r => r.Anchor == this))
             {
                 receiver.Anchor = null;

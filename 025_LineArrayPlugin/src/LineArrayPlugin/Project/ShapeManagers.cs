@@ -101,6 +101,12 @@ namespace LineArrayPlugin
 
         public void AddStroke(ReceiverModel receiver)
         {
+            // A receiver an audience area held comes back from it: it leaves the area's list and
+            // is no longer anchored there.
+            if (receiver.Anchor != null && receiver.Anchor.Strokes.Remove(receiver))
+            {
+                receiver.Anchor = null;
+            }
             AddItem(receiver);
             Released?.Invoke(receiver, new DragArgs(false, true, receiver));
         }
