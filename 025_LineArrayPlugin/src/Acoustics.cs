@@ -21,11 +21,16 @@ namespace LineArrayPlugin
         List<IdentityGroup> Groups { get; }
         bool CanUndo { get; }
         LimitRange Selection { get; }
+        /// <summary>The project's default height limit (the same as Selection).</summary>
+        LimitRange HeightLimits { get; }
+        LimitRange HeightLimit { get; }
         bool IsDirty { get; }
         event NodeChangedHandler SelectionChanged;
         event EventHandler Loaded;
         event NodeRemovedHandler Resized;
         event Action<object, ProjectChangeArgs> ItemMoved;
+        /// <summary>An update of one of the sources (the same as ItemMoved).</summary>
+        event Action<object, ProjectChangeArgs> Changed;
         event Action<object, ChangeArgs> ItemRemoved;
         event EventHandler Saved;
         RectangleF GetBounds();
@@ -38,6 +43,8 @@ namespace LineArrayPlugin
         IWorkspaceItem FindById(Guid id);
         void Translate(double x, double y, double z);
         void Refresh();
+        /// <summary>The same as Refresh (after the height limits changed).</summary>
+        void Rebuild();
         void Connect(IVector first, IVector second, ChainConfig config);
         /// <summary>
         /// created is an out parameter, so every implementation must assign it on every normal
@@ -48,6 +55,8 @@ namespace LineArrayPlugin
         IWorkspaceItem InsertElement(IArchiveEntry entry, IPlacement placement, out bool created);
         void RemoveElement(IWorkspaceItem item);
         LimitRange GetOwner(IWorkspaceItem item);
+        /// <summary>The height limits that hold for the item (the same as GetOwner).</summary>
+        LimitRange GetPlacement(IWorkspaceItem item);
         IResultSet GetView(FrameInfo id);
         /// <summary>GetView under the name the layout export calls it by.</summary>
         IResultSet vgog(FrameInfo id);
@@ -66,6 +75,16 @@ namespace LineArrayPlugin
         void Move(IWorkspaceItem item, IShapeWorkspace target);
         void Move(IWorkspaceItem item, IWorkspaceItem target);
         IShapeWorkspace HitTest(LinearArraySource source);
+        // The same operations under the names the project change applier calls: vgnz creates a
+        // source (CreateSource), vgoa inserts one (InsertElement), vgoc puts an item or a line
+        // array's workspace in an item's place (Move), vgod makes a line array's workspace
+        // (HitTest) and vgos gives an item's view (GetParent).
+        IWorkspaceItem vgnz(IArchiveEntry entry, IPlacement placement, out bool created);
+        IWorkspaceItem vgoa(IArchiveEntry entry, IPlacement placement, out bool created);
+        void vgoc(IWorkspaceItem item, IWorkspaceItem target);
+        void vgoc(IWorkspaceItem item, IShapeWorkspace target);
+        IShapeWorkspace vgod(LinearArraySource source);
+        ISourceModel vgos(IWorkspaceItem item);
         int Count { get; }
         void Load(SourceTarget store, string prefix);
         void Save(SourceTarget store, string prefix);
@@ -256,6 +275,8 @@ namespace LineArrayPlugin
 
     internal interface IGeometry
     {
+        /// <summary>The box type the element is (its box's name in the definition).</summary>
+        string BoxType { get; }
         Mesh Kind { get; }
         /// <summary>The outline mesh (Kind), as the drawing reads it.</summary>
         Mesh Contour { get; }
@@ -333,6 +354,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
+        /// <summary>The frame kind chosen for the rigging (the same as Shape).</summary>
+        ILayoutShape SelectedDspMode { get; set; }
         /// <summary>
         /// Whether the cabinets' gains are set by group (the GroupCabinetGainsEnabled setting;
         /// Index is the group size).
@@ -342,6 +365,8 @@ namespace LineArrayPlugin
         bool IsGainEnabled { get; }
         int Index { get; set; }
         IOptionSet Options { get; }
+        /// <summary>The rigging's element list (the same as Options).</summary>
+        IOptionSet Linearray { get; }
         Quality2 Quality { get; set; }
         int Gain { get; set; }
         string Name { get; }
@@ -402,6 +427,9 @@ namespace LineArrayPlugin
 
     internal interface IOptionSet
     {
+        /// <summary>IsOpen and ModeChanged under the names the line-array presenter reads.</summary>
+        bool IsMirrored { get; }
+        event Action<ChannelMask> ChannelsChanged;
         IEnumerable<IElementState> tofk { get; }
         IEnumerable<IElementState> States { get; }
         bool IsOpen { get; }

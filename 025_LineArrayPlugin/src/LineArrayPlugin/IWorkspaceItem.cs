@@ -88,6 +88,9 @@ namespace LineArrayPlugin
 
         void Show();
 
+        /// <summary>The same as Update with these flags.</summary>
+        void NotifyProjectChanged(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
+
         void Begin2();
 
         void End2();

@@ -80,6 +80,12 @@ namespace LineArrayPlugin
             return new Vector32(point.X, point.Y, point.Z);
         }
 
+        /// <summary>Copies this position onto the target.</summary>
+        public void qkau(Vector32 target)
+        {
+            target.CopyFrom(this);
+        }
+
         public static implicit operator Vector32(IEdgeRef point)
         {
             return new Vector32(point);

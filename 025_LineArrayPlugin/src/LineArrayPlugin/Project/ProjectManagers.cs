@@ -5,7 +5,8 @@ namespace LineArrayPlugin
     using System.Drawing;
 
     /// <summary>
-    /// A drag or detach step; IsIntermediate while it goes on, false for the final one.
+    /// A change of the project's receivers: which receiver (Receiver) was added (IsAdded) or
+    /// removed, and IsIntermediate while more of the same change follow, false for the final one.
     /// </summary>
     internal class DragArgs : EventArgs
     {
@@ -14,9 +15,25 @@ namespace LineArrayPlugin
             IsIntermediate = isIntermediate;
         }
 
+        /// <summary>A receiver added (isAdded) or removed; a null receiver stands for all.</summary>
+        public DragArgs(bool isIntermediate, bool isAdded, ReceiverModel receiver)
+            : this(isIntermediate)
+        {
+            IsAdded = isAdded;
+            Receiver = receiver;
+        }
+
         public bool IsIntermediate { get; private set; }
+
+        public bool IsAdded { get; private set; }
+
+        public ReceiverModel Receiver { get; private set; }
     }
 
+    /// <summary>
+    /// A change of the project's section planes: which plane (Plane) was added (IsAdded) or
+    /// removed, and IsIntermediate while more of the same change follow, false for the final one.
+    /// </summary>
     internal class DetachArgs : EventArgs
     {
         public DetachArgs(bool isIntermediate)
@@ -24,7 +41,18 @@ namespace LineArrayPlugin
             IsIntermediate = isIntermediate;
         }
 
+        public DetachArgs(bool isIntermediate, bool isAdded, LineSegment plane)
+            : this(isIntermediate)
+        {
+            IsAdded = isAdded;
+            Plane = plane;
+        }
+
         public bool IsIntermediate { get; private set; }
+
+        public bool IsAdded { get; private set; }
+
+        public LineSegment Plane { get; private set; }
     }
 
     /// <summary>
@@ -114,6 +142,9 @@ namespace LineArrayPlugin
         event Action<object, ChangedEventArgs> Selected;
 
         event Action<object, DetachArgs> Detached;
+
+        /// <summary>A plane added or removed (the same as Detached).</summary>
+        event Action<object, DetachArgs> plml;
 
         event Action<object, ChangeArgs> Modified;
 

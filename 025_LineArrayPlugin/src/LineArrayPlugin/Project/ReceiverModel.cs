@@ -19,6 +19,8 @@ namespace LineArrayPlugin
 
         FrameInfo Content { get; }
 
+        string Label { get; }
+
         event Action<object, ChangeArgs> Changed;
     }
 
@@ -135,6 +137,15 @@ namespace LineArrayPlugin
             get { return hogp; }
             set { hogp = value; }
         }
+
+        /// <summary>
+        /// The source whose arrival the time-of-arrival chart counts from at this receiver; null
+        /// counts from the earliest arrival.
+        /// </summary>
+        public IWorkspaceItem ReferenceSource { get; set; }
+
+        /// <summary>Whether the receiver's marker is shown (a new receiver is).</summary>
+        public bool IsVisible { get; set; } = true;
 
         /// <summary>
         /// Keeps the receiver inside the project's area (an empty area sets no limit).

@@ -85,7 +85,7 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// The project's receivers (IStrokeSet): a receiver's change goes out as Dragged and, with its
-    /// stage, as Clicked; removing one goes out as Released (final).
+    /// stage, as Clicked; adding or removing one goes out as Released (final).
     /// </summary>
     internal class CalculationSettings : ShapeManager<ReceiverModel>, IStrokeSet
     {
@@ -99,13 +99,23 @@ namespace LineArrayPlugin
 
         public IEnumerable<ReceiverModel> qlit => Items;
 
-        public void AddStroke(ReceiverModel receiver) => AddItem(receiver);
+        public void AddStroke(ReceiverModel receiver)
+        {
+            // A receiver an audience area held comes back from it: it leaves the area's list and
+            // is no longer anchored there.
+            if (receiver.Anchor != null && receiver.Anchor.Strokes.Remove(receiver))
+            {
+                receiver.Anchor = null;
+            }
+            AddItem(receiver);
+            Released?.Invoke(receiver, new DragArgs(false, true, receiver));
+        }
 
         public void RemoveStroke(ReceiverModel receiver)
         {
             if (RemoveItem(receiver))
             {
-                Released?.Invoke(receiver, new DragArgs(false));
+                Released?.Invoke(receiver, new DragArgs(false, false, receiver));
             }
         }
 
@@ -125,7 +135,7 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// The project's section planes (IItemSet): a plane's change goes out as Modified and, with
-    /// its stage, as Selected; removing one goes out as Detached (final). Commit announces the
+    /// its stage, as Selected; adding or removing one goes out as Detached (final). Commit announces the
     /// whole set once (a Modified from the set itself).
     /// </summary>
     internal class SpectrumSettings : ShapeManager<LineSegment>, IItemSet
@@ -138,13 +148,23 @@ namespace LineArrayPlugin
 
         public IEnumerable<LineSegment> nxyi => Items;
 
-        public void Add(LineSegment plane) => AddItem(plane);
+        public event Action<object, DetachArgs> plml
+        {
+            add { Detached += value; }
+            remove { Detached -= value; }
+        }
+
+        public void Add(LineSegment plane)
+        {
+            AddItem(plane);
+            Detached?.Invoke(plane, new DetachArgs(false, true, plane));
+        }
 
         public void Remove(LineSegment plane)
         {
             if (RemoveItem(plane))
             {
-                Detached?.Invoke(plane, new DetachArgs(false));
+                Detached?.Invoke(plane, new DetachArgs(false, false, plane));
             }
         }
 
