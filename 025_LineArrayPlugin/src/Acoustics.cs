@@ -196,6 +196,7 @@ namespace LineArrayPlugin
     public enum Quality2
     {
         Draft = 0,
+        None = 0,
         Low = 1,
         Medium = 2,
         High = 3,
@@ -312,6 +313,20 @@ namespace LineArrayPlugin
         string Label { get; }
         CredentialTile Configuration { get; set; }
         double Volume { get; }
+        /// <summary>
+        /// The rigging's suspension: how many pinpoints it hangs from (None, Low = one, Medium =
+        /// two; also DisplayMode) and their ids and labels (also Name1/LabelName1, Name2/LabelName2).
+        /// </summary>
+        Quality2 SuspensionType { get; }
+        Quality2 DisplayMode { get; }
+        string FirstPinpointId { get; }
+        string FirstPinpointLabel { get; }
+        string SecondPinpointId { get; }
+        string SecondPinpointLabel { get; }
+        string Name1 { get; }
+        string LabelName1 { get; }
+        string Name2 { get; }
+        string LabelName2 { get; }
         Layout FindItem(IToolWorkspace workspace);
         void CopyFrom(IChannelModel other);
         double GetLevel(int index);
@@ -1007,7 +1022,11 @@ namespace LineArrayPlugin
         /// </summary>
         Sides = Left | Right | Top,
         Edges = Left | Right | Top | Bottom,
-        Everything = Left | Right | Top | Bottom | Center
+        Everything = Left | Right | Top | Bottom | Center,
+        /// <summary>
+        /// The middle mapping resolution (setting 3, between Edges and Horizontal): Sides.
+        /// </summary>
+        Default = Sides
     }
 
     internal interface IWindowHost2

@@ -28,6 +28,15 @@ namespace LineArrayPlugin
 			}
 		}
 
+		/// <summary>The workspace's state that IsBusy reads, under the name the mechanics ask it by.</summary>
+		public bool IsFlown
+		{
+			get
+			{
+				return this.IsBusy;
+			}
+		}
+
 		public System.Collections.Generic.IEnumerable<S4.Plugin.LineArrayMechanics.IElement> Elements
 		{
 			get

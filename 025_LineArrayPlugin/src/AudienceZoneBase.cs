@@ -118,6 +118,8 @@ namespace LineArrayPlugin
 
 		public ZoneLayout Elements => Layout;
 
+		public ZoneLayout Profile => Layout;
+
 		public ZoneLayout Layout
 		{
 			get { return layout; }

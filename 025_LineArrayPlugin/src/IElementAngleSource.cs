@@ -15,6 +15,12 @@ namespace LineArrayPlugin
             get;
         }
 
+        /// <summary>Whether the array hangs (is flown) rather than stands.</summary>
+        bool IsFlown
+        {
+            get;
+        }
+
         event System.Action ElementsChanged;
 
         event System.Action AnglesChanged;

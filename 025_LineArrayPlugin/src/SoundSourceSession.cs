@@ -109,6 +109,9 @@ namespace LineArrayPlugin
 		public string Text
 		{ get { return _view.Text; } set { _view.Text = value; } }
 
+		public string nybg
+		{ get { return Text; } set { Text = value; } }
+
 		public IHeaderItem Header
 		{ get { return _view.Header; } }
 

@@ -224,6 +224,15 @@ namespace LineArrayPlugin
             }
         }
 
+        /// <summary>The source's key: its content id, under which its plugins are registered.</summary>
+        public FrameInfo Key
+        {
+            get
+            {
+                return Content;
+            }
+        }
+
         public virtual IMouseHandles Mouse
         {
             get

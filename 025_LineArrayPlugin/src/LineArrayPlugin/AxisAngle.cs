@@ -32,6 +32,11 @@ namespace LineArrayPlugin
         {
         }
 
+        /// <summary>The rotation a unit quaternion describes.</summary>
+        internal AxisAngle(QuaternionD rotation) : this(FromQuaternion(rotation.W, ToVector(rotation.Vector)))
+        {
+        }
+
         /// <summary>The unit axis of the rotation.</summary>
         public Point3D nbxb => new Point3D(axis.quht, axis.quhu, axis.quhv);
 

@@ -7,9 +7,10 @@ namespace LineArrayPlugin
     /// A linear sub-array of a source as its presenters, reports and copy commands see it
     /// (SoundSourceSession implements it): the number of boxes (Index), their spacing (Pitch),
     /// the coverage angle (Gain), the horizontal angle (Offset), the stacking (IsMuted: centred; Stack: boxes stacked per position),
-    /// the box positions, its names, and the event telling it was renamed.
+    /// the box positions, its names (its shown text, also nybg), and the event telling it was
+    /// renamed. It is a section of the project (the copy commands take it as one).
     /// </summary>
-    internal interface IAudioClip
+    internal interface IAudioClip : ISectionItem
     {
         int Index { get; set; }
 
@@ -31,11 +32,9 @@ namespace LineArrayPlugin
 
         double Duration { get; }
 
-        string Title { get; }
-
         string Name { get; }
 
-        string Text { get; set; }
+        string nybg { get; set; }
 
         string Key2 { get; }
 

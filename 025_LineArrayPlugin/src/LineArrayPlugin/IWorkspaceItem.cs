@@ -44,6 +44,9 @@ namespace LineArrayPlugin
 
         FrameInfo Content { get; }
 
+        /// <summary>The key its plugins are registered under (its Content).</summary>
+        FrameInfo Key { get; }
+
         PathState Timer { get; }
 
         IVector Cursor { get; }

@@ -85,6 +85,11 @@ namespace LineArrayPlugin
             miuz(key, data);
         }
 
+        public void AddValue(string key, byte[] data)
+        {
+            miuz(key, data);
+        }
+
         /// <summary>
         /// The keys that start with the prefix.
         /// </summary>

@@ -51,6 +51,9 @@ namespace LineArrayPlugin
         byte[] Payload { get; set; }
 
         IDictionary<string, byte[]> Attributes { get; }
+
+        /// <summary>The notice shown over the definition (the invalid-plugin mark), or null.</summary>
+        Image Notice { get; set; }
     }
 
     public class SystemDefinitionFile : IArchiveEntry
@@ -106,6 +109,8 @@ namespace LineArrayPlugin
         public byte[] Payload { get; set; }
 
         public IDictionary<string, byte[]> Attributes => attributes;
+
+        public Image Notice { get; set; }
     }
 
     /// <summary>
