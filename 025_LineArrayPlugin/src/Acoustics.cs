@@ -67,6 +67,23 @@ namespace LineArrayPlugin
         int Count { get; }
         void Load(SourceTarget store, string prefix);
         void Save(SourceTarget store, string prefix);
+        /// <summary>
+        /// The main window's names of the members above: igwf Loaded (whether there are sources
+        /// changed), igwj Saved (a source finished), igwg Resized (a source was refused at the
+        /// limit), dydf Count, dydh and dydi Elements, dydg IsLocked, dydj CanUndo, dydl IsDirty,
+        /// vgns Contains (adds a source), vgnw Refresh.
+        /// </summary>
+        event EventHandler igwf;
+        event EventHandler igwj;
+        event NodeRemovedHandler igwg;
+        int dydf { get; }
+        List<IWorkspaceItem> dydh { get; }
+        List<IWorkspaceItem> dydi { get; }
+        bool dydg { get; set; }
+        bool dydj { get; }
+        bool dydl { get; }
+        bool vgns(IWorkspaceItem item, IShapeWorkspace workspace);
+        void vgnw();
     }
 
     public interface IDisplayable

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AppHost;
 
 namespace LineArrayPlugin
 {
@@ -20,7 +21,7 @@ namespace LineArrayPlugin
             IObjectCollection mwar,
             IToggle mwas,
             ITimer mwat,
-            IViewFactory2 mwax,
+            Geometry.IViewFactory2 mwax,
             LevelViewDockContent mwaz,
             IValueSource mwbd,
             IBatchRecorder mwbf,
@@ -152,7 +153,7 @@ namespace LineArrayPlugin
         /// <summary>
         /// The beam-steering view factory.
         /// </summary>
-        public IViewFactory2 mwax { get; }
+        public Geometry.IViewFactory2 mwax { get; }
 
         /// <summary>
         /// The level view.

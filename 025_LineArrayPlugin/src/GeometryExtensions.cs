@@ -58,6 +58,15 @@ namespace LineArrayPlugin {
             for (int i = 0; i < files.vdhk; i++) result[i] = files[i];
             return result;
         }
+
+        /// <summary>
+        /// The files packed into a system definition from its catalog's list (phhk.cccu): none
+        /// when the list holds no packed files (a decoded definition's list holds its boxes).
+        /// </summary>
+        public static PluginFile[] ToArray(object files) {
+            abjr packed = files as abjr;
+            return packed == null ? new PluginFile[0] : packed.ToArray();
+        }
         /// <summary>
         /// Edge entries are signed and 1-based: the magnitude minus one selects the entry, so zero
         /// is not valid.

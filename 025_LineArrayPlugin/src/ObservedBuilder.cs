@@ -74,7 +74,7 @@ namespace LineArrayPlugin
 
         private void Register(TItem item, PluginRegistration registration)
         {
-            _lookup.Register(item.Key.ToString(), registration.Instance, registration.Name);
+            _lookup.Register(item.Key.ToString(), registration.Instance, registration.InterfaceTypes);
         }
     }
 }

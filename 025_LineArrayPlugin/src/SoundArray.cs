@@ -123,6 +123,50 @@ namespace LineArrayPlugin
             remove { var snapshot = saved; EventHandler comparand; do { comparand = snapshot; var desired = (EventHandler)Delegate.Remove(comparand, value); snapshot = System.Threading.Interlocked.CompareExchange(ref saved, desired, comparand); } while ((object)snapshot != (object)comparand); }
         }
 
+        public event EventHandler igwf
+        {
+            add { Loaded += value; }
+            remove { Loaded -= value; }
+        }
+
+        public event EventHandler igwj
+        {
+            add { Saved += value; }
+            remove { Saved -= value; }
+        }
+
+        public event NodeRemovedHandler igwg
+        {
+            add { Resized += value; }
+            remove { Resized -= value; }
+        }
+
+        public int dydf => Count;
+
+        public List<IWorkspaceItem> dydh => Elements;
+
+        public List<IWorkspaceItem> dydi => Elements;
+
+        public bool dydg
+        {
+            get { return IsLocked; }
+            set { IsLocked = value; }
+        }
+
+        public bool dydj => CanUndo;
+
+        public bool dydl => IsDirty;
+
+        public bool vgns(IWorkspaceItem item, IShapeWorkspace workspace)
+        {
+            return Contains(item, workspace);
+        }
+
+        public void vgnw()
+        {
+            Refresh();
+        }
+
         Version AssemblyVersion
         {
             get

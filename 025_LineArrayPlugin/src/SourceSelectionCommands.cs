@@ -32,6 +32,16 @@ namespace LineArrayPlugin
             ApplyToSelected(EnterIfPossible);
         }
 
+        public void xebh()
+        {
+            Begin();
+        }
+
+        public void xebi()
+        {
+            End();
+        }
+
         private void ApplyToSelected(Action<ISectionItem> action)
         {
             ISectionItem selected = FindSelected();

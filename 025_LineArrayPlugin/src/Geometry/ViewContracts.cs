@@ -150,6 +150,12 @@ namespace Geometry
         IProjectMessagesView CreateProjectMessagesView();
     }
 
+    /// <summary>Makes the beam steering dialog of a line array (jdpf).</summary>
+    internal interface IViewFactory2
+    {
+        IBeamPresenterView jdpf();
+    }
+
     /// <summary>Makes the progress dialog of a long task.</summary>
     internal interface IProgressViewFactory
     {

@@ -264,6 +264,12 @@ namespace LineArrayPlugin
                 Set(rotation);
             }
 
+            /// <summary>Turns the frame to the given rotation (as Set).</summary>
+            public void Apply(AxisAngle rotation)
+            {
+                Set(rotation);
+            }
+
             public Vector3 Apply(Vector3 point)
             {
                 return current.Apply(point);

@@ -1,13 +1,19 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// Told when an edit of the project begins and when it ends (SourceSelectionCommands).
+    /// Told when an edit of the project begins and when it ends (SourceSelectionCommands): the
+    /// selected source then snaps below its upper height limit (Begin, also xebh, the main
+    /// window's snap to upper limit) or above its lower one (End, also xebi).
     /// </summary>
     internal interface ITransaction
     {
         void Begin();
 
         void End();
+
+        void xebh();
+
+        void xebi();
     }
 
     /// <summary>

@@ -196,9 +196,9 @@ namespace Support
 
     internal class ServiceSevenImpl : IServiceSeven
     {
-        private readonly ISearchTextBinderFactory binderFactory;
+        private readonly sui.IServiceNineteen binderFactory;
 
-        public ServiceSevenImpl(ISearchTextBinderFactory binderFactory)
+        public ServiceSevenImpl(sui.IServiceNineteen binderFactory)
         {
             this.binderFactory = binderFactory;
         }
@@ -211,9 +211,9 @@ namespace Support
 
     internal class ServiceEightImpl : IServiceEight
     {
-        private readonly IFlagsViewModelFactory flagsFactory;
+        private readonly sui.IServiceTwenty flagsFactory;
 
-        public ServiceEightImpl(IFlagsViewModelFactory flagsFactory)
+        public ServiceEightImpl(sui.IServiceTwenty flagsFactory)
         {
             this.flagsFactory = flagsFactory;
         }
@@ -226,9 +226,9 @@ namespace Support
 
     internal class ServiceTenImpl : IServiceTen
     {
-        private readonly IItemListingFactory listingFactory;
+        private readonly sui.IServiceTwentyTwo listingFactory;
 
-        public ServiceTenImpl(IItemListingFactory listingFactory)
+        public ServiceTenImpl(sui.IServiceTwentyTwo listingFactory)
         {
             this.listingFactory = listingFactory;
         }
@@ -241,9 +241,9 @@ namespace Support
 
     internal class ServiceElevenImpl : IServiceEleven
     {
-        private readonly IFilterControllerFactory filterFactory;
+        private readonly sui.IServiceTwentyOne filterFactory;
 
-        public ServiceElevenImpl(IFilterControllerFactory filterFactory)
+        public ServiceElevenImpl(sui.IServiceTwentyOne filterFactory)
         {
             this.filterFactory = filterFactory;
         }
@@ -264,5 +264,27 @@ namespace Geometry
         Shared.ItemFilterModel Create();
 
         Shared.ItemFilterModel CreateView();
+    }
+}
+
+namespace ReportFactoryBase
+{
+    /// <summary>
+    /// Makes a new check box for each flag filter (the filter that keeps the search to the
+    /// systems the selected source can take).
+    /// </summary>
+    internal class ServiceTwentyThreeImpl : Geometry.IServiceTwentyThree
+    {
+        private const string Label = "Compatible systems only";
+
+        public Shared.ItemFilterModel Create()
+        {
+            return new Shared.ItemFilterModel(Label);
+        }
+
+        public Shared.ItemFilterModel CreateView()
+        {
+            return Create();
+        }
     }
 }

@@ -53,6 +53,9 @@ namespace LineArrayPlugin
 
         public string Manufacturer { get; }
 
+        /// <summary>The manufacturer under the decoded data's name for it.</summary>
+        public string phhl => Manufacturer;
+
         public string Source { get; }
 
         public double Revision { get; }

@@ -13,6 +13,9 @@ namespace LineArrayPlugin
             this.model = model;
         }
 
+        /// <summary>The name of the model the catalog belongs to.</summary>
+        public string Name => model.Name;
+
         public object Entries => model.Entries;
 
         public object cccu => Entries;
