@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
+using PathProvider = LineArrayPlugin.ViewNodeFactory;
 
 namespace LineArrayPlugin
 {

@@ -27,6 +27,12 @@ namespace LineArrayPlugin
 			return "AudienceZoneChangedEventArgs(" + Source + ", " + ChangeType + ", " + Stage + ")";
 		}
 
+		/// <summary>ChangeType under the name the main window reads it by.</summary>
+		public AudienceZoneChangedTypes ChangedTypes
+		{
+			get { return ChangeType; }
+		}
+
 		public object Source
 		{
 			get { return source; }

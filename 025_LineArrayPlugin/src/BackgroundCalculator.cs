@@ -44,6 +44,13 @@ namespace LineArrayPlugin
             remove { changed -= value; }
         }
 
+        /// <summary>Changed under the name the main window subscribes by.</summary>
+        public event StateChangedHandler edeb
+        {
+            add { Changed += value; }
+            remove { Changed -= value; }
+        }
+
         public event Action Ready
         {
             add { ready += value; }

@@ -267,6 +267,9 @@ namespace LineArrayPlugin
                 return backgroundCalculator;
             }
         }
+        
+        /// <summary>The calculator of the level statistics (the shown level range) under the main window's name.</summary>
+        public BackgroundCalculator ViewRange => Calculator;
         #endregion
 
         #region PathKind

@@ -30,6 +30,29 @@ namespace LineArrayPlugin
 
         public string Source { get; }
 
+        /// <summary>The source the message is about.</summary>
+        public string peec => Source;
+
         public override string ToString() => Source + ": " + Text;
+    }
+
+    /// <summary>
+    /// The messages of one load; pvuq are those of sources whose plugins' additional (persistent)
+    /// data was missing.
+    /// </summary>
+    public class LoadReport
+    {
+        private const string MissingPluginData = "PluginPersistentData";
+        private readonly System.Collections.Generic.IEnumerable<LoadMessage> messages;
+
+        public LoadReport(System.Collections.Generic.IEnumerable<LoadMessage> messages)
+        {
+            this.messages = messages;
+        }
+
+        public System.Collections.Generic.IEnumerable<LoadMessage> pvuq
+        {
+            get { return System.Linq.Enumerable.Where(messages, message => message.Category == MissingPluginData); }
+        }
     }
 }

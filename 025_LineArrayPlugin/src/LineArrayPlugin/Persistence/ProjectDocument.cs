@@ -16,6 +16,9 @@ namespace LineArrayPlugin
     {
         private static readonly byte[] Magic = Encoding.ASCII.GetBytes("PDOC1");
 
+        /// <summary>What loading the document reported (its load messages).</summary>
+        public LoadReport ajkx => new LoadReport(Messages);
+
         /// <summary>
         /// Writes the document to the file: Plain as its text, Compressed as its deflated bytes;
         /// append adds to what the file holds.
