@@ -1049,6 +1049,8 @@ namespace LineArrayPlugin
     internal interface IWindowHost2
     {
         RenderContext Settings { get; set; }
+        /// <summary>Settings under the name its readers use.</summary>
+        RenderContext pwvy { get; }
         void Apply(IEnumerable<IWorkspaceItem> items);
         /// <summary>
         /// Written fully qualified because this file imports System.Drawing but not

@@ -26,6 +26,8 @@ namespace LineArrayPlugin
 
         public RenderContext Settings { get; set; }
 
+        public RenderContext pwvy => Settings;
+
         public Form Window
         {
             get { return pwvx; }
