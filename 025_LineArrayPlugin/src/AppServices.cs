@@ -65,9 +65,15 @@ namespace LineArrayPlugin
             IRunner runner,
             IFactory lineArraySettings,
             IPositionHolder positionHolder,
-            IEntryTracker mwbb)
+            IEntryTracker mwbb,
+            ITransaction mwbr,
+            IRecorder transmitter,
+            ISecondaryPropertiesState mwdk)
         {
+            this.mwdk = mwdk;
             this.mwbb = mwbb;
+            this.mwbr = mwbr;
+            mwai = transmitter;
             VisibilityState = visibilityState;
             Resolver = resolver;
             RequestHandler = requestHandler;
@@ -369,6 +375,23 @@ namespace LineArrayPlugin
         /// </summary>
         public IEntryTracker mwbb { get; }
 
+        /// <summary>
+        /// The snap of the selected source below its upper (xebh) or above its lower (xebi) height
+        /// limit.
+        /// </summary>
+        public ITransaction mwbr { get; }
+
+        /// <summary>
+        /// Whether the selection has secondary properties (the window mwdj shows them).
+        /// </summary>
+        public ISecondaryPropertiesState mwdk { get; }
+
+        /// <summary>
+        /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
+        /// statically).
+        /// </summary>
+        public static IRecorder mwai { get; private set; }
+
         public void Dispose()
         {
             if (disposed)
@@ -431,6 +454,7 @@ namespace LineArrayPlugin
             yield return mwdp;
             yield return mwdq;
             yield return mwdr;
+            yield return mwbr;
         }
     }
 }

@@ -35,6 +35,11 @@ namespace LineArrayPlugin
             this.Transmit(item);
         }
 
+        public void jrgo(IWorkspaceItem item)
+        {
+            Record(item);
+        }
+
         private void Transmit(IWorkspaceItem item)
         {
             try

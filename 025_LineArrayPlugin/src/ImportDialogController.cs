@@ -31,6 +31,11 @@ namespace LineArrayPlugin
             this.importer = importer.ToList();
         }
 
+        public void xvtr()
+        {
+            Refresh();
+        }
+
         public void Refresh()
         {
             // Select is lazy, so the view reads the item properties when it enumerates the models.

@@ -54,7 +54,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// Registers the side view's parts: the projections of the project's items (one factory a
     /// kind of item, combined into one), the shown section (the tracker over the editable
-    /// section), the view's bounds and the project summary.
+    /// section), the view's bounds, the project summary, and the secondary properties window.
     /// </summary>
     internal static class ViewRegistrar
     {
@@ -73,6 +73,9 @@ namespace LineArrayPlugin
             container.RegisterSingleton<IBoundsProvider, ViewAdapter>();
             container.RegisterSingleton<IRange, ProjectSummary>();
             container.RegisterSingleton<IMovable, SummationOptionsCache>();
+            // The plugins' secondary properties and the window that shows those of the selection.
+            container.Register(Component.For<IKeyValueWriter, IKeyValueSource>().ImplementedBy<SecondaryPropertiesRegistry>().LifestyleSingleton());
+            container.Register(Component.For<ITagProvider, ISecondaryPropertiesState>().ImplementedBy<SecondaryPropertiesHost>().LifestyleSingleton());
         }
     }
 

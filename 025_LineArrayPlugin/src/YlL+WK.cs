@@ -116,6 +116,9 @@ namespace LineArrayPlugin
     internal interface IRecorder
     {
         void Record(IWorkspaceItem item);
+
+        /// <summary>Record under the name the main window calls it by.</summary>
+        void jrgo(IWorkspaceItem item);
     }
 
     internal interface IBatchRecorder
@@ -170,6 +173,9 @@ namespace LineArrayPlugin
     internal interface IRefreshable2
     {
         void Refresh();
+
+        /// <summary>Refresh under the name the main window calls it by.</summary>
+        void xvtr();
     }
 
     internal interface IRefresher

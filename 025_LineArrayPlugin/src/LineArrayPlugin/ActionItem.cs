@@ -2,7 +2,8 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// One filter of a system definition's filter set (ActionRecord.Filters): its name (also
-    /// nrtw, the name a box's input configuration chooses it by), its id and its filter.
+    /// nrtw, the name a box's input configuration chooses it by, and Value, as reports show it),
+    /// its id and its filter.
     /// </summary>
     internal class ActionItem
     {
@@ -16,6 +17,9 @@ namespace LineArrayPlugin
         public string Name { get; }
 
         public string nrtw => Name;
+
+        /// <summary>What a report shows for the chosen filter: its name.</summary>
+        public string Value => Name;
 
         public string Id { get; }
 

@@ -6,11 +6,12 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A sound source placed in the project (a loudspeaker, a cluster or a line array), as the
-    /// project, the views, the calculation and the plugins see it. SourceBase implements it.
+    /// project, the views, the calculation and the plugins see it. SourceBase implements it. It
+    /// is a shape of the project (IShapeModel: its id, content and changes).
     /// </summary>
-    internal interface IWorkspaceItem : IDisposable
+    internal interface IWorkspaceItem : IShapeModel, IDisposable
     {
-        Guid Id { get; set; }
+        new Guid Id { get; set; }
 
         string Label { get; set; }
 
@@ -41,8 +42,6 @@ namespace LineArrayPlugin
         S4.SoundSources.DllInterfaceTypes.IMouseHandles Mouse { get; }
 
         ArrayElement Context { get; }
-
-        FrameInfo Content { get; }
 
         /// <summary>The key its plugins are registered under (its Content).</summary>
         FrameInfo Key { get; }
@@ -78,8 +77,6 @@ namespace LineArrayPlugin
         event ProgressHandler2 Progressed;
 
         event EventHandler Completed;
-
-        event Action<object, ChangeArgs> Changed;
 
         void Update(object source, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
