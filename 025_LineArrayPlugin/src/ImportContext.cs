@@ -11,12 +11,16 @@ namespace LineArrayPlugin
     {
         public ImportContext(IProjectInfo appInfo, DatabaseService server)
         {
+            Server = server;
             ServerAddress = server.Address;
 
             ApplicationName = appInfo.Copyright;
             ApplicationVersion = appInfo.License;
 
         }
+        /// <summary>The local database service the import talks to.</summary>
+        internal DatabaseService Server { get; private set; }
+
         private string serverAddress;
         public string ServerAddress
         {

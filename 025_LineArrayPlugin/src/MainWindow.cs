@@ -1728,7 +1728,7 @@ namespace LineArrayPlugin
         private void InitializeViews()
         {
             dockPanel.Extender.DockPaneStripFactory = (DockPanelExtender.IDockPaneStripFactory)new DockPaneStripFactory();
-            container = new AppContainer(global::ServiceLocator.riwg(), ThemeManager.ActiveTheme, project, calculation, mappingToggle, primaryState, auxiliaryState, propertyState, this.ColorSpectrum, project.Diagram, toolStripStatusLabelMouseSPL, new Action(ShowProjectSettings), project.MappingSoundSources, project.MappingAudienceAreas, projectInfo, database, _panelLogo, errorReporter, systemDefinitionConverter, systemDefinitions, optionsDispatcher);
+            container = new AppContainer(global::ServiceLocator.riwg(), ThemeManager.ActiveTheme, project, calculation, mappingToggle, primaryState, auxiliaryState, propertyState, this.ColorSpectrum, project.Diagram, toolStripStatusLabelMouseSPL, new Action(ShowProjectSettings), project.MappingBitmaps, project.Calculator, projectInfo, database, _panelLogo, errorReporter, systemDefinitionConverter, systemDefinitions, optionsDispatcher);
             services = container.ResolveRoot();
             services.mwbw.SectionsChanged += new Action<IEnumerable<ISectionItem>>(OnActiveSourcesChanged);
             new DataTypeSync(services.mwcj, services.mwci, services.mwch, services.mwck, services.mwcl, services.mwdp, services.mwdq).ProcessAll();

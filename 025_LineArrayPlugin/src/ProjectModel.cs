@@ -270,6 +270,22 @@ namespace LineArrayPlugin
         
         /// <summary>The calculator of the level statistics (the shown level range) under the main window's name.</summary>
         public BackgroundCalculator ViewRange => Calculator;
+
+        /// <summary>
+        /// The painter of the top view's level map (made on first use; it evaluates markers with
+        /// the level function the model has then).
+        /// </summary>
+        public ICalculatorHost MappingBitmaps
+        {
+            get
+            {
+                if (mappingBitmaps == null)
+                {
+                    mappingBitmaps = new MappingBitmapsWorker { Calculator = GlobalCurveFunction };
+                }
+                return mappingBitmaps;
+            }
+        }
         #endregion
 
         #region PathKind
@@ -1810,6 +1826,7 @@ namespace LineArrayPlugin
         private double[] aWeighting;
         private OutputSettings outputSettings;
         private BackgroundCalculator backgroundCalculator;
+        private ICalculatorHost mappingBitmaps;
 
         private double earHeightSitting;
         private double earHeightStanding;

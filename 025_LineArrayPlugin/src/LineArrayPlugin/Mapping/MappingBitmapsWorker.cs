@@ -1,0 +1,149 @@
+namespace LineArrayPlugin
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Linq;
+
+    /// <summary>
+    /// Paints the top view's level map in the background (ICalculatorHost): for a request
+    /// (Attach) it colours, for each height band of the markers, a cell of the request's
+    /// resolution around every marker by its level, and tells the bitmaps (Changed) once done.
+    /// A marker's level is its computed one, else the Calculator's value for it. With Relative,
+    /// levels are taken relative to the highest, and cells more than RelativeRangeDb below it
+    /// stay clear. A new request cancels a running one; Detach cancels without a new one.
+    /// </summary>
+    internal class MappingBitmapsWorker : ICalculatorHost
+    {
+        private const int MaxSide = 4096;
+        private readonly BackgroundWorker worker;
+        private CalculationSource pending;
+
+        public MappingBitmapsWorker()
+        {
+            worker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            worker.DoWork += OnDoWork;
+            worker.RunWorkerCompleted += OnRunWorkerCompleted;
+        }
+
+        public CurveFunction Calculator { get; set; }
+
+        public event ValueChangedHandler2 Changed;
+
+        public void Attach(CalculationSource source)
+        {
+            if (worker.IsBusy)
+            {
+                pending = source;
+                worker.CancelAsync();
+            }
+            else
+            {
+                pending = null;
+                worker.RunWorkerAsync(source);
+            }
+        }
+
+        public void Detach()
+        {
+            pending = null;
+            if (worker.IsBusy)
+            {
+                worker.CancelAsync();
+            }
+        }
+
+        private void OnDoWork(object sender, DoWorkEventArgs e)
+        {
+            BitmapCache cache = Paint((CalculationSource)e.Argument, Calculator, worker);
+            if (worker.CancellationPending)
+            {
+                cache?.Dispose();
+                e.Cancel = true;
+                return;
+            }
+            e.Result = cache;
+        }
+
+        private void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (pending != null)
+            {
+                CalculationSource next = pending;
+                pending = null;
+                if (!e.Cancelled)
+                {
+                    (e.Result as IDisposable)?.Dispose();
+                }
+                worker.RunWorkerAsync(next);
+                return;
+            }
+            if (e.Cancelled || e.Error != null || e.Result == null)
+            {
+                return;
+            }
+            Changed?.Invoke(this, (BitmapCache)e.Result);
+        }
+
+        private static BitmapCache Paint(CalculationSource source, CurveFunction calculator, BackgroundWorker worker)
+        {
+            List<BeamMarker> markers = source.Markers == null ? new List<BeamMarker>() : source.Markers.Where(marker => marker != null).ToList();
+            double resolution = source.Resolution > 0 ? source.Resolution : 1;
+            if (markers.Count == 0)
+            {
+                return new BitmapCache(RectangleF.Empty);
+            }
+            Dictionary<BeamMarker, double> levels = new Dictionary<BeamMarker, double>();
+            foreach (BeamMarker marker in markers)
+            {
+                double level = marker.HasData || calculator == null ? marker.Level : calculator(marker);
+                levels[marker] = level;
+            }
+            double highest = levels.Values.Where(level => !double.IsNaN(level)).DefaultIfEmpty(double.NaN).Max();
+            double minX = markers.Min(marker => marker.Position.X) - resolution / 2;
+            double maxX = markers.Max(marker => marker.Position.X) + resolution / 2;
+            double minY = markers.Min(marker => marker.Position.Y) - resolution / 2;
+            double maxY = markers.Max(marker => marker.Position.Y) + resolution / 2;
+            double scale = Math.Min(1 / resolution, MaxSide / Math.Max(maxX - minX, maxY - minY));
+            int width = Math.Max(1, (int)Math.Ceiling((maxX - minX) * scale));
+            int height = Math.Max(1, (int)Math.Ceiling((maxY - minY) * scale));
+            int cell = Math.Max(1, (int)Math.Ceiling(resolution * scale));
+            BitmapCache cache = new BitmapCache(new RectangleF((float)minX, (float)minY, (float)(maxX - minX), (float)(maxY - minY)));
+            foreach (IGrouping<Alignment4, BeamMarker> band in markers.Where(marker => marker.Alignment <= source.Peak).GroupBy(marker => marker.Alignment))
+            {
+                Bitmap bitmap = new Bitmap(width, height);
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.Transparent);
+                    foreach (BeamMarker marker in band)
+                    {
+                        if (worker.CancellationPending)
+                        {
+                            bitmap.Dispose();
+                            return cache;
+                        }
+                        double level = levels[marker];
+                        if (source.Relative)
+                        {
+                            level -= highest;
+                            if (level < -source.RelativeRangeDb)
+                            {
+                                continue;
+                            }
+                        }
+                        using (Brush brush = new SolidBrush(source.Colors.GetColor(level)))
+                        {
+                            int x = (int)((marker.Position.X - minX) * scale) - cell / 2;
+                            // Rows run from the top, y from the bottom.
+                            int y = (int)((maxY - marker.Position.Y) * scale) - cell / 2;
+                            graphics.FillRectangle(brush, x, y, cell, cell);
+                        }
+                    }
+                }
+                cache[band.Key] = bitmap;
+            }
+            return cache;
+        }
+    }
+}
