@@ -68,8 +68,10 @@ namespace LineArrayPlugin
             IEntryTracker mwbb,
             ITransaction mwbr,
             IRecorder transmitter,
-            ISecondaryPropertiesState mwdk)
+            ISecondaryPropertiesState mwdk,
+            IHolder mwaj)
         {
+            this.mwaj = mwaj;
             this.mwdk = mwdk;
             this.mwbb = mwbb;
             this.mwbr = mwbr;
@@ -387,6 +389,11 @@ namespace LineArrayPlugin
         public ISecondaryPropertiesState mwdk { get; }
 
         /// <summary>
+        /// The side view's chart (its content goes into the side view window).
+        /// </summary>
+        public IHolder mwaj { get; }
+
+        /// <summary>
         /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
         /// statically).
         /// </summary>
@@ -455,6 +462,7 @@ namespace LineArrayPlugin
             yield return mwdq;
             yield return mwdr;
             yield return mwbr;
+            yield return mwaj;
         }
     }
 }

@@ -697,6 +697,12 @@ namespace LineArrayPlugin
         {
             get;
         }
+
+        /// <summary>Content under the name the main window reads it by.</summary>
+        object ofpj
+        {
+            get;
+        }
     }
 
     internal interface IPayload
