@@ -267,6 +267,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }
+        /// <summary>The key of the box type in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Name { get; }
         Vector32 Anchor { get; }
         bool IsClosed { get; }
@@ -296,6 +298,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         bool IsVisible { get; }
         string Label { get; }
+        /// <summary>The key of the frame in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Tooltip { get; }
         List<Vector32> Points { get; }
         Vector32 Anchor { get; }
@@ -315,7 +319,13 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
+        /// <summary>
+        /// Whether the cabinets' gains are set by group (the GroupCabinetGainsEnabled setting;
+        /// Index is the group size).
+        /// </summary>
         bool IsEnabled { get; set; }
+        /// <summary>The group gains are on (IsEnabled).</summary>
+        bool IsGainEnabled { get; }
         int Index { get; set; }
         IOptionSet Options { get; }
         Quality2 Quality { get; set; }
@@ -372,6 +382,8 @@ namespace LineArrayPlugin
     internal interface IMarker2
     {
         PriceTier Node { get; }
+        /// <summary>The splay angle the marker stands at (its Node).</summary>
+        PriceTier Angle { get; }
         int Index { get; set; }
         ISceneInfo Info { get; set; }
         IMarker2 Clone();

@@ -12,7 +12,12 @@
 //   enableForSubArrays = true       true | false
 //   logo = iVBORw0KGgo...           an image in base64; may repeat
 //   box = X12, 131, 90, 10          a box: name, dB SPL at 1 m, horizontal and vertical
-//                                   coverage in degrees (optional, 0 = flat); may repeat
+//                                   coverage in degrees (optional, 0 = flat), then optionally
+//                                   width, height and depth in metres; may repeat
+//   splay = X12, 0, 0.5, 1, 2       the splay angles (degrees) between two boxes of a type
+//                                   named by an earlier box line; may repeat (appends)
+//   steps = X12, 30, 1              the optimizer's number of steps and step size (cm) for
+//                                   an array of a type named by an earlier box line
 //
 // Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
 // lenient one skips them.
@@ -182,27 +187,90 @@ namespace s4fs
                         return false;
                     system.Boxes.Add(box);
                     return true;
+                case "splay":
+                    return ParseSplay(system, value);
+                case "steps":
+                    return ParseSteps(system, value);
                 default:
                     return !strict;
             }
         }
 
         /// <summary>
-        /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage]]"; null when the
-        /// name is empty or a number can't be read.
+        /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage[, width, height,
+        /// depth]]]"; null when the name is empty or a number can't be read.
         /// </summary>
         private static BoxData ParseBox(string value)
         {
             var parts = value.Split(',');
-            if (parts.Length < 2 || parts.Length > 4 || parts[0].Trim().Length == 0)
+            if (parts.Length < 2 || parts.Length > 7 || parts.Length == 5 || parts.Length == 6 || parts[0].Trim().Length == 0)
                 return null;
-            var numbers = new double[3];
+            var numbers = new double[6];
             for (int i = 1; i < parts.Length; i++)
             {
                 if (!double.TryParse(parts[i].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i - 1]))
                     return null;
             }
-            return new BoxData(parts[0].Trim(), numbers[0], numbers[1], numbers[2]);
+            return new BoxData(parts[0].Trim(), numbers[0], numbers[1], numbers[2])
+            {
+                Width = numbers[3],
+                Height = numbers[4],
+                Depth = numbers[5]
+            };
+        }
+
+        /// <summary>
+        /// Reads "name, angle[, angle...]" for a box named before; false when there is no such
+        /// box or an angle can't be read.
+        /// </summary>
+        private static bool ParseSplay(SourceData system, string value)
+        {
+            var parts = value.Split(',');
+            if (parts.Length < 2)
+                return false;
+            BoxData box = FindBox(system, parts[0].Trim());
+            if (box == null)
+                return false;
+            for (int i = 1; i < parts.Length; i++)
+            {
+                double angle;
+                var text = parts[i].Trim();
+                if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out angle))
+                    return false;
+                box.SplayAngles.Add(new SplayAngle(angle, text));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads "name, number of steps, step size" for a box named before; false when there is
+        /// no such box or a number can't be read.
+        /// </summary>
+        private static bool ParseSteps(SourceData system, string value)
+        {
+            var parts = value.Split(',');
+            int count, size;
+            if (parts.Length != 3
+                || !int.TryParse(parts[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out count)
+                || !int.TryParse(parts[2].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out size))
+                return false;
+            BoxData box = FindBox(system, parts[0].Trim());
+            if (box == null)
+                return false;
+            box.StepCount = count;
+            box.StepSize = size;
+            return true;
+        }
+
+        /// <summary>The first box with the name, or null.</summary>
+        private static BoxData FindBox(SourceData system, string name)
+        {
+            foreach (var candidate in system.Boxes)
+            {
+                if (candidate.Name == name)
+                    return candidate;
+            }
+            return null;
         }
     }
 }

@@ -6,10 +6,10 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A sound source placed in the project (a loudspeaker, a cluster or a line array), as the
-    /// project, the views, the calculation and the plugins see it. SourceBase implements it. It
-    /// is a shape of the project (IShapeModel: its id, content and changes).
+    /// project, the views, the calculation and the plugins see it. SourceBase implements it. It is
+    /// one of the project's shapes (IShapeModel), as ProjectModel lists and selects it.
     /// </summary>
-    internal interface IWorkspaceItem : IShapeModel, IDisposable
+    internal interface IWorkspaceItem : IDisposable, IShapeModel
     {
         new Guid Id { get; set; }
 
@@ -42,9 +42,6 @@ namespace LineArrayPlugin
         S4.SoundSources.DllInterfaceTypes.IMouseHandles Mouse { get; }
 
         ArrayElement Context { get; }
-
-        /// <summary>The key its plugins are registered under (its Content).</summary>
-        FrameInfo Key { get; }
 
         PathState Timer { get; }
 
