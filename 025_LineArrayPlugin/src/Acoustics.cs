@@ -49,6 +49,8 @@ namespace LineArrayPlugin
         void RemoveElement(IWorkspaceItem item);
         LimitRange GetOwner(IWorkspaceItem item);
         IResultSet GetView(FrameInfo id);
+        /// <summary>GetView under the name the layout export calls it by.</summary>
+        IResultSet vgog(FrameInfo id);
         void Select(IPlacement placement);
         double GetZoom();
         void Apply(IInstantiatorTry instantiator);
@@ -157,6 +159,10 @@ namespace LineArrayPlugin
     internal interface IDocumentSession : IPersistable, global::IKeyed, IContainer2, IMatrixContainer, IDisposable
     {
         IList<PathAttenuation> Layers { get; }
+        IList<PathAttenuation> Channels { get; }
+        SoundSourceInputMatrix InputMatrix { get; }
+        OutputElement Output { get; }
+        IEnumerable<double> ryhf();
         MappingPointCollection<MappingPoint> Bindings { get; }
         SourceLevel Palette { get; }
         SoundSourceNetwork2.FilterMode Mode { get; set; }
@@ -217,6 +223,9 @@ namespace LineArrayPlugin
         Low = 1,
         Medium = 2,
         High = 3,
+        // The highest and the free setting under the names the scene's rotation uses.
+        Best = High,
+        Reduced = Draft,
     }
 
     internal interface IJobScheduler
@@ -264,6 +273,8 @@ namespace LineArrayPlugin
     internal interface IGeometry
     {
         Mesh Kind { get; }
+        /// <summary>The outline mesh (Kind), as the drawing reads it.</summary>
+        Mesh Contour { get; }
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }
@@ -316,6 +327,17 @@ namespace LineArrayPlugin
     {
         int Channel { get; set; }
         IList<ArrayElement> Items { get; }
+        /// <summary>The rigging's elements, each with its gain (Weight).</summary>
+        IList<ArrayElement> Elements { get; }
+        /// <summary>Whether the elements' gains follow the reference element's.</summary>
+        bool IsCoupled { get; set; }
+        /// <summary>The index of the element the coupled gains follow.</summary>
+        int ReferenceIndex { get; set; }
+        /// <summary>The elements' states (Options) as the layout settings write them.</summary>
+        IOptionSet Array { get; }
+        /// <summary>Gain and Count as the layout settings read them (Place takes them so).</summary>
+        int Width { get; }
+        int Height { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
@@ -396,12 +418,14 @@ namespace LineArrayPlugin
         bool IsMuted { get; }
         double Gain { get; set; }
         string Name { get; }
-        Geometry.FilterKind Mode { get; }
+        Geometry.ITransform Mode { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> PropertyChanged;
     }
 
     internal interface IOptionSet
     {
+        IEnumerable<IElementState> tofk { get; }
+        IEnumerable<IElementState> States { get; }
         bool IsOpen { get; }
         int Count { get; }
         event Action<ChannelMask> ModeChanged;
@@ -441,7 +465,8 @@ namespace LineArrayPlugin
         IResultSet2 Build(IGroupSource2 source);
     }
 
-    internal interface IOptimizer
+    // Renamed from IOptimizer: the sources' IOptimizer is the plugins' (S4.SoundSources.DllInterfaceTypes).
+    internal interface IOptimizer2
     {
         IResultSet2 Optimize(IResultSet2 results);
     }
@@ -523,6 +548,10 @@ namespace LineArrayPlugin
         Start = 0,
         Middle = 1,
         End = 2,
+        // A source held to its plugin's preferred optimization engine.
+        Locked = End,
+        /// <summary>End as the picture/filter export reads it: a source run by its vendor's engine.</summary>
+        ybag = End,
     }
 
     internal interface IReadinessSource

@@ -120,6 +120,8 @@ namespace LineArrayPlugin
 
 		public ZoneLayout Profile => Layout;
 
+		protected override IList<IElement2> Areas => Layout.Elements;
+
 		public ZoneLayout Layout
 		{
 			get { return layout; }
@@ -319,6 +321,11 @@ namespace LineArrayPlugin
 		}
 
 		public string DisplayName
+		{
+			get { return label; }
+		}
+
+		public string Name
 		{
 			get { return label; }
 		}

@@ -96,6 +96,10 @@ namespace LineArrayPlugin {
 
         public IEnumerable<IElementState> ElementStates => sessions;
 
+        public IEnumerable<IElementState> tofk => ElementStates;
+
+        public IEnumerable<IElementState> States => ElementStates;
+
         public bool IsOpen => isOpen;
 
         public event System.Action<ChannelMask> ModeChanged;

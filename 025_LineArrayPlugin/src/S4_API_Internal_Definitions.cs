@@ -4,6 +4,7 @@ using System.Drawing;
 
 namespace LineArrayPlugin
 {
+    using Bounds = BRASATRA.VirtualDSP.Schema.nssz;
     #region Export declarations
 
     internal delegate void ProgressHandler(bool isRunning, double progress, double elapsed, double remaining);
@@ -487,7 +488,9 @@ namespace LineArrayPlugin
     internal enum Alignment2
     {
         Horizontal = 0,
-        Vertical = 1
+        Vertical = 1,
+        /// <summary>Beside, on the right: Horizontal.</summary>
+        Right = Horizontal
     }
 
     internal interface ITableWriter
@@ -513,6 +516,9 @@ namespace LineArrayPlugin
     internal interface IDisposableSession : IDisposable
     {
         ISoundPressureOutput Session { get; }
+
+        /// <summary>The same output as Session.</summary>
+        ISoundPressureOutput State { get; }
     }
 
     internal interface ISessionFactory
@@ -529,6 +535,8 @@ namespace LineArrayPlugin
         ChannelInfo2 Input { get; }
         ChannelInfo2 Output { get; }
         void Pause();
+        /// <summary>The same as Pause, as the sources call it around an edit.</summary>
+        void Suspend();
         void Resume();
         void Stop();
     }

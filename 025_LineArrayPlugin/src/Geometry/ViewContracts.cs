@@ -150,7 +150,7 @@ namespace Geometry
         IProjectMessagesView CreateProjectMessagesView();
     }
 
-    /// <summary>Makes the beam steering dialog of a line array (jdpf).</summary>
+    /// <summary>Makes the beam steering dialog.</summary>
     internal interface IViewFactory2
     {
         IBeamPresenterView jdpf();

@@ -1,9 +1,8 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// One filter of a system definition's filter set (ActionRecord.Filters): its name (also
-    /// nrtw, the name a box's input configuration chooses it by, and Value, as reports show it),
-    /// its id and its filter.
+    /// One filter of a filter set (ActionRecord): its name (also nrtw), its id, and the filter bank
+    /// state it stands for.
     /// </summary>
     internal class ActionItem
     {

@@ -46,5 +46,8 @@ namespace LineArrayPlugin
         {
             FileStore.Register(TypeId, CurrentVersion, () => new ChainConfig());
         }
+
+        /// <summary>The global filter as the document's output filter bank.</summary>
+        public FilterCache Output => Filter;
     }
 }
