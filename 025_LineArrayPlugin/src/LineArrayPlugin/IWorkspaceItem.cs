@@ -43,6 +43,9 @@ namespace LineArrayPlugin
 
         ArrayElement Context { get; }
 
+        /// <summary>The key its plugins are registered under (its Content).</summary>
+        FrameInfo Key { get; }
+
         PathState Timer { get; }
 
         IVector Cursor { get; }
