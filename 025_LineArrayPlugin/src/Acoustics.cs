@@ -1079,18 +1079,18 @@ namespace LineArrayPlugin
         /// Edges | Center equals All.
         /// </summary>
         Sides = Left | Right | Top,
-        Edges = Left | Right | Top | Bottom,
-        Everything = Left | Right | Top | Bottom | Center,
         /// <summary>
-        /// The middle mapping resolution (setting 3, between Edges and Horizontal): Sides.
+        /// The default mapping resolution, between Edges and Horizontal: the same value as Sides.
         /// </summary>
-        Default = Sides
+        Default = Sides,
+        Edges = Left | Right | Top | Bottom,
+        Everything = Left | Right | Top | Bottom | Center
     }
 
     internal interface IWindowHost2
     {
         RenderContext Settings { get; set; }
-        /// <summary>Settings under the name its readers use.</summary>
+        /// <summary>The render context (Settings).</summary>
         RenderContext pwvy { get; }
         void Apply(IEnumerable<IWorkspaceItem> items);
         /// <summary>
