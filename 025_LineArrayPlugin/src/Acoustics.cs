@@ -88,6 +88,23 @@ namespace LineArrayPlugin
         int Count { get; }
         void Load(SourceTarget store, string prefix);
         void Save(SourceTarget store, string prefix);
+        /// <summary>
+        /// The main window's names of the members above: igwf Loaded (whether there are sources
+        /// changed), igwj Saved (a source finished), igwg Resized (a source was refused at the
+        /// limit), dydf Count, dydh and dydi Elements, dydg IsLocked, dydj CanUndo, dydl IsDirty,
+        /// vgns Contains (adds a source), vgnw Refresh.
+        /// </summary>
+        event EventHandler igwf;
+        event EventHandler igwj;
+        event NodeRemovedHandler igwg;
+        int dydf { get; }
+        List<IWorkspaceItem> dydh { get; }
+        List<IWorkspaceItem> dydi { get; }
+        bool dydg { get; set; }
+        bool dydj { get; }
+        bool dydl { get; }
+        bool vgns(IWorkspaceItem item, IShapeWorkspace workspace);
+        void vgnw();
     }
 
     public interface IDisplayable
@@ -223,6 +240,7 @@ namespace LineArrayPlugin
     public enum Quality2
     {
         Draft = 0,
+        None = 0,
         Low = 1,
         Medium = 2,
         High = 3,
@@ -379,6 +397,20 @@ namespace LineArrayPlugin
         string Label { get; }
         CredentialTile Configuration { get; set; }
         double Volume { get; }
+        /// <summary>
+        /// The rigging's suspension: how many pinpoints it hangs from (None, Low = one, Medium =
+        /// two; also DisplayMode) and their ids and labels (also Name1/LabelName1, Name2/LabelName2).
+        /// </summary>
+        Quality2 SuspensionType { get; }
+        Quality2 DisplayMode { get; }
+        string FirstPinpointId { get; }
+        string FirstPinpointLabel { get; }
+        string SecondPinpointId { get; }
+        string SecondPinpointLabel { get; }
+        string Name1 { get; }
+        string LabelName1 { get; }
+        string Name2 { get; }
+        string LabelName2 { get; }
         Layout FindItem(IToolWorkspace workspace);
         void CopyFrom(IChannelModel other);
         double GetLevel(int index);

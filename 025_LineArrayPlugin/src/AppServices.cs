@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AppHost;
 
 namespace LineArrayPlugin
 {
@@ -20,7 +21,7 @@ namespace LineArrayPlugin
             IObjectCollection mwar,
             IToggle mwas,
             ITimer mwat,
-            IViewFactory2 mwax,
+            Geometry.IViewFactory2 mwax,
             LevelViewDockContent mwaz,
             IValueSource mwbd,
             IBatchRecorder mwbf,
@@ -64,9 +65,17 @@ namespace LineArrayPlugin
             IRunner runner,
             IFactory lineArraySettings,
             IPositionHolder positionHolder,
-            IEntryTracker mwbb)
+            IEntryTracker mwbb,
+            ITransaction mwbr,
+            IRecorder transmitter,
+            ISecondaryPropertiesState mwdk,
+            IHolder mwaj)
         {
+            this.mwaj = mwaj;
+            this.mwdk = mwdk;
             this.mwbb = mwbb;
+            this.mwbr = mwbr;
+            mwai = transmitter;
             VisibilityState = visibilityState;
             Resolver = resolver;
             RequestHandler = requestHandler;
@@ -158,7 +167,7 @@ namespace LineArrayPlugin
         /// <summary>
         /// The beam-steering view factory.
         /// </summary>
-        public IViewFactory2 mwax { get; }
+        public Geometry.IViewFactory2 mwax { get; }
 
         /// <summary>
         /// The level view.
@@ -374,6 +383,28 @@ namespace LineArrayPlugin
         /// </summary>
         public IEntryTracker mwbb { get; }
 
+        /// <summary>
+        /// The snap of the selected source below its upper (xebh) or above its lower (xebi) height
+        /// limit.
+        /// </summary>
+        public ITransaction mwbr { get; }
+
+        /// <summary>
+        /// Whether the selection has secondary properties (the window mwdj shows them).
+        /// </summary>
+        public ISecondaryPropertiesState mwdk { get; }
+
+        /// <summary>
+        /// The side view's chart (its content goes into the side view window).
+        /// </summary>
+        public IHolder mwaj { get; }
+
+        /// <summary>
+        /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
+        /// statically).
+        /// </summary>
+        public static IRecorder mwai { get; private set; }
+
         public void Dispose()
         {
             if (disposed)
@@ -436,6 +467,8 @@ namespace LineArrayPlugin
             yield return mwdp;
             yield return mwdq;
             yield return mwdr;
+            yield return mwbr;
+            yield return mwaj;
         }
     }
 }

@@ -55,6 +55,9 @@ namespace LineArrayPlugin
 
         IDictionary<string, byte[]> Attributes { get; }
 
+        /// <summary>The notice shown over the definition (the invalid-plugin mark), or null.</summary>
+        Image Notice { get; set; }
+
         /// <summary>
         /// Orders definitions by their data, byte by byte and then by length: 0 when both hold
         /// the same definition data.
@@ -117,6 +120,8 @@ namespace LineArrayPlugin
         public byte[] Payload { get; set; }
 
         public IDictionary<string, byte[]> Attributes => attributes;
+
+        public Image Notice { get; set; }
 
         public int CompareTo(IArchiveEntry other)
         {
