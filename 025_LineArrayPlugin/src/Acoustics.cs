@@ -259,6 +259,13 @@ namespace LineArrayPlugin
         List<GraphicsPath> Paths { get; }
         List<Vector32> Points { get; }
         double Angle { get; }
+        string FolderKey { get; }
+        Mesh Contour { get; }
+        Mesh wfgz { get; }
+        Mesh rxvd { get; }
+        Location2 rxvj { get; }
+        List<Vector32> Segments { get; }
+        double SplayAngle { get; }
     }
 
     internal interface ISceneInfo
@@ -288,6 +295,13 @@ namespace LineArrayPlugin
         IEnumerable<GraphicsPath> Paths { get; }
         List<Vector32> Nodes { get; }
         double Angle { get; }
+        List<Vector32> Contour { get; }
+        List<Vector32> tmkx { get; }
+        Vector32 tmkv { get; }
+        IEnumerable<GraphicsPath> Outlines { get; }
+        List<Vector32> AimAngles { get; }
+        string Key { get; }
+        bool IsValid { get; }
     }
 
     internal interface IChannelModel
@@ -329,6 +343,10 @@ namespace LineArrayPlugin
         void Assign(ILayoutShape shape, IEnumerable<IGeometry> geometries);
         void Assign(ILayoutShape shape, int count, IList<IGeometry> geometries);
         void Flush();
+        ILayoutShape utqm { get; }
+        int utqe { get; }
+        IList<ArrayElement> utqk { get; }
+        List<IMarker2> utql { get; }
     }
 
     internal interface IMergeableSession : IElementState, IDisposable
@@ -344,6 +362,8 @@ namespace LineArrayPlugin
         ISceneInfo Info { get; set; }
         IMarker2 Clone();
         void Scale(double factor);
+        PriceTier Selected { get; }
+        void Select(string name);
     }
 
     internal interface IElementState
@@ -360,6 +380,7 @@ namespace LineArrayPlugin
     {
         bool IsOpen { get; }
         int Count { get; }
+        IEnumerable<IElementState> Elements { get; }
         event Action<ChannelMask> ModeChanged;
     }
 

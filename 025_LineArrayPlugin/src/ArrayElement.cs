@@ -19,6 +19,8 @@ namespace LineArrayPlugin {
         private Vector32 start;
         private Vector32 offset;
         private List<GraphicsPath> paths;
+        private IList<System.Tuple<string, double>> options = new List<System.Tuple<string, double>>();
+        private System.Tuple<string, double> selectedOption;
 
         public ArrayElement(IGeometry geometry) {
             shape = geometry;
@@ -97,8 +99,8 @@ namespace LineArrayPlugin {
                     // Rotates the shape's anchor in the XZ plane and adds it to Offset. Y comes
                     // from Offset alone. Example: anchor (1, 0, 0) at 90 degrees gives cos 0 and
                     // sin 1, so X gains 0 and Z gains 1.
-                    start.X += Shape.Anchor.X * Origin.Rotation.Cos - Shape.Anchor.Z * Origin.Rotation.Sin;
-                    start.Z += Shape.Anchor.Z * Origin.Rotation.Cos + Shape.Anchor.X * Origin.Rotation.Sin;
+                    start.X += Shape.Anchor.X * Origin.Elevation.Cos - Shape.Anchor.Z * Origin.Elevation.Sin;
+                    start.Z += Shape.Anchor.Z * Origin.Elevation.Cos + Shape.Anchor.X * Origin.Elevation.Sin;
                 }
 
                 return start;
@@ -110,8 +112,8 @@ namespace LineArrayPlugin {
                 if (end == null) {
                     end = Offset.Clone();
                     // Same rotation as in Start, applied to the shape's origin point.
-                    end.X += Shape.Origin.X * Origin.Rotation.Cos - Shape.Origin.Z * Origin.Rotation.Sin;
-                    end.Z += Shape.Origin.Z * Origin.Rotation.Cos + Shape.Origin.X * Origin.Rotation.Sin;
+                    end.X += Shape.Origin.X * Origin.Elevation.Cos - Shape.Origin.Z * Origin.Elevation.Sin;
+                    end.Z += Shape.Origin.Z * Origin.Elevation.Cos + Shape.Origin.X * Origin.Elevation.Sin;
                 }
 
                 return end;
@@ -119,6 +121,75 @@ namespace LineArrayPlugin {
         }
 
         public Vector32 Offset => offset;
+
+        /// <summary>The box definition the element is built from (its shape).</summary>
+        public IGeometry Definition => Shape;
+
+        public IGeometry qgxx => Definition;
+
+        /// <summary>Where the element is placed (its Offset), as a location.</summary>
+        public Location2 Position => Offset.qkau();
+
+        public Location2 qgxs => Position;
+
+        /// <summary>
+        /// The element's tilt as a rotation. Start and End turn x towards z by Origin.Elevation,
+        /// which is a turn about the y axis by the negated angle.
+        /// </summary>
+        public AxisAngle Orientation => new AxisAngle(new Point3D(0, 1, 0), -Origin.Elevation.Radians);
+
+        /// <summary>
+        /// The splay angles the element may take (label, angle in radians); empty until given.
+        /// </summary>
+        public IList<System.Tuple<string, double>> Options {
+            get => options;
+
+            set => options = value ?? new List<System.Tuple<string, double>>();
+        }
+
+        /// <summary>The chosen splay angle (label, radians); null before one is chosen.</summary>
+        public System.Tuple<string, double> SelectedOption {
+            get => selectedOption;
+
+            set {
+                if (!Equals(selectedOption, value)) {
+                    selectedOption = value;
+                    this.Reset();
+                    this.RaiseMoved();
+                }
+            }
+        }
+
+        public System.Tuple<string, double> qgxu => SelectedOption;
+
+        /// <summary>The filters chosen for the element: the tags that name one, in slot order.</summary>
+        public ElementFilters Filters => new ElementFilters(tags.FindAll(tag => !string.IsNullOrEmpty(tag)));
+
+        /// <summary>
+        /// The chosen splay angle as (its index among Options, its label); (-1, "") before one is
+        /// chosen.
+        /// </summary>
+        public System.Tuple<int, string> Revision =>
+            selectedOption == null ? System.Tuple.Create(-1, "") : System.Tuple.Create(options.IndexOf(selectedOption), selectedOption.Item1);
+
+        /// <summary>
+        /// Raised with each of the element's own events: a change of shape, weight, title or tags.
+        /// </summary>
+        public event System.Action Changed {
+            add {
+                Added += value;
+                Removed += value;
+                Moved += value;
+                Renamed += value;
+            }
+
+            remove {
+                Added -= value;
+                Removed -= value;
+                Moved -= value;
+                Renamed -= value;
+            }
+        }
 
         public event System.Action Added;
 
@@ -158,9 +229,9 @@ namespace LineArrayPlugin {
         public void Shift(Vector32 position, double angle) {
             // Uses an exact comparison. Caches are reset only on a real change, and no event is
             // raised.
-            if (offset.X != position.X || offset.Y != position.Y || offset.Z != position.Z || origin.Rotation.Angle != angle) {
+            if (offset.X != position.X || offset.Y != position.Y || offset.Z != position.Z || origin.Elevation.Angle != angle) {
                 offset.CopyFrom(position);
-                origin.Rotation.Angle = angle;
+                origin.Elevation.Angle = angle;
                 this.Reset();
             }
         }
@@ -178,5 +249,14 @@ namespace LineArrayPlugin {
                 handler();
             }
         }
+    }
+
+    /// <summary>The filters chosen for an element (Entries: their names).</summary>
+    internal class ElementFilters {
+        public ElementFilters(IList<string> entries) {
+            Entries = entries;
+        }
+
+        public IList<string> Entries { get; }
     }
 }

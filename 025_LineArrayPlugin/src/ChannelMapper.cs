@@ -166,6 +166,32 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
+        /// The chain's first output buffer (Input), which a source's monitor reads.
+        /// </summary>
+        public ChannelInfo2 Kernel
+        {
+            get { return Input; }
+        }
+
+        public ChannelInfo2 lnqn
+        {
+            get { return Input; }
+        }
+
+        /// <summary>
+        /// Pauses the chain while a set of changes is made (Pause); EndUpdate resumes it.
+        /// </summary>
+        public void BeginUpdate()
+        {
+            Pause();
+        }
+
+        public void EndUpdate()
+        {
+            Resume();
+        }
+
+        /// <summary>
         /// Works only when options were not skipped. Otherwise m_OptionsInput is never set.
         /// </summary>
         public void Pause()

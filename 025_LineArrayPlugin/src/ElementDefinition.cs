@@ -75,6 +75,25 @@ namespace LineArrayPlugin {
 
         public double Angle => angle;
 
+        /// <summary>The catalog entry the element comes from, by its label.</summary>
+        public string FolderKey => Label;
+
+        /// <summary>The outline mesh (Kind) under the names the callers use.</summary>
+        public Mesh Contour => Kind;
+
+        public Mesh wfgz => Kind;
+
+        public Mesh rxvd => Kind;
+
+        /// <summary>The anchor, where the next element hangs, as a location.</summary>
+        public Location2 rxvj => Anchor.qkau();
+
+        /// <summary>The edge segments of the mesh (Points).</summary>
+        public List<Vector32> Segments => Points;
+
+        /// <summary>The element's splay angle in degrees (Angle).</summary>
+        public double SplayAngle => Angle;
+
         public override string ToString() {
             return this.Name;
         }

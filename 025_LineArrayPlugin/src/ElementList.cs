@@ -96,6 +96,8 @@ namespace LineArrayPlugin {
 
         public IEnumerable<IElementState> ElementStates => sessions;
 
+        IEnumerable<IElementState> IOptionSet.Elements => ElementStates;
+
         public bool IsOpen => isOpen;
 
         public event System.Action<ChannelMask> ModeChanged;

@@ -19,6 +19,12 @@ public class FieldArgument
         get { return Value; }
     }
 
+    /// <summary>The label, as a chosen entry is named.</summary>
+    public string Name
+    {
+        get { return Label; }
+    }
+
     /// <summary>The label (025's name).</summary>
     public string Text
     {

@@ -77,9 +77,9 @@ namespace LineArrayPlugin
             // is created last because it needs Filter and the rigging options.
             rigging = this.riggingCreator.Create(this.tile, this);
 
-            if (this.tile.Controls != "")
+            if (this.tile.DefaultName != "")
             {
-                this.Load(this.tile.Controls);
+                this.Load(this.tile.DefaultName);
             }
 
             Network = new SoundSourceProcessor(definition);
@@ -109,7 +109,7 @@ namespace LineArrayPlugin
             get
             {
                 List<IProjectElement> a = new List<IProjectElement>(base.Segments);
-                a.AddRange(this.Tool.Controls.Where(this.IsChildOf));
+                a.AddRange(this.Tool.Elements.Where(this.IsChildOf));
                 return a;
             }
         } // #Segments
@@ -243,6 +243,9 @@ namespace LineArrayPlugin
 
         public LinearrayDefinition Swatch => definition;
 
+        /// <summary>The definition the data engine places the boxes by.</summary>
+        public LinearrayDefinition BoxCoordinates => definition;
+
         public virtual IRequest Theme => request;
 
         #endregion
@@ -310,7 +313,7 @@ namespace LineArrayPlugin
         public override object Clone()
         {
             var g = SystemDefinitionRepository.GetAcousticModel(this.Tool.Data.Bytes);
-            IToolWorkspace h = builder.Build(Tool, new SystemBuilder().Create(g), GeometryHelper, Bounds, Range, ParentContext, pickedItems);
+            IToolWorkspace h = builder.Build(Tool, new ImplementationCreator().CreateSource(g), GeometryHelper, Bounds, Range, ParentContext, pickedItems);
             h.Selection = Selection.FindItem(h);
 
             h.Settings = Settings.Clone();
@@ -862,7 +865,7 @@ namespace LineArrayPlugin
         {
             foreach (ArrayElement i in Selection.Items)
             {
-                new ParameterSynchronizer(((NamedItemList<EaseEntry>) catalog.Entries).Find(i.Shape.FolderKey), catalog.Entries, i).Synchronize();
+                new ParameterSynchronizer(((NamedItemList<EaseEntry>) catalog.Entries).Find(i.Shape.FolderKey), catalog.Records, i).Synchronize();
             }
         }
 
@@ -878,7 +881,7 @@ namespace LineArrayPlugin
             SourceGroup group = new SourceGroup();
             group.Root.Open(a.Payload);
 
-            global::Stream b = group.Root.Data;
+            Stream b = group.Root.Data;
             EaseCatalog c = a.Payload.Catalog;
 
             SynchronizeParameters(c);
@@ -906,7 +909,7 @@ namespace LineArrayPlugin
                     for (int j = 0; j < d.Tags.Count; ++j)
                     {
                         ((NamedItemList<ActionGroup>) e.Groups).Find(d.Title).Bindings[j].Split(out var folder, out _);
-                        int k = ((NamedItemList<EaseFolder>) e.Groups).Find(folder);
+                        int k = ((NamedItemList<EaseFolder>) e.Groups).IndexOf(folder);
                         b.Elements[i].SetTag(k, d.Tags[j]);
                     }
                 }

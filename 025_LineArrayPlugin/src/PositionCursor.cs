@@ -51,6 +51,25 @@ namespace LineArrayPlugin {
             }
         }
 
+        /// <summary>The chosen node (Node).</summary>
+        public PriceTier Selected => this.Node;
+
+        /// <summary>
+        /// Chooses the node with this label. A label no node has leaves the choice as it is.
+        /// </summary>
+        public void Select(string name) {
+            if (info == null) {
+                return;
+            }
+
+            for (var i = 0; i < info.Nodes.Length; i++) {
+                if (info.Nodes[i].Label == name) {
+                    index = i;
+                    return;
+                }
+            }
+        }
+
         public IMarker2 Clone() {
             return new PositionCursor { info = this.info, index = this.index };
         }

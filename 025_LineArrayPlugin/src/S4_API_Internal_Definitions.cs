@@ -507,8 +507,12 @@ namespace LineArrayPlugin
     {
         ChannelInfo2 Input { get; }
         ChannelInfo2 Output { get; }
+        ChannelInfo2 Kernel { get; }
+        ChannelInfo2 lnqn { get; }
         void Pause();
         void Resume();
+        void BeginUpdate();
+        void EndUpdate();
         void Stop();
     }
 

@@ -124,6 +124,25 @@ namespace LineArrayPlugin {
 
         public double Angle => angle;
 
+        /// <summary>The segment list of the frame's mesh (Nodes).</summary>
+        public List<Vector32> Contour => Nodes;
+
+        /// <summary>The suspension points (Points) and the reference point (Anchor).</summary>
+        public List<Vector32> tmkx => Points;
+
+        public Vector32 tmkv => Anchor;
+
+        /// <summary>The frame's outlines (Paths).</summary>
+        public IEnumerable<GraphicsPath> Outlines => Paths;
+
+        /// <summary>The suspension points, one an aim angle the frame can take (Points).</summary>
+        public List<Vector32> AimAngles => Points;
+
+        /// <summary>The shape's name in the catalog (Label).</summary>
+        public string Key => Label;
+
+        public bool IsValid => IsVisible;
+
         public override string ToString() {
             return this.Tooltip;
         }

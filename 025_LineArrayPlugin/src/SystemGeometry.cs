@@ -4,6 +4,9 @@ using BRASATRA.Focus.Model;
 
 namespace LineArrayPlugin
 {
+    // The rotations this file hands around (a solver's mtgm, the element turns) are AxisAngles.
+    using IDrawable = AxisAngle;
+
     internal static class SystemGeometry
     {
         /// <summary>
@@ -45,9 +48,9 @@ namespace LineArrayPlugin
             switch (source.Info.Kind)
             {
                 case SystemDefinitionType.Loudspeaker:
-                    return GetPoints(source.Style.loum.jdck.qgxx.rxvd.nxaf.ToLocations(), (CoordinateSource)solver);
+                    return GetPoints(source.LoudspeakerData.loum.jdck.qgxx.rxvd.nxaf.ToLocations(), (CoordinateSource)solver);
                 case SystemDefinitionType.Cluster:
-                    return GetPoints(source.Style, (CoordinateSource)solver);
+                    return GetPoints(source.ClusterData, (CoordinateSource)solver);
                 case SystemDefinitionType.Linearray:
                     return GetPoints(source.LinearraySystem, solver);
                 default:
@@ -137,7 +140,7 @@ namespace LineArrayPlugin
             {
                 ArrayElement element = layout.suie.febv.ncoj[i];
                 offset += element.qgxu.Item2;
-                IOperation rotation = AngleCalculator.fmeg(0d, 0d, -offset);
+                AxisAngle rotation = AngleCalculator.fmeg(0d, 0d, -offset);
                 rotation.xpcn((IDrawable)solver.mtgm);
                 var elementSolver = new DefaultSolver((IDrawable)rotation, new Placement(anchor));
                 var elementVertices = (ItemList<Vertex>)element.qgxx.rxvd.nxaf;

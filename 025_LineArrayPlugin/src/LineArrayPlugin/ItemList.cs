@@ -11,7 +11,18 @@ namespace LineArrayPlugin
     /// </summary>
     internal class ItemList<T> : IEnumerable<T>
     {
-        private readonly List<T> items = new List<T>();
+        private readonly List<T> items;
+
+        public ItemList()
+            : this(new List<T>())
+        {
+        }
+
+        /// <summary>A list over the given items: changes through it reach that list.</summary>
+        protected ItemList(List<T> items)
+        {
+            this.items = items;
+        }
 
         public int Count => items.Count;
 
@@ -22,6 +33,11 @@ namespace LineArrayPlugin
         public T get_vdhk(int index)
         {
             return items[index];
+        }
+
+        protected void Set(int index, T item)
+        {
+            items[index] = item;
         }
 
         public void Add(T item)
@@ -60,6 +76,20 @@ namespace LineArrayPlugin
         public T uskh(string name)
         {
             return Find(name);
+        }
+
+        /// <summary>The index of the first item with the name; -1 when no item has it.</summary>
+        public int IndexOf(string name)
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                if (nameOf(this[i]) == name)
+                {
+                    return i;
+                }
+            }
+
+            return -1;
         }
     }
 }

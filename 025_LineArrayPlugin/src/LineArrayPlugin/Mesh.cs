@@ -25,6 +25,11 @@ namespace LineArrayPlugin
 
         public double this[int index] => Position[index];
 
+        public double get_gtif(int index)
+        {
+            return Position[index];
+        }
+
         /// <summary>The position as a location.</summary>
         public Location2 gtif => new Location2(Position[0], Position[1], Position[2]);
     }
@@ -87,7 +92,26 @@ namespace LineArrayPlugin
 
         public List<Cycle> Cycles { get; } = new List<Cycle>();
 
-        /// <summary>The vertices, as the system definition's model names them.</summary>
-        public IList<Vertex> nxaf => Vertices;
+        /// <summary>
+        /// The vertices, as the system definition's model names them (over the same list, so a
+        /// vertex set through it changes the mesh).
+        /// </summary>
+        internal SpeakerArray nxaf => new SpeakerArray(Vertices);
+    }
+
+    /// <summary>
+    /// The vertices of a box's outline mesh, by index (count vdhk, get_vdhk, set_vdhk).
+    /// </summary>
+    internal class SpeakerArray : ItemList<Vertex>
+    {
+        public SpeakerArray(List<Vertex> vertices)
+            : base(vertices)
+        {
+        }
+
+        public void set_vdhk(int index, Vertex vertex)
+        {
+            Set(index, vertex);
+        }
     }
 }

@@ -66,6 +66,12 @@ namespace LineArrayPlugin
             return new Vector32(point);
         }
 
+        /// <summary>The position as it stands now (qkau), where a location is taken.</summary>
+        public static implicit operator IEdgeRef(Vector32 position)
+        {
+            return position.qkau();
+        }
+
         /// <summary>Reads X, Y and Z under the key (kept as they are when not stored).</summary>
         public void Load(SourceTarget store, string key)
         {

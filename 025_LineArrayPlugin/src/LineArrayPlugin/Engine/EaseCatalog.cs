@@ -4,7 +4,7 @@ namespace LineArrayPlugin
     /// The catalog of a decoded system definition (AcousticModel.Catalog, also phhk): its entry
     /// list (Entries, also cccu), which callers cast to the entry type they read.
     /// </summary>
-    internal class EaseCatalog
+    internal partial class EaseCatalog
     {
         private readonly AcousticModel model;
 

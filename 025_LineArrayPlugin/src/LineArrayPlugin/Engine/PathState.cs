@@ -68,7 +68,7 @@ namespace LineArrayPlugin
     /// (CreateDataPatch, also wcvo), its position (CreatePositionPatch, also wolw) and its aiming
     /// (CreateOrientationPatch).
     /// </summary>
-    internal class PatchFactory
+    internal partial class PatchFactory
     {
         public FilterPatch CreateDataPatch(byte[] data)
         {

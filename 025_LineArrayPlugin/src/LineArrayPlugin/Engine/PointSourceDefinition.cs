@@ -21,7 +21,12 @@ namespace LineArrayPlugin
             groups = boxGroups
                 .Select(group => (IList<IPathItem>)group.Select(box => (IPathItem)new BoxPath(box)).ToList().AsReadOnly())
                 .ToList();
-            Model = new PatchFactory();
+            Elements = groups
+                .SelectMany(group => group)
+                .Select(item => new ArrayElement(CreateGeometry(((BoxPath)item).Box)))
+                .ToList()
+                .AsReadOnly();
+            Model = new PatchFactory(Elements);
             State = new PathState();
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
@@ -41,6 +46,29 @@ namespace LineArrayPlugin
         public PatchFactory Cluster => Model;
 
         public PatchFactory Linearray => Model;
+
+        /// <summary>
+        /// The source's elements, one a box in box order (the definition's groups one after the
+        /// other); also ygxm, under the element container names ellq and icyi.
+        /// </summary>
+        public IList<ArrayElement> Elements { get; }
+
+        public IList<ArrayElement> ygxm => Elements;
+
+        public PointSourceDefinition ellq => this;
+
+        public PointSourceDefinition icyi => this;
+
+        /// <summary>The element of the box at index (also xfib).</summary>
+        public ArrayElement GetElement(int index)
+        {
+            return Elements[index];
+        }
+
+        public ArrayElement xfib(int index)
+        {
+            return GetElement(index);
+        }
 
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
@@ -115,6 +143,15 @@ namespace LineArrayPlugin
             };
             copy.State.Changed += copy.RaiseChanged;
             return copy;
+        }
+
+        /// <summary>
+        /// A box's shape, named by the box. The data engine's boxes carry no outline, so the mesh
+        /// is empty and the box hangs from its own origin.
+        /// </summary>
+        private static ElementDefinition CreateGeometry(s4fs.BoxData box)
+        {
+            return new ElementDefinition(box.Name, box.Name, new Vector32(), new Vector32(), 0.0, false, new Mesh(), 0.0);
         }
 
         /// <summary>The angle brought into (−180, 180].</summary>

@@ -46,11 +46,21 @@ namespace LineArrayPlugin
 
         byte[] Data { get; }
 
+        /// <summary>
+        /// The .gll bytes (Data).
+        /// </summary>
+        byte[] Bytes { get; }
+
         long Size { get; }
 
         byte[] Payload { get; set; }
 
         IDictionary<string, byte[]> Attributes { get; }
+
+        /// <summary>
+        /// Orders definitions by their .gll bytes; 0 when both hold the same definition.
+        /// </summary>
+        int CompareTo(IArchiveEntry other);
     }
 
     public class SystemDefinitionFile : IArchiveEntry
@@ -101,11 +111,37 @@ namespace LineArrayPlugin
 
         public byte[] Data { get; private set; }
 
+        public byte[] Bytes => Data;
+
         public long Size => Data.Length;
 
         public byte[] Payload { get; set; }
 
         public IDictionary<string, byte[]> Attributes => attributes;
+
+        /// <summary>
+        /// Byte by byte; where one definition's bytes begin the other's, the shorter comes first.
+        /// Every definition comes after null.
+        /// </summary>
+        public int CompareTo(IArchiveEntry other)
+        {
+            if (other == null)
+            {
+                return 1;
+            }
+
+            byte[] otherData = other.Data;
+            int count = Math.Min(Data.Length, otherData.Length);
+            for (int i = 0; i < count; i++)
+            {
+                if (Data[i] != otherData[i])
+                {
+                    return Data[i].CompareTo(otherData[i]);
+                }
+            }
+
+            return Data.Length.CompareTo(otherData.Length);
+        }
     }
 
     /// <summary>

@@ -79,7 +79,8 @@ namespace BRASATRA.Focus.Model.SoundSources.Linearray
         IsGainSetable,
         Gain,
         BoxTypeLabel,
-        InputConfig
+        InputConfig,
+        Location
     }
 }
 

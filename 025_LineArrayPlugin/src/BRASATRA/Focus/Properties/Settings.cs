@@ -1,0 +1,45 @@
+namespace BRASATRA.Focus.Properties {
+    using System.ComponentModel;
+
+    internal sealed partial class Settings {
+
+        /// <summary>
+        /// The settings' PropertyChanged, to be followed for as long as a subscription scope lasts.
+        /// </summary>
+        public PropertyChangedEvents PropertyChangedEvents => new PropertyChangedEvents(this);
+    }
+
+    /// <summary>
+    /// The PropertyChanged event of an object: Subscribe adds a handler and hands its removal to a
+    /// subscription scope, which removes it when the scope is disposed.
+    /// </summary>
+    internal class PropertyChangedEvents {
+        private readonly INotifyPropertyChanged source;
+
+        public PropertyChangedEvents(INotifyPropertyChanged source) {
+            this.source = source;
+        }
+
+        public void Subscribe(PropertyChangedEventHandler handler, LineArrayPlugin.SubscriptionScope scope) {
+            source.PropertyChanged += handler;
+            scope.Add(new Subscription(source, handler));
+        }
+
+        private class Subscription : System.IDisposable {
+            private readonly INotifyPropertyChanged source;
+            private PropertyChangedEventHandler handler;
+
+            public Subscription(INotifyPropertyChanged source, PropertyChangedEventHandler handler) {
+                this.source = source;
+                this.handler = handler;
+            }
+
+            public void Dispose() {
+                if (handler != null) {
+                    source.PropertyChanged -= handler;
+                    handler = null;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// A named configuration of a catalog (a rigging stored with the system definition): its name
+    /// and the stream (Content) of its frame and elements.
+    /// </summary>
+    internal class StringPair
+    {
+        public StringPair(string name, Stream content)
+        {
+            Name = name;
+            Content = content;
+        }
+
+        public string Name { get; }
+
+        public Stream Content { get; }
+    }
+}

@@ -1,0 +1,11 @@
+// A cluster's definition (each box placed on its own) is named ArrayLayout where its box points
+// are read.
+global using ArrayLayout = LineArrayPlugin.ClusterDefinition;
+// A catalog entry's input configurations are named EaseFolder (abmz where the loudspeaker box
+// counts them); each is an ActionGroup.
+global using EaseFolder = LineArrayPlugin.ActionGroup;
+global using abmz = LineArrayPlugin.ActionGroup;
+// An element of a source group's stream is abnu where the loudspeaker box writes it.
+global using abnu = LineArrayPlugin.StreamEntry;
+// The catalog node of a line array's frame (profile) is a catalog entry.
+global using ControlDefinition = LineArrayPlugin.EaseEntry;
