@@ -12,9 +12,19 @@ namespace LineArrayPlugin
         string Text { get; set; }
 
         /// <summary>
+        /// The box type (its catalog entry's name).
+        /// </summary>
+        string BoxType { get; set; }
+
+        /// <summary>
         /// The filter definition of each input, by index.
         /// </summary>
-        System.Collections.Generic.List<string> Lines { get; }
+        System.Collections.Generic.List<string> Lines { get; set; }
+
+        /// <summary>
+        /// Reads the source's network state saved under the key.
+        /// </summary>
+        void Rename(SourceTarget store, string key);
 
         void Insert(int index, string filterDefinition);
     }

@@ -77,7 +77,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return ((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(this.boxType).afwx;
+                return ((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(this.boxType).Coverage;
             }
         }
 
@@ -162,7 +162,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return ((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(this.boxType).afwv;
+                return ((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(this.boxType).Depth;
             }
         }
 
@@ -268,9 +268,9 @@ namespace LineArrayPlugin
 
         public override object Clone()
         {
-            var model = SystemDefinitionRepository.GetAcousticModel(this.CurrentGroup.nhsx.jysp);
+            var model = SystemDefinitionRepository.GetAcousticModel(this.TileInfo.Data.Bytes);
 
-            var copy = builder.Build(this.CurrentGroup, new SystemBuilder().spww(model), GeometryHelper, Bounds, Range, ParentContext, selection);
+            var copy = builder.Build(this.TileInfo, new ImplementationCreator().CreateGroup(model), GeometryHelper, Bounds, Range, ParentContext, selection);
             copy.Settings = Settings.qkau();
             copy.Mode = Mode.qrxt();
             copy.Label = base.Label;
@@ -292,14 +292,14 @@ namespace LineArrayPlugin
         public override bool Contains(IWorkspaceItem item)
         {
             var other = item as LoudspeakerBox;
-            // Only boxes whose group nhsx compares equal are taken over. Anything else is refused
-            // without changes.
+            // Only boxes of the same system definition (their tiles' Data compare equal) are
+            // taken over. Anything else is refused without changes.
             if (other == null)
             {
                 return false;
             }
 
-            if (other.CurrentGroup.nhsx.CompareTo(this.CurrentGroup.nhsx) != 0)
+            if (other.TileInfo.Data.CompareTo(this.TileInfo.Data) != 0)
             {
                 return false;
             }
@@ -331,13 +331,13 @@ namespace LineArrayPlugin
         public override System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> GetOutlines(double originX, double originY, bool selected)
         {
             base.GetOutlines(originX, originY, selected);
-            var mesh = ((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).afwv.ckto();
+            var mesh = ((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Mesh.ckto();
             var rotation = AngleCalculator.fmeg(0, this.Mode.eloh.oelb, this.Mode.elog.oelb);
 
             // Each vertex is overwritten in mesh with its rotated position, with the name cleared.
             for (int index = 0; index < mesh.nxaf.vdhk; index++)
             {
-                var rotated = ((ITransform)rotation).xpcl(new IPosition(mesh.nxaf.get_vdhk(index).get_gtif(0), mesh.nxaf.get_vdhk(index).get_gtif(1), mesh.nxaf.get_vdhk(index).get_gtif(2)));
+                var rotated = rotation.xpcl(new IPosition(mesh.nxaf.get_vdhk(index).get_gtif(0), mesh.nxaf.get_vdhk(index).get_gtif(1), mesh.nxaf.get_vdhk(index).get_gtif(2)));
                 mesh.nxaf.set_vdhk(index, new Vertex("", rotated.quht, rotated.quhu, rotated.quhv));
             }
 
@@ -394,7 +394,7 @@ namespace LineArrayPlugin
                 }
 
                 CachedPaths = base.BuildPaths(originX, originY, angle);
-                var segments = ContourExtractor.BuildSegments(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).afwv);
+                var segments = ContourExtractor.BuildSegments(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Mesh);
                 var combined = new System.Drawing.Drawing2D.GraphicsPath();
 
                 foreach (var path in ContourExtractor.ProjectSegmentsToPaths(segments, Settings, this.Mode.elof.oelb, this.Mode.eloh.oelb, this.Mode.elog.oelb, originX, originY, angle))
@@ -425,7 +425,7 @@ namespace LineArrayPlugin
 
         public override System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> GetSegments(double radius)
         {
-            double angle = ((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).afwx;
+            double angle = ((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).CoverageAngle;
 
             // The angle is in degrees and must lie in (0, 360]. For example, 90 becomes π/2 rad.
             // Zero, negative or larger values give no arc.
@@ -450,7 +450,7 @@ namespace LineArrayPlugin
 
             int fvOld = this.hoverIndex;
             int fvNew = -1;
-            var contours = ContourExtractor.BuildContourPaths(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).afwv);
+            var contours = ContourExtractor.BuildContourPaths(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Mesh);
 
             for (int i = 0; i < contours.Count; i++)
             {
@@ -684,6 +684,30 @@ namespace LineArrayPlugin
             }
         }
 
+        /// <summary>A sound source takes no inputs from the network: always an empty list.</summary>
+        System.Collections.Generic.IList<Input> SimulationSource.Sources
+        {
+            get
+            {
+                return new System.Collections.Generic.List<Input>().AsReadOnly();
+            }
+        }
+
+        /// <summary>The source's channels (Sources).</summary>
+        public System.Collections.Generic.IList<SurfaceMaterial> Surfaces
+        {
+            get
+            {
+                return Sources;
+            }
+        }
+
+        /// <summary>The source has no outputs, so processing leaves none.</summary>
+        public void Process(System.Collections.Generic.List<SoundPath> inputs, System.Collections.Generic.List<SoundPath> outputs)
+        {
+            outputs.Clear();
+        }
+
         #region // Plugin implementation
         public FrameInfo Id
         {
@@ -809,11 +833,12 @@ namespace LineArrayPlugin
                 var bands = BandConverter.ToBands(spectrum.osqc as SpectrumData);
                 var input = new IPathPair(bands);
 
-                var segment = (PathSegment)spectrum;
-                var levels = new double[segment.qmqp];
-                for (int index = 0; index < segment.qmqp; index++)
+                // The input levels are the spectrum's magnitudes in dB, one a band.
+                var segment = spectrum;
+                var levels = new double[segment.Count];
+                for (int index = 0; index < segment.Count; index++)
                 {
-                    levels[index] = new SimulationResult(segment[index]).sqkj;
+                    levels[index] = new SimulationResult(20.0 * System.Math.Log10(segment[index].Magnitude)).sqkj;
                 }
                 ((IConvolutionOperator)input).xehy(bands, levels);
                 var inputSegment = new ISegment(input);

@@ -848,6 +848,10 @@ namespace LineArrayPlugin {
       target.upperLimitEnabled = upperLimitEnabled;
     }
 
+    public void ycmf(LimitRange target) {
+      CopyTo(target);
+    }
+
     public bool IsEqualTo(LimitRange other) {
       // double.Epsilon is the smallest positive double, so these tests pass only for exactly equal
       // limits.

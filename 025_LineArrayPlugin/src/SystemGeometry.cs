@@ -34,10 +34,10 @@ namespace LineArrayPlugin
         public static IEnumerable<Point3D> GetCompoundPoints(LoudspeakerBox box)
         {
             DefaultSolver solver = CreateSolver(box);
-            // Takes the entry selected by the box's iocg from the payload list and uses its
+            // Takes the entry selected by the box's BoxType from the payload list and uses its
             // vertices.
             var entries = (NamedItemList<EaseEntry>)((SimpleCredentialTile)box.Info).Payload.phhk.cccu;
-            return GetPoints(entries.uskh(box.iocg).afwv.nxaf.ToLocations(), (CoordinateSource)solver);
+            return GetPoints(entries.uskh(box.BoxType).Mesh.nxaf.ToLocations(), (CoordinateSource)solver);
         }
 
         public static IEnumerable<Point3D> GetSystemPoints(ExternalSoundSource source)

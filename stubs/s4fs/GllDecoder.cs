@@ -12,7 +12,9 @@
 //   enableForSubArrays = true       true | false
 //   logo = iVBORw0KGgo...           an image in base64; may repeat
 //   box = X12, 131, 90, 10          a box: name, dB SPL at 1 m, horizontal and vertical
-//                                   coverage in degrees (optional, 0 = flat); may repeat
+//                                   coverage in degrees (optional, 0 = flat), then its width,
+//                                   height and depth in metres (optional, 0 = not given); may
+//                                   repeat
 //
 // Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
 // lenient one skips them.
@@ -188,21 +190,21 @@ namespace s4fs
         }
 
         /// <summary>
-        /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage]]"; null when the
-        /// name is empty or a number can't be read.
+        /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage[, width, height,
+        /// depth]]]"; null when the name is empty or a number can't be read.
         /// </summary>
         private static BoxData ParseBox(string value)
         {
             var parts = value.Split(',');
-            if (parts.Length < 2 || parts.Length > 4 || parts[0].Trim().Length == 0)
+            if (parts.Length < 2 || parts.Length > 7 || parts[0].Trim().Length == 0)
                 return null;
-            var numbers = new double[3];
+            var numbers = new double[6];
             for (int i = 1; i < parts.Length; i++)
             {
                 if (!double.TryParse(parts[i].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i - 1]))
                     return null;
             }
-            return new BoxData(parts[0].Trim(), numbers[0], numbers[1], numbers[2]);
+            return new BoxData(parts[0].Trim(), numbers[0], numbers[1], numbers[2], numbers[3], numbers[4], numbers[5]);
         }
     }
 }

@@ -15,11 +15,20 @@ namespace s4fs
     public class BoxData
     {
         public BoxData(string name, double sensitivity, double horizontalCoverage, double verticalCoverage)
+            : this(name, sensitivity, horizontalCoverage, verticalCoverage, 0.0, 0.0, 0.0)
+        {
+        }
+
+        /// <summary>With the box's outer size in metres (0 where not given).</summary>
+        public BoxData(string name, double sensitivity, double horizontalCoverage, double verticalCoverage, double width, double height, double depth)
         {
             Name = name;
             Sensitivity = sensitivity;
             HorizontalCoverage = horizontalCoverage;
             VerticalCoverage = verticalCoverage;
+            Width = width;
+            Height = height;
+            Depth = depth;
         }
 
         public string Name { get; }
@@ -29,6 +38,13 @@ namespace s4fs
         public double HorizontalCoverage { get; }
 
         public double VerticalCoverage { get; }
+
+        /// <summary>The box's outer width, height and depth in metres; 0 where not given.</summary>
+        public double Width { get; }
+
+        public double Height { get; }
+
+        public double Depth { get; }
     }
 
     public static class PointSource

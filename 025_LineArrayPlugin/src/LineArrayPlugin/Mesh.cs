@@ -92,6 +92,28 @@ namespace LineArrayPlugin
 
         public List<Cycle> Cycles { get; } = new List<Cycle>();
 
+        /// <summary>A copy of the mesh whose vertices, edges and cycles can be changed apart.</summary>
+        public Mesh ckto()
+        {
+            var copy = new Mesh();
+            foreach (Vertex vertex in Vertices)
+            {
+                copy.Vertices.Add(new Vertex(vertex.Name, vertex.Position[0], vertex.Position[1], vertex.Position[2]) { IsMirrored = vertex.IsMirrored });
+            }
+
+            foreach (Edge edge in Edges)
+            {
+                copy.Edges.Add(new Edge(edge.Name, edge.VertexIndices[0], edge.VertexIndices[1]) { IsMirrored = edge.IsMirrored });
+            }
+
+            foreach (Cycle cycle in Cycles)
+            {
+                copy.Cycles.Add(new Cycle(cycle.Name, (int[])cycle.VertexIndices.Clone()));
+            }
+
+            return copy;
+        }
+
         /// <summary>
         /// The vertices, as the system definition's model names them (over the same list, so a
         /// vertex set through it changes the mesh).

@@ -9,3 +9,8 @@ global using abmz = LineArrayPlugin.ActionGroup;
 global using abnu = LineArrayPlugin.StreamEntry;
 // The catalog node of a line array's frame (profile) is a catalog entry.
 global using ControlDefinition = LineArrayPlugin.EaseEntry;
+// The loudspeaker box writes its group's stream through abnd.
+global using abnd = LineArrayPlugin.SourceGroupWriter;
+// A sound source's network block speaks of 009's outputs (ykew) and signals (nssm).
+global using ykew = Output;
+global using nssm = ComplexSignal;

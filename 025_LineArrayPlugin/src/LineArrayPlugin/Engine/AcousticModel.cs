@@ -148,5 +148,55 @@ namespace LineArrayPlugin
         public NamedItemList<ActionGroup> Groups { get; }
 
         public object afwv => Groups;
+
+        /// <summary>The box's outer width, height and depth in metres (0 where not given).</summary>
+        public double Width => Box.Width;
+
+        public double Height => Box.Height;
+
+        public double Depth => Box.Depth;
+
+        /// <summary>The box's horizontal coverage angle in degrees (0 = not given).</summary>
+        public double CoverageAngle => Box.HorizontalCoverage;
+
+        /// <summary>The box's horizontal and vertical coverage angles in degrees (and 0).</summary>
+        public IEdgeRef Coverage => new IEdgeRef(Box.HorizontalCoverage, Box.VerticalCoverage, 0.0);
+
+        /// <summary>
+        /// The box's outline: a block of its width, height and depth that hangs from the middle of
+        /// its top front edge at the origin, in the engine's frame (x across the box, y towards
+        /// its back, z up). Without a size it is the single point at the origin. Made once;
+        /// callers that change it take a copy (ckto).
+        /// </summary>
+        public Mesh Mesh => mesh ?? (mesh = CreateMesh(Width, Height, Depth));
+
+        private Mesh mesh;
+
+        private static Mesh CreateMesh(double width, double height, double depth)
+        {
+            var result = new Mesh();
+            double half = width / 2.0;
+            // 1-4 the front face (top left, top right, bottom right, bottom left), 5-8 the back.
+            foreach (double y in new[] { 0.0, depth })
+            {
+                result.Vertices.Add(new Vertex("", -half, y, 0.0));
+                result.Vertices.Add(new Vertex("", half, y, 0.0));
+                result.Vertices.Add(new Vertex("", half, y, -height));
+                result.Vertices.Add(new Vertex("", -half, y, -height));
+            }
+
+            for (int i = 0; i < 4; i++)
+            {
+                int next = (i + 1) % 4;
+                result.Edges.Add(new Edge("", i + 1, next + 1));
+                result.Edges.Add(new Edge("", i + 5, next + 5));
+                result.Edges.Add(new Edge("", i + 1, i + 5));
+                result.Cycles.Add(new Cycle("", new[] { i + 1, next + 1, next + 5, i + 5 }));
+            }
+
+            result.Cycles.Add(new Cycle("", new[] { 1, 2, 3, 4 }));
+            result.Cycles.Add(new Cycle("", new[] { 5, 6, 7, 8 }));
+            return result;
+        }
     }
 }

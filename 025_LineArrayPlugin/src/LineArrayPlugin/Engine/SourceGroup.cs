@@ -132,9 +132,16 @@ namespace LineArrayPlugin
     /// </summary>
     internal static class SourceGroupWriter
     {
+        /// <summary>The stream of a source of the system definition, headed by its name.</summary>
+        public static void gppm(TextWriter writer, AcousticModel model, Stream data)
+        {
+            Write(writer, model.Name, data);
+        }
+
+        /// <summary>The stream, headed by what it is written for (a format or a definition).</summary>
         public static void Write(TextWriter writer, string formatName, Stream data)
         {
-            writer.WriteLine("format\t" + formatName);
+            writer.WriteLine("for\t" + formatName);
             writer.WriteLine("profile\t" + data.ReadProfile());
             writer.WriteLine("elements\t" + data.Elements.Count.ToString(CultureInfo.InvariantCulture));
             foreach (StreamEntry entry in data.Elements)
