@@ -10,6 +10,12 @@ namespace LineArrayPlugin
     {
         IList<IPath> Items { get; }
 
+        /// <summary>
+        /// The chains of joints: for every chain of Items, the box below its first one (the first
+        /// box with a joint above it), where the chain has one.
+        /// </summary>
+        IList<IPath> Paths { get; }
+
         BoundingBox Clock { get; }
 
         IPosition Position { get; }
@@ -25,5 +31,10 @@ namespace LineArrayPlugin
         /// Rebuilds the source's boxes after a turn.
         /// </summary>
         void Reset();
+
+        /// <summary>
+        /// Rebuilds the source's boxes after its joints' angles were chosen (Reset).
+        /// </summary>
+        void Refresh();
     }
 }

@@ -55,6 +55,19 @@ namespace LineArrayPlugin
             section.Rebuild();
         }
 
+        public void Refresh()
+        {
+            Reset();
+        }
+
+        public IList<IPath> Paths
+        {
+            get
+            {
+                return paths.Where(path => path.Child != null).Select(path => path.Child).ToList();
+            }
+        }
+
         public IList<IPath> Items
         {
             get

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace LineArrayPlugin
 {
     internal class PathNode2 : IPath
@@ -70,6 +73,52 @@ namespace LineArrayPlugin
             get
             {
                 return header.Text;
+            }
+        }
+
+        /// <summary>The next box of the chain (Child).</summary>
+        public IPath Next
+        {
+            get
+            {
+                return child;
+            }
+        }
+
+        /// <summary>
+        /// The splay angles of the joint above this box (its row's values); none for the first
+        /// box of a chain, which has no joint above it.
+        /// </summary>
+        public IList<double> Values
+        {
+            get
+            {
+                if (!row.HasValue || row.Value == null)
+                {
+                    return new List<double>();
+                }
+
+                return row.Value.Values.Select(value => value.Item2).ToList();
+            }
+        }
+
+        /// <summary>
+        /// The chosen angle of the joint above this box (its row's Index); -1 for the first box,
+        /// where setting it does nothing.
+        /// </summary>
+        public int SelectedIndex
+        {
+            get
+            {
+                return row.HasValue && row.Value != null ? row.Value.Index : -1;
+            }
+
+            set
+            {
+                if (row.HasValue && row.Value != null)
+                {
+                    row.Value.Index = value;
+                }
             }
         }
     }
