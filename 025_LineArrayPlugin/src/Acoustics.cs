@@ -199,6 +199,9 @@ namespace LineArrayPlugin
         Low = 1,
         Medium = 2,
         High = 3,
+        // The highest and the free setting under the names the scene's rotation uses.
+        Best = High,
+        Reduced = Draft,
     }
 
     internal interface IJobScheduler
@@ -418,7 +421,8 @@ namespace LineArrayPlugin
         IResultSet2 Build(IGroupSource2 source);
     }
 
-    internal interface IOptimizer
+    // Renamed from IOptimizer: the sources' IOptimizer is the plugins' (S4.SoundSources.DllInterfaceTypes).
+    internal interface IOptimizer2
     {
         IResultSet2 Optimize(IResultSet2 results);
     }
@@ -500,6 +504,8 @@ namespace LineArrayPlugin
         Start = 0,
         Middle = 1,
         End = 2,
+        // A source held to its plugin's preferred optimization engine.
+        Locked = End,
     }
 
     internal interface IReadinessSource

@@ -7,7 +7,7 @@ namespace LineArrayPlugin {
     /// Start and End are derived from Offset, the rotation and the shape's points. They are cached
     /// until Reset.
     /// </summary>
-    internal class ArrayElement : IItemModel {
+    internal partial class ArrayElement : IItemModel {
         private readonly object syncRoot = new object();
         private IGeometry shape;
         private Vector32 end;
@@ -19,8 +19,6 @@ namespace LineArrayPlugin {
         private Vector32 start;
         private Vector32 offset;
         private List<GraphicsPath> paths;
-        private IList<System.Tuple<string, double>> options = new List<System.Tuple<string, double>>();
-        private System.Tuple<string, double> selectedOption;
 
         public ArrayElement(IGeometry geometry) {
             shape = geometry;
@@ -122,74 +120,31 @@ namespace LineArrayPlugin {
 
         public Vector32 Offset => offset;
 
-        /// <summary>The box definition the element is built from (its shape).</summary>
-        public IGeometry Definition => Shape;
+        /// <summary>The box shape the element is built from (Shape), as the engine reads it.</summary>
+        public IGeometry qgxx => Shape;
 
-        public IGeometry qgxx => Definition;
-
-        /// <summary>Where the element is placed (its Offset), as a location.</summary>
-        public Location2 Position => Offset.qkau();
-
+        /// <summary>Where the element is placed (Position).</summary>
         public Location2 qgxs => Position;
 
         /// <summary>
-        /// The element's tilt as a rotation. Start and End turn x towards z by Origin.Elevation,
-        /// which is a turn about the y axis by the negated angle.
+        /// The element's splay angle: the label of the chosen option ("" when none is chosen) and
+        /// the angle in radians (SplayAngleRad).
         /// </summary>
-        public AxisAngle Orientation => new AxisAngle(new Point3D(0, 1, 0), -Origin.Elevation.Radians);
+        public System.Tuple<string, double> qgxu => System.Tuple.Create(SelectedOption?.Item1 ?? "", SplayAngleRad);
 
         /// <summary>
-        /// The splay angles the element may take (label, angle in radians); empty until given.
+        /// The chosen splay angle as (its index among Options, its label); (-1, "") when none is
+        /// chosen.
         /// </summary>
-        public IList<System.Tuple<string, double>> Options {
-            get => options;
-
-            set => options = value ?? new List<System.Tuple<string, double>>();
-        }
-
-        /// <summary>The chosen splay angle (label, radians); null before one is chosen.</summary>
-        public System.Tuple<string, double> SelectedOption {
-            get => selectedOption;
-
-            set {
-                if (!Equals(selectedOption, value)) {
-                    selectedOption = value;
-                    this.Reset();
-                    this.RaiseMoved();
-                }
+        public System.Tuple<int, string> Revision {
+            get {
+                var selected = SelectedOption;
+                return selected == null ? System.Tuple.Create(-1, "") : System.Tuple.Create(Options.IndexOf(selected), selected.Item1);
             }
         }
-
-        public System.Tuple<string, double> qgxu => SelectedOption;
 
         /// <summary>The filters chosen for the element: the tags that name one, in slot order.</summary>
         public ElementFilters Filters => new ElementFilters(tags.FindAll(tag => !string.IsNullOrEmpty(tag)));
-
-        /// <summary>
-        /// The chosen splay angle as (its index among Options, its label); (-1, "") before one is
-        /// chosen.
-        /// </summary>
-        public System.Tuple<int, string> Revision =>
-            selectedOption == null ? System.Tuple.Create(-1, "") : System.Tuple.Create(options.IndexOf(selectedOption), selectedOption.Item1);
-
-        /// <summary>
-        /// Raised with each of the element's own events: a change of shape, weight, title or tags.
-        /// </summary>
-        public event System.Action Changed {
-            add {
-                Added += value;
-                Removed += value;
-                Moved += value;
-                Renamed += value;
-            }
-
-            remove {
-                Added -= value;
-                Removed -= value;
-                Moved -= value;
-                Renamed -= value;
-            }
-        }
 
         public event System.Action Added;
 

@@ -492,6 +492,9 @@ namespace LineArrayPlugin
     internal interface IDisposableSession : IDisposable
     {
         ISoundPressureOutput Session { get; }
+
+        /// <summary>The same output as Session.</summary>
+        ISoundPressureOutput State { get; }
     }
 
     internal interface ISessionFactory
@@ -510,6 +513,8 @@ namespace LineArrayPlugin
         ChannelInfo2 Kernel { get; }
         ChannelInfo2 lnqn { get; }
         void Pause();
+        /// <summary>The same as Pause, as the sources call it around an edit.</summary>
+        void Suspend();
         void Resume();
         void BeginUpdate();
         void EndUpdate();

@@ -4,16 +4,14 @@ namespace LineArrayPlugin
 {
     internal partial class PatchFactory
     {
-        public PatchFactory(IList<ArrayElement> cabinets)
-        {
-            Cabinets = new CabinetList(cabinets);
-        }
+        /// <summary>The source's boxes (cabinets): its elements, in order.</summary>
+        public CabinetList Cabinets => new CabinetList(Elements);
 
-        /// <summary>The source's boxes (cabinets), in order.</summary>
-        public CabinetList Cabinets { get; }
+        /// <summary>A single loudspeaker's box (Element).</summary>
+        public ArrayElement jdck => Element;
 
-        /// <summary>A single loudspeaker's box: the first cabinet.</summary>
-        public ArrayElement jdck => Cabinets.Items[0];
+        /// <summary>The elements (Elements), as the element container is read.</summary>
+        public IList<ArrayElement> ygxm => Elements;
 
         /// <summary>The aiming from the three turning angles the engine is handed (radians).</summary>
         public FilterPatch wolx(lasu angles)

@@ -1,3 +1,6 @@
+// A line array's definition as the source views and the report name it (LinearraySystem).
+global using ClusterLayout = LineArrayPlugin.LinearrayDefinition;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,22 +24,18 @@ namespace LineArrayPlugin
             groups = boxGroups
                 .Select(group => (IList<IPathItem>)group.Select(box => (IPathItem)new BoxPath(box)).ToList().AsReadOnly())
                 .ToList();
-            Elements = groups
-                .SelectMany(group => group)
-                .Select(item => new ArrayElement(CreateGeometry(((BoxPath)item).Box)))
-                .ToList()
-                .AsReadOnly();
-            Model = new PatchFactory(Elements);
             State = new PathState();
+            Model = new PatchFactory(State);
+            // One element a box, in box order, held by the source's model.
+            State.GetCollection<ArrayElement>().AddRange(groups
+                .SelectMany(group => group)
+                .Select(item => new ArrayElement(CreateGeometry(((BoxPath)item).Box))));
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
 
         /// <summary>The decoded system definition the boxes come from.</summary>
         public AcousticModel Spec { get; }
-
-        /// <summary>Makes the patches that place the source.</summary>
-        public PatchFactory Model { get; }
 
         public PatchFactory loum => Model;
 
@@ -48,21 +47,16 @@ namespace LineArrayPlugin
         public PatchFactory Linearray => Model;
 
         /// <summary>
-        /// The source's elements, one a box in box order (the definition's groups one after the
-        /// other); also ygxm, under the element container names ellq and icyi.
+        /// The source's model (Model), under the names its element container is read by.
         /// </summary>
-        public IList<ArrayElement> Elements { get; }
+        public PatchFactory ellq => Model;
 
-        public IList<ArrayElement> ygxm => Elements;
-
-        public PointSourceDefinition ellq => this;
-
-        public PointSourceDefinition icyi => this;
+        public PatchFactory icyi => Model;
 
         /// <summary>The element of the box at index (also xfib).</summary>
         public ArrayElement GetElement(int index)
         {
-            return Elements[index];
+            return Model.Elements[index];
         }
 
         public ArrayElement xfib(int index)
@@ -142,6 +136,8 @@ namespace LineArrayPlugin
                 Data = State.Data,
             };
             copy.State.Changed += copy.RaiseChanged;
+            copy.Model = new PatchFactory(copy.State);
+            copy.State.GetCollection<ArrayElement>().AddRange(Model.Elements);
             return copy;
         }
 
@@ -204,5 +200,8 @@ namespace LineArrayPlugin
             : base(spec, spec.Boxes.Count == 0 ? new s4fs.BoxData[0][] : new[] { spec.Boxes.ToArray() })
         {
         }
+
+        /// <summary>The configuration the array now has, as the plugin reads it (ASCII).</summary>
+        public byte[] AsciiConfiguration => State.Data;
     }
 }

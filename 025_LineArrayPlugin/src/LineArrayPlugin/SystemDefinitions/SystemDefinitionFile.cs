@@ -42,6 +42,9 @@ namespace LineArrayPlugin
         /// </summary>
         string Label { get; }
 
+        /// <summary>The database id, empty or null when the definition came from no database.</summary>
+        string DatabaseId { get; }
+
         Image Preview { get; }
 
         byte[] Data { get; }
@@ -58,7 +61,8 @@ namespace LineArrayPlugin
         IDictionary<string, byte[]> Attributes { get; }
 
         /// <summary>
-        /// Orders definitions by their .gll bytes; 0 when both hold the same definition.
+        /// Orders definitions by their data, byte by byte and then by length: 0 when both hold
+        /// the same definition data.
         /// </summary>
         int CompareTo(IArchiveEntry other);
     }
@@ -107,6 +111,8 @@ namespace LineArrayPlugin
 
         public string Label => string.IsNullOrEmpty(Id) ? Name : Id;
 
+        public string DatabaseId => Id;
+
         public Image Preview { get; private set; }
 
         public byte[] Data { get; private set; }
@@ -119,28 +125,19 @@ namespace LineArrayPlugin
 
         public IDictionary<string, byte[]> Attributes => attributes;
 
-        /// <summary>
-        /// Byte by byte; where one definition's bytes begin the other's, the shorter comes first.
-        /// Every definition comes after null.
-        /// </summary>
         public int CompareTo(IArchiveEntry other)
         {
-            if (other == null)
-            {
-                return 1;
-            }
-
-            byte[] otherData = other.Data;
-            int count = Math.Min(Data.Length, otherData.Length);
+            byte[] mine = Data ?? new byte[0];
+            byte[] theirs = other?.Data ?? new byte[0];
+            int count = Math.Min(mine.Length, theirs.Length);
             for (int i = 0; i < count; i++)
             {
-                if (Data[i] != otherData[i])
+                if (mine[i] != theirs[i])
                 {
-                    return Data[i].CompareTo(otherData[i]);
+                    return mine[i].CompareTo(theirs[i]);
                 }
             }
-
-            return Data.Length.CompareTo(otherData.Length);
+            return mine.Length.CompareTo(theirs.Length);
         }
     }
 
