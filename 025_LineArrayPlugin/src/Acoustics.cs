@@ -367,6 +367,7 @@ namespace LineArrayPlugin
         void Scale(double factor);
         PriceTier Selected { get; }
         void Select(string name);
+        void siux(double value);
     }
 
     internal interface IElementState
@@ -375,7 +376,7 @@ namespace LineArrayPlugin
         bool IsMuted { get; }
         double Gain { get; set; }
         string Name { get; }
-        Geometry.FilterKind Mode { get; }
+        Geometry.ISpeakerConfiguration Mode { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> PropertyChanged;
     }
 
@@ -384,6 +385,7 @@ namespace LineArrayPlugin
         bool IsOpen { get; }
         int Count { get; }
         IEnumerable<IElementState> Elements { get; }
+        IEnumerable<IElementState> tofk { get; }
         event Action<ChannelMask> ModeChanged;
     }
 

@@ -65,7 +65,7 @@ namespace LineArrayPlugin {
         /// <summary>
         /// Transform relative to system.
         /// </summary>
-        public Geometry.ITransform Mode => configuration;
+        public Geometry.ISpeakerConfiguration Mode => configuration;
 
         public string Name => model.Shape.Name;
 

@@ -98,6 +98,8 @@ namespace LineArrayPlugin {
 
         IEnumerable<IElementState> IOptionSet.Elements => ElementStates;
 
+        IEnumerable<IElementState> IOptionSet.tofk => ElementStates;
+
         public bool IsOpen => isOpen;
 
         public event System.Action<ChannelMask> ModeChanged;

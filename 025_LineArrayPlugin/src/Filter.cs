@@ -90,8 +90,9 @@ namespace LineArrayPlugin {
         public FilterGroupSelection(IFinder2 filterSelectionFactory, IOptionSet linearrayProperties) {
             Guard.vtib(filterSelectionFactory, "filterSelectionFactory");
             Guard.vtib(linearrayProperties, "linearrayProperties");
-            // One group per grux entry of every mode, flattened in mode order.
-            Groups = linearrayProperties.tofk.SelectMany(i => i.Mode.grux).Select(filterSelectionFactory.Find).ToList();
+            // One group per preset choice of every element's configuration, flattened in element
+            // order.
+            Groups = linearrayProperties.tofk.SelectMany(i => i.Mode.Choices).Select(filterSelectionFactory.Find).ToList();
         }
 
         public IList<IEntryGroup> Groups { get; private set; }

@@ -24,13 +24,13 @@ namespace LineArrayPlugin
             for (int i = 0; i < elementArray.Length - 1; i++)
                 selection.Markers[i].siux(elementArray[i].AngleToNextElement);
 
-            workspace.Surface.yfel = SoundSourceNetwork2.FilterMode.Bypass;
-            // Each record keeps snlv, and its list is replaced by snlw ones.
-            for (int i = 0; i < workspace.Surface.yfeh.xfpx; i++)
+            workspace.Surface.Mode = SoundSourceNetwork2.FilterMode.Bypass;
+            // Each channel filter keeps its frequencies, and every value becomes 1 (flat).
+            for (int i = 0; i < workspace.Surface.Cache.Count; i++)
             {
-                ChannelRecord record = workspace.Surface.yfeh[i].icqc.oqqg;
-                workspace.Surface.yfeh[i].icqc.oqqg = new ChannelRecord(
-                    record.snlv,
+                ChannelRecord record = workspace.Surface.Cache[i].Source.Filter;
+                workspace.Surface.Cache[i].Source.Filter = new ChannelRecord(
+                    record.Data,
                     Enumerable.Repeat((System.Numerics.Complex)1, record.snlw).ToList()
                 );
             }
@@ -40,10 +40,10 @@ namespace LineArrayPlugin
             {
                 element.Gain = 0;
 
-                Geometry.nghf mode = element.Mode;
-                mode.gruw = mode.gruv.First().sotr;
-                foreach (Geometry.FilterDefinitionSet filterSet in mode.grux)
-                    filterSet.llfz = filterSet.llfy.FirstOrDefault()?.gnpf ?? "";
+                Geometry.ISpeakerConfiguration mode = element.Mode;
+                mode.SelectedDefinition = mode.Speakers.First().Key;
+                foreach (Geometry.FilterDefinitionSet filterSet in mode.Choices)
+                    filterSet.SelectedValue = filterSet.Filters.FirstOrDefault()?.Name ?? "";
             }
 
             // A single update is raised once all changes are made.

@@ -70,6 +70,11 @@ namespace LineArrayPlugin {
             }
         }
 
+        /// <summary>Picks the node closest to the value (Scale).</summary>
+        public void siux(double value) {
+            Scale(value);
+        }
+
         public IMarker2 Clone() {
             return new PositionCursor { info = this.info, index = this.index };
         }

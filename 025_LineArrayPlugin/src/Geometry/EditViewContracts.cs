@@ -138,12 +138,14 @@ namespace Geometry
         IInputConfigurationView CreateView();
     }
 
-    /// <summary>One element row of an array editor: its name at its index, and its filter kind.</summary>
+    /// <summary>
+    /// One element row of an array editor: its name at its index, and its speaker configuration.
+    /// </summary>
     internal interface IElementView
     {
         void SetName(int index, string name);
 
-        void SetMode(FilterKind mode);
+        void SetMode(ISpeakerConfiguration mode);
     }
 
     /// <summary>A box type a speaker configuration offers (key and label).</summary>

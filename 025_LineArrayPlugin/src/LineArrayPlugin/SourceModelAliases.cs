@@ -14,3 +14,5 @@ global using abnd = LineArrayPlugin.SourceGroupWriter;
 // A sound source's network block speaks of 009's outputs (ykew) and signals (nssm).
 global using ykew = Output;
 global using nssm = ComplexSignal;
+// A channel's filter response is a ChannelRecord where the line-array geometry is applied.
+global using ChannelRecord = PathAttenuation;
