@@ -198,4 +198,23 @@ public static class AngleMath
         double roll = Math.Atan2(rotation[2, 1], rotation[2, 2]);
         return Tuple.Create(yaw, pitch, roll);
     }
+
+    /// <summary>
+    /// The turn about the origin (pvkp, radians in (−π, π], counter-clockwise positive) that takes
+    /// the direction of from onto the direction of to.
+    /// </summary>
+    public static ScopePlacement idbx(Point2D from, Point2D to)
+    {
+        double angle = Math.Atan2(to.Y, to.X) - Math.Atan2(from.Y, from.X);
+        if (angle > Math.PI)
+        {
+            angle -= 2 * Math.PI;
+        }
+        else if (angle <= -Math.PI)
+        {
+            angle += 2 * Math.PI;
+        }
+
+        return new Bounds(new Point2D(0, 0), angle).chsv;
+    }
 }

@@ -6,6 +6,7 @@ namespace LineArrayPlugin
     using BRASATRA.Drawing.TwoD.GuiInterfaces;
     using BRASATRA.Focus.Model;
     using S4.Utils;
+    using BoundingBox = Rectangle2;
 
     /// <summary>
     /// Draws a coloured area and two outline segments for the selected array's height limits. It is

@@ -19,7 +19,14 @@ namespace LineArrayPlugin
             Points = points;
         }
 
-        public IColorSetting Color { get; }
+        public IColorSetting Color { get; set; }
+
+        /// <summary>The fill colour (Color), which its visual may change.</summary>
+        public IColorSetting dtkx
+        {
+            get => Color;
+            set => Color = value;
+        }
 
         public PolygonData Points { get; }
     }
