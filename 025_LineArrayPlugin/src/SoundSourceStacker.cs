@@ -3,6 +3,11 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    // The starting placement is a copy of the source's frame; a rotation handed around is the
+    // frame's rotation.
+    using BoundingBox = DefaultSolver;
+    using IRenderCommand = DefaultSolver.SolverRotation;
+
     /// <summary>
     /// Places a source on top of the highest overlapping source it is moved over.
     /// </summary>
