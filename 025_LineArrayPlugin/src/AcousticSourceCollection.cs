@@ -159,11 +159,11 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// A source counts as imported when its payload is among the project's items.
+        /// A source counts as imported when its payload is among the project's mapped sources.
         /// </summary>
         bool IsImported(ISectionItem source)
         {
-            return project.Items.Contains(source.Payload);
+            return project.ydqy.Contains(source.Payload);
         }
 
         readonly IItemCollection2<ISectionItem> sources;

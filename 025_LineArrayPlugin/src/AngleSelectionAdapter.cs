@@ -59,9 +59,9 @@ namespace LineArrayPlugin
 			S4.Plugin.LineArrayMechanics.Angle match = System.Linq.Enumerable.SingleOrDefault<S4.Plugin.LineArrayMechanics.Angle>(list, (S4.Plugin.LineArrayMechanics.Angle candidate) => candidate.Label == angle.Label && NumericComparer.AreEqual(candidate.Value, angle.Value, 5));
 			if (match != null)
 			{
-				// The position in GetAngles' order is used directly as SelectedIndex.
+				// The position in GetAngles' order is used directly as the row's Index.
 				int selectedIndex = list.IndexOf(match);
-				header.Body.SelectedIndex = selectedIndex;
+				header.Body.Index = selectedIndex;
 				return;
 			}
 			// With no match the selection stays as it was and a warning box is shown.

@@ -81,7 +81,7 @@ namespace LineArrayPlugin
             view.ShowQueryResultView(queryResults.View);
             view.ShowFlagFilterView(flagFilter.View);
             // A second, separate page query is created for the scroll selection controller.
-            scrollItemSelectionControllerFactory.CreateRow(queryModel.Groups, queryModel.Notes, queryModel.Rows, CreatePageQuery(), queryResults.GetItemView());
+            scrollItemSelectionControllerFactory.CreateRow(queryModel.Groups, queryModel.Notes, (ItemSelector)queryModel.Rows, CreatePageQuery(), queryResults.GetItemView());
             queryResults.ItemActivated += SelectItem;
             queryModel.Rows.SelectionChanged += UpdateUseSelectedItems;
             view.UseSelectedItems += UseSelectedItem;

@@ -89,7 +89,7 @@ namespace LineArrayPlugin
       changeSystemView.ShowQueryResultView(queryResults.View);
       changeSystemView.ShowFlagFilterView(flagFilter.View);
       // Gets its own PageQuery, separate from the one given to queryResults.
-      scrollItemSelectionControllerFactory.CreateRow(queryModel.Groups, queryModel.Notes, queryModel.Rows, CreatePageQuery(), queryResults.GetScrollTarget());
+      scrollItemSelectionControllerFactory.CreateRow(queryModel.Groups, queryModel.Notes, (ItemSelector)queryModel.Rows, CreatePageQuery(), queryResults.GetScrollTarget());
       // Choosing an item and using the selection both end in ChangeSoundSource, which closes the
       // dialog.
       queryResults.ItemChosen += OnItemChosen;

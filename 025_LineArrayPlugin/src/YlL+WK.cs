@@ -589,7 +589,7 @@ namespace LineArrayPlugin
     internal interface IEntryCollector
       : System.IDisposable
     {
-        CacheLookup<IEntry> CollectEntries();
+        OptionalValue<IEntry> CollectEntries();
     }
 
     internal interface IEntryFormatter
