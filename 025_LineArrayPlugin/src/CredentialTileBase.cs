@@ -41,6 +41,9 @@ namespace LineArrayPlugin
 
         public abstract AcousticModel Payload { get; }
 
+        /// <summary>Whether the definition's arrays can be optimized (as its model says).</summary>
+        public bool SupportsOptimization => Payload.SupportsOptimization;
+
         public bool IsEnabled
         {
             get { return isEnabled; }

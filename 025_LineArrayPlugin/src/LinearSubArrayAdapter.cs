@@ -88,7 +88,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.selector.Selected.Id;
+                return this.selector.Selected.Path;
             }
         }
 
@@ -98,7 +98,7 @@ namespace LineArrayPlugin
             {
                 // Names are copied with ToArray. Labels and Indices are lazy and read the selector
                 // only when enumerated.
-                return this.selector.Selected.Entries.Select(g => g.Caption).ToArray();
+                return this.selector.Selected.Children.Select(g => g.Caption).ToArray();
             }
         }
 
@@ -106,7 +106,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.selector.Selected.Entries.Select(GetDefaultOptionLabel);
+                return this.selector.Selected.Children.Select(GetDefaultOptionLabel);
             }
         }
 
@@ -130,7 +130,7 @@ namespace LineArrayPlugin
             {
                 // Gives the option count of each entry, in the same order as Names. Owner is the
                 // same selector resolved in the constructor.
-                return this.Owner.Selected.Entries.Select(entry => entry.Options.Count());
+                return this.Owner.Selected.Children.Select(entry => entry.Options.Count());
             }
         }
 

@@ -10,6 +10,7 @@
 //   kind = line                     loudspeaker | line | array
 //   colour = FF0000FF               banner colour, ARGB in hex
 //   enableForSubArrays = true       true | false
+//   supportsOptimization = false    whether its arrays can be optimized: true | false
 //   logo = iVBORw0KGgo...           an image in base64; may repeat
 //   box = X12, 131, 90, 10          a box: name, dB SPL at 1 m, horizontal and vertical
 //                                   coverage in degrees (optional, 0 = flat), then its width,
@@ -54,6 +55,9 @@ namespace s4fs
         public int Colour { get; set; }
 
         public bool EnableForSubArrays { get; set; }
+
+        /// <summary>Whether the definition's arrays can be optimized.</summary>
+        public bool SupportsOptimization { get; set; }
 
         public IList<SourceImage> Logos { get; } = new List<SourceImage>();
 
@@ -167,6 +171,12 @@ namespace s4fs
                     if (!bool.TryParse(value, out enable))
                         return false;
                     system.EnableForSubArrays = enable;
+                    return true;
+                case "supportsoptimization":
+                    bool supports;
+                    if (!bool.TryParse(value, out supports))
+                        return false;
+                    system.SupportsOptimization = supports;
                     return true;
                 case "logo":
                     try

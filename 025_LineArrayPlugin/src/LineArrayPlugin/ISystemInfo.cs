@@ -23,5 +23,8 @@ namespace LineArrayPlugin
         bool IsLocked { get; }
 
         System.Drawing.Color Color { get; }
+
+        /// <summary>Whether the definition's arrays can be optimized.</summary>
+        bool SupportsOptimization { get; }
     }
 }

@@ -28,6 +28,7 @@ namespace LineArrayPlugin
             Revision = data.Revision;
             ColorArgb = data.Colour;
             EnableForSubArrays = data.EnableForSubArrays;
+            SupportsOptimization = data.SupportsOptimization;
             Logos = data.Logos.Select(logo => logo.Data).ToList().AsReadOnly();
             Header = new ModelHeader(data.Logos);
             Boxes = data.Boxes.ToList().AsReadOnly();
@@ -62,6 +63,9 @@ namespace LineArrayPlugin
         public int ColorArgb { get; }
 
         public bool EnableForSubArrays { get; }
+
+        /// <summary>Whether the definition's arrays can be optimized.</summary>
+        public bool SupportsOptimization { get; }
 
         public IList<byte[]> Logos { get; }
 
