@@ -251,6 +251,12 @@ public class Point3D : Spatial
     {
     }
 
+    /// <summary>A new point with this one's X and Y and the given Z.</summary>
+    public Point3D WithZ(double z)
+    {
+        return new Point3D(X, Y, z);
+    }
+
     public double quht
     {
         get { return x; }

@@ -19,7 +19,7 @@ namespace LineArrayPlugin
 
         public AudienceZoneBase Render(IItemContainer item)
         {
-            foreach (AudienceZoneBase current in project.Diagram.AudienceZones)
+            foreach (AudienceZoneBase current in project.Diagram.Nodes)
             {
                 if (item.Payload == current)
                 {
