@@ -708,6 +708,15 @@ namespace LineArrayPlugin
             outputs.Clear();
         }
 
+        System.Collections.Generic.IList<Output> SimulationSource.Outputs
+        {
+            get
+            {
+                // Like Results, always an empty read-only list.
+                return new System.Collections.Generic.List<Output>().AsReadOnly();
+            }
+        }
+
         #region // Plugin implementation
         public FrameInfo Id
         {

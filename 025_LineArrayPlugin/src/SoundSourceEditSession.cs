@@ -17,6 +17,20 @@ namespace LineArrayPlugin
     /// </summary>
     internal class SoundSourceEditSession : IHandlerBase, IItemMirror, IDisposable
     {
+        FrameInfo IItemMirror.Surface => Context;
+
+        FrameInfo IItemMirror.Key => Context;
+
+        ParentPosition IItemMirror.ifsj => Selection;
+
+        System.Collections.Generic.ICollection<IItemMirror> IItemMirror.ifsk => Nodes;
+
+        event System.Action<IItemMirror> IItemMirror.qekf
+        {
+            add { ChildAdded += value; }
+            remove { ChildAdded -= value; }
+        }
+
         private readonly ISectionItem section;
         private readonly IBranch branch;
         private readonly IBranchBuilderFrom discreteHandleBuilder;
@@ -99,7 +113,7 @@ namespace LineArrayPlugin
                 return;
             }
             IViewport connectorView = soundSourceRotateConnectorFactory.Resolve(soundSource);
-            this.connectorTool = this.continuousHandleBuilder.BuildBranch(connectorView, this.branch.Selection, this.tiltedPlane);
+            this.connectorTool = this.continuousHandleBuilder.BuildBranch(connectorView, this.branch.ifsj, this.tiltedPlane);
             this.branch.Extend(this.connectorTool);
         }
 
@@ -150,7 +164,7 @@ namespace LineArrayPlugin
             foreach (IRowItem row in rows)
             {
                 IDragTool tool = this.discreteHandleBuilder.BuildBranchFrom(
-                row, this.Nodes.First().Selection,
+                row, this.Nodes.First().ifsj,
                        this.tiltedPlane);
                 this.branch.Extend(tool);
                 this.rowTools.Add(row, tool);
@@ -162,7 +176,7 @@ namespace LineArrayPlugin
             foreach (IViewport view in views)
             {
                 IDragTool tool = this.continuousHandleBuilder.BuildBranch(
-                view, this.Nodes.First().Selection,
+                view, this.Nodes.First().ifsj,
                        this.tiltedPlane);
                 this.branch.Extend(tool);
                 this.viewTools.Add(view, tool);

@@ -7,6 +7,11 @@ namespace BRASATRA.Focus.Properties {
         /// The settings' PropertyChanged, to be followed for as long as a subscription scope lasts.
         /// </summary>
         public PropertyChangedEvents PropertyChangedEvents => new PropertyChangedEvents(this);
+
+        /// <summary>Stores the settings (the same as Save).</summary>
+        public void Invoke() {
+            Save();
+        }
     }
 
     /// <summary>
