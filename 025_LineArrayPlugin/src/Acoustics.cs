@@ -58,6 +58,8 @@ namespace LineArrayPlugin
         /// <summary>The height limits that hold for the item (the same as GetOwner).</summary>
         LimitRange GetPlacement(IWorkspaceItem item);
         IResultSet GetView(FrameInfo id);
+        /// <summary>GetView under the name the layout export calls it by.</summary>
+        IResultSet vgog(FrameInfo id);
         void Select(IPlacement placement);
         double GetZoom();
         void Apply(IInstantiatorTry instantiator);
@@ -159,6 +161,10 @@ namespace LineArrayPlugin
     internal interface IDocumentSession : IPersistable, global::IKeyed, IContainer2, IMatrixContainer, IDisposable
     {
         IList<PathAttenuation> Layers { get; }
+        IList<PathAttenuation> Channels { get; }
+        SoundSourceInputMatrix InputMatrix { get; }
+        OutputElement Output { get; }
+        IEnumerable<double> ryhf();
         MappingPointCollection<MappingPoint> Bindings { get; }
         SourceLevel Palette { get; }
         SoundSourceNetwork2.FilterMode Mode { get; set; }
@@ -330,6 +336,17 @@ namespace LineArrayPlugin
     {
         int Channel { get; set; }
         IList<ArrayElement> Items { get; }
+        /// <summary>The rigging's elements, each with its gain (Weight).</summary>
+        IList<ArrayElement> Elements { get; }
+        /// <summary>Whether the elements' gains follow the reference element's.</summary>
+        bool IsCoupled { get; set; }
+        /// <summary>The index of the element the coupled gains follow.</summary>
+        int ReferenceIndex { get; set; }
+        /// <summary>The elements' states (Options) as the layout settings write them.</summary>
+        IOptionSet Array { get; }
+        /// <summary>Gain and Count as the layout settings read them (Place takes them so).</summary>
+        int Width { get; }
+        int Height { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
@@ -397,16 +414,17 @@ namespace LineArrayPlugin
         bool IsMuted { get; }
         double Gain { get; set; }
         string Name { get; }
-        Geometry.ISpeakerConfiguration Mode { get; }
+        Geometry.ITransform Mode { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> PropertyChanged;
     }
 
     internal interface IOptionSet
     {
+        IEnumerable<IElementState> tofk { get; }
+        IEnumerable<IElementState> States { get; }
         bool IsOpen { get; }
         int Count { get; }
         IEnumerable<IElementState> Elements { get; }
-        IEnumerable<IElementState> tofk { get; }
         event Action<ChannelMask> ModeChanged;
     }
 
@@ -529,6 +547,8 @@ namespace LineArrayPlugin
         End = 2,
         // A source held to its plugin's preferred optimization engine.
         Locked = End,
+        /// <summary>End as the picture/filter export reads it: a source run by its vendor's engine.</summary>
+        ybag = End,
     }
 
     internal interface IReadinessSource

@@ -44,6 +44,8 @@ namespace LineArrayPlugin
         /// <summary>Whether the definition's arrays can be optimized (as its model says).</summary>
         public bool SupportsOptimization => Payload.SupportsOptimization;
 
+        public DefinitionContent Definition => Payload.Definition;
+
         public bool IsEnabled
         {
             get { return isEnabled; }

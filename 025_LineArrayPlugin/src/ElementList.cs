@@ -98,7 +98,9 @@ namespace LineArrayPlugin {
 
         IEnumerable<IElementState> IOptionSet.Elements => ElementStates;
 
-        IEnumerable<IElementState> IOptionSet.tofk => ElementStates;
+        public IEnumerable<IElementState> tofk => ElementStates;
+
+        public IEnumerable<IElementState> States => ElementStates;
 
         public bool IsOpen => isOpen;
 

@@ -40,9 +40,9 @@ namespace LineArrayPlugin
             {
                 element.Gain = 0;
 
-                Geometry.ISpeakerConfiguration mode = element.Mode;
-                mode.SelectedDefinition = mode.Speakers.First().Key;
-                foreach (Geometry.FilterDefinitionSet filterSet in mode.Choices)
+                Geometry.nghf mode = element.Mode;
+                mode.gruw = mode.gruv.First().sotr;
+                foreach (Geometry.FilterDefinitionSet filterSet in mode.grux)
                     filterSet.SelectedValue = filterSet.Filters.FirstOrDefault()?.Name ?? "";
             }
 

@@ -12,6 +12,9 @@ using PointF = System.Drawing.PointF;
 
 namespace LineArrayPlugin
 {
+    // A source group's data is its GroupStream.
+    using Stream = GroupStream;
+
     internal class LinearArray : SourceBase, IToolWorkspace, IWorkspaceItem, IDisposable, IShapeModel, IShapeHost, IKeyedCollection, IPayloadHolder
     {
         readonly IObjectCollection pickedItems;

@@ -4,6 +4,7 @@ using System.Drawing;
 
 namespace LineArrayPlugin
 {
+    using Bounds = BRASATRA.VirtualDSP.Schema.nssz;
     #region Export declarations
 
     internal delegate void ProgressHandler(bool isRunning, double progress, double elapsed, double remaining);
@@ -473,7 +474,9 @@ namespace LineArrayPlugin
     internal enum Alignment2
     {
         Horizontal = 0,
-        Vertical = 1
+        Vertical = 1,
+        /// <summary>Beside, on the right: Horizontal.</summary>
+        Right = Horizontal
     }
 
     internal interface ITableWriter

@@ -138,14 +138,12 @@ namespace Geometry
         IInputConfigurationView CreateView();
     }
 
-    /// <summary>
-    /// One element row of an array editor: its name at its index, and its speaker configuration.
-    /// </summary>
+    /// <summary>One element row of an array editor: its name at its index, and its speaker configuration.</summary>
     internal interface IElementView
     {
         void SetName(int index, string name);
 
-        void SetMode(ISpeakerConfiguration mode);
+        void SetMode(ITransform mode);
     }
 
     /// <summary>A box type a speaker configuration offers (key and label).</summary>
@@ -154,13 +152,42 @@ namespace Geometry
         string Key { get; }
 
         string Label { get; }
+
+        string sotr { get; }
+    }
+
+    /// <summary>
+    /// The speaker configuration under the names an element state's mode is read by: gruv the
+    /// box types, gruw the chosen definition, grux the preset choices.
+    /// </summary>
+    internal interface nghf
+    {
+        IList<ISpeakerItem> gruv { get; }
+
+        string gruw { get; set; }
+
+        IList<FilterDefinitionSet> grux { get; }
+    }
+
+    /// <summary>
+    /// The speaker configuration as an element state's mode (IElementState.Mode), under the names
+    /// the layout settings write it by: the input configurations offered, the chosen one's key, and
+    /// the preset choices (slots).
+    /// </summary>
+    internal interface ITransform : nghf
+    {
+        IList<ISpeakerItem> AvailableConfigurations { get; }
+
+        string SelectedKey { get; set; }
+
+        IList<FilterDefinitionSet> Slots { get; }
     }
 
     /// <summary>
     /// The speaker configuration an element editor shows: the box types, the chosen definition,
     /// the preset choices, and an event when they change.
     /// </summary>
-    internal interface ISpeakerConfiguration
+    internal interface ISpeakerConfiguration : ITransform
     {
         IList<ISpeakerItem> Speakers { get; }
 

@@ -43,16 +43,16 @@ namespace LineArrayPlugin
     {
         public SourceGroupNode()
         {
-            Data = new Stream();
+            Data = new GroupStream();
             Location = new GroupLocation(new IEdgeRef(0, 0, 0));
         }
 
         /// <summary>The definition the root is open on; null while closed.</summary>
         public AcousticModel Model { get; private set; }
 
-        public Stream Data { get; private set; }
+        public GroupStream Data { get; private set; }
 
-        public Stream ypug => Data;
+        public GroupStream ypug => Data;
 
         public GroupLocation Location { get; set; }
 
@@ -66,7 +66,7 @@ namespace LineArrayPlugin
         public void Open(AcousticModel model)
         {
             Model = model;
-            Data = new Stream();
+            Data = new GroupStream();
         }
 
         public void dndb(AcousticModel model)
@@ -133,13 +133,13 @@ namespace LineArrayPlugin
     internal static class SourceGroupWriter
     {
         /// <summary>The stream of a source of the system definition, headed by its name.</summary>
-        public static void gppm(TextWriter writer, AcousticModel model, Stream data)
+        public static void gppm(TextWriter writer, AcousticModel model, GroupStream data)
         {
             Write(writer, model.Name, data);
         }
 
         /// <summary>The stream, headed by what it is written for (a format or a definition).</summary>
-        public static void Write(TextWriter writer, string formatName, Stream data)
+        public static void Write(TextWriter writer, string formatName, GroupStream data)
         {
             writer.WriteLine("for\t" + formatName);
             writer.WriteLine("profile\t" + data.ReadProfile());

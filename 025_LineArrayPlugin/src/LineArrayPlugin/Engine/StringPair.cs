@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// </summary>
     internal class StringPair
     {
-        public StringPair(string name, Stream content)
+        public StringPair(string name, GroupStream content)
         {
             Name = name;
             Content = content;
@@ -14,6 +14,6 @@ namespace LineArrayPlugin
 
         public string Name { get; }
 
-        public Stream Content { get; }
+        public GroupStream Content { get; }
     }
 }

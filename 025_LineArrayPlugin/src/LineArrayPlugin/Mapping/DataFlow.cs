@@ -120,11 +120,6 @@ namespace LineArrayPlugin
             {
                 notifier.Updated += OnSourceUpdated;
             }
-            var dataObject = source as DataObject2;
-            if (dataObject != null)
-            {
-                dataObject.DataUpdated += OnSourceUpdated;
-            }
         }
 
         protected void RemoveSource(TSource source)
@@ -138,11 +133,6 @@ namespace LineArrayPlugin
             if (removed && notifier != null)
             {
                 notifier.Updated -= OnSourceUpdated;
-            }
-            var dataObject = source as DataObject2;
-            if (removed && dataObject != null)
-            {
-                dataObject.DataUpdated -= OnSourceUpdated;
             }
         }
 
@@ -200,10 +190,6 @@ namespace LineArrayPlugin
                 foreach (var notifier in sources.OfType<IChangeNotifier>())
                 {
                     notifier.Updated -= OnSourceUpdated;
-                }
-                foreach (var dataObject in sources.OfType<DataObject2>())
-                {
-                    dataObject.DataUpdated -= OnSourceUpdated;
                 }
                 if (timer != null)
                 {

@@ -210,14 +210,14 @@ namespace S4.SoundSources.DllInterfaceTypes
     }
 
     /// <summary>A plugin's optimizer: the filter sets it offers, by id and name, and the selected one.</summary>
-    internal interface IOptimizer
+    public interface IOptimizer
     {
         List<Tuple<ulong, string>> FilterSets { get; set; }
 
         ulong SelectedSet { get; set; }
     }
 
-    internal interface IOptimizerWithFilterExport : IOptimizer
+    public interface IOptimizerWithFilterExport : IOptimizer
     {
         IEnumerable<string> PreferredVirtualDSPModelUniqueIdentifier { get; }
 

@@ -7,12 +7,12 @@ namespace LineArrayPlugin
     /// from, and one entry a box (element) in hanging order. A new stream holds one element, as a
     /// single loudspeaker has; Write(catalog, count) sets the count of a line array's elements.
     /// </summary>
-    internal class Stream
+    internal class GroupStream
     {
         private ItemList<StreamEntry> elements;
         private string profile;
 
-        public Stream()
+        public GroupStream()
         {
             profile = "";
             elements = CreateElements(1);
@@ -54,7 +54,7 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// One element of a Stream: the catalog entry (folder) of its box, the box's input configuration
+    /// One element of a GroupStream: the catalog entry (folder) of its box, the box's input configuration
     /// (Variant, also jqwf), one tag a folder of the box (the record chosen for that slot) and its
     /// weight. SetFolder makes room for the tags; Complete fills the slots left unset with "".
     /// </summary>
