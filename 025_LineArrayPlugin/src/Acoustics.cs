@@ -274,6 +274,8 @@ namespace LineArrayPlugin
     internal interface IGeometry
     {
         Mesh Kind { get; }
+        /// <summary>The outline mesh (Kind), as the drawing reads it.</summary>
+        Mesh Contour { get; }
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }
@@ -288,7 +290,6 @@ namespace LineArrayPlugin
         List<Vector32> Points { get; }
         double Angle { get; }
         string FolderKey { get; }
-        Mesh Contour { get; }
         Mesh wfgz { get; }
         Mesh rxvd { get; }
         Location2 rxvj { get; }

@@ -41,6 +41,8 @@ namespace LineArrayPlugin {
 
         public Mesh Kind => kind;
 
+        public Mesh Contour => Kind;
+
         public Vector32 Origin => origin;
 
         public double Radius => radius;
@@ -78,9 +80,7 @@ namespace LineArrayPlugin {
         /// <summary>The catalog entry the element comes from, by its label.</summary>
         public string FolderKey => Label;
 
-        /// <summary>The outline mesh (Kind) under the names the callers use.</summary>
-        public Mesh Contour => Kind;
-
+        /// <summary>The outline mesh (Kind) under the other names the callers use.</summary>
         public Mesh wfgz => Kind;
 
         public Mesh rxvd => Kind;

@@ -64,6 +64,8 @@ namespace LineArrayPlugin
             return GetElement(index);
         }
 
+        public PatchFactory suie => Linearray;
+
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
 
