@@ -283,7 +283,7 @@ namespace LineArrayPlugin
                 return;
             }
 
-            StringPair b = ((NamedItemList<StringPair>) aa.Payload.Catalog.Entries).Find(entryName);
+            StringPair b = aa.Payload.Catalog.Presets.Find(entryName);
             if (b == null) { return; }
 
             Selection.Shape = aa.Profiles[b.Content.ReadProfile()];

@@ -583,7 +583,7 @@ namespace LineArrayPlugin
                 string name;
                 string recordKey;
                 label.dtjs(out name, out recordKey);
-                var record = ((NamedItemList<ActionRecord>)TileInfo.Payload.phhk.cccu).uskh(recordKey);
+                var record = TileInfo.Payload.phhk.Records.uskh(recordKey);
 
                 if (record != null)
                 {
