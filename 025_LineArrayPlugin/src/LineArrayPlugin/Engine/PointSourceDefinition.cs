@@ -144,12 +144,14 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// A box's shape, named by the box. The data engine's boxes carry no outline, so the mesh
-        /// is empty and the box hangs from its own origin.
+        /// A box's shape, named by the box: its outline mesh, its horizontal coverage (the angle
+        /// its arc is drawn with) and, where the box below hangs, the bottom of its front edge
+        /// (the box hangs from the top of that edge, its origin).
         /// </summary>
-        private static ElementDefinition CreateGeometry(s4fs.BoxData box)
+        private ElementDefinition CreateGeometry(s4fs.BoxData box)
         {
-            return new ElementDefinition(box.Name, box.Name, new Vector32(), new Vector32(), 0.0, false, new Mesh(), 0.0);
+            EaseEntry entry = Spec.Entries.Find(box.Name);
+            return new ElementDefinition(box.Name, box.Name, new Vector32(0.0, 0.0, -entry.Height), new Vector32(), entry.CoverageAngle, false, entry.Mesh, 0.0);
         }
 
         /// <summary>The angle brought into (−180, 180].</summary>
@@ -201,9 +203,41 @@ namespace LineArrayPlugin
         public LinearrayDefinition(AcousticModel spec)
             : base(spec, spec.Boxes.Count == 0 ? new s4fs.BoxData[0][] : new[] { spec.Boxes.ToArray() })
         {
+            foreach (ArrayElement element in Model.Elements)
+            {
+                element.PropertyChanged += OnElementPropertyChanged;
+            }
+
+            Hang();
         }
 
         /// <summary>The configuration the array now has, as the plugin reads it (ASCII).</summary>
         public byte[] AsciiConfiguration => State.Data;
+
+        private void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(ArrayElement.SplayAngleRad))
+            {
+                Hang();
+            }
+        }
+
+        /// <summary>
+        /// Hangs the boxes one under the other from the source's origin: each box hangs from the
+        /// point the box above ends at (that box's Start), and each box's splay angle tilts it and
+        /// every box below it further down. A straight array (no splay) stands as a column.
+        /// </summary>
+        private void Hang()
+        {
+            var position = new Location2(0.0, 0.0, 0.0);
+            double tilt = 0.0;
+            foreach (ArrayElement element in Model.Elements)
+            {
+                tilt -= element.SplayAngleRad;
+                element.Orientation = new AxisVectors(0.0, tilt * 180.0 / Math.PI, 0.0);
+                element.Position = position;
+                position = element.Start.qkau();
+            }
+        }
     }
 }
