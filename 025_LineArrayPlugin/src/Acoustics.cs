@@ -88,6 +88,23 @@ namespace LineArrayPlugin
         int Count { get; }
         void Load(SourceTarget store, string prefix);
         void Save(SourceTarget store, string prefix);
+        /// <summary>
+        /// The main window's names of the members above: igwf Loaded (whether there are sources
+        /// changed), igwj Saved (a source finished), igwg Resized (a source was refused at the
+        /// limit), dydf Count, dydh and dydi Elements, dydg IsLocked, dydj CanUndo, dydl IsDirty,
+        /// vgns Contains (adds a source), vgnw Refresh.
+        /// </summary>
+        event EventHandler igwf;
+        event EventHandler igwj;
+        event NodeRemovedHandler igwg;
+        int dydf { get; }
+        List<IWorkspaceItem> dydh { get; }
+        List<IWorkspaceItem> dydi { get; }
+        bool dydg { get; set; }
+        bool dydj { get; }
+        bool dydl { get; }
+        bool vgns(IWorkspaceItem item, IShapeWorkspace workspace);
+        void vgnw();
     }
 
     public interface IDisplayable
@@ -209,6 +226,8 @@ namespace LineArrayPlugin
         /// every value, so test for None with == instead.
         /// </summary>
         None = 0,
+        /// <summary>The peak tier of an empty result: none.</summary>
+        ttew = None,
         Left = 1,
         Right = 2,
     }
@@ -221,6 +240,7 @@ namespace LineArrayPlugin
     public enum Quality2
     {
         Draft = 0,
+        None = 0,
         Low = 1,
         Medium = 2,
         High = 3,
@@ -273,12 +293,16 @@ namespace LineArrayPlugin
 
     internal interface IGeometry
     {
+        /// <summary>The box type the element is (its box's name in the definition).</summary>
+        string BoxType { get; }
         Mesh Kind { get; }
         /// <summary>The outline mesh (Kind), as the drawing reads it.</summary>
         Mesh Contour { get; }
         Vector32 Origin { get; }
         double Radius { get; }
         string Label { get; }
+        /// <summary>The key of the box type in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Name { get; }
         Vector32 Anchor { get; }
         bool IsClosed { get; }
@@ -314,6 +338,8 @@ namespace LineArrayPlugin
         Vector32 Origin { get; }
         bool IsVisible { get; }
         string Label { get; }
+        /// <summary>The key of the frame in its definition's catalog (its Label).</summary>
+        string Key { get; }
         string Tooltip { get; }
         List<Vector32> Points { get; }
         Vector32 Anchor { get; }
@@ -329,7 +355,6 @@ namespace LineArrayPlugin
         Vector32 tmkv { get; }
         IEnumerable<GraphicsPath> Outlines { get; }
         List<Vector32> AimAngles { get; }
-        string Key { get; }
         bool IsValid { get; }
     }
 
@@ -348,14 +373,30 @@ namespace LineArrayPlugin
         /// <summary>Gain and Count as the layout settings read them (Place takes them so).</summary>
         int Width { get; }
         int Height { get; }
+        /// <summary>The number of elements.</summary>
+        int ElementCount { get; }
+        /// <summary>The weight of all elements, in kg.</summary>
+        double TotalWeight { get; }
+        /// <summary>The label of the first pinpoint the frame hangs from (any suspension but none).</summary>
+        string FirstDetail { get; }
+        /// <summary>The label of the second pinpoint (the two-point suspension, Medium).</summary>
+        string SecondDetail { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
         ILayoutShape Shape { get; set; }
         /// <summary>The frame kind chosen for the rigging (the same as Shape).</summary>
         ILayoutShape SelectedDspMode { get; set; }
+        /// <summary>
+        /// Whether the cabinets' gains are set by group (the GroupCabinetGainsEnabled setting;
+        /// Index is the group size).
+        /// </summary>
         bool IsEnabled { get; set; }
+        /// <summary>The group gains are on (IsEnabled).</summary>
+        bool IsGainEnabled { get; }
         int Index { get; set; }
         IOptionSet Options { get; }
+        /// <summary>The rigging's element list (the same as Options).</summary>
+        IOptionSet Linearray { get; }
         Quality2 Quality { get; set; }
         int Gain { get; set; }
         string Name { get; }
@@ -368,6 +409,20 @@ namespace LineArrayPlugin
         string Label { get; }
         CredentialTile Configuration { get; set; }
         double Volume { get; }
+        /// <summary>
+        /// The rigging's suspension: how many pinpoints it hangs from (None, Low = one, Medium =
+        /// two; also DisplayMode) and their ids and labels (also Name1/LabelName1, Name2/LabelName2).
+        /// </summary>
+        Quality2 SuspensionType { get; }
+        Quality2 DisplayMode { get; }
+        string FirstPinpointId { get; }
+        string FirstPinpointLabel { get; }
+        string SecondPinpointId { get; }
+        string SecondPinpointLabel { get; }
+        string Name1 { get; }
+        string LabelName1 { get; }
+        string Name2 { get; }
+        string LabelName2 { get; }
         Layout FindItem(IToolWorkspace workspace);
         void CopyFrom(IChannelModel other);
         double GetLevel(int index);
@@ -400,6 +455,8 @@ namespace LineArrayPlugin
     internal interface IMarker2
     {
         PriceTier Node { get; }
+        /// <summary>The splay angle the marker stands at (its Node).</summary>
+        PriceTier Angle { get; }
         int Index { get; set; }
         ISceneInfo Info { get; set; }
         IMarker2 Clone();
@@ -415,12 +472,15 @@ namespace LineArrayPlugin
         bool IsMuted { get; }
         double Gain { get; set; }
         string Name { get; }
-        Geometry.ITransform Mode { get; }
+        Geometry.ISpeakerConfiguration Mode { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> PropertyChanged;
     }
 
     internal interface IOptionSet
     {
+        /// <summary>IsOpen and ModeChanged under the names the line-array presenter reads.</summary>
+        bool IsMirrored { get; }
+        event Action<ChannelMask> ChannelsChanged;
         IEnumerable<IElementState> tofk { get; }
         IEnumerable<IElementState> States { get; }
         bool IsOpen { get; }
@@ -1057,11 +1117,15 @@ namespace LineArrayPlugin
     public enum Alignment4
     {
         None = 0,
+        /// <summary>The peak tier of an empty result: none.</summary>
+        ttew = None,
         Left = 1,
         Right = 2,
         Top = 4,
         Bottom = 0x8,
         Center = 0x10,
+        /// <summary>The tier of a single evaluated point (the cursor's): the finest.</summary>
+        ttex = Center,
         /// <summary>
         /// 31 is 1 + 2 + 4 + 8 + 16, the same value as Everything. When two names share one value,
         /// ToString and Enum.GetName may return either one, so compare values, not names.
@@ -1077,6 +1141,10 @@ namespace LineArrayPlugin
         /// Edges | Center equals All.
         /// </summary>
         Sides = Left | Right | Top,
+        /// <summary>
+        /// The default mapping resolution, between Edges and Horizontal: the same value as Sides.
+        /// </summary>
+        Default = Sides,
         Edges = Left | Right | Top | Bottom,
         Everything = Left | Right | Top | Bottom | Center
     }
@@ -1084,7 +1152,7 @@ namespace LineArrayPlugin
     internal interface IWindowHost2
     {
         RenderContext Settings { get; set; }
-        /// <summary>The render context (the same as Settings).</summary>
+        /// <summary>The render context (Settings).</summary>
         RenderContext pwvy { get; }
         void Apply(IEnumerable<IWorkspaceItem> items);
         /// <summary>
@@ -1194,6 +1262,12 @@ namespace LineArrayPlugin
     {
         void SetItems(IList<IDeviceInfo> items);
         IList<IDeviceInfo> Items { get; }
+        /// <summary>A calculation starts: the results held are no longer valid.</summary>
+        void ResetResults();
+        /// <summary>The items set are the results so far: tells the readers.</summary>
+        void NotifyUpdated();
+        /// <summary>A calculation ended without result: the results held are dropped.</summary>
+        void ResetAlwaysOnResults();
         event Action Started;
         event Action Finished;
     }

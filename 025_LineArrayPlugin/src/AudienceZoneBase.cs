@@ -118,6 +118,8 @@ namespace LineArrayPlugin
 
 		public ZoneLayout Elements => Layout;
 
+		public ZoneLayout Profile => Layout;
+
 		protected override IList<IElement2> Areas => Layout.Elements;
 
 		public ZoneLayout Layout

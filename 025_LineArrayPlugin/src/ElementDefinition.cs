@@ -49,7 +49,12 @@ namespace LineArrayPlugin {
 
         public string Label => label;
 
+        public string Key => label;
+
         public string Name => name;
+
+        /// <summary>The box type the element is, by its name in the system definition.</summary>
+        public string BoxType => name;
 
         public Vector32 Anchor => anchor;
 

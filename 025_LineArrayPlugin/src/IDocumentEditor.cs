@@ -26,6 +26,11 @@ namespace LineArrayPlugin
         /// </summary>
         void Rename(SourceTarget store, string key);
 
+        /// <summary>
+        /// The key of the loudspeaker model chosen in the system definition (its entry's name).
+        /// </summary>
+        string ModelKey { get; }
+
         void Insert(int index, string filterDefinition);
     }
 }

@@ -852,7 +852,9 @@ namespace LineArrayPlugin
                 {
                     definition.Model.CreateDataPatch(c),
                     definition.Model.CreatePositionPatch(new IEdgeRef(Settings.Y, -Settings.X, Settings.Z)),
-                    definition.Model.CreateOrientationPatch(new Orientation(Mode.Azimuth.Value, Mode.Elevation.Value, Mode.Roll.Value))
+                    definition.Model.CreateOrientationPatch(new Orientation(Mode.Azimuth.Value, Mode.Elevation.Value, Mode.Roll.Value)),
+                    // Each box where the rigging places it (offset from the array's origin, splay angle).
+                    definition.Model.CreateObjectsPatch(Selection.Items.Select(element => element.Snapshot()))
                 };
 
                 definition.State.Apply(replacings);
@@ -912,7 +914,7 @@ namespace LineArrayPlugin
                     for (int j = 0; j < d.Tags.Count; ++j)
                     {
                         ((NamedItemList<ActionGroup>) e.Groups).Find(d.Title).Bindings[j].Split(out var folder, out _);
-                        int k = ((NamedItemList<EaseFolder>) e.Groups).IndexOf(folder);
+                        int k = ((NamedItemList<EaseFolder>) e.Groups).IndexOfKey(folder);
                         b.Elements[i].SetTag(k, d.Tags[j]);
                     }
                 }
@@ -1009,6 +1011,16 @@ namespace LineArrayPlugin
             return false;
         }
 
+        /// <summary>
+        /// Whether the project has this array selected in the top view (ProjectModel sets it when
+        /// the selection changes).
+        /// </summary>
+        public bool IsSelectedInTopview { get; private set; }
+
+        public void SetSelectedInTopview(bool selected)
+        {
+            IsSelectedInTopview = selected;
+        }
 
         private bool IsChildOf(IProjectElement element)
         {

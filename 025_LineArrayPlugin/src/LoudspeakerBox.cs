@@ -109,6 +109,8 @@ namespace LineArrayPlugin
             }
         }
 
+        public string ModelKey => BoxType;
+
         public string Text
         {
             get
@@ -331,7 +333,7 @@ namespace LineArrayPlugin
         public override System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> GetOutlines(double originX, double originY, bool selected)
         {
             base.GetOutlines(originX, originY, selected);
-            var mesh = ((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Mesh.ckto();
+            var mesh = ((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Outline.ckto();
             var rotation = AngleCalculator.fmeg(0, this.Mode.eloh.oelb, this.Mode.elog.oelb);
 
             // Each vertex is overwritten in mesh with its rotated position, with the name cleared.
@@ -394,7 +396,7 @@ namespace LineArrayPlugin
                 }
 
                 CachedPaths = base.BuildPaths(originX, originY, angle);
-                var segments = ContourExtractor.BuildSegments(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Mesh);
+                var segments = ContourExtractor.BuildSegments(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Outline);
                 var combined = new System.Drawing.Drawing2D.GraphicsPath();
 
                 foreach (var path in ContourExtractor.ProjectSegmentsToPaths(segments, Settings, this.Mode.elof.oelb, this.Mode.eloh.oelb, this.Mode.elog.oelb, originX, originY, angle))
@@ -450,7 +452,7 @@ namespace LineArrayPlugin
 
             int fvOld = this.hoverIndex;
             int fvNew = -1;
-            var contours = ContourExtractor.BuildContourPaths(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Mesh);
+            var contours = ContourExtractor.BuildContourPaths(((NamedItemList<EaseEntry>)(this.Info as SimpleCredentialTile).Payload.phhk.cccu).uskh(this.BoxType).Outline);
 
             for (int i = 0; i < contours.Count; i++)
             {

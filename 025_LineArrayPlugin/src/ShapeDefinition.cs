@@ -80,6 +80,8 @@ namespace LineArrayPlugin {
         /// </summary>
         public string Label => label;
 
+        public string Key => label;
+
         /// <summary>
         /// Name of element type within limitline.
         /// </summary>
@@ -137,9 +139,6 @@ namespace LineArrayPlugin {
 
         /// <summary>The suspension points, one an aim angle the frame can take (Points).</summary>
         public List<Vector32> AimAngles => Points;
-
-        /// <summary>The shape's name in the catalog (Label).</summary>
-        public string Key => Label;
 
         public bool IsValid => IsVisible;
 

@@ -111,6 +111,9 @@ namespace LineArrayPlugin
 		public string Text
 		{ get { return _view.Text; } set { _view.Text = value; } }
 
+		public string nybg
+		{ get { return Text; } set { Text = value; } }
+
 		public IHeaderItem Header
 		{ get { return _view.Header; } }
 
@@ -200,6 +203,9 @@ namespace LineArrayPlugin
 
 		public object Payload
 		{ get { return _model.Configuration; } }
+
+		public object xpxr
+		{ get { return Payload; } }
 
 		/// <summary>
 		/// Assign loads settings from the store and Unassign saves them, both under the same id.

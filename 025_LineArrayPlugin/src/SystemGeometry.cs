@@ -4,9 +4,6 @@ using BRASATRA.Focus.Model;
 
 namespace LineArrayPlugin
 {
-    // The rotations this file hands around (a solver's mtgm, the element turns) are AxisAngles.
-    using IDrawable = AxisAngle;
-
     internal static class SystemGeometry
     {
         /// <summary>
@@ -37,7 +34,7 @@ namespace LineArrayPlugin
             // Takes the entry selected by the box's BoxType from the payload list and uses its
             // vertices.
             var entries = (NamedItemList<EaseEntry>)((SimpleCredentialTile)box.Info).Payload.phhk.cccu;
-            return GetPoints(entries.uskh(box.BoxType).Mesh.nxaf.ToLocations(), (CoordinateSource)solver);
+            return GetPoints(entries.uskh(box.BoxType).Outline.nxaf.ToLocations(), (CoordinateSource)solver);
         }
 
         public static IEnumerable<Point3D> GetSystemPoints(ExternalSoundSource source)

@@ -116,6 +116,9 @@ namespace LineArrayPlugin
     internal interface IRecorder
     {
         void Record(IWorkspaceItem item);
+
+        /// <summary>Record under the name the main window calls it by.</summary>
+        void jrgo(IWorkspaceItem item);
     }
 
     internal interface IBatchRecorder
@@ -170,6 +173,9 @@ namespace LineArrayPlugin
     internal interface IRefreshable2
     {
         void Refresh();
+
+        /// <summary>Refresh under the name the main window calls it by.</summary>
+        void xvtr();
     }
 
     internal interface IRefresher
@@ -301,6 +307,12 @@ namespace LineArrayPlugin
 
         /// <summary>Source under the name the layout export reads it by.</summary>
         IAudioClip irrw
+        {
+            get;
+        }
+
+        /// <summary>The sub-array shown (Source).</summary>
+        IAudioClip Clip
         {
             get;
         }
@@ -694,6 +706,12 @@ namespace LineArrayPlugin
       : System.IDisposable
     {
         object Content
+        {
+            get;
+        }
+
+        /// <summary>Content under the name the main window reads it by.</summary>
+        object ofpj
         {
             get;
         }
@@ -1464,6 +1482,15 @@ namespace LineArrayPlugin
             get;
             set;
         }
+
+        /// <summary>The points are about to be rebuilt: they are no longer valid.</summary>
+        void BeginUpdate();
+
+        /// <summary>Drops the points, without telling the readers.</summary>
+        void Clear();
+
+        /// <summary>The points are rebuilt: tells the readers.</summary>
+        void NotifyChanged();
     }
 
     internal interface IChannelReader

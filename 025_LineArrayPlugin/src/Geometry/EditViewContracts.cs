@@ -143,7 +143,7 @@ namespace Geometry
     {
         void SetName(int index, string name);
 
-        void SetMode(ITransform mode);
+        void SetMode(ISpeakerConfiguration mode);
     }
 
     /// <summary>A box type a speaker configuration offers (key and label).</summary>

@@ -17,6 +17,9 @@ namespace LineArrayPlugin
 
         public string nrtw => Name;
 
+        /// <summary>What a report shows for the chosen filter: its name.</summary>
+        public string Value => Name;
+
         public string Id { get; }
 
         public FilterState Filter { get; }

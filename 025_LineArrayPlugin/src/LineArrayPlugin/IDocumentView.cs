@@ -10,7 +10,7 @@ namespace LineArrayPlugin
     /// </summary>
     internal interface IDocumentView : ISectionItem, IDisposable
     {
-        /// <summary>The source's frame (Owner), as the layout export reads the placement.</summary>
+        /// <summary>Owner, under the name the layout export reads the source's placement by.</summary>
         DefaultSolver tvyx { get; }
     }
 

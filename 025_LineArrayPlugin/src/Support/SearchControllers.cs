@@ -41,6 +41,8 @@ namespace Support
 
         sui.ScrollSelectionControl GetScrollTarget();
 
+        sui.ScrollSelectionControl CreateScrollTarget();
+
         event Action<ProjectFile> ItemActivated;
 
         event Action<ProjectFile> ItemChosen;
@@ -63,16 +65,22 @@ namespace Support
     internal interface IServiceSeven
     {
         ISearchTermBoxController Create(SearchTermBoxFilter searchText);
+
+        ISearchTermBoxController CreateSearchTermBox(SearchTermBoxFilter searchText);
     }
 
     internal interface IServiceEight
     {
         IPrefilterController Create(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState);
+
+        IPrefilterController CreateManufacturerFilter(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState);
     }
 
     internal interface IServiceTen
     {
         IQueryResultsController Create(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer);
+
+        IQueryResultsController CreateQueryResult(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer);
     }
 
     internal interface IServiceEleven
@@ -128,6 +136,11 @@ namespace Support
         }
 
         public sui.ScrollSelectionControl GetScrollTarget()
+        {
+            return GetItemView();
+        }
+
+        public sui.ScrollSelectionControl CreateScrollTarget()
         {
             return GetItemView();
         }
@@ -196,9 +209,9 @@ namespace Support
 
     internal class ServiceSevenImpl : IServiceSeven
     {
-        private readonly ISearchTextBinderFactory binderFactory;
+        private readonly sui.IServiceNineteen binderFactory;
 
-        public ServiceSevenImpl(ISearchTextBinderFactory binderFactory)
+        public ServiceSevenImpl(sui.IServiceNineteen binderFactory)
         {
             this.binderFactory = binderFactory;
         }
@@ -207,13 +220,18 @@ namespace Support
         {
             return new SearchTermBox(binderFactory.CreateSearchTextBinding(searchText));
         }
+
+        public ISearchTermBoxController CreateSearchTermBox(SearchTermBoxFilter searchText)
+        {
+            return Create(searchText);
+        }
     }
 
     internal class ServiceEightImpl : IServiceEight
     {
-        private readonly IFlagsViewModelFactory flagsFactory;
+        private readonly sui.IServiceTwenty flagsFactory;
 
-        public ServiceEightImpl(IFlagsViewModelFactory flagsFactory)
+        public ServiceEightImpl(sui.IServiceTwenty flagsFactory)
         {
             this.flagsFactory = flagsFactory;
         }
@@ -222,13 +240,18 @@ namespace Support
         {
             return new Prefilter(flagsFactory.CreateFlagsViewModel(flags, manufacturers, serverState));
         }
+
+        public IPrefilterController CreateManufacturerFilter(FlagFilter flags, ManufacturerFilter manufacturers, LocalServerState serverState)
+        {
+            return Create(flags, manufacturers, serverState);
+        }
     }
 
     internal class ServiceTenImpl : IServiceTen
     {
-        private readonly IItemListingFactory listingFactory;
+        private readonly sui.IServiceTwentyTwo listingFactory;
 
-        public ServiceTenImpl(IItemListingFactory listingFactory)
+        public ServiceTenImpl(sui.IServiceTwentyTwo listingFactory)
         {
             this.listingFactory = listingFactory;
         }
@@ -237,13 +260,18 @@ namespace Support
         {
             return new QueryResults(listingFactory.CreateItemListing(selection, serverState, pagination, pageItems, indexer));
         }
+
+        public IQueryResultsController CreateQueryResult(Selection selection, LocalServerState serverState, Pagination pagination, ItemsOnPageState pageItems, PageQuery indexer)
+        {
+            return Create(selection, serverState, pagination, pageItems, indexer);
+        }
     }
 
     internal class ServiceElevenImpl : IServiceEleven
     {
-        private readonly IFilterControllerFactory filterFactory;
+        private readonly sui.IServiceTwentyOne filterFactory;
 
-        public ServiceElevenImpl(IFilterControllerFactory filterFactory)
+        public ServiceElevenImpl(sui.IServiceTwentyOne filterFactory)
         {
             this.filterFactory = filterFactory;
         }
@@ -264,5 +292,27 @@ namespace Geometry
         Shared.ItemFilterModel Create();
 
         Shared.ItemFilterModel CreateView();
+    }
+}
+
+namespace ReportFactoryBase
+{
+    /// <summary>
+    /// Makes a new check box for each flag filter (the filter that keeps the search to the
+    /// systems the selected source can take).
+    /// </summary>
+    internal class ServiceTwentyThreeImpl : Geometry.IServiceTwentyThree
+    {
+        private const string Label = "Compatible systems only";
+
+        public Shared.ItemFilterModel Create()
+        {
+            return new Shared.ItemFilterModel(Label);
+        }
+
+        public Shared.ItemFilterModel CreateView()
+        {
+            return Create();
+        }
     }
 }

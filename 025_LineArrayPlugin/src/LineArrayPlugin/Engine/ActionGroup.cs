@@ -21,6 +21,9 @@ namespace LineArrayPlugin
 
         public string nrtw => Name;
 
+        /// <summary>The key the catalog finds the group by: its name.</summary>
+        public string Id => Name;
+
         public ItemList<ActionBinding> Bindings { get; }
 
         public ItemList<ActionBinding> dogy => Bindings;
@@ -66,6 +69,16 @@ namespace LineArrayPlugin
         public void dtjs(out string key, out string record)
         {
             GetNames(out key, out record);
+        }
+
+        /// <summary>The input the binding feeds (its first key; "noinput" for none).</summary>
+        public string dyfj
+        {
+            get
+            {
+                GetNames(out var key, out _);
+                return key;
+            }
         }
 
         public void Split(out string key, out string record)

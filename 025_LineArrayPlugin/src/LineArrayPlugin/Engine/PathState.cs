@@ -4,14 +4,16 @@ global using Clock = LineArrayPlugin.PatchFactory;
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LineArrayPlugin
 {
     /// <summary>
     /// Where the data engine has a source: its position (metres, in the engine's frame, which the
     /// program hands over as (y, −x, z)), its aiming (the program's azimuth, elevation and roll in
-    /// degrees) and its configuration data. Changed through patches (Apply, also mvkb). It also
-    /// holds the source's model items by type (elements, poses, geometries: GetCollection).
+    /// degrees), its configuration data and its model items by type (the elements of its array as
+    /// its geometry places them, poses, geometries: GetCollection; none until a patch sets them).
+    /// Changed through patches (Apply, also mvkb).
     /// </summary>
     internal class PathState
     {
@@ -22,6 +24,15 @@ namespace LineArrayPlugin
             Position = new IEdgeRef(0, 0, 0);
             Orientation = new Orientation();
             Data = new byte[0];
+        }
+
+        /// <summary>
+        /// The state's objects of kind T in their order (the array's elements as its geometry
+        /// places them, for ArrayElement).
+        /// </summary>
+        public IList<T> GetObjects<T>()
+        {
+            return GetCollection<T>().ToList().AsReadOnly();
         }
 
         public IEdgeRef Position { get; internal set; }
@@ -63,10 +74,27 @@ namespace LineArrayPlugin
             return (ObservableCollection<T>)collection;
         }
 
-        /// <summary>The items of type T, to be watched for property changes once started.</summary>
+        /// <summary>
+        /// The items of type T; the collection follows the patches that replace them (its
+        /// pkcq/pkcn events tell the added and removed ones).
+        /// </summary>
         public ObservableCollection<T> CreateObservable<T>()
         {
             return GetCollection<T>();
+        }
+
+        public ObservableCollection<T> mvkb<T>()
+        {
+            return CreateObservable<T>();
+        }
+
+        /// <summary>Replaces the state's items of type T.</summary>
+        internal void SetObjects<T>(IList<T> items)
+        {
+            var collection = GetCollection<T>();
+            foreach (T item in collection.ToList())
+                collection.Remove(item);
+            collection.AddRange(items);
         }
     }
 
@@ -135,6 +163,16 @@ namespace LineArrayPlugin
         {
             var copy = orientation.Clone();
             return new FilterPatch(state => state.Orientation = copy);
+        }
+
+        /// <summary>
+        /// Replaces the state's objects of kind T (an array's elements as its geometry places
+        /// them), with the objects given.
+        /// </summary>
+        public FilterPatch CreateObjectsPatch<T>(IEnumerable<T> items)
+        {
+            var copy = items.ToList().AsReadOnly();
+            return new FilterPatch(state => state.SetObjects(copy));
         }
 
         public FilterPatch CreateConfigurationPatch(byte[] data)

@@ -8,11 +8,13 @@ using System.Linq;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A system definition as the data engine evaluates it: each box is a point source at the
-    /// source's position, aimed as the source is aimed. Its level falls 6 dB per doubling of
-    /// distance from the box's sensitivity at 1 m, shaped by the box's coverage angles
-    /// (s4fs.PointSource), the same in every band; the sound arrives after distance / speed of
-    /// sound.
+    /// A system definition as the data engine evaluates it: each box is a point source. Once the
+    /// source's geometry has placed its elements (the state's ArrayElement objects: a line
+    /// array's boxes with their offsets and splay angles), they form one group and each box sits
+    /// and aims where it is placed; otherwise each box of the definition sits at the source's
+    /// position, aimed as the source is aimed. A box's level falls 6 dB per doubling of distance from its sensitivity at 1 m,
+    /// shaped by its coverage angles (s4fs.PointSource), the same in every band; the sound
+    /// arrives after distance / speed of sound, the speed following the air's temperature.
     /// </summary>
     internal abstract class PointSourceDefinition : IPathSink
     {
@@ -71,30 +73,57 @@ namespace LineArrayPlugin
 
         public PathState qaon => State;
 
-        /// <summary>In m/s; set from the air's temperature.</summary>
+        /// <summary>In m/s; the speed used when no air is given to xfie.</summary>
         public double SpeedOfSound { get; set; }
 
         public override IList<IList<IPathItem>> GetPaths()
         {
-            return groups.AsReadOnly();
+            var placed = State.GetObjects<ArrayElement>();
+            if (placed.Count == 0)
+            {
+                return groups.AsReadOnly();
+            }
+            var group = placed.Select(element => (IPathItem)new BoxPath(FindBox(element.Shape.Name), element)).ToList().AsReadOnly();
+            return new List<IList<IPathItem>> { group }.AsReadOnly();
         }
 
         public override void xfie(int row, int column, IEdgeRef location, IPathRef atmosphere, bool flag, BandSet bands, out IResult response, out double travelTime)
         {
-            var box = ((BoxPath)groups[row][column]).Box;
-            double dx = location.X - State.Position.X;
-            double dy = location.Y - State.Position.Y;
-            double dz = location.Z - State.Position.Z;
+            var path = (BoxPath)GetPaths()[row][column];
+            var box = path.Box;
+
+            // The program's azimuth a points along (cos a, sin a) in its own frame, which is
+            // (sin a, −cos a) in the engine's (y, −x) frame; its elevation e turns that up. A
+            // placed element sits at its offset (x forward along the source's aim, y to its left,
+            // z up) and is tilted up from the source's aim by its own angle, as the side view
+            // turns it.
+            double azimuth = State.Orientation.Horizontal.Degrees * Math.PI / 180.0;
+            double elevation = State.Orientation.Vertical.Degrees * Math.PI / 180.0;
+            double boxX = State.Position.X;
+            double boxY = State.Position.Y;
+            double boxZ = State.Position.Z;
+            double tilt = 0.0;
+            if (path.Element != null)
+            {
+                Vector32 offset = path.Element.Offset;
+                double sinA = Math.Sin(azimuth), cosA = Math.Cos(azimuth);
+                double sinE = Math.Sin(elevation), cosE = Math.Cos(elevation);
+                boxX += offset.X * cosE * sinA + offset.Y * cosA - offset.Z * sinE * sinA;
+                boxY += -offset.X * cosE * cosA + offset.Y * sinA + offset.Z * sinE * cosA;
+                boxZ += offset.X * sinE + offset.Z * cosE;
+                tilt = path.Element.Origin.Rotation.Degrees;
+            }
+
+            double dx = location.X - boxX;
+            double dy = location.Y - boxY;
+            double dz = location.Z - boxZ;
             double horizontal = Math.Sqrt(dx * dx + dy * dy);
             double distance = Math.Sqrt(horizontal * horizontal + dz * dz);
 
-            // The program's azimuth a points along (cos a, sin a) in its own frame, which is
-            // (sin a, −cos a) in the engine's (y, −x) frame.
-            double azimuth = State.Orientation.Horizontal.Degrees * Math.PI / 180.0;
             double towards = Math.Atan2(dy, dx);
             double aimed = Math.Atan2(-Math.Cos(azimuth), Math.Sin(azimuth));
             double horizontalOff = NormalizeDegrees((towards - aimed) * 180.0 / Math.PI);
-            double verticalOff = Math.Atan2(dz, horizontal) * 180.0 / Math.PI - State.Orientation.Vertical.Degrees;
+            double verticalOff = Math.Atan2(dz, horizontal) * 180.0 / Math.PI - State.Orientation.Vertical.Degrees - tilt;
 
             double level = s4fs.PointSource.Level(box, distance, horizontalOff, verticalOff);
             double magnitude = Math.Pow(10.0, level / 20.0);
@@ -104,7 +133,8 @@ namespace LineArrayPlugin
             var transform = new SpectralTransform(bands);
             transform.SetSpectrum(bands, realParts, imaginaryParts, 0.0);
             response = transform;
-            travelTime = s4fs.PointSource.TravelTime(distance, SpeedOfSound);
+            double speedOfSound = atmosphere != null ? SoundAtmosphere.ComputeSpeedOfSound(atmosphere.Temperature) : SpeedOfSound;
+            travelTime = s4fs.PointSource.TravelTime(distance, speedOfSound);
         }
 
         public override void xfig(int row, int[] columns, bool flag, BandSet bands, ISegment input, out IPathPair first, out IPathPair output, out double lowest, out double highest)
@@ -112,9 +142,10 @@ namespace LineArrayPlugin
             input.Input.xehy(out var inputBands, out var inputLevels);
             double[] sum = new double[inputLevels.Length];
             double[] firstLevels = null;
+            var group = GetPaths()[row];
             foreach (int column in columns)
             {
-                var box = ((BoxPath)groups[row][column]).Box;
+                var box = ((BoxPath)group[column]).Box;
                 double[] levels = inputLevels.Select(level => level + box.Sensitivity).ToArray();
                 if (firstLevels == null)
                     firstLevels = levels;
@@ -137,6 +168,7 @@ namespace LineArrayPlugin
                 Orientation = State.Orientation.Clone(),
                 Data = State.Data,
             };
+            copy.State.SetObjects(State.GetObjects<ArrayElement>());
             copy.State.Changed += copy.RaiseChanged;
             copy.Model = new PatchFactory(copy.State);
             copy.State.GetCollection<ArrayElement>().AddRange(Model.Elements);
@@ -151,7 +183,7 @@ namespace LineArrayPlugin
         private ElementDefinition CreateGeometry(s4fs.BoxData box)
         {
             EaseEntry entry = Spec.Entries.Find(box.Name);
-            return new ElementDefinition(box.Name, box.Name, new Vector32(0.0, 0.0, -entry.Height), new Vector32(), entry.CoverageAngle, false, entry.Mesh, 0.0);
+            return new ElementDefinition(box.Name, box.Name, new Vector32(0.0, 0.0, -entry.Height), new Vector32(), entry.CoverageAngle, false, entry.Outline, 0.0);
         }
 
         /// <summary>The angle brought into (−180, 180].</summary>
@@ -165,15 +197,27 @@ namespace LineArrayPlugin
             return angle;
         }
 
-        /// <summary>One box as an engine path item.</summary>
+        /// <summary>
+        /// The definition's box of the given name; a name the definition doesn't hold gives its
+        /// first box.
+        /// </summary>
+        private s4fs.BoxData FindBox(string name)
+        {
+            return Spec.Boxes.FirstOrDefault(box => box.Name == name) ?? Spec.Boxes.First();
+        }
+
+        /// <summary>One box as an engine path item, with its element when the geometry places it.</summary>
         private class BoxPath : IPathItem
         {
-            public BoxPath(s4fs.BoxData box)
+            public BoxPath(s4fs.BoxData box, ArrayElement element = null)
             {
                 Box = box;
+                Element = element;
             }
 
             public s4fs.BoxData Box { get; }
+
+            public ArrayElement Element { get; }
 
             public string Name => Box.Name;
         }

@@ -45,7 +45,7 @@ namespace LineArrayPlugin
         /// <summary>The database id, empty or null when the definition came from no database.</summary>
         string DatabaseId { get; }
 
-        Image Preview { get; }
+        Bitmap Preview { get; }
 
         byte[] Data { get; }
 
@@ -60,6 +60,9 @@ namespace LineArrayPlugin
 
         IDictionary<string, byte[]> Attributes { get; }
 
+        /// <summary>The notice shown over the definition (the invalid-plugin mark), or null.</summary>
+        Image Notice { get; set; }
+
         /// <summary>
         /// Orders definitions by their data, byte by byte and then by length: 0 when both hold
         /// the same definition data.
@@ -71,7 +74,7 @@ namespace LineArrayPlugin
     {
         private readonly Dictionary<string, byte[]> attributes = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
-        public SystemDefinitionFile(string fileName, string name, string manufacturer, double version, DateTime date, Image preview, string description, SystemDefinitionType kind, byte[] data, string id)
+        public SystemDefinitionFile(string fileName, string name, string manufacturer, double version, DateTime date, Bitmap preview, string description, SystemDefinitionType kind, byte[] data, string id)
         {
             Comment = fileName ?? string.Empty;
             Name = name ?? string.Empty;
@@ -113,7 +116,7 @@ namespace LineArrayPlugin
 
         public string DatabaseId => Id;
 
-        public Image Preview { get; private set; }
+        public Bitmap Preview { get; private set; }
 
         public byte[] Data { get; private set; }
 
@@ -124,6 +127,8 @@ namespace LineArrayPlugin
         public byte[] Payload { get; set; }
 
         public IDictionary<string, byte[]> Attributes => attributes;
+
+        public Image Notice { get; set; }
 
         public int CompareTo(IArchiveEntry other)
         {

@@ -1,8 +1,9 @@
 namespace S4.Plugin.Interfaces
 {
     /// <summary>
-    /// What the entry type of a plugin-instance library implements: a library that offers it is
-    /// loaded as an IPluginInstance, any other through the legacy interface set.
+    /// Declared by the main type of a sound-source plugin library that can be loaded into the
+    /// program's own process: SystemFileLoader.OpenLibrary looks for a type naming it (by full
+    /// name, through Mono.Cecil) and opens a library without one in an isolated host instead.
     /// </summary>
     public interface IPluginInfo
     {
