@@ -314,6 +314,7 @@ namespace LineArrayPlugin
         List<Vector32> Points { get; }
         double Angle { get; }
         string FolderKey { get; }
+        string rxvc { get; }
         Mesh wfgz { get; }
         Mesh rxvd { get; }
         Location2 rxvj { get; }

@@ -146,6 +146,11 @@ namespace LineArrayPlugin {
             }
         }
 
+        /// <summary>The change that sets the element's gain (Weight) to the value, for the model to apply.</summary>
+        public FilterPatch CreatePatch(double gain) {
+            return new FilterPatch(state => Weight = gain);
+        }
+
         /// <summary>The filters chosen for the element: the tags that name one, in slot order.</summary>
         public ElementFilters Filters => new ElementFilters(tags.FindAll(tag => !string.IsNullOrEmpty(tag)));
 

@@ -82,8 +82,10 @@ namespace LineArrayPlugin {
 
         public double Angle => angle;
 
-        /// <summary>The catalog entry the element comes from, by its label.</summary>
+        /// <summary>The catalog entry the element comes from, by its label (also rxvc).</summary>
         public string FolderKey => Label;
+
+        public string rxvc => Label;
 
         /// <summary>The outline mesh (Kind) under the other names the callers use.</summary>
         public Mesh wfgz => Kind;

@@ -11,6 +11,7 @@ namespace LineArrayPlugin
     {
         private ItemList<StreamEntry> elements;
         private string profile;
+        private string system = "";
 
         public GroupStream()
         {
@@ -22,6 +23,9 @@ namespace LineArrayPlugin
         public ItemList<StreamEntry> Elements => elements;
 
         public ItemList<StreamEntry> dyat => Elements;
+
+        /// <summary>The name of the system definition the stream describes; "" until one is set.</summary>
+        public string SystemName => system;
 
         /// <summary>The key of the frame (profile) the elements hang from; "" when none is set.</summary>
         public string ReadProfile()
@@ -37,6 +41,24 @@ namespace LineArrayPlugin
 
         /// <summary>Sets the count of elements; each one starts empty.</summary>
         public void Write(EaseCatalog catalog, int count)
+        {
+            elements = CreateElements(count);
+        }
+
+        /// <summary>Sets the system definition the stream describes.</summary>
+        public void SetSystem(AcousticModel definition)
+        {
+            system = definition.Name;
+        }
+
+        /// <summary>Sets the frame the elements hang from to the system's frame at the index.</summary>
+        public void SetFrame(ArraySystem arraySystem, int frameIndex)
+        {
+            profile = arraySystem.Frames[frameIndex].Name;
+        }
+
+        /// <summary>Sets the count of elements (as Write does); each one starts empty.</summary>
+        public void SetElementCount(ArraySystem arraySystem, int count)
         {
             elements = CreateElements(count);
         }
@@ -73,6 +95,9 @@ namespace LineArrayPlugin
 
         public double Weight { get; set; }
 
+        /// <summary>The splay angle to the element above, in degrees.</summary>
+        public double SplayAngle { get; set; }
+
         public string GetFolderKey()
         {
             return folderKey;
@@ -92,6 +117,12 @@ namespace LineArrayPlugin
         public void hnvd(string key, int folderCount)
         {
             SetFolder(key, folderCount);
+        }
+
+        /// <summary>Sets the box type and the count of its configurations (SetFolder).</summary>
+        public void SetBoxType(string key, int configurationCount)
+        {
+            SetFolder(key, configurationCount);
         }
 
         /// <summary>The tag of the slot at index; "" when the slot is unset or absent.</summary>

@@ -19,6 +19,9 @@ namespace LineArrayPlugin
 
         public SourceGroupNode nokb => Root;
 
+        /// <summary>The root, as the frame factory names it (Root).</summary>
+        public SourceGroupNode Definition => Root;
+
         /// <summary>True once the group has been committed.</summary>
         public bool IsCommitted { get; private set; }
 
@@ -54,6 +57,8 @@ namespace LineArrayPlugin
 
         public GroupStream ypug => Data;
 
+        public GroupStream Stream => Data;
+
         public GroupLocation Location { get; set; }
 
         public GroupLocation afyh
@@ -62,14 +67,21 @@ namespace LineArrayPlugin
             set => Location = value;
         }
 
-        /// <summary>Starts writing for the definition: the stream starts over.</summary>
+        /// <summary>Starts writing for the definition: the stream starts over, naming it.</summary>
         public void Open(AcousticModel model)
         {
             Model = model;
             Data = new GroupStream();
+            Data.SetSystem(model);
         }
 
         public void dndb(AcousticModel model)
+        {
+            Open(model);
+        }
+
+        /// <summary>Starts writing for the definition (Open), as the frame factory names it.</summary>
+        public void Load(AcousticModel model)
         {
             Open(model);
         }
@@ -127,8 +139,9 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// Writes a source group's stream as text: the format, the frame, then one line an element
-    /// (its folder, input configuration, weight and tags), fields separated by tabs.
+    /// Writes a source group's stream as text: what it is written for, its system definition,
+    /// the frame, then one line an element (its folder, input configuration, weight, splay angle
+    /// and tags), fields separated by tabs.
     /// </summary>
     internal static class SourceGroupWriter
     {
@@ -142,11 +155,12 @@ namespace LineArrayPlugin
         public static void Write(TextWriter writer, string formatName, GroupStream data)
         {
             writer.WriteLine("for\t" + formatName);
+            writer.WriteLine("system\t" + data.SystemName);
             writer.WriteLine("profile\t" + data.ReadProfile());
             writer.WriteLine("elements\t" + data.Elements.Count.ToString(CultureInfo.InvariantCulture));
             foreach (StreamEntry entry in data.Elements)
             {
-                writer.Write("element\t" + entry.GetFolderKey() + "\t" + entry.Variant + "\t" + entry.Weight.ToString("R", CultureInfo.InvariantCulture));
+                writer.Write("element\t" + entry.GetFolderKey() + "\t" + entry.Variant + "\t" + entry.Weight.ToString("R", CultureInfo.InvariantCulture) + "\t" + entry.SplayAngle.ToString("R", CultureInfo.InvariantCulture));
                 for (int i = 0; i < entry.TagCount; i++)
                 {
                     writer.Write("\t" + entry.GetTag(i));
