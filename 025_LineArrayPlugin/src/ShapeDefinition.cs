@@ -140,7 +140,11 @@ namespace LineArrayPlugin {
         /// <summary>The suspension points, one an aim angle the frame can take (Points).</summary>
         public List<Vector32> AimAngles => Points;
 
-        public bool IsValid => IsVisible;
+        /// <summary>
+        /// True when the frame's splay angles steer its boxes (IsVisible false), as the line array
+        /// reads it (its splay rows and directions).
+        /// </summary>
+        public bool IsValid => !IsVisible;
 
         public override string ToString() {
             return this.Tooltip;
