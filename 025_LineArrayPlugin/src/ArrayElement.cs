@@ -100,8 +100,8 @@ namespace LineArrayPlugin {
                     // Rotates the shape's anchor in the XZ plane and adds it to Offset. Y comes
                     // from Offset alone. Example: anchor (1, 0, 0) at 90 degrees gives cos 0 and
                     // sin 1, so X gains 0 and Z gains 1.
-                    start.X += Shape.Anchor.X * Origin.Rotation.Cos - Shape.Anchor.Z * Origin.Rotation.Sin;
-                    start.Z += Shape.Anchor.Z * Origin.Rotation.Cos + Shape.Anchor.X * Origin.Rotation.Sin;
+                    start.X += Shape.Anchor.X * Origin.Elevation.Cos - Shape.Anchor.Z * Origin.Elevation.Sin;
+                    start.Z += Shape.Anchor.Z * Origin.Elevation.Cos + Shape.Anchor.X * Origin.Elevation.Sin;
                 }
 
                 return start;
@@ -113,8 +113,8 @@ namespace LineArrayPlugin {
                 if (end == null) {
                     end = Offset.Clone();
                     // Same rotation as in Start, applied to the shape's origin point.
-                    end.X += Shape.Origin.X * Origin.Rotation.Cos - Shape.Origin.Z * Origin.Rotation.Sin;
-                    end.Z += Shape.Origin.Z * Origin.Rotation.Cos + Shape.Origin.X * Origin.Rotation.Sin;
+                    end.X += Shape.Origin.X * Origin.Elevation.Cos - Shape.Origin.Z * Origin.Elevation.Sin;
+                    end.Z += Shape.Origin.Z * Origin.Elevation.Cos + Shape.Origin.X * Origin.Elevation.Sin;
                 }
 
                 return end;
@@ -122,6 +122,37 @@ namespace LineArrayPlugin {
         }
 
         public Vector32 Offset => offset;
+
+        /// <summary>The box shape the element is built from (Shape), as the engine reads it.</summary>
+        public IGeometry qgxx => Shape;
+
+        /// <summary>Where the element is placed (Position).</summary>
+        public Location2 qgxs => Position;
+
+        /// <summary>
+        /// The element's splay angle: the label of the chosen option ("" when none is chosen) and
+        /// the angle in radians (SplayAngleRad).
+        /// </summary>
+        public System.Tuple<string, double> qgxu => System.Tuple.Create(SelectedOption?.Item1 ?? "", SplayAngleRad);
+
+        /// <summary>
+        /// The chosen splay angle as (its index among Options, its label); (-1, "") when none is
+        /// chosen.
+        /// </summary>
+        public System.Tuple<int, string> Revision {
+            get {
+                var selected = SelectedOption;
+                return selected == null ? System.Tuple.Create(-1, "") : System.Tuple.Create(Options.IndexOf(selected), selected.Item1);
+            }
+        }
+
+        /// <summary>The change that sets the element's gain (Weight) to the value, for the model to apply.</summary>
+        public FilterPatch CreatePatch(double gain) {
+            return new FilterPatch(state => Weight = gain);
+        }
+
+        /// <summary>The filters chosen for the element: the tags that name one, in slot order.</summary>
+        public ElementFilters Filters => new ElementFilters(tags.FindAll(tag => !string.IsNullOrEmpty(tag)));
 
         public event System.Action Added;
 
@@ -161,9 +192,9 @@ namespace LineArrayPlugin {
         public void Shift(Vector32 position, double angle) {
             // Uses an exact comparison. Caches are reset only on a real change, and no event is
             // raised.
-            if (offset.X != position.X || offset.Y != position.Y || offset.Z != position.Z || origin.Rotation.Angle != angle) {
+            if (offset.X != position.X || offset.Y != position.Y || offset.Z != position.Z || origin.Elevation.Angle != angle) {
                 offset.CopyFrom(position);
-                origin.Rotation.Angle = angle;
+                origin.Elevation.Angle = angle;
                 this.Reset();
             }
         }
@@ -181,5 +212,14 @@ namespace LineArrayPlugin {
                 handler();
             }
         }
+    }
+
+    /// <summary>The filters chosen for an element (Entries: their names).</summary>
+    internal class ElementFilters {
+        public ElementFilters(IList<string> entries) {
+            Entries = entries;
+        }
+
+        public IList<string> Entries { get; }
     }
 }

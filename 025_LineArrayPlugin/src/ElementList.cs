@@ -104,6 +104,8 @@ namespace LineArrayPlugin {
 
         public IEnumerable<IElementState> ElementStates => sessions;
 
+        IEnumerable<IElementState> IOptionSet.Elements => ElementStates;
+
         public IEnumerable<IElementState> tofk => ElementStates;
 
         public IEnumerable<IElementState> States => ElementStates;

@@ -12,6 +12,9 @@ using PointF = System.Drawing.PointF;
 
 namespace LineArrayPlugin
 {
+    // A source group's data is its GroupStream.
+    using Stream = GroupStream;
+
     internal class LinearArray : SourceBase, IToolWorkspace, IWorkspaceItem, IDisposable, IShapeModel, IShapeHost, IKeyedCollection, IPayloadHolder
     {
         readonly IObjectCollection pickedItems;
@@ -77,9 +80,9 @@ namespace LineArrayPlugin
             // is created last because it needs Filter and the rigging options.
             rigging = this.riggingCreator.Create(this.tile, this);
 
-            if (this.tile.Controls != "")
+            if (this.tile.DefaultName != "")
             {
-                this.Load(this.tile.Controls);
+                this.Load(this.tile.DefaultName);
             }
 
             Network = new SoundSourceProcessor(definition);
@@ -109,7 +112,7 @@ namespace LineArrayPlugin
             get
             {
                 List<IProjectElement> a = new List<IProjectElement>(base.Segments);
-                a.AddRange(this.Tool.Controls.Where(this.IsChildOf));
+                a.AddRange(this.Tool.Elements.Where(this.IsChildOf));
                 return a;
             }
         } // #Segments
@@ -243,6 +246,9 @@ namespace LineArrayPlugin
 
         public LinearrayDefinition Swatch => definition;
 
+        /// <summary>The definition the data engine places the boxes by.</summary>
+        public LinearrayDefinition BoxCoordinates => definition;
+
         public virtual IRequest Theme => request;
 
         #endregion
@@ -277,7 +283,7 @@ namespace LineArrayPlugin
                 return;
             }
 
-            StringPair b = ((NamedItemList<StringPair>) aa.Payload.Catalog.Entries).Find(entryName);
+            StringPair b = aa.Payload.Catalog.Presets.Find(entryName);
             if (b == null) { return; }
 
             Selection.Shape = aa.Profiles[b.Content.ReadProfile()];
@@ -310,7 +316,7 @@ namespace LineArrayPlugin
         public override object Clone()
         {
             var g = SystemDefinitionRepository.GetAcousticModel(this.Tool.Data.Bytes);
-            IToolWorkspace h = builder.Build(Tool, new SystemBuilder().Create(g), GeometryHelper, Bounds, Range, ParentContext, pickedItems);
+            IToolWorkspace h = builder.Build(Tool, new ImplementationCreator().CreateSource(g), GeometryHelper, Bounds, Range, ParentContext, pickedItems);
             h.Selection = Selection.FindItem(h);
 
             h.Settings = Settings.Clone();
@@ -864,7 +870,7 @@ namespace LineArrayPlugin
         {
             foreach (ArrayElement i in Selection.Items)
             {
-                new ParameterSynchronizer(((NamedItemList<EaseEntry>) catalog.Entries).Find(i.Shape.FolderKey), catalog.Entries, i).Synchronize();
+                new ParameterSynchronizer(((NamedItemList<EaseEntry>) catalog.Entries).Find(i.Shape.FolderKey), catalog.Records, i).Synchronize();
             }
         }
 
@@ -880,7 +886,7 @@ namespace LineArrayPlugin
             SourceGroup group = new SourceGroup();
             group.Root.Open(a.Payload);
 
-            global::Stream b = group.Root.Data;
+            Stream b = group.Root.Data;
             EaseCatalog c = a.Payload.Catalog;
 
             SynchronizeParameters(c);
@@ -908,7 +914,7 @@ namespace LineArrayPlugin
                     for (int j = 0; j < d.Tags.Count; ++j)
                     {
                         ((NamedItemList<ActionGroup>) e.Groups).Find(d.Title).Bindings[j].Split(out var folder, out _);
-                        int k = ((NamedItemList<EaseFolder>) e.Groups).Find(folder);
+                        int k = ((NamedItemList<EaseFolder>) e.Groups).IndexOfKey(folder);
                         b.Elements[i].SetTag(k, d.Tags[j]);
                     }
                 }

@@ -541,10 +541,14 @@ namespace LineArrayPlugin
     {
         ChannelInfo2 Input { get; }
         ChannelInfo2 Output { get; }
+        ChannelInfo2 Kernel { get; }
+        ChannelInfo2 lnqn { get; }
         void Pause();
         /// <summary>The same as Pause, as the sources call it around an edit.</summary>
         void Suspend();
         void Resume();
+        void BeginUpdate();
+        void EndUpdate();
         void Stop();
     }
 

@@ -126,6 +126,26 @@ namespace LineArrayPlugin {
 
         public double Angle => angle;
 
+        /// <summary>The segment list of the frame's mesh (Nodes).</summary>
+        public List<Vector32> Contour => Nodes;
+
+        /// <summary>The suspension points (Points) and the reference point (Anchor).</summary>
+        public List<Vector32> tmkx => Points;
+
+        public Vector32 tmkv => Anchor;
+
+        /// <summary>The frame's outlines (Paths).</summary>
+        public IEnumerable<GraphicsPath> Outlines => Paths;
+
+        /// <summary>The suspension points, one an aim angle the frame can take (Points).</summary>
+        public List<Vector32> AimAngles => Points;
+
+        /// <summary>
+        /// True when the frame's splay angles steer its boxes (IsVisible false), as the line array
+        /// reads it (its splay rows and directions).
+        /// </summary>
+        public bool IsValid => !IsVisible;
+
         public override string ToString() {
             return this.Tooltip;
         }

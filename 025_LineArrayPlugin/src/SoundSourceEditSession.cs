@@ -113,7 +113,7 @@ namespace LineArrayPlugin
                 return;
             }
             IViewport connectorView = soundSourceRotateConnectorFactory.Resolve(soundSource);
-            this.connectorTool = this.continuousHandleBuilder.BuildBranch(connectorView, this.branch.Selection, this.tiltedPlane);
+            this.connectorTool = this.continuousHandleBuilder.BuildBranch(connectorView, this.branch.ifsj, this.tiltedPlane);
             this.branch.Extend(this.connectorTool);
         }
 
@@ -164,7 +164,7 @@ namespace LineArrayPlugin
             foreach (IRowItem row in rows)
             {
                 IDragTool tool = this.discreteHandleBuilder.BuildBranchFrom(
-                row, this.Nodes.First().Selection,
+                row, this.Nodes.First().ifsj,
                        this.tiltedPlane);
                 this.branch.Extend(tool);
                 this.rowTools.Add(row, tool);
@@ -176,7 +176,7 @@ namespace LineArrayPlugin
             foreach (IViewport view in views)
             {
                 IDragTool tool = this.continuousHandleBuilder.BuildBranch(
-                view, this.Nodes.First().Selection,
+                view, this.Nodes.First().ifsj,
                        this.tiltedPlane);
                 this.branch.Extend(tool);
                 this.viewTools.Add(view, tool);

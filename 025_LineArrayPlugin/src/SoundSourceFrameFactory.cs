@@ -3,6 +3,9 @@ using System.ComponentModel.Composition;
 
 namespace LineArrayPlugin
 {
+    // A source's stream is a source group's GroupStream.
+    using Stream = GroupStream;
+
     /// <summary>
     /// Creates the stream of a source from its frame and elements.
     /// </summary>

@@ -31,10 +31,10 @@ namespace LineArrayPlugin
         public static IEnumerable<Point3D> GetCompoundPoints(LoudspeakerBox box)
         {
             DefaultSolver solver = CreateSolver(box);
-            // Takes the entry selected by the box's iocg from the payload list and uses its
+            // Takes the entry selected by the box's BoxType from the payload list and uses its
             // vertices.
             var entries = (NamedItemList<EaseEntry>)((SimpleCredentialTile)box.Info).Payload.phhk.cccu;
-            return GetPoints(entries.uskh(box.iocg).afwv.nxaf.ToLocations(), (CoordinateSource)solver);
+            return GetPoints(entries.uskh(box.BoxType).Outline.nxaf.ToLocations(), (CoordinateSource)solver);
         }
 
         public static IEnumerable<Point3D> GetSystemPoints(ExternalSoundSource source)
@@ -45,9 +45,9 @@ namespace LineArrayPlugin
             switch (source.Info.Kind)
             {
                 case SystemDefinitionType.Loudspeaker:
-                    return GetPoints(source.Style.loum.jdck.qgxx.rxvd.nxaf.ToLocations(), (CoordinateSource)solver);
+                    return GetPoints(source.LoudspeakerData.loum.jdck.qgxx.rxvd.nxaf.ToLocations(), (CoordinateSource)solver);
                 case SystemDefinitionType.Cluster:
-                    return GetPoints(source.Style, (CoordinateSource)solver);
+                    return GetPoints(source.ClusterData, (CoordinateSource)solver);
                 case SystemDefinitionType.Linearray:
                     return GetPoints(source.LinearraySystem, solver);
                 default:
@@ -137,7 +137,7 @@ namespace LineArrayPlugin
             {
                 ArrayElement element = layout.suie.febv.ncoj[i];
                 offset += element.qgxu.Item2;
-                IOperation rotation = AngleCalculator.fmeg(0d, 0d, -offset);
+                AxisAngle rotation = AngleCalculator.fmeg(0d, 0d, -offset);
                 rotation.xpcn((IDrawable)solver.mtgm);
                 var elementSolver = new DefaultSolver((IDrawable)rotation, new Placement(anchor));
                 var elementVertices = (ItemList<Vertex>)element.qgxx.rxvd.nxaf;

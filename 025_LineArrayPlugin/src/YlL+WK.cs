@@ -607,7 +607,7 @@ namespace LineArrayPlugin
     internal interface IEntryCollector
       : System.IDisposable
     {
-        CacheLookup<IEntry> CollectEntries();
+        OptionalValue<IEntry> CollectEntries();
     }
 
     internal interface IEntryFormatter

@@ -11,7 +11,18 @@ namespace LineArrayPlugin
     /// </summary>
     internal class ItemList<T> : IEnumerable<T>
     {
-        private readonly List<T> items = new List<T>();
+        private readonly List<T> items;
+
+        public ItemList()
+            : this(new List<T>())
+        {
+        }
+
+        /// <summary>A list over the given items: changes through it reach that list.</summary>
+        protected ItemList(List<T> items)
+        {
+            this.items = items;
+        }
 
         public int Count => items.Count;
 
@@ -22,6 +33,11 @@ namespace LineArrayPlugin
         public T get_vdhk(int index)
         {
             return items[index];
+        }
+
+        protected void Set(int index, T item)
+        {
+            items[index] = item;
         }
 
         public void Add(T item)

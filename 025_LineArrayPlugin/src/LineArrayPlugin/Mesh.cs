@@ -25,6 +25,11 @@ namespace LineArrayPlugin
 
         public double this[int index] => Position[index];
 
+        public double get_gtif(int index)
+        {
+            return Position[index];
+        }
+
         /// <summary>The position as a location.</summary>
         public Location2 gtif => new Location2(Position[0], Position[1], Position[2]);
     }
@@ -90,7 +95,48 @@ namespace LineArrayPlugin
 
         public List<Cycle> Cycles { get; } = new List<Cycle>();
 
-        /// <summary>The vertices, as the system definition's model names them.</summary>
-        public IList<Vertex> nxaf => Vertices;
+        /// <summary>A copy of the mesh whose vertices, edges and cycles can be changed apart.</summary>
+        public Mesh ckto()
+        {
+            var copy = new Mesh();
+            foreach (Vertex vertex in Vertices)
+            {
+                copy.Vertices.Add(new Vertex(vertex.Name, vertex.Position[0], vertex.Position[1], vertex.Position[2]) { IsMirrored = vertex.IsMirrored });
+            }
+
+            foreach (Edge edge in Edges)
+            {
+                copy.Edges.Add(new Edge(edge.Name, edge.VertexIndices[0], edge.VertexIndices[1]) { IsMirrored = edge.IsMirrored });
+            }
+
+            foreach (Cycle cycle in Cycles)
+            {
+                copy.Cycles.Add(new Cycle(cycle.Name, (int[])cycle.VertexIndices.Clone()));
+            }
+
+            return copy;
+        }
+
+        /// <summary>
+        /// The vertices, as the system definition's model names them (over the same list, so a
+        /// vertex set through it changes the mesh).
+        /// </summary>
+        internal SpeakerArray nxaf => new SpeakerArray(Vertices);
+    }
+
+    /// <summary>
+    /// The vertices of a box's outline mesh, by index (count vdhk, get_vdhk, set_vdhk).
+    /// </summary>
+    internal class SpeakerArray : ItemList<Vertex>
+    {
+        public SpeakerArray(List<Vertex> vertices)
+            : base(vertices)
+        {
+        }
+
+        public void set_vdhk(int index, Vertex vertex)
+        {
+            Set(index, vertex);
+        }
     }
 }

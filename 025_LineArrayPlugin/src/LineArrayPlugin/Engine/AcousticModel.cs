@@ -28,6 +28,7 @@ namespace LineArrayPlugin
             Revision = data.Revision;
             ColorArgb = data.Colour;
             EnableForSubArrays = data.EnableForSubArrays;
+            SupportsOptimization = data.SupportsOptimization;
             Logos = data.Logos.Select(logo => logo.Data).ToList().AsReadOnly();
             Header = new ModelHeader(data.Logos);
             Boxes = data.Boxes.ToList().AsReadOnly();
@@ -68,6 +69,9 @@ namespace LineArrayPlugin
         public int ColorArgb { get; }
 
         public bool EnableForSubArrays { get; }
+
+        /// <summary>Whether the definition's arrays can be optimized.</summary>
+        public bool SupportsOptimization { get; }
 
         public IList<byte[]> Logos { get; }
 
@@ -189,6 +193,20 @@ namespace LineArrayPlugin
         public NamedItemList<ActionGroup> SincsAndSwitchCases => Groups;
 
         public object afwv => Groups;
+
+        /// <summary>The box's outer width, height and depth in metres (0 where not given).</summary>
+        public double Width => Box.Width;
+
+        public double Height => Box.Height;
+
+        public double Depth => Box.Depth;
+
+        /// <summary>The box's horizontal coverage angle in degrees (0 = not given).</summary>
+        public double CoverageAngle => Box.HorizontalCoverage;
+
+        /// <summary>The box's horizontal and vertical coverage angles in degrees (and 0).</summary>
+        public IEdgeRef Coverage => new IEdgeRef(Box.HorizontalCoverage, Box.VerticalCoverage, 0.0);
+
 
         /// <summary>The box's input configurations (Groups).</summary>
         public NamedItemList<ActionGroup> Configurations => Groups;

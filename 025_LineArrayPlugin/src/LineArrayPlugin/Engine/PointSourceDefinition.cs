@@ -28,6 +28,10 @@ namespace LineArrayPlugin
                 .ToList();
             State = new PathState();
             Model = new PatchFactory(State);
+            // One element a box, in box order, held by the source's model.
+            State.GetCollection<ArrayElement>().AddRange(groups
+                .SelectMany(group => group)
+                .Select(item => new ArrayElement(CreateGeometry(((BoxPath)item).Box))));
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
@@ -43,6 +47,24 @@ namespace LineArrayPlugin
         public PatchFactory Cluster => Model;
 
         public PatchFactory Linearray => Model;
+
+        /// <summary>
+        /// The source's model (Model), under the names its element container is read by.
+        /// </summary>
+        public PatchFactory ellq => Model;
+
+        public PatchFactory icyi => Model;
+
+        /// <summary>The element of the box at index (also xfib).</summary>
+        public ArrayElement GetElement(int index)
+        {
+            return Model.Elements[index];
+        }
+
+        public ArrayElement xfib(int index)
+        {
+            return GetElement(index);
+        }
 
         public PatchFactory suie => Linearray;
 
@@ -149,7 +171,19 @@ namespace LineArrayPlugin
             copy.State.SetObjects(State.GetObjects<ArrayElement>());
             copy.State.Changed += copy.RaiseChanged;
             copy.Model = new PatchFactory(copy.State);
+            copy.State.GetCollection<ArrayElement>().AddRange(Model.Elements);
             return copy;
+        }
+
+        /// <summary>
+        /// A box's shape, named by the box: its outline mesh, its horizontal coverage (the angle
+        /// its arc is drawn with) and, where the box below hangs, the bottom of its front edge
+        /// (the box hangs from the top of that edge, its origin).
+        /// </summary>
+        private ElementDefinition CreateGeometry(s4fs.BoxData box)
+        {
+            EaseEntry entry = Spec.Entries.Find(box.Name);
+            return new ElementDefinition(box.Name, box.Name, new Vector32(0.0, 0.0, -entry.Height), new Vector32(), entry.CoverageAngle, false, entry.Outline, 0.0);
         }
 
         /// <summary>The angle brought into (−180, 180].</summary>
@@ -213,9 +247,41 @@ namespace LineArrayPlugin
         public LinearrayDefinition(AcousticModel spec)
             : base(spec, spec.Boxes.Count == 0 ? new s4fs.BoxData[0][] : new[] { spec.Boxes.ToArray() })
         {
+            foreach (ArrayElement element in Model.Elements)
+            {
+                element.PropertyChanged += OnElementPropertyChanged;
+            }
+
+            Hang();
         }
 
         /// <summary>The configuration the array now has, as the plugin reads it (ASCII).</summary>
         public byte[] AsciiConfiguration => State.Data;
+
+        private void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(ArrayElement.SplayAngleRad))
+            {
+                Hang();
+            }
+        }
+
+        /// <summary>
+        /// Hangs the boxes one under the other from the source's origin: each box hangs from the
+        /// point the box above ends at (that box's Start), and each box's splay angle tilts it and
+        /// every box below it further down. A straight array (no splay) stands as a column.
+        /// </summary>
+        private void Hang()
+        {
+            var position = new Location2(0.0, 0.0, 0.0);
+            double tilt = 0.0;
+            foreach (ArrayElement element in Model.Elements)
+            {
+                tilt -= element.SplayAngleRad;
+                element.Orientation = new AxisVectors(0.0, tilt * 180.0 / Math.PI, 0.0);
+                element.Position = position;
+                position = element.Start.qkau();
+            }
+        }
     }
 }

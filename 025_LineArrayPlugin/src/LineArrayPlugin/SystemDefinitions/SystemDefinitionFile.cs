@@ -49,6 +49,11 @@ namespace LineArrayPlugin
 
         byte[] Data { get; }
 
+        /// <summary>
+        /// The .gll bytes (Data).
+        /// </summary>
+        byte[] Bytes { get; }
+
         long Size { get; }
 
         byte[] Payload { get; set; }
@@ -114,6 +119,8 @@ namespace LineArrayPlugin
         public Bitmap Preview { get; private set; }
 
         public byte[] Data { get; private set; }
+
+        public byte[] Bytes => Data;
 
         public long Size => Data.Length;
 

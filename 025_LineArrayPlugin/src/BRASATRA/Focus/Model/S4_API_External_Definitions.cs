@@ -85,7 +85,8 @@ namespace BRASATRA.Focus.Model.SoundSources.Linearray
         IsGainSetable,
         Gain,
         BoxTypeLabel,
-        InputConfig
+        InputConfig,
+        Location
     }
 }
 
