@@ -1,5 +1,5 @@
 using IMenuContext = DrawItem;
-using MenuItemTag = ObjectId;
+using MenuItemTag = ObjectIdentity;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -45,11 +45,17 @@ public class ObjectIdentity : IEquatable<ObjectIdentity>
         return _value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    // The line-array views call an identity FrameInfo: Create() makes a new one, and its number
-    // serves as an unsigned key (Id, or the identity itself where a ulong is asked).
+    // The line-array views call an identity FrameInfo: Create() (vuqk() where 026 and 018 call it)
+    // makes a new one, and its number serves as an unsigned key (Id or gyap, or the identity
+    // itself where a ulong is asked).
     public static ObjectIdentity Create()
     {
         return new ObjectIdentity();
+    }
+
+    public static ObjectIdentity vuqk()
+    {
+        return Create();
     }
 
     public ulong Id

@@ -3,6 +3,7 @@ using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
 using Identifier = ObjectIdentity;
+using ProcessorFactory = System.Func<IComponent>;
 
 /// <summary>
 /// Raises Changed only for delays set through this wrapper. Edits made directly on Processor raise

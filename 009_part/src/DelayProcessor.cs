@@ -5,6 +5,7 @@ using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
 using Identifier = ObjectIdentity;
+using ProcessorFactory = System.Func<IComponent>;
 
 public class DelayProcessor : IProcessor, IComponent, IDescribable, IConfigurable, IStorable
 {

@@ -4,6 +4,7 @@ using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
 using Identifier = ObjectIdentity;
+using ProcessorFactory = System.Func<IComponent>;
 
 /// <summary>
 /// Holds the filter either as a sampled kernel or as a FilterSpec. Setting one form clears the

@@ -4,6 +4,7 @@ using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
 using Identifier = ObjectIdentity;
+using ProcessorFactory = System.Func<IComponent>;
 
 /// <summary>
 /// Scales its single input by a fixed coefficient and writes the result to its single output.

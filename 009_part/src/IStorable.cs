@@ -18,7 +18,3 @@ public interface IStorable : ISaveable
 {
 }
 
-/// <summary>
-/// Creates an empty instance of a registered 009 type, which then reads its state.
-/// </summary>
-public delegate IComponent ProcessorFactory();

@@ -3,6 +3,7 @@ using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
 using Identifier = ObjectIdentity;
+using ProcessorFactory = System.Func<IComponent>;
 
 public class Input : IComponent, IDescribable, IConfigurable, IStorable
 {

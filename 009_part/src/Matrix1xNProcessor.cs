@@ -5,6 +5,7 @@ using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
 using Identifier = ObjectIdentity;
+using ProcessorFactory = System.Func<IComponent>;
 
 /// <summary>
 /// Splits one input into any number of outputs, each carrying a copy of the input. The constructor

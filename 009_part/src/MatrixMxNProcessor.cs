@@ -6,6 +6,7 @@ using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
 using Identifier = ObjectIdentity;
+using ProcessorFactory = System.Func<IComponent>;
 
 /// <summary>
 /// Routes M inputs to N outputs. Each output is fed by at most one input, and one input may feed

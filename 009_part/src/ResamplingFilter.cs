@@ -4,6 +4,7 @@ using System.Numerics;
 using Archive = IPropertyStore;
 using ReadContext = LoadContext;
 using WriteContext = SaveContext;
+using ProcessorFactory = System.Func<IComponent>;
 
 /// <summary>
 /// Applies a kernel that is resampled onto the sample grid of the incoming signal.

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using ProcessorFactory = System.Func<IComponent>;
 
 /// <summary>
 /// The names under which 009 and 013 register, save and load objects through PersistenceHelper.
+/// A ProcessorFactory creates an empty instance of a registered type, which then reads its state.
 /// </summary>
 public class SerializationHelper : PersistenceHelper
 {

@@ -2,6 +2,7 @@ using System.Linq;
 using PowersoftSDK.Audio.Common.WCFService;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
 using DspDescriptor = BRASATRA.VirtualDSP.Schema.DspDescriptor;
+using ProcessorFactory = ObjectIdentity;
 
 internal class DspSchemaConverter
 {
@@ -10,7 +11,7 @@ internal class DspSchemaConverter
         // Output count and names both come from schema.Outputs, so they always agree.
         int outputCount = schema.Outputs.Length;
         return new DspDescriptor(
-            System.Guid.NewGuid(),
+            ProcessorFactory.vuqk().gyap,
             outputCount,
             ChannelSchemaConverter.ToChannelConfigs(schema.OutputChannels),
             schema.DSPType.UniqueTypeName,

@@ -29,8 +29,8 @@ public class HighlightColorDecorator : IStateColorMap, IRegisteredObject, IIdent
 
     private IHighlightStrategy strategy;
 
-    private readonly ObjectIdentity id
-        = new ObjectIdentity();
+    private readonly ObjectId id
+        = new ObjectId();
 
     /// <summary>
     /// Initializes a new instance of the
@@ -53,7 +53,7 @@ public class HighlightColorDecorator : IStateColorMap, IRegisteredObject, IIdent
 
     #region ISerializable
 
-    public ObjectIdentity Id
+    public ObjectId Id
     {
         get
         {

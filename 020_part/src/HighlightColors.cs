@@ -30,8 +30,8 @@ public class HighlightColors : IStateColorMap, IRegisteredObject, IIdentifiable,
 
     #region HighlightColor
 
-    private readonly ObjectIdentity id
-        = new ObjectIdentity();
+    private readonly ObjectId id
+        = new ObjectId();
 
     public Color this[HighlightState hs]
     {
@@ -59,7 +59,7 @@ public class HighlightColors : IStateColorMap, IRegisteredObject, IIdentifiable,
 
     #region ISerializable
 
-    public ObjectIdentity Id
+    public ObjectId Id
     {
         get
         {

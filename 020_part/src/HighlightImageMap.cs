@@ -28,11 +28,11 @@ public class HighlightImageMap : IStateImageMap
 	}
 
 	#region Persistence
-	public ObjectIdentity Id
+	public ObjectId Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectIdentity _id = new ObjectIdentity();
+	private readonly ObjectId _id = new ObjectId();
 
 	public string TypeName 
 	{

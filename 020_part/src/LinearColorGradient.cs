@@ -48,11 +48,11 @@ public class LinearColorGradient : IColorSampler
 	}
 
 	#region Persistence
-	public ObjectIdentity Id
+	public ObjectId Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectIdentity _id = new ObjectIdentity();
+	private readonly ObjectId _id = new ObjectId();
 
 	public string TypeName 
 	{

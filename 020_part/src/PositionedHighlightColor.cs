@@ -21,11 +21,11 @@ public class PositionedHighlightColor : IStateColorMap
     private double _gradientPos;
 
 	#region Persistence
-	public ObjectIdentity Id
+	public ObjectId Id
 	{
 		get { return _id; }
 	}
-	private readonly ObjectIdentity _id = new ObjectIdentity();
+	private readonly ObjectId _id = new ObjectId();
 
 	public string TypeName 
 	{

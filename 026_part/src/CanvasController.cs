@@ -1,5 +1,5 @@
 using ChangeRequest = CursorKind;
-using ItemKey = ObjectId;
+using ItemKey = ObjectIdentity;
 using PageSetup = TextAlignment;
 using ChangeNotifier = EventHelper;
 using KeyInfo = Key;

@@ -1,4 +1,4 @@
-using ItemKey = ObjectId;
+using ItemKey = ObjectIdentity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using ItemKey = ObjectId;
+using ItemKey = ObjectIdentity;
 using KeyInfo = Key;
 using DragMode = MouseButtonIndex;
 using ChangeRequest = CursorKind;

@@ -1,4 +1,4 @@
-using ItemKey = ObjectId;
+using ItemKey = ObjectIdentity;
 public class ItemEntry : brii
 {
 	private ItemKey format;

@@ -1,6 +1,6 @@
 using Anchor = BoundingBox;
 using CellIndex = TextItem;
-using ItemKey = ObjectId;
+using ItemKey = ObjectIdentity;
 using ChangeNotifier = EventHelper;
 using System;
 using System.CodeDom.Compiler;

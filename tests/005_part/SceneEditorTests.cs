@@ -18,7 +18,7 @@ public class SceneEditorTests
             Bounds.pnhg += () => Destroyed?.Invoke(this);
         }
 
-        public ObjectId ObjectId { get; } = new ObjectId();
+        public ObjectIdentity ObjectId { get; } = new ObjectIdentity();
         public Bounds Bounds { get; } = new Bounds();
         public bool IsVisible { get; }
         public int Depth { get; }
@@ -33,7 +33,7 @@ public class SceneEditorTests
 
     class Component : IEditSession
     {
-        public ObjectId NodeId { get; set; }
+        public ObjectIdentity NodeId { get; set; }
         public ICoordinateMapper Shape { get; set; }
     }
 

@@ -61,7 +61,7 @@ public class ArmoniaRepositoryTests : IDisposable
         Assert.Equal(new[] { 1d, 0.5 }, dsp.Outputs[0].FIRTaps);
         Assert.Null(dsp.Outputs[1].FIRTaps);
 
-        var unknown = new DspNode(new BRASATRA.VirtualDSP.Schema.DspDescriptor(Guid.NewGuid(), 1, descriptor.Channels, "Other", new List<string> { "out0" }), "Right", null, null);
+        var unknown = new DspNode(new BRASATRA.VirtualDSP.Schema.DspDescriptor(ObjectIdentity.vuqk().gyap, 1, descriptor.Channels, "Other", new List<string> { "out0" }), "Right", null, null);
         Assert.Throws<ArmoniaServiceException>(() => repository.SetChannelGroup(new ChannelGroupSource(2, "Side", new List<DspNode> { unknown })));
     }
 }

@@ -102,7 +102,7 @@ public class CanvasFrameworkTests
         public Color Tint { get; set; }
         public void RaiseLoaded() => Loaded();
         public event Action Loaded;
-        public event Action<DrawItem, ObjectId> ItemAttached;
+        public event Action<DrawItem, ObjectIdentity> ItemAttached;
         public event Action<Point2D> Selected;
         public event Action<MouseButtonIndex, Point2D> PointerPressed;
         public event Action<MouseButtonIndex, Point2D> PointerReleased;

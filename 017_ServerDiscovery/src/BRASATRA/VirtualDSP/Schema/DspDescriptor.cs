@@ -12,7 +12,7 @@ namespace BRASATRA.VirtualDSP.Schema
     /// </summary>
     public class DspDescriptor : ISerializableData, IFromSerialized, SerializableStreamed
     {
-        Guid descriptorId;
+        ulong descriptorId;
         int outputCount;
         List<ChannelSchema> channels;
         string typeName;
@@ -28,7 +28,7 @@ namespace BRASATRA.VirtualDSP.Schema
         static readonly Version typeVersion = new Version(1, 0);
         readonly UUId id = UUId.New();
 
-        public DspDescriptor(Guid descriptorId, int outputCount, IEnumerable<ChannelSchema> channels, string typeName, IEnumerable<string> outputNames)
+        public DspDescriptor(ulong descriptorId, int outputCount, IEnumerable<ChannelSchema> channels, string typeName, IEnumerable<string> outputNames)
         {
             this.descriptorId = descriptorId;
             this.outputCount = outputCount;
@@ -39,7 +39,7 @@ namespace BRASATRA.VirtualDSP.Schema
 
         DspDescriptor() {}
 
-        public Guid DescriptorId => descriptorId;
+        public ulong DescriptorId => descriptorId;
         public int OutputCount => outputCount;
         public IEnumerable<ChannelSchema> Channels => channels;
         public IEnumerable<OutputSchema> Outputs => outputs;
@@ -53,7 +53,7 @@ namespace BRASATRA.VirtualDSP.Schema
         {
             string idText = null;
             data.Read(uuid + descriptorIdKey, ref idText, null);
-            if (!Guid.TryParse(idText, out descriptorId))
+            if (!ulong.TryParse(idText, out descriptorId))
                 throw new Exception("Failed to load DspDescriptor. No id found.");
             data.Read(uuid + outputCountKey, out outputCount, 0);
             data.Read(uuid + typeNameKey, ref typeName, "");
