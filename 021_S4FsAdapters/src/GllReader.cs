@@ -15,8 +15,8 @@ namespace S4Fs.Adapters
             context.lcbr(data);
 
             var obj = default(SourceData);
-            // When decoding reports false, the return value is default, an empty Maybe.
-            return GllDecoder.lbnc(context, ref obj) ? new Maybe<SourceData>(obj) : default;
+            // When decoding reports false, the return value is an empty Maybe (ihkt).
+            return GllDecoder.lbnc(context, ref obj) ? new Maybe<SourceData>(obj) : Maybe<SourceData>.ihkt();
         }
     }
 }

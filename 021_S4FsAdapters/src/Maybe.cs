@@ -14,9 +14,12 @@ namespace S4Fs.Adapters
     }
 
     /// <summary>
-    /// default(Maybe&lt;T&gt;) and a null value are both empty.
+    /// The one maybe type, a class so that a result itself may be compared with null: a null value
+    /// makes an empty one, mypi of an empty one is the default of T, Value of an empty one throws.
+    /// 013's LoadResult and 025's CacheLookup, OptionalValue and Result are this class under their
+    /// names.
     /// </summary>
-    public struct Maybe<T> : IMaybe<T>
+    public class Maybe<T> : IMaybe<T>
     {
         private readonly T value;
         private readonly bool hasValue;
@@ -33,7 +36,27 @@ namespace S4Fs.Adapters
 
         public bool mypk => !hasValue;
 
-        public static Maybe<T> ihkt() => default(Maybe<T>);
+        public bool HasValue => hasValue;
+
+        public bool IsEmpty => !hasValue;
+
+        public bool IsHit => hasValue;
+
+        public bool Exists => hasValue;
+
+        public T Value
+        {
+            get
+            {
+                if (!hasValue)
+                {
+                    throw new System.InvalidOperationException("The maybe holds no value.");
+                }
+                return value;
+            }
+        }
+
+        public static Maybe<T> ihkt() => new Maybe<T>(default(T));
 
         public static Maybe<T> ihkt(T value) => new Maybe<T>(value);
     }

@@ -3,48 +3,14 @@ namespace LineArrayPlugin
     using S4Fs.Adapters;
 
     /// <summary>
-    /// A value that may be absent (the maybe type of 021, IMaybe: mypi/mypj/mypk), as a class so a
-    /// lookup itself may be null. A null value makes an empty lookup.
+    /// 021's Maybe under the name of a look-up that may miss.
     /// </summary>
-    public class CacheLookup<T> : IMaybe<T>
+    public class CacheLookup<T> : Maybe<T>
     {
-        private readonly T value;
-        private readonly bool hasValue;
-
         public CacheLookup(T value)
+            : base(value)
         {
-            this.value = value;
-            hasValue = value != null;
         }
-
-        public bool HasValue => hasValue;
-
-        public bool IsEmpty => !hasValue;
-
-        public bool IsHit => hasValue;
-
-        public bool Exists => hasValue;
-
-        public T Value
-        {
-            get
-            {
-                if (!hasValue)
-                {
-                    throw new System.InvalidOperationException("The lookup holds no value.");
-                }
-                return value;
-            }
-        }
-
-        /// <summary>
-        /// The value, or the default of T when there is none (it does not throw, unlike Value).
-        /// </summary>
-        public T mypi => value;
-
-        public bool mypj => hasValue;
-
-        public bool mypk => !hasValue;
 
         public static CacheLookup<T> Hit(T value)
         {
@@ -63,8 +29,8 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// The same maybe type under the name most of the program uses; ihkt() is an empty one,
-    /// ihkt(value) one holding the value.
+    /// The same maybe under the name most of the program uses; ihkt() is an empty one, ihkt(value)
+    /// one holding the value.
     /// </summary>
     public class OptionalValue<T> : CacheLookup<T>
     {
@@ -73,12 +39,12 @@ namespace LineArrayPlugin
         {
         }
 
-        public static OptionalValue<T> ihkt()
+        public static new OptionalValue<T> ihkt()
         {
             return new OptionalValue<T>(default(T));
         }
 
-        public static OptionalValue<T> ihkt(T value)
+        public static new OptionalValue<T> ihkt(T value)
         {
             return new OptionalValue<T>(value);
         }
@@ -90,7 +56,7 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// The same maybe type as the result of a look-up that may find nothing (a registry value).
+    /// The same maybe as the result of a look-up that may find nothing (a registry value).
     /// </summary>
     public class Result<T> : CacheLookup<T>
     {
