@@ -52,20 +52,6 @@ public enum RenderQuality
     RenderQuality_HighQuality
 }
 
-/// <summary>
-/// The space a position or length is given in: World (model units, Model in 002), Device (pixels,
-/// Relative in 002) or Physical (metres on the page, Screen in 002).
-/// </summary>
-public enum ReferenceMode
-{
-    World,
-    Device,
-    Physical,
-    Model = World,
-    Relative = Device,
-    Screen = Physical
-}
-
 public enum FontFamilyKind
 {
     Arial

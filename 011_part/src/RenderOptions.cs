@@ -1,11 +1,18 @@
+// 002 names this enum ReferenceMode (first-commit SceneDrawer passes one value as both).
+global using ReferenceMode = RenderOptions;
+
 /// <summary>
-/// The unit a length or point is given in when it is drawn: World is model units (scaled by the
-/// view), Device is pixels, Physical is inches on the output. The drawables of 011 receive it in
-/// Draw; 026's AxisScaler converts with it.
+/// The space a length or point is given in when it is drawn: World is model units (scaled by the
+/// view; Model in 002), Device is pixels (Relative in 002), Physical is metres on the output
+/// (Screen in 002; 026's AxisScaler turns them into pixels through the screen's DPI). The
+/// drawables of 011 receive it in Draw; 026's AxisScaler converts with it.
 /// </summary>
 public enum RenderOptions
 {
     World,
     Device,
-    Physical
+    Physical,
+    Model = World,
+    Relative = Device,
+    Screen = Physical
 }

@@ -229,19 +229,19 @@ public class AxisScaler : IVisualObject
 	/// Converts a length to pixels. World multiplies by the smaller axis scale and Device returns
 	/// the value unchanged. 39.37007874015748 equals 1 / 0.0254.
 	/// </summary>
-	public double Measure(double value, ReferenceMode options)
+	public double Measure(double value, RenderOptions options)
 	{
 		switch (options)
 		{
-			case ReferenceMode.World:
+			case RenderOptions.World:
 			{
 				return value * System.Math.Min(Width, Height);
 			}
-			case ReferenceMode.Device:
+			case RenderOptions.Device:
 			{
 				return value;
 			}
-			case ReferenceMode.Physical:
+			case RenderOptions.Physical:
 			{
 				return value * (Units.coqu * 39.37007874015748);
 			}
@@ -252,18 +252,18 @@ public class AxisScaler : IVisualObject
 	/// The origin flip is applied last, after any offset is added, so Device and Physical offsets
 	/// are flipped along with the anchor.
 	/// </summary>
-	public Point2D Render(Point2D point, NodeScope scope, ReferenceMode options)
+	public Point2D Render(Point2D point, NodeScope scope, RenderOptions options)
 	{
 		Point2D result;
 		switch (options)
 		{
-			case ReferenceMode.World:
+			case RenderOptions.World:
 			{
 				Point2D transformed = scope.utvi(point);
 				result = ToView(transformed);
 				break;
 			}
-			case ReferenceMode.Physical:
+			case RenderOptions.Physical:
 			{
 				Point2D anchor = scope.utvi(default(Point2D));
 				Point2D anchorView = ToView(anchor);
@@ -271,7 +271,7 @@ public class AxisScaler : IVisualObject
 				result = anchorView + offset;
 				break;
 			}
-			case ReferenceMode.Device:
+			case RenderOptions.Device:
 			{
 				Point2D anchor = scope.utvi(default(Point2D));
 				result = ToView(anchor) + point;
@@ -288,7 +288,7 @@ public class AxisScaler : IVisualObject
 	{
 		// Treats both components as physical lengths. Invalidate then divides by the axis scales
 		// to turn those pixel lengths into model units.
-		Point2D measured = new Point2D(Measure(point.ppnl, ReferenceMode.Physical), Measure(point.ppnm, ReferenceMode.Physical));
+		Point2D measured = new Point2D(Measure(point.ppnl, RenderOptions.Physical), Measure(point.ppnm, RenderOptions.Physical));
 		return Invalidate(measured, scope);
 	}
 	public Point2D Arrange(Point2D point, NodeScope scope)

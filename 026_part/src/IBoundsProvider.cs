@@ -6,5 +6,5 @@ using NodeScope = Bounds;
 /// </summary>
 public interface IBoundsProvider
 {
-    Anchor GetBounds(CellIndex cell, NodeScope scope, ReferenceMode options);
+    Anchor GetBounds(CellIndex cell, NodeScope scope, RenderOptions options);
 }

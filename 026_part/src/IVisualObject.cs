@@ -33,12 +33,12 @@ public interface IVisualObject
 
   Point2D Translate(Point2D point);
 
-  double Measure(double value, ReferenceMode options);
+  double Measure(double value, RenderOptions options);
 
   Point2D Render(
       Point2D point,
       NodeScope scope,
-      ReferenceMode options);
+      RenderOptions options);
 
   Point2D HitTest(Point2D point, NodeScope scope);
 
