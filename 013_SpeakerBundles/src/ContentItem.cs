@@ -3,9 +3,10 @@ namespace SpeakerBundles
     using System.Collections.Generic;
 
     /// <summary>
-    /// An item of the library: its data type (prbn), its metadata (prbv) and its payload (prbm).
+    /// An item of the library: its data type (prbn), its metadata (prbv) and its payload (prbm);
+    /// as an item of the listing, selections compare it by Id. 025's ProjectFile is this item.
     /// </summary>
-    public class ContentItem
+    public class ContentItem : App.Listing.ListItem
     {
         public ContentItem(DataTypeKey type, IDictionary<string, string> metadata, object payload)
         {

@@ -95,26 +95,7 @@ namespace AppHost
     /// </summary>
     public static class tglx
     {
-        public static readonly IWorkflowContext whgm = new WorkflowContext("System Definition", "0.2", "GLL", "1.0");
-    }
-
-    public class WorkflowContext : IWorkflowContext
-    {
-        public WorkflowContext(string name, string version, string formatName, string formatVersion)
-        {
-            Name = name;
-            Version = version;
-            FormatName = formatName;
-            FormatVersion = formatVersion;
-        }
-
-        public string Name { get; private set; }
-
-        public string Version { get; private set; }
-
-        public string FormatName { get; private set; }
-
-        public string FormatVersion { get; private set; }
+        public static readonly IWorkflowContext whgm = new SpeakerBundles.DataTypeKey("System Definition", "0.2", "GLL", "1.0");
     }
 
     /// <summary>

@@ -1,3 +1,6 @@
+// The data type of a database item is 013's DataTypeKey.
+global using IWorkflowContext = SpeakerBundles.DataTypeKey;
+
 namespace LineArrayPlugin
 {
     using System;
@@ -9,23 +12,21 @@ namespace LineArrayPlugin
     /// <summary>
     /// One item of the local database: a stored system definition with its fields (flags such as
     /// "soundSourceType" or "FocusCompatibilityV3_1_13"), tags, images and checksums. It is the
-    /// listing's item (App.Listing.ListItem), so selections compare it by Id. The four-letter
-    /// members are the same values under the names the converter reads.
+    /// library's item (013's ContentItem, an App.Listing.ListItem), so selections compare it by Id;
+    /// its data type, fields and payload are the item's prbn, prbv and prbm.
     /// </summary>
-    public class ProjectFile : App.Listing.ListItem
+    public class ProjectFile : SpeakerBundles.ContentItem
     {
         public ProjectFile(string id, object payload, string name, string description, IWorkflowContext dataType, string author, string version, DateTime createdAt, DateTime modifiedAt, IDictionary<string, string> fields, IEnumerable<string> tags, IEnumerable<ProjectAttachment> images, IEnumerable<ChecksumRecord> checksums)
+            : base(dataType, new Dictionary<string, string>(fields ?? new Dictionary<string, string>()), payload)
         {
             Id = id;
-            Payload = payload;
             Name = name ?? string.Empty;
             Description = description ?? string.Empty;
-            DataType = dataType;
             Author = author ?? string.Empty;
             Version = version ?? string.Empty;
             CreatedAt = createdAt;
             ModifiedAt = modifiedAt;
-            Fields = new Dictionary<string, string>(fields ?? new Dictionary<string, string>());
             Tags = new List<string>(tags ?? Enumerable.Empty<string>());
             Images = new List<ProjectAttachment>(images ?? Enumerable.Empty<ProjectAttachment>());
             Checksums = new List<ChecksumRecord>(checksums ?? Enumerable.Empty<ChecksumRecord>());
@@ -34,11 +35,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// The stored content (the system definition with its sound-source files).
         /// </summary>
-        public object Payload { get; set; }
+        public object Payload => prbm;
 
         public object Context => Payload;
-
-        public object prbm => Payload;
 
         public string Name { get; set; }
 
@@ -50,7 +49,7 @@ namespace LineArrayPlugin
 
         public string Caption => Description;
 
-        public IWorkflowContext DataType { get; set; }
+        public IWorkflowContext DataType => prbn;
 
         public IWorkflowContext Header => DataType;
 
@@ -78,13 +77,11 @@ namespace LineArrayPlugin
         /// <summary>
         /// The item's fields; Properties, Metadata and prbv are the same dictionary.
         /// </summary>
-        public IDictionary<string, string> Fields { get; private set; }
+        public IDictionary<string, string> Fields => prbv;
 
         public IDictionary<string, string> Properties => Fields;
 
         public IDictionary<string, string> Metadata => Fields;
-
-        public IDictionary<string, string> prbv => Fields;
 
         public string prbq => Id;
 
@@ -226,20 +223,5 @@ namespace LineArrayPlugin
         public string Name { get; private set; }
 
         public string Value { get; private set; }
-    }
-
-    /// <summary>
-    /// The data type of a database item (Name, Version, e.g. "System Definition" "0.1") and the
-    /// format of its content (FormatName, FormatVersion, e.g. "GLL" "1.0").
-    /// </summary>
-    public interface IWorkflowContext
-    {
-        string Name { get; }
-
-        string Version { get; }
-
-        string FormatName { get; }
-
-        string FormatVersion { get; }
     }
 }
