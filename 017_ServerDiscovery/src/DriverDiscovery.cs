@@ -7,7 +7,7 @@ using BRASATRA.VirtualDSP.ServerDiscovery;
 /// <summary>
 /// Note that this discovery caches all Driver instances -> do not discover on demand (e.g. on click), but use this for real time driver table update
 /// </summary>
-public class DriverDiscovery : DiscoveryBase
+public sealed class DriverDiscovery : DiscoveryBase
 {
     /// <summary>
     /// Keyed by file name without directory, so each announcement file maps to at most one driver.
@@ -56,6 +56,11 @@ public class DriverDiscovery : DiscoveryBase
     /// Live view of the cache, not a copy.
     /// </summary>
     public IEnumerable<DriverApplication> Drivers => _appDict.Values;
+
+    /// <summary>
+    /// The drivers under the name 025 reads them by (it calls this class crnc).
+    /// </summary>
+    public IEnumerable<DriverApplication> ljxx => Drivers;
 
     /// <summary>
     /// Names with other extensions are ignored. A name already cached is treated as an update. An

@@ -5,6 +5,7 @@ using System.Linq;
 using Microsoft.Win32;
 using BRASATRA.Focus;
 using BRASATRA.VirtualDSP.ServerDiscovery;
+using crnc = DriverDiscovery;
 
 namespace LineArrayPlugin
 {

@@ -25,7 +25,7 @@ public class ServerDiscoveryDriverTests : IDisposable
         File.WriteAllLines(Path.Combine(folder, "notes.txt"), new[] { "Other", "host:1", "Acme" });
 
         // 025 passes the drivers folder as a path ending in a separator.
-        var drivers = new crnc(folder + Path.DirectorySeparatorChar, null).ljxx.ToList();
+        var drivers = new DriverDiscovery(folder + Path.DirectorySeparatorChar, null).ljxx.ToList();
 
         var driver = Assert.Single(drivers);
         Assert.Equal("FIR driver", driver.DisplayName);
