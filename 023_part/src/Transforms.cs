@@ -141,7 +141,16 @@ public class TransformAccumulator
     private readonly List<RotationAboutPoint> rotations = new List<RotationAboutPoint>();
     private readonly List<Vector3> shifts = new List<Vector3>();
 
-    public void twvr(AffineTransform transform) => Push(transform.mtgm, transform.mtgl.Offset);
+    /// <summary>
+    /// The path's own transform heads a chain: pushing it starts a new chain, so an accumulator
+    /// reused for the next head does not stack the first head's steps under it.
+    /// </summary>
+    public void twvr(AffineTransform transform)
+    {
+        rotations.Clear();
+        shifts.Clear();
+        Push(transform.mtgm, transform.mtgl.Offset);
+    }
 
     public void twvr(TranslationStep step) => Push(new RotationAboutPoint(new Vector3(), 0), step.Offset);
 

@@ -101,4 +101,19 @@ public class SplayFitTests
         Assert.False(Fit(SolverMode.Nearest, false, 1, 10, 11.2, 40).Finished);
         Assert.False(Fit(SolverMode.Nearest, false, 50, -10, 40).Finished);
     }
+
+    [Fact]
+    public void PushingThePathTransformAgainStartsANewChain()
+    {
+        var transform = new AffineTransform(new RotationAboutPoint(new Vector3(0, 1, 0), 14 * Degree), new ScaleStep(new Vector3(0, 0, 10)));
+        var reused = new TransformAccumulator();
+        reused.twvr(transform);
+        reused.twvr(new RotationStep(new RotationAboutPoint(new Vector3(0, 1, 0), 14 * Degree)));
+        reused.twvr(transform);
+        var fresh = new TransformAccumulator();
+        fresh.twvr(transform);
+        Vector3 expected = fresh.wdlw(new Vector3(1, 0, 0)), actual = reused.wdlw(new Vector3(1, 0, 0));
+        Assert.Equal(expected.quht, actual.quht, 9);
+        Assert.Equal(expected.quhv, actual.quhv, 9);
+    }
 }
