@@ -181,7 +181,7 @@ public class CanvasController :
 
 	public void AddKeys(IEnumerable<ItemKey> keys)
 	{
-		fViewController.RemoveItems(keys);
+		fViewController.AddItems(keys);
 	}
 
 	public object GetCanvas()

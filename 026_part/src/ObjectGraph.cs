@@ -25,6 +25,10 @@ public class ObjectGraph : IEnumerable<LayoutNode>, IDisposable
     private SortedSet<int> levels;
     private bool enumerateNodeSets;
     private readonly SortedList<int, HashSet<LayoutNode>> levelBuckets;
+    /// <summary>
+    /// The sources taken out by RemoveItems, by their key, so AddItems can put them back.
+    /// </summary>
+    private readonly Dictionary<ItemKey, NodeSource> removedSources = new Dictionary<ItemKey, NodeSource>();
 
     public ObjectGraph(
       IBoundsProvider boundsProvider,
@@ -107,10 +111,31 @@ public class ObjectGraph : IEnumerable<LayoutNode>, IDisposable
         }
     }
 
+    /// <summary>
+    /// Puts back the sources that RemoveItems took out under these keys, with their subtrees.
+    /// </summary>
+    public void AddItems(IEnumerable<ItemKey> keys)
+    {
+        var sources = new List<NodeSource>();
+        foreach (ItemKey key in keys)
+        {
+            sources.Add(removedSources[key]);
+            removedSources.Remove(key);
+        }
+
+        AddItems(sources);
+    }
+
     public void RemoveItems(IEnumerable<ItemKey> keys)
     {
         var sortedSet = new SortedSet<int>();
         bool removed = false;
+        keys = keys.ToList();
+        foreach (ItemKey key in keys)
+        {
+            removedSources[key] = entries[key].Item1;
+        }
+
         // A key stands for its whole subtree, so removing a parent also removes its descendants.
         foreach (ItemKey key in keys.SelectMany(ExpandKey))
         {

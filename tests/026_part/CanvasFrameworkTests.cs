@@ -75,6 +75,18 @@ public class CanvasFrameworkTests
     }
 
     [Fact]
+    public void CanvasControllerAddKeysPutsRemovedItemsBack()
+    {
+        var graph = new ObjectGraph(null);
+        var controller = new CanvasController(Scaler(100, 100, PlacementInfo.Uniform), new FakeView(), graph);
+        var node = new NodeSource(1);
+        graph.AddItems(new[] { node });
+        graph.RemoveItems(new[] { node.Key });
+        controller.AddKeys(new[] { node.Key });
+        Assert.Same(node, graph.Single().Layer);
+    }
+
+    [Fact]
     public void CanvasControllerSizesTheViewFromMarginsInMetres()
     {
         var scaler = Scaler(100, 100, PlacementInfo.Uniform);
