@@ -146,11 +146,20 @@ public class FillStyle
 }
 
 /// <summary>
-/// Pixels per inch of the screen (coqu, also Ratio); 002 calls it lrfa, 005 Conversion.
+/// Pixels per inch of the screen (coqu, also Ratio), read from the screen once; 002 calls it lrfa,
+/// 005 Conversion.
 /// </summary>
 public static class Units
 {
-    public const double coqu = 96;
+    public static readonly double coqu = ReadScreenDpi();
 
-    public const double Ratio = coqu;
+    public static readonly double Ratio = coqu;
+
+    private static double ReadScreenDpi()
+    {
+        using (var graphics = Graphics.FromHwnd(IntPtr.Zero))
+        {
+            return graphics.DpiX;
+        }
+    }
 }
