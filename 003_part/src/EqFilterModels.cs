@@ -71,11 +71,12 @@ public class SSymFilter : EqFilterModel
 }
 
 /// <summary>
-/// Low shelf: the full gain below Frequency, 0 dB above it, half the gain in dB at Frequency.
+/// Low shelf: the full gain below Frequency, 0 dB above it, half the gain in dB at Frequency. Its
+/// band (LowShelfFilter) holds Q at 1, so the model starts there too.
 /// </summary>
 public class SLOShelfFilter : EqFilterModel
 {
-    public SLOShelfFilter() : base(1 / Math.Sqrt(2))
+    public SLOShelfFilter() : base(1)
     {
     }
 
@@ -95,11 +96,12 @@ public class SLOShelfFilter : EqFilterModel
 }
 
 /// <summary>
-/// High shelf: the full gain above Frequency, 0 dB below it, half the gain in dB at Frequency.
+/// High shelf: the full gain above Frequency, 0 dB below it, half the gain in dB at Frequency. Its
+/// band (HighShelfFilter) holds Q at 1, so the model starts there too.
 /// </summary>
 public class SHOShelfFilter : EqFilterModel
 {
-    public SHOShelfFilter() : base(1 / Math.Sqrt(2))
+    public SHOShelfFilter() : base(1)
     {
     }
 

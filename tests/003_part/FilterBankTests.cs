@@ -51,6 +51,15 @@ public class EqFilterBankTests
     }
 
     [Fact]
+    public void AShelfBandDrawsTheResponseOfTheQItReports()
+    {
+        var band = new HighShelfFilter();
+        band.Offset = 6;
+        var model = new SHOShelfFilter { Frequency = band.Frequency, Gain = new Decibels(6), QFactor = band.QFactor };
+        Assert.Equal(20 * Math.Log10(model.Response(band.Frequency / 2).Magnitude), band.MagnitudeDb(band.Frequency / 2), 9);
+    }
+
+    [Fact]
     public void BankSavedAndLoadedBackKeepsItsBandsAndResponse()
     {
         ModelRegistry.EnsureRegistered();
