@@ -15,9 +15,8 @@ public class ArmoniaChannelProvider : ChannelProvider
         var address = new EndpointAddress(new Uri(ArmoniaSettings.Default.ServiceAddress));
         
         // The int.MaxValue limits lift WCF's default message size and reader quotas, so large
-        // schema responses are not rejected. The service runs on this machine without message
-        // security (Mono's WCF has none).
-        var binding = new WSHttpBinding(SecurityMode.None)
+        // schema responses are not rejected.
+        var binding = new WSHttpBinding
         {
             MaxBufferPoolSize = int.MaxValue,
             MaxReceivedMessageSize = int.MaxValue,
@@ -30,6 +29,8 @@ public class ArmoniaChannelProvider : ChannelProvider
                 MaxStringContentLength = int.MaxValue
             }
         };
+        // The security mode is a setting, as the address is: message security unless set otherwise.
+        binding.Security.Mode = ArmoniaSettings.Default.SecurityMode;
 
         channelFactory = new ChannelFactory<IArmoniaWCFService>(binding, address);
 

@@ -1,7 +1,9 @@
 using System.Configuration;
+using System.ServiceModel;
 
 /// <summary>
-/// Where the Armonia DSP service is reached: by default on this machine.
+/// Where the Armonia DSP service is reached, by default on this machine, and the security of the
+/// binding, by default message security.
 /// </summary>
 public sealed class ArmoniaSettings : ApplicationSettingsBase
 {
@@ -15,5 +17,13 @@ public sealed class ArmoniaSettings : ApplicationSettingsBase
     {
         get { return (string)this["ServiceAddress"]; }
         set { this["ServiceAddress"] = value; }
+    }
+
+    [UserScopedSetting]
+    [DefaultSettingValue("Message")]
+    public SecurityMode SecurityMode
+    {
+        get { return (SecurityMode)this["SecurityMode"]; }
+        set { this["SecurityMode"] = value; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.ServiceModel;
 using PowersoftSDK.Audio.Common.WCFService;
 using Xunit;
 
@@ -19,6 +20,8 @@ public class ArmoniaRepositoryTests : IDisposable
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         ArmoniaSettings.Default.ServiceAddress = "http://localhost:" + port + "/Armonia/WCFService/ArmoniaWCFService/";
+        // The stand-in serves without message security.
+        ArmoniaSettings.Default.SecurityMode = SecurityMode.None;
         service.AddDeviceType(DspSchemaFactory.CreateDsp(InputSchemaFactory.CreateInputs("in", 1), OutputSchemaFactory.CreateOutputs("out", 2),
             ChannelSchemaFactory.CreateDelayChannel(1d, 0d, 0.001, 48000), ChannelSchemaFactory.CreateFirChannel(1d, 1d, 48000, 384, 10d, 0.5),
             1, 2, "KH8_DSP", DspTypeInfoFactory.CreateTypeInfo("KH6", 1, 0, 0, 0)));
