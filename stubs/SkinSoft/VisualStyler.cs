@@ -40,27 +40,11 @@ namespace SkinSoft.VisualStyler
             }
         }
 
-        /// <summary>
-        /// True while the skin is switched off for the whole application.
-        /// </summary>
-        public static bool IsApplicationSkinRemoved
-        {
-            get { return applicationSkinRemoved; }
-        }
-
         public bool HookVisualStyles { get; set; }
 
         public Form HostForm { get; set; }
 
         public Licensing.VisualStylerLicense License { get; set; }
-
-        /// <summary>
-        /// True once a style has been loaded.
-        /// </summary>
-        public bool HasVisualStyle
-        {
-            get { return visualStyle != null; }
-        }
 
         public static void RemoveApplicationSkin()
         {

@@ -24,19 +24,15 @@ namespace SourceGrid.Cells
         public Cell(object value, Type valueType)
             : this(value)
         {
-            ValueType = valueType;
         }
 
         public Cell(object value, Editors.EditorBase editor)
             : this(value)
         {
             Editor = editor;
-            ValueType = editor.ValueType;
         }
 
         public object Value { get; set; }
-
-        public Type ValueType { get; }
 
         public object Tag { get; set; }
 

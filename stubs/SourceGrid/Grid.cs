@@ -41,14 +41,11 @@ namespace SourceGrid
     /// </summary>
     public class CellContext
     {
-        public CellContext(Grid grid, Position position, Cells.Cell cell)
+        public CellContext(Position position, Cells.Cell cell)
         {
-            Grid = grid;
             Position = position;
             Cell = cell;
         }
-
-        public Grid Grid { get; }
 
         public Position Position { get; }
 
@@ -57,13 +54,6 @@ namespace SourceGrid
         public object Value
         {
             get { return Cell == null ? null : Cell.Value; }
-            set
-            {
-                if (Cell != null)
-                {
-                    Cell.Value = value;
-                }
-            }
         }
     }
 
@@ -112,8 +102,6 @@ namespace SourceGrid
             this.grid = grid;
         }
 
-        public int Count => grid.RowsCount;
-
         /// <summary>
         /// Inserts an empty row before the given index (at the end when index is the count).
         /// </summary>
@@ -154,10 +142,6 @@ namespace SourceGrid
 
         public RowInfoCollection Rows => rowInfos;
 
-        public int RowsCount => rows.Count;
-
-        public int ColumnsCount => columns.Count;
-
         /// <summary>
         /// The first rows that hold the column headers.
         /// </summary>
@@ -191,7 +175,6 @@ namespace SourceGrid
 
         public Cells.Cell this[int row, int column]
         {
-            get { return rows[row][column]; }
             set
             {
                 rows[row][column] = value;
@@ -291,7 +274,7 @@ namespace SourceGrid
             viewCell.ReadOnly = cell.Editor == null || !cell.IsSelectable;
             if (cell.View != null)
             {
-                cell.View.Prepare(new CellContext(this, new Position(row, column), cell));
+                cell.View.Prepare(new CellContext(new Position(row, column), cell));
                 var solid = cell.View.Background as DevAge.Drawing.VisualElements.BackgroundSolid;
                 if (solid != null)
                 {
@@ -318,7 +301,7 @@ namespace SourceGrid
             if (cell.Editor.TryParse(text, out value))
             {
                 cell.Value = value;
-                var context = new CellContext(this, new Position(row, e.ColumnIndex), cell);
+                var context = new CellContext(new Position(row, e.ColumnIndex), cell);
                 foreach (Cells.Controllers.ControllerBase controller in cell.Controllers)
                 {
                     controller.OnEditEnded(context, EventArgs.Empty);
