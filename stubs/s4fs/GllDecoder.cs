@@ -149,10 +149,11 @@ namespace s4fs
                     system.Revision = revision;
                     return true;
                 case "kind":
-                    SourceData.SourceKind kind;
-                    if (!Enum.TryParse(value.ToLowerInvariant(), out kind) || !Enum.IsDefined(typeof(SourceData.SourceKind), kind))
+                    // Only the names loudspeaker, line and array, not numbers.
+                    string kind = value.ToLowerInvariant();
+                    if (Array.IndexOf(Enum.GetNames(typeof(SourceData.SourceKind)), kind) < 0)
                         return false;
-                    system.Kind = kind;
+                    system.Kind = (SourceData.SourceKind)Enum.Parse(typeof(SourceData.SourceKind), kind);
                     return true;
                 case "colour":
                     uint colour;
