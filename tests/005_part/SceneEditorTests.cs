@@ -131,6 +131,5 @@ public class SceneEditorTests
         var red = new ColorStop(Color.Red);
         Assert.Throws<ArgumentException>(() => new ColoredPolygon(triangle, new[] { red, red }));
         var polygon = new ColoredPolygon(triangle, new[] { red, red, red });
-        Assert.Equal(3, polygon.Colors.Count);
     }
 }

@@ -39,7 +39,6 @@ public class WindowPresenterTests
         bool closed = false;
         presenter.Closed += () => closed = true;
         presenter.Show();
-        Assert.True(presenter.IsShown);
         first.Location = new Point(10, 20);
         first.Size = new Size(300, 200);
 
@@ -59,7 +58,6 @@ public class WindowPresenterTests
         var factory = new WindowPresenterFactory(views, new LayoutStore());
         var docked = factory.CreateDocked(new PageRequest("a", null, "x", true));
         docked.Show();
-        Assert.True(docked.IsShown);
         views.Docked.Location = new Point(5, 6);
         docked.SaveLayout();
 

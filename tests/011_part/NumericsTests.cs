@@ -60,14 +60,20 @@ public class NumericsBitPackingTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void PackedBlocksUnpackToTheSameSamples(bool delta)
+    public void PackedSamplesUnpackToTheSameSamples(bool delta)
     {
         short[] data = Samples();
         short[] packed, unpacked;
         BitPacker.PackWithOptionalDelta(data, delta, 8, out packed);
         BitPacker.UnpackWithOptionalDelta(packed, data.Length, delta, 8, out unpacked);
         Assert.Equal(data, unpacked);
+    }
 
+    [Fact]
+    public void PackedBlocksUnpackToTheSameSamples()
+    {
+        short[] data = Samples();
+        short[] packed, unpacked;
         BitPacker.PackBlocks(data, 8, out packed);
         BitPacker.UnpackBlocks(packed, data.Length, 8, out unpacked);
         Assert.Equal(data, unpacked);

@@ -68,9 +68,20 @@ public class ThemeStyleTests : IDisposable
     {
         var factory = new ThemeFactory();
         Assert.Equal(Color.Pink, factory.GetColorStyle("any").ColorMap[HighlightState.Selected]);
-        IGradientStyle gradient = new ThemeFactory().GetGradientStyle("any");
-        var style = new GradientStyle(gradient, 0.3);
-        Assert.Equal(Color.Pink.ToArgb(), style.Color.ToArgb());
-        Assert.Equal(Color.Pink.ToArgb(), style.ColorMap[HighlightState.Highlighted].ToArgb());
+        var highlight = new HighlightGradientMap();
+        highlight[HighlightState.Highlighted] = Gradient(Color.FromArgb(255, 0, 100, 200));
+        var style = new GradientStyle(new TwoGradients { Gradient = Gradient(Color.FromArgb(255, 200, 100, 0)), HighlightGradient = highlight }, 0.5);
+        Assert.Equal(Color.FromArgb(255, 100, 50, 0).ToArgb(), style.Color.ToArgb());
+        Assert.Equal(Color.FromArgb(255, 0, 50, 100).ToArgb(), style.ColorMap[HighlightState.Highlighted].ToArgb());
+    }
+
+    private static LinearColorGradient Gradient(Color end) =>
+        new LinearColorGradient(new[] { Tuple.Create(0.0, Color.Black), Tuple.Create(1.0, end) });
+
+    private class TwoGradients : IGradientStyle
+    {
+        public long Size => 0;
+        public IColorSampler Gradient { get; set; }
+        public IPositionalColor HighlightGradient { get; set; }
     }
 }

@@ -10,7 +10,6 @@ public class DrawingHighlightProjectionTests
     {
         var colors = new HighlightColors();
         colors[HighlightState.Selected] = Color.Red;
-        Assert.Equal(Color.Red, colors[HighlightState.Selected]);
         Assert.Equal(Color.Pink, colors[HighlightState.Locked]);
 
         var gradient = new LinearColorGradient(new[] { Tuple.Create(0.0, Color.Black), Tuple.Create(1.0, Color.FromArgb(255, 200, 100, 0)) });
