@@ -52,6 +52,12 @@ public class ColoredPolygon : ColoredPolygonBase
 		return new ColoredPolygon(this.Polygon, this.colors);
 	}
 
+	public System.Collections.Generic.IReadOnlyList<Point2D> Points => this.polygon;
+
+	// The names 002's drawer reads (it calls this GradientRegionItem): corners and their colours.
+	public PolygonData mhku => this.polygon;
+	public System.Collections.Generic.IList<ColorValue> mhkv => this.colors;
+
 	/// <summary>Changes one of the colors of the edges of the polygon.</summary>
 	/// <param name="color">The new color.</param>
 	/// <param name="index">The index of the color to be changed.</param>

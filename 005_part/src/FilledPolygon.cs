@@ -30,4 +30,10 @@ public class FilledPolygon : FilledPolygonBase
 		// The constructor copies the polygon, so the clone shares no geometry with this object.
 		return new FilledPolygon(this.Color, this.polygon);
 	}
+
+	public System.Collections.Generic.IReadOnlyList<Point2D> Points => this.polygon;
+
+	// The names 002's drawer reads (it calls this FillItem): corners and colour.
+	public PolygonData dtkw => this.polygon;
+	public ColorValue dtkx => this.Color;
 }

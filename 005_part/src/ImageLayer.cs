@@ -76,6 +76,15 @@ public class ImageLayer : ImageLayerBase, IDisposable
 		this.Opacity = opacity;
 	}
 
+	// The names 002's drawer reads (it calls this ImageItem): the image, its two extents, its
+	// position, anchor and opacity.
+	public System.Drawing.Image xpsm => this.Image;
+	public double xpsn => this.OffsetX;
+	public double xpso => this.OffsetY;
+	public Vector2 xpsp => this.Origin;
+	public FontInfo xpsq => this.Style;
+	public double xpsr => this.Opacity;
+
 	/// <summary>Releases any resources consumed by the image.</summary>
 	public void Dispose()
 	{

@@ -85,8 +85,16 @@ public class Polyline : PolylineBase
 	{
 		// The constructor copies this.points, so the clone and this object keep separate point
 		// lists.
-		return new Polyline(this.points, this.Color, this.Width, this.Cap, this.Join);
+		return new Polyline(this.points, this.Color, this.Width, this.Cap, this.Join) { haan = this.haan };
 	}
+
+	// The names 002's drawer reads (it calls a polyline PolylineItem): points, width, dash style
+	// and colour.
+	public System.Collections.Generic.IReadOnlyList<Vector2> haal => this.points;
+	public double haam => this.Width;
+	/// <summary>The dash style of the line.</summary>
+	public LineStyle haan { get; set; }
+	public ColorValue haap => this.Color;
 
 	/// <summary>Removes all points from the polyline.</summary>
 	public void Clear()

@@ -54,33 +54,69 @@ public enum NodeKind
 }
 
 /// <summary>
-/// Bases of the scene's graphic nodes and primitives.
+/// Bases of the scene's graphic nodes and primitives. 026's layout keeps copies of a node's
+/// primitives under these types (its PolygonElement, LineElement, TextElement, ArcElement and
+/// CellIndex), so each gives its corners (Points) and a copy (Clone); a text gives what 002's drawer
+/// and measurer read (002 calls it TextItem).
 /// </summary>
 public abstract class GraphicNodeBase
 {
 }
 
-public abstract class TextLabelBase
+public interface TextLabelBase
 {
+    string qkgv { get; }
+
+    ColorStop qkgw { get; }
+
+    FontFamilyKind qkgx { get; }
+
+    bool qkgy { get; }
+
+    bool qkgz { get; }
+
+    Point2D qkha { get; }
+
+    double qkhb { get; }
+
+    TextAlignment qkhc { get; }
+
+    bool qkhd { get; }
+
+    int Priority { get; }
+
+    TextLabelBase Clone();
 }
 
-public abstract class StyledPolygonBase
+public interface StyledPolygonBase
 {
+    System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
+
+    StyledPolygonBase Clone();
 }
 
-public abstract class PolylineBase
+public interface PolylineBase
 {
+    System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
+
+    PolylineBase Clone();
 }
 
-public abstract class FilledPolygonBase
+public interface FilledPolygonBase
 {
+    System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
+
+    FilledPolygonBase Clone();
 }
 
-public abstract class ColoredPolygonBase
+public interface ColoredPolygonBase
 {
+    System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
+
+    ColoredPolygonBase Clone();
 }
 
-public abstract class ImageLayerBase
+public interface ImageLayerBase
 {
 }
 

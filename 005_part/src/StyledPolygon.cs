@@ -72,6 +72,17 @@ public class StyledPolygon : StyledPolygonBase
 	{
 		// This uses the full overload so the clone keeps the current stroke width, cap and join
 		// instead of the defaults of the short constructor.
-		return new StyledPolygon(this.Polygon, this.Fill, this.Stroke, this.StrokeWidth, this.LineCap, this.LineJoin);
+		return new StyledPolygon(this.Polygon, this.Fill, this.Stroke, this.StrokeWidth, this.LineCap, this.LineJoin) { qjvb = this.qjvb };
 	}
+
+	public System.Collections.Generic.IReadOnlyList<Point2D> Points => this.polygon;
+
+	// The names 002's drawer reads (it calls this PolygonItem): corners, outline width, dash style,
+	// fill and outline colours.
+	public PolygonData qjuz => this.polygon;
+	public double qjva => this.StrokeWidth;
+	/// <summary>The dash style of the outline.</summary>
+	public LineStyle qjvb { get; set; }
+	public ColorValue qjvd => this.Fill;
+	public ColorValue qjve => this.Stroke;
 }

@@ -128,6 +128,22 @@ public class TextLabel : TextLabelBase
 	{
 		// Clone goes through the constructor, so the clone passes the same null checks on Text and
 		// Color and receives every property unchanged.
-		return new TextLabel(this.Text, this.Anchor, this.Color, this.FontSize, this.Font, this.Bold, this.Alignment, this.Visible, this.Enabled, this.ZOrder);
+		return new TextLabel(this.Text, this.Anchor, this.Color, this.FontSize, this.Font, this.Bold, this.Alignment, this.Visible, this.Enabled, this.ZOrder) { qkgz = this.qkgz, qkhd = this.qkhd };
 	}
+
+	// The names 002's drawer and measurer and 026's layout read (TextLabelBase): the text, its
+	// colour, font, bold, italic, anchor, size and alignment, whether it turns with its node, and
+	// the stacking order by which overlapping texts are dropped.
+	public string qkgv => this.Text;
+	public ColorValue qkgw => this.Color;
+	public FontInfo qkgx => this.Font;
+	public bool qkgy => this.Bold;
+	/// <summary>Whether the text is italic.</summary>
+	public bool qkgz { get; set; }
+	public Vector2 qkha => this.Anchor;
+	public double qkhb => this.FontSize;
+	public TextAlignment qkhc => this.Alignment;
+	/// <summary>Whether the text turns with its node's rotation.</summary>
+	public bool qkhd { get; set; }
+	public int Priority => this.ZOrder;
 }

@@ -1,5 +1,5 @@
 using Anchor = BoundingBox;
-using CellIndex = TextItem;
+using CellIndex = TextLabelBase;
 using NodeScope = Bounds;
 /// <summary>
 /// Supplies the rectangle for one cell, given a scope and render options.

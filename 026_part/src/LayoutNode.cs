@@ -1,10 +1,10 @@
 using Anchor = BoundingBox;
-using CellIndex = TextItem;
+using CellIndex = TextLabelBase;
 using NodeScope = Bounds;
-using LineElement = PolygonItem;
-using ArcElement = GradientRegionItem;
-using PolygonElement = PolylineItem;
-using TextElement = FillItem;
+using LineElement = StyledPolygonBase;
+using ArcElement = ColoredPolygonBase;
+using PolygonElement = PolylineBase;
+using TextElement = FilledPolygonBase;
 using System;
 using System.Collections.Generic;
 

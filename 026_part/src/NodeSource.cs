@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Anchor = BoundingBox;
-using CellIndex = TextItem;
+using CellIndex = TextLabelBase;
 using NodeScope = Bounds;
-using LineElement = PolygonItem;
-using ArcElement = GradientRegionItem;
-using PolygonElement = PolylineItem;
-using TextElement = FillItem;
+using LineElement = StyledPolygonBase;
+using ArcElement = ColoredPolygonBase;
+using PolygonElement = PolylineBase;
+using TextElement = FilledPolygonBase;
 
 /// <summary>
 /// One layer of a scene: its shapes, texts and images, its placement (Scope), depth and children,

@@ -1,5 +1,5 @@
 using Anchor = BoundingBox;
-using CellIndex = TextItem;
+using CellIndex = TextLabelBase;
 using ItemKey = ObjectIdentity;
 using ChangeNotifier = EventHelper;
 using System;

@@ -20,8 +20,8 @@ public class WinFormsGuiSceneTests
     public void RendererFillsAnAreaInModelCoordinatesWithYUp()
     {
         var node = new NodeSource();
-        node.Texts.Add(new FillItem(Square(10, 50), new ColorStop(Color.Red)));
-        node.Polygons.Add(new PolylineItem(new[] { new Point2D(60, 20), new Point2D(90, 20) }, 4, LineStyle.LnTtPn_Solid, new ColorStop(Color.Blue)));
+        node.Texts.Add(new FilledPolygon(new ColorStop(Color.Red), Square(10, 50)));
+        node.Polygons.Add(new Polyline(new[] { new Point2D(60, 20), new Point2D(90, 20) }, new ColorStop(Color.Blue), 4, LineCap.Flat, LineJoin.Miter));
         using (var bitmap = new Bitmap(100, 100))
         using (var graphics = Graphics.FromImage(bitmap))
         {
@@ -38,10 +38,10 @@ public class WinFormsGuiSceneTests
     public void InactiveLayersAndPaletteColours()
     {
         var hidden = new NodeSource { IsActive = false };
-        hidden.Texts.Add(new FillItem(Square(0, 100), new ColorStop(Color.Black)));
+        hidden.Texts.Add(new FilledPolygon(new ColorStop(Color.Black), Square(0, 100)));
         var themed = new NodeSource { qvgc = new ColorScheme() };
         themed.qvgc.Colors["accent"] = Color.Blue;
-        themed.Texts.Add(new FillItem(Square(10, 50), new ColorStop(Color.Red, "accent")));
+        themed.Texts.Add(new FilledPolygon(new ColorStop(Color.Red, "accent"), Square(10, 50)));
         using (var bitmap = new Bitmap(100, 100))
         using (var graphics = Graphics.FromImage(bitmap))
         {
@@ -76,8 +76,8 @@ public class WinFormsGuiSceneTests
     public void MeasuredTextIsOffsetByItsAlignment()
     {
         var measurer = new MeasurerFactory().CreateMeasurer();
-        TextItem Text(TextAlignment alignment) =>
-            new TextItem("Hello", new ColorStop(Color.Black), FontFamilyKind.Arial, false, false, new Point2D(0, 0), 1, alignment, false, 0);
+        TextLabel Text(TextAlignment alignment) =>
+            new TextLabel("Hello", new Point2D(0, 0), new ColorStop(Color.Black), 1, FontFamilyKind.Arial, false, alignment, true, true, 0);
         var centred = measurer.MeasureText(Text(TextAlignment.MiddleCenter));
         var topLeft = measurer.MeasureText(Text(TextAlignment.TopLeft));
         Assert.True(topLeft.wovx.ppnl > 0 && topLeft.wovx.ppnm > 0);

@@ -37,8 +37,8 @@ public class CanvasFrameworkTests
         Assert.Equal(1, raised);
     }
 
-    static TextItem Label(int priority) =>
-        new TextItem("Label", new ColorStop(Color.Black), FontFamilyKind.Arial, false, false, new Point2D(0, 0), 1, TextAlignment.MiddleCenter, false, priority);
+    static TextLabel Label(int priority) =>
+        new TextLabel("Label", new Point2D(0, 0), new ColorStop(Color.Black), 1, FontFamilyKind.Arial, false, TextAlignment.MiddleCenter, true, true, priority);
 
     [Fact]
     public void ObjectGraphHidesOverlappingTextsOfLowerPriority()
