@@ -88,32 +88,30 @@ public interface TextLabelBase
     TextLabelBase Clone();
 }
 
-public interface StyledPolygonBase
+/// <summary>
+/// A primitive 026's layout copies: its corners and a copy of it.
+/// </summary>
+public interface IScenePrimitive<T>
 {
     System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
 
-    StyledPolygonBase Clone();
+    T Clone();
 }
 
-public interface PolylineBase
+public interface StyledPolygonBase : IScenePrimitive<StyledPolygonBase>
 {
-    System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
-
-    PolylineBase Clone();
 }
 
-public interface FilledPolygonBase
+public interface PolylineBase : IScenePrimitive<PolylineBase>
 {
-    System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
-
-    FilledPolygonBase Clone();
 }
 
-public interface ColoredPolygonBase
+public interface FilledPolygonBase : IScenePrimitive<FilledPolygonBase>
 {
-    System.Collections.Generic.IReadOnlyList<Point2D> Points { get; }
+}
 
-    ColoredPolygonBase Clone();
+public interface ColoredPolygonBase : IScenePrimitive<ColoredPolygonBase>
+{
 }
 
 public interface ImageLayerBase
