@@ -1,15 +1,3 @@
-/// <summary>
-/// The unit a length or point is given in: drawing units, metres on the page (Millimeters) or
-/// pixels (Inches), as TransformNode converts them. ppzo is the unset value.
-/// </summary>
-public enum Dimension
-{
-    Drawing,
-    Millimeters,
-    Inches,
-    ppzo = Drawing
-}
-
 public enum LineCap
 {
     Flat,

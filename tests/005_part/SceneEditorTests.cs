@@ -4,6 +4,7 @@ using System.Drawing;
 using BRASATRA.Drawing.TwoD.GuiInterfaces;
 using Xunit;
 using Vector2 = Point2D;
+using Dimension = RenderOptions;
 
 public class SceneEditorTests
 {
