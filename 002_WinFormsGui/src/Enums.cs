@@ -46,10 +46,14 @@ public enum CursorKind
     Zoom = CursorCross, ZoomDrag = CursorCross, sfts = CursorArrow
 }
 
+/// <summary>
+/// How a node is drawn; 005 calls it NodeKind, and gtdp, GraphicNode's default, is the first.
+/// </summary>
 public enum RenderQuality
 {
     RenderQuality_Performance,
-    RenderQuality_HighQuality
+    RenderQuality_HighQuality,
+    gtdp = RenderQuality_Performance
 }
 
 public enum FontFamilyKind

@@ -1,3 +1,7 @@
+// GraphicNode calls its draw mode NodeKind and its palette NodeStatus: 002's RenderQuality and
+// ColorScheme, as its drawer reads them (qvgb, qvgc).
+using NodeKind = RenderQuality;
+using NodeStatus = ColorScheme;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -212,4 +216,34 @@ public class GraphicNode : GraphicNodeBase
 	{
 		EventHelper.remn<GraphicNodeBase>(this.Detached, this);
 	}
+
+	// The node under the names 026's layout and 002's drawer read (GraphicNodeBase, 026's
+	// NodeSource). Closed is Hollow; the depth changes as Created is raised, the look as Attached.
+	ObjectId GraphicNodeBase.Key => this.Tags;
+	bool GraphicNodeBase.IsClosed => this.Hollow;
+	Bounds GraphicNodeBase.Scope => this.Engine;
+	bool GraphicNodeBase.IsActive => this.Visible;
+	ICollection<StyledPolygonBase> GraphicNodeBase.Lines => this.StyledPolygons;
+	ICollection<ColoredPolygonBase> GraphicNodeBase.Arcs => this.ColoredPolygons;
+	ICollection<PolylineBase> GraphicNodeBase.Polygons => this.PointPaths;
+	ICollection<FilledPolygonBase> GraphicNodeBase.Texts => this.FilledPolygons;
+	ICollection<TextLabelBase> GraphicNodeBase.Cells => this.TextLabels;
+	ICollection<ImageLayerBase> GraphicNodeBase.qvgo => this.Images;
+	ICollection<GraphicNodeBase> GraphicNodeBase.Children => this.Nodes;
+	RenderQuality GraphicNodeBase.qvgb => this.Mode;
+	ColorScheme GraphicNodeBase.qvgc => this.Status;
+	RenderOptions GraphicNodeBase.qvge => this.MinWidth;
+	RenderOptions GraphicNodeBase.qvgf => this.Width;
+	RenderOptions GraphicNodeBase.qvgg => this.MinHeight;
+	RenderOptions GraphicNodeBase.qvgh => this.Height;
+	RenderOptions GraphicNodeBase.PickRange => this.Height;
+	bool GraphicNodeBase.qvgp => this.Modified;
+
+	event Action<GraphicNodeBase, ICollection<GraphicNodeBase>> GraphicNodeBase.ChildrenAdded { add { this.ChildAdded += value; } remove { this.ChildAdded -= value; } }
+	event Action<GraphicNodeBase, ICollection<GraphicNodeBase>> GraphicNodeBase.ChildrenRemoved { add { this.ChildRemoved += value; } remove { this.ChildRemoved -= value; } }
+	event Action<GraphicNodeBase> GraphicNodeBase.ScopeChanged { add { this.Detached += value; } remove { this.Detached -= value; } }
+	event Action<GraphicNodeBase> GraphicNodeBase.ActiveChanged { add { this.Detaching += value; } remove { this.Detaching -= value; } }
+	event Action<GraphicNodeBase> GraphicNodeBase.AppearanceChanged { add { this.Attached += value; } remove { this.Attached -= value; } }
+	event Action<GraphicNodeBase> GraphicNodeBase.DepthChanged { add { this.Created += value; } remove { this.Created -= value; } }
+	event Action<GraphicNodeBase> GraphicNodeBase.RebuildRequested { add { this.Invalidated += value; } remove { this.Invalidated -= value; } }
 }

@@ -19,14 +19,14 @@ public class WinFormsGuiSceneTests
     [Fact]
     public void RendererFillsAnAreaInModelCoordinatesWithYUp()
     {
-        var node = new NodeSource();
-        node.Texts.Add(new FilledPolygon(new ColorStop(Color.Red), Square(10, 50)));
-        node.Polygons.Add(new Polyline(new[] { new Point2D(60, 20), new Point2D(90, 20) }, new ColorStop(Color.Blue), 4, LineCap.Flat, LineJoin.Miter));
+        var node = new TestLayer();
+        node.FilledPolygons.Add(new FilledPolygon(new ColorStop(Color.Red), Square(10, 50)));
+        node.PointPaths.Add(new Polyline(new[] { new Point2D(60, 20), new Point2D(90, 20) }, new ColorStop(Color.Blue), 4, LineCap.Flat, LineJoin.Miter));
         using (var bitmap = new Bitmap(100, 100))
         using (var graphics = Graphics.FromImage(bitmap))
         {
             graphics.Clear(Color.White);
-            new RendererFactory().CreateRenderer().Draw(new[] { node }, graphics, Frame(100, 100));
+            new RendererFactory().CreateRenderer().Draw(new GraphicNodeBase[] { node }, graphics, Frame(100, 100));
             // Model (10..50, 10..50) lands on pixels x 10..50, y 50..90 (y counted from the bottom).
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 30).ToArgb());
@@ -37,16 +37,16 @@ public class WinFormsGuiSceneTests
     [Fact]
     public void InactiveLayersAndPaletteColours()
     {
-        var hidden = new NodeSource { IsActive = false };
-        hidden.Texts.Add(new FilledPolygon(new ColorStop(Color.Black), Square(0, 100)));
-        var themed = new NodeSource { qvgc = new ColorScheme() };
-        themed.qvgc.Colors["accent"] = Color.Blue;
-        themed.Texts.Add(new FilledPolygon(new ColorStop(Color.Red, "accent"), Square(10, 50)));
+        var hidden = new TestLayer { Visible = false };
+        hidden.FilledPolygons.Add(new FilledPolygon(new ColorStop(Color.Black), Square(0, 100)));
+        var themed = new TestLayer { Palette = new ColorScheme() };
+        themed.Palette.Colors["accent"] = Color.Blue;
+        themed.FilledPolygons.Add(new FilledPolygon(new ColorStop(Color.Red, "accent"), Square(10, 50)));
         using (var bitmap = new Bitmap(100, 100))
         using (var graphics = Graphics.FromImage(bitmap))
         {
             graphics.Clear(Color.White);
-            new RendererFactory().CreateRenderer().Draw(new[] { hidden, themed }, graphics, Frame(100, 100));
+            new RendererFactory().CreateRenderer().Draw(new GraphicNodeBase[] { hidden, themed }, graphics, Frame(100, 100));
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(80, 20).ToArgb());
             Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
         }

@@ -45,13 +45,13 @@ public class CanvasFrameworkTests
     {
         var scaler = Scaler(100, 100, PlacementInfo.Uniform);
         var graph = new ObjectGraph(new TextBoundsProvider(scaler, new TextMeasurer()));
-        var closed = new NodeSource(0, true);
-        closed.Cells.Add(Label(1));
-        closed.Cells.Add(Label(5));
-        var open = new NodeSource(0, false);
-        open.Cells.Add(Label(1));
-        open.Cells.Add(Label(5));
-        graph.AddItems(new[] { closed, open });
+        var closed = new TestLayer(0, true);
+        closed.TextLabels.Add(Label(1));
+        closed.TextLabels.Add(Label(5));
+        var open = new TestLayer(0, false);
+        open.TextLabels.Add(Label(1));
+        open.TextLabels.Add(Label(5));
+        graph.AddItems(new GraphicNodeBase[] { closed, open });
         var layouts = graph.ToList();
         Assert.Equal(new[] { false, true }, layouts.Single(n => n.Layer == closed).Flags);
         Assert.Equal(new[] { true, true }, layouts.Single(n => n.Layer == open).Flags);
@@ -61,15 +61,15 @@ public class CanvasFrameworkTests
     public void ObjectGraphEnumeratesOnlyEnabledDepthsAndFollowsItsSources()
     {
         var graph = new ObjectGraph(new TextBoundsProvider(Scaler(100, 100, PlacementInfo.Uniform), new TextMeasurer()), false, new[] { 2 });
-        var low = new NodeSource(1);
-        var high = new NodeSource(2);
+        var low = new TestLayer(1);
+        var high = new TestLayer(2);
         var changes = 0;
         graph.Changed += () => changes++;
-        graph.AddItems(new[] { low, high });
+        graph.AddItems(new GraphicNodeBase[] { low, high });
         Assert.Same(high, graph.Single().Layer);
-        low.Depth = 2;
+        low.MoveTo(2);
         Assert.Equal(2, graph.Count());
-        graph.RemoveItems(new[] { high.Key });
+        graph.RemoveItems(new[] { high.Tags });
         Assert.Same(low, graph.Single().Layer);
         Assert.Equal(3, changes);
     }
@@ -79,10 +79,10 @@ public class CanvasFrameworkTests
     {
         var graph = new ObjectGraph(null);
         var controller = new CanvasController(Scaler(100, 100, PlacementInfo.Uniform), new FakeView(), graph);
-        var node = new NodeSource(1);
-        graph.AddItems(new[] { node });
-        graph.RemoveItems(new[] { node.Key });
-        controller.AddKeys(new[] { node.Key });
+        var node = new TestLayer(1);
+        graph.AddItems(new GraphicNodeBase[] { node });
+        graph.RemoveItems(new[] { node.Tags });
+        controller.AddKeys(new[] { node.Tags });
         Assert.Same(node, graph.Single().Layer);
     }
 
