@@ -46,24 +46,14 @@ public enum CursorKind
     Zoom = CursorCross, ZoomDrag = CursorCross, sfts = CursorArrow
 }
 
+/// <summary>
+/// How a node is drawn; 005 calls it NodeKind, and gtdp, GraphicNode's default, is the first.
+/// </summary>
 public enum RenderQuality
 {
     RenderQuality_Performance,
-    RenderQuality_HighQuality
-}
-
-/// <summary>
-/// The space a position or length is given in: World (model units, Model in 002), Device (pixels,
-/// Relative in 002) or Physical (metres on the page, Screen in 002).
-/// </summary>
-public enum ReferenceMode
-{
-    World,
-    Device,
-    Physical,
-    Model = World,
-    Relative = Device,
-    Screen = Physical
+    RenderQuality_HighQuality,
+    gtdp = RenderQuality_Performance
 }
 
 public enum FontFamilyKind

@@ -1,5 +1,5 @@
 using ChangeRequest = CursorKind;
-using ItemKey = ObjectId;
+using ItemKey = ObjectIdentity;
 using PageSetup = TextAlignment;
 using ChangeNotifier = EventHelper;
 using KeyInfo = Key;
@@ -181,7 +181,7 @@ public class CanvasController :
 
 	public void AddKeys(IEnumerable<ItemKey> keys)
 	{
-		fViewController.RemoveItems(keys);
+		fViewController.AddItems(keys);
 	}
 
 	public object GetCanvas()

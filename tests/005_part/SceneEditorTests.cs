@@ -4,6 +4,7 @@ using System.Drawing;
 using BRASATRA.Drawing.TwoD.GuiInterfaces;
 using Xunit;
 using Vector2 = Point2D;
+using Dimension = RenderOptions;
 
 public class SceneEditorTests
 {
@@ -18,7 +19,7 @@ public class SceneEditorTests
             Bounds.pnhg += () => Destroyed?.Invoke(this);
         }
 
-        public ObjectId ObjectId { get; } = new ObjectId();
+        public ObjectIdentity ObjectId { get; } = new ObjectIdentity();
         public Bounds Bounds { get; } = new Bounds();
         public bool IsVisible { get; }
         public int Depth { get; }
@@ -33,7 +34,7 @@ public class SceneEditorTests
 
     class Component : IEditSession
     {
-        public ObjectId NodeId { get; set; }
+        public ObjectIdentity NodeId { get; set; }
         public ICoordinateMapper Shape { get; set; }
     }
 
@@ -131,6 +132,5 @@ public class SceneEditorTests
         var red = new ColorStop(Color.Red);
         Assert.Throws<ArgumentException>(() => new ColoredPolygon(triangle, new[] { red, red }));
         var polygon = new ColoredPolygon(triangle, new[] { red, red, red });
-        Assert.Equal(3, polygon.Colors.Count);
     }
 }

@@ -13,13 +13,13 @@ public class CanvasFrameworkTests
     {
         // A 200x100 view of a 100x100 model: uniform scale 1, centred, y flipped.
         var scaler = Scaler(200, 100, PlacementInfo.Uniform);
-        var pixel = scaler.Render(new Point2D(10, 20), new Bounds(), ReferenceMode.World);
+        var pixel = scaler.Render(new Point2D(10, 20), new Bounds(), RenderOptions.World);
         Assert.Equal(60, pixel.ppnl, 9);
         Assert.Equal(80, pixel.ppnm, 9);
         var model = scaler.Translate(new Point2D(60, 20));
         Assert.Equal(10, model.ppnl, 9);
         Assert.Equal(20, model.ppnm, 9);
-        Assert.Equal(5.0, scaler.Measure(5, ReferenceMode.Device));
+        Assert.Equal(5.0, scaler.Measure(5, RenderOptions.Device));
     }
 
     [Fact]
@@ -37,21 +37,21 @@ public class CanvasFrameworkTests
         Assert.Equal(1, raised);
     }
 
-    static TextItem Label(int priority) =>
-        new TextItem("Label", new ColorStop(Color.Black), FontFamilyKind.Arial, false, false, new Point2D(0, 0), 1, TextAlignment.MiddleCenter, false, priority);
+    static TextLabel Label(int priority) =>
+        new TextLabel("Label", new Point2D(0, 0), new ColorStop(Color.Black), 1, FontFamilyKind.Arial, false, TextAlignment.MiddleCenter, true, true, priority);
 
     [Fact]
     public void ObjectGraphHidesOverlappingTextsOfLowerPriority()
     {
         var scaler = Scaler(100, 100, PlacementInfo.Uniform);
         var graph = new ObjectGraph(new TextBoundsProvider(scaler, new TextMeasurer()));
-        var closed = new NodeSource(0, true);
-        closed.Cells.Add(Label(1));
-        closed.Cells.Add(Label(5));
-        var open = new NodeSource(0, false);
-        open.Cells.Add(Label(1));
-        open.Cells.Add(Label(5));
-        graph.AddItems(new[] { closed, open });
+        var closed = new TestLayer(0, true);
+        closed.TextLabels.Add(Label(1));
+        closed.TextLabels.Add(Label(5));
+        var open = new TestLayer(0, false);
+        open.TextLabels.Add(Label(1));
+        open.TextLabels.Add(Label(5));
+        graph.AddItems(new GraphicNodeBase[] { closed, open });
         var layouts = graph.ToList();
         Assert.Equal(new[] { false, true }, layouts.Single(n => n.Layer == closed).Flags);
         Assert.Equal(new[] { true, true }, layouts.Single(n => n.Layer == open).Flags);
@@ -61,17 +61,29 @@ public class CanvasFrameworkTests
     public void ObjectGraphEnumeratesOnlyEnabledDepthsAndFollowsItsSources()
     {
         var graph = new ObjectGraph(new TextBoundsProvider(Scaler(100, 100, PlacementInfo.Uniform), new TextMeasurer()), false, new[] { 2 });
-        var low = new NodeSource(1);
-        var high = new NodeSource(2);
+        var low = new TestLayer(1);
+        var high = new TestLayer(2);
         var changes = 0;
         graph.Changed += () => changes++;
-        graph.AddItems(new[] { low, high });
+        graph.AddItems(new GraphicNodeBase[] { low, high });
         Assert.Same(high, graph.Single().Layer);
-        low.Depth = 2;
+        low.MoveTo(2);
         Assert.Equal(2, graph.Count());
-        graph.RemoveItems(new[] { high.Key });
+        graph.RemoveItems(new[] { high.Tags });
         Assert.Same(low, graph.Single().Layer);
         Assert.Equal(3, changes);
+    }
+
+    [Fact]
+    public void CanvasControllerAddKeysPutsRemovedItemsBack()
+    {
+        var graph = new ObjectGraph(null);
+        var controller = new CanvasController(Scaler(100, 100, PlacementInfo.Uniform), new FakeView(), graph);
+        var node = new TestLayer(1);
+        graph.AddItems(new GraphicNodeBase[] { node });
+        graph.RemoveItems(new[] { node.Tags });
+        controller.AddKeys(new[] { node.Tags });
+        Assert.Same(node, graph.Single().Layer);
     }
 
     [Fact]
@@ -102,7 +114,7 @@ public class CanvasFrameworkTests
         public Color Tint { get; set; }
         public void RaiseLoaded() => Loaded();
         public event Action Loaded;
-        public event Action<DrawItem, ObjectId> ItemAttached;
+        public event Action<DrawItem, ObjectIdentity> ItemAttached;
         public event Action<Point2D> Selected;
         public event Action<MouseButtonIndex, Point2D> PointerPressed;
         public event Action<MouseButtonIndex, Point2D> PointerReleased;
