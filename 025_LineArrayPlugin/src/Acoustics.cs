@@ -272,6 +272,10 @@ namespace LineArrayPlugin
         List<GraphicsPath> Paths { get; }
         List<Vector32> Points { get; }
         double Angle { get; }
+        /// <summary>The arc a loudspeaker of this type covers, drawn around it (degrees).</summary>
+        double ArcAngle { get; }
+        /// <summary>The box type's inputs, each with the ways it feeds.</summary>
+        List<ElementChannel> Channels { get; }
     }
 
     internal interface ISceneInfo

@@ -282,6 +282,8 @@ namespace LineArrayPlugin
                     flag,
                     entry.Outline,
                     entry.Radius);
+                element.ArcAngle = entry.ArcAngle;
+                element.Channels.AddRange(entry.GetChannels());
                 // The first section with a given label wins and later duplicates are dropped.
                 if (!Sections.ContainsKey(element.Label))
                 {

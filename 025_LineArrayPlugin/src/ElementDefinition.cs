@@ -3,7 +3,8 @@ namespace LineArrayPlugin {
     using System.Collections.Generic;
 
     /// <summary>
-    /// All fields are fixed at construction. Paths and Points are built from Kind on first read and
+    /// All fields are fixed at construction (ArcAngle and Channels are filled by the builder from
+    /// its entry). Paths and Points are built from Kind on first read and
     /// cached. Every caller gets the same list instances.
     /// </summary>
     internal class ElementDefinition : IGeometry {
@@ -37,6 +38,18 @@ namespace LineArrayPlugin {
             this.kind = kind;
             paths = null;
             this.radius = radius;
+        }
+
+        /// <summary>
+        /// The shape of a catalog entry's box: its outline, reference point (Anchor), front,
+        /// radius, coverage arc and inputs; closed when it has an input.
+        /// </summary>
+        public static ElementDefinition FromEntry(EaseEntry entry) {
+            List<ElementChannel> channels = entry.GetChannels();
+            var shape = new ElementDefinition(entry.nrtw, entry.opxw, new ArrayPosition(entry.Anchor), new ArrayPosition(entry.Front), entry.Angle, channels.Count > 0, entry.Outline, entry.Radius);
+            shape.ArcAngle = entry.ArcAngle;
+            shape.Channels.AddRange(channels);
+            return shape;
         }
 
         public Mesh Kind => kind;
@@ -78,6 +91,12 @@ namespace LineArrayPlugin {
         }
 
         public double Angle => angle;
+
+        /// <summary>The arc a loudspeaker of this type covers (degrees; set by whoever builds it from its entry).</summary>
+        public double ArcAngle { get; set; }
+
+        /// <summary>The box type's inputs (filled by whoever builds it from its entry).</summary>
+        public List<ElementChannel> Channels { get; } = new List<ElementChannel>();
 
         public override string ToString() {
             return this.Name;

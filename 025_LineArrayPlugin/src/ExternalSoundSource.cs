@@ -848,7 +848,7 @@ namespace LineArrayPlugin
         public override void Select(ChainConfig chain)
         {
             // One offset per linearray element is read from LinearraySystem.
-            OffsetSpectrumProcessor processor = new OffsetSpectrumProcessor(LinearraySystem.Linearray.Properties.Elements.Select(element => element.Offset).ToList(), Filter, (ClusterLayout)(object)Appearance);
+            OffsetSpectrumProcessor processor = new OffsetSpectrumProcessor(LinearraySystem.Linearray.Properties.Elements.Select(element => element.Weight).ToList(), Filter, (ClusterLayout)(object)Appearance);
             ArrayResultExporter exporter = new ArrayResultExporter(chain, Filter, GeometryHelper.Start, Label, processor, clock, timer);
             exporter.Export();
         }

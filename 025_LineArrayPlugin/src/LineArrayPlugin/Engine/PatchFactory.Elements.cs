@@ -32,6 +32,31 @@ namespace LineArrayPlugin
         /// <summary>Where the source is, in the engine's frame.</summary>
         public IEdgeRef Location => state.Position;
 
+        /// <summary>
+        /// The source's height (m): from the highest to the lowest point of its elements' outlines,
+        /// each placed and turned as the element is (0 without elements).
+        /// </summary>
+        public double Height
+        {
+            get
+            {
+                double top = double.MinValue;
+                double bottom = double.MaxValue;
+                foreach (ArrayElement element in GetCollection<ArrayElement>())
+                {
+                    double cos = element.Origin.Rotation.Cos;
+                    double sin = element.Origin.Rotation.Sin;
+                    foreach (Vector32 point in element.Shape.Points)
+                    {
+                        double z = element.Offset.Z + point.Z * cos + point.X * sin;
+                        top = System.Math.Max(top, z);
+                        bottom = System.Math.Min(bottom, z);
+                    }
+                }
+                return top < bottom ? 0.0 : top - bottom;
+            }
+        }
+
         /// <summary>The splay angle of the element at the index, in radians.</summary>
         public double GetSplayAngleAt(int index)
         {

@@ -26,6 +26,7 @@ namespace LineArrayPlugin
                 .ToList();
             State = new PathState();
             Model = new PatchFactory(State);
+            Model.GetCollection<ArrayElement>().AddRange(BuildElements());
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
@@ -117,7 +118,32 @@ namespace LineArrayPlugin
             };
             copy.State.Changed += copy.RaiseChanged;
             copy.Model = new PatchFactory(copy.State);
+            copy.Model.GetCollection<ArrayElement>().AddRange(Model.Elements.Select(element => element.Snapshot()));
             return copy;
+        }
+
+        /// <summary>
+        /// The elements of the boxes, shaped as their catalog entries: within a group each box
+        /// hangs below the one before it (a line array's boxes one under the other, straight until
+        /// splayed), the first at the source's point; each offers its type's splay angles.
+        /// </summary>
+        private IEnumerable<ArrayElement> BuildElements()
+        {
+            var elements = new List<ArrayElement>();
+            foreach (IList<IPathItem> group in groups)
+            {
+                double top = 0.0;
+                foreach (BoxPath path in group)
+                {
+                    EaseEntry entry = Spec.Entries.Find(path.Box.Name) ?? new EaseEntry(path.Box);
+                    var element = new ArrayElement(ElementDefinition.FromEntry(entry));
+                    element.Options = entry.SplayAngles.Select(angle => Tuple.Create(angle.Text, angle.Value)).ToList();
+                    element.Shift(new Vector32(0.0, 0.0, top), 0.0);
+                    top -= path.Box.Height;
+                    elements.Add(element);
+                }
+            }
+            return elements;
         }
 
         /// <summary>The angle brought into (−180, 180].</summary>
