@@ -4,6 +4,9 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    // The paths are the boxes of the splayable system (IBoxView); 023 names its circuits IPath.
+    using IPath = IBoxView;
+
     /// <summary>
     /// Sets the selected values of chained paths.
     /// </summary>

@@ -1,29 +1,4 @@
-using System.Collections.Generic;
-
-namespace LineArrayPlugin
-{
-    /// <summary>
-    /// The sound paths of a line-array source for beam steering (PathCollection): the chains of
-    /// boxes, the source's frame and turn axis, its layout settings, and turning it by an angle.
-    /// </summary>
-    internal interface IPathCollection
-    {
-        IList<IPath> Items { get; }
-
-        BoundingBox Clock { get; }
-
-        IPosition Position { get; }
-
-        IPathSettings Settings { get; }
-
-        /// <summary>
-        /// Turns the source by the angle about Position.
-        /// </summary>
-        void Advance(double angle);
-
-        /// <summary>
-        /// Rebuilds the source's boxes after a turn.
-        /// </summary>
-        void Reset();
-    }
-}
+// The sound paths of a line-array source for beam steering and the height presets
+// (PathCollection, SystemAdapter) are the splayable system the beam steering reads: one thing,
+// named IPathCollection by its holders and ISystemView by the beam steering.
+global using IPathCollection = ISystemView;

@@ -16,6 +16,12 @@ internal interface ISystemView
     void RefreshSystem();
 
     TiltHandling Tilt { get; }
+
+    /// <summary>Boxes, as the height presets read them.</summary>
+    System.Collections.Generic.IList<IBoxView> Paths { get; }
+
+    /// <summary>RefreshSystem, as the height presets call it.</summary>
+    void Refresh();
 }
 
 /// <summary>A group of receivers to pick from (an audience zone and its lines).</summary>
@@ -39,7 +45,7 @@ internal interface ITargetReceiver
 /// the receiver groups (irkp) and the chosen receiver ids (irkq), whether the array keeps its
 /// tilt (irkr; irks whether that can be changed), the selection strategy (irkt), whether a result
 /// is shown (irku), the two sections' expanded state (irkv strategy, irkw target areas); trxv
-/// asks for the calculation, trxw for closing; uqqj shows it, uqqi closes it.
+/// asks for the calculation, trxw for closing; uqqi shows it (until closed), uqqj closes it.
 /// </summary>
 internal interface IBeamPresenterView
 {

@@ -3,8 +3,40 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    // The paths are the boxes of the splayable system (IBoxView); 023 names its circuits IPath.
+    using IPath = IBoxView;
+    using BoundingBox = DefaultSolver;
+
     internal class PathCollection : IPathCollection
     {
+        // As the beam steering reads the source (ISystemView): its chains are its boxes, its
+        // section's placement its transform, Position the point it turns about, and its layout
+        // setting its tilt handling; turning and rebuilding are Advance and Reset.
+        public IList<IBoxView> Boxes => paths;
+
+        public IList<IBoxView> Paths => paths;
+
+        public DefaultSolver Transform => section.Owner;
+
+        public Point3D RotationAxis => Position;
+
+        public TiltHandling Tilt => Settings;
+
+        public void Rotate(double angle)
+        {
+            Advance(angle);
+        }
+
+        public void RefreshSystem()
+        {
+            Reset();
+        }
+
+        public void Refresh()
+        {
+            Reset();
+        }
+
         private readonly ISectionItem section;
 
         public PathCollection(ISectionItem sectionItem)

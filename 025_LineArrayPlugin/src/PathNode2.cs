@@ -1,5 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace LineArrayPlugin
 {
+    // The paths are the boxes of the splayable system (IBoxView); 023 names its circuits IPath.
+    using IPath = IBoxView;
+
     internal class PathNode2 : IPath
     {
         private readonly IHeaderItem header;
@@ -18,6 +25,12 @@ namespace LineArrayPlugin
             {
                 child = new PathNode2(header.Body.Parent, new CacheLookup<IRowItem>(header.Body), header.Anchor);
             }
+        }
+
+        /// <summary>A chain's first box, which has no row, or a box with its row.</summary>
+        public PathNode2(IHeaderItem headerItem, IRowItem rowItem, IPathContext pathContext)
+            : this(headerItem, rowItem == null ? CacheLookup<IRowItem>.Miss() : CacheLookup<IRowItem>.Hit(rowItem), pathContext)
+        {
         }
 
         public bool IsEnabled
@@ -64,6 +77,52 @@ namespace LineArrayPlugin
                 return child;
             }
         }
+
+        // As the beam steering reads a box (IBoxView): the path's start is its acoustic centre and
+        // its end a point on its axis; its row (none for the first box of a chain) places it from
+        // the box before it and holds the splay angles it may take (degrees, handed on in radians)
+        // and the chosen one; its anchor's frame gives its aiming and the point it turns about.
+        public bool HasSource => IsEnabled;
+
+        public Point3D AcousticCenter => Start;
+
+        public Point3D AcousticAxis => End;
+
+        public Position3D Position => new Position3D(new Placement(HasRow ? DefaultSolver.ToVector(row.Value.Offset) : new Vector3(0, 0, 0)));
+
+        public Rotation2 Orientation => new Rotation2(header.Anchor.Orientation.Value);
+
+        public Point3D RotationAxis => header.Anchor.Location.Position;
+
+        public IList<double> AllowedRotationAngles => HasRow ? row.Value.Values.Select(value => value.Item2 * Math.PI / 180.0).ToList() : new List<double>();
+
+        public IList<double> Values => AllowedRotationAngles;
+
+        public int RotationIndex
+        {
+            get { return HasRow ? row.Value.Index : 0; }
+            set
+            {
+                if (HasRow)
+                {
+                    row.Value.Index = value;
+                }
+            }
+        }
+
+        public int SelectedIndex
+        {
+            get { return RotationIndex; }
+            set { RotationIndex = value; }
+        }
+
+        public IBoxView Next => Child;
+
+        public IBoxView nyyf => Child;
+
+        public string nyyg => Label;
+
+        private bool HasRow => row != null && row.HasValue && row.Value != null;
 
         public string Label
         {

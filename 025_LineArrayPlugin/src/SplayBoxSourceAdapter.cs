@@ -65,5 +65,20 @@ namespace LineArrayPlugin
 
 		public IBoxView nyyf
 		{ get { return Next; } }
+
+		public bool IsEnabled
+		{ get { return HasSource; } }
+
+		public IBoxView Child
+		{ get { return Next; } }
+
+		public int SelectedIndex
+		{
+			get { return RotationIndex; }
+			set { RotationIndex = value; }
+		}
+
+		public IList<double> Values
+		{ get { return AllowedRotationAngles; } }
 	}
 }

@@ -41,6 +41,16 @@ namespace LineArrayPlugin
             }
         }
 
+        public IList<IBoxView> Paths
+        {
+            get { return Boxes; }
+        }
+
+        public void Refresh()
+        {
+            RefreshSystem();
+        }
+
         public Point3D RotationAxis
         {
             get { return system.AllowedRotationAxis.ToPoint3D(); }

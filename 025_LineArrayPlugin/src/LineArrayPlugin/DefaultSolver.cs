@@ -155,6 +155,12 @@ namespace LineArrayPlugin
             Rotation.Set(AxisAngle.xpck(turn, Rotation.Value));
         }
 
+        /// <summary>Turns the frame further by the turn given as axis and angle.</summary>
+        public void crte(RenderCommand turn)
+        {
+            crte(new AxisAngle(turn.RotationAxis, turn.RotationAngle));
+        }
+
         /// <summary>Moves the frame by the placement's offset.</summary>
         public void crte(Placement shift)
         {

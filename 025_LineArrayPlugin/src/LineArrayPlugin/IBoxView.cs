@@ -33,5 +33,14 @@ namespace LineArrayPlugin
         string nyyg { get; }
 
         IBoxView nyyf { get; }
+
+        /// <summary>HasSource, Next, RotationIndex and AllowedRotationAngles under the names the path collection and the height presets read.</summary>
+        bool IsEnabled { get; }
+
+        IBoxView Child { get; }
+
+        int SelectedIndex { get; set; }
+
+        IList<double> Values { get; }
     }
 }
