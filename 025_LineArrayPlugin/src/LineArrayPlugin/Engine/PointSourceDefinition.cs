@@ -119,6 +119,7 @@ namespace LineArrayPlugin
             copy.State.Changed += copy.RaiseChanged;
             copy.Model = new PatchFactory(copy.State);
             copy.Model.GetCollection<ArrayElement>().AddRange(Model.Elements.Select(element => element.Snapshot()));
+            copy.Model.GetCollection<ArrayGeometry>().AddRange(Model.GetCollection<ArrayGeometry>().Snapshot());
             return copy;
         }
 
@@ -195,6 +196,21 @@ namespace LineArrayPlugin
         public LinearrayDefinition(AcousticModel spec)
             : base(spec, spec.Boxes.Count == 0 ? new s4fs.BoxData[0][] : new[] { spec.Boxes.ToArray() })
         {
+            Model.GetCollection<ArrayGeometry>().Add(new FrameSlot(BuildCabinet()));
+        }
+
+        /// <summary>
+        /// The array's frame as the definition gives it: named after the definition, splayable
+        /// when a box offers more than one splay angle, hanging above its first element from the
+        /// source's point, with an element position for each box (where it hangs); the definition
+        /// draws no frame outline.
+        /// </summary>
+        private CabinetType BuildCabinet()
+        {
+            IList<ArrayElement> elements = Model.Elements;
+            bool splayable = elements.Any(element => element.Options.Count > 1);
+            var names = elements.Select(element => new ElementName(element.Shape.Name, element.Offset.qkau())).ToList();
+            return new CabinetType(Spec.Name, splayable, true, new IEdgeRef(0, 0, 0), names, new Mesh());
         }
 
         /// <summary>The configuration the array now has, as the plugin reads it (ASCII).</summary>
