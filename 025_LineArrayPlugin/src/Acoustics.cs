@@ -320,6 +320,10 @@ namespace LineArrayPlugin
         Location2 rxvj { get; }
         List<Vector32> Segments { get; }
         double SplayAngle { get; }
+        /// <summary>The arc a loudspeaker of this type covers, drawn around it (degrees).</summary>
+        double ArcAngle { get; }
+        /// <summary>The box type's inputs, each with the ways it feeds.</summary>
+        List<ElementChannel> Channels { get; }
     }
 
     internal interface ISceneInfo

@@ -3,10 +3,33 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    // The paths are the boxes of the splayable system (IBoxView); 023 names its circuits IPath.
+    using IPath = IBoxView;
     using BoundingBox = DefaultSolver;
 
     internal class PathCollection : IPathCollection
     {
+        // As the beam steering reads the source (ISystemView): its chains are its boxes, its
+        // section's placement its transform, Position the point it turns about, and its layout
+        // setting its tilt handling; turning and rebuilding are Advance and Reset.
+        public IList<IBoxView> Boxes => paths;
+
+        public DefaultSolver Transform => section.Owner;
+
+        public Point3D RotationAxis => Position;
+
+        public TiltHandling Tilt => Settings;
+
+        public void Rotate(double angle)
+        {
+            Advance(angle);
+        }
+
+        public void RefreshSystem()
+        {
+            Reset();
+        }
+
         private readonly ISectionItem section;
 
         public PathCollection(ISectionItem sectionItem)
@@ -62,6 +85,10 @@ namespace LineArrayPlugin
             Reset();
         }
 
+        /// <summary>
+        /// The chains of joints: for every chain, the box below its first one (the first box with
+        /// a joint above it), where the chain has one.
+        /// </summary>
         public IList<IPath> Paths
         {
             get

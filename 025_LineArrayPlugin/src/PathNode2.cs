@@ -1,20 +1,18 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace LineArrayPlugin
 {
+    // The paths are the boxes of the splayable system (IBoxView); 023 names its circuits IPath.
+    using IPath = IBoxView;
+
     internal class PathNode2 : IPath
     {
         private readonly IHeaderItem header;
         private readonly CacheLookup<IRowItem> row;
         private readonly IPathContext context;
         private readonly IPath child;
-
-        /// <summary>A link whose row is given directly (a chain's head passes none).</summary>
-        public PathNode2(IHeaderItem headerItem, IRowItem rowItem, IPathContext pathContext)
-            : this(headerItem, new CacheLookup<IRowItem>(rowItem), pathContext)
-        {
-        }
 
         public PathNode2(IHeaderItem headerItem, CacheLookup<IRowItem> rowItem, IPathContext pathContext)
         {
@@ -27,6 +25,12 @@ namespace LineArrayPlugin
             {
                 child = new PathNode2(header.Body.Parent, new CacheLookup<IRowItem>(header.Body), header.Anchor);
             }
+        }
+
+        /// <summary>A chain's first box, which has no row, or a box with its row.</summary>
+        public PathNode2(IHeaderItem headerItem, IRowItem rowItem, IPathContext pathContext)
+            : this(headerItem, rowItem == null ? CacheLookup<IRowItem>.Miss() : CacheLookup<IRowItem>.Hit(rowItem), pathContext)
+        {
         }
 
         public bool IsEnabled
@@ -74,57 +78,57 @@ namespace LineArrayPlugin
             }
         }
 
+        // As the beam steering reads a box (IBoxView): the path's start is its acoustic centre and
+        // its end a point on its axis; its row (none for the first box of a chain) places it from
+        // the box before it and holds the splay angles it may take (degrees, handed on in radians)
+        // and the chosen one; its anchor's frame gives its aiming and the point it turns about.
+        public bool HasSource => IsEnabled;
+
+        public Point3D AcousticCenter => Start;
+
+        public Point3D AcousticAxis => End;
+
+        public Position3D Position => new Position3D(new Placement(HasRow ? DefaultSolver.ToVector(row.Value.Offset) : new Vector3(0, 0, 0)));
+
+        public Rotation2 Orientation => new Rotation2(header.Anchor.Orientation.Value);
+
+        public Point3D RotationAxis => header.Anchor.Location.Position;
+
+        public IList<double> AllowedRotationAngles => HasRow ? row.Value.Values.Select(value => value.Item2 * Math.PI / 180.0).ToList() : new List<double>();
+
+        public IList<double> Values => AllowedRotationAngles;
+
+        public int RotationIndex
+        {
+            get { return HasRow ? row.Value.Index : 0; }
+            set
+            {
+                if (HasRow)
+                {
+                    row.Value.Index = value;
+                }
+            }
+        }
+
+        public int SelectedIndex
+        {
+            get { return RotationIndex; }
+            set { RotationIndex = value; }
+        }
+
+        public IBoxView Next => Child;
+
+        public IBoxView nyyf => Child;
+
+        public string nyyg => Label;
+
+        private bool HasRow => row != null && row.HasValue && row.Value != null;
+
         public string Label
         {
             get
             {
                 return header.Text;
-            }
-        }
-
-        /// <summary>The next box of the chain (Child).</summary>
-        public IPath Next
-        {
-            get
-            {
-                return child;
-            }
-        }
-
-        /// <summary>
-        /// The splay angles of the joint above this box (its row's values); none for the first
-        /// box of a chain, which has no joint above it.
-        /// </summary>
-        public IList<double> Values
-        {
-            get
-            {
-                if (!row.HasValue || row.Value == null)
-                {
-                    return new List<double>();
-                }
-
-                return row.Value.Values.Select(value => value.Item2).ToList();
-            }
-        }
-
-        /// <summary>
-        /// The chosen angle of the joint above this box (its row's Index); -1 for the first box,
-        /// where setting it does nothing.
-        /// </summary>
-        public int SelectedIndex
-        {
-            get
-            {
-                return row.HasValue && row.Value != null ? row.Value.Index : -1;
-            }
-
-            set
-            {
-                if (row.HasValue && row.Value != null)
-                {
-                    row.Value.Index = value;
-                }
             }
         }
     }

@@ -236,8 +236,11 @@ namespace LineArrayPlugin
         /// <summary>The rigging points: the middle of the top front and top rear edges.</summary>
         public ItemList<Vector32> SuspensionPoints { get; }
 
-        /// <summary>The reference point of the outline (the middle of its top front edge).</summary>
-        public Vector32 Anchor => new Vector32(0.0, 0.0, 0.0);
+        /// <summary>
+        /// Where the box below hangs: the middle of the bottom front edge (the outline's own
+        /// reference point, its origin, is the middle of the top front edge).
+        /// </summary>
+        public Vector32 Anchor => new Vector32(0.0, 0.0, -Box.Height);
 
         /// <summary>From the rear of the box to its front.</summary>
         public Vector32 Front => new Vector32(0.0, Box.Depth, 0.0);

@@ -8,11 +8,10 @@ using System.Linq;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A system definition as the data engine evaluates it: each box is a point source. Once the
-    /// source's geometry has placed its elements (the state's ArrayElement objects: a line
-    /// array's boxes with their offsets and splay angles), they form one group and each box sits
-    /// and aims where it is placed; otherwise each box of the definition sits at the source's
-    /// position, aimed as the source is aimed. A box's level falls 6 dB per doubling of distance from its sensitivity at 1 m,
+    /// A system definition as the data engine evaluates it: each box is a point source, sitting
+    /// and aiming where its element (the state's ArrayElement objects: one a box of the
+    /// definition, or a line array's boxes with their offsets and splay angles as its geometry
+    /// places them, which then form one group) is placed. A box's level falls 6 dB per doubling of distance from its sensitivity at 1 m,
     /// shaped by its coverage angles (s4fs.PointSource), the same in every band; the sound
     /// arrives after distance / speed of sound, the speed following the air's temperature.
     /// </summary>
@@ -28,10 +27,7 @@ namespace LineArrayPlugin
                 .ToList();
             State = new PathState();
             Model = new PatchFactory(State);
-            // One element a box, in box order, held by the source's model.
-            State.GetCollection<ArrayElement>().AddRange(groups
-                .SelectMany(group => group)
-                .Select(item => new ArrayElement(CreateGeometry(((BoxPath)item).Box))));
+            Model.GetCollection<ArrayElement>().AddRange(BuildElements());
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
@@ -83,6 +79,12 @@ namespace LineArrayPlugin
             {
                 return groups.AsReadOnly();
             }
+            if (placed.Count == groups.Sum(boxes => boxes.Count))
+            {
+                // The elements built for the definition's boxes, one a box: each box keeps its group.
+                int index = 0;
+                return groups.Select(boxes => (IList<IPathItem>)boxes.Select(item => (IPathItem)new BoxPath(((BoxPath)item).Box, placed[index++])).ToList().AsReadOnly()).ToList().AsReadOnly();
+            }
             var group = placed.Select(element => (IPathItem)new BoxPath(FindBox(element.Shape.Name), element)).ToList().AsReadOnly();
             return new List<IList<IPathItem>> { group }.AsReadOnly();
         }
@@ -111,7 +113,7 @@ namespace LineArrayPlugin
                 boxX += offset.X * cosE * sinA + offset.Y * cosA - offset.Z * sinE * sinA;
                 boxY += -offset.X * cosE * cosA + offset.Y * sinA + offset.Z * sinE * cosA;
                 boxZ += offset.X * sinE + offset.Z * cosE;
-                tilt = path.Element.Origin.Rotation.Degrees;
+                tilt = path.Element.Origin.Elevation.Degrees;
             }
 
             double dx = location.X - boxX;
@@ -168,22 +170,35 @@ namespace LineArrayPlugin
                 Orientation = State.Orientation.Clone(),
                 Data = State.Data,
             };
-            copy.State.SetObjects(State.GetObjects<ArrayElement>());
             copy.State.Changed += copy.RaiseChanged;
             copy.Model = new PatchFactory(copy.State);
-            copy.State.GetCollection<ArrayElement>().AddRange(Model.Elements);
+            copy.Model.GetCollection<ArrayElement>().AddRange(Model.Elements.Select(element => element.Snapshot()));
+            copy.Model.GetCollection<ArrayGeometry>().AddRange(Model.GetCollection<ArrayGeometry>().Snapshot());
             return copy;
         }
 
         /// <summary>
-        /// A box's shape, named by the box: its outline mesh, its horizontal coverage (the angle
-        /// its arc is drawn with) and, where the box below hangs, the bottom of its front edge
-        /// (the box hangs from the top of that edge, its origin).
+        /// The elements of the boxes, shaped as their catalog entries: within a group each box
+        /// hangs below the one before it (a line array's boxes one under the other, straight until
+        /// splayed), the first at the source's point; each offers its type's splay angles.
         /// </summary>
-        private ElementDefinition CreateGeometry(s4fs.BoxData box)
+        private IEnumerable<ArrayElement> BuildElements()
         {
-            EaseEntry entry = Spec.Entries.Find(box.Name);
-            return new ElementDefinition(box.Name, box.Name, new Vector32(0.0, 0.0, -entry.Height), new Vector32(), entry.CoverageAngle, false, entry.Outline, 0.0);
+            var elements = new List<ArrayElement>();
+            foreach (IList<IPathItem> group in groups)
+            {
+                double top = 0.0;
+                foreach (BoxPath path in group)
+                {
+                    EaseEntry entry = Spec.Entries.Find(path.Box.Name) ?? new EaseEntry(path.Box);
+                    var element = new ArrayElement(ElementDefinition.FromEntry(entry));
+                    element.Options = entry.SplayAngles.Select(angle => Tuple.Create(angle.Text, angle.Value)).ToList();
+                    element.Shift(new Vector32(0.0, 0.0, top), 0.0);
+                    top -= path.Box.Height;
+                    elements.Add(element);
+                }
+            }
+            return elements;
         }
 
         /// <summary>The angle brought into (−180, 180].</summary>
@@ -253,6 +268,22 @@ namespace LineArrayPlugin
             }
 
             Hang();
+
+            Model.GetCollection<ArrayGeometry>().Add(new FrameSlot(BuildCabinet()));
+        }
+
+        /// <summary>
+        /// The array's frame as the definition gives it: named after the definition, splayable
+        /// when a box offers more than one splay angle, hanging above its first element from the
+        /// source's point, with an element position for each box (where it hangs); the definition
+        /// draws no frame outline.
+        /// </summary>
+        private CabinetType BuildCabinet()
+        {
+            IList<ArrayElement> elements = Model.Elements;
+            bool splayable = elements.Any(element => element.Options.Count > 1);
+            var names = elements.Select(element => new ElementName(element.Shape.Name, element.Offset.qkau())).ToList();
+            return new CabinetType(Spec.Name, splayable, true, new IEdgeRef(0, 0, 0), names, new Mesh());
         }
 
         /// <summary>The configuration the array now has, as the plugin reads it (ASCII).</summary>
