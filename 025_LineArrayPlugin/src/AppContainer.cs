@@ -501,7 +501,10 @@ namespace LineArrayPlugin
                 Dependency.OnComponent(typeof(IChangeSource), ServiceKeys.ComponentKey02),
                 Dependency.OnComponent(ContainerExtensions.ParameterNameOf<IObjectCollection>(typeof(AppServices), 0, 0), ServiceKeys.ComponentKey17),
                 Dependency.OnComponent(ContainerExtensions.ParameterNameOf<IObjectCollection>(typeof(AppServices), 0, 1), ServiceKeys.ComponentKey18),
-                Dependency.OnComponent(typeof(IChartContainer), ServiceKeys.ComponentKey22)
+                Dependency.OnComponent(typeof(IChartContainer), ServiceKeys.ComponentKey22),
+                // The object properties view finds the selected zone among all the project's zones,
+                // not in the selection tracker unpinned resolution would supply.
+                Dependency.OnComponent(ContainerExtensions.ParameterNameOf<IItemCollection2<IItemContainer>>(typeof(AppServices), 0, 0), ServiceKeys.ComponentKey26)
             };
             ContainerExtensions.RegisterWithOverrides<AppServices, AppServices>(container, overrides);
         }

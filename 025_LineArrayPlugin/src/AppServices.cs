@@ -69,8 +69,32 @@ namespace LineArrayPlugin
             ITransaction mwbr,
             IRecorder transmitter,
             ISecondaryPropertiesState mwdk,
-            IHolder mwaj)
+            IHolder mwaj,
+            IItemCollection2<IConnection> mwau,
+            IEnabledSession mway,
+            IItemCollection2<IItemContainer> mwav,
+            IRunnerFactory2 mwaw,
+            IActivator mwbe,
+            IHandleFactory mwbs,
+            ISourceRefProvider mwbt,
+            IOpenerUntyped mwcn,
+            IDockPanel mwco,
+            Geometry.GuiFramework mwcz,
+            IStateSourceFactory mwdm,
+            ISessionProvider2 mwdl)
         {
+            this.mwau = mwau;
+            this.mway = mway;
+            this.mwav = mwav;
+            this.mwaw = mwaw;
+            this.mwbe = mwbe;
+            this.mwbs = mwbs;
+            this.mwbt = mwbt;
+            this.mwcn = mwcn;
+            this.mwco = mwco;
+            this.mwcz = mwcz;
+            this.mwdm = mwdm;
+            this.mwdl = mwdl;
             this.mwaj = mwaj;
             this.mwdk = mwdk;
             this.mwbb = mwbb;
@@ -400,6 +424,40 @@ namespace LineArrayPlugin
         public IHolder mwaj { get; }
 
         /// <summary>
+        /// The object properties view's services (LogSink): the project's coverage links, whether
+        /// coverage areas show, the audience zones (ComponentKey26), the line array editor's
+        /// optimisation runs, the zones' project-settings link, the reports' resolver (mwbp, the
+        /// line array editor's warnings), the warnings views, the zones' area editors, the name
+        /// watches (the view's title), the theme, the plugin views' wrapper, and the IIR
+        /// optimisation's state and start (mwdl also starts it from the main menu).
+        /// </summary>
+        public IItemCollection2<IConnection> mwau { get; }
+
+        public IEnabledSession mway { get; }
+
+        public IItemCollection2<IItemContainer> mwav { get; }
+
+        public IRunnerFactory2 mwaw { get; }
+
+        public IActivator mwbe { get; }
+
+        public IResolver mwbp => Resolver;
+
+        public IHandleFactory mwbs { get; }
+
+        public ISourceRefProvider mwbt { get; }
+
+        public IOpenerUntyped mwcn { get; }
+
+        public IDockPanel mwco { get; }
+
+        public Geometry.GuiFramework mwcz { get; }
+
+        public IStateSourceFactory mwdm { get; }
+
+        public ISessionProvider2 mwdl { get; }
+
+        /// <summary>
         /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
         /// statically).
         /// </summary>
@@ -469,6 +527,15 @@ namespace LineArrayPlugin
             yield return mwdr;
             yield return mwbr;
             yield return mwaj;
+            yield return mwau;
+            yield return mwav;
+            yield return mwaw;
+            yield return mwbe;
+            yield return mwbs;
+            yield return mwbt;
+            yield return mwcn;
+            yield return mwdm;
+            yield return mwdl;
         }
     }
 }

@@ -1671,7 +1671,7 @@ namespace LineArrayPlugin
             this.changeSystemToolStripMenuItem.Enabled = project.Workspace != null;
 
             bool isToolWorkspace = project.Workspace != null && project.Workspace is IToolWorkspace;
-            bool isStyledExternal = project.Workspace != null && project.Workspace is ExternalSoundSource && ((ExternalSoundSource)project.Workspace).Style;
+            bool isStyledExternal = project.Workspace != null && project.Workspace is ExternalSoundSource && ((ExternalSoundSource)project.Workspace).IsLinearray;
 
             this.arrayPresetsToolStripMenuItem.Enabled = isToolWorkspace | isStyledExternal;
             this.undoToolStripMenuItem.Enabled = calculation != null && calculation.vypd;
@@ -2258,9 +2258,9 @@ namespace LineArrayPlugin
         {
             changeSystemToolStripMenuItem.Enabled = project.Workspace != null;
             bool isToolWorkspace = project.Workspace is IToolWorkspace;
-            // Array presets are offered for tool workspaces and for external sources whose Style
-            // is set.
-            bool isStyledExternal = project.Workspace is ExternalSoundSource && ((ExternalSoundSource)project.Workspace).Style;
+            // Array presets are offered for tool workspaces and for external sources that are line
+            // arrays.
+            bool isStyledExternal = project.Workspace is ExternalSoundSource && ((ExternalSoundSource)project.Workspace).IsLinearray;
             arrayPresetsToolStripMenuItem.Enabled = isToolWorkspace | isStyledExternal;
             if (project.Workspace != null)
             {

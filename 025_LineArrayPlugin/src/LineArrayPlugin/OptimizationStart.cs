@@ -29,4 +29,21 @@ namespace LineArrayPlugin
     {
         IStartable OpenSession();
     }
+
+    /// <summary>
+    /// The names the main window's menu calls the IIR optimisation start by: snwe opens a run
+    /// (OpenSession), snjv starts it (Start).
+    /// </summary>
+    internal static class OptimizationStartExtensions
+    {
+        public static IStartable snwe(this ISessionProvider2 provider)
+        {
+            return provider.OpenSession();
+        }
+
+        public static void snjv(this IStartable run)
+        {
+            run.Start();
+        }
+    }
 }

@@ -13,6 +13,7 @@ namespace BRASATRA.Focus
         public static string AngleNotSupportedText { get { return "The angle is not supported."; } }
         public static string AngleNotSupportedTitle { get { return "Angle not supported"; } }
         public static string ArrayLabel { get { return "Array"; } }
+        public static string BackgroundImageLink { get { return "Background image..."; } }
         public static string BmpFileFilter { get { return "BMP files"; } }
         public static string Bypassed { get { return "Bypassed"; } }
         public static string Cancel { get { return "Cancel"; } }
@@ -76,12 +77,14 @@ namespace BRASATRA.Focus
         public static string MoveSourcesTitle { get { return "Move sources"; } }
         public static string NoActiveFilters { get { return "No active filters"; } }
         public static string NoMessages { get { return "No messages"; } }
+        public static string ObjectPropertiesTitle { get { return "Object properties"; } }
         public static string OK { get { return "OK"; } }
         public static string Ok { get { return "OK"; } }
         public static string OverwriteLayoutQuestionFormat { get { return "Overwrite the layout \"{0}\"?"; } }
         public static string PngFileFilter { get { return "PNG files"; } }
         public static string PolarityLabel { get { return "Polarity"; } }
         public static string ProjectMessageBoxTitle { get { return "Project messages"; } }
+        public static string ProjectSettingsLink { get { return "Project settings..."; } }
         public static string ReportIssueFormat { get { return "Report issue: {0}, {1}"; } }
         public static string SaveErrorFormat { get { return "Save error: {0}"; } }
         public static string SelectSoundSourceTitle { get { return "Select sound source"; } }

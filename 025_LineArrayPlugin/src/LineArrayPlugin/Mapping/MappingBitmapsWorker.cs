@@ -2,7 +2,6 @@ namespace LineArrayPlugin
 {
     using System;
     using System.Collections.Generic;
-    using System.ComponentModel;
     using System.Drawing;
     using System.Linq;
 
@@ -17,14 +16,11 @@ namespace LineArrayPlugin
     internal class MappingBitmapsWorker : ICalculatorHost
     {
         private const int MaxSide = 4096;
-        private readonly BackgroundWorker worker;
-        private CalculationSource pending;
+        private readonly LatestRequestWorker<CalculationSource, BitmapCache> worker;
 
         public MappingBitmapsWorker()
         {
-            worker = new BackgroundWorker { WorkerSupportsCancellation = true };
-            worker.DoWork += OnDoWork;
-            worker.RunWorkerCompleted += OnRunWorkerCompleted;
+            worker = new LatestRequestWorker<CalculationSource, BitmapCache>((source, cancelled) => Paint(source, Calculator, cancelled), cache => Changed?.Invoke(this, cache));
         }
 
         public CurveFunction Calculator { get; set; }
@@ -33,60 +29,15 @@ namespace LineArrayPlugin
 
         public void Attach(CalculationSource source)
         {
-            if (worker.IsBusy)
-            {
-                pending = source;
-                worker.CancelAsync();
-            }
-            else
-            {
-                pending = null;
-                worker.RunWorkerAsync(source);
-            }
+            worker.Run(source);
         }
 
         public void Detach()
         {
-            pending = null;
-            if (worker.IsBusy)
-            {
-                worker.CancelAsync();
-            }
+            worker.Cancel();
         }
 
-        private void OnDoWork(object sender, DoWorkEventArgs e)
-        {
-            BitmapCache cache = Paint((CalculationSource)e.Argument, Calculator, worker);
-            if (worker.CancellationPending)
-            {
-                cache?.Dispose();
-                e.Cancel = true;
-                return;
-            }
-            e.Result = cache;
-        }
-
-        private void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
-        {
-            if (pending != null)
-            {
-                CalculationSource next = pending;
-                pending = null;
-                if (!e.Cancelled)
-                {
-                    (e.Result as IDisposable)?.Dispose();
-                }
-                worker.RunWorkerAsync(next);
-                return;
-            }
-            if (e.Cancelled || e.Error != null || e.Result == null)
-            {
-                return;
-            }
-            Changed?.Invoke(this, (BitmapCache)e.Result);
-        }
-
-        private static BitmapCache Paint(CalculationSource source, CurveFunction calculator, BackgroundWorker worker)
+        private static BitmapCache Paint(CalculationSource source, CurveFunction calculator, Func<bool> cancelled)
         {
             List<BeamMarker> markers = source.Markers == null ? new List<BeamMarker>() : source.Markers.Where(marker => marker != null).ToList();
             double resolution = source.Resolution > 0 ? source.Resolution : 1;
@@ -118,7 +69,7 @@ namespace LineArrayPlugin
                     graphics.Clear(Color.Transparent);
                     foreach (BeamMarker marker in band)
                     {
-                        if (worker.CancellationPending)
+                        if (cancelled())
                         {
                             bitmap.Dispose();
                             return cache;
