@@ -6,6 +6,9 @@ using System.Windows.Forms;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
 using PathProvider = LineArrayPlugin.ViewNodeFactory;
+// The FIR writer's channels to the amplifier platform's service (018).
+using ChannelFactory = ChannelProvider;
+using DefaultChannelFactory = ArmoniaChannelProvider;
 
 namespace LineArrayPlugin
 {

@@ -81,8 +81,10 @@ namespace LineArrayPlugin
             IDockPanel mwco,
             Geometry.GuiFramework mwcz,
             IStateSourceFactory mwdm,
-            ISessionProvider2 mwdl)
+            ISessionProvider2 mwdl,
+            IMessageSink mwcr)
         {
+            this.mwcr = mwcr;
             this.mwau = mwau;
             this.mway = mway;
             this.mwav = mwav;
@@ -456,6 +458,12 @@ namespace LineArrayPlugin
         public IStateSourceFactory mwdm { get; }
 
         public ISessionProvider2 mwdl { get; }
+
+        /// <summary>
+        /// What writes a zone's or line's background image and tells the views to redraw it
+        /// (ItemNotifier): the calibration dialog and the top view take it.
+        /// </summary>
+        public IMessageSink mwcr { get; }
 
         /// <summary>
         /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
