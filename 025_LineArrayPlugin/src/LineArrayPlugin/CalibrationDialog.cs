@@ -57,16 +57,7 @@ namespace LineArrayPlugin
             AddRow(table, new Label { Text = "Second point Y [px]", AutoSize = true }, endY);
             AddRow(table, new Label { Text = "Distance [" + DisplayUnits.LengthUnit + "]", AutoSize = true }, length);
 
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            ok.Click += (sender, e) => Apply();
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.Add(table);
-            Controls.Add(buttons);
+            Button ok = DialogControls.AddOkCancel(this, table, Apply);
 
             if (options == null)
             {
@@ -76,12 +67,12 @@ namespace LineArrayPlugin
             }
             image = options.Image;
             imageName.Text = image == null ? string.Empty : image.Width + " x " + image.Height;
-            widthPercent.Value = Clamp(widthPercent, options.WidthPercent);
-            startX.Value = Clamp(startX, options.StartPoint.X);
-            startY.Value = Clamp(startY, options.StartPoint.Y);
-            endX.Value = Clamp(endX, options.EndPoint.X);
-            endY.Value = Clamp(endY, options.EndPoint.Y);
-            length.Value = Clamp(length, DisplayUnits.ToDisplayLength((double)options.CalibrationLength));
+            widthPercent.Value = DialogControls.Clamp(widthPercent, options.WidthPercent);
+            startX.Value = DialogControls.Clamp(startX, options.StartPoint.X);
+            startY.Value = DialogControls.Clamp(startY, options.StartPoint.Y);
+            endX.Value = DialogControls.Clamp(endX, options.EndPoint.X);
+            endY.Value = DialogControls.Clamp(endY, options.EndPoint.Y);
+            length.Value = DialogControls.Clamp(length, DisplayUnits.ToDisplayLength((double)options.CalibrationLength));
         }
 
         private void ChooseImage()
@@ -94,8 +85,8 @@ namespace LineArrayPlugin
                 }
                 image = new Bitmap(dialog.FileName);
                 imageName.Text = System.IO.Path.GetFileName(dialog.FileName);
-                endX.Value = Clamp(endX, image.Width);
-                endY.Value = Clamp(endY, 0);
+                endX.Value = DialogControls.Clamp(endX, image.Width);
+                endY.Value = DialogControls.Clamp(endY, 0);
             }
         }
 
@@ -129,15 +120,6 @@ namespace LineArrayPlugin
         private static NumericUpDown Number(int minimum, int maximum, int decimals)
         {
             return new NumericUpDown { Minimum = minimum, Maximum = maximum, DecimalPlaces = decimals, Dock = DockStyle.Fill };
-        }
-
-        private static decimal Clamp(NumericUpDown box, double value)
-        {
-            if (double.IsNaN(value))
-            {
-                return box.Minimum;
-            }
-            return (decimal)Math.Max((double)box.Minimum, Math.Min((double)box.Maximum, value));
         }
     }
 }

@@ -39,16 +39,7 @@ namespace LineArrayPlugin
             AddRow(table, "Pressure", pressure);
             AddRow(table, "Humidity", humidity);
 
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            ok.Click += (sender, e) => Apply();
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Controls.Add(table);
-            Controls.Add(buttons);
+            DialogControls.AddOkCancel(this, table, Apply);
 
             title.Text = project.Version;
             author.Text = project.Name;
@@ -78,8 +69,7 @@ namespace LineArrayPlugin
 
         private static decimal Clamp(NumericUpDown box, double value)
         {
-            decimal number = double.IsNaN(value) ? box.Minimum : (decimal)System.Math.Max((double)box.Minimum, System.Math.Min((double)box.Maximum, value));
-            return number;
+            return DialogControls.Clamp(box, value);
         }
 
         private static void AddRow(TableLayoutPanel table, string label, Control editor)
