@@ -82,8 +82,10 @@ namespace LineArrayPlugin
             Geometry.GuiFramework mwcz,
             IStateSourceFactory mwdm,
             ISessionProvider2 mwdl,
-            IMessageSink mwcr)
+            IMessageSink mwcr,
+            IChangeSource mwbx)
         {
+            this.mwbx = mwbx;
             this.mwcr = mwcr;
             this.mwau = mwau;
             this.mway = mway;
@@ -464,6 +466,12 @@ namespace LineArrayPlugin
         /// (ItemNotifier): the calibration dialog and the top view take it.
         /// </summary>
         public IMessageSink mwcr { get; }
+
+        /// <summary>
+        /// The level statistics calculation of the mapping (ComponentKey02, shared with the mapping
+        /// levels updater and the point grouper); the window stops it when it closes.
+        /// </summary>
+        public IChangeSource mwbx { get; }
 
         /// <summary>
         /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
