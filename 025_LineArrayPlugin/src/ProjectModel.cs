@@ -72,6 +72,7 @@ namespace LineArrayPlugin
             // next.
             filterStage = new FilterStage(Options, channelInfo);
 
+            SourceRegistry = archiveCodec;
             workspace = layoutFactory.Create(parameters, filterStage.OutputBuffer, channelInfo, Options, soundSourceFactory, archiveCodec);
             // Must be set before Reset, which builds channelInfo from virtualDspItem.Settings.
             this.virtualDspItem.Settings = parameters;
@@ -276,6 +277,13 @@ namespace LineArrayPlugin
         
         /// <summary>The calculator of the level statistics (the shown level range) under the main window's name.</summary>
         public BackgroundCalculator ViewRange => Calculator;
+
+        /// <summary>
+        /// The system definitions the project's sources are made from (the repository the
+        /// workspace reads); opening a project flushes its caches (wiqc) before the project's own
+        /// definitions are imported.
+        /// </summary>
+        public IArchiveCodec SourceRegistry { get; private set; }
 
         /// <summary>
         /// The painter of the top view's level map (made on first use; it evaluates markers with

@@ -165,4 +165,16 @@ namespace LineArrayPlugin
 
         void Flush();
     }
+
+    /// <summary>
+    /// The name the main window flushes the system-definition caches by when it opens a project:
+    /// wiqc is Flush.
+    /// </summary>
+    internal static class ArchiveCodecExtensions
+    {
+        public static void wiqc(this IArchiveCodec codec)
+        {
+            codec.Flush();
+        }
+    }
 }
