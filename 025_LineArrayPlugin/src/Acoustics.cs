@@ -304,6 +304,10 @@ namespace LineArrayPlugin
         /// <summary>The key of the box type in its definition's catalog (its Label).</summary>
         string Key { get; }
         string Name { get; }
+        /// <summary>The box's name (Name), as the reports read it.</summary>
+        string rxvi { get; }
+        /// <summary>The id the catalog finds the box's entry by (its FolderKey).</summary>
+        string Id { get; }
         Vector32 Anchor { get; }
         bool IsClosed { get; }
         /// <summary>
@@ -384,6 +388,8 @@ namespace LineArrayPlugin
         string SecondDetail { get; }
         Vector32 Origin { get; }
         List<IMarker2> Markers { get; }
+        /// <summary>The splay angle markers (Markers), one an element, as the report reads them.</summary>
+        List<IMarker2> Channels { get; }
         ILayoutShape Shape { get; set; }
         /// <summary>The frame kind chosen for the rigging (the same as Shape).</summary>
         ILayoutShape SelectedDspMode { get; set; }
@@ -463,6 +469,8 @@ namespace LineArrayPlugin
         IMarker2 Clone();
         void Scale(double factor);
         PriceTier Selected { get; }
+        /// <summary>The chosen splay angle (Selected), as the report reads it.</summary>
+        PriceTier Setting { get; }
         void Select(string name);
         void siux(double value);
     }

@@ -129,6 +129,29 @@ namespace LineArrayPlugin {
         /// <summary>Where the element is placed (Position).</summary>
         public Location2 qgxs => Position;
 
+        /// <summary>The element's box (Shape), as the reports read its name and catalog id.</summary>
+        public IGeometry Box => Shape;
+
+        /// <summary>The element's gain in dB (Weight).</summary>
+        public double Gain => Weight;
+
+        public double qgxy => Weight;
+
+        /// <summary>The element's aiming (Angles: azimuth, elevation, roll in radians) by index.</summary>
+        public lasu qgxt => new lasu(Angles[0], Angles[1], Angles[2]);
+
+        /// <summary>The id of the input configuration chosen for the element (Title).</summary>
+        public string PresetId => Title;
+
+        /// <summary>The ids of the filters chosen in the configuration's slots, in slot order (Tags).</summary>
+        public List<string> ParameterIds => Tags;
+
+        /// <summary>
+        /// The coefficient set the data engine assigned to the element (its input configuration and
+        /// the filter of each slot); null while the engine has assigned none.
+        /// </summary>
+        public ElementCoefficients qgya { get; set; }
+
         /// <summary>
         /// The element's splay angle: the label of the chosen option ("" when none is chosen) and
         /// the angle in radians (SplayAngleRad).

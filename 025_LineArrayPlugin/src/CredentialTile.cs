@@ -81,6 +81,15 @@ namespace LineArrayPlugin
 
         public override AcousticModel Payload => model;
 
+        /// <summary>The definition's model name, as the report names the array's system.</summary>
+        public string Name => Payload.Name;
+
+        /// <summary>
+        /// Whether the definition's arrays hang from their frame: a line array's boxes hang one
+        /// under the other from it (LinearrayDefinition); the other kinds stand.
+        /// </summary>
+        public bool IsFlown => Payload.Kind == AcousticModel.PlacementKind.LineArray;
+
         public List<ILayoutShape> Controls
         {
             get { return controls; }

@@ -87,6 +87,10 @@ namespace LineArrayPlugin {
 
         public string rxvc => Label;
 
+        public string Id => FolderKey;
+
+        public string rxvi => Name;
+
         /// <summary>The outline mesh (Kind) under the other names the callers use.</summary>
         public Mesh wfgz => Kind;
 

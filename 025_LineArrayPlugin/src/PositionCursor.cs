@@ -56,6 +56,8 @@ namespace LineArrayPlugin {
         /// <summary>The chosen node (Node).</summary>
         public PriceTier Selected => this.Node;
 
+        public PriceTier Setting => Selected;
+
         /// <summary>
         /// Chooses the node with this label. A label no node has leaves the choice as it is.
         /// </summary>

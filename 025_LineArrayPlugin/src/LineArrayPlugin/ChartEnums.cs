@@ -149,5 +149,11 @@ namespace LineArrayPlugin
         }
 
         public double this[int index] => angles[index];
+
+        /// <summary>The angle at the index (the indexer), as the reports read it.</summary>
+        public double get_wlys(int index)
+        {
+            return this[index];
+        }
     }
 }

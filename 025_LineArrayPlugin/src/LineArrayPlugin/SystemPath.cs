@@ -35,7 +35,7 @@ namespace LineArrayPlugin
     /// placement as the circuit's transform; an offset turns the array about its rotation axis,
     /// and Finish refreshes it.
     /// </summary>
-    internal class SystemPath : IPath
+    internal class SystemPath : global::IPath
     {
         private readonly ISystemView system;
 

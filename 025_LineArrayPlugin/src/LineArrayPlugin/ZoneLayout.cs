@@ -63,6 +63,9 @@ namespace LineArrayPlugin
 
         public IList<IElement2> Items => Elements;
 
+        /// <summary>The areas (Elements), as the beam steering lists the zone's receivers.</summary>
+        public IList<IElement2> krdj => Elements;
+
         public int ElementCount => elements.Count;
 
         public int Count => elements.Count;

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace LineArrayPlugin
 {
     /// <summary>
@@ -10,9 +13,45 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// The filter coefficients assigned to an element of a source, an object of its engine
-    /// state. The point-source engine takes no coefficient sets, so its states hold none.
+    /// state: the element's input configuration (itpo) and, for each of its slots (itpp), the
+    /// slot's binding (whuz) and the filter chosen in it (whva). The point-source engine takes no
+    /// coefficient sets, so its states hold none.
     /// </summary>
     internal class ElementCoefficients : euuh
     {
+        public ElementCoefficients(ActionGroup configuration, IEnumerable<SlotCoefficients> slots)
+        {
+            itpo = configuration;
+            itpp = slots.ToList().AsReadOnly();
+        }
+
+        public ActionGroup itpo { get; }
+
+        public IList<SlotCoefficients> itpp { get; }
+    }
+
+    /// <summary>One slot of an element's coefficient set: its binding and the filter chosen in it.</summary>
+    internal class SlotCoefficients
+    {
+        public SlotCoefficients(ActionBinding binding, ActionItem filter)
+        {
+            whuz = binding;
+            whva = new SlotFilter(filter);
+        }
+
+        public ActionBinding whuz { get; }
+
+        public SlotFilter whva { get; }
+    }
+
+    /// <summary>The filter chosen in a slot (tydv); null when the slot has none.</summary>
+    internal class SlotFilter
+    {
+        public SlotFilter(ActionItem filter)
+        {
+            tydv = filter;
+        }
+
+        public ActionItem tydv { get; }
     }
 }

@@ -16,6 +16,8 @@ namespace LineArrayPlugin
 
         public int ElementCount => GetCollection<ArrayElement>().Count;
 
+        public int ncoh => ElementCount;
+
         /// <summary>A single loudspeaker's element: the first one.</summary>
         public ArrayElement Element => GetCollection<ArrayElement>()[0];
 
