@@ -7,6 +7,8 @@ using BRASATRA.Focus;
 namespace LineArrayPlugin
 {
     using ComplexSpectrum = AudioChannel;
+    // A channel's spectrum read value by value (magnitude and phase) is a LevelSpectrum.
+    using nssl = LevelSpectrum;
 
     internal class ArrayResultExporter
     {

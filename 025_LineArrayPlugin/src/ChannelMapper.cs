@@ -336,6 +336,9 @@ namespace LineArrayPlugin
             Default = None,
             SkipOptions = 1,
             SkipSources = 2,
+            // The array's result export: the sources' and outputs' filters without the options
+            // (the network's maximum-gain stage).
+            elfs = SkipOptions,
         }
     }
 }

@@ -59,15 +59,24 @@ public class AudioChannel
 
     public SoundPath Spectrum { get; private set; }
 
-    /// <summary>The channel's spectrum (025's name).</summary>
-    public SoundPath osqc
+    /// <summary>
+    /// The channel's frequency axis (Context; 025's name): as many values as its spectrum, and
+    /// what a buffer on the same axis is made with.
+    /// </summary>
+    public ExecutionContext osqc
     {
-        get { return Spectrum; }
+        get { return Context; }
     }
 
     public void SetSpectrum(ComplexSignal spectrum)
     {
         Spectrum = new SoundPath(spectrum);
+    }
+
+    /// <summary>The channel's spectrum as values on its axis.</summary>
+    public static explicit operator LevelSpectrum(AudioChannel channel)
+    {
+        return (LevelSpectrum)channel.Spectrum;
     }
 
     /// <summary>A channel stands for its spectrum where a spectrum is asked.</summary>

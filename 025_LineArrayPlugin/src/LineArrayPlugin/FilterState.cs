@@ -38,6 +38,23 @@ namespace LineArrayPlugin
     /// </summary>
     public class FilterState : BankState
     {
+        /// <summary>
+        /// A setting of the filter as the data engine's box filters take it, all under one name:
+        /// assigned a bool, whether the bank is bypassed (Bypass); assigned a double, its flat
+        /// gain in dB (Gain); read, the filter, whose ekjn sets its transfer function (Response).
+        /// </summary>
+        public FilterSetting vysm
+        {
+            get { return new FilterSetting(this); }
+            set { value.ApplyTo(this); }
+        }
+
+        /// <summary>
+        /// The transfer function the filter applies besides its bands (a box filter of the data
+        /// engine); null when it has none. It is not part of the bank settings Write stores.
+        /// </summary>
+        internal laqx Response { get; set; }
+
         public void Write(MemoryArchive archive)
         {
             BinaryWriter writer = archive.Writer;
@@ -83,6 +100,63 @@ namespace LineArrayPlugin
                 band.Settings.SetSlope(reader.ReadInt32());
                 band.Settings.SetKind((global::FilterType)reader.ReadInt32());
                 Bands.Add(band);
+            }
+        }
+    }
+}
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// One setting of a FilterState under its engine name (FilterState.vysm): a bypass flag made
+    /// from a bool, a flat gain in dB made from a double, or, read from a filter, that filter,
+    /// whose transfer function ekjn sets.
+    /// </summary>
+    public struct FilterSetting
+    {
+        private readonly FilterState owner;
+        private readonly bool? bypass;
+        private readonly double? gain;
+
+        internal FilterSetting(FilterState owner)
+        {
+            this.owner = owner;
+            bypass = null;
+            gain = null;
+        }
+
+        private FilterSetting(bool? bypass, double? gain)
+        {
+            owner = null;
+            this.bypass = bypass;
+            this.gain = gain;
+        }
+
+        public static implicit operator FilterSetting(bool bypass)
+        {
+            return new FilterSetting(bypass, null);
+        }
+
+        public static implicit operator FilterSetting(double gain)
+        {
+            return new FilterSetting(null, gain);
+        }
+
+        /// <summary>Sets the transfer function of the filter this setting was read from.</summary>
+        internal void ekjn(laqx transform)
+        {
+            owner.Response = transform;
+        }
+
+        internal void ApplyTo(FilterState state)
+        {
+            if (bypass.HasValue)
+            {
+                state.Bypass = bypass.Value;
+            }
+            if (gain.HasValue)
+            {
+                state.Gain = gain.Value;
             }
         }
     }

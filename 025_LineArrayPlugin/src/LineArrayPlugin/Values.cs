@@ -33,6 +33,9 @@ namespace LineArrayPlugin
         /// all the level readers take from it.
         /// </summary>
         public double Value => kypu;
+
+        /// <summary>The value itself, as the result export reads a spectrum's values.</summary>
+        public ComplexNumber qblh => this;
     }
 
     /// <summary>

@@ -7,6 +7,9 @@ namespace LineArrayPlugin
     {
         /// <summary>The box's name; names starting with "noinput" mark boxes without an input.</summary>
         string Name { get; }
+
+        /// <summary>The slot the box's input filter is set in (its row and column).</summary>
+        eutx whvb { get; }
     }
 
     /// <summary>

@@ -21,6 +21,21 @@ namespace LineArrayPlugin
 
         public PatchFactory Document => Model;
 
+        /// <summary>Where the engine has the source: the state its model's patches change.</summary>
+        public PathState qaon => Model.State;
+
+        /// <summary>
+        /// The source's configuration as the engine writes it out: its configuration data, then
+        /// the filter set in each box's slot (PathState.WriteConfiguration).
+        /// </summary>
+        public byte[] qaom => qaon.WriteConfiguration();
+
+        /// <summary>The groups of boxes (GetPaths).</summary>
+        public IList<IList<IPathItem>> xfhu()
+        {
+            return GetPaths();
+        }
+
         /// <summary>Raised when the boxes or their placement change.</summary>
         public event Action Changed;
 

@@ -18,6 +18,7 @@ namespace LineArrayPlugin
     internal class PathState
     {
         private readonly Dictionary<Type, object> collections = new Dictionary<Type, object>();
+        private readonly Dictionary<eutx, FilterState> filters = new Dictionary<eutx, FilterState>();
 
         public PathState()
         {
@@ -88,6 +89,61 @@ namespace LineArrayPlugin
             return CreateObservable<T>();
         }
 
+        /// <summary>The filter set in a box's slot (a euwm patch), or null when none is set.</summary>
+        public FilterState GetFilter(eutx slot)
+        {
+            FilterState filter;
+            return filters.TryGetValue(slot, out filter) ? filter : null;
+        }
+
+        internal void SetFilter(eutx slot, FilterState filter)
+        {
+            filters[slot] = filter;
+        }
+
+        /// <summary>
+        /// The state's configuration as bytes: the length of the configuration data and the data,
+        /// then the number of box filters and each one's slot (row, column), bank settings
+        /// (FilterState.Write, with their length) and transfer function, if it has one (its band
+        /// count, then each band's frequency in Hz, level in dB and phase in radians).
+        /// </summary>
+        public byte[] WriteConfiguration()
+        {
+            using (var stream = new System.IO.MemoryStream())
+            using (var writer = new System.IO.BinaryWriter(stream))
+            {
+                writer.Write(Data.Length);
+                writer.Write(Data);
+                writer.Write(filters.Count);
+                foreach (var pair in filters.OrderBy(pair => pair.Key.Row).ThenBy(pair => pair.Key.Column))
+                {
+                    writer.Write(pair.Key.Row);
+                    writer.Write(pair.Key.Column);
+                    var archive = new MemoryArchive();
+                    pair.Value.Write(archive);
+                    byte[] settings = archive.GetBytes();
+                    writer.Write(settings.Length);
+                    writer.Write(settings);
+                    laqx response = pair.Value.Response;
+                    writer.Write(response != null);
+                    if (response != null)
+                    {
+                        response.dadq.xjzp(out var bands, out var levels, out var phases, out _);
+                        double[] frequencies = bands == null ? new double[0] : bands.GetFrequencies().ToArray();
+                        writer.Write(levels.Length);
+                        for (int i = 0; i < levels.Length; i++)
+                        {
+                            writer.Write(i < frequencies.Length ? frequencies[i] : double.NaN);
+                            writer.Write(levels[i]);
+                            writer.Write(phases[i]);
+                        }
+                    }
+                }
+                writer.Flush();
+                return stream.ToArray();
+            }
+        }
+
         /// <summary>Replaces the state's items of type T.</summary>
         internal void SetObjects<T>(IList<T> items)
         {
@@ -130,6 +186,9 @@ namespace LineArrayPlugin
         {
             this.state = state;
         }
+
+        /// <summary>The state the patches change.</summary>
+        public PathState State => state;
 
         /// <summary>The live collection of the source's model items of type T.</summary>
         public ObservableCollection<T> GetCollection<T>()

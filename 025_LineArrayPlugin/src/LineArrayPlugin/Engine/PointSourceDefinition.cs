@@ -24,7 +24,7 @@ namespace LineArrayPlugin
         {
             Spec = spec;
             groups = boxGroups
-                .Select(group => (IList<IPathItem>)group.Select(box => (IPathItem)new BoxPath(box)).ToList().AsReadOnly())
+                .Select((group, row) => (IList<IPathItem>)group.Select((box, column) => (IPathItem)new BoxPath(box, new eutx(row, column))).ToList().AsReadOnly())
                 .ToList();
             State = new PathState();
             Model = new PatchFactory(State);
@@ -71,8 +71,6 @@ namespace LineArrayPlugin
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
 
-        public PathState qaon => State;
-
         /// <summary>In m/s; the speed used when no air is given to xfie.</summary>
         public double SpeedOfSound { get; set; }
 
@@ -83,7 +81,7 @@ namespace LineArrayPlugin
             {
                 return groups.AsReadOnly();
             }
-            var group = placed.Select(element => (IPathItem)new BoxPath(FindBox(element.Shape.Name), element)).ToList().AsReadOnly();
+            var group = placed.Select((element, column) => (IPathItem)new BoxPath(FindBox(element.Shape.Name), new eutx(0, column), element)).ToList().AsReadOnly();
             return new List<IList<IPathItem>> { group }.AsReadOnly();
         }
 
@@ -209,11 +207,14 @@ namespace LineArrayPlugin
         /// <summary>One box as an engine path item, with its element when the geometry places it.</summary>
         private class BoxPath : IPathItem
         {
-            public BoxPath(s4fs.BoxData box, ArrayElement element = null)
+            public BoxPath(s4fs.BoxData box, eutx slot, ArrayElement element = null)
             {
                 Box = box;
+                whvb = slot;
                 Element = element;
             }
+
+            public eutx whvb { get; }
 
             public s4fs.BoxData Box { get; }
 

@@ -46,6 +46,23 @@ namespace LineArrayPlugin
             this.delay = delay;
         }
 
+        /// <summary>
+        /// Sets the bands, the magnitude (linear) and phase (radians) per band, and the delay.
+        /// </summary>
+        public void xjzt(BandSet bands, double[] magnitudes, double[] phases, double delay)
+        {
+            if (magnitudes.Length != phases.Length)
+                throw new ArgumentException("The magnitudes and phases differ in length.");
+            var real = new double[magnitudes.Length];
+            var imaginary = new double[magnitudes.Length];
+            for (int i = 0; i < magnitudes.Length; i++)
+            {
+                real[i] = magnitudes[i] * Math.Cos(phases[i]);
+                imaginary[i] = magnitudes[i] * Math.Sin(phases[i]);
+            }
+            SetSpectrum(bands, real, imaginary, delay);
+        }
+
         public void xjzq(IOptions options, double[] level, double[] phase, ref double delay)
         {
             int count = Math.Min(realParts.Length, Math.Min(level.Length, phase.Length));

@@ -44,6 +44,8 @@ namespace LineArrayPlugin
 
         public DataObjectState State => state;
 
+        public DataObjectState vxpu => State;
+
         public bool IsValid => state == DataObjectState.Valid;
 
         public void xerg()
