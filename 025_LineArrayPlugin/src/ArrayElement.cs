@@ -19,6 +19,7 @@ namespace LineArrayPlugin {
         private Vector32 start;
         private Vector32 offset;
         private List<GraphicsPath> paths;
+        private System.Func<ArrayElement, ElementCoefficients> coefficientSource;
 
         public ArrayElement(IGeometry geometry) {
             shape = geometry;
@@ -147,10 +148,16 @@ namespace LineArrayPlugin {
         public List<string> ParameterIds => Tags;
 
         /// <summary>
-        /// The coefficient set the data engine assigned to the element (its input configuration and
-        /// the filter of each slot); null while the engine has assigned none.
+        /// The coefficient set the data engine assigns the element from its input configuration
+        /// (Title) and the filters chosen in its slots (Tags); null while no engine holds the
+        /// element or no configuration of its box is chosen.
         /// </summary>
-        public ElementCoefficients qgya { get; set; }
+        public ElementCoefficients qgya => coefficientSource == null ? null : coefficientSource(this);
+
+        /// <summary>Lets the data engine holding the element assign its coefficient set (qgya).</summary>
+        internal void SetCoefficientSource(System.Func<ArrayElement, ElementCoefficients> source) {
+            coefficientSource = source;
+        }
 
         /// <summary>
         /// The element's splay angle: the label of the chosen option ("" when none is chosen) and

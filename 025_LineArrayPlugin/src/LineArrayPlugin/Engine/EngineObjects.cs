@@ -14,8 +14,9 @@ namespace LineArrayPlugin
     /// <summary>
     /// The filter coefficients assigned to an element of a source, an object of its engine
     /// state: the element's input configuration (itpo) and, for each of its slots (itpp), the
-    /// slot's binding (whuz) and the filter chosen in it (whva). The point-source engine takes no
-    /// coefficient sets, so its states hold none.
+    /// slot's binding (whuz) and the filter chosen in it (whva). The point-source engine
+    /// assigns each element the set its choice names (ArrayElement.qgya) and keeps none in its
+    /// states; its responses don't depend on them.
     /// </summary>
     internal class ElementCoefficients : euuh
     {

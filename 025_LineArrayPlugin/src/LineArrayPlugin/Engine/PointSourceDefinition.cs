@@ -32,6 +32,10 @@ namespace LineArrayPlugin
             State.GetCollection<ArrayElement>().AddRange(groups
                 .SelectMany(group => group)
                 .Select(item => new ArrayElement(CreateGeometry(((BoxPath)item).Box))));
+            foreach (ArrayElement element in State.GetCollection<ArrayElement>())
+            {
+                element.SetCoefficientSource(CreateCoefficients);
+            }
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
@@ -182,6 +186,32 @@ namespace LineArrayPlugin
         {
             EaseEntry entry = Spec.Entries.Find(box.Name);
             return new ElementDefinition(box.Name, box.Name, new Vector32(0.0, 0.0, -entry.Height), new Vector32(), entry.CoverageAngle, false, entry.Outline, 0.0);
+        }
+
+        /// <summary>
+        /// An element's coefficient set: the configuration of its box that its Title names, and
+        /// for each slot of it the slot's binding and the filter of the slot's filter set whose id
+        /// the element's tag for the slot holds. Null when no configuration of the box is chosen.
+        /// </summary>
+        private ElementCoefficients CreateCoefficients(ArrayElement element)
+        {
+            EaseEntry entry = Spec.Entries.Find(element.Shape.FolderKey);
+            ActionGroup configuration = entry == null || string.IsNullOrEmpty(element.Title) ? null : entry.Groups.Find(element.Title);
+            if (configuration == null)
+            {
+                return null;
+            }
+            var slots = configuration.Bindings.Select((binding, slot) =>
+                new SlotCoefficients(binding, FindFilter(binding, slot < element.Tags.Count ? element.Tags[slot] : null)));
+            return new ElementCoefficients(configuration, slots);
+        }
+
+        /// <summary>The filter of the binding's filter set with the id; null when there is none.</summary>
+        private ActionItem FindFilter(ActionBinding binding, string id)
+        {
+            binding.dtjs(out _, out var record);
+            EaseEntry filters = Spec.Entries.Find(record);
+            return filters == null ? null : filters.fdcl.FirstOrDefault(filter => filter.Id == id);
         }
 
         /// <summary>The angle brought into (−180, 180].</summary>
