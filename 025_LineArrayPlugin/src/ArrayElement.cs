@@ -19,6 +19,7 @@ namespace LineArrayPlugin {
         private Vector32 start;
         private Vector32 offset;
         private List<GraphicsPath> paths;
+        private System.Func<ArrayElement, ElementCoefficients> coefficientSource;
 
         public ArrayElement(IGeometry geometry) {
             shape = geometry;
@@ -128,6 +129,35 @@ namespace LineArrayPlugin {
 
         /// <summary>Where the element is placed (Position).</summary>
         public Location2 qgxs => Position;
+
+        /// <summary>The element's box (Shape), as the reports read its name and catalog id.</summary>
+        public IGeometry Box => Shape;
+
+        /// <summary>The element's gain in dB (Weight).</summary>
+        public double Gain => Weight;
+
+        public double qgxy => Weight;
+
+        /// <summary>The element's aiming (Angles: azimuth, elevation, roll in radians) by index.</summary>
+        public lasu qgxt => new lasu(Angles[0], Angles[1], Angles[2]);
+
+        /// <summary>The id of the input configuration chosen for the element (Title).</summary>
+        public string PresetId => Title;
+
+        /// <summary>The ids of the filters chosen in the configuration's slots, in slot order (Tags).</summary>
+        public List<string> ParameterIds => Tags;
+
+        /// <summary>
+        /// The coefficient set the data engine assigns the element from its input configuration
+        /// (Title) and the filters chosen in its slots (Tags); null while no engine holds the
+        /// element or no configuration of its box is chosen.
+        /// </summary>
+        public ElementCoefficients qgya => coefficientSource == null ? null : coefficientSource(this);
+
+        /// <summary>Lets the data engine holding the element assign its coefficient set (qgya).</summary>
+        internal void SetCoefficientSource(System.Func<ArrayElement, ElementCoefficients> source) {
+            coefficientSource = source;
+        }
 
         /// <summary>
         /// The element's splay angle: the label of the chosen option ("" when none is chosen) and

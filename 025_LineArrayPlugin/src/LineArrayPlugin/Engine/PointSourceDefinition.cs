@@ -23,11 +23,15 @@ namespace LineArrayPlugin
         {
             Spec = spec;
             groups = boxGroups
-                .Select(group => (IList<IPathItem>)group.Select(box => (IPathItem)new BoxPath(box)).ToList().AsReadOnly())
+                .Select((group, row) => (IList<IPathItem>)group.Select((box, column) => (IPathItem)new BoxPath(box, new eutx(row, column))).ToList().AsReadOnly())
                 .ToList();
             State = new PathState();
             Model = new PatchFactory(State);
             Model.GetCollection<ArrayElement>().AddRange(BuildElements());
+            foreach (ArrayElement element in State.GetCollection<ArrayElement>())
+            {
+                element.SetCoefficientSource(CreateCoefficients);
+            }
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
@@ -67,8 +71,6 @@ namespace LineArrayPlugin
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
 
-        public PathState qaon => State;
-
         /// <summary>In m/s; the speed used when no air is given to xfie.</summary>
         public double SpeedOfSound { get; set; }
 
@@ -83,9 +85,9 @@ namespace LineArrayPlugin
             {
                 // The elements built for the definition's boxes, one a box: each box keeps its group.
                 int index = 0;
-                return groups.Select(boxes => (IList<IPathItem>)boxes.Select(item => (IPathItem)new BoxPath(((BoxPath)item).Box, placed[index++])).ToList().AsReadOnly()).ToList().AsReadOnly();
+                return groups.Select(boxes => (IList<IPathItem>)boxes.Select(item => (IPathItem)new BoxPath(((BoxPath)item).Box, ((BoxPath)item).whvb, placed[index++])).ToList().AsReadOnly()).ToList().AsReadOnly();
             }
-            var group = placed.Select(element => (IPathItem)new BoxPath(FindBox(element.Shape.Name), element)).ToList().AsReadOnly();
+            var group = placed.Select((element, column) => (IPathItem)new BoxPath(FindBox(element.Shape.Name), new eutx(0, column), element)).ToList().AsReadOnly();
             return new List<IList<IPathItem>> { group }.AsReadOnly();
         }
 
@@ -201,6 +203,32 @@ namespace LineArrayPlugin
             return elements;
         }
 
+        /// <summary>
+        /// An element's coefficient set: the configuration of its box that its Title names, and
+        /// for each slot of it the slot's binding and the filter of the slot's filter set whose id
+        /// the element's tag for the slot holds. Null when no configuration of the box is chosen.
+        /// </summary>
+        private ElementCoefficients CreateCoefficients(ArrayElement element)
+        {
+            EaseEntry entry = Spec.Entries.Find(element.Shape.FolderKey);
+            ActionGroup configuration = entry == null || string.IsNullOrEmpty(element.Title) ? null : entry.Groups.Find(element.Title);
+            if (configuration == null)
+            {
+                return null;
+            }
+            var slots = configuration.Bindings.Select((binding, slot) =>
+                new SlotCoefficients(binding, FindFilter(binding, slot < element.Tags.Count ? element.Tags[slot] : null)));
+            return new ElementCoefficients(configuration, slots);
+        }
+
+        /// <summary>The filter of the binding's filter set with the id; null when there is none.</summary>
+        private ActionItem FindFilter(ActionBinding binding, string id)
+        {
+            binding.dtjs(out _, out var record);
+            EaseEntry filters = Spec.Entries.Find(record);
+            return filters == null ? null : filters.fdcl.FirstOrDefault(filter => filter.Id == id);
+        }
+
         /// <summary>The angle brought into (−180, 180].</summary>
         private static double NormalizeDegrees(double angle)
         {
@@ -224,11 +252,14 @@ namespace LineArrayPlugin
         /// <summary>One box as an engine path item, with its element when the geometry places it.</summary>
         private class BoxPath : IPathItem
         {
-            public BoxPath(s4fs.BoxData box, ArrayElement element = null)
+            public BoxPath(s4fs.BoxData box, eutx slot, ArrayElement element = null)
             {
                 Box = box;
+                whvb = slot;
                 Element = element;
             }
+
+            public eutx whvb { get; }
 
             public s4fs.BoxData Box { get; }
 
