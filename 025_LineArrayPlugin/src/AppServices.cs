@@ -69,8 +69,32 @@ namespace LineArrayPlugin
             ITransaction mwbr,
             IRecorder transmitter,
             ISecondaryPropertiesState mwdk,
-            IHolder mwaj)
+            IHolder mwaj,
+            ISignalHolder mwam,
+            IHasShape mwbg,
+            Geometry.IRulerView mwbh,
+            IOpenerUntyped mwbi,
+            IDataTransfer mwbo,
+            ILockable mwbn,
+            IPositioned mwbq,
+            IPlacementWriter mwag,
+            IMessageSink mwcr,
+            IStepControl mwcs,
+            IDrawingListener mwba,
+            IConnector3 mwbc)
         {
+            this.mwam = mwam;
+            this.mwbg = mwbg;
+            this.mwbh = mwbh;
+            this.mwbi = mwbi;
+            this.mwbo = mwbo;
+            this.mwbn = mwbn;
+            this.mwbq = mwbq;
+            this.mwag = mwag;
+            this.mwcr = mwcr;
+            this.mwcs = mwcs;
+            this.mwba = mwba;
+            this.mwbc = mwbc;
             this.mwaj = mwaj;
             this.mwdk = mwdk;
             this.mwbb = mwbb;
@@ -400,6 +424,67 @@ namespace LineArrayPlugin
         public IHolder mwaj { get; }
 
         /// <summary>
+        /// The top view's sound source visuals (TopViewSoundSourcesController).
+        /// </summary>
+        public ISignalHolder mwam { get; }
+
+        /// <summary>
+        /// The section of the plan the top view shows (TopViewHost).
+        /// </summary>
+        public IHasShape mwbg { get; }
+
+        /// <summary>
+        /// The top view's ruler.
+        /// </summary>
+        public Geometry.IRulerView mwbh { get; }
+
+        /// <summary>
+        /// The names of the objects the top view's pointer is over.
+        /// </summary>
+        public IOpenerUntyped mwbi { get; }
+
+        /// <summary>
+        /// Pastes a copied source's settings onto another source.
+        /// </summary>
+        public IDataTransfer mwbo { get; }
+
+        /// <summary>
+        /// The object the side views show, which the top view selects unless it is locked.
+        /// </summary>
+        public ILockable mwbn { get; }
+
+        /// <summary>
+        /// The steps the arrow keys move and turn the selected object by (NavigationSettings).
+        /// </summary>
+        public IPositioned mwbq { get; }
+
+        /// <summary>
+        /// Places a new receiver (LabelAdder).
+        /// </summary>
+        public IPlacementWriter mwag { get; }
+
+        /// <summary>
+        /// The background pictures of the zones and lines (ItemNotifier; the calibration dialog
+        /// draws with it too).
+        /// </summary>
+        public IMessageSink mwcr { get; }
+
+        /// <summary>
+        /// Holds back updates while an object is dragged (StepUp at its start, StepDown at its end).
+        /// </summary>
+        public IStepControl mwcs { get; }
+
+        /// <summary>
+        /// Writes the pointer's position into the status bar.
+        /// </summary>
+        public IDrawingListener mwba { get; }
+
+        /// <summary>
+        /// Follows the mouse handles of a plugin source.
+        /// </summary>
+        public IConnector3 mwbc { get; }
+
+        /// <summary>
         /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
         /// statically).
         /// </summary>
@@ -469,6 +554,18 @@ namespace LineArrayPlugin
             yield return mwdr;
             yield return mwbr;
             yield return mwaj;
+            yield return mwam;
+            yield return mwbg;
+            yield return mwbh;
+            yield return mwbi;
+            yield return mwbo;
+            yield return mwbn;
+            yield return mwbq;
+            yield return mwag;
+            yield return mwcr;
+            yield return mwcs;
+            yield return mwba;
+            yield return mwbc;
         }
     }
 }

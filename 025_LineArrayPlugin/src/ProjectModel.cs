@@ -524,6 +524,9 @@ namespace LineArrayPlugin
 
         /// <summary>The project's sound sources (the same as Views).</summary>
         public List<IWorkspaceItem> SoundSources => Views;
+
+        /// <summary>The sound sources as the pictures of the plan number them (the same as Views).</summary>
+        public List<IWorkspaceItem> srpw() => Views;
         #endregion
 
         #region Scene.Author

@@ -182,7 +182,11 @@ namespace LineArrayPlugin
         Read = 2,
         Write = 4,
         Export = 8,
-        Admin = 16
+        Admin = 16,
+        /// <summary>What a view paints (TopViewDockContent.PaintView): the level map and the background pictures.</summary>
+        wapo = 32,
+        /// <summary>What a view paints: the audience zones, the receivers and the section lines.</summary>
+        wapp = 64
     }
 
     /// <summary>

@@ -1,0 +1,1587 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using System.Windows.Forms;
+using BRASATRA.Focus;
+using BRASATRA.Focus.Model;
+using S4.SoundSources.DllInterfaceTypes;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace LineArrayPlugin
+{
+    /// <summary>
+    /// The top view: the project's plan seen from above, as the main window's document. It shows
+    /// the background pictures, the level map of the mapping, the audience zones, receivers and
+    /// section lines (PaintView), the sound sources (the visuals of the signal holder), the colour
+    /// legend, an overview of the whole plan and a ruler. The wheel zooms about the pointer,
+    /// dragging the empty plan pans it; a click selects the object under the pointer (for the
+    /// project and, unless locked, for the side views), dragging it or one of its handles edits
+    /// it, a double click asks for its properties, the arrow keys move and turn it. Its menu adds
+    /// sources and receivers, copies a source and pastes its settings onto another, moves the
+    /// origin, exports the picture and opens the options.
+    /// </summary>
+    internal class TopViewDockContent : DockContent, IImageSource, BitmapProvider
+    {
+        private const float HandleSize = 7f;
+        private const float HitPixels = 5f;
+        private const int OverviewWidth = 160;
+        private const int OverviewHeight = 120;
+        private const float MinScale = 0.05f;
+        private const float MaxScale = 5000f;
+
+        private readonly IObjectCollection highlighted;
+        private readonly UndoRedoHandler history;
+        private readonly IDockPanel theme;
+        private readonly ISignalHolder sourceVisuals;
+        private readonly IHasShape viewShape;
+        private readonly Geometry.IRulerView ruler;
+        private readonly IOpenerUntyped nameOpener;
+        private readonly ColorSpectrumModel colorSpectrum;
+        private readonly IProjectInfo projectInfo;
+        private readonly IDataTransfer settingsTransfer;
+        private readonly ILockable shownObject;
+        private readonly IPositioned steps;
+        private readonly IClipFactory clipFactory;
+        private readonly IEntryFormatter sourceDialog;
+        private readonly IRelationFactory sourceFactory;
+        private readonly IPlacementWriter receiverWriter;
+        private readonly IMessageSink pictures;
+        private readonly IStepControl updateSuspender;
+        private readonly ProjectImageRenderer renderer;
+        private readonly TopViewCanvas canvas;
+        private readonly ColorSpectrumControl legend;
+        private readonly ToolTip toolTip;
+        private readonly ContextMenuStrip contextMenu;
+        private readonly ToolStripMenuItem addSourceItem;
+        private readonly ToolStripMenuItem addReceiverItem;
+        private readonly ToolStripMenuItem copySourceItem;
+        private readonly ToolStripMenuItem pasteSettingsItem;
+        private readonly ToolStripMenuItem moveOriginItem;
+        private readonly ToolStripMenuItem zoomToFitItem;
+        private readonly ToolStripMenuItem exportPictureItem;
+        private readonly ToolStripMenuItem copyPictureItem;
+        private readonly ToolStripMenuItem optionsItem;
+
+        private ProjectModel project;
+        private IItemCollection2<ISectionItem> sources;
+        private IDrawingListener cursorListener;
+        private IConnector3 handleConnector;
+        private IRowSource handleRows;
+        private BitmapCache levelMap;
+        private INotice hoverNotice;
+
+        // The view: pixels per metre, and the plan point at the canvas's upper left corner.
+        private float scale = 10f;
+        private PointF offset = new PointF(-10f, 10f);
+        private bool fitPending = true;
+        private bool overviewOpen;
+        private bool colorLegendOpen;
+
+        // The pointer: where a menu was opened, what a left press grabbed.
+        private PointF menuPoint;
+        private Point pressPixel;
+        private PointF pressPoint;
+        private PointF panStart;
+        private bool panning;
+        private DragHandle dragHandle;
+        private int mouseHandleIndex = -1;
+        private bool dragging;
+        private bool placingReceiver;
+
+        // The copied source and its session, whose settings a paste hands on.
+        private IWorkspaceItem copiedSource;
+        private IShapeWorkspace copiedSession;
+
+        public TopViewDockContent(
+            IObjectCollection highlightedObjects,
+            UndoRedoHandler undoRedoHandler,
+            IDockPanel themeManager,
+            ISignalHolder soundSourceVisuals,
+            IHasShape topViewShape,
+            Geometry.IRulerView rulerView,
+            IOpenerUntyped nameOpener,
+            ColorSpectrumModel colorSpectrum,
+            IProjectInfo projectInfo,
+            IDataTransfer settingsTransfer,
+            ILockable shownObject,
+            IPositioned moveSteps,
+            IClipFactory clipFactory,
+            IEntryFormatter createSourceDialog,
+            IRelationFactory sourceFactory,
+            IPlacementWriter receiverWriter,
+            IMessageSink backgroundPictures,
+            IStepControl updateSuspender)
+        {
+            Guard.NotNull(highlightedObjects, "highlightedObjects");
+            Guard.NotNull(undoRedoHandler, "undoRedoHandler");
+            Guard.NotNull(themeManager, "themeManager");
+            Guard.NotNull(soundSourceVisuals, "soundSourceVisuals");
+            Guard.NotNull(topViewShape, "topViewShape");
+            Guard.NotNull(colorSpectrum, "colorSpectrum");
+            Guard.NotNull(projectInfo, "projectInfo");
+            highlighted = highlightedObjects;
+            history = undoRedoHandler;
+            theme = themeManager;
+            sourceVisuals = soundSourceVisuals;
+            viewShape = topViewShape;
+            ruler = rulerView;
+            this.nameOpener = nameOpener;
+            this.colorSpectrum = colorSpectrum;
+            this.projectInfo = projectInfo;
+            this.settingsTransfer = settingsTransfer;
+            this.shownObject = shownObject;
+            steps = moveSteps;
+            this.clipFactory = clipFactory;
+            sourceDialog = createSourceDialog;
+            this.sourceFactory = sourceFactory;
+            this.receiverWriter = receiverWriter;
+            pictures = backgroundPictures;
+            this.updateSuspender = updateSuspender;
+            renderer = new ProjectImageRenderer(this, this, colorSpectrum, soundSourceVisuals, topViewShape,
+                themeManager.GetColor("TopView_SoundSource_BackgroundColor"), themeManager.GetColor("TopView_SoundSource_OutlineColor"));
+
+            Name = ViewNames.TopViewName;
+            Text = ViewNames.TopViewName;
+            CloseButtonVisible = false;
+            CloseButton = false;
+
+            canvas = new TopViewCanvas { Dock = DockStyle.Fill, BackColor = Color.White, TabStop = true };
+            canvas.Paint += OnCanvasPaint;
+            canvas.Resize += OnCanvasResize;
+            canvas.MouseDown += OnCanvasMouseDown;
+            canvas.MouseMove += OnCanvasMouseMove;
+            canvas.MouseUp += OnCanvasMouseUp;
+            canvas.MouseWheel += OnCanvasMouseWheel;
+            canvas.MouseDoubleClick += OnCanvasMouseDoubleClick;
+            canvas.MouseLeave += OnCanvasMouseLeave;
+            canvas.KeyDown += OnCanvasKeyDown;
+            canvas.PreviewKeyDown += OnCanvasPreviewKeyDown;
+
+            // The legend stands at the plan's upper left corner, where the pictures of the plan
+            // (ProjectImageRenderer) draw it too.
+            legend = colorSpectrum.Start;
+            legend.Location = new Point(4, 8);
+            legend.Size = new Size(44, 240);
+            legend.Visible = false;
+            canvas.Controls.Add(legend);
+
+            toolTip = new ToolTip();
+            contextMenu = new ContextMenuStrip();
+            addSourceItem = AddMenuItem("Add sound source...", OnAddSourceClick);
+            addReceiverItem = AddMenuItem("Add receiver", OnAddReceiverClick);
+            contextMenu.Items.Add(new ToolStripSeparator());
+            copySourceItem = AddMenuItem("Copy sound source", OnCopySourceClick);
+            pasteSettingsItem = AddMenuItem("Paste sound source settings", OnPasteSettingsClick);
+            contextMenu.Items.Add(new ToolStripSeparator());
+            moveOriginItem = AddMenuItem("Move origin here...", OnMoveOriginClick);
+            zoomToFitItem = AddMenuItem("Scale to fit", OnZoomToFitClick);
+            contextMenu.Items.Add(new ToolStripSeparator());
+            exportPictureItem = AddMenuItem(Strings.ExportPicture, OnExportPictureClick);
+            copyPictureItem = AddMenuItem(Strings.CopyPictureToClipboard, OnCopyPictureClick);
+            optionsItem = AddMenuItem("Options...", OnOptionsClick);
+            contextMenu.Opening += OnContextMenuOpening;
+            canvas.ContextMenuStrip = contextMenu;
+
+            Controls.Add(canvas);
+            if (ruler != null)
+            {
+                Control rulerControl = ruler.wsgw() as Control;
+                if (rulerControl != null)
+                {
+                    Controls.Add(rulerControl);
+                }
+                ruler.wsgv(canvas);
+                ruler.wsgs();
+            }
+
+            theme.ThemeChanged += OnThemeChanged;
+            theme.ColorsChanged += OnColorsChanged;
+            colorSpectrum.Changed += OnColorSpectrumChanged;
+            highlighted.ValueChanged += OnHighlightChanged;
+            sourceVisuals.Input.Changed += OnVisualsChanged;
+        }
+
+        /// <summary>Raised when the selected object's properties are asked for (a double click).</summary>
+        public event EventHandler PropertiesRequested;
+
+        /// <summary>Raised with the system of a source placed or selected here.</summary>
+        public event ObjectEventHandler EditRequested;
+
+        /// <summary>Called when the view's options are asked for.</summary>
+        public EventHandler OptionsRequestedHandler { get; set; }
+
+        /// <summary>Called with the exported picture.</summary>
+        public BitmapHandler ImageHandler { get; set; }
+
+        /// <summary>Called with the plan point the origin is to be moved to.</summary>
+        public PointHandler MoveOriginHandler { get; set; }
+
+        /// <summary>The project shown.</summary>
+        public ProjectModel Project
+        {
+            get { return project; }
+            set
+            {
+                if (project == value)
+                {
+                    return;
+                }
+                Detach();
+                project = value;
+                if (project != null)
+                {
+                    project.Modified2 += OnProjectChanged;
+                    project.Changed += OnProjectItemChanged;
+                    project.Loaded += OnProjectLoaded;
+                    project.Reloaded += OnSelectionChanged;
+                    project.Refreshed += OnProjectRefreshed;
+                    project.MappingBitmaps.Changed += OnLevelMapChanged;
+                }
+                fitPending = true;
+                canvas.Invalidate();
+            }
+        }
+
+        /// <summary>The project shown (under the name the picture renderer reads it by).</summary>
+        public ProjectModel ldtc => project;
+
+        /// <summary>The project's sources as sections; the view is redrawn as they come and go.</summary>
+        public IItemCollection2<ISectionItem> Sources
+        {
+            get { return sources; }
+            set
+            {
+                if (sources != null)
+                {
+                    sources.Added -= OnSourcesChanged;
+                    sources.Removed -= OnSourcesChanged;
+                }
+                sources = value;
+                if (sources != null)
+                {
+                    sources.Added += OnSourcesChanged;
+                    sources.Removed += OnSourcesChanged;
+                }
+                canvas.Invalidate();
+            }
+        }
+
+        public bool ShowRuler
+        {
+            get { return ruler != null && ruler.mkyz > 0; }
+            set
+            {
+                if (ruler == null)
+                {
+                    return;
+                }
+                if (value)
+                {
+                    ruler.wsgr();
+                }
+                else
+                {
+                    ruler.wsgs();
+                }
+                UpdateShownSection();
+            }
+        }
+
+        /// <summary>Whether the overview of the whole plan is shown in the lower right corner.</summary>
+        public bool OverviewOpen
+        {
+            get { return overviewOpen; }
+            set
+            {
+                overviewOpen = value;
+                canvas.Invalidate();
+            }
+        }
+
+        /// <summary>Whether the colour legend is shown (while there is a level map to explain).</summary>
+        public bool ColorLegendOpen
+        {
+            get { return colorLegendOpen; }
+            set
+            {
+                colorLegendOpen = value;
+                RefreshColorLegend();
+            }
+        }
+
+        /// <summary>The plan point at the view's upper left corner; setting it pans the view.</summary>
+        public PointF ViewOffset
+        {
+            get { return offset; }
+            set
+            {
+                offset = value;
+                fitPending = false;
+                UpdateShownSection();
+            }
+        }
+
+        /// <summary>
+        /// Fits the whole plan (the project's bounds with a tenth on each side) into the view. With
+        /// repaint the view is drawn at once; a view not laid out yet fits when it gets its size.
+        /// </summary>
+        public void ZoomToFitContent(bool repaint)
+        {
+            if (project == null || canvas.ClientSize.Width <= 0 || canvas.ClientSize.Height <= 0)
+            {
+                fitPending = true;
+                return;
+            }
+            fitPending = false;
+            RectangleF bounds = project.GetBounds();
+            bounds.Inflate(bounds.Width * 0.1f + 0.5f, bounds.Height * 0.1f + 0.5f);
+            Size size = canvas.ClientSize;
+            scale = Clamp(Math.Min(size.Width / bounds.Width, size.Height / bounds.Height));
+            // Centres the bounds: the view spans size / scale metres each way.
+            float spanX = size.Width / scale;
+            float spanY = size.Height / scale;
+            offset = new PointF(bounds.X + (bounds.Width - spanX) / 2f, bounds.Bottom - (bounds.Height - spanY) / 2f);
+            UpdateShownSection();
+            if (repaint)
+            {
+                canvas.Update();
+            }
+        }
+
+        /// <summary>Shows the legend as the mapping, its sources, its zones and its range allow.</summary>
+        public void RefreshColorLegend()
+        {
+            legend.Visible = colorLegendOpen && IsLevelMapShown && colorSpectrum.CanMove;
+            legend.Height = Math.Max(60, Math.Min(240, canvas.ClientSize.Height - 16));
+            legend.Invalidate();
+            canvas.Invalidate();
+        }
+
+        /// <summary>The mapping settings changed: a map that is switched off is dropped.</summary>
+        public void OnMappingRefresh(object sender, EventArgs e)
+        {
+            if (!MainWindow.AppSettings.MappingSettingsMappingOn)
+            {
+                SetLevelMap(null);
+            }
+            RefreshColorLegend();
+        }
+
+        /// <summary>Forgets the copied source.</summary>
+        public void ClearCopiedSoundSource()
+        {
+            if (copiedSession != null)
+            {
+                copiedSession.Dispose();
+            }
+            copiedSession = null;
+            copiedSource = null;
+        }
+
+        /// <summary>The window closes: the view lets go of the project and the services.</summary>
+        public void CloseTopView()
+        {
+            ClearCopiedSoundSource();
+            Detach();
+            project = null;
+            Sources = null;
+            ReleaseMouseHandles();
+            ReleaseNotice();
+            SetLevelMap(null);
+            theme.ThemeChanged -= OnThemeChanged;
+            theme.ColorsChanged -= OnColorsChanged;
+            colorSpectrum.Changed -= OnColorSpectrumChanged;
+            highlighted.ValueChanged -= OnHighlightChanged;
+            sourceVisuals.Input.Changed -= OnVisualsChanged;
+            canvas.Controls.Remove(legend);
+            Close();
+        }
+
+        /// <summary>The status bar the pointer's position is written to.</summary>
+        public void SetCursorCallback(IDrawingListener listener)
+        {
+            cursorListener = listener;
+        }
+
+        /// <summary>What follows the mouse handles of the selected plugin source.</summary>
+        public void SetMouseHandleCallback(IConnector3 connector)
+        {
+            ReleaseMouseHandles();
+            handleConnector = connector;
+            ConnectMouseHandles();
+        }
+
+        /// <summary>A picture of the plan at the given size (the report's).</summary>
+        public Bitmap RenderImage(int width, int height)
+        {
+            return renderer.RenderImage(width, height);
+        }
+
+        public bool HasImage()
+        {
+            return project != null && canvas.ClientSize.Width > 0 && canvas.ClientSize.Height > 0;
+        }
+
+        /// <summary>The plan as shown, with the sources and the legend.</summary>
+        public Bitmap GetImage()
+        {
+            return renderer.RenderView();
+        }
+
+        public Bitmap CaptureImage(int width, int height)
+        {
+            return renderer.RenderImage(width, height);
+        }
+
+        /// <summary>The plan as shown, without the sources (their visuals are drawn over it).</summary>
+        public Bitmap ufof()
+        {
+            Size size = canvas.ClientSize;
+            Bitmap bitmap = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.Clear(Color.White);
+                graphics.Transform = ViewMatrix();
+                Rectangle area = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
+                PaintView(new PaintContext(new PaintEventArgs(graphics, area), false), area, Permissions.wapo | Permissions.wapp);
+            }
+            return bitmap;
+        }
+
+        /// <summary>
+        /// Paints the plan in plan coordinates (the graphics' transform maps them onto the
+        /// picture, y up) over the pixel area: with wapo the background pictures and the level
+        /// map, with wapp the audience zones, section lines and receivers. On screen the hovered
+        /// and selected objects stand out and the selected one shows its handles.
+        /// </summary>
+        public void PaintView(PaintContext context, RectangleF area, Permissions layers)
+        {
+            if (project == null)
+            {
+                return;
+            }
+            Graphics graphics = context.Graphics;
+            RectangleF visible = ToPlan(graphics.Transform, area);
+            graphics.SmoothingMode = SmoothingMode.AntiAlias;
+            if ((layers & Permissions.wapo) != 0)
+            {
+                DrawPicture(graphics, project.Placement);
+                foreach (AudienceZoneBase zone in project.Nodes)
+                {
+                    DrawPicture(graphics, zone.Placement);
+                }
+                foreach (LineSegment line in project.ItemSet.Items)
+                {
+                    DrawPicture(graphics, line.Placement);
+                }
+                DrawLevelMap(graphics, visible);
+            }
+            if ((layers & Permissions.wapp) != 0)
+            {
+                float unit = PixelSize(graphics);
+                foreach (AudienceZoneBase zone in project.Nodes)
+                {
+                    DrawZone(graphics, zone, unit, context.OnScreen);
+                }
+                foreach (LineSegment line in project.ItemSet.Items)
+                {
+                    DrawLine(graphics, line, unit, context.OnScreen);
+                }
+                foreach (ReceiverModel receiver in project.Strokes)
+                {
+                    DrawReceiver(graphics, receiver, unit, context.OnScreen);
+                }
+            }
+            if (context.OnScreen)
+            {
+                DrawSelection(graphics, PixelSize(graphics));
+            }
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            ClearCopiedSoundSource();
+            base.OnClosed(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                toolTip.Dispose();
+                contextMenu.Dispose();
+                if (levelMap != null)
+                {
+                    levelMap.Dispose();
+                    levelMap = null;
+                }
+            }
+            base.Dispose(disposing);
+        }
+
+        private bool IsLevelMapShown
+        {
+            get
+            {
+                return MainWindow.AppSettings.MappingSettingsMappingOn && project != null && project.ydqy.Count > 0 && project.ydqz.Count > 0;
+            }
+        }
+
+        private ToolStripMenuItem AddMenuItem(string text, EventHandler onClick)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(text);
+            item.Click += onClick;
+            contextMenu.Items.Add(item);
+            return item;
+        }
+
+        private void Detach()
+        {
+            if (project == null)
+            {
+                return;
+            }
+            project.Modified2 -= OnProjectChanged;
+            project.Changed -= OnProjectItemChanged;
+            project.Loaded -= OnProjectLoaded;
+            project.Reloaded -= OnSelectionChanged;
+            project.Refreshed -= OnProjectRefreshed;
+            project.MappingBitmaps.Changed -= OnLevelMapChanged;
+        }
+
+        #region The view: plan to pixels
+
+        private static float Clamp(float value)
+        {
+            return Math.Max(MinScale, Math.Min(MaxScale, value));
+        }
+
+        /// <summary>Plan (x right, y up) to canvas pixels (x right, y down).</summary>
+        private Matrix ViewMatrix()
+        {
+            return new Matrix(scale, 0f, 0f, -scale, -offset.X * scale, offset.Y * scale);
+        }
+
+        private PointF ToPlan(Point pixel)
+        {
+            return new PointF(offset.X + pixel.X / scale, offset.Y - pixel.Y / scale);
+        }
+
+        private static RectangleF ToPlan(Matrix transform, RectangleF pixels)
+        {
+            using (Matrix inverse = transform.Clone())
+            {
+                if (!inverse.IsInvertible)
+                {
+                    return RectangleF.Empty;
+                }
+                inverse.Invert();
+                PointF[] corners = { new PointF(pixels.Left, pixels.Top), new PointF(pixels.Right, pixels.Bottom) };
+                inverse.TransformPoints(corners);
+                return RectangleF.FromLTRB(Math.Min(corners[0].X, corners[1].X), Math.Min(corners[0].Y, corners[1].Y),
+                    Math.Max(corners[0].X, corners[1].X), Math.Max(corners[0].Y, corners[1].Y));
+            }
+        }
+
+        /// <summary>One pixel in plan units, under the graphics' transform.</summary>
+        private static float PixelSize(Graphics graphics)
+        {
+            float[] elements = graphics.Transform.Elements;
+            float perUnit = (float)Math.Sqrt(elements[0] * elements[0] + elements[1] * elements[1]);
+            return perUnit > 0 ? 1f / perUnit : 1f;
+        }
+
+        /// <summary>
+        /// Tells the shape (and so the source visuals) and the ruler the section of the plan shown
+        /// now, and redraws.
+        /// </summary>
+        private void UpdateShownSection()
+        {
+            Size size = canvas.ClientSize;
+            if (size.Width > 0 && size.Height > 0)
+            {
+                Point2D lowerLeft = new Point2D(offset.X, offset.Y - size.Height / scale);
+                Point2D upperRight = new Point2D(offset.X + size.Width / scale, offset.Y);
+                viewShape.Shape.Position.uudi(lowerLeft, upperRight);
+                if (ruler != null)
+                {
+                    ruler.wsgu(lowerLeft.X, lowerLeft.Y, upperRight.X, upperRight.Y);
+                }
+            }
+            canvas.Invalidate();
+        }
+
+        private void ZoomAt(Point pixel, float factor)
+        {
+            PointF fixedPoint = ToPlan(pixel);
+            scale = Clamp(scale * factor);
+            offset = new PointF(fixedPoint.X - pixel.X / scale, fixedPoint.Y + pixel.Y / scale);
+            fitPending = false;
+            UpdateShownSection();
+        }
+
+        #endregion
+
+        #region Painting
+
+        private void OnCanvasPaint(object sender, PaintEventArgs e)
+        {
+            if (fitPending)
+            {
+                ZoomToFitContent(false);
+            }
+            Graphics graphics = e.Graphics;
+            graphics.Clear(canvas.BackColor);
+            System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
+            graphics.Transform = ViewMatrix();
+            PaintView(new PaintContext(e, true), canvas.ClientRectangle, Permissions.wapo | Permissions.wapp);
+            graphics.Restore(state);
+            // The sources are their visuals, drawn over the plan as the pictures draw them.
+            if (project != null && canvas.ClientSize.Width > 0 && canvas.ClientSize.Height > 0)
+            {
+                using (Bitmap sourcesPicture = new SystemRenderer(sourceVisuals.Input, viewShape.Shape, new List<ElementVisu> { sourceVisuals.Output })
+                    .CreateBitmapAt(canvas.ClientSize.Width, canvas.ClientSize.Height, Color.Transparent))
+                {
+                    graphics.DrawImageUnscaled(sourcesPicture, 0, 0);
+                }
+                state = graphics.Save();
+                graphics.Transform = ViewMatrix();
+                DrawMouseHandles(graphics, PixelSize(graphics));
+                graphics.Restore(state);
+            }
+            if (overviewOpen)
+            {
+                DrawOverview(graphics);
+            }
+        }
+
+        private void DrawPicture(Graphics graphics, PlacementOptions placement)
+        {
+            if (placement == null || placement.Image == null)
+            {
+                return;
+            }
+            // The picture's scale: its two calibration points lie CalibrationLength metres apart.
+            double height = new BitmapCalibration(placement).Height;
+            if (double.IsNaN(height) || double.IsInfinity(height) || height <= 0)
+            {
+                return;
+            }
+            Bitmap image = placement.Image;
+            float top = placement.OffsetY + (float)height;
+            float right = placement.OffsetX + (float)(height * image.Width / image.Height);
+            graphics.DrawImage(image, new[] { new PointF(placement.OffsetX, top), new PointF(right, top), new PointF(placement.OffsetX, placement.OffsetY) });
+        }
+
+        /// <summary>The level map's height bands, the lower ones first, over the area they cover.</summary>
+        private void DrawLevelMap(Graphics graphics, RectangleF visible)
+        {
+            BitmapCache map = levelMap;
+            if (map == null || !IsLevelMapShown || map.Area.IsEmpty || !map.Area.IntersectsWith(visible))
+            {
+                return;
+            }
+            RectangleF area = map.Area;
+            InterpolationMode interpolation = graphics.InterpolationMode;
+            graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
+            foreach (Alignment4 band in map.Bands.OrderBy(band => band))
+            {
+                Bitmap bitmap = map[band];
+                if (bitmap != null)
+                {
+                    // Rows run from the top of the area (its largest y) down.
+                    graphics.DrawImage(bitmap, new[] { new PointF(area.Left, area.Bottom), new PointF(area.Right, area.Bottom), new PointF(area.Left, area.Top) });
+                }
+            }
+            graphics.InterpolationMode = interpolation;
+        }
+
+        private ColorRole RoleOf(object item)
+        {
+            bool selected = project != null && project.Parameters == item;
+            bool hovered = highlighted.Value == item;
+            if (selected && hovered)
+            {
+                return ColorRole.SelectedAndHighlighted;
+            }
+            if (selected)
+            {
+                return ColorRole.Selected;
+            }
+            return hovered ? ColorRole.Highlighted : ColorRole.Normal;
+        }
+
+        private void DrawZone(Graphics graphics, AudienceZoneBase zone, float unit, bool onScreen)
+        {
+            ColorRole role = onScreen ? RoleOf(zone) : ColorRole.Normal;
+            float width = MainWindow.AppSettings.TopView_AudienceZone_OutlineWidth;
+            if (role != ColorRole.Normal)
+            {
+                width = Math.Max(width, MainWindow.AppSettings.TopView_AudienceProfile_OutlineWidth_SelectedHover);
+            }
+            using (GraphicsPath path = zone.GetPath())
+            using (Brush fill = new SolidBrush(theme.GetColor("TopView_AudienceZone_BackgroundColor").Palette[role]))
+            using (Pen outline = new Pen(theme.GetColor("TopView_AudienceZone_OutlineColor").Palette[role], Math.Max(1f, width) * unit))
+            {
+                graphics.FillPath(fill, path);
+                graphics.DrawPath(outline, path);
+            }
+            // The zone's audience areas (its profile rows) inside it.
+            using (Pen profile = new Pen(theme.GetColor("TopView_AudienceProfile_OutlineColor").Palette[role], unit))
+            {
+                foreach (GraphicsPath area in zone.BuildPaths(1.0, 0.0, zone.Fill))
+                {
+                    graphics.DrawPath(profile, area);
+                    area.Dispose();
+                }
+            }
+        }
+
+        private void DrawLine(Graphics graphics, LineSegment line, float unit, bool onScreen)
+        {
+            ColorRole role = onScreen ? RoleOf(line) : ColorRole.Normal;
+            using (GraphicsPath path = line.GetPath())
+            using (Pen pen = new Pen(theme.GetColor("SideView_AudienceArea_OutlineColor").Palette[role], 2f * unit) { DashStyle = DashStyle.Dash })
+            {
+                graphics.DrawPath(pen, path);
+            }
+        }
+
+        private void DrawReceiver(Graphics graphics, ReceiverModel receiver, float unit, bool onScreen)
+        {
+            ColorRole role = onScreen ? RoleOf(receiver) : ColorRole.Normal;
+            using (GraphicsPath path = receiver.GetPath())
+            using (Pen circle = new Pen(theme.GetColor("Receiver_CircleColor").Palette[role], 1.5f * unit))
+            {
+                graphics.DrawPath(circle, path);
+            }
+        }
+
+        /// <summary>The selected object's outline and its handles.</summary>
+        private void DrawSelection(Graphics graphics, float unit)
+        {
+            ShapeElement selected = project.Parameters as ShapeElement;
+            if (selected == null)
+            {
+                return;
+            }
+            Color outline = theme.GetColor("TopView_SoundSource_OutlineColor").Palette[ColorRole.Selected];
+            using (GraphicsPath path = selected.GetPath())
+            using (Pen pen = new Pen(outline, unit) { DashStyle = DashStyle.Dot })
+            {
+                graphics.DrawPath(pen, path);
+            }
+            float size = HandleSize * unit;
+            using (Brush back = new SolidBrush(theme.GetColor("MouseHandleBackground").Color))
+            using (Pen edge = new Pen(theme.GetColor("MouseHandleOutline").Color, unit))
+            {
+                foreach (DragHandle handle in selected.GetChildren().Where(handle => handle.isActive))
+                {
+                    RectangleF box = new RectangleF((float)handle.X - size / 2f, (float)handle.Y - size / 2f, size, size);
+                    graphics.FillRectangle(back, box);
+                    graphics.DrawRectangle(edge, box.X, box.Y, box.Width, box.Height);
+                }
+            }
+        }
+
+        /// <summary>The line handles a plugin source offers: a marked start and its direction.</summary>
+        private void DrawMouseHandles(Graphics graphics, float unit)
+        {
+            IMouseHandles handles = SelectedMouseHandles();
+            if (handles == null)
+            {
+                return;
+            }
+            float size = HandleSize * unit;
+            using (Pen line = new Pen(theme.GetColor("SideView_MouseHandleLine_Color").Color, unit))
+            using (Brush back = new SolidBrush(theme.GetColor("MouseHandleBackground").Color))
+            using (Pen edge = new Pen(theme.GetColor("MouseHandleOutline").Color, unit))
+            {
+                for (int i = 0; i < handles.GetMouseHandleCount(); i++)
+                {
+                    MouseHandlePropertiesLine handle = handles.GetMouseHandleProperties(i) as MouseHandlePropertiesLine;
+                    if (handle == null)
+                    {
+                        continue;
+                    }
+                    double angle = handle.AngleDegrees * Math.PI / 180.0;
+                    float length = 40f * unit;
+                    PointF start = new PointF((float)handle.StartX, (float)handle.StartY);
+                    graphics.DrawLine(line, start, new PointF(start.X + length * (float)Math.Cos(angle), start.Y + length * (float)Math.Sin(angle)));
+                    graphics.FillEllipse(back, start.X - size / 2f, start.Y - size / 2f, size, size);
+                    graphics.DrawEllipse(edge, start.X - size / 2f, start.Y - size / 2f, size, size);
+                }
+            }
+        }
+
+        /// <summary>The whole plan, small, with the section shown framed.</summary>
+        private void DrawOverview(Graphics graphics)
+        {
+            if (project == null)
+            {
+                return;
+            }
+            Rectangle box = OverviewBox();
+            RectangleF bounds = project.GetBounds();
+            graphics.FillRectangle(Brushes.White, box);
+            graphics.DrawRectangle(Pens.Gray, box);
+            System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
+            graphics.SetClip(box);
+            graphics.Transform = OverviewMatrix(box, bounds);
+            float unit = PixelSize(graphics);
+            using (Pen pen = new Pen(theme.GetColor("TopView_AudienceZone_OutlineColor").Color, unit))
+            {
+                foreach (IShapeModel shape in project.GetShapes())
+                {
+                    ShapeElement element = shape as ShapeElement;
+                    if (element != null)
+                    {
+                        using (GraphicsPath path = element.GetPath())
+                        {
+                            graphics.DrawPath(pen, path);
+                        }
+                    }
+                }
+            }
+            Size size = canvas.ClientSize;
+            using (Pen frame = new Pen(Color.Red, 2f * unit))
+            {
+                graphics.DrawRectangle(frame, offset.X, offset.Y - size.Height / scale, size.Width / scale, size.Height / scale);
+            }
+            graphics.Restore(state);
+        }
+
+        private Rectangle OverviewBox()
+        {
+            Size size = canvas.ClientSize;
+            return new Rectangle(size.Width - OverviewWidth - 8, size.Height - OverviewHeight - 8, OverviewWidth, OverviewHeight);
+        }
+
+        private static Matrix OverviewMatrix(Rectangle box, RectangleF bounds)
+        {
+            float fit = Math.Min(box.Width / Math.Max(bounds.Width, 0.001f), box.Height / Math.Max(bounds.Height, 0.001f)) * 0.9f;
+            float left = box.X + (box.Width - bounds.Width * fit) / 2f;
+            float top = box.Y + (box.Height - bounds.Height * fit) / 2f;
+            return new Matrix(fit, 0f, 0f, -fit, left - bounds.X * fit, top + bounds.Bottom * fit);
+        }
+
+        #endregion
+
+        #region The pointer
+
+        /// <summary>The object under the pointer: the selected one first, then receivers, sources, lines and zones.</summary>
+        private ShapeElement HitTest(PointF point)
+        {
+            float tolerance = HitPixels / scale;
+            IEnumerable<ShapeElement> candidates = new[] { project.Parameters as ShapeElement }
+                .Concat(project.Strokes)
+                .Concat(project.Views.OfType<ShapeElement>())
+                .Concat(project.ItemSet.Items)
+                .Concat(project.Nodes.AsEnumerable().Reverse());
+            foreach (ShapeElement shape in candidates.Where(shape => shape != null))
+            {
+                using (GraphicsPath path = shape.GetPath())
+                using (Pen pen = new Pen(Color.Black, 2f * tolerance))
+                {
+                    if (path.IsVisible(point) || path.IsOutlineVisible(point, pen))
+                    {
+                        return shape;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private DragHandle HandleAt(PointF point)
+        {
+            ShapeElement selected = project.Parameters as ShapeElement;
+            if (selected == null)
+            {
+                return null;
+            }
+            double radius = HandleSize / scale;
+            return selected.GetChildren().FirstOrDefault(handle => handle.isActive
+                && Math.Abs(handle.X - point.X) <= radius && Math.Abs(handle.Y - point.Y) <= radius);
+        }
+
+        private int MouseHandleAt(PointF point)
+        {
+            IMouseHandles handles = SelectedMouseHandles();
+            if (handles == null)
+            {
+                return -1;
+            }
+            double radius = HandleSize / scale;
+            for (int i = 0; i < handles.GetMouseHandleCount(); i++)
+            {
+                MouseHandlePropertiesLine handle = handles.GetMouseHandleProperties(i) as MouseHandlePropertiesLine;
+                if (handle != null && Math.Abs(handle.StartX - point.X) <= radius && Math.Abs(handle.StartY - point.Y) <= radius)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        private void OnCanvasMouseDown(object sender, MouseEventArgs e)
+        {
+            canvas.Focus();
+            PointF point = ToPlan(e.Location);
+            menuPoint = point;
+            if (project == null)
+            {
+                return;
+            }
+            if (e.Button == MouseButtons.Middle || (e.Button == MouseButtons.Left && overviewOpen && OverviewBox().Contains(e.Location)))
+            {
+                if (e.Button == MouseButtons.Left)
+                {
+                    CentreOnOverview(e.Location);
+                    return;
+                }
+                StartPan(e.Location);
+                return;
+            }
+            if (e.Button != MouseButtons.Left)
+            {
+                return;
+            }
+            pressPixel = e.Location;
+            pressPoint = point;
+            if (placingReceiver)
+            {
+                return;
+            }
+            mouseHandleIndex = MouseHandleAt(point);
+            if (mouseHandleIndex >= 0)
+            {
+                BeginEdit();
+                return;
+            }
+            dragHandle = HandleAt(point);
+            if (dragHandle == null)
+            {
+                ShapeElement hit = HitTest(point);
+                if (hit == null)
+                {
+                    StartPan(e.Location);
+                    return;
+                }
+                Select(hit);
+                dragHandle = hit.Owner;
+            }
+            if (dragHandle != null)
+            {
+                dragHandle.BeginDrag(point.X, point.Y);
+                BeginEdit();
+            }
+        }
+
+        private void OnCanvasMouseMove(object sender, MouseEventArgs e)
+        {
+            if (project == null)
+            {
+                return;
+            }
+            PointF point = ToPlan(e.Location);
+            if (cursorListener != null)
+            {
+                cursorListener.ShowPoint2D(new Point2D(point.X, point.Y));
+            }
+            if (panning)
+            {
+                offset = new PointF(panStart.X - e.X / scale, panStart.Y + e.Y / scale);
+                UpdateShownSection();
+                return;
+            }
+            if (dragging)
+            {
+                if (mouseHandleIndex >= 0)
+                {
+                    MoveMouseHandle(point, false);
+                }
+                else if (dragHandle != null)
+                {
+                    dragHandle.UpdateDrag(point.X, point.Y, ModifierKeys == Keys.Control, null, false);
+                }
+                canvas.Invalidate();
+                return;
+            }
+            if (placingReceiver)
+            {
+                canvas.Cursor = Cursors.Cross;
+                return;
+            }
+            UpdateHover(point);
+        }
+
+        private void OnCanvasMouseUp(object sender, MouseEventArgs e)
+        {
+            if (project == null)
+            {
+                return;
+            }
+            PointF point = ToPlan(e.Location);
+            if (panning)
+            {
+                panning = false;
+                canvas.Cursor = Cursors.Default;
+                return;
+            }
+            if (e.Button == MouseButtons.Left && placingReceiver)
+            {
+                placingReceiver = false;
+                canvas.Cursor = Cursors.Default;
+                PlaceReceiver(pressPoint, point);
+                return;
+            }
+            if (!dragging)
+            {
+                return;
+            }
+            if (mouseHandleIndex >= 0)
+            {
+                MoveMouseHandle(point, true);
+            }
+            else if (dragHandle != null)
+            {
+                dragHandle.UpdateDrag(point.X, point.Y, ModifierKeys == Keys.Control, null, true);
+            }
+            EndEdit();
+        }
+
+        private void OnCanvasMouseWheel(object sender, MouseEventArgs e)
+        {
+            if (e.Delta != 0)
+            {
+                ZoomAt(e.Location, e.Delta > 0 ? 1.25f : 0.8f);
+            }
+        }
+
+        private void OnCanvasMouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            if (project != null && e.Button == MouseButtons.Left && HitTest(ToPlan(e.Location)) != null)
+            {
+                PropertiesRequested?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        private void OnCanvasMouseLeave(object sender, EventArgs e)
+        {
+            if (cursorListener != null)
+            {
+                cursorListener.ClearText();
+            }
+            if (highlighted.Value != null)
+            {
+                highlighted.Clear();
+            }
+            ReleaseNotice();
+            toolTip.SetToolTip(canvas, null);
+        }
+
+        private void StartPan(Point pixel)
+        {
+            panning = true;
+            panStart = new PointF(offset.X + pixel.X / scale, offset.Y - pixel.Y / scale);
+            canvas.Cursor = Cursors.SizeAll;
+        }
+
+        private void CentreOnOverview(Point pixel)
+        {
+            Rectangle box = OverviewBox();
+            using (Matrix matrix = OverviewMatrix(box, project.GetBounds()))
+            {
+                matrix.Invert();
+                PointF[] centre = { pixel };
+                matrix.TransformPoints(centre);
+                Size size = canvas.ClientSize;
+                offset = new PointF(centre[0].X - size.Width / scale / 2f, centre[0].Y + size.Height / scale / 2f);
+            }
+            fitPending = false;
+            UpdateShownSection();
+        }
+
+        /// <summary>Highlights the object under the pointer and names it in the tool tip.</summary>
+        private void UpdateHover(PointF point)
+        {
+            DragHandle handle = HandleAt(point);
+            ShapeElement hit = HitTest(point);
+            if (handle != null)
+            {
+                canvas.Cursor = handle.GetCursor(point.X, point.Y, HandleSize / scale, ModifierKeys == Keys.Control);
+            }
+            else
+            {
+                canvas.Cursor = hit != null ? hit.GetCursor(point.X, point.Y, 0, false) : Cursors.Default;
+            }
+            if (highlighted.Value == (object)hit)
+            {
+                return;
+            }
+            if (hit == null)
+            {
+                highlighted.Clear();
+            }
+            else
+            {
+                highlighted.Add(hit);
+            }
+            ReleaseNotice();
+            if (hit != null && nameOpener != null)
+            {
+                hoverNotice = nameOpener.Open(hit);
+                hoverNotice.Message += OnHoverNameChanged;
+                toolTip.SetToolTip(canvas, hoverNotice.Label);
+            }
+            else
+            {
+                toolTip.SetToolTip(canvas, null);
+            }
+        }
+
+        private void OnHoverNameChanged(string name)
+        {
+            ResourceLoader.Dispatch(() => toolTip.SetToolTip(canvas, name));
+        }
+
+        private void ReleaseNotice()
+        {
+            if (hoverNotice != null)
+            {
+                hoverNotice.Message -= OnHoverNameChanged;
+                hoverNotice = null;
+            }
+        }
+
+        private void OnCanvasPreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        {
+            // The arrow keys move the selection rather than the focus.
+            if (e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+            {
+                e.IsInputKey = true;
+            }
+        }
+
+        /// <summary>
+        /// The arrow keys move the selected object by the move step; with Ctrl, left and right
+        /// turn a selected source by the rotation step. Ctrl+C copies a source, Ctrl+V pastes its
+        /// settings, Escape ends placing a receiver.
+        /// </summary>
+        private void OnCanvasKeyDown(object sender, KeyEventArgs e)
+        {
+            if (project == null)
+            {
+                return;
+            }
+            if (e.KeyCode == Keys.Escape)
+            {
+                placingReceiver = false;
+                canvas.Cursor = Cursors.Default;
+                return;
+            }
+            if (e.Control && e.KeyCode == Keys.C)
+            {
+                CopySelectedSource();
+                return;
+            }
+            if (e.Control && e.KeyCode == Keys.V)
+            {
+                PasteSettings();
+                return;
+            }
+            ShapeElement selected = project.Parameters as ShapeElement;
+            if (selected == null || steps == null)
+            {
+                return;
+            }
+            double dx = 0;
+            double dy = 0;
+            switch (e.KeyCode)
+            {
+                case Keys.Left:
+                    dx = -steps.X;
+                    break;
+                case Keys.Right:
+                    dx = steps.X;
+                    break;
+                case Keys.Up:
+                    dy = steps.X;
+                    break;
+                case Keys.Down:
+                    dy = -steps.X;
+                    break;
+                default:
+                    return;
+            }
+            e.Handled = true;
+            IWorkspaceItem source = selected as IWorkspaceItem;
+            if (e.Control && source != null && dx != 0)
+            {
+                BeginEdit();
+                source.Mode.Horizontal.Radians += dx < 0 ? steps.Y : -steps.Y;
+                source.Update(this, ChangeFlags.Rotation, ProjectChangedStage.FromGUI);
+                EndEdit();
+                return;
+            }
+            DragHandle handle = selected.Owner;
+            if (handle == null)
+            {
+                return;
+            }
+            BeginEdit();
+            handle.BeginDrag(handle.X, handle.Y);
+            handle.UpdateDrag(handle.X + dx, handle.Y + dy, false, null, true);
+            EndEdit();
+        }
+
+        #endregion
+
+        #region Editing
+
+        /// <summary>Selects the object for the project and, unless it is locked, for the side views.</summary>
+        private void Select(ShapeElement shape)
+        {
+            project.Attach(this, shape);
+            if (shownObject != null)
+            {
+                shownObject.Add(shape);
+            }
+        }
+
+        private void BeginEdit()
+        {
+            dragging = true;
+            history.nlma();
+            if (updateSuspender != null)
+            {
+                updateSuspender.StepUp();
+            }
+        }
+
+        /// <summary>The edit is over: one undo step, the held-back updates, the pictures refreshed.</summary>
+        private void EndEdit()
+        {
+            dragging = false;
+            dragHandle = null;
+            mouseHandleIndex = -1;
+            if (updateSuspender != null)
+            {
+                updateSuspender.StepDown();
+            }
+            history.nlly();
+            history.nlmb();
+            if (pictures != null)
+            {
+                pictures.ReportIdle();
+            }
+            canvas.Invalidate();
+        }
+
+        private IMouseHandles SelectedMouseHandles()
+        {
+            IWorkspaceItem source = project == null ? null : project.Parameters as IWorkspaceItem;
+            return source == null ? null : source.Mouse;
+        }
+
+        private void MoveMouseHandle(PointF point, bool finished)
+        {
+            IMouseHandles handles = SelectedMouseHandles();
+            MouseHandlePropertiesLine handle = handles == null ? null : handles.GetMouseHandleProperties(mouseHandleIndex) as MouseHandlePropertiesLine;
+            if (handle == null)
+            {
+                return;
+            }
+            handles.SetMouseHandleProperties(mouseHandleIndex, new MouseHandlePropertiesLine { StartX = point.X, StartY = point.Y, AngleDegrees = handle.AngleDegrees }, finished);
+        }
+
+        /// <summary>Follows the handle set of the selected plugin source, redrawing as it changes.</summary>
+        private void ConnectMouseHandles()
+        {
+            IMouseHandles handles = SelectedMouseHandles();
+            if (handleConnector == null || handles == null)
+            {
+                return;
+            }
+            handleRows = handleConnector.Connect(handles);
+            handleRows.Added += OnMouseHandlesChanged;
+            handleRows.Removed += OnMouseHandlesChanged;
+        }
+
+        private void ReleaseMouseHandles()
+        {
+            if (handleRows != null)
+            {
+                handleRows.Added -= OnMouseHandlesChanged;
+                handleRows.Removed -= OnMouseHandlesChanged;
+                handleRows = null;
+            }
+        }
+
+        private void OnMouseHandlesChanged(IEnumerable<SourceAssignment> assignments)
+        {
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnContextMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            bool hasProject = project != null;
+            IWorkspaceItem selectedSource = hasProject ? project.Parameters as IWorkspaceItem : null;
+            addSourceItem.Enabled = hasProject && sourceDialog != null && sourceFactory != null;
+            addReceiverItem.Enabled = hasProject && receiverWriter != null;
+            copySourceItem.Enabled = selectedSource is LinearArraySource && clipFactory != null;
+            pasteSettingsItem.Enabled = copiedSource != null && selectedSource != null && selectedSource != copiedSource && settingsTransfer != null;
+            moveOriginItem.Enabled = hasProject && MoveOriginHandler != null;
+            zoomToFitItem.Enabled = hasProject;
+            exportPictureItem.Enabled = HasImage() && ImageHandler != null;
+            copyPictureItem.Enabled = HasImage();
+            optionsItem.Enabled = OptionsRequestedHandler != null;
+        }
+
+        /// <summary>Asks for a system and places a new source of it where the menu was opened.</summary>
+        private void OnAddSourceClick(object sender, EventArgs e)
+        {
+            IWorkspaceItem source;
+            using (CreateSoundSourceController controller = sourceDialog.CreateFormatter())
+            {
+                OptionalValue<IEntry> entry = controller.CollectEntries();
+                if (entry.mypk)
+                {
+                    return;
+                }
+                source = sourceFactory.CreateRelation(entry.mypi, project.Layout, project.Canvas.pwvy);
+            }
+            if (source == null)
+            {
+                return;
+            }
+            source.Settings.X = menuPoint.X;
+            source.Settings.Y = menuPoint.Y;
+            source.Settings.lghs = MainWindow.AppSettings.SoundSourceDefaultHeight;
+            EditRequested?.Invoke(this, source.Info);
+            history.nlma();
+            if (project.Layout.vgns(source, null))
+            {
+                project.Attach(this, source);
+                history.nlly();
+            }
+            history.nlmb();
+            canvas.Invalidate();
+        }
+
+        /// <summary>The next left drag places a receiver: where it starts, facing where it ends.</summary>
+        private void OnAddReceiverClick(object sender, EventArgs e)
+        {
+            placingReceiver = true;
+            canvas.Cursor = Cursors.Cross;
+        }
+
+        private void PlaceReceiver(PointF position, PointF end)
+        {
+            PointF facing = new PointF(end.X - position.X, end.Y - position.Y);
+            if (facing.X == 0 && facing.Y == 0)
+            {
+                facing = new PointF(1f, 0f);
+            }
+            history.nlma();
+            // The receiver stands at the sitting audience's ear height.
+            receiverWriter.AddLabel(new Point3D(position.X, position.Y, project.Zoom), new Point2D(facing.X, facing.Y), null);
+            history.nlly();
+            history.nlmb();
+            canvas.Invalidate();
+        }
+
+        private void OnCopySourceClick(object sender, EventArgs e)
+        {
+            CopySelectedSource();
+        }
+
+        private void OnPasteSettingsClick(object sender, EventArgs e)
+        {
+            PasteSettings();
+        }
+
+        /// <summary>Keeps the selected line array, with a session of it, for a later paste.</summary>
+        private void CopySelectedSource()
+        {
+            LinearArraySource source = project.Parameters as LinearArraySource;
+            if (source == null || clipFactory == null)
+            {
+                return;
+            }
+            ClearCopiedSoundSource();
+            copiedSource = (IWorkspaceItem)source;
+            copiedSession = clipFactory.Create(source);
+        }
+
+        /// <summary>Hands the copied source's settings on to the selected source.</summary>
+        private void PasteSettings()
+        {
+            IWorkspaceItem target = project.Parameters as IWorkspaceItem;
+            if (copiedSource == null || target == null || target == copiedSource || settingsTransfer == null)
+            {
+                return;
+            }
+            history.nlma();
+            settingsTransfer.Transfer(copiedSource, target, copiedSession);
+            history.nlly();
+            history.nlmb();
+            canvas.Invalidate();
+        }
+
+        private void OnMoveOriginClick(object sender, EventArgs e)
+        {
+            MoveOriginHandler?.Invoke(menuPoint.X, menuPoint.Y);
+        }
+
+        private void OnZoomToFitClick(object sender, EventArgs e)
+        {
+            ZoomToFitContent(true);
+        }
+
+        private void OnExportPictureClick(object sender, EventArgs e)
+        {
+            if (ImageHandler != null)
+            {
+                ImageHandler(GetImage());
+            }
+        }
+
+        private void OnCopyPictureClick(object sender, EventArgs e)
+        {
+            Bitmap image = GetImage();
+            MainWindow.DrawWatermark(image);
+            Clipboard.SetImage(image);
+        }
+
+        private void OnOptionsClick(object sender, EventArgs e)
+        {
+            OptionsRequestedHandler?.Invoke(this, EventArgs.Empty);
+        }
+
+        #endregion
+
+        #region What the view follows
+
+        private void OnCanvasResize(object sender, EventArgs e)
+        {
+            if (fitPending)
+            {
+                ZoomToFitContent(false);
+            }
+            else
+            {
+                UpdateShownSection();
+            }
+            RefreshColorLegend();
+        }
+
+        private void OnProjectChanged(object sender, EventArgs e)
+        {
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnProjectItemChanged(object sender, ModelChangedArgs args)
+        {
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnProjectRefreshed()
+        {
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnProjectLoaded(object sender, EventArgs e)
+        {
+            ClearCopiedSoundSource();
+            SetLevelMap(null);
+            fitPending = true;
+            canvas.Invalidate();
+        }
+
+        /// <summary>
+        /// Another object was selected: the plugin handles followed are its, a selected source
+        /// tells its system, a zone's or a line's background picture is brought up to date.
+        /// </summary>
+        private void OnSelectionChanged(object sender, EventArgs e)
+        {
+            ReleaseMouseHandles();
+            ConnectMouseHandles();
+            IShapeModel selected = project == null ? null : project.Parameters;
+            IWorkspaceItem source = selected as IWorkspaceItem;
+            if (source != null && sender != this)
+            {
+                EditRequested?.Invoke(this, source.Info);
+            }
+            if (pictures != null && (selected is AudienceZoneBase || selected is LineSegment))
+            {
+                pictures.RefreshSelected(selected);
+            }
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnLevelMapChanged(object sender, BitmapCache cache)
+        {
+            if (canvas.InvokeRequired)
+            {
+                canvas.BeginInvoke(new Action(() => SetLevelMap(cache)));
+                return;
+            }
+            SetLevelMap(cache);
+        }
+
+        private void SetLevelMap(BitmapCache cache)
+        {
+            if (levelMap != null && !ReferenceEquals(levelMap, cache))
+            {
+                levelMap.Dispose();
+            }
+            levelMap = cache;
+            RefreshColorLegend();
+        }
+
+        private void OnSourcesChanged(IEnumerable<ISectionItem> items)
+        {
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnVisualsChanged()
+        {
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnHighlightChanged(object value)
+        {
+            ResourceLoader.Dispatch(canvas.Invalidate);
+        }
+
+        private void OnColorSpectrumChanged(object sender, SettingsChangedArgs args)
+        {
+            ResourceLoader.Dispatch(RefreshColorLegend);
+        }
+
+        private void OnThemeChanged()
+        {
+            canvas.Invalidate();
+        }
+
+        private void OnColorsChanged(List<long> ids)
+        {
+            canvas.Invalidate();
+        }
+
+        #endregion
+
+        /// <summary>The top view's drawing surface: a double-buffered control that takes the focus.</summary>
+        private class TopViewCanvas : Control
+        {
+            public TopViewCanvas()
+            {
+                SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw
+                    | ControlStyles.UserPaint | ControlStyles.Selectable, true);
+            }
+        }
+    }
+}
