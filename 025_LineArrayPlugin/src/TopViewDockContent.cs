@@ -728,15 +728,6 @@ namespace LineArrayPlugin
                 graphics.FillPath(fill, path);
                 graphics.DrawPath(outline, path);
             }
-            // The zone's audience areas (its profile rows) inside it.
-            using (Pen profile = new Pen(theme.GetColor("TopView_AudienceProfile_OutlineColor").Palette[role], unit))
-            {
-                foreach (GraphicsPath area in zone.BuildPaths(1.0, 0.0, zone.Fill))
-                {
-                    graphics.DrawPath(profile, area);
-                    area.Dispose();
-                }
-            }
         }
 
         private void DrawLine(Graphics graphics, LineSegment line, float unit, bool onScreen)
@@ -777,7 +768,7 @@ namespace LineArrayPlugin
             using (Brush back = new SolidBrush(theme.GetColor("MouseHandleBackground").Color))
             using (Pen edge = new Pen(theme.GetColor("MouseHandleOutline").Color, unit))
             {
-                foreach (DragHandle handle in selected.GetChildren().Where(handle => handle.isActive))
+                foreach (DragHandle handle in selected.GetChildren())
                 {
                     RectangleF box = new RectangleF((float)handle.X - size / 2f, (float)handle.Y - size / 2f, size, size);
                     graphics.FillRectangle(back, box);
@@ -871,10 +862,15 @@ namespace LineArrayPlugin
 
         #region The pointer
 
-        /// <summary>The object under the pointer: the selected one first, then receivers, sources, lines and zones.</summary>
+        /// <summary>
+        /// The object under the pointer: the selected one first, then receivers, sources, lines
+        /// and zones. A source is hit within half a metre (or a few pixels) of where it stands, as
+        /// a line array has no outline in the plan.
+        /// </summary>
         private ShapeElement HitTest(PointF point)
         {
             float tolerance = HitPixels / scale;
+            double sourceRadius = Math.Max(0.5, 2 * tolerance);
             IEnumerable<ShapeElement> candidates = new[] { project.Parameters as ShapeElement }
                 .Concat(project.Strokes)
                 .Concat(project.Views.OfType<ShapeElement>())
@@ -882,6 +878,11 @@ namespace LineArrayPlugin
                 .Concat(project.Nodes.AsEnumerable().Reverse());
             foreach (ShapeElement shape in candidates.Where(shape => shape != null))
             {
+                IWorkspaceItem source = shape as IWorkspaceItem;
+                if (source != null && Math.Abs(source.Width - point.X) <= sourceRadius && Math.Abs(source.Height - point.Y) <= sourceRadius)
+                {
+                    return shape;
+                }
                 using (GraphicsPath path = shape.GetPath())
                 using (Pen pen = new Pen(Color.Black, 2f * tolerance))
                 {
@@ -902,8 +903,7 @@ namespace LineArrayPlugin
                 return null;
             }
             double radius = HandleSize / scale;
-            return selected.GetChildren().FirstOrDefault(handle => handle.isActive
-                && Math.Abs(handle.X - point.X) <= radius && Math.Abs(handle.Y - point.Y) <= radius);
+            return selected.GetChildren().FirstOrDefault(handle => Math.Abs(handle.X - point.X) <= radius && Math.Abs(handle.Y - point.Y) <= radius);
         }
 
         private int MouseHandleAt(PointF point)
@@ -970,6 +970,8 @@ namespace LineArrayPlugin
                     return;
                 }
                 Select(hit);
+                // The handles are brought to where the object stands before its own is dragged.
+                hit.GetChildren();
                 dragHandle = hit.Owner;
             }
             if (dragHandle != null)
@@ -1226,6 +1228,7 @@ namespace LineArrayPlugin
                 EndEdit();
                 return;
             }
+            selected.GetChildren();
             DragHandle handle = selected.Owner;
             if (handle == null)
             {
@@ -1511,7 +1514,7 @@ namespace LineArrayPlugin
             ConnectMouseHandles();
             IShapeModel selected = project == null ? null : project.Parameters;
             IWorkspaceItem source = selected as IWorkspaceItem;
-            if (source != null && sender != this)
+            if (source != null)
             {
                 EditRequested?.Invoke(this, source.Info);
             }
