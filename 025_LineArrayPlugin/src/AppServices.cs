@@ -80,7 +80,7 @@ namespace LineArrayPlugin
             IPlacementWriter mwag,
             IMessageSink mwcr,
             IStepControl mwcs,
-            IDrawingListener mwba,
+            IScopedSession mwba,
             IConnector3 mwbc)
         {
             this.mwam = mwam;
@@ -475,9 +475,10 @@ namespace LineArrayPlugin
         public IStepControl mwcs { get; }
 
         /// <summary>
-        /// Writes the pointer's position into the status bar.
+        /// The level at the top view's pointer, shown with its position in the status bar
+        /// (DirectSoundCalculation).
         /// </summary>
-        public IDrawingListener mwba { get; }
+        public IScopedSession mwba { get; }
 
         /// <summary>
         /// Follows the mouse handles of a plugin source.

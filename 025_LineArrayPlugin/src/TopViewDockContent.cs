@@ -66,7 +66,7 @@ namespace LineArrayPlugin
 
         private ProjectModel project;
         private IItemCollection2<ISectionItem> sources;
-        private IDrawingListener cursorListener;
+        private IScopedSession pointerLevel;
         private IConnector3 handleConnector;
         private IRowSource handleRows;
         private BitmapCache levelMap;
@@ -399,10 +399,10 @@ namespace LineArrayPlugin
             Close();
         }
 
-        /// <summary>The status bar the pointer's position is written to.</summary>
-        public void SetCursorCallback(IDrawingListener listener)
+        /// <summary>What computes the level under the pointer and shows it with the position in the status bar.</summary>
+        public void SetCursorCallback(IScopedSession session)
         {
-            cursorListener = listener;
+            pointerLevel = session;
         }
 
         /// <summary>What follows the mouse handles of the selected plugin source.</summary>
@@ -988,10 +988,6 @@ namespace LineArrayPlugin
                 return;
             }
             PointF point = ToPlan(e.Location);
-            if (cursorListener != null)
-            {
-                cursorListener.ShowPoint2D(new Point2D(point.X, point.Y));
-            }
             if (panning)
             {
                 offset = new PointF(panStart.X - e.X / scale, panStart.Y + e.Y / scale);
@@ -1015,6 +1011,12 @@ namespace LineArrayPlugin
             {
                 canvas.Cursor = Cursors.Cross;
                 return;
+            }
+            if (pointerLevel != null)
+            {
+                // The level at the sitting audience's ear height under the pointer goes to the
+                // status bar.
+                pointerLevel.Begin(new Point3D(point.X, point.Y, project.Zoom));
             }
             UpdateHover(point);
         }
@@ -1072,9 +1074,9 @@ namespace LineArrayPlugin
 
         private void OnCanvasMouseLeave(object sender, EventArgs e)
         {
-            if (cursorListener != null)
+            if (pointerLevel != null)
             {
-                cursorListener.ClearText();
+                pointerLevel.End();
             }
             if (highlighted.Value != null)
             {
