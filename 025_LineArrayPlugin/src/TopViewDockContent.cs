@@ -143,7 +143,7 @@ namespace LineArrayPlugin
                 themeManager.GetColor("TopView_SoundSource_BackgroundColor"), themeManager.GetColor("TopView_SoundSource_OutlineColor"));
 
             Name = ViewNames.TopViewName;
-            Text = ViewNames.TopViewName;
+            Text = "Top view";
             CloseButtonVisible = false;
             CloseButton = false;
 
@@ -498,6 +498,12 @@ namespace LineArrayPlugin
             {
                 DrawSelection(graphics, PixelSize(graphics));
             }
+        }
+
+        protected override string GetPersistString()
+        {
+            // The saved window layouts find the view by this key (MainWindow.GetDockContent).
+            return ViewNames.TopViewName;
         }
 
         protected override void OnClosed(EventArgs e)
