@@ -15,7 +15,8 @@ namespace LineArrayPlugin
     /// The top view: the project's plan seen from above, as the main window's document. It shows
     /// the background pictures, the level map of the mapping, the audience zones, receivers and
     /// section lines (PaintView), the sound sources (the visuals of the signal holder), the colour
-    /// legend, an overview of the whole plan and a ruler. The wheel zooms about the pointer,
+    /// legend (whose range follows the computed levels), an overview of the whole plan and a
+    /// ruler; the level under the pointer goes to the status bar. The wheel zooms about the pointer,
     /// dragging the empty plan pans it; a click selects the object under the pointer (for the
     /// project and, unless locked, for the side views), dragging it or one of its handles edits
     /// it, a double click asks for its properties, the arrow keys move and turn it. Its menu adds
@@ -238,6 +239,7 @@ namespace LineArrayPlugin
                     project.Reloaded += OnSelectionChanged;
                     project.Refreshed += OnProjectRefreshed;
                     project.MappingBitmaps.Changed += OnLevelMapChanged;
+                    project.ViewRange.edeb += OnLevelsComputed;
                 }
                 fitPending = true;
                 canvas.Invalidate();
@@ -555,6 +557,7 @@ namespace LineArrayPlugin
             project.Reloaded -= OnSelectionChanged;
             project.Refreshed -= OnProjectRefreshed;
             project.MappingBitmaps.Changed -= OnLevelMapChanged;
+            project.ViewRange.edeb -= OnLevelsComputed;
         }
 
         #region The view: plan to pixels
@@ -1541,6 +1544,42 @@ namespace LineArrayPlugin
                 return;
             }
             SetLevelMap(cache);
+        }
+
+        private void OnLevelsComputed(object sender, ILayoutInfo levels)
+        {
+            ResourceLoader.Dispatch(() => ScaleColorSpectrum(levels));
+        }
+
+        /// <summary>
+        /// While the colour scale is automatic for the weighting in use (weighting 2: the S/N
+        /// ratio, else the direct SPL), the top view's colour range follows the computed levels;
+        /// a range narrower than 0.2 dB is widened by 0.1 dB each way, and levels without a finite
+        /// bound leave the range empty (NaN).
+        /// </summary>
+        private void ScaleColorSpectrum(ILayoutInfo levels)
+        {
+            bool automatic = MainWindow.AppSettings.MappingSettingsWeighting == 2
+                ? MainWindow.AppSettings.MappingColorSpectrumAutoSNRatio
+                : MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL;
+            if (!automatic || levels == null || levels.Start == null)
+            {
+                return;
+            }
+            float minimum = levels.Start.txtv;
+            float maximum = levels.Start.txtw;
+            if (float.IsInfinity(minimum) || float.IsInfinity(maximum))
+            {
+                minimum = float.NaN;
+                maximum = float.NaN;
+            }
+            else if (minimum + 0.2f > maximum)
+            {
+                minimum -= 0.1f;
+                maximum += 0.1f;
+            }
+            colorSpectrum.Move(minimum, maximum);
+            colorSpectrum.Apply(this, true, false);
         }
 
         private void SetLevelMap(BitmapCache cache)
