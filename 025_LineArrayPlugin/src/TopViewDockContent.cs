@@ -390,6 +390,8 @@ namespace LineArrayPlugin
             project = null;
             Sources = null;
             ReleaseMouseHandles();
+            handleConnector = null;
+            pointerLevel = null;
             ReleaseNotice();
             SetLevelMap(null);
             theme.ThemeChanged -= OnThemeChanged;
