@@ -497,6 +497,7 @@ namespace LineArrayPlugin
                 {
                     DrawReceiver(graphics, receiver, unit, context.OnScreen);
                 }
+                DrawLabels(graphics);
             }
             if (context.OnScreen)
             {
@@ -759,6 +760,52 @@ namespace LineArrayPlugin
             {
                 graphics.DrawPath(circle, path);
             }
+        }
+
+        /// <summary>
+        /// The zones' names at their middle and the receivers' numbers beside them, in the
+        /// edition's font, upright whatever the plan's transform.
+        /// </summary>
+        private void DrawLabels(Graphics graphics)
+        {
+            Matrix transform = graphics.Transform;
+            List<KeyValuePair<string, PointF>> zoneLabels = new List<KeyValuePair<string, PointF>>();
+            foreach (AudienceZoneBase zone in project.Nodes)
+            {
+                using (GraphicsPath path = zone.GetPath())
+                {
+                    RectangleF bounds = path.GetBounds();
+                    zoneLabels.Add(new KeyValuePair<string, PointF>(zone.Label, new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f)));
+                }
+            }
+            List<KeyValuePair<string, PointF>> receiverLabels = project.Strokes
+                .Select(receiver => new KeyValuePair<string, PointF>(receiver.Number.ToString(), new PointF((float)receiver.Width, (float)receiver.Height)))
+                .ToList();
+            System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
+            graphics.ResetTransform();
+            using (Brush zoneBrush = new SolidBrush(theme.GetColor("TopView_AudienceProfile_AreaLabelColor").Color))
+            using (Brush receiverBrush = new SolidBrush(theme.GetColor("Receiver_NumberColor").Color))
+            using (StringFormat centred = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+            {
+                foreach (KeyValuePair<string, PointF> label in zoneLabels)
+                {
+                    graphics.DrawString(label.Key, projectInfo.Font, zoneBrush, ToPixel(transform, label.Value), centred);
+                }
+                foreach (KeyValuePair<string, PointF> label in receiverLabels)
+                {
+                    PointF pixel = ToPixel(transform, label.Value);
+                    graphics.DrawString(label.Key, projectInfo.Font, receiverBrush, pixel.X + 6f, pixel.Y - projectInfo.Font.Height - 2f);
+                }
+            }
+            graphics.Restore(state);
+            transform.Dispose();
+        }
+
+        private static PointF ToPixel(Matrix transform, PointF point)
+        {
+            PointF[] points = { point };
+            transform.TransformPoints(points);
+            return points[0];
         }
 
         /// <summary>The selected object's outline and its handles.</summary>
