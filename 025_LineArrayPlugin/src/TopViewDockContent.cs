@@ -20,7 +20,8 @@ namespace LineArrayPlugin
     /// dragging the empty plan pans it; a click selects the object under the pointer (for the
     /// project and, unless locked, for the side views), dragging it or one of its handles edits
     /// it, a double click asks for its properties, the arrow keys move and turn it. Its menu adds
-    /// sources and receivers, copies a source and pastes its settings onto another, moves the
+    /// sources, receivers, audience zones and section lines (a zone or a line is drawn by a drag),
+    /// copies a source and pastes its settings onto another, moves the
     /// origin, exports the picture and opens the options.
     /// </summary>
     internal class TopViewDockContent : DockContent, IImageSource, BitmapProvider
@@ -57,6 +58,8 @@ namespace LineArrayPlugin
         private readonly ContextMenuStrip contextMenu;
         private readonly ToolStripMenuItem addSourceItem;
         private readonly ToolStripMenuItem addReceiverItem;
+        private readonly ToolStripMenuItem addZoneItem;
+        private readonly ToolStripMenuItem addLineItem;
         private readonly ToolStripMenuItem copySourceItem;
         private readonly ToolStripMenuItem pasteSettingsItem;
         private readonly ToolStripMenuItem moveOriginItem;
@@ -90,6 +93,12 @@ namespace LineArrayPlugin
         private int mouseHandleIndex = -1;
         private bool dragging;
         private bool placingReceiver;
+
+        // The object being drawn by a drag: how a new one is made, how it joins the project, and
+        // the one made at the press.
+        private Func<ShapeElement> newObject;
+        private Action<ShapeElement> addObject;
+        private ShapeElement drawnObject;
 
         // The copied source and its session, whose settings a paste hands on.
         private IWorkspaceItem copiedSource;
@@ -172,6 +181,13 @@ namespace LineArrayPlugin
             contextMenu = new ContextMenuStrip();
             addSourceItem = AddMenuItem("Add sound source...", OnAddSourceClick);
             addReceiverItem = AddMenuItem("Add receiver", OnAddReceiverClick);
+            addZoneItem = AddMenuItem("Add audience zone", null);
+            foreach (string zoneType in AudienceZoneState.ZoneTypeNames)
+            {
+                string type = zoneType;
+                addZoneItem.DropDownItems.Add(zoneType, null, (sender, e) => BeginDrawing(() => AudienceZoneState.CreateZone(type), zone => project.Diagram.AddNode((AudienceZoneBase)zone)));
+            }
+            addLineItem = AddMenuItem("Add section line", (sender, e) => BeginDrawing(() => new LineSegment(), line => project.ItemSet.Add((LineSegment)line)));
             contextMenu.Items.Add(new ToolStripSeparator());
             copySourceItem = AddMenuItem("Copy sound source", OnCopySourceClick);
             pasteSettingsItem = AddMenuItem("Paste sound source settings", OnPasteSettingsClick);
@@ -502,6 +518,7 @@ namespace LineArrayPlugin
             if (context.OnScreen)
             {
                 DrawSelection(graphics, PixelSize(graphics));
+                DrawDrawnObject(graphics, PixelSize(graphics));
             }
         }
 
@@ -543,7 +560,10 @@ namespace LineArrayPlugin
         private ToolStripMenuItem AddMenuItem(string text, EventHandler onClick)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(text);
-            item.Click += onClick;
+            if (onClick != null)
+            {
+                item.Click += onClick;
+            }
             contextMenu.Items.Add(item);
             return item;
         }
@@ -808,6 +828,20 @@ namespace LineArrayPlugin
             return points[0];
         }
 
+        /// <summary>The object a drag is drawing, dashed until it joins the project.</summary>
+        private void DrawDrawnObject(Graphics graphics, float unit)
+        {
+            if (drawnObject == null)
+            {
+                return;
+            }
+            using (GraphicsPath path = drawnObject.GetPath())
+            using (Pen pen = new Pen(theme.GetColor("TopView_AudienceZone_OutlineColor").Palette[ColorRole.Highlighted], 1.5f * unit) { DashStyle = DashStyle.Dash })
+            {
+                graphics.DrawPath(pen, path);
+            }
+        }
+
         /// <summary>The selected object's outline and its handles.</summary>
         private void DrawSelection(Graphics graphics, float unit)
         {
@@ -1012,6 +1046,12 @@ namespace LineArrayPlugin
             {
                 return;
             }
+            if (newObject != null)
+            {
+                drawnObject = newObject();
+                drawnObject.Drag(point, point, null, false);
+                return;
+            }
             mouseHandleIndex = MouseHandleAt(point);
             if (mouseHandleIndex >= 0)
             {
@@ -1065,7 +1105,13 @@ namespace LineArrayPlugin
                 canvas.Invalidate();
                 return;
             }
-            if (placingReceiver)
+            if (drawnObject != null)
+            {
+                drawnObject.Drag(pressPoint, point, null, ModifierKeys == Keys.Control);
+                canvas.Invalidate();
+                return;
+            }
+            if (placingReceiver || newObject != null)
             {
                 canvas.Cursor = Cursors.Cross;
                 return;
@@ -1097,6 +1143,11 @@ namespace LineArrayPlugin
                 placingReceiver = false;
                 canvas.Cursor = Cursors.Default;
                 PlaceReceiver(pressPoint, point);
+                return;
+            }
+            if (e.Button == MouseButtons.Left && drawnObject != null)
+            {
+                FinishDrawing(point, ModifierKeys == Keys.Control);
                 return;
             }
             if (!dragging)
@@ -1241,7 +1292,9 @@ namespace LineArrayPlugin
             if (e.KeyCode == Keys.Escape)
             {
                 placingReceiver = false;
+                EndDrawing();
                 canvas.Cursor = Cursors.Default;
+                canvas.Invalidate();
                 return;
             }
             if (e.Control && e.KeyCode == Keys.C)
@@ -1394,6 +1447,8 @@ namespace LineArrayPlugin
             IWorkspaceItem selectedSource = hasProject ? project.Parameters as IWorkspaceItem : null;
             addSourceItem.Enabled = hasProject && sourceDialog != null && sourceFactory != null;
             addReceiverItem.Enabled = hasProject && receiverWriter != null;
+            addZoneItem.Enabled = hasProject;
+            addLineItem.Enabled = hasProject;
             copySourceItem.Enabled = selectedSource is LinearArraySource && clipFactory != null;
             pasteSettingsItem.Enabled = copiedSource != null && selectedSource != null && selectedSource != copiedSource && settingsTransfer != null;
             moveOriginItem.Enabled = hasProject && MoveOriginHandler != null;
@@ -1434,9 +1489,50 @@ namespace LineArrayPlugin
             canvas.Invalidate();
         }
 
+        /// <summary>The next left drag draws a new object from where it starts to where it ends.</summary>
+        private void BeginDrawing(Func<ShapeElement> create, Action<ShapeElement> add)
+        {
+            placingReceiver = false;
+            newObject = create;
+            addObject = add;
+            canvas.Cursor = Cursors.Cross;
+        }
+
+        /// <summary>
+        /// The drawn object takes its final shape and joins the project selected, as one undo
+        /// step; a drag that did not move draws nothing.
+        /// </summary>
+        private void FinishDrawing(PointF end, bool constrained)
+        {
+            ShapeElement drawn = drawnObject;
+            Action<ShapeElement> add = addObject;
+            EndDrawing();
+            canvas.Cursor = Cursors.Default;
+            if (end == pressPoint)
+            {
+                canvas.Invalidate();
+                return;
+            }
+            drawn.Drag(pressPoint, end, null, constrained);
+            history.nlma();
+            add(drawn);
+            Select(drawn);
+            history.nlly();
+            history.nlmb();
+            canvas.Invalidate();
+        }
+
+        private void EndDrawing()
+        {
+            newObject = null;
+            addObject = null;
+            drawnObject = null;
+        }
+
         /// <summary>The next left drag places a receiver: where it starts, facing where it ends.</summary>
         private void OnAddReceiverClick(object sender, EventArgs e)
         {
+            EndDrawing();
             placingReceiver = true;
             canvas.Cursor = Cursors.Cross;
         }

@@ -26,6 +26,12 @@ namespace LineArrayPlugin
 
         public static bool eool { get; set; }
 
+        /// <summary>The kinds of zone, by the type names they are saved under.</summary>
+        public static IEnumerable<string> ZoneTypeNames => ZoneTypes.Keys;
+
+        /// <summary>A new zone of the kind saved under the type name (one of ZoneTypeNames).</summary>
+        public static AudienceZoneBase CreateZone(string type) => ZoneTypes[type]();
+
         public event Action<object, AudienceZoneChangedEventArgs2> SelectionChanged;
 
         public event NodeEventHandler Resized;
