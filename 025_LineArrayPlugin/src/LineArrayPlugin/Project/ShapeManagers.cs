@@ -99,24 +99,28 @@ namespace LineArrayPlugin
 
         public IEnumerable<ReceiverModel> qlit => Items;
 
+        /// <summary>
+        /// Takes the receiver out of the project, and out of the audience area that held it. The
+        /// project calls this to remove receivers (RemoveStroke, DeleteSelected) and its
+        /// RemoveStroke to add them (AddStroke, loading), so the two names are the other way round.
+        /// </summary>
         public void AddStroke(ReceiverModel receiver)
         {
-            // A receiver an audience area held comes back from it: it leaves the area's list and
-            // is no longer anchored there.
             if (receiver.Anchor != null && receiver.Anchor.Strokes.Remove(receiver))
             {
                 receiver.Anchor = null;
             }
-            AddItem(receiver);
-            Released?.Invoke(receiver, new DragArgs(false, true, receiver));
-        }
-
-        public void RemoveStroke(ReceiverModel receiver)
-        {
             if (RemoveItem(receiver))
             {
                 Released?.Invoke(receiver, new DragArgs(false, false, receiver));
             }
+        }
+
+        /// <summary>Adds the receiver to the project (see AddStroke).</summary>
+        public void RemoveStroke(ReceiverModel receiver)
+        {
+            AddItem(receiver);
+            Released?.Invoke(receiver, new DragArgs(false, true, receiver));
         }
 
         protected override ReceiverModel Load(SourceTarget store, string key)
