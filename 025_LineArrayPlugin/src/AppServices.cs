@@ -83,7 +83,18 @@ namespace LineArrayPlugin
             IStateSourceFactory mwdm,
             ISessionProvider2 mwdl,
             IMessageSink mwcr,
-            IChangeSource mwbx)
+            IChangeSource mwbx,
+            ISignalHolder mwam,
+            IHasShape mwbg,
+            Geometry.IRulerView mwbh,
+            IOpenerUntyped mwbi,
+            IDataTransfer mwbo,
+            ILockable mwbn,
+            IPositioned mwbq,
+            IPlacementWriter mwag,
+            IStepControl mwcs,
+            IScopedSession mwba,
+            IConnector3 mwbc)
         {
             this.mwbx = mwbx;
             this.mwcr = mwcr;
@@ -99,6 +110,17 @@ namespace LineArrayPlugin
             this.mwcz = mwcz;
             this.mwdm = mwdm;
             this.mwdl = mwdl;
+            this.mwam = mwam;
+            this.mwbg = mwbg;
+            this.mwbh = mwbh;
+            this.mwbi = mwbi;
+            this.mwbo = mwbo;
+            this.mwbn = mwbn;
+            this.mwbq = mwbq;
+            this.mwag = mwag;
+            this.mwcs = mwcs;
+            this.mwba = mwba;
+            this.mwbc = mwbc;
             this.mwaj = mwaj;
             this.mwdk = mwdk;
             this.mwbb = mwbb;
@@ -474,6 +496,62 @@ namespace LineArrayPlugin
         public IChangeSource mwbx { get; }
 
         /// <summary>
+        /// The top view's sound source visuals (TopViewSoundSourcesController).
+        /// </summary>
+        public ISignalHolder mwam { get; }
+
+        /// <summary>
+        /// The section of the plan the top view shows (TopViewHost).
+        /// </summary>
+        public IHasShape mwbg { get; }
+
+        /// <summary>
+        /// The top view's ruler.
+        /// </summary>
+        public Geometry.IRulerView mwbh { get; }
+
+        /// <summary>
+        /// The names of the objects the top view's pointer is over.
+        /// </summary>
+        public IOpenerUntyped mwbi { get; }
+
+        /// <summary>
+        /// Pastes a copied source's settings onto another source.
+        /// </summary>
+        public IDataTransfer mwbo { get; }
+
+        /// <summary>
+        /// The object the side views show, which the top view selects unless it is locked.
+        /// </summary>
+        public ILockable mwbn { get; }
+
+        /// <summary>
+        /// The steps the arrow keys move and turn the selected object by (NavigationSettings).
+        /// </summary>
+        public IPositioned mwbq { get; }
+
+        /// <summary>
+        /// Places a new receiver (LabelAdder).
+        /// </summary>
+        public IPlacementWriter mwag { get; }
+
+        /// <summary>
+        /// Holds back updates while an object is dragged (StepUp at its start, StepDown at its end).
+        /// </summary>
+        public IStepControl mwcs { get; }
+
+        /// <summary>
+        /// The level at the top view's pointer, shown with its position in the status bar
+        /// (DirectSoundCalculation).
+        /// </summary>
+        public IScopedSession mwba { get; }
+
+        /// <summary>
+        /// Follows the mouse handles of a plugin source.
+        /// </summary>
+        public IConnector3 mwbc { get; }
+
+        /// <summary>
         /// The FIR transmission of one source's virtual EQ (the last root made; its menu reaches it
         /// statically).
         /// </summary>
@@ -552,6 +630,17 @@ namespace LineArrayPlugin
             yield return mwcn;
             yield return mwdm;
             yield return mwdl;
+            yield return mwam;
+            yield return mwbg;
+            yield return mwbh;
+            yield return mwbi;
+            yield return mwbo;
+            yield return mwbn;
+            yield return mwbq;
+            yield return mwag;
+            yield return mwcs;
+            yield return mwba;
+            yield return mwbc;
         }
     }
 }
