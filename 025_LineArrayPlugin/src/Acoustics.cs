@@ -440,6 +440,8 @@ namespace LineArrayPlugin
         bool SetShape(int index, IGeometry geometry);
         void Assign(ILayoutShape shape, IEnumerable<IGeometry> geometries);
         void Assign(ILayoutShape shape, int count, IList<IGeometry> geometries);
+        /// <summary>The frame, the number of boxes and the boxes, as the filter project writes them (Assign).</summary>
+        void Configure(ILayoutShape shape, int count, IList<IGeometry> geometries);
         void Flush();
         ILayoutShape utqm { get; }
         int utqe { get; }

@@ -14,6 +14,9 @@ namespace LineArrayPlugin
 
         LinearrayDefinition Swatch { get; }
 
+        /// <summary>The request the source was made from (its rigging's element states are made for it).</summary>
+        IRequest Theme { get; }
+
         /// <summary>
         /// Applies the preset stored under the entry name.
         /// </summary>

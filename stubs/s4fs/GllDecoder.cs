@@ -14,7 +14,8 @@
 //   logo = iVBORw0KGgo...           an image in base64; may repeat
 //   box = X12, 131, 90, 10          a box: name, dB SPL at 1 m, horizontal and vertical
 //                                   coverage in degrees (optional, 0 = flat), then optionally
-//                                   width, height and depth in metres; may repeat
+//                                   width, height and depth in metres, then optionally the
+//                                   mass in kg; may repeat
 //   splay = X12, 0, 0.5, 1, 2       the splay angles (degrees) between two boxes of a type
 //                                   named by an earlier box line; may repeat (appends)
 //   steps = X12, 30, 1              the optimizer's number of steps and step size (cm) for
@@ -208,14 +209,14 @@ namespace s4fs
 
         /// <summary>
         /// Reads "name, sensitivity[, horizontal coverage[, vertical coverage[, width, height,
-        /// depth]]]"; null when the name is empty or a number can't be read.
+        /// depth[, mass]]]]"; null when the name is empty or a number can't be read.
         /// </summary>
         private static BoxData ParseBox(string value)
         {
             var parts = value.Split(',');
-            if (parts.Length < 2 || parts.Length > 7 || parts.Length == 5 || parts.Length == 6 || parts[0].Trim().Length == 0)
+            if (parts.Length < 2 || parts.Length > 8 || parts.Length == 5 || parts.Length == 6 || parts[0].Trim().Length == 0)
                 return null;
-            var numbers = new double[6];
+            var numbers = new double[7];
             for (int i = 1; i < parts.Length; i++)
             {
                 if (!double.TryParse(parts[i].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i - 1]))
@@ -225,7 +226,8 @@ namespace s4fs
             {
                 Width = numbers[3],
                 Height = numbers[4],
-                Depth = numbers[5]
+                Depth = numbers[5],
+                Mass = numbers[6]
             };
         }
 

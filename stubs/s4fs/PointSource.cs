@@ -40,6 +40,9 @@ namespace s4fs
 
         public double Depth { get; set; }
 
+        /// <summary>The cabinet's mass in kg (0 = not given).</summary>
+        public double Mass { get; set; }
+
         /// <summary>The splay angles between two boxes of this type, in file order.</summary>
         public IList<SplayAngle> SplayAngles { get; } = new List<SplayAngle>();
 

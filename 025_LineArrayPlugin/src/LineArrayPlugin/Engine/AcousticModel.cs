@@ -201,6 +201,9 @@ namespace LineArrayPlugin
 
         public double Depth => Box.Depth;
 
+        /// <summary>The box's mass in kg (0 where not given).</summary>
+        public double Mass => Box.Mass;
+
         /// <summary>The box's horizontal coverage angle in degrees (0 = not given).</summary>
         public double CoverageAngle => Box.HorizontalCoverage;
 
@@ -236,8 +239,8 @@ namespace LineArrayPlugin
         /// <summary>The rigging points: the middle of the top front and top rear edges.</summary>
         public ItemList<Vector32> SuspensionPoints { get; }
 
-        /// <summary>The reference point of the outline (the middle of its top front edge).</summary>
-        public Vector32 Anchor => new Vector32(0.0, 0.0, 0.0);
+        /// <summary>Where the box below hangs: the middle of the outline's bottom front edge.</summary>
+        public Vector32 Anchor => new Vector32(0.0, 0.0, -Box.Height);
 
         /// <summary>From the rear of the box to its front.</summary>
         public Vector32 Front => new Vector32(0.0, Box.Depth, 0.0);

@@ -111,7 +111,7 @@ namespace LineArrayPlugin
                 boxX += offset.X * cosE * sinA + offset.Y * cosA - offset.Z * sinE * sinA;
                 boxY += -offset.X * cosE * cosA + offset.Y * sinA + offset.Z * sinE * cosA;
                 boxZ += offset.X * sinE + offset.Z * cosE;
-                tilt = path.Element.Origin.Rotation.Degrees;
+                tilt = path.Element.Origin.Elevation.Degrees;
             }
 
             double dx = location.X - boxX;
@@ -273,13 +273,34 @@ namespace LineArrayPlugin
         /// </summary>
         private void Hang()
         {
-            var position = new Location2(0.0, 0.0, 0.0);
+            Hang(Model.Elements, new Location2(0.0, 0.0, 0.0));
+        }
+
+        /// <summary>
+        /// Hangs the elements one under the other from the top point, as Hang does (a line array's
+        /// rigging hangs its boxes from its frame so). An element is moved only where its place
+        /// or tilt changes.
+        /// </summary>
+        internal static void Hang(IEnumerable<ArrayElement> elements, Location2 top)
+        {
+            var position = top;
             double tilt = 0.0;
-            foreach (ArrayElement element in Model.Elements)
+            foreach (ArrayElement element in elements)
             {
                 tilt -= element.SplayAngleRad;
-                element.Orientation = new AxisVectors(0.0, tilt * 180.0 / Math.PI, 0.0);
-                element.Position = position;
+                double degrees = tilt * 180.0 / Math.PI;
+                AxisVectors aim = element.Orientation;
+                if (Math.Abs(aim.Elevation.Degrees - degrees) > 1e-9 || aim.Azimuth.Degrees != 0.0 || aim.Roll.Degrees != 0.0)
+                {
+                    element.Orientation = new AxisVectors(0.0, degrees, 0.0);
+                }
+
+                Location2 current = element.Position;
+                if (current.X != position.X || current.Y != position.Y || current.Z != position.Z)
+                {
+                    element.Position = position;
+                }
+
                 position = element.Start.qkau();
             }
         }
