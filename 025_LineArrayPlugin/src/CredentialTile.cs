@@ -116,6 +116,12 @@ namespace LineArrayPlugin
             private set { profiles = value; }
         }
 
+        /// <summary>The frames by key (Profiles), as a filter project names the layout's types.</summary>
+        public Dictionary<string, ILayoutShape> Types => Profiles;
+
+        /// <summary>The box kinds by key (Sections), as a filter project names their geometries.</summary>
+        public Dictionary<string, IGeometry> Geometries => Sections;
+
         /// <summary>
         /// The cache key joins the three names with underscores, e.g. ("A", "B", "S") gives
         /// "A_B_S". On a miss, HasPointGroup fills the cache for that key. Returns the first

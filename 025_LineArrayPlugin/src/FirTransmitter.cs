@@ -94,7 +94,7 @@ namespace LineArrayPlugin
             // ExternalSoundSource is checked first, so an item that is also an IToolWorkspace uses
             // entry 1 rather than entry 0.
             if (item is ExternalSoundSource externalSource)
-                return externalSource.Style.xfib(1).qgxx.rxvc;
+                return ((PointSourceDefinition)externalSource.Host).xfib(1).qgxx.rxvc;
             if (item is IToolWorkspace workspace)
                 return workspace.Swatch.xfib(0).qgxx.rxvc;
             throw new InvalidOperationException("The selected system can not be used to transmit FIRs to Armonia.");

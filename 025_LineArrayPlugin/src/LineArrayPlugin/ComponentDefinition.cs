@@ -21,6 +21,15 @@ namespace LineArrayPlugin
             frameTypeDefinition = frames;
         }
 
+        public ComponentDefinition(string name, string caption, Location2 direction, bool isOpen, IList<ISurface> frames, IDictionary<string, InputConfiguration> inputConfigurations)
+            : this(name, caption, direction, isOpen, frames)
+        {
+            InputConfigurations = inputConfigurations;
+        }
+
+        /// <summary>The component's input configurations by name (none unless given).</summary>
+        public IDictionary<string, InputConfiguration> InputConfigurations { get; } = new Dictionary<string, InputConfiguration>();
+
         public string Name { get; }
 
         public string Caption { get; }

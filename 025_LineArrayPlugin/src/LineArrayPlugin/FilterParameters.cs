@@ -23,6 +23,9 @@ namespace LineArrayPlugin
 
         /// <summary>The index of the selected slope in the band's slope list.</summary>
         int Slope { get; set; }
+
+        /// <summary>The filter's order: the bank keeps order n as slope index n - 1.</summary>
+        int Order { get; set; }
     }
 
     /// <summary>
@@ -141,6 +144,12 @@ namespace LineArrayPlugin
         {
             get { return band.SelectedSlopeIndex; }
             set { band.SelectedSlopeIndex = value; }
+        }
+
+        public int Order
+        {
+            get { return band.SelectedSlopeIndex + 1; }
+            set { band.SelectedSlopeIndex = value - 1; }
         }
 
         private void OnBandChanged(object sender, PropertyChangedEventArgs e)

@@ -1,32 +1,30 @@
-using System;
-
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The kind of a layout's element type (ILayoutState.Mode): TypeId is the id under which
-    /// the tool's Types hold it (FilterProjectWriter.ApplyItems looks it up there).
+    /// The kind of a layout's element type (ILayoutState.Mode): TypeId is the key under which
+    /// the tool's Types (its frames) hold it (FilterProjectWriter.ApplyItems looks it up there).
     /// </summary>
     internal class ArrayType
     {
-        public ArrayType(Guid typeId)
+        public ArrayType(string typeId)
         {
             TypeId = typeId;
         }
 
-        public Guid TypeId { get; private set; }
+        public string TypeId { get; private set; }
     }
 
     /// <summary>
     /// A layout box's reference to its geometry (BoxData.Reference, ILayoutState.Items):
-    /// GeometryId is the id under which the tool's Geometries hold it.
+    /// GeometryId is the key under which the tool's Geometries (its box kinds) hold it.
     /// </summary>
     internal class BoxReference
     {
-        public BoxReference(Guid geometryId)
+        public BoxReference(string geometryId)
         {
             GeometryId = geometryId;
         }
 
-        public Guid GeometryId { get; private set; }
+        public string GeometryId { get; private set; }
     }
 }

@@ -31,7 +31,7 @@ namespace LineArrayPlugin
             // One element a box, in box order, held by the source's model.
             State.GetCollection<ArrayElement>().AddRange(groups
                 .SelectMany(group => group)
-                .Select(item => new ArrayElement(CreateGeometry(((BoxPath)item).Box))));
+                .Select(item => CreateElement(((BoxPath)item).Box)));
             State.Changed += RaiseChanged;
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
@@ -173,6 +173,17 @@ namespace LineArrayPlugin
             copy.Model = new PatchFactory(copy.State);
             copy.State.GetCollection<ArrayElement>().AddRange(Model.Elements);
             return copy;
+        }
+
+        /// <summary>
+        /// The element of a box: its shape and what it is (its name, aimed forward, and the input
+        /// configurations its definition entry gives).
+        /// </summary>
+        private ArrayElement CreateElement(s4fs.BoxData box)
+        {
+            var element = new ArrayElement(CreateGeometry(box));
+            element.Definition = new ComponentDefinition(box.Name, box.Name, new Location2(1.0, 0.0, 0.0), false, new List<ISurface>(), new BoxDefinition(Spec.Entries.Find(box.Name)).InputConfigurations);
+            return element;
         }
 
         /// <summary>
