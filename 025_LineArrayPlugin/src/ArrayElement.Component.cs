@@ -60,6 +60,15 @@ namespace LineArrayPlugin {
         /// <summary>The element's shape (Shape).</summary>
         public IGeometry Geometry => Shape;
 
+        /// <summary>The element's filters (Filters), as the filter project reads them.</summary>
+        public ElementFilters Filter => Filters;
+
+        /// <summary>Where the element's input configurations come from (its Definition).</summary>
+        public ComponentDefinition InputLibrary => Definition;
+
+        /// <summary>The element's box kind, by the key the tool's Geometries hold it under.</summary>
+        public BoxReference Reference => new BoxReference(Shape.Key);
+
         public IList<Tuple<string, double>> Options {
             get => options;
 

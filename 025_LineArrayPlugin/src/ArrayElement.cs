@@ -152,7 +152,7 @@ namespace LineArrayPlugin {
         }
 
         /// <summary>The filters chosen for the element: the tags that name one, in slot order.</summary>
-        public ElementFilters Filters => new ElementFilters(tags.FindAll(tag => !string.IsNullOrEmpty(tag)));
+        public ElementFilters Filters => new ElementFilters(this);
 
         public event System.Action Added;
 
@@ -173,6 +173,7 @@ namespace LineArrayPlugin {
             copy.offset = this.offset.Clone();
             copy.id = this.id;
             copy.title = this.title;
+            copy.definition = this.definition;
 
             for (var i = 0; i < this.tags.Count; i++) {
                 copy.tags.Add(this.tags[i]);
@@ -214,12 +215,112 @@ namespace LineArrayPlugin {
         }
     }
 
-    /// <summary>The filters chosen for an element (Entries: their names).</summary>
+    /// <summary>
+    /// The filters chosen for an element (Entries: their names): its input configuration (Input,
+    /// the element's Title, from its input library) and one stage a choice of it (Stages, also
+    /// Definitions), each holding the filter its tag slot names.
+    /// </summary>
     internal class ElementFilters {
-        public ElementFilters(IList<string> entries) {
-            Entries = entries;
+        private readonly ArrayElement element;
+
+        public ElementFilters(ArrayElement element) {
+            this.element = element;
+            Entries = element.Tags.FindAll(tag => !string.IsNullOrEmpty(tag));
         }
 
         public IList<string> Entries { get; }
+
+        /// <summary>The chosen input configuration; null when the library has none of the element's Title.</summary>
+        public InputConfiguration Input {
+            get {
+                InputConfiguration configuration = null;
+                element.InputLibrary?.Configurations.TryGetValue(element.Title ?? "", out configuration);
+                return configuration;
+            }
+        }
+
+        public IList<FilterSlot> Stages {
+            get {
+                var stages = new List<FilterSlot>();
+                InputConfiguration input = Input;
+                for (int i = 0; input != null && i < input.Choices.Count; i++) {
+                    stages.Add(new FilterSlot(element, i, input.Choices[i]));
+                }
+
+                return stages;
+            }
+        }
+
+        public IList<FilterSlot> Definitions => Stages;
+
+        /// <summary>
+        /// The change that chooses the input configuration: the element's Title becomes its name
+        /// and each of its choices starts on its first filter.
+        /// </summary>
+        public FilterPatch CreateInputPatch(InputConfiguration configuration) {
+            var tags = new List<string>();
+            foreach (ChoiceDefinition choice in configuration.Choices) {
+                tags.Add(System.Linq.Enumerable.FirstOrDefault(choice.FilterDefinitions.Keys) ?? "");
+            }
+
+            return new FilterPatch(state => {
+                element.Title = configuration.Name;
+                element.Tags = tags;
+            });
+        }
+    }
+
+    /// <summary>
+    /// One filter stage of an element (a choice of its input configuration): the filter definitions
+    /// it offers (Library) and the filter chosen in the element's tag slot (Filter, also Entry).
+    /// </summary>
+    internal class FilterSlot {
+        public FilterSlot(ArrayElement element, int index, ChoiceDefinition library) {
+            Library = library;
+            Filter = new SlotFilter(element, index, library);
+        }
+
+        public ChoiceDefinition Library { get; }
+
+        public SlotFilter Filter { get; }
+
+        public SlotFilter Entry => Filter;
+    }
+
+    /// <summary>The filter chosen in a stage: its definition (by the tag's name) and the change that chooses another.</summary>
+    internal class SlotFilter {
+        private readonly ArrayElement element;
+        private readonly int index;
+        private readonly ChoiceDefinition library;
+
+        public SlotFilter(ArrayElement element, int index, ChoiceDefinition library) {
+            this.element = element;
+            this.index = index;
+            this.library = library;
+        }
+
+        /// <summary>The chosen definition; null when the tag slot names none of the library's.</summary>
+        public FilterDefinition Definition {
+            get {
+                FilterDefinition definition = null;
+                if (index < element.Tags.Count) {
+                    library.FilterDefinitions.TryGetValue(element.Tags[index] ?? "", out definition);
+                }
+
+                return definition;
+            }
+        }
+
+        public FilterPatch CreatePatch(FilterDefinition definition) {
+            return new FilterPatch(state => {
+                var tags = new List<string>(element.Tags);
+                while (tags.Count <= index) {
+                    tags.Add("");
+                }
+
+                tags[index] = definition.Key;
+                element.Tags = tags;
+            });
+        }
     }
 }

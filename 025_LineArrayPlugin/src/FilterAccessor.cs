@@ -3,6 +3,9 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    // A layout's box is an array element.
+    using BoxData = ArrayElement;
+
     /// <summary>
     /// The first index picks a box in Layout.Boxes, the second a filter stage; changes are applied
     /// as patches to the source's box coordinates.

@@ -4,6 +4,9 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
+    // A layout's box is an array element.
+    using BoxData = ArrayElement;
+
     /// <summary>
     /// Read-only layout state over a workspace. Every property is read live on each access. List
     /// properties build new lists, so changes to them do not reach the workspace.
@@ -58,7 +61,7 @@ namespace LineArrayPlugin
             get
             {
                 var groups = new List<FilterCurveGroup>();
-                foreach (global::ArrayElement element in workspace.Swatch.Definition.Layout.Elements)
+                foreach (ArrayElement element in workspace.Swatch.Definition.Layout.Elements)
                 {
                     var filters = element.Filter.Definitions.Cast<FilterSlot>().Select((FilterSlot slot) => slot.Entry.Definition).ToList();
                     var group = new FilterCurveGroup(element.Filter.Input, filters);

@@ -16,6 +16,9 @@ public class FilterDefinition
 
     public string Name { get; }
 
+    /// <summary>The definition's key in its library (its name).</summary>
+    public string Key => Name;
+
     public string DisplayName { get; }
 
     public IDictionary<string, ChannelInfo> Filters { get; }

@@ -20,5 +20,8 @@ namespace LineArrayPlugin
 
         /// <summary>The filter definitions (FilterSelector's name for them).</summary>
         public IDictionary<string, global::FilterDefinition> Filters => FilterDefinitions;
+
+        /// <summary>The filter definitions, as a filter stage's library names them.</summary>
+        public IDictionary<string, global::FilterDefinition> Definitions => FilterDefinitions;
     }
 }

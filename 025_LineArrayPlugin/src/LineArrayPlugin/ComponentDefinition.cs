@@ -30,6 +30,19 @@ namespace LineArrayPlugin
         /// <summary>The component's input configurations by name (none unless given).</summary>
         public IDictionary<string, InputConfiguration> InputConfigurations { get; } = new Dictionary<string, InputConfiguration>();
 
+        /// <summary>The input configurations, as an element's input library names them.</summary>
+        public IDictionary<string, InputConfiguration> Configurations => InputConfigurations;
+
+        /// <summary>
+        /// What a box of a system definition is: its name, aimed forward, with the input
+        /// configurations its entry gives (none for an entry the definition lacks).
+        /// </summary>
+        public static ComponentDefinition Of(string name, EaseEntry entry)
+        {
+            var configurations = entry == null ? new Dictionary<string, InputConfiguration>() : new BoxDefinition(entry).InputConfigurations;
+            return new ComponentDefinition(name, name, new Location2(1.0, 0.0, 0.0), false, new List<ISurface>(), configurations);
+        }
+
         public string Name { get; }
 
         public string Caption { get; }

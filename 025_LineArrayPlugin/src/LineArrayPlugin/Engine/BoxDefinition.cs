@@ -6,7 +6,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// A box of a decoded system definition as the line array's views read it: its type name and
     /// its input configurations by name. A configuration's choices are the catalog's bindings of
-    /// it, in order, each offering the records its keys select.
+    /// it, in order, each offering the records its keys select, by name.
     /// </summary>
     internal class BoxDefinition
     {
@@ -31,7 +31,7 @@ namespace LineArrayPlugin
             {
                 string record = "";
                 binding.GetFilterId(key, ref record);
-                definitions[key] = new global::FilterDefinition(record, record, null);
+                definitions[record] = new global::FilterDefinition(record, record, null);
             }
             return new ChoiceDefinition(binding.GetKeys().FirstOrDefault() ?? "", definitions);
         }

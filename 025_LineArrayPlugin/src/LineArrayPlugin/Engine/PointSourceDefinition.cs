@@ -68,6 +68,15 @@ namespace LineArrayPlugin
 
         public PatchFactory suie => Linearray;
 
+        /// <summary>The definition itself, as the filter project reads its layout (Definition.Layout).</summary>
+        public PointSourceDefinition Definition => this;
+
+        /// <summary>The patch maker changes are applied through (Model).</summary>
+        public PatchFactory Patches => Model;
+
+        /// <summary>The boxes as the definition now places them, and the frame they hang from.</summary>
+        public DefinitionLayout Layout => new DefinitionLayout(State, Model);
+
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
 
@@ -182,7 +191,7 @@ namespace LineArrayPlugin
         private ArrayElement CreateElement(s4fs.BoxData box)
         {
             var element = new ArrayElement(CreateGeometry(box));
-            element.Definition = new ComponentDefinition(box.Name, box.Name, new Location2(1.0, 0.0, 0.0), false, new List<ISurface>(), new BoxDefinition(Spec.Entries.Find(box.Name)).InputConfigurations);
+            element.Definition = ComponentDefinition.Of(box.Name, Spec.Entries.Find(box.Name));
             return element;
         }
 
