@@ -55,7 +55,9 @@ namespace LineArrayPlugin
                 {
                     int index = elements.ElementCount;
                     IGeometry box = index > 0 ? elements.Elements[index - 1].Shape : GetChannels(0, false).FirstOrDefault() ?? tile.Sections.Values.FirstOrDefault();
-                    elements.AddElement(new ArrayElement(box));
+                    var element = new ArrayElement(box);
+                    Describe(element);
+                    elements.AddElement(element);
                     markers.Add(new PositionCursor());
                     ResolveMarker(index);
                 }
@@ -179,6 +181,7 @@ namespace LineArrayPlugin
                     element.Shape = element.Shape != null && tile.Sections.ContainsKey(element.Shape.Label)
                         ? tile.Sections[element.Shape.Label]
                         : GetChannels(i, false).FirstOrDefault() ?? tile.Sections.Values.FirstOrDefault();
+                    Describe(element);
                     ResolveMarker(i);
                 }
 
@@ -457,6 +460,7 @@ namespace LineArrayPlugin
             }
 
             elements.Elements[index].Shape = geometry;
+            Describe(elements.Elements[index]);
             ResolveMarker(index);
             if (index + 1 < markers.Count)
             {
@@ -529,6 +533,13 @@ namespace LineArrayPlugin
             }
 
             elements.Elements[index].Options = info.Nodes.Select(node => Tuple.Create(node.Label, node.Value)).ToList();
+        }
+
+        /// <summary>What the element's box is, from the definition entry of its kind.</summary>
+        private void Describe(ArrayElement element)
+        {
+            string label = element.Shape?.Label ?? "";
+            element.Definition = ComponentDefinition.Of(label, tile.Payload.Entries.Find(label));
         }
 
         private void OnSystemChanged()
