@@ -267,15 +267,21 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The elevation the array takes hanging from the frame's pinpoint alone: its centre of
-        /// gravity comes to rest straight below the pinpoint.
+        /// gravity comes to rest straight below the pinpoint. Boxes without a size give no centre,
+        /// and the array then hangs level.
         /// </summary>
         public double GetLevel(int index)
         {
             Vector32 pinpoint = shape.AimAngles[index];
             var centre = GetCentreOfGravity();
             // The frame's points are read as its outline is drawn: forward is -y, up is z.
-            double forward = centre.Item1 + pinpoint.Y;
-            double up = centre.Item2 - pinpoint.Z;
+            double forward = centre == null ? 0.0 : centre.Item1 + pinpoint.Y;
+            double up = centre == null ? 0.0 : centre.Item2 - pinpoint.Z;
+            if (forward == 0.0 && up == 0.0)
+            {
+                return 0.0;
+            }
+
             double level = -90.0 - Math.Atan2(up, forward) * 180.0 / Math.PI;
             return level <= -180.0 ? level + 360.0 : level;
         }
@@ -566,7 +572,7 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The centre of gravity of the hung boxes (forward, up), each box's centre weighted by its
-        /// mass; equal weights where the definition gives no masses.
+        /// mass; equal weights where the definition gives no masses; null when no box has a size.
         /// </summary>
         private Tuple<double, double> GetCentreOfGravity()
         {
@@ -587,7 +593,7 @@ namespace LineArrayPlugin
                 total += weight;
             }
 
-            return total > 0.0 ? Tuple.Create(forward / total, up / total) : Tuple.Create(0.0, 0.0);
+            return total > 0.0 ? Tuple.Create(forward / total, up / total) : null;
         }
 
         /// <summary>
