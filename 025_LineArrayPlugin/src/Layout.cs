@@ -189,25 +189,11 @@ namespace LineArrayPlugin
             }
         }
 
-        /// <summary>The depth of the hung array: from its rearmost to its foremost box edge.</summary>
-        public double Volume
-        {
-            get
-            {
-                double front = double.MinValue;
-                double rear = double.MaxValue;
-                foreach (ArrayElement element in Items)
-                {
-                    foreach (var point in GetCorners(element))
-                    {
-                        front = Math.Max(front, point.Item1);
-                        rear = Math.Min(rear, point.Item1);
-                    }
-                }
-
-                return front < rear ? 0.0 : front - rear;
-            }
-        }
+        /// <summary>
+        /// The weight of the rigging's boxes in kg (TotalWeight): the line array's Depth, which the
+        /// reports show as its weight.
+        /// </summary>
+        public double Volume => TotalWeight;
 
         public Quality2 SuspensionType => Quality;
 
