@@ -57,8 +57,9 @@ namespace LineArrayPlugin
                     IGeometry box = index > 0 ? elements.Elements[index - 1].Shape : GetChannels(0, false).FirstOrDefault() ?? tile.Sections.Values.FirstOrDefault();
                     var element = new ArrayElement(box);
                     Describe(element);
-                    elements.AddElement(element);
+                    // The marker comes first, as listeners to the element list read the boxes hung.
                     markers.Add(new PositionCursor());
+                    elements.AddElement(element);
                     ResolveMarker(index);
                 }
 
