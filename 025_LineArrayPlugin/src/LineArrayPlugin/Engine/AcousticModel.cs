@@ -201,6 +201,9 @@ namespace LineArrayPlugin
 
         public double Depth => Box.Depth;
 
+        /// <summary>The box's mass in kg (0 where not given).</summary>
+        public double Mass => Box.Mass;
+
         /// <summary>The box's horizontal coverage angle in degrees (0 = not given).</summary>
         public double CoverageAngle => Box.HorizontalCoverage;
 

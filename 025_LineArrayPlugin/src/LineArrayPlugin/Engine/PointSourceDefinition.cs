@@ -68,6 +68,15 @@ namespace LineArrayPlugin
 
         public PatchFactory suie => Linearray;
 
+        /// <summary>The definition itself, as the filter project reads its layout (Definition.Layout).</summary>
+        public PointSourceDefinition Definition => this;
+
+        /// <summary>The patch maker changes are applied through (Model).</summary>
+        public PatchFactory Patches => Model;
+
+        /// <summary>The boxes as the definition now places them, and the frame they hang from.</summary>
+        public DefinitionLayout Layout => new DefinitionLayout(State, Model);
+
         /// <summary>Where the source is and how it is aimed.</summary>
         public PathState State { get; private set; }
 
@@ -182,7 +191,8 @@ namespace LineArrayPlugin
         /// <summary>
         /// The elements of the boxes, shaped as their catalog entries: within a group each box
         /// hangs below the one before it (a line array's boxes one under the other, straight until
-        /// splayed), the first at the source's point; each offers its type's splay angles.
+        /// splayed), the first at the source's point; each offers its type's splay angles and is
+        /// what its definition entry makes it (its name, aimed forward, and its input configurations).
         /// </summary>
         private IEnumerable<ArrayElement> BuildElements()
         {
@@ -194,6 +204,7 @@ namespace LineArrayPlugin
                 {
                     EaseEntry entry = Spec.Entries.Find(path.Box.Name) ?? new EaseEntry(path.Box);
                     var element = new ArrayElement(ElementDefinition.FromEntry(entry));
+                    element.Definition = ComponentDefinition.Of(path.Box.Name, Spec.Entries.Find(path.Box.Name));
                     element.Options = entry.SplayAngles.Select(angle => Tuple.Create(angle.Text, angle.Value)).ToList();
                     element.Shift(new Vector32(0.0, 0.0, top), 0.0);
                     top -= path.Box.Height;
@@ -335,13 +346,34 @@ namespace LineArrayPlugin
         /// </summary>
         private void Hang()
         {
-            var position = new Location2(0.0, 0.0, 0.0);
+            Hang(Model.Elements, new Location2(0.0, 0.0, 0.0));
+        }
+
+        /// <summary>
+        /// Hangs the elements one under the other from the top point, as Hang does (a line array's
+        /// rigging hangs its boxes from its frame so). An element is moved only where its place
+        /// or tilt changes.
+        /// </summary>
+        internal static void Hang(IEnumerable<ArrayElement> elements, Location2 top)
+        {
+            var position = top;
             double tilt = 0.0;
-            foreach (ArrayElement element in Model.Elements)
+            foreach (ArrayElement element in elements)
             {
                 tilt -= element.SplayAngleRad;
-                element.Orientation = new AxisVectors(0.0, tilt * 180.0 / Math.PI, 0.0);
-                element.Position = position;
+                double degrees = tilt * 180.0 / Math.PI;
+                AxisVectors aim = element.Orientation;
+                if (Math.Abs(aim.Elevation.Degrees - degrees) > 1e-9 || aim.Azimuth.Degrees != 0.0 || aim.Roll.Degrees != 0.0)
+                {
+                    element.Orientation = new AxisVectors(0.0, degrees, 0.0);
+                }
+
+                Location2 current = element.Position;
+                if (current.X != position.X || current.Y != position.Y || current.Z != position.Z)
+                {
+                    element.Position = position;
+                }
+
                 position = element.Start.qkau();
             }
         }
