@@ -103,6 +103,8 @@ namespace LineArrayPlugin
 
         public List<IMarker2> Markers => markers;
 
+        public List<IMarker2> Channels => markers;
+
         public List<IMarker2> utql => markers;
 
         public ILayoutShape Shape

@@ -6,7 +6,8 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// One filter of a FilterCache (a band of 003's filter bank) by the names the source-level
-    /// code copies: IsActive, FilterType (the band's kind), Frequency, Gain, Quality, Slope.
+    /// code copies: IsActive, FilterType (the band's kind), Frequency, Gain, Quality, Slope, Order
+    /// and Characteristic (the response shape).
     /// </summary>
     internal interface FilterItem
     {
@@ -26,6 +27,9 @@ namespace LineArrayPlugin
 
         /// <summary>The filter's order: the bank keeps order n as slope index n - 1.</summary>
         int Order { get; set; }
+
+        /// <summary>The response shape; the bank's bands are Butterworth, so only that can be set.</summary>
+        FilterShape Characteristic { get; set; }
     }
 
     /// <summary>
@@ -118,6 +122,18 @@ namespace LineArrayPlugin
                 if (value != band.Kind)
                 {
                     throw new InvalidOperationException("A " + band.Kind + " band cannot become a " + value + " band.");
+                }
+            }
+        }
+
+        public FilterShape Characteristic
+        {
+            get { return FilterShape.Butterworth; }
+            set
+            {
+                if (value != FilterShape.Butterworth)
+                {
+                    throw new InvalidOperationException("The filter bank's bands are Butterworth, not " + value + ".");
                 }
             }
         }

@@ -37,18 +37,18 @@ namespace LineArrayPlugin
         public SlotCoefficients(ActionBinding binding, ActionItem filter)
         {
             whuz = binding;
-            whva = new SlotFilter(filter);
+            whva = new ChosenFilter(filter);
         }
 
         public ActionBinding whuz { get; }
 
-        public SlotFilter whva { get; }
+        public ChosenFilter whva { get; }
     }
 
     /// <summary>The filter chosen in a slot (tydv); null when the slot has none.</summary>
-    internal class SlotFilter
+    internal class ChosenFilter
     {
-        public SlotFilter(ActionItem filter)
+        public ChosenFilter(ActionItem filter)
         {
             tydv = filter;
         }
