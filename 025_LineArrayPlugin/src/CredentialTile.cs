@@ -90,6 +90,12 @@ namespace LineArrayPlugin
         /// <summary>The frame kinds an array of this definition can take (the same as Controls).</summary>
         public List<ILayoutShape> PotentialDspModeComponents => Controls;
 
+        /// <summary>
+        /// The riggings the definition supplies (its catalog's presets) as key and menu text: the
+        /// key is what LinearArray.Load finds the preset by, the text its name.
+        /// </summary>
+        public Dictionary<string, string> Presets => Payload.Catalog.Presets.ToDictionary(preset => preset.Name, preset => preset.Name);
+
         public Dictionary<string, string> Labels
         {
             get { return labels; }

@@ -3274,8 +3274,8 @@ namespace LineArrayPlugin
             }
             // The separator shows only when the system info has at least one preset. Each key goes
             // into Tag and is passed to Load on click.
-            toolStripMenuItemSeparatorGLLPresets.Visible = tile.Controls.Count > 0;
-            foreach (KeyValuePair<string, string> preset in tile.Controls)
+            toolStripMenuItemSeparatorGLLPresets.Visible = tile.Presets.Count > 0;
+            foreach (KeyValuePair<string, string> preset in tile.Presets)
             {
                 ToolStripMenuItem presetItem = new ToolStripMenuItem();
                 presetItem.Click += new EventHandler(OnPresetItemClick);

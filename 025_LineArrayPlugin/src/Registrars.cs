@@ -54,7 +54,8 @@ namespace LineArrayPlugin
     /// <summary>
     /// Registers the side view's parts: the projections of the project's items (one factory a
     /// kind of item, combined into one), the shown section (the tracker over the editable
-    /// section), the view's bounds, the project summary, and the secondary properties window.
+    /// section), the projection of the shown object, the view's bounds, the project summary, and
+    /// the secondary properties window.
     /// </summary>
     internal static class ViewRegistrar
     {
@@ -70,6 +71,10 @@ namespace LineArrayPlugin
             // The tracker comes first and takes the editable section as the plane it follows.
             container.RegisterSingleton<IBasePlane, BoundsTracker>();
             container.Register(Component.For<IBasePlane, IPlaneBounds>().ImplementedBy<EditableSection>().LifestyleSingleton());
+            // The side view's projection: the host is linked to the projection of the object the
+            // side view shows (the selection, Key17), made by the combined factory.
+            container.Register(Component.For<IChannelNode, IProvidedItem>().ImplementedBy<ProjectionHost>().LifestyleSingleton()
+                .OnCreate((kernel, host) => new ProjectionBinder(kernel.Resolve<IObjectCollection>(ServiceKeys.ComponentKey17), kernel.Resolve<IProviderFactory>(), host)));
             container.RegisterSingleton<IBoundsProvider, ViewAdapter>();
             container.RegisterSingleton<IRange, ProjectSummary>();
             container.RegisterSingleton<IMovable, SummationOptionsCache>();

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace LineArrayPlugin
 {
-    internal class SoundSourceModel : ISectionItem, IPayloadHolder, IKeyed
+    internal class SoundSourceModel : ISourceEntry, ISectionItem, IPayloadHolder, IKeyed
     {
         public SoundSourceModel(IWorkspaceItem workspaceItem)
         {

@@ -19,6 +19,7 @@
 //                                   named by an earlier box line; may repeat (appends)
 //   steps = X12, 30, 1              the optimizer's number of steps and step size (cm) for
 //                                   an array of a type named by an earlier box line
+//   range = 50, 18000               the recommended frequency range in Hz (lowest, highest)
 //
 // Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
 // lenient one skips them.
@@ -63,6 +64,11 @@ namespace s4fs
         public bool SupportsOptimization { get; set; }
 
         public IList<SourceImage> Logos { get; } = new List<SourceImage>();
+
+        /// <summary>The recommended frequency range in Hz, lowest and highest (0 and 0 = not given).</summary>
+        public double LowestFrequency { get; set; }
+
+        public double HighestFrequency { get; set; }
 
         /// <summary>The boxes, in the order the file names them.</summary>
         public IList<BoxData> Boxes { get; } = new List<BoxData>();
@@ -197,6 +203,16 @@ namespace s4fs
                     if (box == null)
                         return false;
                     system.Boxes.Add(box);
+                    return true;
+                case "range":
+                    var range = value.Split(',');
+                    double lowest, highest;
+                    if (range.Length != 2
+                        || !double.TryParse(range[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out lowest)
+                        || !double.TryParse(range[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out highest))
+                        return false;
+                    system.LowestFrequency = lowest;
+                    system.HighestFrequency = highest;
                     return true;
                 case "splay":
                     return ParseSplay(system, value);

@@ -29,6 +29,8 @@ namespace LineArrayPlugin
             ColorArgb = data.Colour;
             EnableForSubArrays = data.EnableForSubArrays;
             SupportsOptimization = data.SupportsOptimization;
+            if (data.HighestFrequency > 0)
+                FrequencyRange = new SpectrumRange(data.LowestFrequency, data.HighestFrequency);
             Logos = data.Logos.Select(logo => logo.Data).ToList().AsReadOnly();
             Header = new ModelHeader(data.Logos);
             Boxes = data.Boxes.ToList().AsReadOnly();
@@ -72,6 +74,9 @@ namespace LineArrayPlugin
 
         /// <summary>Whether the definition's arrays can be optimized.</summary>
         public bool SupportsOptimization { get; }
+
+        /// <summary>The recommended frequency range the definition gives; null when it gives none.</summary>
+        public SpectrumRange FrequencyRange { get; }
 
         public IList<byte[]> Logos { get; }
 

@@ -45,10 +45,14 @@ namespace LineArrayPlugin
             elements = CreateElements(count);
         }
 
+        /// <summary>The recommended frequency range of the system definition; null when it gives none.</summary>
+        public SpectrumRange Range { get; private set; }
+
         /// <summary>Sets the system definition the stream describes.</summary>
         public void SetSystem(AcousticModel definition)
         {
             system = definition.Name;
+            Range = definition.FrequencyRange;
         }
 
         /// <summary>Sets the frame the elements hang from to the system's frame at the index.</summary>

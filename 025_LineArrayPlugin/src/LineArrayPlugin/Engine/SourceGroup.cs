@@ -36,6 +36,15 @@ namespace LineArrayPlugin
         {
             Commit();
         }
+
+        /// <summary>
+        /// The recommended frequency range of the group's system definition; null when the
+        /// definition gives none.
+        /// </summary>
+        public SpectrumRange okuj()
+        {
+            return Root.Data.Range;
+        }
     }
 
     /// <summary>
