@@ -169,8 +169,10 @@ namespace LineArrayPlugin
             // Only the presence of a MEF export attribute is checked. Its contract name and type
             // are ignored, and every interface the class implements becomes a service. Passing
             // false skips inherited attributes, so a class whose export is declared only on a base
-            // type is not picked up.
-            container.Register(Classes.FromThisAssembly().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
+            // type is not picked up. ComponentExportAttribute is an export attribute too, so the
+            // types the marked scan registered are skipped (Windsor rejects a second component of
+            // the same name).
+            container.Register(Classes.FromThisAssembly().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName))
                 .WithServiceAllInterfaces().LifestyleSingleton());
             // Unlike the neighbouring scans, this one omits IncludeNonPublicTypes, so only public
             // exported types in that assembly are registered. These assemblies are now this one,
@@ -298,9 +300,8 @@ namespace LineArrayPlugin
 
         private void RegisterMarkedComponents()
         {
-            // A type here must not also carry an ExportAttribute. The export scan in RegisterAll
-            // would register it again under the same default component name, and Windsor throws on
-            // duplicate names.
+            // The export scan in RegisterAll skips the types registered here, which it would
+            // otherwise register again under the same default component name.
             container.Register(Classes.FromThisAssembly().IncludeNonPublicTypes().Where(t => t.GetCustomAttributes(false).Any(a => a is ComponentExportAttribute))
                 .WithServiceAllInterfaces().LifestyleSingleton());
         }
@@ -541,7 +542,8 @@ namespace LineArrayPlugin
         {
             container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.EditorModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
-            ContainerExtensions.RegisterSingleton<DialogFactory, ExportDialogImpl>(container);
+            // One dialog service: the exports' save-file dialogs (IViewSettings, jbwr) are its too.
+            container.Register(Component.For<DialogFactory, IViewSettings, jbwr>().ImplementedBy<ExportDialogImpl>().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<Geometry.GuiFramework, ReportFactoryBase.GuiFrameworkImpl>(container);
             // Transient views give a new instance per resolve. Windsor keeps disposable transients
             // tracked until they are released or the container is disposed.

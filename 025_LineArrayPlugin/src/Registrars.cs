@@ -75,6 +75,8 @@ namespace LineArrayPlugin
             // side view shows (the selection, Key17), made by the combined factory.
             container.Register(Component.For<IChannelNode, IProvidedItem>().ImplementedBy<ProjectionHost>().LifestyleSingleton()
                 .OnCreate((kernel, host) => new ProjectionBinder(kernel.Resolve<IObjectCollection>(ServiceKeys.ComponentKey17), kernel.Resolve<IProviderFactory>(), host)));
+            // The plane the side view's visuals are laid out in: the shown object's projection.
+            container.RegisterSingleton<IExtentSource, WrappedModelSource>();
             container.RegisterSingleton<IBoundsProvider, ViewAdapter>();
             container.RegisterSingleton<IRange, ProjectSummary>();
             container.RegisterSingleton<IMovable, SummationOptionsCache>();
