@@ -545,6 +545,7 @@ namespace LineArrayPlugin
             // One dialog service: the exports' save-file dialogs (IViewSettings, jbwr) are its too.
             container.Register(Component.For<DialogFactory, IViewSettings, jbwr>().ImplementedBy<ExportDialogImpl>().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<Geometry.GuiFramework, ReportFactoryBase.GuiFrameworkImpl>(container);
+            ContainerExtensions.RegisterSingleton<IWindowHost, BusyWindow>(container);
             // Transient views give a new instance per resolve. Windsor keeps disposable transients
             // tracked until they are released or the container is disposed.
             ContainerExtensions.RegisterTransient<ChildrenHost, ElementContainer>(container);
