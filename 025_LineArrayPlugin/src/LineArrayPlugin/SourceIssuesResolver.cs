@@ -3,11 +3,12 @@ using System.ComponentModel.Composition;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The warnings and errors of a line array (the editor's warnings, the report's warnings
-    /// table): the live issue list of its source, as the issue lists are made for a source entry.
+    /// The warnings and errors of a line array or of a plugin source (the editor's warnings, the
+    /// reports' warnings tables): the live issue list of the source, as the issue lists are made
+    /// for a source entry.
     /// </summary>
     [Export]
-    internal class SourceIssuesResolver : IResolver
+    internal class SourceIssuesResolver : IResolver, IRequestHandler
     {
         private readonly IFinder22 sourceModels;
         private readonly IRunner issueLists;
@@ -22,7 +23,17 @@ namespace LineArrayPlugin
 
         public IBatch Resolve(IToolWorkspace workspace)
         {
-            return issueLists.Run((ISourceEntry)sourceModels.Find(workspace));
+            return Issues(workspace);
+        }
+
+        public IBatch Handle(ExternalSoundSource source)
+        {
+            return Issues(source);
+        }
+
+        private IBatch Issues(IWorkspaceItem source)
+        {
+            return issueLists.Run((ISourceEntry)sourceModels.Find(source));
         }
     }
 }
