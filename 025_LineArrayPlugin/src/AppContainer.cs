@@ -518,6 +518,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterNamed<IObjectCollection, ProjectSelectionService>(container, ServiceKeys.ComponentKey18);
             ContainerExtensions.RegisterSingleton<IModeSource, ModeSource>(container);
             ContainerExtensions.RegisterNamed<IItemCollection2<IItemContainer>, ItemContainerCollection>(container, ServiceKeys.ComponentKey26);
+            ContainerExtensions.RegisterSingleton<IItemCollection2<IPlacedItem>, PlacedItemCollection>(container);
             container.Register(Component.For<IItemCollection2<ISectionItem>>().ImplementedBy<SectionItemCollection>()
                 .DependsOn(Dependency.OnComponent(typeof(IObjectCollection), ServiceKeys.ComponentKey13)).LifestyleSingleton());
         }

@@ -110,6 +110,32 @@ namespace LineArrayPlugin
         }
     }
 
+    /// <summary>The project's receivers as placed items (one a receiver).</summary>
+    internal class PlacedItemCollection : ModelItemCollection<ReceiverModel, IPlacedItem>
+    {
+        private readonly IDocumentContext project;
+
+        public PlacedItemCollection(IDocumentContext project, IModeSource modeSource)
+            : base(modeSource)
+        {
+            this.project = project;
+            project.StrokeSet.Released += (sender, e) => Sync();
+            project.Opened += Sync;
+            project.Reloaded += (sender, e) => Sync();
+            Sync();
+        }
+
+        protected override IEnumerable<ReceiverModel> CurrentModels()
+        {
+            return project.StrokeSet.Strokes;
+        }
+
+        protected override IPlacedItem CreateItem(ReceiverModel model)
+        {
+            return new ReceiverItem(model);
+        }
+    }
+
     /// <summary>The project's sound sources as sections (one source model a source).</summary>
     internal class SectionItemCollection : ModelItemCollection<IWorkspaceItem, ISectionItem>
     {
