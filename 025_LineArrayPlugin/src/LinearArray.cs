@@ -246,9 +246,6 @@ namespace LineArrayPlugin
 
         public LinearrayDefinition Swatch => definition;
 
-        /// <summary>The definition the data engine places the boxes by.</summary>
-        public LinearrayDefinition BoxCoordinates => definition;
-
         public virtual IRequest Theme => request;
 
         #endregion
@@ -1009,17 +1006,6 @@ namespace LineArrayPlugin
             }
 
             return false;
-        }
-
-        /// <summary>
-        /// Whether the project has this array selected in the top view (ProjectModel sets it when
-        /// the selection changes).
-        /// </summary>
-        public bool IsSelectedInTopview { get; private set; }
-
-        public void SetSelectedInTopview(bool selected)
-        {
-            IsSelectedInTopview = selected;
         }
 
         private bool IsChildOf(IProjectElement element)
