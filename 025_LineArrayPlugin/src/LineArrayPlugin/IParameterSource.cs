@@ -5,9 +5,9 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// The sound source a LineArrayModel drives (a LinearArraySource): its description (Info) and
-    /// key, its origin (Settings) and horizontal angle (Offset, radians), the box positions relative
-    /// to the origin (Positions), the height between stacked boxes (Maximum), the span each box's
-    /// delay is shown with (Minimum), the number of splay boxes behind each box (GetIndices) and their delays in seconds
+    /// key (its box type's), its origin (Settings) and horizontal angle (Offset, radians), the box positions relative
+    /// to the origin (Positions), the height between stacked boxes (Maximum), the delay added to
+    /// every box's (Minimum, seconds), the number of splay boxes behind each box (GetIndices) and their delays in seconds
     /// (SetValues, one per splay box). PropertyChanged and Updated2 tell the model of changes.
     /// </summary>
     internal interface IParameterSource

@@ -51,8 +51,8 @@ namespace LineArrayPlugin
         /// <summary>The tile's loudspeaker definition, holding the boxes where the model placed them.</summary>
         public LoudspeakerDefinition BoxCoordinates => definition;
 
-        /// <summary>Its content id, as the session names the sub-array.</summary>
-        string IParameterSource.Key => Content.ToString();
+        /// <summary>The key of its box type in the definition's catalog (the reports show it with the box's input configuration).</summary>
+        string IParameterSource.Key => Context.Shape.Key;
 
         /// <summary>The horizontal angle (radians).</summary>
         public double Offset
@@ -126,7 +126,7 @@ namespace LineArrayPlugin
         public List<int> GetIndices()
         {
             int channels = Keys.Count();
-            return positions.Select(position => positions.Count == 0 ? 0 : channels / positions.Count).ToList();
+            return positions.Select(position => channels / positions.Count).ToList();
         }
 
         /// <summary>Sets the delays (seconds), one a channel in order, in the source's signal chain.</summary>
