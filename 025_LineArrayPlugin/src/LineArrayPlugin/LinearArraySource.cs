@@ -103,7 +103,11 @@ namespace LineArrayPlugin
 
         public override double Depth => Box.Depth;
 
-        public override bool IsReady => positions.Count > 0;
+        /// <summary>
+        /// Whether a rigging frame holds the boxes (a line array's splay rows and angles follow
+        /// it): a sub-array stands on the floor without one, as a single loudspeaker does.
+        /// </summary>
+        public override bool IsReady => false;
 
         /// <summary>The top of the boxes' side-view outlines at the source's own X and Y.</summary>
         public override double Progress => GetOutlines(Settings.X, Settings.Y, false).Select(path => path.GetBounds().Top).DefaultIfEmpty((float)Settings.Z).Min();
