@@ -14,6 +14,7 @@ namespace LineArrayPlugin
     internal class AppServices : IDisposable
     {
         private bool disposed;
+        private readonly IChartContainer chartContainer;
 
         public AppServices(IClipFactory mwah,
             IObjectCollection mwak,
@@ -65,6 +66,9 @@ namespace LineArrayPlugin
             IRunner runner,
             IFactory lineArraySettings,
             IPositionHolder positionHolder,
+            IChartContainer chartContainer,
+            ColorSpectrumModel colorSpectrum,
+            ICollection<ChildItem> childItems,
             IEntryTracker mwbb,
             ITransaction mwbr,
             IRecorder transmitter,
@@ -132,6 +136,9 @@ namespace LineArrayPlugin
             Runner = runner;
             LineArraySettings = lineArraySettings;
             PositionHolder = positionHolder;
+            this.chartContainer = chartContainer;
+            ColorSpectrum = colorSpectrum;
+            ChildItems = childItems;
             this.mwah = mwah;
             this.mwak = mwak;
             this.mwaq = mwaq;
@@ -427,6 +434,16 @@ namespace LineArrayPlugin
         /// The side view's shown section (the side view report).
         /// </summary>
         public IPositionHolder PositionHolder { get; }
+
+        /// <summary>
+        /// The side view's visualizer (the chart container AppContainer pins under ComponentKey22),
+        /// its colour spectrum and its visuals, as the side view report draws them.
+        /// </summary>
+        public ApplicationContext ApplicationContext => (ApplicationContext)chartContainer;
+
+        public ColorSpectrumModel ColorSpectrum { get; }
+
+        public ICollection<ChildItem> ChildItems { get; }
 
         /// <summary>
         /// The receivers' direct sound results (the frequency response and time-of-arrival views).
