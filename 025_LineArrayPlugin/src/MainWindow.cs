@@ -1727,7 +1727,7 @@ namespace LineArrayPlugin
 
         private void InitializeViews()
         {
-            dockPanel.Extender.DockPaneStripFactory = (DockPanelExtender.IDockPaneStripFactory)new DockPaneStripFactory();
+            dockPanel.Theme.Extender.DockPaneStripFactory = (DockPanelExtender.IDockPaneStripFactory)new DockPaneStripFactory();
             container = new AppContainer(global::ServiceLocator.riwg(), ThemeManager.ActiveTheme, project, calculation, mappingToggle, primaryState, auxiliaryState, propertyState, this.ColorSpectrum, project.Diagram, toolStripStatusLabelMouseSPL, new Action(ShowProjectSettings), project.MappingBitmaps, project.Calculator, projectInfo, database, _panelLogo, errorReporter, systemDefinitionConverter, systemDefinitions, optionsDispatcher);
             services = container.ResolveRoot();
             services.mwbw.SectionsChanged += new Action<IEnumerable<ISectionItem>>(OnActiveSourcesChanged);
@@ -3565,6 +3565,7 @@ namespace LineArrayPlugin
             this.dockPanel.DockRightPortion = 200D;
             this.dockPanel.DocumentStyle = DocumentStyle.DockingWindow;
             this.dockPanel.Name = "dockPanel";
+            this.dockPanel.Theme = new PlainTheme(new DockPaneStripFactory());
             dockPanelGradient1.EndColor = SystemColors.ControlLight;
             dockPanelGradient1.StartColor = SystemColors.ControlLight;
             autoHideStripSkin1.DockStripGradient = dockPanelGradient1;

@@ -2,6 +2,25 @@ namespace BRASATRA.Focus.Properties {
     using System.ComponentModel;
 
     internal sealed partial class Settings {
+        private bool loading;
+
+        /// <summary>
+        /// Raises SettingsLoaded, but not again while its handlers run: a handler that upgrades
+        /// or reloads the settings and then sets one has the values read in anew, which would raise
+        /// it inside itself without end.
+        /// </summary>
+        protected override void OnSettingsLoaded(object sender, System.Configuration.SettingsLoadedEventArgs e) {
+            if (loading) {
+                return;
+            }
+            loading = true;
+            try {
+                base.OnSettingsLoaded(sender, e);
+            }
+            finally {
+                loading = false;
+            }
+        }
 
         /// <summary>
         /// The settings' PropertyChanged, to be followed for as long as a subscription scope lasts.
