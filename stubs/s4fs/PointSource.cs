@@ -81,14 +81,6 @@ namespace s4fs
         public const double StandardSpeedOfSound = 343.2;
 
         /// <summary>
-        /// Speed of sound in dry air at the given temperature (°C), in m/s.
-        /// </summary>
-        public static double SpeedOfSound(double temperature)
-        {
-            return 331.3 * Math.Sqrt(1.0 + temperature / 273.15);
-        }
-
-        /// <summary>
         /// The level of the box at the given distance and angles off its aiming axis (degrees):
         /// the sensitivity, less 20·log10(distance / 1 m), plus the directivity. Distances below
         /// 1 m count as 1 m.
