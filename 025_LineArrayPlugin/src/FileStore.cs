@@ -193,9 +193,10 @@ public class FileStore : PersistenceHelper
         return Load(source, key, callback);
     }
 
+    /// <summary>Reads a stored object; unlike Load, a key that holds none throws.</summary>
     public static IPersistable ReadObject(IDataSource source, StoreKey key, LoadCallback callback)
     {
-        return Load(source, key, callback);
+        return Load(source, key, callback) ?? throw new KeyNotFoundException("No object is stored under " + key + ".");
     }
 
     /// <summary>Saves the items in order, each under its index.</summary>

@@ -1,0 +1,80 @@
+using System;
+using LineArrayPlugin;
+using Xunit;
+
+public class UndoTests : IDisposable
+{
+    private readonly DatabaseServiceLauncher launcher;
+    private readonly ProjectModel project;
+    private readonly UndoRedoHandler history;
+
+    // The project and its undo history as MainWindow builds and joins them (its constructor and
+    // InitializeCalculation); Edit > Undo and Redo run the history's nllw and nllv.
+    public UndoTests()
+    {
+        launcher = new DatabaseServiceLauncher(new UserSettingsStore(), new RegistryValueReader(), new LogWriter());
+        launcher.Deactivate();
+        DatabaseService database = launcher.Owner;
+        IProjectInfo projectInfo = LineArrayPlugin.ServiceLocator.GetServices();
+        ImportContext importContext = new ImportContext(projectInfo, database);
+        ErrorReporter errorReporter = new ErrorReporter((ErrorReporterBase)importContext);
+        SystemDefinitionRepository systemDefinitions = new SystemDefinitionRepository(errorReporter, database, new SystemDefinitionConverter());
+        project = new ProjectModel(new StateStoreImpl(), new AudienceZoneState(), new MainWindowHost(), new CalculationSettings(),
+            systemDefinitions, new SpectrumSettings(), projectInfo.Author, new ItemFactory(projectInfo));
+        history = new UndoRedoHandler();
+        history.SaveStateCallback = new ProjectRecord(project.CreateSavedState);
+        history.RestoreStateCallback = new ProjectDataLoader(project.LoadFromBytes);
+        // ApplyLoadedProject: the start project is the only state.
+        history.nllu();
+    }
+
+    public void Dispose()
+    {
+        launcher.Activate();
+    }
+
+    [Fact]
+    public void UndoRestoresAProjectSettingAndRedoReappliesIt()
+    {
+        double temperature = project.Height;
+        // ProjectSettingsDialog sets the value; the change's FromGUI stage then checkpoints.
+        project.Height = temperature + 5d;
+        project.Version = "Hall B";
+        history.nlly();
+        Assert.True(history.vypd);
+
+        history.nllw();
+        Assert.Equal(temperature, project.Height);
+        Assert.NotEqual("Hall B", project.Version);
+        Assert.False(history.vypd);
+        Assert.True(history.vypc);
+
+        history.nllv();
+        Assert.Equal(temperature + 5d, project.Height);
+        Assert.Equal("Hall B", project.Version);
+        Assert.False(history.vypc);
+    }
+
+    [Fact]
+    public void PluginRestorePointsInsideACompoundOperationAreOneStep()
+    {
+        double temperature = project.Height;
+        UndoHistoryAdapter plugins = new UndoHistoryAdapter(history);
+        history.nlma();
+        project.Height = temperature + 5d;
+        plugins.CreateRestorePoint("temperature", "");
+        project.Version = "Hall B";
+        plugins.CreateRestorePoint("title", "");
+        history.nlmb();
+
+        history.nllw();
+        Assert.Equal(temperature, project.Height);
+        Assert.NotEqual("Hall B", project.Version);
+        Assert.False(history.vypd);
+
+        // A new change after undo drops what could be redone.
+        project.Path = "Acme";
+        plugins.CreateRestorePoint("company", "");
+        Assert.False(history.vypc);
+    }
+}
