@@ -77,4 +77,23 @@ public class UndoTests : IDisposable
         plugins.CreateRestorePoint("company", "");
         Assert.False(history.vypc);
     }
+
+    [Fact]
+    public void UndoRemovesAnAddedZoneAndRedoBringsItBackUnderItsId()
+    {
+        int zones = project.Diagram.Count;
+        AudienceZoneBase zone = AudienceZoneState.CreateZone("Trapezoid");
+        project.Diagram.AddNode(zone);
+        history.nlly();
+
+        history.nllw();
+        Assert.Equal(zones, project.Diagram.Count);
+
+        // MainWindow's RunUndoRedo selects again by Id after the reload.
+        history.nllv();
+        Assert.Equal(zones + 1, project.Diagram.Count);
+        project.SelectById(zone.Id);
+        Assert.Same(project.Diagram.Nodes[zones], project.Parameters);
+        Assert.IsType<TrapezoidZone>(project.Parameters);
+    }
 }
