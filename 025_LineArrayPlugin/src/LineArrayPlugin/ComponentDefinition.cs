@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LineArrayPlugin
 {
@@ -34,13 +35,15 @@ namespace LineArrayPlugin
         public IDictionary<string, InputConfiguration> Configurations => InputConfigurations;
 
         /// <summary>
-        /// What a box of a system definition is: its name, aimed forward, with the input
-        /// configurations its entry gives (none for an entry the definition lacks).
+        /// What a box of a system definition is: its name, aimed forward, framed by the edges of
+        /// its outline, with the input configurations its entry gives (no frame and none for an
+        /// entry the definition lacks).
         /// </summary>
         public static ComponentDefinition Of(string name, EaseEntry entry)
         {
             var configurations = entry == null ? new Dictionary<string, InputConfiguration>() : new BoxDefinition(entry).InputConfigurations;
-            return new ComponentDefinition(name, name, new Location2(1.0, 0.0, 0.0), false, new List<ISurface>(), configurations);
+            var frames = entry == null ? new List<ISurface>() : entry.Outline.Edges.Select(edge => new ISurface(entry.Outline.Vertices[edge[0] - 1].gtif.ToVector3(), entry.Outline.Vertices[edge[1] - 1].gtif.ToVector3())).ToList();
+            return new ComponentDefinition(name, name, new Location2(1.0, 0.0, 0.0), false, frames, configurations);
         }
 
         public string Name { get; }
