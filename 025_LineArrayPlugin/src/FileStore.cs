@@ -193,9 +193,13 @@ public class FileStore : PersistenceHelper
         return Load(source, key, callback);
     }
 
+    /// <summary>Reads an object that must be there: a missing one throws (ProjectModel then falls back).</summary>
     public static IPersistable ReadObject(IDataSource source, StoreKey key, LoadCallback callback)
     {
-        return Load(source, key, callback);
+        IPersistable value = Load(source, key, callback);
+        if (value == null)
+            throw new KeyNotFoundException(key.ToString());
+        return value;
     }
 
     /// <summary>Saves the items in order, each under its index.</summary>

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using LineArrayPlugin;
+
+/// <summary>The program's themes as ThemeLoader reads them, from the test's own directory (xunit
+/// runs a shadow copy of the program's assembly, without its themes folder).</summary>
+internal class UnshadowedThemeLoader : IObjectFactory
+{
+    public Theme Create(string name) => Theme.FromBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "themes", name, "Theme.dat"), null);
+}
+
+/// <summary>
+/// The objects the main window joins at its start (Program.Start, the MainWindow constructor and
+/// InitializeViews), with the local database service started.
+/// </summary>
+internal class ProgramParts
+{
+    static ProgramParts()
+    {
+        ThemeManager.SetThemeLoader(new UnshadowedThemeLoader());
+        ResourceLoader.LoadResources();
+        AppInitializer.InitializeModules();
+    }
+
+    public ProgramParts()
+    {
+        Database = new DatabaseService("localhost", Path.GetTempPath());
+        Database.lgcl();
+        ProjectInfo = LineArrayPlugin.ServiceLocator.GetServices();
+        Queries = new ErrorReporter(new ImportContext(ProjectInfo, Database));
+        Converter = new SystemDefinitionConverter();
+        SystemDefinitions = new SystemDefinitionRepository(Queries, Database, Converter);
+        Project = NewProject();
+    }
+
+    public DatabaseService Database { get; }
+    public IProjectInfo ProjectInfo { get; }
+    public ErrorReporter Queries { get; }
+    public SystemDefinitionConverter Converter { get; }
+    public SystemDefinitionRepository SystemDefinitions { get; }
+    public ProjectModel Project { get; }
+
+    public ProjectModel NewProject()
+    {
+        return new ProjectModel(new StateStoreImpl(), new AudienceZoneState(), new MainWindowHost(), new CalculationSettings(), SystemDefinitions, new SpectrumSettings(), ProjectInfo.Author, new ItemFactory(ProjectInfo));
+    }
+
+    /// <summary>The application's container, every component registered (AppContainer.ResolveRoot
+    /// without resolving AppServices).</summary>
+    public AppContainer Container()
+    {
+        var container = new AppContainer(global::ServiceLocator.riwg(), ThemeManager.ActiveTheme, Project, new UndoRedoHandler(), new MappingToggleState(), new StateStoreImpl(), new StateStoreImpl(), new StateStoreImpl(),
+            new ColorSpectrumModel(ProjectInfo, ThemeManager.ActiveTheme), Project.Diagram, new ToolStripStatusLabel(), () => { }, Project.MappingBitmaps, Project.Calculator, ProjectInfo, Database, new LogoPanel(), Queries, Converter, SystemDefinitions, new ActionDispatcher(kind => { }));
+        container.RegisterAll();
+        return container;
+    }
+}
