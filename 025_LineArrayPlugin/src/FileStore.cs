@@ -193,13 +193,10 @@ public class FileStore : PersistenceHelper
         return Load(source, key, callback);
     }
 
-    /// <summary>Reads an object that must be there: a missing one throws (ProjectModel then falls back).</summary>
+    /// <summary>Reads a stored object; unlike Load, a key that holds none throws.</summary>
     public static IPersistable ReadObject(IDataSource source, StoreKey key, LoadCallback callback)
     {
-        IPersistable value = Load(source, key, callback);
-        if (value == null)
-            throw new KeyNotFoundException(key.ToString());
-        return value;
+        return Load(source, key, callback) ?? throw new KeyNotFoundException("No object is stored under " + key + ".");
     }
 
     /// <summary>Saves the items in order, each under its index.</summary>

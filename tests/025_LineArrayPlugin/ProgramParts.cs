@@ -12,10 +12,13 @@ internal class UnshadowedThemeLoader : IObjectFactory
 
 /// <summary>
 /// The objects the main window joins at its start (Program.Start, the MainWindow constructor and
-/// InitializeViews), with the local database service started.
+/// InitializeViews), with the local database service started by its launcher (Program.Main's
+/// project node).
 /// </summary>
-internal class ProgramParts
+internal class ProgramParts : IDisposable
 {
+    private readonly DatabaseServiceLauncher launcher;
+
     static ProgramParts()
     {
         ThemeManager.SetThemeLoader(new UnshadowedThemeLoader());
@@ -25,8 +28,9 @@ internal class ProgramParts
 
     public ProgramParts()
     {
-        Database = new DatabaseService("localhost", Path.GetTempPath());
-        Database.lgcl();
+        launcher = new DatabaseServiceLauncher(new UserSettingsStore(), new RegistryValueReader(), new LogWriter());
+        launcher.Deactivate();
+        Database = launcher.Owner;
         ProjectInfo = LineArrayPlugin.ServiceLocator.GetServices();
         Queries = new ErrorReporter(new ImportContext(ProjectInfo, Database));
         Converter = new SystemDefinitionConverter();
@@ -40,6 +44,11 @@ internal class ProgramParts
     public SystemDefinitionConverter Converter { get; }
     public SystemDefinitionRepository SystemDefinitions { get; }
     public ProjectModel Project { get; }
+
+    public void Dispose()
+    {
+        launcher.Activate();
+    }
 
     public ProjectModel NewProject()
     {

@@ -8,32 +8,34 @@ public class SystemDefinitionImportTests
     [Fact(Skip = "The import's services are not in the container yet (AppHost.ISourceReader, SourceServices.IPropertiesReader, IExternalsCheck, IExtensionsCheck, IChecksumProvider, ISoundSourceTypeMapper, INameResolver, IRecordLookup; IBlobDecoder is not registered)")]
     public void AnImportedSystemDefinitionIsFoundAgainByItsSearchTerm()
     {
-        var parts = new ProgramParts();
-        using (var container = parts.Container())
+        using (var parts = new ProgramParts())
         {
-            var windsor = container.GetContainer();
-            var directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(directory);
-            File.WriteAllText(Path.Combine(directory, "Tower.gll"), "name = Tower 12\nmanufacturer = Acme\nkind = loudspeaker\nbox = Tower 12, 120, 90, 60\nlogo = iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==\n");
-            // MainWindow's scan of the system-definition folders (ScanSystemDefinitions).
-            var importer = new GllFileImporter(windsor.Resolve<System.IO.Abstractions.IFileSystem>(), new[] { directory }, windsor.Resolve<IFileLoader>(), windsor.Resolve<IQueryObjectFactory>());
-            Exception error = null;
-            importer.ErrorOccurred += exception => error = exception;
-            importer.Run();
-            Assert.Null(error);
-            Assert.False(File.Exists(Path.Combine(directory, "Tower.gll")));
-
-            // Found again in the database by a search term.
-            var search = windsor.Resolve<IQueryObjectFactory>().CreateObjectsQuery();
-            search.SetSearchText("tower");
-            Assert.Equal("Tower 12", Assert.Single(search.Execute()).Name);
-
-            // The manage dialog's listing (ManageSystemDefinitionsController's query model) shows
-            // only items licensed for this program: the licence check refuses, so it stays hidden.
-            using (var listing = windsor.Resolve<IDataSetBuilder>().Build(true))
+            using (var container = parts.Container())
             {
-                listing.Ranges.SearchText = "tower";
-                Assert.Empty(listing.Groups.PageItems);
+                var windsor = container.GetContainer();
+                var directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+                Directory.CreateDirectory(directory);
+                File.WriteAllText(Path.Combine(directory, "Tower.gll"), "name = Tower 12\nmanufacturer = Acme\nkind = loudspeaker\nbox = Tower 12, 120, 90, 60\nlogo = iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==\n");
+                // MainWindow's scan of the system-definition folders (ScanSystemDefinitions).
+                var importer = new GllFileImporter(windsor.Resolve<System.IO.Abstractions.IFileSystem>(), new[] { directory }, windsor.Resolve<IFileLoader>(), windsor.Resolve<IQueryObjectFactory>());
+                Exception error = null;
+                importer.ErrorOccurred += exception => error = exception;
+                importer.Run();
+                Assert.Null(error);
+                Assert.False(File.Exists(Path.Combine(directory, "Tower.gll")));
+
+                // Found again in the database by a search term.
+                var search = windsor.Resolve<IQueryObjectFactory>().CreateObjectsQuery();
+                search.SetSearchText("tower");
+                Assert.Equal("Tower 12", Assert.Single(search.Execute()).Name);
+
+                // The manage dialog's listing (ManageSystemDefinitionsController's query model) shows
+                // only items licensed for this program: the licence check refuses, so it stays hidden.
+                using (var listing = windsor.Resolve<IDataSetBuilder>().Build(true))
+                {
+                    listing.Ranges.SearchText = "tower";
+                    Assert.Empty(listing.Groups.PageItems);
+                }
             }
         }
     }
