@@ -177,8 +177,16 @@ public class FileStore : PersistenceHelper
         Save(value, source, key, callback);
     }
 
+    /// <summary>
+    /// Recreates the object saved under the key (null when null was saved); throws when nothing was
+    /// saved there, which callers take as "not in this file" (ProjectModel.LoadSettings, SourceBase.Rename).
+    /// </summary>
     public static IPersistable Load(IDataSource source, StoreKey key, LoadCallback callback)
     {
+        if (!source.AsStore().Contains(key + "@type"))
+        {
+            throw new KeyNotFoundException("Nothing is saved under '" + key + "'.");
+        }
         Entry entry = (Entry)PersistenceHelper.Load(source.AsStore(), key, callback ?? new LoadCallback());
         return entry == null ? null : entry.Value;
     }

@@ -79,11 +79,17 @@ public static class ServiceLocator
     private static IWindsorContainer CreateContainer()
     {
         WindsorContainer created = new WindsorContainer();
+        // Components take their services through their constructors only: with any class made on
+        // request, property injection would fill a view's settable properties (ActiveControl ...).
+        created.Kernel.ComponentModelBuilder.RemoveContributor(created.Kernel.ComponentModelBuilder.Contributors
+            .OfType<Castle.MicroKernel.ModelBuilder.Inspectors.PropertiesDependenciesModelInspector>().Single());
         created.Kernel.Resolver.AddSubResolver(new Castle.MicroKernel.Resolvers.SpecializedResolvers.CollectionResolver(created.Kernel, true));
         // The same convention as AppContainer's: every exported type under all its interfaces.
         created.Register(Classes.FromAssemblyContaining<ServiceResolver>().IncludeNonPublicTypes()
             .Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
             .WithServiceAllInterfaces().LifestyleSingleton());
+        // Each docked view host (pohw) is a window of its own.
+        created.Register(Component.For<Geometry.IFilterView>().ImplementedBy<LineArrayPlugin.FilterViewHost>().LifestyleTransient());
         // Message boxes and dialogs are asked for by their class: each request gets a new one.
         created.Register(Component.For<Castle.MicroKernel.Resolvers.ILazyComponentLoader>().ImplementedBy<ConcreteClassLoader>());
         return created;

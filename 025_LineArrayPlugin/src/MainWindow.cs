@@ -3609,9 +3609,9 @@ namespace LineArrayPlugin
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            // DockPanelSuite 3 gives the panel's skin read-only (its theme's); its parts are set.
-            this.dockPanel.Skin.AutoHideStripSkin = dockPanelSkin1.AutoHideStripSkin;
-            this.dockPanel.Skin.DockPaneStripSkin = dockPanelSkin1.DockPaneStripSkin;
+            // DockPanelSuite 3 keeps the panel's skin in its theme (DockPanel.Skin is always null).
+            this.dockPanel.Theme.Skin.AutoHideStripSkin = dockPanelSkin1.AutoHideStripSkin;
+            this.dockPanel.Theme.Skin.DockPaneStripSkin = dockPanelSkin1.DockPaneStripSkin;
             // 
             // _statusStrip
             // 

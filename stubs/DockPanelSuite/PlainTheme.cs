@@ -16,6 +16,7 @@ namespace WeifenLuo.WinFormsUI.Docking
     {
         public PlainTheme(DockPanelExtender.IDockPaneStripFactory dockPaneStripFactory)
         {
+            Skin = new DockPanelSkin();
             Extender.DockPaneStripFactory = dockPaneStripFactory;
             Extender.DockPaneCaptionFactory = new CaptionFactory();
             Extender.AutoHideStripFactory = new AutoHideStripFactory();

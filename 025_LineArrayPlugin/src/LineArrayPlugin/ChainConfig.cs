@@ -31,9 +31,8 @@ namespace LineArrayPlugin
         /// <summary>Reads the filter; a file without one keeps the present filter.</summary>
         public void Load(IDataSource source, KeyPrefix prefix, LoadCallback callback)
         {
-            var filter = FileStore.Load(source, prefix + FilterKey, callback) as FilterCache;
-            if (filter != null)
-                Filter = filter;
+            if (FileStore.Contains(source, prefix + FilterKey))
+                Filter = (FilterCache)FileStore.Load(source, prefix + FilterKey, callback);
         }
 
         public void Save(IDataSource source, KeyPrefix prefix, SaveCallback callback)

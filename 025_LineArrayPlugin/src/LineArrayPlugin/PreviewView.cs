@@ -1,5 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace LineArrayPlugin
 {
@@ -8,7 +9,7 @@ namespace LineArrayPlugin
     /// </summary>
     internal interface IPreviewView
     {
-        /// <summary>The pane's own control, to dock in the window.</summary>
+        /// <summary>The pane's own dock window, to dock in the main window.</summary>
         object odkp();
 
         /// <summary>Shows <paramref name="content"/> (a Control) in place of the previous one.</summary>
@@ -19,8 +20,20 @@ namespace LineArrayPlugin
     }
 
     [Export]
-    internal class PreviewView : UserControl, IPreviewView
+    internal class PreviewView : DockContent, IPreviewView
     {
+        public PreviewView()
+        {
+            Text = "Filter";
+            TabText = Text;
+        }
+
+        protected override string GetPersistString()
+        {
+            // DockPanel Suite matches saved layouts to windows by this string.
+            return ViewNames.FilterName;
+        }
+
         public object odkp()
         {
             return this;
