@@ -410,6 +410,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IToggle, ImageExporter>(container);
             ContainerExtensions.RegisterSingleton<IBitmapFactory, SystemRenderer>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSource, SideViewBitmapRenderer>(container);
+            ContainerExtensions.RegisterSingleton<ReportFactoryBase.ViewMetrics, ReportFactoryBase.DefaultViewMetrics>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSink, WatermarkAdder>(container);
             ContainerExtensions.RegisterSingleton<IBitmapCombiner, SideViewProjection>(container);
             ContainerExtensions.RegisterSingleton<IImageFactory, BitmapRenderer>(container);
@@ -547,6 +548,11 @@ namespace LineArrayPlugin
             container.Register(Component.For<DialogFactory, IViewSettings, jbwr>().ImplementedBy<ExportDialogImpl>().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<Geometry.GuiFramework, ReportFactoryBase.GuiFrameworkImpl>(container);
             ContainerExtensions.RegisterSingleton<IWindowHost, BusyWindow>(container);
+            // The search dialogs' views (App.Listing's factories take them by class).
+            ContainerExtensions.RegisterSingleton<Shared.ResultsFactory, Shared.ResultsFactory>(container);
+            ContainerExtensions.RegisterSingleton<Shared.ResultsFactory2, Shared.ResultsFactory2>(container);
+            ContainerExtensions.RegisterSingleton<Shared.PaginationViewFactory, Shared.PaginationViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<Shared.ItemPanelsFactory, Shared.ItemPanelsFactory>(container);
             // Transient views give a new instance per resolve. Windsor keeps disposable transients
             // tracked until they are released or the container is disposed.
             ContainerExtensions.RegisterTransient<ChildrenHost, ElementContainer>(container);
@@ -649,9 +655,10 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterInstance<ToolStripStatusLabel>(container, statusLabel);
             ContainerExtensions.RegisterInstance<ICalculatorHost>(container, calculatorHost);
             ContainerExtensions.RegisterInstance<IProjectInfo>(container, projectInfo);
-            ContainerExtensions.RegisterInstance<DatabaseService>(container, databaseService);
+            // The local database is also the search dialogs' server (App.Listing.ILocalServer).
+            container.Register(Component.For<DatabaseService, App.Listing.ILocalServer>().Instance(databaseService));
             ContainerExtensions.RegisterInstance<ISettingsHolder>(container, settingsHolder);
-            ContainerExtensions.RegisterInstance<IQueryObjectFactory>(container, queryObjectFactory);
+            container.Register(Component.For<IQueryObjectFactory, App.Listing.IQueryObjectFactory>().Instance(queryObjectFactory));
             ContainerExtensions.RegisterInstance<ISnapshotFactory>(container, snapshotFactory);
             ContainerExtensions.RegisterInstance<IArchiveCodec>(container, archiveCodec);
             ContainerExtensions.RegisterInstance<IChangeReceiver>(container, changeReceiver);
