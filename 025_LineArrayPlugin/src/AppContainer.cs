@@ -548,6 +548,11 @@ namespace LineArrayPlugin
             container.Register(Component.For<DialogFactory, IViewSettings, jbwr>().ImplementedBy<ExportDialogImpl>().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<Geometry.GuiFramework, ReportFactoryBase.GuiFrameworkImpl>(container);
             ContainerExtensions.RegisterSingleton<IWindowHost, BusyWindow>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.IProgressViewFactory, ReportFactoryBase.ProgressViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.IProgressBarFactory, ReportFactoryBase.ProgressBarFactory>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngfr, ReportFactoryBase.ToolbarView>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngev, ReportFactoryBase.ChartPanel>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.GuiFactory, ReportFactoryBase.ArrayEditorViewFactory>(container);
             // The search dialogs' views (App.Listing's factories take them by class).
             ContainerExtensions.RegisterSingleton<Shared.ResultsFactory, Shared.ResultsFactory>(container);
             ContainerExtensions.RegisterSingleton<Shared.ResultsFactory2, Shared.ResultsFactory2>(container);

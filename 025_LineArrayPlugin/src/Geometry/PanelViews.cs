@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Geometry
 {
     /// <summary>
-    /// The progress bar of a calculation: bqqr shows it anew, bqqq hides it, bqqs shows the
+    /// The progress bar of a calculation: bqqq shows it anew (a run starts), bqqr hides it, bqqs shows the
     /// current stage's and the whole run's progress (0 to 1) with their estimated remaining times.
     /// </summary>
     internal interface ngeq

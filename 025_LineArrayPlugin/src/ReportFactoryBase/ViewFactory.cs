@@ -13,6 +13,15 @@ namespace ReportFactoryBase
         }
     }
 
+    /// <summary>Makes the editor view of a line array (a new one each call).</summary>
+    internal class ArrayEditorViewFactory : Geometry.GuiFactory
+    {
+        public Geometry.ArrayEditorView CreateArrayEditor()
+        {
+            return new Geometry.ArrayEditorView();
+        }
+    }
+
     /// <summary>
     /// The project's messages summary: one link a kind (errors, warnings, notes, successes) with
     /// its count; clicking any of them asks to open the list.
