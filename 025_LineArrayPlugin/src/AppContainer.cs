@@ -520,7 +520,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IModeSource, ModeSource>(container);
             ContainerExtensions.RegisterNamed<IItemCollection2<IItemContainer>, ItemContainerCollection>(container, ServiceKeys.ComponentKey26);
             ContainerExtensions.RegisterSingleton<IItemCollection2<IPlacedItem>, PlacedItemCollection>(container);
-            ContainerExtensions.RegisterSingleton<IItemCollection2<IEditableItem>, AudienceAreaCollection>(container);
+            ContainerExtensions.RegisterSingleton<IItemCollection2<IEditableItem>, ZoneAreaCollection>(container);
             container.Register(Component.For<IItemCollection2<ISectionItem>>().ImplementedBy<SectionItemCollection>()
                 .DependsOn(Dependency.OnComponent(typeof(IObjectCollection), ServiceKeys.ComponentKey13)).LifestyleSingleton());
         }

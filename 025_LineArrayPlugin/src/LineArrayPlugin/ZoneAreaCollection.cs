@@ -9,12 +9,12 @@ namespace LineArrayPlugin
     /// profiles, segments and level lines follow it): the children of each zone, kept in step with
     /// the zones added and removed and with the areas each zone adds and removes.
     /// </summary>
-    internal class AudienceAreaCollection : IItemCollection2<IEditableItem>
+    internal class ZoneAreaCollection : IItemCollection2<IEditableItem>
     {
         private readonly IItemCollection2<IItemContainer> zones;
         private readonly List<IItemContainer> followed = new List<IItemContainer>();
 
-        public AudienceAreaCollection(IItemCollection2<IItemContainer> zones)
+        public ZoneAreaCollection(IItemCollection2<IItemContainer> zones)
         {
             this.zones = zones;
             zones.Added += OnZonesAdded;
