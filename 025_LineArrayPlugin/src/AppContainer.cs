@@ -365,6 +365,9 @@ namespace LineArrayPlugin
 
         private void RegisterCalculation()
         {
+            // A system definition's filter as the calculation takes it (SystemDefinitionFilterDataFactory).
+            ContainerExtensions.RegisterSingleton<TransferFunctionExtractor, TransferFunctionExtractor>(container);
+            ContainerExtensions.RegisterSingleton<SignalProcConverter, SignalProcConverter>(container);
             ContainerExtensions.RegisterSingleton<IRunnerFactory, ProgressBarViewFactory>(container);
             ContainerExtensions.RegisterSingleton<IHandleFactory3, HandleFactory3>(container);
             ContainerExtensions.RegisterSingleton<ITracker, SideviewUpdaterFactory>(container);
@@ -411,6 +414,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IBitmapFactory, SystemRenderer>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSource, SideViewBitmapRenderer>(container);
             ContainerExtensions.RegisterSingleton<ReportFactoryBase.ViewMetrics, ReportFactoryBase.DefaultViewMetrics>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.ChartViewSource, ReportFactoryBase.MessageFormatter>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSink, WatermarkAdder>(container);
             ContainerExtensions.RegisterSingleton<IBitmapCombiner, SideViewProjection>(container);
             ContainerExtensions.RegisterSingleton<IImageFactory, BitmapRenderer>(container);
@@ -543,6 +547,8 @@ namespace LineArrayPlugin
 
         private void RegisterGui()
         {
+            // The saved window bounds the window presenters start from (WindowPresenterFactory).
+            ContainerExtensions.RegisterSingleton<LayoutStore, LayoutStore>(container);
             container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.EditorModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
             // One dialog service: the exports' save-file dialogs (IViewSettings, jbwr) are its too.
