@@ -365,6 +365,9 @@ namespace LineArrayPlugin
 
         private void RegisterCalculation()
         {
+            // A system definition's filter as the calculation takes it (SystemDefinitionFilterDataFactory).
+            ContainerExtensions.RegisterSingleton<TransferFunctionExtractor, TransferFunctionExtractor>(container);
+            ContainerExtensions.RegisterSingleton<SignalProcConverter, SignalProcConverter>(container);
             ContainerExtensions.RegisterSingleton<IRunnerFactory, ProgressBarViewFactory>(container);
             ContainerExtensions.RegisterSingleton<IHandleFactory3, HandleFactory3>(container);
             ContainerExtensions.RegisterSingleton<ITracker, SideviewUpdaterFactory>(container);
@@ -410,6 +413,8 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IToggle, ImageExporter>(container);
             ContainerExtensions.RegisterSingleton<IBitmapFactory, SystemRenderer>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSource, SideViewBitmapRenderer>(container);
+            ContainerExtensions.RegisterSingleton<ReportFactoryBase.ViewMetrics, ReportFactoryBase.DefaultViewMetrics>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.ChartViewSource, ReportFactoryBase.MessageFormatter>(container);
             ContainerExtensions.RegisterSingleton<IBitmapSink, WatermarkAdder>(container);
             ContainerExtensions.RegisterSingleton<IBitmapCombiner, SideViewProjection>(container);
             ContainerExtensions.RegisterSingleton<IImageFactory, BitmapRenderer>(container);
@@ -519,6 +524,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IModeSource, ModeSource>(container);
             ContainerExtensions.RegisterNamed<IItemCollection2<IItemContainer>, ItemContainerCollection>(container, ServiceKeys.ComponentKey26);
             ContainerExtensions.RegisterSingleton<IItemCollection2<IPlacedItem>, PlacedItemCollection>(container);
+            ContainerExtensions.RegisterSingleton<IItemCollection2<IEditableItem>, ZoneAreaCollection>(container);
             container.Register(Component.For<IItemCollection2<ISectionItem>>().ImplementedBy<SectionItemCollection>()
                 .DependsOn(Dependency.OnComponent(typeof(IObjectCollection), ServiceKeys.ComponentKey13)).LifestyleSingleton());
         }
@@ -541,12 +547,24 @@ namespace LineArrayPlugin
 
         private void RegisterGui()
         {
+            // The saved window bounds the window presenters start from (WindowPresenterFactory).
+            ContainerExtensions.RegisterSingleton<LayoutStore, LayoutStore>(container);
             container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.EditorModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
             // One dialog service: the exports' save-file dialogs (IViewSettings, jbwr) are its too.
             container.Register(Component.For<DialogFactory, IViewSettings, jbwr>().ImplementedBy<ExportDialogImpl>().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<Geometry.GuiFramework, ReportFactoryBase.GuiFrameworkImpl>(container);
             ContainerExtensions.RegisterSingleton<IWindowHost, BusyWindow>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.IProgressViewFactory, ReportFactoryBase.ProgressViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.IProgressBarFactory, ReportFactoryBase.ProgressBarFactory>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngfr, ReportFactoryBase.ToolbarView>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngev, ReportFactoryBase.ChartPanel>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.GuiFactory, ReportFactoryBase.ArrayEditorViewFactory>(container);
+            // The search dialogs' views (App.Listing's factories take them by class).
+            ContainerExtensions.RegisterSingleton<Shared.ResultsFactory, Shared.ResultsFactory>(container);
+            ContainerExtensions.RegisterSingleton<Shared.ResultsFactory2, Shared.ResultsFactory2>(container);
+            ContainerExtensions.RegisterSingleton<Shared.PaginationViewFactory, Shared.PaginationViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<Shared.ItemPanelsFactory, Shared.ItemPanelsFactory>(container);
             // Transient views give a new instance per resolve. Windsor keeps disposable transients
             // tracked until they are released or the container is disposed.
             ContainerExtensions.RegisterTransient<ChildrenHost, ElementContainer>(container);
@@ -649,9 +667,10 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterInstance<ToolStripStatusLabel>(container, statusLabel);
             ContainerExtensions.RegisterInstance<ICalculatorHost>(container, calculatorHost);
             ContainerExtensions.RegisterInstance<IProjectInfo>(container, projectInfo);
-            ContainerExtensions.RegisterInstance<DatabaseService>(container, databaseService);
+            // The local database is also the search dialogs' server (App.Listing.ILocalServer).
+            container.Register(Component.For<DatabaseService, App.Listing.ILocalServer>().Instance(databaseService));
             ContainerExtensions.RegisterInstance<ISettingsHolder>(container, settingsHolder);
-            ContainerExtensions.RegisterInstance<IQueryObjectFactory>(container, queryObjectFactory);
+            container.Register(Component.For<IQueryObjectFactory, App.Listing.IQueryObjectFactory>().Instance(queryObjectFactory));
             ContainerExtensions.RegisterInstance<ISnapshotFactory>(container, snapshotFactory);
             ContainerExtensions.RegisterInstance<IArchiveCodec>(container, archiveCodec);
             ContainerExtensions.RegisterInstance<IChangeReceiver>(container, changeReceiver);
