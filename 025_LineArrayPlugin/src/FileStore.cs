@@ -201,7 +201,7 @@ public class FileStore : PersistenceHelper
         return Load(source, key, callback);
     }
 
-    /// <summary>Reads a stored object; unlike Load, a key that holds none throws.</summary>
+    /// <summary>Reads a stored object; a key that holds none, or holds null, throws.</summary>
     public static IPersistable ReadObject(IDataSource source, StoreKey key, LoadCallback callback)
     {
         return Load(source, key, callback) ?? throw new KeyNotFoundException("No object is stored under " + key + ".");
