@@ -99,12 +99,12 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Back to the one default area.
+        /// Back to the one default area, locked to the zone's depth (it ends where the zone ends).
         /// </summary>
         public void Reset()
         {
             elements.Clear();
-            elements.Add(factory.Create(zone, AreaName(0), defaultStart, defaultEnd, 0.0, 0.0, Alignment3.Default, false));
+            elements.Add(factory.Create(zone, AreaName(0), defaultStart, defaultEnd, 0.0, 0.0, Alignment3.Default, true));
             connections = FindConnections();
             ElementsChanged?.Invoke(this, EventArgs.Empty);
         }
