@@ -76,6 +76,13 @@ public class ComplexSignal
 
     public void MultiplyWith(ComplexSignal kernel)
     {
+        // A kernel on another grid (a filter given at a few frequencies) is taken at each
+        // frequency of this signal's grid.
+        if (kernel.Length != samples.Length && kernel.axis != null && axis != null)
+        {
+            MultiplyWith(new TransferFunctionData(kernel.axis, kernel.samples));
+            return;
+        }
         CheckLength(kernel);
         for (int i = 0; i < samples.Length; i++)
             samples[i] *= kernel.samples[i];

@@ -193,9 +193,10 @@ public class FileStore : PersistenceHelper
         return Load(source, key, callback);
     }
 
+    /// <summary>Reads the object stored under the key; throws when none is stored there.</summary>
     public static IPersistable ReadObject(IDataSource source, StoreKey key, LoadCallback callback)
     {
-        return Load(source, key, callback);
+        return Load(source, key, callback) ?? throw new KeyNotFoundException("No object is stored under " + key + ".");
     }
 
     /// <summary>Saves the items in order, each under its index.</summary>

@@ -689,14 +689,26 @@ namespace LineArrayPlugin
             }
         }
 
-        /// <summary>A sound source takes no inputs from the network: always an empty list.</summary>
+        /// <summary>
+        /// The network's inputs of the source: one a channel (Sources), named as it, the same
+        /// instances for as long as the channel stays, so the network's links to them hold.
+        /// </summary>
         System.Collections.Generic.IList<Input> SimulationSource.Sources
         {
             get
             {
-                return new System.Collections.Generic.List<Input>().AsReadOnly();
+                lock (view.Value)
+                {
+                    while (inputs.Count > sources.Count)
+                        inputs.RemoveAt(inputs.Count - 1);
+                    while (inputs.Count < sources.Count)
+                        inputs.Add(new Input(sources[inputs.Count].Label));
+                    return inputs.AsReadOnly();
+                }
             }
         }
+
+        private readonly System.Collections.Generic.List<Input> inputs = new System.Collections.Generic.List<Input>();
 
         /// <summary>The source's channels (Sources).</summary>
         public System.Collections.Generic.IList<SurfaceMaterial> Surfaces

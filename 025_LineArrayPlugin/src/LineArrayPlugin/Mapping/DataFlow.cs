@@ -26,8 +26,9 @@ namespace LineArrayPlugin
     /// <summary>
     /// A data object of the data flow, of a DataObjectType; starts valid. State tells whether it
     /// is valid (done), being recomputed or failed; StateChanged is raised each time it changes.
+    /// It carries the data-source marker, so any data object can be a source of a DataSink.
     /// </summary>
-    public abstract class DataObjectBase : IChangeNotifier
+    public abstract class DataObjectBase : IChangeNotifier, IDataSource
     {
         private volatile DataObjectState state = DataObjectState.Valid;
 

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using LineArrayPlugin;
+using Xunit;
+
+public class MappingTests
+{
+    /// <summary>A new project as the main window makes it, with the system definitions behind it.</summary>
+    internal static ProjectModel NewProject(out SystemDefinitionRepository systemDefinitions, out IObjectCollection selection)
+    {
+        var projectInfo = LineArrayPlugin.ServiceLocator.GetServices();
+        var database = new DatabaseService("net.tcp://localhost:0/t", Path.GetTempPath());
+        systemDefinitions = new SystemDefinitionRepository(new ErrorReporter(new ImportContext(projectInfo, database)), database, new SystemDefinitionConverter());
+        SystemDefinitionRepository.Current = systemDefinitions;
+        selection = new StateStoreImpl();
+        var project = new ProjectModel(selection, new AudienceZoneState(), new MainWindowHost(), new CalculationSettings(), systemDefinitions, new SpectrumSettings(), projectInfo.Author, new ItemFactory(projectInfo));
+        ProjectModel.Current = project;
+        return project;
+    }
+
+    /// <summary>A system-definition file's entry, as an import reads it.</summary>
+    internal static IArchiveEntry Definition(string fileName, params string[] lines)
+    {
+        string logo;
+        using (var bitmap = new Bitmap(20, 10))
+        using (var stream = new MemoryStream())
+        {
+            bitmap.Save(stream, ImageFormat.Png);
+            logo = Convert.ToBase64String(stream.ToArray());
+        }
+        return SystemFileLoader.LoadSystemBytes(Encoding.UTF8.GetBytes(string.Join("\n", lines.Concat(new[] { "logo = " + logo }))), fileName);
+    }
+
+    [Fact]
+    public void TheLevelOfOneSourceOverOneZoneFallsSixDecibelsPerDoublingOfDistance()
+    {
+        var project = NewProject(out var systemDefinitions, out var selection);
+        // One flat box (100 dB at 1 m) standing at the origin, built as the source factory builds
+        // it below the licence check (which refuses every source here), placed and mapped.
+        var tile = systemDefinitions.Wrap(Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), true);
+        var placement = (RenderContext)project.Canvas.Settings;
+        var reference = new ChannelInfo2(1, true, placement.StartOffset);
+        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
+        reference.Refresh();
+        var box = new SoundSourceBuilderFactory(new ChainFactory(), new ExportDialogImpl(), new MessageBoxFactory()).Build(tile,
+            new ImplementationCreator().CreateGroup(SystemDefinitionRepository.GetAcousticModel(tile.Data.Data)), placement,
+            new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, selection);
+        box.Update(this, ChangeFlags.AllChanges, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+        project.ydqy = new List<IWorkspaceItem> { box };
+        // A zone 2 m to 18 m in front of it, added as the top view adds one.
+        var zone = AudienceZoneState.CreateZone("Rectangle");
+        zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
+        project.Diagram.AddNode(zone);
+
+        // The zone's area mapped as ZoneMappingAggregator maps it: its projection, the grid sink
+        // filling its mapping points, and a direct-sound calculation chain over them.
+        var gui = new ReportFactoryBase.GuiFrameworkImpl();
+        var view = new AcousticZoneViewModel(zone);
+        var points = new EmptyDataObjectProvider().GetChannels();
+        var levels = new LevelSpectraDataObjectFactory(gui).CreateWorker();
+        var calculated = new ManualResetEventSlim();
+        levels.Started += () =>
+        {
+            if (points.Items != null && levels.Items.Count() == points.Items.Count && levels.Items.All(point => point.Levels.Length > 0 && point.Levels[0] > -100))
+                calculated.Set();
+        };
+        var calculations = new SpectrumMappingCalculationFactory(new ProjectStateObserver(project), new ProjectDataObject(project), new TransferFunctionMultiplier(),
+            new SummationSettingsDataObject(new SoundPressureSettings()), gui);
+        using (var surface = (IDisposable)new ZoneProjectorFactory(gui).Create(view.Children.Single(), view))
+        using (var grid = (IDisposable)new LinkedDataObjectFactory(new NotifyingDataObject(new HighestLevelIntervalModel())).MergeChannels((IChannelReader)surface, points))
+        using (new DirectSoundSimulationFactory(calculations, new AcousticSourceFactory(), project).Start(new MappingSettingsDataObject(new MappingSettingsModel { IsMuted = true }),
+            points, levels, new ProgressTracker(), new CachedCalculatorFactory(new LruCalculationCacheFactory(), new NullCalculationCacheFactory()).CreateFactory(), true, ThreadPriority.BelowNormal))
+        {
+            Assert.True(calculated.Wait(30000));
+        }
+
+        // Level + 20 lg(distance) is the same everywhere: a point twice as far is 6.02 dB lower.
+        var mapped = levels.Items.ToList();
+        Assert.True(mapped.Count > 4);
+        var reduced = mapped.Select(point => point.Levels[0] + 20 * Math.Log10(Math.Sqrt(point.Position.X * point.Position.X + point.Position.Y * point.Position.Y + point.Position.Z * point.Position.Z))).ToList();
+        Assert.All(reduced, value => Assert.InRange(value, reduced[0] - 0.01, reduced[0] + 0.01));
+    }
+}
