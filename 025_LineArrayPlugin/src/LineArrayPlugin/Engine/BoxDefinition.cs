@@ -18,6 +18,10 @@ namespace LineArrayPlugin
             {
                 InputConfigurations[group.Name] = new InputConfiguration(group.Name, group.Name, group.Bindings.Select(ToChoice).ToList());
             }
+            // A box the definition gives no configuration has one without choices, under the
+            // empty name its elements then carry (ParameterSynchronizer).
+            if (InputConfigurations.Count == 0)
+                InputConfigurations[""] = new InputConfiguration("", "", new List<ChoiceDefinition>());
         }
 
         public string Name { get; }
