@@ -42,7 +42,7 @@ public class MappingTests
     {
         var project = NewProject(out var systemDefinitions, out var selection);
         // One flat box (100 dB at 1 m) standing at the origin, built as the source factory builds
-        // it below the licence check (which refuses every source here), placed and mapped.
+        // it below the licence check (which refuses every source here), and mapped.
         var tile = systemDefinitions.Wrap(Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), true);
         var placement = (RenderContext)project.Canvas.Settings;
         var reference = new ChannelInfo2(1, true, placement.StartOffset);
@@ -51,7 +51,6 @@ public class MappingTests
         var box = new SoundSourceBuilderFactory(new ChainFactory(), new ExportDialogImpl(), new MessageBoxFactory()).Build(tile,
             new ImplementationCreator().CreateGroup(SystemDefinitionRepository.GetAcousticModel(tile.Data.Data)), placement,
             new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, selection);
-        box.Update(this, ChangeFlags.AllChanges, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
         project.ydqy = new List<IWorkspaceItem> { box };
         // A zone 2 m to 18 m in front of it, added as the top view adds one.
         var zone = AudienceZoneState.CreateZone("Rectangle");
