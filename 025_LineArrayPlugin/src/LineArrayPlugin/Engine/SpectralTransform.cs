@@ -24,7 +24,7 @@ namespace LineArrayPlugin
         double xkab();
     }
 
-    internal class SpectralTransform : ISpectralTransform, IResult
+    internal class SpectralTransform : ISpectralTransform, IResult, larn
     {
         private BandSet bands;
         private double[] realParts = new double[0];
@@ -90,6 +90,22 @@ namespace LineArrayPlugin
             var copy = new SpectralTransform(bands);
             copy.SetSpectrum(bands, realParts, imaginaryParts, delay);
             return copy;
+        }
+
+        /// <summary>
+        /// Applies a filter in series: each band's value is multiplied by the filter's value in
+        /// that band, and the filter's delay is added.
+        /// </summary>
+        public void aouk(larn filter)
+        {
+            var other = (SpectralTransform)filter;
+            for (int i = 0; i < realParts.Length; i++)
+            {
+                double real = realParts[i] * other.realParts[i] - imaginaryParts[i] * other.imaginaryParts[i];
+                imaginaryParts[i] = realParts[i] * other.imaginaryParts[i] + imaginaryParts[i] * other.realParts[i];
+                realParts[i] = real;
+            }
+            delay += other.delay;
         }
 
         public double xkab()

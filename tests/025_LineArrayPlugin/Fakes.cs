@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Castle.DynamicProxy;
+
+/// <summary>
+/// Stand-ins for the program's interfaces in the tests: a member named in the values answers with
+/// its value (a delegate is called with the arguments); any other answers with its type's default.
+/// </summary>
+static class Fake
+{
+    private static readonly ProxyGenerator Generator = new ProxyGenerator();
+
+    public static T Of<T>(params (string Member, object Value)[] values) where T : class
+    {
+        return (T)Generator.CreateInterfaceProxyWithoutTarget(typeof(T), new Answers(values.ToDictionary(v => v.Member, v => v.Value)));
+    }
+
+    private sealed class Answers : IInterceptor
+    {
+        private readonly Dictionary<string, object> values;
+
+        public Answers(Dictionary<string, object> values)
+        {
+            this.values = values;
+        }
+
+        public void Intercept(IInvocation invocation)
+        {
+            var name = invocation.Method.Name.StartsWith("get_") ? invocation.Method.Name.Substring(4) : invocation.Method.Name;
+            var type = invocation.Method.ReturnType;
+            if (values.TryGetValue(name, out var value))
+                invocation.ReturnValue = value is Delegate call && !type.IsInstanceOfType(value) ? call.DynamicInvoke(invocation.Arguments) : value;
+            else if (type.IsValueType && type != typeof(void))
+                invocation.ReturnValue = Activator.CreateInstance(type);
+        }
+    }
+}
+
+/// <summary>
+/// Runs an action that shows modal windows (message boxes, file dialogs) and confirms each: its
+/// accept button is pressed, or it is closed when it has none. Only windows of the calling thread
+/// are touched; the tests that use it run one at a time (their collection).
+/// </summary>
+[Xunit.CollectionDefinition(nameof(ModalWindows), DisableParallelization = true)]
+public class ModalWindowsCollection
+{
+}
+
+static class ModalWindows
+{
+    public static void Confirm(Action action)
+    {
+        using (var timer = new Timer { Interval = 200 })
+        {
+            int ticks = 0;
+            timer.Tick += (sender, e) =>
+            {
+                // A window still open after five seconds is closed, so that a test never hangs.
+                ticks++;
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
+                {
+                    if (form.AcceptButton != null && ticks < 25)
+                        form.AcceptButton.PerformClick();
+                    else
+                        form.Close();
+                }
+            };
+            timer.Start();
+            action();
+        }
+    }
+}
