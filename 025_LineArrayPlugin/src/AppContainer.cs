@@ -202,6 +202,7 @@ namespace LineArrayPlugin
             RegisterConnectorVisuals();
             RegisterObservers();
             RegisterGui();
+            RegisterViewServices();
             RegisterDirectSound();
             RegisterImageExport();
             RegisterCalculation();
@@ -582,6 +583,29 @@ namespace LineArrayPlugin
             // its lifecycle and decommissions it on disposal. AppServices takes it through Key22.
             IChartContainer chartContainer = new ConfigurationBuilder().Build();
             container.Register(Component.For<IChartContainer>().UsingFactoryMethod<IChartContainer>(() => chartContainer, managedExternally: false).Named(ServiceKeys.ComponentKey22));
+        }
+
+        /// <summary>
+        /// The view-side services the presenters and controllers make their views with: the
+        /// source's input-configuration chooser, the manage-system-definitions dialog, the areas'
+        /// end texts, the settings editors' confirm frame, the toolbars' edit, background-image
+        /// and lock items, the background images, the plug-in metadata field (an [Export] of its
+        /// own) and the window presenters' windows. The listing's item panels take the names of
+        /// the item properties they show.
+        /// </summary>
+        private void RegisterViewServices()
+        {
+            ContainerExtensions.RegisterSingleton<Geometry.IInputConfigurationViewFactory, ReportFactoryBase.InputConfigurationViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.IManageSystemDefinitionsViewFactory, ManageSystemDefinitionsViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<IDialogFactory, AreaEndLabelsFactory>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.ControlProvider, ReportFactoryBase.ActionControlFactory>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngfs, ReportFactoryBase.EditCommandsToolbarItems>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngec, ReportFactoryBase.BackgroundImageToolbarItem>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.nggw, ReportFactoryBase.LabelSelectionViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<ISkinProvider, SkinProvider>(container);
+            ContainerExtensions.RegisterSingleton<IViewProvider, WindowViewProvider>(container);
+            container.Register(Component.For<Shared.ItemPanelPropertyProvider>()
+                .DependsOn(Dependency.OnValue<IEnumerable<string>>(new[] { "DisplayName", "Manufacturer", "Version", "Id", "Description" })).LifestyleSingleton());
         }
 
         private void RegisterChartPresenter()

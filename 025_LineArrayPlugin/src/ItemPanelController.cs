@@ -8,9 +8,10 @@ namespace LineArrayPlugin
     /// <summary>
     /// Panel for one project file that shows its details and tracks whether it is in the shared
     /// selection. Call Dispose to unsubscribe from the model, which otherwise keeps this controller
-    /// reachable.
+    /// reachable. In the listing (App.Listing) its panel is Content, opening it is ItemActivated and
+    /// SetSelectedState is SetEnabled.
     /// </summary>
-    internal class ItemPanelController : IItemPanelController, IDisposable
+    internal class ItemPanelController : IItemPanelController, App.Listing.IItemPanelController, IDisposable
     {
         private readonly IPartSource pluginInfoGenerator;
         private readonly IItemPanelView view;
@@ -65,6 +66,18 @@ namespace LineArrayPlugin
 
         public event Action<ProjectFile> ItemSelected;
 
+        public event Action<App.Listing.ListItem> ItemActivated;
+
+        public object Content
+        {
+            get { return view; }
+        }
+
+        public void SetSelectedState(bool selected)
+        {
+            SetEnabled(selected);
+        }
+
         public void Dispose()
         {
             Model.SelectionChanged -= UpdateActiveState;
@@ -115,6 +128,7 @@ namespace LineArrayPlugin
         private void OnOpenRequested()
         {
             EventHelper.Raise(ItemSelected, Item);
+            EventHelper.Raise(ItemActivated, Item);
         }
 
         private bool IsCurrentItem(ProjectFile candidate)

@@ -6,10 +6,10 @@ namespace LineArrayPlugin
     using AppHost;
 
     /// <summary>
-    /// Provides the plugin metadata field.
+    /// Provides the plugin metadata field (as the settings field a SettingsFlag stores, too).
     /// </summary>
     [Export]
-    internal class PluginMetadataProvider : IStringSource
+    internal class PluginMetadataProvider : IStringSource, ISettingsFieldProvider
     {
         private readonly IItemSource pluginInfoFactory;
 
@@ -44,6 +44,10 @@ namespace LineArrayPlugin
                 return "pluginMetadata";
             }
         }
+
+        string ISettingsFieldProvider.FieldName => ItemName;
+
+        AppHost.MetadataEntry ISettingsFieldProvider.CreateField(AcousticModel systemSpec) => CreateMetadataItem(systemSpec);
 
         private string GatherPluginInfo(SystemSpec content)
         {

@@ -64,23 +64,10 @@ namespace LineArrayPlugin
 
         public SearchDialogView()
         {
-            layout = new TableLayoutPanel { ColumnCount = 2, RowCount = 3, Size = new System.Drawing.Size(760, 520) };
-            layout.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 210));
-            layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
-            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 34));
-            layout.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
-            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 40));
-
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.RightToLeft };
             buttons.Controls.Add(cancel);
             buttons.Controls.Add(useSelected);
-
-            layout.Controls.Add(searchArea, 0, 0);
-            layout.SetColumnSpan(searchArea, 2);
-            layout.Controls.Add(prefilterArea, 0, 1);
-            layout.Controls.Add(resultArea, 1, 1);
-            layout.Controls.Add(flagArea, 0, 2);
-            layout.Controls.Add(buttons, 1, 2);
+            layout = CreateLayout(searchArea, prefilterArea, resultArea, flagArea, buttons);
 
             useSelected.Click += (sender, e) => EventHelper.Raise(UseSelectedItems);
             cancel.Click += (sender, e) => EventHelper.Raise(CancelSelection);
@@ -117,8 +104,38 @@ namespace LineArrayPlugin
             useSelected.Enabled = enabled;
         }
 
+        /// <summary>
+        /// A search dialog's layout: the search box across the top, the filter area left of the
+        /// results, and at the bottom the buttons (right of the bottom-left area, or across the
+        /// whole width without one).
+        /// </summary>
+        internal static TableLayoutPanel CreateLayout(Panel searchArea, Panel filterArea, Panel resultArea, Panel bottomLeftArea, FlowLayoutPanel buttons)
+        {
+            var layout = new TableLayoutPanel { ColumnCount = 2, RowCount = 3, Size = new System.Drawing.Size(760, 520) };
+            layout.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 210));
+            layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 34));
+            layout.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
+            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 40));
+            layout.Controls.Add(searchArea, 0, 0);
+            layout.SetColumnSpan(searchArea, 2);
+            layout.Controls.Add(filterArea, 0, 1);
+            layout.Controls.Add(resultArea, 1, 1);
+            if (bottomLeftArea != null)
+            {
+                layout.Controls.Add(bottomLeftArea, 0, 2);
+                layout.Controls.Add(buttons, 1, 2);
+            }
+            else
+            {
+                layout.Controls.Add(buttons, 0, 2);
+                layout.SetColumnSpan(buttons, 2);
+            }
+            return layout;
+        }
+
         /// <summary>Puts the control into the area, in place of what it showed; a non-control is ignored.</summary>
-        private static void Show(Panel area, object view)
+        internal static void Show(Panel area, object view)
         {
             var control = view as Control;
             if (control == null)

@@ -12,7 +12,7 @@ namespace SupportUi
     /// external library version and the plug-ins it brings, with Add, Remove and Open buttons.
     /// An active (selected) panel is highlighted.
     /// </summary>
-    public class ItemPanelView : UserControl, IItemPanelView
+    public class ItemPanelView : Shared.ItemPanel, IItemPanelView
     {
         private readonly Label title = new Label { AutoSize = true, Font = new Font(Control.DefaultFont, FontStyle.Bold) };
         private readonly Label details = new Label { AutoSize = true };
