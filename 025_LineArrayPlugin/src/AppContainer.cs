@@ -590,7 +590,7 @@ namespace LineArrayPlugin
         /// source's input-configuration chooser, the manage-system-definitions dialog, the areas'
         /// end texts, the settings editors' confirm frame, the toolbars' edit, background-image
         /// and lock items, the background images, the plug-in metadata field (an [Export] of its
-        /// own) and the window presenters' windows. The listing's item panels take the names of
+        /// own), the window presenters' windows and the view finder. The listing's item panels take the names of
         /// the item properties they show.
         /// </summary>
         private void RegisterViewServices()
@@ -606,6 +606,8 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IViewProvider, WindowViewProvider>(container);
             container.Register(Component.For<Shared.ItemPanelPropertyProvider>()
                 .DependsOn(Dependency.OnValue<IEnumerable<string>>(new[] { "DisplayName", "Manufacturer", "Version", "Id", "Description" })).LifestyleSingleton());
+            // The views' finder is the view messenger given (ServiceLocator.riwg()).
+            container.Register(Component.For<Geometry.ngfh>().UsingFactoryMethod(() => (Geometry.ngfh)viewMessenger));
         }
 
         private void RegisterChartPresenter()

@@ -113,9 +113,10 @@ public static class ServiceLocator
 
     /// <summary>
     /// The views by interface: each request gets the view registered for it; a docked view host
-    /// gets its title and its layout key as the constructor arguments "title" and "key".
+    /// gets its title and its layout key as the constructor arguments "title" and "key". It is
+    /// also the view finder of the side view's parts (Geometry.ngfh).
     /// </summary>
-    private class ViewMessenger : Geometry.IViewMessenger
+    private class ViewMessenger : Geometry.IViewMessenger, Geometry.ngfh
     {
         private readonly IWindsorContainer views;
 
