@@ -590,8 +590,8 @@ namespace LineArrayPlugin
         /// source's input-configuration chooser, the manage-system-definitions dialog, the areas'
         /// end texts, the settings editors' confirm frame, the toolbars' edit, background-image
         /// and lock items, the background images, the plug-in metadata field (an [Export] of its
-        /// own), the window presenters' windows and the view finder. The listing's item panels take the names of
-        /// the item properties they show.
+        /// own), the window presenters' windows and the view finder. The listing's item panels take
+        /// the names (as the listing names a database item's properties) of what they show.
         /// </summary>
         private void RegisterViewServices()
         {
@@ -605,7 +605,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<ISkinProvider, SkinProvider>(container);
             ContainerExtensions.RegisterSingleton<IViewProvider, WindowViewProvider>(container);
             container.Register(Component.For<Shared.ItemPanelPropertyProvider>()
-                .DependsOn(Dependency.OnValue<IEnumerable<string>>(new[] { "DisplayName", "Manufacturer", "Version", "Id", "Description" })).LifestyleSingleton());
+                .DependsOn(Dependency.OnValue<IEnumerable<string>>(new[] { "Name", "Manufacturer", "Version", "Id", "Description" })).LifestyleSingleton());
             // The views' finder is the view messenger given (ServiceLocator.riwg()).
             container.Register(Component.For<Geometry.ngfh>().UsingFactoryMethod(() => (Geometry.ngfh)viewMessenger));
         }
