@@ -220,6 +220,9 @@ namespace LineArrayPlugin
             container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.CommandModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<sssogi.IOrientationSource, ssogw.OrientationSource>(container);
+            ContainerExtensions.RegisterSingleton<sssogi.ISplayBoxSource, ssogw.SplayBoxSource>(container);
+            ContainerExtensions.RegisterSingleton<sssogi.IPositionSource, ssogw.PositionSource>(container);
+            ContainerExtensions.RegisterSingleton<sssogi.IRotationSource, ssogw.RotationSource>(container);
             RegisterSelectionCommand();
             // Both factories take the primary objects (Key13). They are named so SourceRefProvider
             // can tell them apart.

@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// Factory responsible for the system definition payload creation.
     /// </summary>
     [Export]
-    internal class FileBundleFactory : IPayloadConverter
+    internal class FileBundleFactory : IPayloadConverter, ISourceReader
     {
         /// <summary>
         /// Create a persistable system definition of the given bytes.
@@ -19,6 +19,14 @@ namespace LineArrayPlugin
             // Only the system definition bytes are kept. The sound source map starts empty, so the
             // payload holds no sound source files.
             return new AbSystemDefinition(content, new System.Collections.Generic.Dictionary<string, byte[]>());
+        }
+
+        /// <summary>
+        /// The stored content of a system definition: its bytes and its sound-source files.
+        /// </summary>
+        public object Read(byte[] data, System.Collections.Generic.IDictionary<string, byte[]> files)
+        {
+            return new AbSystemDefinition(data, files);
         }
     }
 }

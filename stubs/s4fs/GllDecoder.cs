@@ -11,7 +11,8 @@
 //   colour = FF0000FF               banner colour, ARGB in hex
 //   enableForSubArrays = true       true | false
 //   supportsOptimization = false    whether its arrays can be optimized: true | false
-//   logo = iVBORw0KGgo...           an image in base64; may repeat
+//   logo = iVBORw0KGgo...           an image in base64, the first is the banner; required,
+//                                   may repeat
 //   box = X12, 131, 90, 10          a box: name, dB SPL at 1 m, horizontal and vertical
 //                                   coverage in degrees (optional, 0 = flat), then optionally
 //                                   width, height and depth in metres, then optionally the
@@ -21,6 +22,9 @@
 //   steps = X12, 30, 1              the optimizer's number of steps and step size (cm) for
 //                                   an array of a type named by an earlier box line
 //   range = 50, 18000               the recommended frequency range in Hz (lowest, highest)
+//   file = data/X12.xhn, 5120, X12.xhn, 9f2c...
+//                                   a file the definition was built from: path, size in
+//                                   bytes, name, checksum; may repeat
 //
 // Keys are case-insensitive. A strict parser rejects unknown keys and malformed lines; a
 // lenient one skips them.
@@ -73,6 +77,31 @@ namespace s4fs
 
         /// <summary>The boxes, in the order the file names them.</summary>
         public IList<BoxData> Boxes { get; } = new List<BoxData>();
+
+        /// <summary>The files the definition was built from, with their checksums.</summary>
+        public IList<SourceFileChecksum> Files { get; } = new List<SourceFileChecksum>();
+    }
+
+    /// <summary>
+    /// A file a system definition was built from: its path, size in bytes, name and checksum.
+    /// </summary>
+    public class SourceFileChecksum
+    {
+        public SourceFileChecksum(string path, long size, string name, string value)
+        {
+            Path = path;
+            Size = size;
+            Name = name;
+            Value = value;
+        }
+
+        public string Path { get; }
+
+        public long Size { get; }
+
+        public string Name { get; }
+
+        public string Value { get; }
     }
 
     /// <summary>
@@ -139,7 +168,7 @@ namespace s4fs
                 if (!Apply(result, key, value, context.Strict))
                     return false;
             }
-            if (string.IsNullOrEmpty(result.phhk) || string.IsNullOrEmpty(result.phhl))
+            if (string.IsNullOrEmpty(result.phhk) || string.IsNullOrEmpty(result.phhl) || result.Logos.Count == 0)
                 return false;
             system = result;
             return true;
@@ -219,6 +248,14 @@ namespace s4fs
                     return ParseSplay(system, value);
                 case "steps":
                     return ParseSteps(system, value);
+                case "file":
+                    var file = value.Split(',');
+                    long size;
+                    if (file.Length != 4
+                        || !long.TryParse(file[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out size))
+                        return false;
+                    system.Files.Add(new SourceFileChecksum(file[0].Trim(), size, file[2].Trim(), file[3].Trim()));
+                    return true;
                 default:
                     return !strict;
             }

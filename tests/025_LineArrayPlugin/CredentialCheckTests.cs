@@ -2,6 +2,8 @@ using System.Text;
 using LineArrayPlugin;
 using Xunit;
 
+// The program's parts share static state (its theme, the database launcher): one at a time.
+[Collection("Program parts")]
 public class CredentialCheckTests
 {
     [Fact]

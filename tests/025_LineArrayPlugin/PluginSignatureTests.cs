@@ -9,7 +9,7 @@ public class PluginSignatureTests
 
     private static AcousticModel Definition(string name)
     {
-        return AcousticModel.Decode(Encoding.UTF8.GetBytes("name = " + name + "\nmanufacturer = Acme\nkind = line\nbox = " + name + ", 131\n"));
+        return AcousticModel.Decode(Encoding.UTF8.GetBytes("name = " + name + "\nmanufacturer = Acme\nkind = line\nbox = " + name + ", 131\nlogo = iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==\n"));
     }
 
     // The check as SignedPluginLoader.GetSelections joins it: the plugin's hash, bound to the

@@ -3,6 +3,8 @@ using System.IO;
 using LineArrayPlugin;
 using Xunit;
 
+// The program's parts share static state (its theme, the database launcher): one at a time.
+[Collection("Program parts")]
 public class ProjectFileTests
 {
     [Fact]

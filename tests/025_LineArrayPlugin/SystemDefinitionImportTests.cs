@@ -3,9 +3,11 @@ using System.IO;
 using LineArrayPlugin;
 using Xunit;
 
+// The program's parts share static state (its theme, the database launcher): one at a time.
+[Collection("Program parts")]
 public class SystemDefinitionImportTests
 {
-    [Fact(Skip = "The import's services are not in the container yet (AppHost.ISourceReader, SourceServices.IPropertiesReader, IExternalsCheck, IExtensionsCheck, IChecksumProvider, ISoundSourceTypeMapper, INameResolver, IRecordLookup; IBlobDecoder is not registered)")]
+    [Fact]
     public void AnImportedSystemDefinitionIsFoundAgainByItsSearchTerm()
     {
         using (var parts = new ProgramParts())

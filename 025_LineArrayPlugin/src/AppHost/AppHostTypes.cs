@@ -55,8 +55,8 @@ namespace AppHost
     }
 
     /// <summary>
-    /// Whether a system definition file comes with external sound-source files, as the
-    /// "hasExternals" metadata entry ("true"/"false").
+    /// The file name of an imported system definition as its "filename" metadata entry (the
+    /// importer sets "hasExternals" itself).
     /// </summary>
     public interface IExternalsCheck
     {
@@ -138,6 +138,19 @@ namespace AppHost
     public interface IHashFromFileBundle
     {
         string GetHashFile(IFileBundle bundle);
+    }
+
+    /// <summary>
+    /// The "filename" entry of an import: 013's entry of the file name.
+    /// </summary>
+    [System.ComponentModel.Composition.Export]
+    public class FileNameEntry : FileNameMetadataProvider, IExternalsCheck
+    {
+        public MetadataEntry CheckExternals(string fileName)
+        {
+            var entry = CreateMetadata(fileName);
+            return new MetadataEntry(entry.Name, entry.Value);
+        }
     }
 
     [System.ComponentModel.Composition.Export]

@@ -34,6 +34,7 @@ namespace LineArrayPlugin
             Logos = data.Logos.Select(logo => logo.Data).ToList().AsReadOnly();
             Header = new ModelHeader(data.Logos);
             Boxes = data.Boxes.ToList().AsReadOnly();
+            Files = data.Files.ToList().AsReadOnly();
             Entries = new NamedItemList<EaseEntry>(entry => entry.Name);
             foreach (var box in Boxes)
                 Entries.Add(new EaseEntry(box));
@@ -81,6 +82,9 @@ namespace LineArrayPlugin
         public IList<byte[]> Logos { get; }
 
         public IList<s4fs.BoxData> Boxes { get; }
+
+        /// <summary>The files the definition was built from, with their checksums.</summary>
+        public IList<s4fs.SourceFileChecksum> Files { get; }
 
         /// <summary>The version of the model's data (the file's revision).</summary>
         public double Model => Revision;

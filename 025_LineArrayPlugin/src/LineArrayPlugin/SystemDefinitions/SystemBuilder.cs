@@ -13,8 +13,10 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// The decoder that reads every time (CachingSystemFactory keeps its results).
+    /// The decoder that reads every time (CachingSystemFactory keeps its results). Its export comes
+    /// after CachingSystemFactory's, so that stays the default decoder and gets this one.
     /// </summary>
+    [System.ComponentModel.Composition.Export]
     internal class BlobDecoder : IBlobDecoder
     {
         public AcousticModel Decode(byte[] data)
