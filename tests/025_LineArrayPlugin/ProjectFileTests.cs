@@ -3,7 +3,7 @@ using System.IO;
 using LineArrayPlugin;
 using Xunit;
 
-// The program's parts share static state (its theme, the database launcher): one at a time.
+// The program's parts share static state (the theme, the database, the definitions' caches): one at a time.
 [Collection("Program parts")]
 public class ProjectFileTests
 {

@@ -3,7 +3,7 @@ using System.IO;
 using LineArrayPlugin;
 using Xunit;
 
-// The program's parts share static state (its theme, the database launcher): one at a time.
+// The program's parts share static state (the theme, the database, the definitions' caches): one at a time.
 [Collection("Program parts")]
 public class SystemDefinitionImportTests
 {
@@ -29,7 +29,10 @@ public class SystemDefinitionImportTests
                 // Found again in the database by a search term.
                 var search = windsor.Resolve<IQueryObjectFactory>().CreateObjectsQuery();
                 search.SetSearchText("tower");
-                Assert.Equal("Tower 12", Assert.Single(search.Execute()).Name);
+                var item = Assert.Single(search.Execute());
+                Assert.Equal("Tower 12", item.Name);
+                // As the program takes a stored definition up again (with its banner as preview).
+                Assert.Equal("Tower 12", parts.SystemDefinitions.Find(item.Id).Value.Name);
 
                 // The manage dialog's listing (ManageSystemDefinitionsController's query model) shows
                 // only items licensed for this program: the licence check refuses, so it stays hidden.

@@ -2,6 +2,8 @@ using System;
 using LineArrayPlugin;
 using Xunit;
 
+// The program's parts share static state (the theme, the database, the definitions' caches): one at a time.
+[Collection("Program parts")]
 public class UndoTests : IDisposable
 {
     private readonly DatabaseServiceLauncher launcher;
