@@ -54,7 +54,35 @@ namespace LineArrayPlugin
         public ProjectFile Create(string id, object payload, string name, string author, IWorkflowContext dataType, string version, string description, IEnumerable<string> tags, IDictionary<string, string> fields, IEnumerable<ProjectAttachment> images, IEnumerable<ChecksumRecord> checksums)
         {
             DateTime now = DateTime.Now;
-            return new ProjectFile(id, payload, name, description, dataType, author, version, now, now, fields, tags, images, checksums);
+            var item = new ProjectFile(id, payload, name, description, dataType, author, version, now, now, fields, tags, images, checksums);
+            AddBanner(item);
+            return item;
+        }
+
+        /// <summary>
+        /// A new system definition that comes without images gets the definition's banner (021's
+        /// BannerProvider): the 468x60 picture the import dialog and the program show for it.
+        /// </summary>
+        private static void AddBanner(ProjectFile item)
+        {
+            var content = item.Payload as AppHost.tgmj;
+            if (content == null || item.Images.Count > 0)
+            {
+                return;
+            }
+            var system = new S4Fs.Adapters.GllReader().ReadGll(content.scao);
+            if (system.mypk)
+            {
+                return;
+            }
+            foreach (var banner in new S4Fs.Adapters.BannerProvider().GetBanners(system.mypi))
+            {
+                using (var stream = new System.IO.MemoryStream())
+                {
+                    banner.Image.Save(stream, banner.Format);
+                    item.Images.Add(new ProjectAttachment(stream.ToArray(), banner.Format.ToString(), banner.Name, string.Join(" ", banner.Tags)));
+                }
+            }
         }
     }
 

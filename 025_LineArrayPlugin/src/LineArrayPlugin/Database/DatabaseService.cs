@@ -102,10 +102,6 @@ namespace LineArrayPlugin
             {
                 throw new ArgumentException("An item without Id can not be stored.", "item");
             }
-            if (command.Kind != DatabaseCommandKind.Remove)
-            {
-                AddBanner(item);
-            }
             lock (sync)
             {
                 EnsureRunning();
@@ -132,32 +128,6 @@ namespace LineArrayPlugin
                     case DatabaseCommandKind.Remove:
                         items.Remove(item.Id);
                         break;
-                }
-            }
-        }
-
-        /// <summary>
-        /// As the service stores a system definition that comes without images, it adds the
-        /// definition's banner (021's BannerProvider, the 468x60 preview the program shows).
-        /// </summary>
-        private static void AddBanner(ProjectFile item)
-        {
-            var content = item.Payload as AppHost.tgmj;
-            if (content == null || item.Images.Count > 0)
-            {
-                return;
-            }
-            var system = new S4Fs.Adapters.GllReader().ReadGll(content.scao);
-            if (system.mypk)
-            {
-                return;
-            }
-            foreach (var banner in new S4Fs.Adapters.BannerProvider().GetBanners(system.mypi))
-            {
-                using (var stream = new System.IO.MemoryStream())
-                {
-                    banner.Image.Save(stream, banner.Format);
-                    item.Images.Add(new ProjectAttachment(stream.ToArray(), banner.Format.ToString(), banner.Name, string.Join(" ", banner.Tags)));
                 }
             }
         }
