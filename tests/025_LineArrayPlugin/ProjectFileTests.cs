@@ -3,6 +3,8 @@ using System.IO;
 using LineArrayPlugin;
 using Xunit;
 
+// The program's parts share static state (the theme, the database, the definitions' caches): one at a time.
+[Collection("Program parts")]
 public class ProjectFileTests
 {
     [Fact]
