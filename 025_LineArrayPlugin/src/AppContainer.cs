@@ -551,8 +551,6 @@ namespace LineArrayPlugin
 
         private void RegisterGui()
         {
-            // The saved window bounds the window presenters start from (WindowPresenterFactory).
-            ContainerExtensions.RegisterSingleton<LayoutStore, LayoutStore>(container);
             container.Register(Classes.FromAssemblyContaining<ReportFactoryBase.EditorModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
                 .LifestyleSingleton());
             // One dialog service: the exports' save-file dialogs (IViewSettings, jbwr) are its too.
@@ -606,7 +604,6 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterTransient<Geometry.ngec, ReportFactoryBase.BackgroundImageToolbarItem>(container);
             ContainerExtensions.RegisterSingleton<Geometry.nggw, ReportFactoryBase.LabelSelectionViewFactory>(container);
             ContainerExtensions.RegisterSingleton<ISkinProvider, SkinProvider>(container);
-            ContainerExtensions.RegisterSingleton<IViewProvider, WindowViewProvider>(container);
             container.Register(Component.For<Shared.ItemPanelPropertyProvider>()
                 .DependsOn(Dependency.OnValue<IEnumerable<string>>(new[] { "Name", "Manufacturer", "Version", "Id", "Description" })).LifestyleSingleton());
             // The views' finder is the view messenger given (ServiceLocator.riwg()).
