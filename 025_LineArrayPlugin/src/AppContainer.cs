@@ -198,6 +198,7 @@ namespace LineArrayPlugin
             RegisterEditors();
             RegisterViews();
             RegisterChartPresenter();
+            RegisterCanvas();
             RegisterVisualization();
             RegisterConnectorVisuals();
             RegisterObservers();
@@ -501,6 +502,15 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IModuleLoader, ModuleLoader>(container);
             ContainerExtensions.RegisterSingleton<ModuleConfiguration, DefaultModuleConfiguration>(container);
             ContainerExtensions.RegisterSingleton<ChangeRefresher, ChangeRefresher>(container);
+        }
+
+        /// <summary>
+        /// The level view's camera follows the side view's canvas (the chart container under Key22).
+        /// </summary>
+        private void RegisterCanvas()
+        {
+            container.Register(Component.For<IEnvelope>().ImplementedBy<SectionCamera>()
+                .DependsOn(Dependency.OnComponent(typeof(IChartContainer), ServiceKeys.ComponentKey22)).LifestyleSingleton());
         }
 
         private void RegisterAppServices()

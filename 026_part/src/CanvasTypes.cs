@@ -157,7 +157,10 @@ public static class Units
 
     private static double ReadScreenDpi()
     {
-        using (var graphics = Graphics.FromHwnd(IntPtr.Zero))
+        // A window of its own: Mono opens no display for the desktop handle (IntPtr.Zero) before
+        // a window exists.
+        using (var control = new System.Windows.Forms.Control())
+        using (var graphics = control.CreateGraphics())
         {
             return graphics.DpiX;
         }
