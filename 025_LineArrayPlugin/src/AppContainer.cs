@@ -505,12 +505,14 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// The level view's camera follows the side view's canvas (the chart container under Key22).
+        /// The side view's canvas (the chart container under Key22) is the ApplicationContext its
+        /// presenter drives; the level view's camera follows it.
         /// </summary>
         private void RegisterCanvas()
         {
-            container.Register(Component.For<IEnvelope>().ImplementedBy<SectionCamera>()
-                .DependsOn(Dependency.OnComponent(typeof(IChartContainer), ServiceKeys.ComponentKey22)).LifestyleSingleton());
+            container.Register(Component.For<ApplicationContext>()
+                .UsingFactoryMethod(kernel => (ApplicationContext)kernel.Resolve<IChartContainer>(ServiceKeys.ComponentKey22), managedExternally: true));
+            ContainerExtensions.RegisterSingleton<IEnvelope, SectionCamera>(container);
         }
 
         private void RegisterAppServices()

@@ -15,9 +15,9 @@ namespace LineArrayPlugin
 
         private readonly ApplicationContext canvas;
 
-        public SectionCamera(IChartContainer chartContainer)
+        public SectionCamera(ApplicationContext canvas)
         {
-            canvas = (ApplicationContext)chartContainer;
+            this.canvas = canvas;
             canvas.sesv += OnChanged;
             canvas.ujbp.vdjl += OnChanged;
         }
