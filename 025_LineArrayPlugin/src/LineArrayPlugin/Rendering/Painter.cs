@@ -83,7 +83,9 @@ namespace LineArrayPlugin
                 Func<Point2D, Point2D> local = point => toModel(overlay.qvgd.ToParent(point));
                 foreach (IShape shape in Union(overlay.Shapes, overlay.Lines)) DrawLine(shape, graphics, layout, local);
                 foreach (IBorderShape shape in Union(overlay.BorderShapes)) DrawOutline(shape, graphics, layout, local);
+                foreach (IChartPolygon polygon in Union(overlay.Polygons, overlay.Highlights)) FillArea(polygon.Points, polygon.Color, graphics, layout, local);
                 foreach (IWarningElement image in Union(overlay.Images)) DrawImage(image, graphics, layout, local);
+                foreach (IChartLabel label in Union(overlay.Labels, overlay.LegendEntries)) DrawLabel(label, graphics, layout, local);
                 foreach (ChildItem child in ByOrder(Union(overlay.Children, overlay.Items, overlay.Visus, overlay.LabelItems)))
                 {
                     PaintVisual(child, graphics, layout, local, depth + 1);
@@ -97,7 +99,14 @@ namespace LineArrayPlugin
                 Func<Point2D, Point2D> local = point => toModel(visual.Placement.ToParent(point));
                 foreach (Shape shape in Union(visual.Shapes, visual.BarItems, visual.Lines, visual.Outlines)) DrawLine(shape, graphics, layout, local);
                 foreach (IBorderShape shape in Union(visual.Fills, visual.LabelShapes, visual.Plots)) DrawOutline(shape, graphics, layout, local);
+                foreach (Visu2 polygon in Union(visual.Marks, visual.Polygons, visual.RingItems, visual.Series))
+                {
+                    var filled = polygon as ColorizedVisu;
+                    if (filled != null) FillArea(filled.Points, filled.Color, graphics, layout, local);
+                }
+                foreach (IShapePath path in Union(visual.Paths)) DrawShaded(path, graphics, layout, local);
                 foreach (IWarningElement image in Union(visual.Items, visual.Elements)) DrawImage(image, graphics, layout, local);
+                foreach (IChartLabel label in Union(visual.Labels)) DrawLabel(label, graphics, layout, local);
                 foreach (ChildItem child in ByOrder(Union(visual.Children, visual.GridItems, visual.Visuals)))
                 {
                     PaintVisual(child, graphics, layout, local, depth + 1);
@@ -191,6 +200,71 @@ namespace LineArrayPlugin
                     graphics.DrawPolygon(pen, pixels);
                 }
             }
+        }
+
+        private static void FillArea(IEnumerable<Point2D> points, IColorSetting color, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
+        {
+            if (points == null || color == null) return;
+            PointF[] pixels = ToPixels(points, layout, toModel);
+            if (pixels.Length < 3) return;
+            using (var brush = new SolidBrush(color.Color))
+            {
+                graphics.FillPolygon(brush, pixels);
+            }
+        }
+
+        // Each corner has its colour; the middle takes their mean, and GDI+ blends between them.
+        private static void DrawShaded(IShapePath shape, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
+        {
+            var polygon = shape as ShadedPolygon;
+            if (polygon == null || polygon.Points == null) return;
+            PointF[] pixels = ToPixels(polygon.Points, layout, toModel);
+            Color[] colors = polygon.Colors.Where(color => color != null).Select(color => color.Color).ToArray();
+            if (pixels.Length < 3 || colors.Length == 0) return;
+            using (var brush = new PathGradientBrush(pixels))
+            {
+                brush.SurroundColors = colors;
+                brush.CenterColor = Color.FromArgb((int)colors.Average(c => c.A), (int)colors.Average(c => c.R), (int)colors.Average(c => c.G), (int)colors.Average(c => c.B));
+                graphics.FillPolygon(brush, pixels);
+            }
+        }
+
+        // A Fixed label's height and place are lengths on the screen (metres) from its visual's
+        // origin; any other's are model lengths. Left sets the text to the right of its point,
+        // Right to the left of it, the others centre it; it turns with its visual.
+        private static void DrawLabel(IChartLabel chartLabel, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
+        {
+            var label = chartLabel as ChartLegendItem;
+            if (label == null || string.IsNullOrEmpty(label.Text) || label.Color == null) return;
+            PointF origin = layout.ToPixel(toModel(new Point2D(0, 0)));
+            PointF axis = layout.ToPixel(toModel(new Point2D(1, 0)));
+            float height;
+            PointF anchor;
+            if (label.FontStyle == AxisScale.Fixed)
+            {
+                double pixelsPerMetre = Units.coqu * 39.37007874015748;
+                height = (float)(label.Size * pixelsPerMetre);
+                anchor = new PointF(origin.X + (float)(label.Position.X * pixelsPerMetre), origin.Y - (float)(label.Position.Y * pixelsPerMetre));
+            }
+            else
+            {
+                height = (float)(label.Size * layout.PixelsPerUnitY);
+                anchor = layout.ToPixel(toModel(label.Position));
+            }
+            if (height < 1) return;
+            float angle = (float)(Math.Atan2(axis.Y - origin.Y, axis.X - origin.X) * 180 / Math.PI);
+            var state = graphics.Save();
+            using (var font = new Font(FontFamily.GenericSansSerif, height, label.IsHighlighted ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel))
+            using (var brush = new SolidBrush(label.Color.Color))
+            using (var format = new StringFormat())
+            {
+                format.Alignment = label.FontStyle == AxisScale.Left ? StringAlignment.Near : label.FontStyle == AxisScale.Right ? StringAlignment.Far : StringAlignment.Center;
+                format.LineAlignment = StringAlignment.Center;
+                graphics.TranslateTransform(anchor.X, anchor.Y);
+                if (angle != 0) graphics.RotateTransform(angle);
+                graphics.DrawString(label.Text, font, brush, 0, 0, format);
+            }
+            graphics.Restore(state);
         }
 
         private static void DrawImage(IWarningElement element, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
