@@ -12,7 +12,8 @@ namespace LineArrayPlugin
     /// is then shown (ujbp) at the scaler's scale (ujbn, ujbo; sesv when they change). With ujbe
     /// the section keeps its aspect ratio, else it is stretched over the control. While Enabled,
     /// the wheel zooms (ZoomEnabled) and a drag with the middle or right button pans (PanEnabled)
-    /// the requested section; attached chart elements get the shown section as it moves.
+    /// the requested section; attached chart elements get the shown section as it moves. Without a
+    /// background (ujbq) the canvas is transparent.
     /// </summary>
     internal class ChartContainer : ApplicationContext, IPainter
     {
@@ -33,6 +34,7 @@ namespace LineArrayPlugin
         private CursorKind cursor = CursorKind.CursorDefault;
         private MouseButtonIndex panButton = MouseButtonIndex.none;
         private Point2D panStart;
+        private Point2D? pointer;
 
         public ChartContainer()
         {
@@ -213,11 +215,10 @@ namespace LineArrayPlugin
 
         public object CreateView()
         {
-            view = new Visualizer2DControl(this) { Enabled = enabled };
-            if (background != null)
-            {
-                view.Background = background.Color;
-            }
+            // Until a background is given, what lies under the canvas (the level view's plot it is
+            // laid over) shows through.
+            view = new Visualizer2DControl(this) { Enabled = enabled, SupportsTransparency = true };
+            view.Background = background != null ? background.Color : System.Drawing.Color.Transparent;
 
             view.ApplyCursor(cursor);
             view.Resized += OnResized;
@@ -225,6 +226,7 @@ namespace LineArrayPlugin
             view.ButtonPressed += OnButtonPressed;
             view.MouseMoved += OnMouseMoved;
             view.ButtonReleased += OnButtonReleased;
+            view.Exited += OnExited;
             OnResized();
             return view;
         }
@@ -242,6 +244,7 @@ namespace LineArrayPlugin
             var painter = new PainterProvider().GetPainter();
             painter.Paint(elements.ToList(), graphics, layout);
             painter.Paint(overlays.ToList(), graphics, layout);
+            PaintAxes(graphics, layout);
         }
 
         /// <summary>Drops the visuals (or overlays) with these identities.</summary>
@@ -317,6 +320,12 @@ namespace LineArrayPlugin
         /// <summary>Moves the requested section so that the model point grabbed stays under the pointer.</summary>
         private void OnMouseMoved(Point2D pixel)
         {
+            pointer = scaler.Translate(pixel);
+            if (Kind == AxisKind.MousePosition)
+            {
+                view.Invalidate();
+            }
+
             if (panButton == MouseButtonIndex.none)
             {
                 return;
@@ -334,6 +343,92 @@ namespace LineArrayPlugin
             {
                 panButton = MouseButtonIndex.none;
             }
+        }
+
+        private void OnExited()
+        {
+            pointer = null;
+            if (Kind == AxisKind.MousePosition)
+            {
+                view.Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// The coordinate labels as Kind says: Default and Discrete mark the shown section's x
+        /// along the bottom and y along the left edge (Discrete and an Integer scale at whole
+        /// steps), MousePosition shows the pointer's coordinates beside it, Hidden nothing. The
+        /// labels show the decimals ujbh asks for.
+        /// </summary>
+        private void PaintAxes(System.Drawing.Graphics graphics, ChartLayout layout)
+        {
+            if (Kind == AxisKind.Hidden)
+            {
+                return;
+            }
+
+            // Dark text on a light background, light on a dark one.
+            var back = background != null ? background.Color : System.Drawing.SystemColors.Control;
+            var colour = back.GetBrightness() < 0.5f ? System.Drawing.Color.White : System.Drawing.Color.Black;
+            using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8f))
+            using (var brush = new System.Drawing.SolidBrush(colour))
+            {
+                if (Kind == AxisKind.MousePosition)
+                {
+                    if (pointer.HasValue)
+                    {
+                        var at = layout.ToPixel(pointer.Value);
+                        graphics.DrawString(Label(pointer.Value.X, ujbh?.X) + "; " + Label(pointer.Value.Y, ujbh?.Y), font, brush, at.X + 12, at.Y + 12);
+                    }
+
+                    return;
+                }
+
+                bool whole = Kind == AxisKind.Discrete || Scale == AxisScale.Integer;
+                foreach (double x in Ticks(shown.Min.X, shown.Max.X, layout.Width, whole))
+                {
+                    var at = layout.ToPixel(new Point2D(x, shown.Min.Y));
+                    graphics.DrawLine(System.Drawing.Pens.Gray, at.X, at.Y, at.X, at.Y - 4);
+                    graphics.DrawString(Label(x, whole ? 1 : ujbh?.X), font, brush, at.X + 2, at.Y - 4 - font.Height);
+                }
+
+                foreach (double y in Ticks(shown.Min.Y, shown.Max.Y, layout.Height, whole))
+                {
+                    var at = layout.ToPixel(new Point2D(shown.Min.X, y));
+                    graphics.DrawLine(System.Drawing.Pens.Gray, at.X, at.Y, at.X + 4, at.Y);
+                    graphics.DrawString(Label(y, whole ? 1 : ujbh?.Y), font, brush, at.X + 6, at.Y - font.Height);
+                }
+            }
+        }
+
+        // Steps of 1, 2 or 5 times a power of ten, about 80 pixels apart.
+        private static IEnumerable<double> Ticks(double from, double to, int pixels, bool whole)
+        {
+            double span = to - from;
+            if (!(span > 0) || pixels < 40 || double.IsInfinity(span))
+            {
+                yield break;
+            }
+
+            double rough = span * 80 / pixels;
+            double power = Math.Pow(10, Math.Floor(Math.Log10(rough)));
+            double step = new[] { 1d, 2d, 5d, 10d }.Select(f => f * power).First(s => s >= rough);
+            if (whole)
+            {
+                step = Math.Max(1, Math.Round(step));
+            }
+
+            for (double tick = Math.Ceiling(from / step) * step; tick <= to; tick += step)
+            {
+                yield return tick;
+            }
+        }
+
+        // A precision of 0.01 shows two decimals; none given shows two.
+        private static string Label(double value, double? precision)
+        {
+            int decimals = precision.HasValue && precision.Value > 0 ? Math.Max(0, (int)Math.Ceiling(-Math.Log10(precision.Value) - 1e-9)) : 2;
+            return value.ToString("F" + decimals, System.Globalization.CultureInfo.CurrentCulture);
         }
 
         // Every visual (and its child visuals) asks for a repaint when it changes.
