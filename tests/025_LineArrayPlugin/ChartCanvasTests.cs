@@ -8,6 +8,7 @@ using ApplicationContext = LineArrayPlugin.ApplicationContext;
 /// <summary>
 /// A view's canvas (the chart container ConfigurationBuilder builds): it shows the section asked
 /// for at the control's size, draws its visuals there, moves the drawing when the section moves,
+/// zooms with the wheel while zoom is on,
 /// and the level view's camera follows it.
 /// </summary>
 public class ChartCanvasTests
@@ -54,6 +55,26 @@ public class ChartCanvasTests
         canvas.ujbg.uudi(new Point2D(-1, -4), new Point2D(4, 0));
         Assert.Equal(Color.Red.ToArgb(), At(control, 100, 100).ToArgb());
         Assert.NotEqual(Color.Red.ToArgb(), At(control, 100, 150).ToArgb());
+    }
+
+    [Fact]
+    public void TheWheelZoomsAboutThePointerOnlyWhileZoomIsOn()
+    {
+        var canvas = Canvas(out var control);
+        var wheel = typeof(Control).GetMethod("OnMouseWheel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        // The pointer on (1, -1): 100 pixels from the left, 100 from the top.
+        var up = new MouseEventArgs(MouseButtons.None, 0, 100, 100, 120);
+
+        canvas.Enabled = true;
+        wheel.Invoke(control, new object[] { up });
+        Assert.Equal(4, canvas.ujbp.Max.X, 6);
+
+        canvas.ZoomEnabled = true;
+        wheel.Invoke(control, new object[] { up });
+        Assert.Equal(1 + 3 / 1.2, canvas.ujbg.Max.X, 6);
+        Assert.Equal(-1 - 2 / 1.2, canvas.ujbg.Min.Y, 6);
+        Assert.Equal(canvas.ujbg.Max.X, canvas.ujbp.Max.X, 6);
+        Assert.Equal(60, canvas.ujbn, 6);
     }
 
     [Fact]
