@@ -7,9 +7,9 @@ using ApplicationContext = LineArrayPlugin.ApplicationContext;
 
 /// <summary>
 /// A view's canvas (the chart container ConfigurationBuilder builds): it shows the section asked
-/// for at the control's size, draws its visuals there, moves the drawing when the section moves,
-/// zooms with the wheel while zoom is on,
-/// and the level view's camera follows it.
+/// for at the control's size, draws its visuals there (highlighted ones in its highlight colour),
+/// moves the drawing when the section moves, zooms with the wheel while zoom is on, and the level
+/// view's camera follows it.
 /// </summary>
 public class ChartCanvasTests
 {
@@ -55,6 +55,11 @@ public class ChartCanvasTests
         canvas.ujbg.uudi(new Point2D(-1, -4), new Point2D(4, 0));
         Assert.Equal(Color.Red.ToArgb(), At(control, 100, 100).ToArgb());
         Assert.NotEqual(Color.Red.ToArgb(), At(control, 100, 150).ToArgb());
+
+        // A highlighted visual is drawn in the canvas's highlight colour.
+        canvas.HighlightColor = new LineArrayPlugin.ColorBrush(Color.Blue);
+        bar.IsHighlighted = true;
+        Assert.Equal(Color.Blue.ToArgb(), At(control, 100, 100).ToArgb());
     }
 
     [Fact]

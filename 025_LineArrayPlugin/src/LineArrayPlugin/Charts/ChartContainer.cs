@@ -13,7 +13,7 @@ namespace LineArrayPlugin
     /// the section keeps its aspect ratio, else it is stretched over the control. While Enabled,
     /// the wheel zooms (ZoomEnabled) and a drag with the middle or right button pans (PanEnabled)
     /// the requested section; attached chart elements get the shown section as it moves. Without a
-    /// background (ujbq) the canvas is transparent.
+    /// background (ujbq) the canvas is transparent; highlighted visuals take HighlightColor.
     /// </summary>
     internal class ChartContainer : ApplicationContext, IPainter
     {
@@ -242,6 +242,7 @@ namespace LineArrayPlugin
             var layout = new ChartLayout(view.Width, view.Height, AxisX, AxisY, new BoundingBox2(shown.Min, shown.Max),
                 new Margins(0, 0, 0, 0), Style, ScaleX, ScaleY, Kind, GridOptions, Scale);
             var painter = new PainterProvider().GetPainter();
+            painter.Highlight = HighlightColor;
             painter.Paint(elements.ToList(), graphics, layout);
             painter.Paint(overlays.ToList(), graphics, layout);
             PaintAxes(graphics, layout);

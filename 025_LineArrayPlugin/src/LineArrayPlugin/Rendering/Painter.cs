@@ -39,11 +39,19 @@ namespace LineArrayPlugin
     /// Draws the visuals of a 2-D view (overlays and visuals, with their child visuals) onto a
     /// picture laid out by a ChartLayout: lower z-order first, each visual placed in its parent's
     /// coordinates by its placement, hidden ones left out. Lines are drawn as polylines, outlines
-    /// filled and stroked, images at their place.
+    /// filled and stroked, images at their place; a highlighted visual takes the Highlight colour.
     /// </summary>
     internal class ChartPainter
     {
         private const int MaxDepth = 32;
+
+        // The colour a highlighted visual (and what it holds) is drawn in while it is painted.
+        private IColorSetting over;
+
+        /// <summary>
+        /// The colour highlighted visuals are drawn in instead of their own (none: their own).
+        /// </summary>
+        public IColorSetting Highlight { get; set; }
 
         public void Paint(ICollection<ElementVisu> items, Graphics graphics, ChartLayout layout)
         {
@@ -96,6 +104,8 @@ namespace LineArrayPlugin
             if (visual != null)
             {
                 if (!visual.IsVisible) return;
+                var outer = over;
+                if (visual.IsHighlighted && Highlight != null) over = Highlight;
                 Func<Point2D, Point2D> local = point => toModel(visual.Placement.ToParent(point));
                 foreach (Shape shape in Union(visual.Shapes, visual.BarItems, visual.Lines, visual.Outlines)) DrawLine(shape, graphics, layout, local);
                 foreach (IBorderShape shape in Union(visual.Fills, visual.LabelShapes, visual.Plots)) DrawOutline(shape, graphics, layout, local);
@@ -111,6 +121,7 @@ namespace LineArrayPlugin
                 {
                     PaintVisual(child, graphics, layout, local, depth + 1);
                 }
+                over = outer;
             }
         }
 
@@ -125,7 +136,7 @@ namespace LineArrayPlugin
             return (float)(width >= 1 ? width : Math.Max(1.0, width * layout.PixelsPerUnitX));
         }
 
-        private static void DrawLine(object shape, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
+        private void DrawLine(object shape, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
         {
             IEnumerable<Point2D> points;
             IColorSetting color;
@@ -151,6 +162,7 @@ namespace LineArrayPlugin
             {
                 return;
             }
+            color = over ?? color;
             PointF[] pixels = ToPixels(points, layout, toModel);
             if (pixels.Length < 2 || color == null) return;
             using (var pen = new Pen(color.Color, PenWidth(width, layout)))
@@ -160,7 +172,7 @@ namespace LineArrayPlugin
             }
         }
 
-        private static void DrawOutline(IBorderShape shape, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
+        private void DrawOutline(IBorderShape shape, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
         {
             IEnumerable<Point2D> points;
             IColorSetting fill, outline;
@@ -184,6 +196,11 @@ namespace LineArrayPlugin
             {
                 return;
             }
+            if (over != null)
+            {
+                fill = fill == null ? null : over;
+                outline = outline == null ? null : over;
+            }
             PointF[] pixels = ToPixels(points, layout, toModel);
             if (pixels.Length < 3) return;
             if (fill != null)
@@ -202,8 +219,9 @@ namespace LineArrayPlugin
             }
         }
 
-        private static void FillArea(IEnumerable<Point2D> points, IColorSetting color, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
+        private void FillArea(IEnumerable<Point2D> points, IColorSetting color, Graphics graphics, ChartLayout layout, Func<Point2D, Point2D> toModel)
         {
+            color = over ?? color;
             if (points == null || color == null) return;
             PointF[] pixels = ToPixels(points, layout, toModel);
             if (pixels.Length < 3) return;
