@@ -198,6 +198,7 @@ namespace LineArrayPlugin
             RegisterEditors();
             RegisterViews();
             RegisterChartPresenter();
+            RegisterCanvas();
             RegisterVisualization();
             RegisterConnectorVisuals();
             RegisterObservers();
@@ -505,6 +506,17 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IModuleLoader, ModuleLoader>(container);
             ContainerExtensions.RegisterSingleton<ModuleConfiguration, DefaultModuleConfiguration>(container);
             ContainerExtensions.RegisterSingleton<ChangeRefresher, ChangeRefresher>(container);
+        }
+
+        /// <summary>
+        /// The side view's canvas (the chart container under Key22) is the ApplicationContext its
+        /// presenter drives; the level view's camera follows it.
+        /// </summary>
+        private void RegisterCanvas()
+        {
+            container.Register(Component.For<ApplicationContext>()
+                .UsingFactoryMethod(kernel => (ApplicationContext)kernel.Resolve<IChartContainer>(ServiceKeys.ComponentKey22), managedExternally: true));
+            ContainerExtensions.RegisterSingleton<IEnvelope, SectionCamera>(container);
         }
 
         private void RegisterAppServices()
