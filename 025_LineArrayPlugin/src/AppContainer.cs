@@ -213,6 +213,7 @@ namespace LineArrayPlugin
             RegisterApplicationServices();
             RegisterSourceComponents();
             RegisterBuilders();
+            RegisterModelServices();
             SecondaryRegistrar.RegisterSecondary(container);
             // Public exported types only, as with the scan of DialogModule's assembly.
             container.Register(Classes.FromAssemblyContaining<HandlerModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
@@ -278,6 +279,43 @@ namespace LineArrayPlugin
                 .ImplementedBy<ObservedBuilder<IDocumentEditor, CredentialTileBase, GroupImplementation>>().LifestyleSingleton());
             container.Register(Component.For<IGenericBuilder<IDocumentEditor, CredentialTileBase, GroupImplementation>>()
                 .ImplementedBy<SoundSourceBuilderFactory>().LifestyleSingleton());
+        }
+
+        /// <summary>
+        /// The model-side services on AppServices' path: the filter-activity entries, the
+        /// project's messages, the projections' greatest height, the audience-area drawing tool,
+        /// the calculation cache's configuration and folder, the preset filters' entries, and the
+        /// optimization runs with the parts ExternalSoundSource makes them from.
+        /// </summary>
+        private void RegisterModelServices()
+        {
+            ContainerExtensions.RegisterSingleton<IMerger, SubscriptionMerger>(container);
+            ContainerExtensions.RegisterSingleton<IEntryBuilder, BankFiltersEntryBuilder>(container);
+            ContainerExtensions.RegisterSingleton<IEntryFactory, BankSettingsEntryFactory>(container);
+            container.Register(Component.For<ITransformer, IGenerator>().ImplementedBy<ProjectIssues>().LifestyleSingleton());
+            ContainerExtensions.RegisterSingleton<ILengthSource, GlobalMaxHeight>(container);
+            ContainerExtensions.RegisterSingleton<IPortProvider, TiltHandleToolFactory>(container);
+            ContainerExtensions.RegisterSingleton<ISpan, CalculationCachingConfiguration>(container);
+            ContainerExtensions.RegisterSingleton<IUnitInfo, TempFolderInformation>(container);
+            ContainerExtensions.RegisterSingleton<ILookup, FilterEntryLookup>(container);
+            container.Register(Component.For<IVisibilityFactory>().ImplementedBy<OptimizationSessionFactory>()
+                .DependsOn(Dependency.OnValue<OptimizerSettings>(ReportFactoryBase.OptimizationDefaults.Settings), Dependency.OnValue<LimitRange>(ReportFactoryBase.OptimizationLimits.Range)).LifestyleSingleton());
+            container.Register(Component.For<ProjectAudienceProvider>().DependsOn(Dependency.OnValue<ProjectModel>(documentContext)).LifestyleSingleton());
+            container.Register(Component.For<OptimizationVariableFactory>().LifestyleSingleton());
+            container.Register(Component.For<OptimizationConstraintSet>().LifestyleSingleton());
+            ContainerExtensions.RegisterSingleton<IOptimizerEnvironment, GuiOptimizerEnvironment>(container);
+            ContainerExtensions.RegisterSingleton<IPositionConstraint, PositionConstraint>(container);
+            ContainerExtensions.RegisterSingleton<IHorizontalAimConstraint, HorizontalAimConstraint>(container);
+            ContainerExtensions.RegisterSingleton<IVerticalAimConstraint, VerticalAimConstraint>(container);
+            ContainerExtensions.RegisterSingleton<ISplayConstraint, SplayConstraint>(container);
+            ContainerExtensions.RegisterSingleton<IElementCountConstraint, ElementCountConstraint>(container);
+            container.Register(Component.For<HeightConstraint>().LifestyleSingleton());
+            container.Register(Component.For<WeightConstraint>().LifestyleSingleton());
+            container.Register(Component.For<IirPreconditionChecker>().LifestyleSingleton());
+            container.Register(Component.For<IirSelectionChecker>().LifestyleSingleton());
+            container.Register(Component.For<SoundSourceWhitelistChecker>().LifestyleSingleton());
+            container.Register(Component.For<SignatureVerifier2>().LifestyleSingleton());
+            container.Register(Component.For<SignatureKeyProvider>().LifestyleSingleton());
         }
 
         private void RegisterSourceComponents()

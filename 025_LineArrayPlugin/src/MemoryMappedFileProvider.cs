@@ -58,7 +58,7 @@ namespace LineArrayPlugin
         {
             var name = Guid.NewGuid().ToString();
             // A fresh GUID name per call keeps files from several pools in the same folder apart.
-            var path = $@"{tempFolderInformation.Symbol}{CacheFolderName}\\{name}";
+            var path = Path.Combine(tempFolderInformation.Symbol, CacheFolderName, name);
 
             // The file gets its full length first, because CreateFromFile without a capacity maps
             // the file's current size, and an empty file cannot be mapped.
