@@ -284,8 +284,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// The model-side services on AppServices' path: the filter-activity entries, the
         /// project's messages, the projections' greatest height, the audience-area drawing tool,
-        /// the calculation cache's configuration and folder, the preset filters' entries, and the
-        /// optimization runs with the parts ExternalSoundSource makes them from.
+        /// the calculation cache's configuration and folder, the preset filters' entries, the
+        /// messages dialog's list, the built-in optimizer, and the optimization runs with the parts
+        /// ExternalSoundSource makes them from.
         /// </summary>
         private void RegisterModelServices()
         {
@@ -298,6 +299,8 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<ISpan, CalculationCachingConfiguration>(container);
             ContainerExtensions.RegisterSingleton<IUnitInfo, TempFolderInformation>(container);
             ContainerExtensions.RegisterSingleton<ILookup, FilterEntryLookup>(container);
+            ContainerExtensions.RegisterSingleton<IEventSourceProvider, ReportFactoryBase.ProjectMessagesListViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.IOptimizerProvider, ReportFactoryBase.BuiltInOptimizerProvider>(container);
             container.Register(Component.For<IVisibilityFactory>().ImplementedBy<OptimizationSessionFactory>()
                 .DependsOn(Dependency.OnValue<OptimizerSettings>(ReportFactoryBase.OptimizationDefaults.Settings), Dependency.OnValue<LimitRange>(ReportFactoryBase.OptimizationLimits.Range)).LifestyleSingleton());
             container.Register(Component.For<ProjectAudienceProvider>().DependsOn(Dependency.OnValue<ProjectModel>(documentContext)).LifestyleSingleton());
