@@ -285,8 +285,8 @@ namespace LineArrayPlugin
         /// The model-side services on AppServices' path: the filter-activity entries, the
         /// project's messages, the projections' greatest height, the audience-area drawing tool,
         /// the calculation cache's configuration and folder, the preset filters' entries, the
-        /// messages dialog's list, the built-in optimizer, and the optimization runs with the parts
-        /// ExternalSoundSource makes them from.
+        /// messages dialog's list, the built-in optimizer, a sound source's rotate handles, and the
+        /// optimization runs with the parts ExternalSoundSource makes them from.
         /// </summary>
         private void RegisterModelServices()
         {
@@ -301,6 +301,13 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<ILookup, FilterEntryLookup>(container);
             ContainerExtensions.RegisterSingleton<IEventSourceProvider, ReportFactoryBase.ProjectMessagesListViewFactory>(container);
             ContainerExtensions.RegisterSingleton<Geometry.IOptimizerProvider, ReportFactoryBase.BuiltInOptimizerProvider>(container);
+            // The sound source's rotate handles: the source is highlighted in the highlighted
+            // objects (Key13), the dragged connector shown in the dragged objects (Key14).
+            ContainerExtensions.RegisterSingleton<IBranchFactory, ChildEditBranchFactory>(container);
+            container.Register(Component.For<IBranchBuilderFrom>().ImplementedBy<RotateConnectorDragToolFactory>()
+                .DependsOn(Dependency.OnComponent("highlightingSelection", ServiceKeys.ComponentKey13), Dependency.OnComponent("draggedSelection", ServiceKeys.ComponentKey14)).LifestyleSingleton());
+            container.Register(Component.For<IBranchBuilder>().ImplementedBy<RotateViewportDragToolFactory>()
+                .DependsOn(Dependency.OnComponent("highlightingSelection", ServiceKeys.ComponentKey13)).LifestyleSingleton());
             container.Register(Component.For<IVisibilityFactory>().ImplementedBy<OptimizationSessionFactory>()
                 .DependsOn(Dependency.OnValue<OptimizerSettings>(ReportFactoryBase.OptimizationDefaults.Settings), Dependency.OnValue<LimitRange>(ReportFactoryBase.OptimizationLimits.Range)).LifestyleSingleton());
             container.Register(Component.For<ProjectAudienceProvider>().DependsOn(Dependency.OnValue<ProjectModel>(documentContext)).LifestyleSingleton());
