@@ -64,10 +64,15 @@ public class MappingTests
         var points = new EmptyDataObjectProvider().GetChannels();
         var levels = new LevelSpectraDataObjectFactory(gui).CreateWorker();
         var calculated = new ManualResetEventSlim();
+        List<BeamMarker> mapped = null;
         levels.Started += () =>
         {
-            if (points.Items != null && levels.Items.Count() == points.Items.Count && levels.Items.All(point => point.Levels.Length > 0 && point.Levels[0] > -100))
+            var items = levels.Items.ToList();
+            if (!calculated.IsSet && points.Items != null && points.Items.Count > 4 && items.Count == points.Items.Count && items.All(point => point.Levels.Length > 0 && point.Levels[0] > -100))
+            {
+                mapped = items;
                 calculated.Set();
+            }
         };
         var calculations = new SpectrumMappingCalculationFactory(new ProjectStateObserver(project), new ProjectDataObject(project), new TransferFunctionMultiplier(),
             new SummationSettingsDataObject(new SoundPressureSettings()), gui);
@@ -80,8 +85,6 @@ public class MappingTests
         }
 
         // Level + 20 lg(distance) is the same everywhere: a point twice as far is 6.02 dB lower.
-        var mapped = levels.Items.ToList();
-        Assert.True(mapped.Count > 4);
         var reduced = mapped.Select(point => point.Levels[0] + 20 * Math.Log10(Math.Sqrt(point.Position.X * point.Position.X + point.Position.Y * point.Position.Y + point.Position.Z * point.Position.Z))).ToList();
         Assert.All(reduced, value => Assert.InRange(value, reduced[0] - 0.01, reduced[0] + 0.01));
     }
