@@ -242,7 +242,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<IProducer2, MappingPointsDataObjectFactory>(container);
             container.Register(Component.For<IEntryTracker>().ImplementedBy<ReceiverMappingSession>()
                 .DependsOn(Dependency.OnComponent(typeof(IEnabledSource), ServiceKeys.ComponentKey36)).LifestyleSingleton());
-            ContainerExtensions.RegisterSingleton<Geometry.IViewFactory2, ReportFactoryBase.ViewFactory2>(container);
+            ContainerExtensions.RegisterSingleton<Geometry.IViewFactory2, ReportFactoryBase.AutoSplayViewFactory>(container);
             ContainerExtensions.RegisterSingleton<IReader2, SystemDefinitionProvider>(container);
             ContainerExtensions.RegisterSingleton<IInstantiatorTry, LicensedSourceFactory>(container);
             ContainerExtensions.RegisterSingleton<IFlagCheck, LicenseValidator>(container);
