@@ -33,7 +33,16 @@ namespace LineArrayPlugin
                 element.SetCoefficientSource(CreateCoefficients);
             }
             State.Changed += RaiseChanged;
+            // The source's pose as the scene models read it (the model's first pose), kept as the state's.
+            var pose = new PoseRecord(State.Position, PoseAxes());
+            Model.GetCollection<PoseRecord>().Add(pose);
+            State.Changed += () => { pose.Position = State.Position; pose.Orientation = PoseAxes(); };
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
+        }
+
+        private AxisVectors PoseAxes()
+        {
+            return new AxisVectors(State.Orientation.Horizontal.Degrees, State.Orientation.Vertical.Degrees, State.Orientation.Rotation.Degrees);
         }
 
         /// <summary>The decoded system definition the boxes come from.</summary>
