@@ -12,7 +12,7 @@ namespace LineArrayPlugin
     /// Where the data engine has a source: its position (metres, in the engine's frame, which the
     /// program hands over as (y, −x, z)), its aiming (the program's azimuth, elevation and roll in
     /// degrees), its configuration data and its model items by type (the elements of its array as
-    /// its geometry places them, poses, geometries: GetCollection; none until a patch sets them).
+    /// its geometry places them, poses, geometries: GetCollection; empty until the definition or a patch fills them).
     /// Changed through patches (Apply, also mvkb).
     /// </summary>
     internal class PathState
