@@ -529,7 +529,6 @@ namespace LineArrayPlugin
 
     internal interface ITransform
     {
-        event Action Changed;
         IFilterChannelGroup Transform(SimulationSource source, IWorkspaceItem item, IPlacement placement);
     }
 

@@ -59,9 +59,9 @@ namespace LineArrayPlugin
 			// or moving a header anchor changes the handle bounds, so the modes are rebuilt.
 			this.m_focus.Resized += this.UpdateOrigin;
 
-			((ITransform)this.m_system.Owner.Orientation).Changed += this.RebuildModes;
+			this.m_system.Owner.Orientation.Changed += this.RebuildModes;
 
-			((ITransform)this.m_system.Owner.Location).Changed += this.UpdateOrigin;
+			this.m_system.Owner.Location.Changed += this.UpdateOrigin;
 
 			system.HeadersAdded += this.OnHeadersAdded;
 
@@ -158,7 +158,7 @@ namespace LineArrayPlugin
 		/// </summary>
 		public void Dispose()
 		{
-			((ITransform)this.m_system.Owner.Orientation).Changed -= this.RebuildModes;
+			this.m_system.Owner.Orientation.Changed -= this.RebuildModes;
 
 			this.m_focus.Resized -= this.UpdateOrigin;
 
@@ -166,7 +166,7 @@ namespace LineArrayPlugin
 
 			this.m_system.HeadersRemoved -= this.OnHeadersRemoved;
 
-			((ITransform)this.m_system.Owner.Location).Changed -= this.UpdateOrigin;
+			this.m_system.Owner.Location.Changed -= this.UpdateOrigin;
 
 			foreach ( IHeaderItem header in this.m_system.Headers )
 			{

@@ -64,8 +64,8 @@ namespace LineArrayPlugin
         public PositionOrientationAdapter(ISectionItem section)
         {
             this.section = section;
-            ((ITransform)this.section.Owner.Translation).Changed += this.OnPositionChanged;
-            ((ITransform)this.section.Owner.Rotation).Changed += this.OnOrientationChanged;
+            this.section.Owner.Translation.Changed += this.OnPositionChanged;
+            this.section.Owner.Rotation.Changed += this.OnOrientationChanged;
             // Run once here so both fields hold current values before any transform change
             // arrives.
             this.OnPositionChanged();

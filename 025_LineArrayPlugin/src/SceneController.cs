@@ -467,22 +467,22 @@ namespace LineArrayPlugin
 
 		private void AttachPositionHandler()
 		{
-			((ITransform)_solver.Position).Changed += OnPositionChanged;
+			_solver.Position.Changed += OnPositionChanged;
 		}
 
 		private void DetachPositionHandler()
 		{
-			((ITransform)_solver.Position).Changed -= OnPositionChanged;
+			_solver.Position.Changed -= OnPositionChanged;
 		}
 
 		private void AttachOrientationHandler()
 		{
-			((ITransform)_solver.Orientation).Changed += OnOrientationChanged;
+			_solver.Orientation.Changed += OnOrientationChanged;
 		}
 
 		private void DetachOrientationHandler()
 		{
-			((ITransform)_solver.Orientation).Changed -= OnOrientationChanged;
+			_solver.Orientation.Changed -= OnOrientationChanged;
 		}
 
 		/// <summary>

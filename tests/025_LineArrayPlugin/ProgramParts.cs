@@ -50,6 +50,15 @@ internal class ProgramParts : IDisposable
         launcher.Activate();
     }
 
+    /// <summary>Makes the project and its system definitions the ones the program's parts read
+    /// (ProjectModel.Current, SystemDefinitionRepository.Current).</summary>
+    public ProjectModel MakeCurrent()
+    {
+        ProjectModel.Current = Project;
+        SystemDefinitionRepository.Current = SystemDefinitions;
+        return Project;
+    }
+
     public ProjectModel NewProject()
     {
         return new ProjectModel(new StateStoreImpl(), new AudienceZoneState(), new MainWindowHost(), new CalculationSettings(), SystemDefinitions, new SpectrumSettings(), ProjectInfo.Author, new ItemFactory(ProjectInfo));

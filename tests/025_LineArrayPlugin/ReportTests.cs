@@ -18,9 +18,7 @@ public class ReportTests
         using (var container = parts.Container())
         {
             var windsor = container.GetContainer();
-            var project = parts.Project;
-            ProjectModel.Current = project;
-            SystemDefinitionRepository.Current = parts.SystemDefinitions;
+            var project = parts.MakeCurrent();
 
             // A line array of three boxes, made by the source factory the licence check wraps
             // (LicensedSourceFactory refuses every source here), with the inputs the project's

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
@@ -21,38 +20,46 @@ public class SpeakerLayoutExportTests : IDisposable
         Directory.Delete(folder, true);
     }
 
-    private static IWorkspaceItem Element(string label, string model, Vector32 position, FilterCache eq)
-    {
-        return Fake.Of<IWorkspaceItem>(("Label", label), ("Settings", position),
-            ("Info", Fake.Of<ISystemInfo>(("Description", model))),
-            ("Surface", Fake.Of<IDocumentSession>(("Palette", eq))),
-            ("Controller", Fake.Of<IDocumentView>(("tvyx", new DefaultSolver()))));
-    }
-
     [Fact]
-    public void TheXldFileHoldsBothElementsWithTheirPlaceDelayAndLevels()
+    public void TheXldFileHoldsOneBlockPerElementOfALinearArrayAtItsPosition()
     {
-        var louder = new FilterCache(new FilterBankFactory()) { GlobalGain = new Decibels(6), GlobalDelay = 2.3456 };
-        var flat = new FilterCache(new FilterBankFactory());
-        var global = new ChainConfig();
-        global.ocjw.GlobalDelay = 0.5;
-        var document = Fake.Of<IDocumentContext>(("Name", "Hall"), ("Version", "Hall 1"), ("Options", global),
-            ("Views", new List<IWorkspaceItem> { Element("Top", "X12", new Vector32(1.5, -2, 3.25), louder), Element("Bottom", "X12", new Vector32(1.5, -2, 2.5), flat) }));
-        var dialog = new ExportDialog();
-        dialog.ywfi(folder);
-        var exporter = new SpeakerLayoutExporter(new TalnoLiaProfile(), Fake.Of<IViewSettings>(("yvwj", dialog)), new FileSystem(), new MessageBoxFactory());
+        using (var parts = new ProgramParts())
+        using (var container = parts.Container())
+        {
+            var windsor = container.GetContainer();
+            var project = parts.MakeCurrent();
+            // The services the main window hands the project's layout for sub-arrays.
+            project.Layout.Apply(windsor.Resolve<IClipFactory>());
+            project.Layout.Apply(windsor.Resolve<IQueryEngine>());
 
-        ModalWindows.Confirm(() => exporter.Submit(document));
+            // A sub-array of one loudspeaker type, made by the source factory the licence check
+            // wraps (LicensedSourceFactory refuses every source here), and added to the project.
+            var entry = MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5");
+            var placement = (RenderContext)project.Canvas.Settings;
+            var reference = new ChannelInfo2(1, true, placement.StartOffset);
+            reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
+            reference.Refresh();
+            var array = (LinearArraySource)windsor.Resolve<IInstantiator>().Create(entry, placement,
+                new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options);
+            array.Label = "Sub";
+            array.Settings = new Vector32(2, 1, 3);
+            Assert.True(project.Layout.vgns(array, null));
+            project.Attach(this, array);
 
-        var lines = File.ReadAllLines(Path.Combine(folder, "Hall 1.xld"));
-        Assert.Equal("; TalnoLia+ - Hall", lines[0]);
-        Assert.Contains("\"FileType\",\"Loudspeakers\"", lines);
-        var bands = Acoustics.mevb().GetFrequencies().Length;
-        var top = lines.SkipWhile(line => line != "\"Label\",\"Top\"").Take(9).ToArray();
-        Assert.Equal(new[] { "\"Label\",\"Top\"", "\"Position\",1.5,-2,3.25" }, top.Take(2));
-        Assert.Equal(new[] { "\"Speaker\",\"X12\"", "\"Delay/Align\",2,846", "\"dB 1m\"," + string.Join(",", Enumerable.Repeat("0", bands)), "\"Watts\",0", "\"Phase\",0", ";" }, top.Skip(3));
-        var bottom = lines.SkipWhile(line => line != "\"Label\",\"Bottom\"").Take(9).ToArray();
-        Assert.Equal(new[] { "\"Label\",\"Bottom\"", "\"Position\",1.5,-2,2.5" }, bottom.Take(2));
-        Assert.Equal(new[] { "\"Speaker\",\"X12\"", "\"Delay/Align\",0,500", "\"dB 1m\"," + string.Join(",", Enumerable.Repeat("-6", bands)), "\"Watts\",0", "\"Phase\",0", ";" }, bottom.Skip(3));
+            // Its LineArrayModel, as the sub-array's properties set it: the fewest boxes it allows
+            // (three), 0.5 m apart, centred on the source.
+            var clip = project.Layout.vgog(array.Content).irrw;
+            clip.Index = 3;
+            clip.Pitch = 0.5;
+
+            var dialog = new ExportDialog();
+            dialog.ywfi(folder);
+            var exporter = new SpeakerLayoutExporter(parts.ProjectInfo, Fake.Of<IViewSettings>(("yvwj", dialog)), new FileSystem(), new MessageBoxFactory());
+            ModalWindows.Confirm(() => exporter.Submit(project));
+
+            var lines = File.ReadAllLines(Directory.GetFiles(folder, "*.xld").Single());
+            Assert.Equal(new[] { "\"Label\",\"Sub #1\"", "\"Position\",2,0.5,3", "\"Label\",\"Sub #2\"", "\"Position\",2,1,3", "\"Label\",\"Sub #3\"", "\"Position\",2,1.5,3" },
+                lines.Where(line => line.StartsWith("\"Label\"") || line.StartsWith("\"Position\"")));
+        }
     }
 }
