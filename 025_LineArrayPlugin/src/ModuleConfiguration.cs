@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace LineArrayPlugin
@@ -31,24 +30,21 @@ namespace LineArrayPlugin
         public abstract void SetUnitSystem(UnitSet unitSystem);
 
         /// <summary>
-        /// Display units per SI unit of the quantity (1 for an unknown quantity).
+        /// The current set's display unit of the quantity (false for an unknown quantity).
         /// </summary>
-        protected abstract bool TryGetFactor(string quantity, out double factor);
+        protected abstract bool TryGetUnit(string quantity, out UnitDefinition unit);
 
-        /// <summary>
-        /// Display value of 0 SI (nonzero only for temperatures).
-        /// </summary>
-        protected virtual double GetOffset(string quantity)
+        public string GetSymbol(string quantity)
         {
-            return 0;
+            UnitDefinition unit;
+            return TryGetUnit(quantity, out unit) ? unit.Symbol : string.Empty;
         }
-
-        public abstract string GetSymbol(string quantity);
 
         public double GetFactor(string quantity, double defaultValue)
         {
-            double factor;
-            return TryGetFactor(quantity, out factor) ? factor : defaultValue;
+            // Display units per SI unit.
+            UnitDefinition unit;
+            return TryGetUnit(quantity, out unit) ? unit.ToDisplay(1) - unit.ToDisplay(0) : defaultValue;
         }
 
         public double GetValueOrDefault(string quantity, double defaultValue)
@@ -81,17 +77,20 @@ namespace LineArrayPlugin
 
         public double FromSI(string quantity, double value)
         {
-            return value * GetFactor(quantity, 1) + GetOffset(quantity);
+            UnitDefinition unit;
+            return TryGetUnit(quantity, out unit) ? unit.ToDisplay(value) : value;
         }
 
         public double ToSI(string quantity, double value)
         {
-            return (value - GetOffset(quantity)) / GetFactor(quantity, 1);
+            UnitDefinition unit;
+            return TryGetUnit(quantity, out unit) ? unit.FromDisplay(value) : value;
         }
 
         public string Format(string quantity, double value)
         {
-            return FromSI(quantity, value).ToString("0.##", CultureInfo.CurrentCulture) + " " + GetSymbol(quantity);
+            UnitDefinition unit;
+            return TryGetUnit(quantity, out unit) ? unit.Format(value) : value.ToString("0.##", CultureInfo.CurrentCulture);
         }
 
         /// <summary>
@@ -120,67 +119,31 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// Metric (MKS) or US units: the set last given to SetUnitSystem, MKS until then.
+    /// The unit set last given to SetUnitSystem (by UnitSystemSelector); MKS, without units, until then.
     /// </summary>
     internal class DefaultModuleConfiguration : ModuleConfiguration
     {
-        private bool metric = true;
-
-        private static readonly Dictionary<string, Tuple<double, string, string>> usUnits = new Dictionary<string, Tuple<double, string, string>>
-        {
-            // quantity: (US units per SI unit, metric symbol, US symbol)
-            { "Length", Tuple.Create(3.280839895, "m", "ft") },
-            { "VenueArea", Tuple.Create(10.763910417, "m²", "ft²") },
-            { "VenueVolume", Tuple.Create(35.314666721, "m³", "ft³") },
-            { "SystemMass", Tuple.Create(2.2046226218, "kg", "lb") },
-            { "AirPressure", Tuple.Create(0.000295299830714, "Pa", "inHg") },
-            { "Temperature", Tuple.Create(1.8, "°C", "°F") },
-            { "SpeedOfSound", Tuple.Create(3.280839895, "m/s", "ft/s") },
-            { "Force", Tuple.Create(0.2248089431, "N", "lbf") },
-        };
+        private UnitSet current;
 
         public override string CurrentSystemName
         {
-            get { return metric ? "MKS" : "US"; }
+            get { return current == null ? UnitSystemSelector.MksSystemName : current.Name; }
         }
 
         public override void SetUnitSystem(UnitSet unitSystem)
         {
-            bool useMetric = unitSystem.Name != "US";
-            if (useMetric == metric)
+            if (unitSystem == current)
             {
                 return;
             }
-            metric = useMetric;
+            current = unitSystem;
             OnUnitSystemChanged();
         }
 
-        public override string GetSymbol(string quantity)
+        protected override bool TryGetUnit(string quantity, out UnitDefinition unit)
         {
-            Tuple<double, string, string> unit;
-            if (!usUnits.TryGetValue(quantity, out unit))
-            {
-                return string.Empty;
-            }
-            return metric ? unit.Item2 : unit.Item3;
-        }
-
-        protected override bool TryGetFactor(string quantity, out double factor)
-        {
-            Tuple<double, string, string> unit;
-            if (!usUnits.TryGetValue(quantity, out unit))
-            {
-                factor = 1;
-                return false;
-            }
-            factor = metric ? 1 : unit.Item1;
-            return true;
-        }
-
-        protected override double GetOffset(string quantity)
-        {
-            // Temperatures are kept in °C; 0 °C is 32 °F.
-            return quantity == "Temperature" && !metric ? 32 : 0;
+            unit = null;
+            return current != null && current.TryGetUnit(quantity, out unit);
         }
     }
 
