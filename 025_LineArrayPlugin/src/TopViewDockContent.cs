@@ -185,9 +185,9 @@ namespace LineArrayPlugin
             foreach (string zoneType in AudienceZoneState.ZoneTypeNames)
             {
                 string type = zoneType;
-                addZoneItem.DropDownItems.Add(zoneType, null, (sender, e) => BeginDrawing(() => AudienceZoneState.CreateZone(type), zone => project.Diagram.AddNode((AudienceZoneBase)zone)));
+                addZoneItem.DropDownItems.Add(zoneType, null, (sender, e) => BeginDrawing(() => AudienceZoneState.CreateZone(type), zone => project.Diagram.Add((AudienceZoneBase)zone)));
             }
-            addLineItem = AddMenuItem("Add section line", (sender, e) => BeginDrawing(() => new LineSegment(), line => project.ItemSet.Add((LineSegment)line)));
+            addLineItem = AddMenuItem("Add section line", (sender, e) => BeginDrawing(() => new LineSegment(), line => project.ItemSet.AddPlane((LineSegment)line)));
             contextMenu.Items.Add(new ToolStripSeparator());
             copySourceItem = AddMenuItem("Copy sound source", OnCopySourceClick);
             pasteSettingsItem = AddMenuItem("Paste sound source settings", OnPasteSettingsClick);

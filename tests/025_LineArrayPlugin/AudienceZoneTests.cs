@@ -3,6 +3,8 @@ using System.Linq;
 using LineArrayPlugin;
 using Xunit;
 
+// The program's parts share static state (the theme, the database, the definitions' caches): one at a time.
+[Collection("Program parts")]
 public class AudienceZoneTests
 {
     [Fact]
@@ -12,7 +14,7 @@ public class AudienceZoneTests
         var zones = new AudienceZoneState();
         var drawn = AudienceZoneState.CreateZone("Rectangle");
         drawn.Drag(new PointF(0, 0), new PointF(20, 10), null, false);
-        zones.AddNode(drawn);
+        zones.Add(drawn);
         var inside = new PointF(10, 5);
         var outside = new PointF(30, 5);
 
@@ -29,6 +31,22 @@ public class AudienceZoneTests
             var hits = projector.ReadItems(new[] { new Point2D(inside.X, inside.Y), new Point2D(outside.X, outside.Y) }).ToList();
             Assert.Equal(0, hits[0].MinDistance, 6);
             Assert.Equal(10, hits[1].MinDistance, 6);
+        }
+    }
+
+    [Fact]
+    public void DeletingTheSelectedZoneTakesItOutOfTheProject()
+    {
+        using (var parts = new ProgramParts())
+        {
+            var project = parts.Project;
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            project.Diagram.Add(zone);
+            project.SelectById(zone.Id);
+
+            project.DeleteSelected();
+            Assert.Empty(project.Diagram.Nodes);
+            Assert.Null(project.Parameters);
         }
     }
 }

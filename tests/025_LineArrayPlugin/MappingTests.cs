@@ -55,7 +55,7 @@ public class MappingTests
         // A zone 2 m to 18 m in front of it, added as the top view adds one.
         var zone = AudienceZoneState.CreateZone("Rectangle");
         zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
-        project.Diagram.AddNode(zone);
+        project.Diagram.Add(zone);
 
         // The zone's area mapped as ZoneMappingAggregator maps it: its projection, the grid sink
         // filling its mapping points, and a direct-sound calculation chain over them.

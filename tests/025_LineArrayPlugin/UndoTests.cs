@@ -85,7 +85,7 @@ public class UndoTests : IDisposable
     {
         int zones = project.Diagram.Count;
         AudienceZoneBase zone = AudienceZoneState.CreateZone("Trapezoid");
-        project.Diagram.AddNode(zone);
+        project.Diagram.Add(zone);
         history.nlly();
 
         history.nllw();

@@ -8,8 +8,8 @@ namespace LineArrayPlugin
     /// <summary>
     /// The project's audience zones (IDiagram), kept like the receivers and section planes: a
     /// zone's change goes out as SelectionChanged (its own change event) and MouseDown (its shape
-    /// change); adding zones goes out as Resized, with the zone (null when the whole set
-    /// changed). Zones are saved as prefix.Count and prefix[i], each with its type name, by which
+    /// change); adding or removing a zone goes out as Resized, with the zone (null when the whole
+    /// set changed). Zones are saved as prefix.Count and prefix[i], each with its type name, by which
     /// loading makes the zone again. eool tells whether zones turn about their middle rather than
     /// their front (a user setting).
     /// </summary>
@@ -56,7 +56,20 @@ namespace LineArrayPlugin
             return GetItems().FirstOrDefault(element => element.Id == id);
         }
 
+        /// <summary>
+        /// Takes the zone out of the project: the project's DeleteSelected calls this to delete a
+        /// zone (Add adds one).
+        /// </summary>
         public void AddNode(AudienceZoneBase zone)
+        {
+            zone.ZoneChanged -= OnZoneChanged;
+            if (RemoveItem(zone))
+            {
+                Resized?.Invoke(this, new FlagWithState(false, zone));
+            }
+        }
+
+        public void Add(AudienceZoneBase zone)
         {
             AddZone(zone);
             Resized?.Invoke(this, new FlagWithState(false, zone));

@@ -117,7 +117,10 @@ namespace LineArrayPlugin
 
         IElement2 FindNode(Guid id);
 
+        /// <summary>Removes the zone (the project's DeleteSelected deletes by it).</summary>
         void AddNode(AudienceZoneBase zone);
+
+        void Add(AudienceZoneBase zone);
 
         void SetDimension(Alignment3 alignment, double value);
 
@@ -154,7 +157,10 @@ namespace LineArrayPlugin
 
         int Count { get; }
 
+        /// <summary>Removes the plane, as Remove does (the project's DeleteSelected deletes by it).</summary>
         void Add(LineSegment plane);
+
+        void AddPlane(LineSegment plane);
 
         void Remove(LineSegment plane);
 

@@ -158,7 +158,16 @@ namespace LineArrayPlugin
             remove { Detached -= value; }
         }
 
+        /// <summary>
+        /// Takes the plane out of the project, as Remove does: the project's DeleteSelected calls
+        /// this to delete a plane (AddPlane adds one).
+        /// </summary>
         public void Add(LineSegment plane)
+        {
+            Remove(plane);
+        }
+
+        public void AddPlane(LineSegment plane)
         {
             AddItem(plane);
             Detached?.Invoke(plane, new DetachArgs(false, true, plane));
