@@ -88,11 +88,11 @@ namespace LineArrayPlugin
             }
         }
 
-        public bool Bypass
-        {
-            get { return band.Bypass; }
-            set { band.Bypass = value; }
-        }
+        /// <summary>
+        /// True while the band's slope takes effect: a high- or low-pass band that is not bypassed
+        /// (the filter warning reads the selected slope only then).
+        /// </summary>
+        public bool Bypass => Type == LineArrayPlugin.FilterType.Threshold && !band.Bypass;
 
         public IEnumerable<double> SlopeList => band.SlopeList;
 
