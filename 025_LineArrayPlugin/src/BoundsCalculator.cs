@@ -18,14 +18,14 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// An empty collection yields default bounds. Otherwise takes the minimum Left and Top and
+        /// An empty collection yields a zero box at the origin (RectangleF.Empty to its reader). Otherwise takes the minimum Left and Top and
         /// the maximum Right and Bottom, so boxes (0,0)-(2,1) and (1,-1)-(3,4) give (0,-1)-(3,4).
         /// </summary>
         public BoundingBox2 GetBounds()
         {
             if (!sourceCollection.Items.Any())
             {
-                return default(BoundingBox2);
+                return new BoundingBox2(default(Point2D), 0, 0);
             }
 
             // Materialized once, so the four aggregate passes do not recreate the boxes.
