@@ -553,7 +553,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return MainWindow.AppSettings.MappingSettingsMappingOn && project != null && project.ydqy.Count > 0 && project.ydqz.Count > 0;
+                return MainWindow.AppSettings.MappingSettingsMappingOn && project != null && project.Validate() && project.ydqz.Count > 0;
             }
         }
 
