@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -15,6 +16,10 @@ namespace LineArrayPlugin
         /// </summary>
         public string iqpy()
         {
+            foreach (IDockContent content in Contents.ToArray())
+            {
+                content.DockHandler.DockPanel = null;
+            }
             using (MemoryStream stream = new MemoryStream())
             {
                 SaveAsXml(stream, Encoding.UTF8);
@@ -23,13 +28,18 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Restores a layout from XML; an empty string leaves the layout as it is.
+        /// Restores a layout from XML; an empty string leaves the layout as it is. The contents shown
+        /// now leave the panel first (the layout places them again through getContent).
         /// </summary>
         public void iqpy(string layout, DeserializeDockContent getContent)
         {
             if (string.IsNullOrEmpty(layout))
             {
                 return;
+            }
+            foreach (IDockContent content in Contents.ToArray())
+            {
+                content.DockHandler.DockPanel = null;
             }
             using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(layout)))
             {

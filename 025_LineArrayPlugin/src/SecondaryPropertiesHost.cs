@@ -96,6 +96,9 @@ namespace LineArrayPlugin
 
             object ITagged.Tag => this;
 
+            /// <summary>The key MainWindow.GetDockContent finds this window by in a saved layout.</summary>
+            protected override string GetPersistString() => "SecondaryProperties";
+
             public void ShowProperties(IKeyValue properties)
             {
                 Controls.Clear();

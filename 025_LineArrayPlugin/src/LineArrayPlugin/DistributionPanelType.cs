@@ -38,6 +38,9 @@ namespace LineArrayPlugin
 
         public MessageHandler MessageHandler { get; set; }
 
+        /// <summary>The key MainWindow.GetDockContent finds this window by in a saved layout.</summary>
+        protected override string GetPersistString() => "Distribution";
+
         /// <summary>Shows the histograms of a mapping (either may be null).</summary>
         public void gswc(EnergyHistogram start, EnergyHistogram end)
         {

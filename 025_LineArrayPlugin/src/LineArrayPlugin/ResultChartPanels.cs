@@ -36,6 +36,9 @@ namespace LineArrayPlugin
 
         public void adgc() => chart.RefreshChart();
 
+        /// <summary>The key MainWindow.GetDockContent finds this window by in a saved layout.</summary>
+        protected override string GetPersistString() => "FrequencyResponse";
+
         /// <summary>The receivers' frequency responses drawn on a new picture (the report's).</summary>
         public Bitmap RenderReceiverMap(int width, int height) => chart.RenderBitmap(width, height);
     }
@@ -73,6 +76,9 @@ namespace LineArrayPlugin
         public void rykr() => chart.Project = project;
 
         public void rykq() => chart.RefreshChart();
+
+        /// <summary>The key MainWindow.GetDockContent finds this window by in a saved layout.</summary>
+        protected override string GetPersistString() => "TimeOfArrival";
 
         public void ReceiveChange(ChangeKind kind)
         {
