@@ -16,10 +16,6 @@ namespace LineArrayPlugin
         /// </summary>
         public string iqpy()
         {
-            foreach (IDockContent content in Contents.ToArray())
-            {
-                content.DockHandler.DockPanel = null;
-            }
             using (MemoryStream stream = new MemoryStream())
             {
                 SaveAsXml(stream, Encoding.UTF8);
