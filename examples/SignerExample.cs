@@ -43,7 +43,7 @@ public static class SignerExample
             Console.WriteLine("\"{0}\" verifies: {1}", changed, signer.VerifyText(changed, Encoding.UTF8, signature, publicKey));
             return 0;
         }
-        catch (Exception e) when (e is PlatformNotSupportedException || e is NotImplementedException || e is TypeLoadException || e is System.Security.Cryptography.CryptographicException)
+        catch (SystemException e)
         {
             Console.WriteLine(args[0] + " is not available here: " + e.Message);
             return 1;

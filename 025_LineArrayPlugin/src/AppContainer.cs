@@ -651,7 +651,7 @@ namespace LineArrayPlugin
         /// source's input-configuration chooser, the manage-system-definitions dialog, the areas'
         /// end texts, the settings editors' confirm frame, the toolbars' edit, background-image
         /// and lock items, the background images, the plug-in metadata field (an [Export] of its
-        /// own), the window presenters' windows and the view finder. The listing's item panels take
+        /// own) and the view finder. The listing's item panels take
         /// the names (as the listing names a database item's properties) of what they show.
         /// </summary>
         private void RegisterViewServices()
