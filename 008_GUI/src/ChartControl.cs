@@ -1079,9 +1079,9 @@ public class ChartControl : UserControl
     #region UpdateLayout
     private void UpdateLayout()
     {
-        // While hidden or suspended, plotArea and the two maps keep their last values. Before the
-        // first layout, leftAxisMap is null.
-        if (!Visible)
+        // While hidden or suspended, plotArea and the two maps keep their last values. A chart
+        // painted while hidden before its first layout (Mono paints hidden tabs) is laid out once.
+        if (!Visible && leftAxisMap != null)
             return;
         if (updateSuspendCount == 0)
             CalculateLayout(Math.Max(AutoScrollMinSize.Width, ClientSize.Width),

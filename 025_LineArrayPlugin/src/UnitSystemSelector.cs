@@ -7,7 +7,7 @@ namespace LineArrayPlugin
 	/// configuration.
 	/// </summary>
 	[Export]
-	class UnitSystemSelector : IRecordHolder
+	class UnitSystemSelector : IRecordHolder, System.IDisposable
 	{
 		private readonly ModuleConfiguration configuration;
 		private readonly UnitSet usSystem;
@@ -55,6 +55,14 @@ namespace LineArrayPlugin
 			IPropertyChanged_PropertyChanged();
 		}
 		public ModuleConfiguration Record => configuration;
+		/// <summary>
+		/// Stops following the setting when the container that made the selector is disposed
+		/// (the main window closing), so that the closed window's views get no further changes.
+		/// </summary>
+		public void Dispose()
+		{
+			MainWindow.AppSettings.PropertyChanged -= IPropertyChanged_PropertyChanged;
+		}
 		/// <summary>
 		/// Runs for every setting change. The comparison below makes unrelated changes no-ops.
 		/// </summary>

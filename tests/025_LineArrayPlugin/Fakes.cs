@@ -52,6 +52,13 @@ static class ModalWindows
 {
     public static void Confirm(Action action)
     {
+        Answer(DialogResult.OK, action);
+    }
+
+    /// <summary>Runs an action and answers each modal window it shows with the button that gives
+    /// the result; a window without one is confirmed (its accept button) or closed.</summary>
+    public static void Answer(DialogResult answer, Action action)
+    {
         using (var timer = new Timer { Interval = 200 })
         {
             int ticks = 0;
@@ -61,7 +68,10 @@ static class ModalWindows
                 ticks++;
                 foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
                 {
-                    if (form.AcceptButton != null && ticks < 25)
+                    var button = Descendants(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == answer);
+                    if (button != null && ticks < 25)
+                        button.PerformClick();
+                    else if (form.AcceptButton != null && ticks < 25)
                         form.AcceptButton.PerformClick();
                     else
                         form.Close();
@@ -70,5 +80,10 @@ static class ModalWindows
             timer.Start();
             action();
         }
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }
 }

@@ -3,13 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 using LineArrayPlugin;
 
-/// <summary>The program's themes as ThemeLoader reads them, from the test's own directory (xunit
-/// runs a shadow copy of the program's assembly, without its themes folder).</summary>
-internal class UnshadowedThemeLoader : IObjectFactory
-{
-    public Theme Create(string name) => Theme.FromBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "themes", name, "Theme.dat"), null);
-}
-
 /// <summary>
 /// The objects the main window joins at its start (Program.Start, the MainWindow constructor and
 /// InitializeViews), with the local database service started by its launcher (Program.Main's
@@ -21,13 +14,14 @@ internal class ProgramParts : IDisposable
 
     static ProgramParts()
     {
-        ThemeManager.SetThemeLoader(new UnshadowedThemeLoader());
         ResourceLoader.LoadResources();
         AppInitializer.InitializeModules();
     }
 
     public ProgramParts()
     {
+        // As each start sets it (Program.Start): closing the main window lets go of the themes.
+        ThemeManager.SetThemeLoader(new ThemeLoader());
         launcher = new DatabaseServiceLauncher(new UserSettingsStore(), new RegistryValueReader(), new LogWriter());
         launcher.Deactivate();
         Database = launcher.Owner;
