@@ -82,6 +82,31 @@ static class ModalWindows
         }
     }
 
+    /// <summary>Runs an action and answers each file dialog it shows (Mono's open and save
+    /// dialogs are forms) with the given path, as a user types it into the file name box.</summary>
+    public static void ChooseFile(string path, Action action)
+    {
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
+                {
+                    var fileName = Descendants(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                    if (fileName == null || form.AcceptButton == null)
+                    {
+                        form.Close();
+                        continue;
+                    }
+                    fileName.Text = path;
+                    form.AcceptButton.PerformClick();
+                }
+            };
+            timer.Start();
+            action();
+        }
+    }
+
     private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
     {
         return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
