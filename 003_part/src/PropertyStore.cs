@@ -70,6 +70,11 @@ public class PropertyStore : IPropertyStore
         {
             return value;
         }
+        if (value is LowerBound)
+        {
+            // A gain coefficient (009's GainProcessor) is kept as its number, which archives.
+            return ((LowerBound)value).Value;
+        }
         Array array = value as Array;
         if (array != null)
         {
@@ -133,6 +138,10 @@ public class PropertyStore : IPropertyStore
             return result;
         }
         Type target = Nullable.GetUnderlyingType(type) ?? type;
+        if (target == typeof(LowerBound))
+        {
+            return new LowerBound(System.Convert.ToDouble(stored, CultureInfo.InvariantCulture));
+        }
         if (target.IsEnum)
         {
             return Enum.ToObject(target, System.Convert.ToInt64(stored, CultureInfo.InvariantCulture));

@@ -216,6 +216,7 @@ namespace LineArrayPlugin
             RegisterSourceComponents();
             RegisterBuilders();
             RegisterModelServices();
+            RegisterMapping();
             SecondaryRegistrar.RegisterSecondary(container);
             // Public exported types only, as with the scan of DialogModule's assembly.
             container.Register(Classes.FromAssemblyContaining<HandlerModule>().Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute) && !container.Kernel.HasComponent(t.FullName)).WithServiceAllInterfaces()
@@ -404,6 +405,16 @@ namespace LineArrayPlugin
             if (afterRegistration != null) {
                 afterRegistration(container);
             }
+        }
+
+        /// <summary>
+        /// The audience zones' mapping calculation (ZoneMappingAggregatorFactory, registered by
+        /// CoreComponentRegistrar) is bound to one aggregated progress when the program starts.
+        /// </summary>
+        private void RegisterMapping()
+        {
+            ContainerExtensions.RegisterSingleton<IAttachable, AggregatedProgress>(container);
+            ContainerExtensions.RegisterSingleton<IFinalizer2, MappingCalculationStart>(container);
         }
 
         private void RegisterHost()

@@ -723,8 +723,14 @@ namespace LineArrayPlugin
                 Bitmap bitmap = map[band];
                 if (bitmap != null)
                 {
-                    // Rows run from the top of the area (its largest y) down.
-                    graphics.DrawImage(bitmap, new[] { new PointF(area.Left, area.Bottom), new PointF(area.Right, area.Bottom), new PointF(area.Left, area.Top) });
+                    // Rows run from the top of the area (its largest y) down. The corners are taken
+                    // to pixels here: Mono's DrawImage onto points leaves the plan transform out.
+                    PointF[] corners = { new PointF(area.Left, area.Bottom), new PointF(area.Right, area.Bottom), new PointF(area.Left, area.Top) };
+                    graphics.Transform.TransformPoints(corners);
+                    var plan = graphics.Save();
+                    graphics.ResetTransform();
+                    graphics.DrawImage(bitmap, corners);
+                    graphics.Restore(plan);
                 }
             }
             graphics.InterpolationMode = interpolation;

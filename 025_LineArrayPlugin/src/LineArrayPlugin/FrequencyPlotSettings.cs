@@ -253,12 +253,12 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// The project's audience zones (their areas are listed by SetElements).
+        /// The project's audience zones: their areas are the ones the areas list offers.
         /// </summary>
         public void bcqg(List<AudienceZoneBase> projectZones)
         {
             zones = projectZones == null ? new List<AudienceZoneBase>() : projectZones.ToList();
-            RebuildAreaItems();
+            SetElements(zones.SelectMany(zone => zone.Layout.Elements));
         }
 
         /// <summary>

@@ -24,7 +24,11 @@ namespace LineArrayPlugin
 
         public event Action<IEnumerable<TItem>> Removed;
 
-        public IEnumerable<TItem> Items => entries.Select(entry => entry.Value).ToList();
+        /// <summary>
+        /// The current items, read anew at each enumeration (a holder of this sequence, such as
+        /// SelectionTracker2 showing all, sees later changes), from a copy taken as it starts.
+        /// </summary>
+        public IEnumerable<TItem> Items => CurrentItems();
 
         public Waveform Kind => modeSource.Mode;
 
@@ -38,6 +42,14 @@ namespace LineArrayPlugin
         }
 
         protected abstract IEnumerable<TModel> CurrentModels();
+
+        private IEnumerable<TItem> CurrentItems()
+        {
+            foreach (TItem item in entries.Select(entry => entry.Value).ToList())
+            {
+                yield return item;
+            }
+        }
 
         protected abstract TItem CreateItem(TModel model);
 

@@ -1,0 +1,161 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using Xunit;
+
+// Job 11: the mapping over the audience zones and its toolbar, driven in the main window.
+[Collection("Program parts")]
+public class MappingJobTests
+{
+    [Fact]
+    public void ChangingTheToolbarFrequencyChangesTheMappedLevels()
+    {
+        InWindow(s =>
+        {
+            var toolbar = MapOneBoxOverOneZone(s);
+            // The colour legend's lower end follows the lowest mapped level.
+            Func<float> lowest = () => s.Window.ColorSpectrum.Origin().Minimum;
+            Assert.True(WaitFor(s, () => !float.IsNaN(lowest()) && !float.IsInfinity(lowest())));
+            float before = lowest();
+
+            // The toolbar's lowest frequency (its highest when the lowest is chosen).
+            var frequencies = toolbar.hudo.Items.OfType<ToolStripComboBox>().First();
+            frequencies.SelectedIndex = frequencies.SelectedIndex == 0 ? frequencies.Items.Count - 1 : 0;
+            Assert.Equal(toolbar.Frequency, MainWindow.AppSettings.MappingSettingsFrequency);
+            Assert.True(WaitFor(s, () => Math.Abs(lowest() - before) > 0.5f));
+        });
+    }
+
+    [Fact]
+    public void SwitchingTheMappingOffTakesTheLevelMapOffTheTopView()
+    {
+        InWindow(s =>
+        {
+            var top = s.Field<TopViewDockContent>("topView");
+            Func<Color> zoneCentre = () =>
+            {
+                using (var picture = top.ufof())
+                {
+                    return picture.GetPixel(PixelOf(top, new PointF(10, 0)).X, PixelOf(top, new PointF(10, 0)).Y);
+                }
+            };
+            var toolbar = MapOneBoxOverOneZone(s, () => { });
+            Color unmapped = zoneCentre();
+            Tick(s, toolbar);
+            Assert.True(WaitFor(s, () => zoneCentre() != unmapped));
+
+            toolbar.hudo.Items.OfType<ToolStripButton>().First().PerformClick();
+            s.Pump();
+            Assert.False(MainWindow.AppSettings.MappingSettingsMappingOn);
+            Assert.Equal(unmapped, zoneCentre());
+        });
+    }
+
+    [Fact]
+    public void ThePointerOverTheZoneShowsItsLevelInTheStatusBar()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            var top = s.Field<TopViewDockContent>("topView");
+            var canvas = Private<Control>(top, "canvas");
+            var pixel = PixelOf(top, new PointF(10, 0));
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(canvas, new object[] { new MouseEventArgs(MouseButtons.None, 0, pixel.X, pixel.Y, 0) });
+
+            // The pointer's plan position, then the level computed there ("x: .. y: .. z: ..  |  .. dB").
+            var label = s.Field<ToolStripStatusLabel>("toolStripStatusLabelMouseSPL");
+            Assert.True(WaitFor(s, () => label.Text.EndsWith(" dB")));
+            Assert.True(label.Visible);
+            Assert.Matches(@"^x: .*\|\s+-?\d+(\.\d+)? dB$", label.Text);
+        });
+    }
+
+    /// <summary>
+    /// Runs the steps in a new main window; the project is then taken as saved, so closing the
+    /// window asks nothing (the save prompt's No is not a button Mono's message box marks).
+    /// </summary>
+    private static void InWindow(Action<MainWindowSession> steps)
+    {
+        using (var s = new MainWindowSession())
+        {
+            try
+            {
+                steps(s);
+            }
+            finally
+            {
+                s.Project.CaptureState();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A flat box (100 dB at 1 m) at the origin, made one step below the licence check (which
+    /// refuses every source) and added as File > Add line array adds it, and a zone 2 m to 18 m in
+    /// front of it drawn as the top view draws one; then the box and the zone's area are ticked
+    /// in the mapping toolbar, as a user picks what the mapping takes.
+    /// </summary>
+    private static FrequencyPlotSettings MapOneBoxOverOneZone(MainWindowSession s, Action tick = null)
+    {
+        var project = s.Project;
+        var windsor = s.Field<AppContainer>("container").GetContainer();
+        var entry = MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100");
+        var placement = (RenderContext)project.Canvas.Settings;
+        var reference = new ChannelInfo2(1, true, placement.StartOffset);
+        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
+        reference.Refresh();
+        var box = (IWorkspaceItem)windsor.Resolve<IInstantiator>().Create(entry, placement,
+            new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, new StateStoreImpl());
+        Assert.True(project.Layout.vgns(box, null));
+        project.Attach(s.Window, box);
+        var zone = AudienceZoneState.CreateZone("Rectangle");
+        zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
+        project.Diagram.Add(zone);
+        s.Click("scaleToFitToolStripMenuItem");
+        var toolbar = s.Field<FrequencyPlotSettings>("plotSettings");
+        if (!MainWindow.AppSettings.MappingSettingsMappingOn)
+        {
+            toolbar.hudo.Items.OfType<ToolStripButton>().First().PerformClick();
+        }
+        (tick ?? (() => Tick(s, toolbar)))();
+        return toolbar;
+    }
+
+    private static void Tick(MainWindowSession s, FrequencyPlotSettings toolbar)
+    {
+        foreach (ToolStripDropDownButton list in toolbar.hudo.Items.OfType<ToolStripDropDownButton>())
+        {
+            list.DropDownItems.Cast<ToolStripItem>().Single().PerformClick();
+            s.Pump();
+        }
+        Assert.Equal(1, s.Project.MappingSoundSources.Count);
+        Assert.Equal(1, s.Project.MappingAudienceAreas.Count);
+    }
+
+    private static Point PixelOf(TopViewDockContent top, PointF plan)
+    {
+        float scale = Private<float>(top, "scale");
+        PointF offset = Private<PointF>(top, "offset");
+        return new Point((int)((plan.X - offset.X) * scale), (int)((offset.Y - plan.Y) * scale));
+    }
+
+    private static bool WaitFor(MainWindowSession s, Func<bool> condition)
+    {
+        for (int i = 0; i < 300 && !condition(); i++)
+        {
+            Thread.Sleep(100);
+            s.Pump();
+        }
+        return condition();
+    }
+
+    private static T Private<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+}
