@@ -1095,7 +1095,7 @@ namespace LineArrayPlugin
             if (project.IsModified)
             {
                 // A project without a file path is shown under projectInfo.Author.
-                string projectName = project.Path == "" ? projectInfo.Author : project.Path;
+                string projectName = project.FilePath == "" ? projectInfo.Author : project.FilePath;
                 MessageBox messageBox = CreateMessageBox();
                 messageBox.cljx = string.Format(Strings.serk, projectName);
                 messageBox.cljy = ProductTitle;
@@ -1110,7 +1110,7 @@ namespace LineArrayPlugin
                 }
                 if (outcome == DialogOutcome.Yes)
                 {
-                    if (project.Path == "")
+                    if (project.FilePath == "")
                     {
                         return SaveProjectAs();
                     }
@@ -1627,7 +1627,7 @@ namespace LineArrayPlugin
             {
                 // Gives "[Name*] - product title". The star appears only while the project is
                 // modified, and a project without a file uses projectInfo.Author as its name.
-                this.Text = string.Format("[{0}{1}] - {2}", project.Path == "" ? projectInfo.Author : Path.GetFileName(project.Path), project.IsModified ? "*" : "", ProductTitle);
+                this.Text = string.Format("[{0}{1}] - {2}", project.FilePath == "" ? projectInfo.Author : Path.GetFileName(project.FilePath), project.IsModified ? "*" : "", ProductTitle);
             }
         }
 
@@ -2027,7 +2027,7 @@ namespace LineArrayPlugin
                 messageBox.cljw = MessageIcon.Warning;
                 messageBox.ttes();
             }
-            project.Path = fileName;
+            project.FilePath = fileName;
             calculation.nlmb();
             ApplyLoadedProject();
         }
@@ -2249,7 +2249,7 @@ namespace LineArrayPlugin
             document.miur(fileName);
             project.Save(document, "Project");
             document.miur(fileName, ProjectDocument.upqf.Compressed, true);
-            project.Path = fileName;
+            project.FilePath = fileName;
             project.CaptureState();
             UpdateTitle();
         }
@@ -2362,15 +2362,15 @@ namespace LineArrayPlugin
             dialog.ywfj(projectInfo.Author);
             dialog.ywfh(Strings.sewk);
             dialog.ywfe(projectInfo.SecondaryFilters);
-            if (project != null && project.Path != "")
+            if (project != null && project.FilePath != "")
             {
-                if (Directory.Exists(Path.GetDirectoryName(project.Path)))
+                if (Directory.Exists(Path.GetDirectoryName(project.FilePath)))
                 {
-                    dialog.ywfi(Path.GetDirectoryName(project.Path));
+                    dialog.ywfi(Path.GetDirectoryName(project.FilePath));
                 }
                 // The suggested name keeps the current file name with its extension changed to
                 // projectInfo.Category. The folder is used only if it still exists.
-                string fileName = Path.ChangeExtension(project.Path, projectInfo.Category);
+                string fileName = Path.ChangeExtension(project.FilePath, projectInfo.Category);
                 dialog.ywfj(Path.GetFileName(fileName));
             }
             if (!dialog.ywfk())
@@ -2400,16 +2400,16 @@ namespace LineArrayPlugin
         {
             // Only a path that already has the projectInfo.Category extension is saved in place.
             // An empty path or any other extension goes through Save As.
-            if (project.Path.Length > 0 && project.Path.EndsWith("." + projectInfo.Category))
+            if (project.FilePath.Length > 0 && project.FilePath.EndsWith("." + projectInfo.Category))
             {
                 try
                 {
-                    SaveProject(project.Path);
+                    SaveProject(project.FilePath);
                 }
                 catch (Exception ex)
                 {
                     MessageBox messageBox = CreateMessageBox();
-                    messageBox.cljx = string.Format(Strings.seic, project.Path, ex.Message);
+                    messageBox.cljx = string.Format(Strings.seic, project.FilePath, ex.Message);
                     messageBox.cljy = ProductTitle;
                     messageBox.cljw = MessageIcon.Error;
                     messageBox.ttes();
@@ -3182,7 +3182,7 @@ namespace LineArrayPlugin
                 string date = DateTime.Now.ToString("d", Thread.CurrentThread.CurrentUICulture);
                 // The project name is the last path segment, or projectInfo.Author for an unsaved
                 // project.
-                string projectName = string.IsNullOrEmpty(project.Path) ? projectInfo.Author : project.Path.Split(new char[] { '\\' }).Last();
+                string projectName = string.IsNullOrEmpty(project.FilePath) ? projectInfo.Author : project.FilePath.Split(new char[] { '\\' }).Last();
                 // An empty project name drops this part of the header.
                 string modelName = string.IsNullOrEmpty(project.Name) ? "" : string.Format("- {0} ", project.Name);
                 ReportHeader leftHeader = new ReportHeader(string.Format("{0} {1}- {2}", date, modelName, projectName));

@@ -161,9 +161,9 @@ namespace LineArrayPlugin
 
         #region Name
         /// <summary>
-        /// the LayoutName.
+        /// The file the project was opened from or last saved to; "" for a new project.
         /// </summary>
-        public string LayoutName { get { return this.layoutName; } set { layoutName = value; } }
+        public string FilePath { get { return this.layoutName; } set { layoutName = value; } }
         #endregion
 
         #region Project

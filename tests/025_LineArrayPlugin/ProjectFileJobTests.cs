@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using Xunit;
+
+// The File menu's project jobs, driven from the main window as a user does.
+[Collection("Program parts")]
+public class ProjectFileJobTests : IDisposable
+{
+    private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+    private readonly string fileName;
+
+    public ProjectFileJobTests()
+    {
+        fileName = Path.Combine(folder, "Hall.cs3");
+        // The file dialogs open in the last folder used: a folder of its own, as Mono's dialogs
+        // stop at a missing Desktop and fail to paint a folder of thousands of files.
+        MainWindow.AppSettings.LastUsedProjectDirectory = folder;
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(folder, true);
+    }
+
+    // File > Save as writes a compressed project file with version "3.0", File > Save writes it
+    // again in place, and File > Open brings the saved project back after File > New.
+    [Fact]
+    public void SaveAsAndSaveWriteAVersion3FileThatOpensAgain()
+    {
+        using (var s = new MainWindowSession())
+        {
+            Type(s, "tbTitle", "Hall A");
+            ModalWindows.ChooseFile(fileName, () => s.Click("saveasToolStripMenuItem"));
+            Assert.Equal("3.0", VersionOf(fileName));
+            Assert.Equal("[" + Path.GetFileName(fileName) + "] - " + MainWindow.ProductTitle, s.Window.Text);
+
+            // The company is left in its box, as a user leaves it before saving.
+            Box(s, "tbCompany").Text = "Acme";
+            s.Click("saveToolStripMenuItem");
+            Assert.Equal("Acme", Box(s, "tbCompany").Text);
+
+            s.Click("newProjectToolStripMenuItem");
+            ModalWindows.ChooseFile(fileName, () => s.Click("openToolStripMenuItem"));
+            Assert.Equal("Hall A", Box(s, "tbTitle").Text);
+            Assert.Equal("Acme", Box(s, "tbCompany").Text);
+            Assert.Equal("[" + Path.GetFileName(fileName) + "] - " + MainWindow.ProductTitle, s.Window.Text);
+        }
+    }
+
+    // File > New asks to save a changed project: Cancel keeps it, No empties it.
+    [Fact]
+    public void NewProjectAsksToSaveChangesAndCancelKeepsTheProject()
+    {
+        using (var s = new MainWindowSession())
+        {
+            Type(s, "tbTitle", "Hall B");
+            Assert.Contains("*]", s.Window.Text);
+
+            Press("Cancel", () => s.Click("newProjectToolStripMenuItem"));
+            Assert.Equal("Hall B", Box(s, "tbTitle").Text);
+            Assert.Contains("*]", s.Window.Text);
+
+            Press("No", () => s.Click("newProjectToolStripMenuItem"));
+            Assert.NotEqual("Hall B", Box(s, "tbTitle").Text);
+            Assert.DoesNotContain("*]", s.Window.Text);
+        }
+    }
+
+    // A saved file heads File > Recent, and its entry opens it again.
+    [Fact]
+    public void TheRecentFilesEntryOpensTheFile()
+    {
+        using (var s = new MainWindowSession())
+        {
+            Type(s, "tbTitle", "Hall C");
+            ModalWindows.ChooseFile(fileName, () => s.Click("saveasToolStripMenuItem"));
+            s.Click("newProjectToolStripMenuItem");
+
+            var entry = s.Field<ToolStripMenuItem>("recentFilesToolStripMenuItem").DropDownItems[0];
+            Assert.Equal("&1 " + Path.GetFileName(fileName), entry.Text);
+            entry.PerformClick();
+            s.Pump();
+            Assert.Equal("Hall C", Box(s, "tbTitle").Text);
+            Assert.StartsWith("[" + Path.GetFileName(fileName) + "]", s.Window.Text);
+        }
+    }
+
+    // A project file given on the command line opens once the started window shows.
+    [Fact]
+    public void TheProjectFileGivenOnTheCommandLineOpensAtTheStart()
+    {
+        using (var s = new MainWindowSession())
+        {
+            Type(s, "tbTitle", "Hall D");
+            ModalWindows.ChooseFile(fileName, () => s.Click("saveasToolStripMenuItem"));
+        }
+
+        string title = null, projectTitle = null;
+        void CloseWhenShown(object sender, EventArgs e)
+        {
+            var window = GlobalState.MainWindow;
+            if (window != null && window.Visible && title == null)
+            {
+                title = window.Text;
+                projectTitle = ((ProjectModel)typeof(MainWindow).GetField("project", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).Version;
+                window.Close();
+            }
+        }
+        string[] arguments = Environment.GetCommandLineArgs();
+        mono_runtime_set_main_args(2, new[] { "Program.exe", fileName });
+        Application.Idle += CloseWhenShown;
+        try
+        {
+            Program.Start(Environment.GetCommandLineArgs(), new DatabaseServiceLauncher(new UserSettingsStore(), new RegistryValueReader(), new LogWriter()));
+        }
+        finally
+        {
+            Application.Idle -= CloseWhenShown;
+            mono_runtime_set_main_args(arguments.Length, arguments);
+        }
+        Assert.Equal("[" + Path.GetFileName(fileName) + "] - " + MainWindow.ProductTitle, title);
+        Assert.Equal("Hall D", projectTitle);
+    }
+
+    // The process's command line as Mono hands it to Environment.GetCommandLineArgs.
+    [DllImport("__Internal")]
+    private static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+    // Runs an action and presses the button of that text in the message box it shows (Mono's
+    // message boxes give their No button the DialogResult Cancel, so ModalWindows.Answer can't tell them apart).
+    private static void Press(string button, Action action)
+    {
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+                    form.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
+            };
+            timer.Start();
+            action();
+        }
+    }
+
+    // Types into a box of the project properties panel and leaves it.
+    private static void Type(MainWindowSession s, string box, string text)
+    {
+        var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
+        Box(s, box).Text = text;
+        typeof(ProjectPropertiesPanel).GetMethod("OnTextBoxLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, new object[] { Box(s, box), EventArgs.Empty });
+        s.Pump();
+    }
+
+    private static TextBox Box(MainWindowSession s, string name)
+    {
+        var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
+        return (TextBox)typeof(ProjectPropertiesPanel).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+    }
+
+    // The version in the file's plain header, as MainWindow.LoadProject reads it.
+    private static string VersionOf(string file)
+    {
+        using (var reader = new BinaryReader(File.OpenRead(file)))
+        {
+            var header = new ProjectDocument();
+            header.miun(reader.ReadString());
+            return header.miuk("EASEFocusProjectVersion", "0.0");
+        }
+    }
+}
