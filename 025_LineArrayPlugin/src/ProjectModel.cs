@@ -551,11 +551,6 @@ namespace LineArrayPlugin
         public string Path { get { return this.company; } set { this.company = value; } }
         #endregion
 
-        /// <summary>
-        /// The file the project was opened from or last saved to; empty for a new project.
-        /// </summary>
-        public string FilePath { get; set; } = "";
-
         #region Scene.Humidity
         /// <summary>
         /// Gets/Sets the humidity for the current scene.
@@ -1265,7 +1260,6 @@ namespace LineArrayPlugin
 
             author = "";
             company = "";
-            FilePath = "";
             notes = "";
             title = defaultName;
             layoutName = "";

@@ -68,7 +68,10 @@ static class ModalWindows
                 ticks++;
                 foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
                 {
-                    var button = Descendants(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == answer);
+                    // Mono's message boxes set no result on their Yes button and Cancel on No: a
+                    // button is found by its text first.
+                    var buttons = Descendants(form).OfType<Button>().ToArray();
+                    var button = buttons.FirstOrDefault(b => b.Text.Replace("&", "") == answer.ToString()) ?? buttons.FirstOrDefault(b => b.DialogResult == answer);
                     if (button != null && ticks < 25)
                         button.PerformClick();
                     else if (form.AcceptButton != null && ticks < 25)

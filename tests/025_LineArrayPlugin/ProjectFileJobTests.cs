@@ -61,11 +61,11 @@ public class ProjectFileJobTests : IDisposable
             Type(s, "tbTitle", "Hall B");
             Assert.Contains("*]", s.Window.Text);
 
-            Press("Cancel", () => s.Click("newProjectToolStripMenuItem"));
+            ModalWindows.Answer(DialogResult.Cancel, () => s.Click("newProjectToolStripMenuItem"));
             Assert.Equal("Hall B", Box(s, "tbTitle").Text);
             Assert.Contains("*]", s.Window.Text);
 
-            Press("No", () => s.Click("newProjectToolStripMenuItem"));
+            ModalWindows.Answer(DialogResult.No, () => s.Click("newProjectToolStripMenuItem"));
             Assert.NotEqual("Hall B", Box(s, "tbTitle").Text);
             Assert.DoesNotContain("*]", s.Window.Text);
         }
@@ -130,22 +130,6 @@ public class ProjectFileJobTests : IDisposable
     // The process's command line as Mono hands it to Environment.GetCommandLineArgs.
     [DllImport("__Internal")]
     private static extern int mono_runtime_set_main_args(int argc, string[] argv);
-
-    // Runs an action and presses the button of that text in the message box it shows (Mono's
-    // message boxes give their No button the DialogResult Cancel, so ModalWindows.Answer can't tell them apart).
-    private static void Press(string button, Action action)
-    {
-        using (var timer = new Timer { Interval = 200 })
-        {
-            timer.Tick += (sender, e) =>
-            {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
-                    form.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
-            };
-            timer.Start();
-            action();
-        }
-    }
 
     // Types into a box of the project properties panel and leaves it.
     private static void Type(MainWindowSession s, string box, string text)
