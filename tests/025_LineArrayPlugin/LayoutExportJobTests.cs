@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BRASATRA.Focus.Properties;
+using LineArrayPlugin;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+
+// The window layouts and the report through the main window's own items.
+[Collection("Program parts")]
+public class LayoutExportJobTests : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "layout-export-" + Guid.NewGuid().ToString("N"));
+
+    public LayoutExportJobTests()
+    {
+        Directory.CreateDirectory(folder);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(folder, true);
+    }
+
+    // View > Store layout keeps the docked views as they are; Shift+F1 brings them back after a view
+    // was hidden; View > Save layouts to a text file writes the stored layouts.
+    [Fact]
+    public void AStoredLayoutComesBackWithShiftF1AndIsSavedToATextFile()
+    {
+        string layouts = Settings.Default.WindowLayouts;
+        var file = Path.Combine(folder, "layouts.txt");
+        try
+        {
+            Settings.Default.WindowLayouts = "";
+            using (var s = new MainWindowSession())
+            {
+                var levelView = s.Field<DockContent>("levelView");
+                ModalWindows.Confirm(() => s.Click("storeLayoutToolStripMenuItem"));
+                s.Click("viewLevelToolStripMenuItem");
+                Assert.True(levelView.IsHidden);
+
+                s.Call("OnViewMenuOpening", null, EventArgs.Empty);
+                var shiftF1 = System.Windows.Forms.Message.Create(s.Window.Handle, 0x100, (IntPtr)Keys.F1, IntPtr.Zero);
+                Assert.True((bool)s.Call("ProcessCmdKey", shiftF1, Keys.Shift | Keys.F1));
+                Assert.False(levelView.IsHidden);
+
+                AnswerDialogs(file, () => s.Click("windowLayoutsInEineTextdateiSpeichernToolStripMenuItem"));
+                Assert.Contains("Name=\"Window Layout\"", File.ReadAllText(file));
+            }
+        }
+        finally
+        {
+            Settings.Default.WindowLayouts = layouts;
+            Settings.Default.Save();
+        }
+    }
+
+    // File > Create report, its options confirmed, writes the new project's report where the user
+    // names it (an .html name picks HTML). Mapping is off: with it on, the new project's mapped
+    // sources (null) stop the top view's picture.
+    [Fact]
+    public void ANewProjectsReportIsWrittenAsHtml()
+    {
+        bool mappingOn = Settings.Default.MappingSettingsMappingOn;
+        var file = Path.Combine(folder, "report.html");
+        try
+        {
+            Settings.Default.MappingSettingsMappingOn = false;
+            using (var s = new MainWindowSession())
+            {
+                WithoutOpeners(() => AnswerDialogs(file, () => s.Click("createReportMenuItem")));
+
+                // The project's default temperature in the project chapter.
+                Assert.Contains("20.0&#176;C", File.ReadAllText(file));
+            }
+        }
+        finally
+        {
+            Settings.Default.MappingSettingsMappingOn = mappingOn;
+            Settings.Default.Save();
+        }
+    }
+
+    // The jobs open the written file (Process.Start of the file). Under Mono that runs the desktop's
+    // opener (xdg-open ...) when one is on the PATH; with none it tries the file itself and fails,
+    // and the program shows its message. The PATH is emptied meanwhile, so that no program starts.
+    private static void WithoutOpeners(Action action)
+    {
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", Path.GetTempPath());
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
+    }
+
+    // Answers the modal windows an action shows, one after another: a file dialog gets the path
+    // typed into its file name box (after a second: Mono's dialog must not be closed while it still
+    // makes the thumbnails of pictures in its folder, it hangs), any other window its accept button.
+    // Two timers, so that a window opened from an answer is answered too.
+    private static void AnswerDialogs(string path, Action action)
+    {
+        // Mono's dialogs open in the folder the last one closed in (its config's LastFolder), and
+        // refuse to save while that folder is gone (another test's deleted temporary folder): the
+        // dialog starts in the folder of the path, as a user browses there first.
+        typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(path) });
+        var ticks = new Dictionary<Form, int>();
+        EventHandler answer = (sender, e) =>
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
+            {
+                ticks[form] = ticks.TryGetValue(form, out var n) ? n + 1 : 1;
+                var fileName = Descendants(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (ticks[form] > 50 || form.AcceptButton == null)
+                {
+                    form.Close();
+                }
+                else if (fileName == null || ticks[form] == 10)
+                {
+                    // Each window is answered once (the other timer may see it again before it closes).
+                    ticks[form] = 40;
+                    if (fileName != null)
+                        fileName.Text = path;
+                    form.AcceptButton.PerformClick();
+                }
+            }
+        };
+        using (var first = new Timer { Interval = 100 })
+        using (var second = new Timer { Interval = 100 })
+        {
+            first.Tick += answer;
+            second.Tick += answer;
+            first.Start();
+            second.Start();
+            action();
+        }
+    }
+
+    private static IEnumerable<Control> Descendants(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+    }
+}
