@@ -1945,7 +1945,8 @@ namespace LineArrayPlugin
 
         private void ShowProjectSettings()
         {
-            new ProjectSettingsDialog(project, projectInfo) { Font = projectInfo.Font }.ShowDialog();
+            // The ear heights and height limits, as the project panel's settings button opens them.
+            projectPropertiesView.OpenProjectSettingsLegacy();
         }
 
         private void ShowCalibration()
@@ -2487,6 +2488,10 @@ namespace LineArrayPlugin
                     break;
                 case "ShowTopRuler":
                     topView.ShowRuler = Settings.Default.ShowTopRuler;
+                    break;
+                case "ColorLegendTopviewIsPrimary":
+                    ColorSpectrum.IsSelected = Settings.Default.ColorLegendTopviewIsPrimary;
+                    RefreshColorLegend();
                     break;
                 case "RiggingShowDimensions":
                     riggingView.Refresh();

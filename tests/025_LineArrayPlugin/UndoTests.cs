@@ -39,7 +39,7 @@ public class UndoTests : IDisposable
     public void UndoRestoresAProjectSettingAndRedoReappliesIt()
     {
         double temperature = project.Height;
-        // ProjectSettingsDialog sets the value; the change's FromGUI stage then checkpoints.
+        // The project properties panel sets the values; the change's FromGUI stage then checkpoints.
         project.Height = temperature + 5d;
         project.Version = "Hall B";
         history.nlly();

@@ -1,0 +1,157 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using Xunit;
+
+// Issue 15, jobs 10 and 14: the properties panels, the project settings and options dialogs, the
+// colour theme and the colour-legend priority, driven through the main window's own items.
+// The settings are saved to the user's config: each test puts back what it changed.
+[Collection("Program parts")]
+public class SettingsJobTests
+{
+    private static BRASATRA.Focus.Properties.Settings Settings => MainWindow.AppSettings;
+
+    // File > Project properties shows the panel and a title typed there lands in the project; the
+    // project settings dialog (as the object properties view's link opens it) sets the height limits;
+    // the hidden Edit item shows the object properties view.
+    [Fact]
+    public void ThePropertiesPanelsAndTheProjectSettingsDialogEditTheProject()
+    {
+        double lower = Settings.LastLowerHeightLimit, upper = Settings.LastUpperHeightLimit;
+        double defaultLower = LimitRange.DefaultLowerLimit, defaultUpper = LimitRange.DefaultUpperLimit;
+        try
+        {
+            using (var s = new MainWindowSession())
+            {
+                var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
+                panel.Hide();
+                s.Click("projectPropertiesMenuItem");
+                Assert.False(panel.IsHidden);
+                var title = Control<TextBox>(panel, "tbTitle");
+                title.Text = "Hall B";
+                panel.CommitTextFields();
+                Assert.Equal("Hall B", s.Project.Version);
+
+                Answer<ProjectSettingsForm>(form =>
+                {
+                    Control<CheckBox>(form, "checkBoxUpperHeightLimit").Checked = true;
+                    Control<NumericUpDown>(form, "numericUpDownUpperHeightLimit").Value = 12.5m;
+                }, () => s.Call("ShowProjectSettings"));
+                Assert.True(s.Project.Layout.HeightLimits.UpperLimitEnabled);
+                Assert.Equal(12.5, s.Project.Layout.HeightLimits.UpperLimit, 9);
+
+                var objectProperties = s.Field<LogSink>("objectPropertiesView");
+                objectProperties.Hide();
+                s.Call("OnShowPropertiesClick", s.Window, EventArgs.Empty);
+                Assert.False(objectProperties.IsHidden);
+                CloseWithoutSaving(s.Window);
+            }
+        }
+        finally
+        {
+            Settings.LastLowerHeightLimit = lower;
+            Settings.LastUpperHeightLimit = upper;
+            Settings.Save();
+            LimitRange.DefaultLowerLimit = defaultLower;
+            LimitRange.DefaultUpperLimit = defaultUpper;
+        }
+    }
+
+    // File > Options: imperial units change the units the project panel shows and expert mode adds
+    // the filter view to the View menu; View > Colour theme swaps the colours; Edit > Colour legend
+    // priority puts the other view's range first in the legend.
+    [Fact]
+    public void OptionsThemeAndLegendPriorityChangeWhatTheWindowShows()
+    {
+        bool useMetric = UnitConverter.UseMetric;
+        bool metric = Settings.MetricUnits, expert = Settings.ExpertMode, dark = Settings.DarkThemeEnabled, topPrimary = Settings.ColorLegendTopviewIsPrimary;
+        try
+        {
+            Settings.MetricUnits = true;
+            Settings.ExpertMode = false;
+            Settings.DarkThemeEnabled = false;
+            using (var s = new MainWindowSession())
+            {
+                Answer<OptionsDialog>(dialog =>
+                {
+                    object settings = Control<PropertyGrid>(dialog, "settingsGrid").SelectedObject;
+                    TypeDescriptor.GetProperties(settings)["MetricUnits"].SetValue(settings, false);
+                    TypeDescriptor.GetProperties(settings)["ExpertMode"].SetValue(settings, true);
+                }, () => s.Click("optionsToolStripMenuItem"));
+                Assert.Contains("°F", Control<Label>(s.Field<ProjectPropertiesPanel>("projectPropertiesView"), "lblTemp").Text);
+                Assert.Contains(s.Field<ToolStripItem>("viewFilterMenuItem"), s.Field<ToolStripMenuItem>("viewToolStripMenuItem").DropDownItems.Cast<ToolStripItem>());
+
+                var background = ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor");
+                var light = background.Color;
+                s.Click("darkThemeToolStripMenuItem");
+                Assert.NotEqual(light, ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor").Color);
+                s.Click("defaultThemeToolStripMenuItem");
+                Assert.Equal(light, ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor").Color);
+
+                bool primary = s.Window.ColorSpectrum.IsSelected;
+                s.Click("colorLegendPriorityToolStripMenuItem");
+                Assert.Equal(!primary, s.Window.ColorSpectrum.IsSelected);
+            }
+        }
+        finally
+        {
+            Settings.MetricUnits = metric;
+            Settings.ExpertMode = expert;
+            Settings.DarkThemeEnabled = dark;
+            Settings.ColorLegendTopviewIsPrimary = topPrimary;
+            Settings.Save();
+            UnitConverter.UseMetric = useMetric;
+        }
+    }
+
+    /// <summary>File > Exit on the changed project, answering No to the save-changes prompt by its
+    /// button's text (Mono's message box buttons carry no DialogResult).</summary>
+    private static void CloseWithoutSaving(Form window)
+    {
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+                    form.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "No")?.PerformClick();
+            };
+            timer.Start();
+            window.Close();
+        }
+        Assert.True(window.IsDisposed || !window.Visible);
+    }
+
+    private static T Control<T>(object owner, string field)
+    {
+        return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    /// <summary>Runs an action that shows a modal window of type T: the user edits it as given and
+    /// presses OK.</summary>
+    private static void Answer<T>(Action<T> edit, Action action) where T : Form
+    {
+        bool shown = false;
+        int ticks = 0;
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                // Another window still open after five seconds is closed, so that the test fails, not hangs.
+                if (++ticks > 25)
+                    Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList().ForEach(f => f.Close());
+                var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (form == null || shown)
+                    return;
+                shown = true;
+                edit(form);
+                form.AcceptButton.PerformClick();
+            };
+            timer.Start();
+            action();
+        }
+        Assert.True(shown);
+    }
+}
