@@ -14,9 +14,9 @@ public class SettingsJobTests
 {
     private static BRASATRA.Focus.Properties.Settings Settings => MainWindow.AppSettings;
 
-    // File > Project properties shows the panel and a title typed there lands in the project; the
-    // project settings dialog (as the object properties view's link opens it) sets the height limits;
-    // the hidden Edit item shows the object properties view.
+    // File > Project properties shows the panel and a title typed there lands in the project. With a
+    // zone selected, the hidden Edit item shows the object properties view; its links open the
+    // background image calibration and the project settings dialog, which sets the height limits.
     [Fact]
     public void ThePropertiesPanelsAndTheProjectSettingsDialogEditTheProject()
     {
@@ -35,18 +35,24 @@ public class SettingsJobTests
                 panel.CommitTextFields();
                 Assert.Equal("Hall B", s.Project.Version);
 
-                Answer<ProjectSettingsForm>(form =>
-                {
-                    Control<CheckBox>(form, "checkBoxUpperHeightLimit").Checked = true;
-                    Control<NumericUpDown>(form, "numericUpDownUpperHeightLimit").Value = 12.5m;
-                }, () => s.Call("ShowProjectSettings"));
-                Assert.True(s.Project.Layout.HeightLimits.UpperLimitEnabled);
-                Assert.Equal(12.5, s.Project.Layout.HeightLimits.UpperLimit, 9);
-
+                var zone = AudienceZoneState.CreateZone("Rectangle");
+                zone.Drag(new System.Drawing.PointF(0, 0), new System.Drawing.PointF(20, 10), null, false);
+                s.Project.Diagram.Add(zone);
+                s.Project.SelectById(zone.Id);
                 var objectProperties = s.Field<LogSink>("objectPropertiesView");
                 objectProperties.Hide();
                 s.Call("OnShowPropertiesClick", s.Window, EventArgs.Empty);
                 Assert.False(objectProperties.IsHidden);
+
+                Answer<CalibrationDialog>(dialog => Assert.True(dialog.AcceptButton is Button ok && ok.Enabled),
+                    () => ClickLink(objectProperties, "calibrationLink"));
+                Answer<ProjectSettingsForm>(form =>
+                {
+                    Control<CheckBox>(form, "checkBoxUpperHeightLimit").Checked = true;
+                    Control<NumericUpDown>(form, "numericUpDownUpperHeightLimit").Value = 12.5m;
+                }, () => ClickLink(objectProperties, "settingsLink"));
+                Assert.True(s.Project.Layout.HeightLimits.UpperLimitEnabled);
+                Assert.Equal(12.5, s.Project.Layout.HeightLimits.UpperLimit, 9);
                 CloseWithoutSaving(s.Window);
             }
         }
@@ -122,6 +128,12 @@ public class SettingsJobTests
             window.Close();
         }
         Assert.True(window.IsDisposed || !window.Visible);
+    }
+
+    private static void ClickLink(Control owner, string link)
+    {
+        typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(Control<LinkLabel>(owner, link), new object[] { new LinkLabelLinkClickedEventArgs(null) });
     }
 
     private static T Control<T>(object owner, string field)

@@ -23,14 +23,14 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// Which ear height a profile line or an audience area follows: sitting (Left), standing
-    /// (Center) or custom (Right).
+    /// (Center) or custom (Right). A zone's first area follows the default, the sitting height.
     /// </summary>
     public enum Alignment3
     {
-        Default,
         Left,
         Center,
         Right,
         glsi,
+        Default = Left,
     }
 }

@@ -24,7 +24,8 @@ namespace LineArrayPlugin
 
         public event Action<IEnumerable<TItem>> Removed;
 
-        public IEnumerable<TItem> Items => entries.Select(entry => entry.Value).ToList();
+        // A live view: the selection tracker over it shares Items and sees later changes through it.
+        public IEnumerable<TItem> Items => entries.Select(entry => entry.Value);
 
         public Waveform Kind => modeSource.Mode;
 
