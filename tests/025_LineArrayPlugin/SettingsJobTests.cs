@@ -66,19 +66,22 @@ public class SettingsJobTests
         }
     }
 
-    // File > Options: imperial units change the units the project panel shows and expert mode adds
-    // the filter view to the View menu; View > Colour theme swaps the colours; Edit > Colour legend
+    // File > Options: imperial units change the units the project panel shows, expert mode adds
+    // the filter view to the View menu and the language chosen is kept for the next start; View > Colour theme swaps the colours; Edit > Colour legend
     // priority puts the other view's range first in the legend.
     [Fact]
     public void OptionsThemeAndLegendPriorityChangeWhatTheWindowShows()
     {
         bool useMetric = UnitConverter.UseMetric;
+        var culture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+        string languageName = Settings.Language;
         bool metric = Settings.MetricUnits, expert = Settings.ExpertMode, dark = Settings.DarkThemeEnabled, topPrimary = Settings.ColorLegendTopviewIsPrimary;
         try
         {
             Settings.MetricUnits = true;
             Settings.ExpertMode = false;
             Settings.DarkThemeEnabled = false;
+            Settings.Language = "";
             using (var s = new MainWindowSession())
             {
                 Answer<OptionsDialog>(dialog =>
@@ -86,9 +89,11 @@ public class SettingsJobTests
                     object settings = Control<PropertyGrid>(dialog, "settingsGrid").SelectedObject;
                     TypeDescriptor.GetProperties(settings)["MetricUnits"].SetValue(settings, false);
                     TypeDescriptor.GetProperties(settings)["ExpertMode"].SetValue(settings, true);
+                    Control<TextBox>(dialog, "language").Text = "en-US";
                 }, () => s.Click("optionsToolStripMenuItem"));
                 Assert.Contains("°F", Control<Label>(s.Field<ProjectPropertiesPanel>("projectPropertiesView"), "lblTemp").Text);
                 Assert.Contains(s.Field<ToolStripItem>("viewFilterMenuItem"), s.Field<ToolStripMenuItem>("viewToolStripMenuItem").DropDownItems.Cast<ToolStripItem>());
+                Assert.Equal("en-US", Settings.Language);
 
                 var background = ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor");
                 var light = background.Color;
@@ -108,8 +113,10 @@ public class SettingsJobTests
             Settings.ExpertMode = expert;
             Settings.DarkThemeEnabled = dark;
             Settings.ColorLegendTopviewIsPrimary = topPrimary;
+            Settings.Language = languageName;
             Settings.Save();
             UnitConverter.UseMetric = useMetric;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
         }
     }
 

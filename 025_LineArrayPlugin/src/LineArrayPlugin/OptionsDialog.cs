@@ -78,11 +78,13 @@ namespace LineArrayPlugin
                 return;
             }
 
-            FocusSettings.Default.Save();
             if (languageSelector != null)
             {
+                // The language applied is kept for the next start (OnSettingsLoaded applies it).
                 languageSelector.Name = language.Text;
+                FocusSettings.Default.Language = languageSelector.Name;
             }
+            FocusSettings.Default.Save();
 
             if (options != null && !options.IsLocked)
             {
