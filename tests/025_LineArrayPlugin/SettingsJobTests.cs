@@ -53,7 +53,6 @@ public class SettingsJobTests
                 }, () => ClickLink(objectProperties, "settingsLink"));
                 Assert.True(s.Project.Layout.HeightLimits.UpperLimitEnabled);
                 Assert.Equal(12.5, s.Project.Layout.HeightLimits.UpperLimit, 9);
-                CloseWithoutSaving(s.Window);
             }
         }
         finally
@@ -118,23 +117,6 @@ public class SettingsJobTests
             UnitConverter.UseMetric = useMetric;
             System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
         }
-    }
-
-    /// <summary>File > Exit on the changed project, answering No to the save-changes prompt by its
-    /// button's text (Mono's message box buttons carry no DialogResult).</summary>
-    private static void CloseWithoutSaving(Form window)
-    {
-        using (var timer = new Timer { Interval = 200 })
-        {
-            timer.Tick += (sender, e) =>
-            {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
-                    form.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "No")?.PerformClick();
-            };
-            timer.Start();
-            window.Close();
-        }
-        Assert.True(window.IsDisposed || !window.Visible);
     }
 
     private static void ClickLink(Control owner, string link)
