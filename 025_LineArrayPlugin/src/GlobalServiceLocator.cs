@@ -90,6 +90,8 @@ public static class ServiceLocator
             .WithServiceAllInterfaces().LifestyleSingleton());
         // Each docked view host (pohw) is a window of its own.
         created.Register(Component.For<Geometry.IFilterView>().ImplementedBy<LineArrayPlugin.FilterViewHost>().LifestyleTransient());
+        // Each element of a line array gets its own row in the editor's filter panel.
+        created.Register(Component.For<Geometry.IElementView>().ImplementedBy<Geometry.ElementFilterView>().LifestyleTransient());
         // Message boxes and dialogs are asked for by their class: each request gets a new one.
         created.Register(Component.For<Castle.MicroKernel.Resolvers.ILazyComponentLoader>().ImplementedBy<ConcreteClassLoader>());
         return created;

@@ -959,6 +959,7 @@ namespace LineArrayPlugin
             // The factory is registered under TypeId and version 1.0. Renaming TypeId stops stored
             // data under the old name from being matched to this factory.
             FileStore.atku(TypeId, Version, new FactoryDelegate(Create));
+            SurfaceMaterial.Register();
         }
 
         static private IPersistable Create()

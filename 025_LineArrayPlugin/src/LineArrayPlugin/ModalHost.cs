@@ -159,9 +159,14 @@ namespace LineArrayPlugin
 
         public bool IsVisible => form.Visible;
 
+        /// <summary>Shows a tool window beside the main window; any other window is a dialog,
+        /// which returns once it is hidden or closed (its callers read the view afterwards).</summary>
         public void Show()
         {
-            form.Show();
+            if (form.FormBorderStyle == FormBorderStyle.FixedToolWindow || form.FormBorderStyle == FormBorderStyle.SizableToolWindow)
+                form.Show();
+            else
+                form.ShowDialog();
         }
 
         /// <summary>Shows the window and returns once it is hidden or closed.</summary>

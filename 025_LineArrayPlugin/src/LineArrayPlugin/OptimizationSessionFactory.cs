@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// asks for a new optimization). The optimization engines, their views and the state they run
     /// in are not part of the program: the installed engine registers them in the container, and
     /// each run resolves them there, handed the program's settings, limits, variables and
-    /// constraints. With no engine installed, resolving throws and no run starts.
+    /// constraints. With no engine installed, the session gets none and no run starts.
     /// </summary>
     internal class OptimizationSessionFactory : IVisibilityFactory
     {
@@ -53,16 +53,30 @@ namespace LineArrayPlugin
                 .AddTyped(variables)
                 .AddTyped(constraints);
             return new OptimizationSession(document, item, windowService,
-                engines.Resolve<Geometry.IFirOptimizationFactory>(arguments),
-                engines.Resolve<Geometry.IVendorOptimizationFactory>(arguments),
+                Engine<Geometry.IFirOptimizationFactory>(engines, arguments),
+                Engine<Geometry.IVendorOptimizationFactory>(engines, arguments),
                 contentProvider,
-                engines.Resolve<IOptimizerViewFactory>(FirViewKey),
-                engines.Resolve<IOptimizerViewFactory>(VendorViewKey),
-                engines.Resolve<IStateProvider2>(arguments),
+                Engine<IOptimizerViewFactory>(engines, FirViewKey),
+                Engine<IOptimizerViewFactory>(engines, VendorViewKey),
+                Engine<IStateProvider2>(engines, arguments),
                 new SourceGroupComputer(),
-                engines.Resolve<IReader3>(arguments),
+                Engine<IReader3>(engines, arguments),
                 new EvaluatorFactory().Compile(),
                 audience);
+        }
+
+        /// <summary>
+        /// An engine's part, or null when no engine brings it: the session then refuses a source
+        /// without a licence itself (its stage picks no engine).
+        /// </summary>
+        private static T Engine<T>(IWindsorContainer engines, Arguments arguments) where T : class
+        {
+            return engines.Kernel.HasComponent(typeof(T)) ? engines.Resolve<T>(arguments) : null;
+        }
+
+        private static T Engine<T>(IWindsorContainer engines, string key) where T : class
+        {
+            return engines.Kernel.HasComponent(key) ? engines.Resolve<T>(key) : null;
         }
     }
 

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using Xunit;
+
+// Issue 15, jobs 18-20, from the main window's own items: FIR transmission, the filter optimiser
+// and the project status, and the help menu.
+[Collection("Program parts")]
+public class HelpAndTransmitJobTests
+{
+    /// <summary>A modal window as the user saw it: its kind, caption and text.</summary>
+    private sealed class Seen
+    {
+        public Type Kind;
+        public string Caption;
+        public string Text;
+    }
+
+    /// <summary>Runs an action and notes each modal window it shows, then confirms or closes it.</summary>
+    private static List<Seen> Windows(Action action)
+    {
+        var seen = new List<Seen>();
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+                {
+                    // Mono's message box draws its text itself.
+                    var message = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                    seen.Add(new Seen
+                    {
+                        Kind = form.GetType(),
+                        Caption = form.Text,
+                        Text = message != null ? (string)message.GetValue(form) : string.Join("|", form.Controls.OfType<Label>().Select(l => l.Text)),
+                    });
+                    if (form.AcceptButton != null)
+                        form.AcceptButton.PerformClick();
+                    else
+                        form.Close();
+                }
+            };
+            timer.Start();
+            action();
+        }
+        return seen;
+    }
+
+    /// <summary>Adds a source of a new definition to the window's project and selects it, as File >
+    /// Add line array does, made by the source factory the licence check wraps (LicensedSourceFactory
+    /// refuses every source here).</summary>
+    private static IWorkspaceItem AddSource(MainWindowSession s, params string[] definition)
+    {
+        var windsor = s.Field<AppContainer>("container").GetContainer();
+        var project = s.Project;
+        var placement = (RenderContext)project.Canvas.Settings;
+        var reference = new ChannelInfo2(1, true, placement.StartOffset);
+        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
+        reference.Refresh();
+        var source = (IWorkspaceItem)windsor.Resolve<IInstantiator>().Create(MappingTests.Definition(definition[0] + ".gll", new[] { "name = " + definition[0], "manufacturer = Acme" }.Concat(definition.Skip(1)).ToArray()),
+            placement, new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, new StateStoreImpl());
+        Assert.True(project.Layout.vgns(source, null));
+        project.Attach(s.Window, source);
+        s.Pump();
+        // Taken as saved, so closing the window asks nothing (Mono's message box takes the
+        // session's No for its default button, Yes, which would open Save as).
+        project.CaptureState();
+        return source;
+    }
+
+    [Fact]
+    public void AnUnlicensedUserSendsNoFirFilterToTheAmplifiersOrTheDsp()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var source = AddSource(s, "P1", "kind = loudspeaker", "box = P1, 100");
+            Assert.Same(source, s.Field<AppServices>("services").mwar.Value);
+
+            // Shift+Alt+A: the permission check refuses the selected source before the FIR
+            // settings open; nothing is shown and nothing goes to the amplifier platform.
+            Assert.Empty(Windows(() => s.Call("OnTransmitVirtualEqClick", s.Window, EventArgs.Empty)));
+
+            // File > Transmit FIR (hidden): the permission check refuses every source, and says so.
+            var refusal = Assert.Single(Windows(() => s.Call("OnTransmitFirClick", s.Window, EventArgs.Empty)));
+            Assert.Equal("seha", refusal.Caption);
+            Assert.Equal("segy sehb", refusal.Text);
+        }
+    }
+
+    [Fact]
+    public void TheProjectStatusShowsItsMessagesAndTheOptimiserRefusesAnUnlicensedArray()
+    {
+        using (var s = new MainWindowSession())
+        {
+            // F8: the project's messages, in a dialog.
+            var status = Assert.Single(Windows(() => s.Call("OnShowProjectStatusClick", s.Window, EventArgs.Empty)));
+            Assert.Equal("Project messages", status.Caption);
+
+            // Ctrl+Shift+I on a line array whose definition can be optimised: its system has no
+            // licence, so the optimisation refuses to start.
+            AddSource(s, "L1", "kind = line", "supportsOptimization = true", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5");
+            var refusal = Assert.Throws<Exception>(() => s.Call("OnStartFilterOptimizerClick", s.Window, EventArgs.Empty));
+            Assert.Equal("Cannot start optimization without license", refusal.Message);
+        }
+    }
+
+    [Fact]
+    public void HelpShowsTheAboutBoxesAndOpensTheProductsLinks()
+    {
+        using (var s = new MainWindowSession())
+        {
+            IProjectInfo product = LineArrayPlugin.ServiceLocator.GetServices();
+            var about = Assert.Single(Windows(() => s.Click("aboutEASEFocus2ToolStripMenuItem")));
+            Assert.Equal(typeof(AboutDialog), about.Kind);
+            Assert.Equal(string.Join("\r\n", product.Title, product.Version, product.Copyright, product.Address, product.Email), about.Text);
+
+            // With a source, the logo panel names its system, and a click on it tells about it.
+            AddSource(s, "P1", "kind = loudspeaker", "box = P1, 100");
+            var system = Assert.Single(Windows(() => s.Call("OnAboutSystemClick", s.Field<LogoPanel>("_panelLogo"), EventArgs.Empty)));
+            Assert.Equal(typeof(AboutSystemDialog), system.Kind);
+            Assert.Equal("P1", system.Caption);
+
+            // The website and the news sign-up are opened by the desktop; with no program here to
+            // open them (an empty PATH), each call fails, and the program says so.
+            string path = Environment.GetEnvironmentVariable("PATH");
+            string empty = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(empty);
+            Environment.SetEnvironmentVariable("PATH", empty);
+            try
+            {
+                Assert.Single(Windows(() => s.Click("easeFocusWebsiteToolStripMenuItem")));
+                var news = Assert.Single(Windows(() => s.Click("signUpForNewsToolStripMenuItem")));
+                Assert.Contains(product.PostalCode, news.Text);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Directory.Delete(empty);
+            }
+        }
+    }
+}
