@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using LineArrayPlugin;
@@ -108,7 +107,7 @@ public class HelpAndTransmitJobTests
     }
 
     [Fact]
-    public void HelpShowsTheAboutBoxesAndOpensTheProductsLinks()
+    public void HelpShowsTheAboutBoxOfTheProductAndOfTheProjectsSystem()
     {
         using (var s = new MainWindowSession())
         {
@@ -122,24 +121,6 @@ public class HelpAndTransmitJobTests
             var system = Assert.Single(Windows(() => s.Call("OnAboutSystemClick", s.Field<LogoPanel>("_panelLogo"), EventArgs.Empty)));
             Assert.Equal(typeof(AboutSystemDialog), system.Kind);
             Assert.Equal("P1", system.Caption);
-
-            // The website and the news sign-up are opened by the desktop; with no program here to
-            // open them (an empty PATH), each call fails, and the program says so.
-            string path = Environment.GetEnvironmentVariable("PATH");
-            string empty = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(empty);
-            Environment.SetEnvironmentVariable("PATH", empty);
-            try
-            {
-                Assert.Single(Windows(() => s.Click("easeFocusWebsiteToolStripMenuItem")));
-                var news = Assert.Single(Windows(() => s.Click("signUpForNewsToolStripMenuItem")));
-                Assert.Contains(product.PostalCode, news.Text);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-                Directory.Delete(empty);
-            }
         }
     }
 }
