@@ -70,6 +70,11 @@ public class PropertyStore : IPropertyStore
         {
             return value;
         }
+        // A gain (009's LowerBound) is held as its number.
+        if (value is LowerBound bound)
+        {
+            return bound.Value;
+        }
         Array array = value as Array;
         if (array != null)
         {
@@ -133,6 +138,10 @@ public class PropertyStore : IPropertyStore
             return result;
         }
         Type target = Nullable.GetUnderlyingType(type) ?? type;
+        if (target == typeof(LowerBound))
+        {
+            return new LowerBound(System.Convert.ToDouble(stored, CultureInfo.InvariantCulture));
+        }
         if (target.IsEnum)
         {
             return Enum.ToObject(target, System.Convert.ToInt64(stored, CultureInfo.InvariantCulture));

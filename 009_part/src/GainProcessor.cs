@@ -93,11 +93,8 @@ class GainProcessor : IProcessor, IComponent, IDescribable, IConfigurable, IStor
         inputSlots = new List<Input>();
         SerializationHelper.ReadAll(inputSlots, archive, prefix + inSlotTag, context);
 
-        // A missing key loads a gain of 1.0, which passes the signal through unchanged. The archive
-        // holds the gain as its number.
-        double gain = 1.0;
-        archive.Read<double>(prefix + localUniqueFilterTag, ref gain, 1.0);
-        coefficient = new LowerBound(gain);
+        // A missing key loads a gain of 1.0, which passes the signal through unchanged.
+        archive.Read<LowerBound>(prefix + localUniqueFilterTag, ref coefficient, new LowerBound(1.0));
     }
 
     void IStateful.Load(Archive store, StoreKey key, ReadContext context) => Deserialize(store, new KeyPrefix(key), context);
@@ -127,7 +124,7 @@ class GainProcessor : IProcessor, IComponent, IDescribable, IConfigurable, IStor
         SerializationHelper.WriteAll(outputSlots, archive, prefix + outSlotTag, context);
         SerializationHelper.WriteAll(inputSlots, archive, prefix + inSlotTag, context);
 
-        archive.Write<double>(prefix + localUniqueFilterTag, coefficient.Value);
+        archive.Write<LowerBound>(prefix + localUniqueFilterTag, coefficient);
     }
 
     /// <summary>
