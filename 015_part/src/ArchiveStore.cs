@@ -7,7 +7,7 @@ using System.Text;
 /// <summary>
 /// A property store that turns into bytes and back: each entry is its key, a type tag and the
 /// value, optionally deflate-compressed. Holds the values a theme writes (numbers, flags, strings,
-/// byte arrays and arrays of those).
+/// byte arrays and arrays of those) and the gains a signal network writes (LowerBound).
 /// </summary>
 public class ArchiveStore : PropertyStore
 {
@@ -15,7 +15,7 @@ public class ArchiveStore : PropertyStore
     private static readonly Type[] Kinds =
     {
         null, typeof(bool), typeof(byte), typeof(int), typeof(long), typeof(float), typeof(double), typeof(string),
-        typeof(bool[]), typeof(byte[]), typeof(int[]), typeof(long[]), typeof(float[]), typeof(double[]), typeof(string[]),
+        typeof(bool[]), typeof(byte[]), typeof(int[]), typeof(long[]), typeof(float[]), typeof(double[]), typeof(string[]), typeof(LowerBound),
     };
 
     public byte[] Serialize(bool compress)
@@ -114,6 +114,7 @@ public class ArchiveStore : PropertyStore
         else if (item is long) writer.Write((long)item);
         else if (item is float) writer.Write((float)item);
         else if (item is double) writer.Write((double)item);
+        else if (item is LowerBound) writer.Write(((LowerBound)item).Value);
         else writer.Write((string)item);
     }
 
@@ -152,6 +153,7 @@ public class ArchiveStore : PropertyStore
         if (type == typeof(long)) return reader.ReadInt64();
         if (type == typeof(float)) return reader.ReadSingle();
         if (type == typeof(double)) return reader.ReadDouble();
+        if (type == typeof(LowerBound)) return new LowerBound(reader.ReadDouble());
         return reader.ReadString();
     }
 }

@@ -81,11 +81,12 @@ namespace AppHost
 
         /// <summary>
         /// Registers the stored system-definition content with FileStore, so a project's saved
-        /// payloads load back as AbSystemDefinition.
+        /// payloads load back as AbSystemDefinition, and the sources' channel keys (SurfaceMaterial).
         /// </summary>
         public static void rvaz()
         {
             FileStore.Register(LineArrayPlugin.AbSystemDefinition.TypeId, new ModelVersion(1, 0), () => new LineArrayPlugin.AbSystemDefinition(new byte[0], null));
+            LineArrayPlugin.SurfaceMaterial.Register();
         }
     }
 

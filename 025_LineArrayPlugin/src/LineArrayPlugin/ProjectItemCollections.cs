@@ -136,13 +136,16 @@ namespace LineArrayPlugin
         }
     }
 
-    /// <summary>The project's sound sources as sections (one source model a source).</summary>
+    /// <summary>
+    /// The project's sound sources as sections: one scene controller a source (ILocator), which
+    /// moves it and commits an edit (Rebuild), as the move tool, the height snaps and the presets do.
+    /// </summary>
     internal class SectionItemCollection : ModelItemCollection<IWorkspaceItem, ISectionItem>
     {
         private readonly IDocumentContext project;
-        private readonly IFinder22 sectionFactory;
+        private readonly ILocator sectionFactory;
 
-        public SectionItemCollection(IDocumentContext project, IFinder22 sectionFactory, IModeSource modeSource)
+        public SectionItemCollection(IDocumentContext project, ILocator sectionFactory, IModeSource modeSource)
             : base(modeSource)
         {
             this.project = project;
@@ -160,7 +163,7 @@ namespace LineArrayPlugin
 
         protected override ISectionItem CreateItem(IWorkspaceItem model)
         {
-            return sectionFactory.Find(model);
+            return sectionFactory.Locate(model);
         }
     }
 

@@ -18,6 +18,7 @@ namespace LineArrayPlugin
     internal abstract class PointSourceDefinition : IPathSink
     {
         private readonly List<IList<IPathItem>> groups;
+        private Tuple<IList<ArrayElement>, IList<IList<IPathItem>>> placedPaths;
 
         protected PointSourceDefinition(AcousticModel spec, IEnumerable<IEnumerable<s4fs.BoxData>> boxGroups)
         {
@@ -92,6 +93,10 @@ namespace LineArrayPlugin
         /// <summary>In m/s; the speed used when no air is given to xfie.</summary>
         public double SpeedOfSound { get; set; }
 
+        /// <summary>
+        /// The boxes' path items, one a placed element. They are made again only when the elements
+        /// change, so a move or an aim change keeps the source's channels (their keys follow the items).
+        /// </summary>
         public override IList<IList<IPathItem>> GetPaths()
         {
             var placed = State.GetObjects<ArrayElement>();
@@ -99,14 +104,25 @@ namespace LineArrayPlugin
             {
                 return groups.AsReadOnly();
             }
+            var cached = placedPaths;
+            if (cached != null && cached.Item1.Count == placed.Count && cached.Item1.Zip(placed, ReferenceEquals).All(same => same))
+            {
+                return cached.Item2;
+            }
+            IList<IList<IPathItem>> paths;
             if (placed.Count == groups.Sum(boxes => boxes.Count))
             {
                 // The elements built for the definition's boxes, one a box: each box keeps its group.
                 int index = 0;
-                return groups.Select(boxes => (IList<IPathItem>)boxes.Select(item => (IPathItem)new BoxPath(((BoxPath)item).Box, ((BoxPath)item).whvb, placed[index++])).ToList().AsReadOnly()).ToList().AsReadOnly();
+                paths = groups.Select(boxes => (IList<IPathItem>)boxes.Select(item => (IPathItem)new BoxPath(((BoxPath)item).Box, ((BoxPath)item).whvb, placed[index++])).ToList().AsReadOnly()).ToList().AsReadOnly();
             }
-            var group = placed.Select((element, column) => (IPathItem)new BoxPath(FindBox(element.Shape.Name), new eutx(0, column), element)).ToList().AsReadOnly();
-            return new List<IList<IPathItem>> { group }.AsReadOnly();
+            else
+            {
+                var group = placed.Select((element, column) => (IPathItem)new BoxPath(FindBox(element.Shape.Name), new eutx(0, column), element)).ToList().AsReadOnly();
+                paths = new List<IList<IPathItem>> { group }.AsReadOnly();
+            }
+            placedPaths = Tuple.Create(placed, paths);
+            return paths;
         }
 
         public override void xfie(int row, int column, IEdgeRef location, IPathRef atmosphere, bool flag, BandSet bands, out IResult response, out double travelTime)

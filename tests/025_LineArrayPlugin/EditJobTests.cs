@@ -1,0 +1,192 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+
+/// <summary>
+/// The Edit and View jobs of the main window, driven through its own menu items, shortcuts and
+/// tool windows. Each test leaves the project marked as saved.
+/// </summary>
+[Collection("Program parts")]
+public class EditJobTests
+{
+    // Edit > Undo and Redo after a change typed into the project properties panel (its title).
+    [Fact]
+    public void UndoTakesBackAnEditAndRedoMakesItAgain()
+    {
+        using (var s = new MainWindowSession())
+        {
+            try
+            {
+                var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
+                var title = (TextBox)typeof(ProjectPropertiesPanel).GetField("tbTitle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                string before = title.Text;
+                title.Text = "Hall B";
+                panel.CommitTextFields();
+                s.Pump();
+
+                s.Click("undoToolStripMenuItem");
+                Assert.Equal(before, s.Project.Version);
+                Assert.Equal(before, title.Text);
+
+                s.Click("redoToolStripMenuItem");
+                Assert.Equal("Hall B", s.Project.Version);
+                Assert.Equal("Hall B", title.Text);
+            }
+            finally
+            {
+                Saved(s);
+            }
+        }
+    }
+
+    // Ctrl+U and Ctrl+L snap the selected source under the upper and onto the lower height limit;
+    // Edit > Move active sources moves it by the distance set in its tool window; Edit > Move
+    // origin moves the origin the coordinates are shown from.
+    [Fact]
+    public void SourcesMoveAndSnapToTheHeightLimitsAndTheOriginMoves()
+    {
+        using (var s = new MainWindowSession())
+        {
+            try
+            {
+                var source = AddSource(s);
+                // As the project settings dialog sets them: limits at 2 m and 9 m, both on.
+                var limits = s.Project.Layout.HeightLimit;
+                limits.IsActive = limits.UpperLimitEnabled = limits.LowerLimitEnabled = true;
+                limits.LowerLimit = 2;
+                limits.UpperLimit = 9;
+
+                s.Call("OnSnapToUpperLimitClick", s.Window, EventArgs.Empty);
+                Assert.Equal(9 - HeightLimiter.Margin, source.Settings.Z, 6);
+                // Its box (0.4 m high) hangs below its point: the box's bottom lands on the limit.
+                s.Call("OnSnapToLowerLimitClick", s.Window, EventArgs.Empty);
+                Assert.Equal(2 + HeightLimiter.Margin + 0.4, source.Settings.Z, 6);
+
+                s.Click("moveActiveSourcesToolStripMenuItem");
+                var tool = Application.OpenForms.Cast<Form>().Single(f => f.Text == BRASATRA.Focus.Strings.MoveSourcesTitle);
+                Controls(tool).OfType<NumericUpDown>().First().Value = 1.5m;
+                Press(s, tool, "Right");
+                Press(s, tool, "Far");
+                Press(s, tool, "OK");
+                Assert.Equal(new[] { 1.5, 0, 2 + HeightLimiter.Margin + 0.4 + 1.5 }, new[] { source.Settings.X, source.Settings.Y, Math.Round(source.Settings.Z, 6) });
+                Assert.False(tool.Visible);
+
+                Type(new[] { "5", "-2" }, () => s.Click("moveOriginToolStripMenuItem"));
+                Assert.Equal(new[] { 5.0, -2.0 }, new[] { CoordinateConverter.dkff, CoordinateConverter.dkfg });
+                }
+            finally
+            {
+                ConversionMath.SetOrigin(0, 0);
+                Saved(s);
+            }
+        }
+    }
+
+    // View > each docked view hides it and shows it again; Scale to fit brings the whole plan into
+    // the top view; Select next and previous object walk through the project's objects.
+    [Fact]
+    public void ViewsHideAndShowTheViewFitsThePlanAndTheSelectionMoves()
+    {
+        using (var s = new MainWindowSession())
+        {
+            try
+            {
+                var level = s.Field<DockContent>("levelView");
+                s.Click("viewLevelToolStripMenuItem");
+                Assert.True(level.IsHidden);
+                s.Click("viewLevelToolStripMenuItem");
+                Assert.False(level.IsHidden);
+
+                var first = new ReceiverModel { Position = new PointF(-20, 5), Z = 1.2 };
+                var second = new ReceiverModel { Position = new PointF(30, 40), Z = 1.2 };
+                s.Project.AddStroke(first);
+                s.Project.AddStroke(second);
+                s.Click("selectNextObjectToolStripMenuItem");
+                Assert.Same(first, s.Project.Parameters);
+                s.Click("selectNextObjectToolStripMenuItem");
+                Assert.Same(second, s.Project.Parameters);
+                s.Click("selectPreviousObjectToolStripMenuItem");
+                Assert.Same(first, s.Project.Parameters);
+
+                var topView = s.Field<TopViewDockContent>("topView");
+                topView.ViewOffset = new PointF(1000, 1000);
+                s.Click("scaleToFitToolStripMenuItem");
+                var bounds = s.Project.GetBounds();
+                var size = ((Control)typeof(TopViewDockContent).GetField("canvas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(topView)).ClientSize;
+                float scale = (float)typeof(TopViewDockContent).GetField("scale", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(topView);
+                // The view shows from its upper left corner (ViewOffset) size / scale metres right and down.
+                Assert.InRange(bounds.Left, topView.ViewOffset.X, topView.ViewOffset.X + size.Width / scale);
+                Assert.InRange(bounds.Right, topView.ViewOffset.X, topView.ViewOffset.X + size.Width / scale);
+                Assert.InRange(bounds.Top, topView.ViewOffset.Y - size.Height / scale, topView.ViewOffset.Y);
+                Assert.InRange(bounds.Bottom, topView.ViewOffset.Y - size.Height / scale, topView.ViewOffset.Y);
+            }
+            finally
+            {
+                Saved(s);
+            }
+        }
+    }
+
+    /// <summary>A sub-array added as Edit > Add line array adds it, made by the source factory the
+    /// licence check wraps (LicensedSourceFactory refuses every source here).</summary>
+    private static IWorkspaceItem AddSource(MainWindowSession s)
+    {
+        var entry = MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5");
+        var placement = (RenderContext)s.Project.Canvas.Settings;
+        var reference = new ChannelInfo2(1, true, placement.StartOffset);
+        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
+        reference.Refresh();
+        var source = s.Field<AppContainer>("container").GetContainer().Resolve<IInstantiator>().Create(entry, placement,
+            new FilterStage(s.Project.Options, reference).OutputBuffer, reference, s.Project.Options);
+        Assert.True(s.Project.Layout.vgns(source, null));
+        s.Project.Attach(s, source);
+        s.Pump();
+        return source;
+    }
+
+    /// <summary>Marks the project as saved (as File > Save does), so closing the window asks nothing.</summary>
+    private static void Saved(MainWindowSession s)
+    {
+        s.Project.CaptureState();
+    }
+
+    private static void Press(MainWindowSession s, Form tool, string button)
+    {
+        Controls(tool).OfType<Button>().Single(b => b.Text == button).PerformClick();
+        s.Pump();
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+    }
+
+    /// <summary>Runs an action that shows a modal dialog, types the texts into its text boxes in
+    /// order and confirms it (its accept button).</summary>
+    private static void Type(string[] texts, Action action)
+    {
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+                {
+                    var boxes = Controls(form).OfType<TextBox>().ToArray();
+                    for (int i = 0; i < texts.Length && i < boxes.Length; i++)
+                        boxes[i].Text = texts[i];
+                    if (form.AcceptButton != null)
+                        form.AcceptButton.PerformClick();
+                    else
+                        form.Close();
+                }
+            };
+            timer.Start();
+            action();
+        }
+    }
+}
