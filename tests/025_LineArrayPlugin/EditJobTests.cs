@@ -69,6 +69,8 @@ public class EditJobTests
 
                 s.Click("moveActiveSourcesToolStripMenuItem");
                 var tool = Application.OpenForms.Cast<Form>().Single(f => f.Text == BRASATRA.Focus.Strings.MoveSourcesTitle);
+                // The window shows all its buttons.
+                Assert.All(Controls(tool).OfType<Button>(), b => Assert.True(tool.ClientRectangle.Contains(tool.RectangleToClient(b.RectangleToScreen(b.ClientRectangle))), b.Text));
                 Controls(tool).OfType<NumericUpDown>().First().Value = 1.5m;
                 Press(s, tool, "Right");
                 Press(s, tool, "Far");

@@ -144,7 +144,8 @@ namespace LineArrayPlugin
             var view = settings.View as Control;
             if (view != null)
             {
-                form.ClientSize = view.Size;
+                // A view that sizes itself (the move tool's button table) is shown at its preferred size.
+                form.ClientSize = view.AutoSize ? view.PreferredSize : view.Size;
                 view.Dock = DockStyle.Fill;
                 form.Controls.Add(view);
             }

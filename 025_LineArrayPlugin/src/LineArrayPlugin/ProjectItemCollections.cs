@@ -24,7 +24,8 @@ namespace LineArrayPlugin
 
         public event Action<IEnumerable<TItem>> Removed;
 
-        public IEnumerable<TItem> Items => entries.Select(entry => entry.Value).ToList();
+        /// <summary>The items as they are when enumerated (a holder that keeps Items sees later changes).</summary>
+        public IEnumerable<TItem> Items => CurrentItems();
 
         public Waveform Kind => modeSource.Mode;
 
@@ -35,6 +36,14 @@ namespace LineArrayPlugin
             entries.Clear();
             RaiseRemoved(removed);
             Sync();
+        }
+
+        private IEnumerable<TItem> CurrentItems()
+        {
+            foreach (TItem item in entries.Select(entry => entry.Value).ToList())
+            {
+                yield return item;
+            }
         }
 
         protected abstract IEnumerable<TModel> CurrentModels();
