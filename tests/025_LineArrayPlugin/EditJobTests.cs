@@ -14,7 +14,8 @@ using Xunit;
 [Collection("Program parts")]
 public class EditJobTests
 {
-    // Edit > Undo and Redo after a change typed into the project properties panel (its title).
+    // Edit > Undo and Redo after a change typed into the project properties panel (its title);
+    // the Edit menu offers Undo only once there is an edit.
     [Fact]
     public void UndoTakesBackAnEditAndRedoMakesItAgain()
     {
@@ -24,10 +25,19 @@ public class EditJobTests
             {
                 var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
                 var title = (TextBox)typeof(ProjectPropertiesPanel).GetField("tbTitle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                var edit = s.Field<ToolStripMenuItem>("editToolStripMenuItem");
+                var undo = s.Field<ToolStripMenuItem>("undoToolStripMenuItem");
+                var redo = s.Field<ToolStripMenuItem>("redoToolStripMenuItem");
+                edit.ShowDropDown();
+                Assert.False(undo.Enabled);
+                edit.HideDropDown();
                 string before = title.Text;
                 title.Text = "Hall B";
                 panel.CommitTextFields();
                 s.Pump();
+                edit.ShowDropDown();
+                Assert.Equal(new[] { true, false }, new[] { undo.Enabled, redo.Enabled });
+                edit.HideDropDown();
 
                 s.Click("undoToolStripMenuItem");
                 Assert.Equal(before, s.Project.Version);
@@ -104,9 +114,9 @@ public class EditJobTests
                 s.Click("viewLevelToolStripMenuItem");
                 Assert.False(level.IsHidden);
 
-                var first = new ReceiverModel { Position = new PointF(-20, 5), Z = 1.2 };
+                var first = AudienceZoneState.CreateZone("Trapezoid");
                 var second = new ReceiverModel { Position = new PointF(30, 40), Z = 1.2 };
-                s.Project.AddStroke(first);
+                s.Project.Diagram.Add(first);
                 s.Project.AddStroke(second);
                 s.Click("selectNextObjectToolStripMenuItem");
                 Assert.Same(first, s.Project.Parameters);

@@ -23,14 +23,15 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// Which ear height a profile line or an audience area follows: sitting (Left), standing
-    /// (Center) or custom (Right).
+    /// (Center) or custom (Right). A new area follows the sitting one (Default, glsi: the names
+    /// new zones and drawn areas are made with; the area editor knows only the three).
     /// </summary>
     public enum Alignment3
     {
-        Default,
         Left,
         Center,
         Right,
-        glsi,
+        Default = Left,
+        glsi = Left,
     }
 }
