@@ -90,7 +90,7 @@ public class EditJobTests
 
                 Type(new[] { "5", "-2" }, () => s.Click("moveOriginToolStripMenuItem"));
                 Assert.Equal(new[] { 5.0, -2.0 }, new[] { CoordinateConverter.dkff, CoordinateConverter.dkfg });
-                }
+            }
             finally
             {
                 ConversionMath.SetOrigin(0, 0);
