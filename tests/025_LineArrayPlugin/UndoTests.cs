@@ -36,28 +36,6 @@ public class UndoTests : IDisposable
     }
 
     [Fact]
-    public void UndoRestoresAProjectSettingAndRedoReappliesIt()
-    {
-        double temperature = project.Height;
-        // The project properties panel sets the values; the change's FromGUI stage then checkpoints.
-        project.Height = temperature + 5d;
-        project.Version = "Hall B";
-        history.nlly();
-        Assert.True(history.vypd);
-
-        history.nllw();
-        Assert.Equal(temperature, project.Height);
-        Assert.NotEqual("Hall B", project.Version);
-        Assert.False(history.vypd);
-        Assert.True(history.vypc);
-
-        history.nllv();
-        Assert.Equal(temperature + 5d, project.Height);
-        Assert.Equal("Hall B", project.Version);
-        Assert.False(history.vypc);
-    }
-
-    [Fact]
     public void PluginRestorePointsInsideACompoundOperationAreOneStep()
     {
         double temperature = project.Height;

@@ -24,8 +24,8 @@ namespace LineArrayPlugin
 
         public event Action<IEnumerable<TItem>> Removed;
 
-        // A live view: the selection tracker over it shares Items and sees later changes through it.
-        public IEnumerable<TItem> Items => entries.Select(entry => entry.Value);
+        /// <summary>The items as they are when enumerated (a holder that keeps Items sees later changes).</summary>
+        public IEnumerable<TItem> Items => CurrentItems();
 
         public Waveform Kind => modeSource.Mode;
 
@@ -36,6 +36,14 @@ namespace LineArrayPlugin
             entries.Clear();
             RaiseRemoved(removed);
             Sync();
+        }
+
+        private IEnumerable<TItem> CurrentItems()
+        {
+            foreach (TItem item in entries.Select(entry => entry.Value).ToList())
+            {
+                yield return item;
+            }
         }
 
         protected abstract IEnumerable<TModel> CurrentModels();
@@ -137,13 +145,16 @@ namespace LineArrayPlugin
         }
     }
 
-    /// <summary>The project's sound sources as sections (one source model a source).</summary>
+    /// <summary>
+    /// The project's sound sources as sections: one scene controller a source (ILocator), which
+    /// moves it and commits an edit (Rebuild), as the move tool, the height snaps and the presets do.
+    /// </summary>
     internal class SectionItemCollection : ModelItemCollection<IWorkspaceItem, ISectionItem>
     {
         private readonly IDocumentContext project;
-        private readonly IFinder22 sectionFactory;
+        private readonly ILocator sectionFactory;
 
-        public SectionItemCollection(IDocumentContext project, IFinder22 sectionFactory, IModeSource modeSource)
+        public SectionItemCollection(IDocumentContext project, ILocator sectionFactory, IModeSource modeSource)
             : base(modeSource)
         {
             this.project = project;
@@ -161,7 +172,7 @@ namespace LineArrayPlugin
 
         protected override ISectionItem CreateItem(IWorkspaceItem model)
         {
-            return sectionFactory.Find(model);
+            return sectionFactory.Locate(model);
         }
     }
 

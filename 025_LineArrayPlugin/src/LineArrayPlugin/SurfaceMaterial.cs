@@ -36,7 +36,7 @@ namespace LineArrayPlugin
             source.Write(prefix + LabelKey, Label);
         }
 
-        /// <summary>Registers the type for loading (with the processor that saves it).</summary>
+        /// <summary>Registers the type for loading (AppHost.tgmj.rvaz).</summary>
         public static void Register()
         {
             FileStore.Register(TypeId, CurrentVersion, () => new SurfaceMaterial(null));
