@@ -137,6 +137,11 @@ public class PropertyStore : IPropertyStore
         {
             return Enum.ToObject(target, System.Convert.ToInt64(stored, CultureInfo.InvariantCulture));
         }
+        // A value type of the program's own is read back through its type converter (as archived).
+        if (!typeof(IConvertible).IsAssignableFrom(target))
+        {
+            return System.ComponentModel.TypeDescriptor.GetConverter(target).ConvertFrom(null, CultureInfo.InvariantCulture, stored);
+        }
         return System.Convert.ChangeType(stored, target, CultureInfo.InvariantCulture);
     }
 }

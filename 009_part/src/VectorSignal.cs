@@ -104,6 +104,7 @@ public struct IntervalSample
     public UpperBound Upper { get; }
 }
 
+[System.ComponentModel.TypeConverter(typeof(LowerBoundConverter))]
 public struct LowerBound
 {
     public LowerBound(double value)
@@ -112,6 +113,30 @@ public struct LowerBound
     }
 
     public double Value { get; }
+}
+
+/// <summary>A LowerBound is stored as its value (a gain block's factor in a saved project).</summary>
+public class LowerBoundConverter : System.ComponentModel.TypeConverter
+{
+    public override bool CanConvertFrom(System.ComponentModel.ITypeDescriptorContext context, System.Type sourceType)
+    {
+        return sourceType == typeof(double);
+    }
+
+    public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Type destinationType)
+    {
+        return destinationType == typeof(double);
+    }
+
+    public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+    {
+        return new LowerBound((double)value);
+    }
+
+    public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, System.Type destinationType)
+    {
+        return ((LowerBound)value).Value;
+    }
 }
 
 public struct UpperBound

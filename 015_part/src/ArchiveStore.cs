@@ -81,6 +81,12 @@ public class ArchiveStore : PropertyStore
     private static void WriteValue(BinaryWriter writer, string key, object value)
     {
         int kind = value == null ? 0 : Array.IndexOf(Kinds, value.GetType());
+        // A value type of the program's own is archived as the number its type converter gives.
+        if (kind < 0 && System.ComponentModel.TypeDescriptor.GetConverter(value.GetType()).CanConvertTo(typeof(double)))
+        {
+            value = System.ComponentModel.TypeDescriptor.GetConverter(value.GetType()).ConvertTo(value, typeof(double));
+            kind = Array.IndexOf(Kinds, typeof(double));
+        }
         if (kind < 0)
         {
             throw new NotSupportedException("The value of '" + key + "' (" + value.GetType() + ") cannot be archived.");

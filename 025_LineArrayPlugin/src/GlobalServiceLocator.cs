@@ -88,6 +88,10 @@ public static class ServiceLocator
         created.Register(Classes.FromAssemblyContaining<ServiceResolver>().IncludeNonPublicTypes()
             .Where(t => t.GetCustomAttributes(false).Any(a => a is ExportAttribute))
             .WithServiceAllInterfaces().LifestyleSingleton());
+        // The GUI framework (MainWindow.ImportSystemFiles): the thread that first asks for it.
+        created.Register(Component.For<Geometry.GuiFramework>().ImplementedBy<ReportFactoryBase.GuiFrameworkImpl>().LifestyleSingleton());
+        // Each element row of a line array editor (ElementViewModel) is a view of its own.
+        created.Register(Component.For<Geometry.IElementView>().ImplementedBy<ReportFactoryBase.ElementView>().LifestyleTransient());
         // Each docked view host (pohw) is a window of its own.
         created.Register(Component.For<Geometry.IFilterView>().ImplementedBy<LineArrayPlugin.FilterViewHost>().LifestyleTransient());
         // Message boxes and dialogs are asked for by their class: each request gets a new one.

@@ -959,6 +959,8 @@ namespace LineArrayPlugin
             // The factory is registered under TypeId and version 1.0. Renaming TypeId stops stored
             // data under the old name from being matched to this factory.
             FileStore.atku(TypeId, Version, new FactoryDelegate(Create));
+            // The keys of its inputs, which it saves with it.
+            SurfaceMaterial.Register();
         }
 
         static private IPersistable Create()

@@ -159,9 +159,14 @@ namespace LineArrayPlugin
 
         public bool IsVisible => form.Visible;
 
+        /// <summary>A dialog's window returns once it is hidden or closed (its owner disposes what
+        /// the view shows right after); a tool window stays open beside the main window.</summary>
         public void Show()
         {
-            form.Show();
+            if (form.FormBorderStyle == FormBorderStyle.FixedToolWindow || form.FormBorderStyle == FormBorderStyle.SizableToolWindow)
+                form.Show();
+            else
+                form.ShowDialog();
         }
 
         /// <summary>Shows the window and returns once it is hidden or closed.</summary>

@@ -136,13 +136,14 @@ namespace LineArrayPlugin
         }
     }
 
-    /// <summary>The project's sound sources as sections (one source model a source).</summary>
+    /// <summary>The project's sound sources as sections (one scene controller a source, which
+    /// edits it: the array presets rebuild the source through it).</summary>
     internal class SectionItemCollection : ModelItemCollection<IWorkspaceItem, ISectionItem>
     {
         private readonly IDocumentContext project;
-        private readonly IFinder22 sectionFactory;
+        private readonly ILocator sectionFactory;
 
-        public SectionItemCollection(IDocumentContext project, IFinder22 sectionFactory, IModeSource modeSource)
+        public SectionItemCollection(IDocumentContext project, ILocator sectionFactory, IModeSource modeSource)
             : base(modeSource)
         {
             this.project = project;
@@ -160,7 +161,7 @@ namespace LineArrayPlugin
 
         protected override ISectionItem CreateItem(IWorkspaceItem model)
         {
-            return sectionFactory.Find(model);
+            return (ISectionItem)sectionFactory.Locate(model);
         }
     }
 

@@ -10,6 +10,7 @@ namespace ReportFactoryBase
     internal class tuek : Form, Geometry.IProgressDialog
     {
         private readonly ProgressBar bar = new ProgressBar { Dock = DockStyle.Fill, Minimum = 0 };
+        private bool finished;
 
         public tuek()
         {
@@ -33,6 +34,26 @@ namespace ReportFactoryBase
         {
             get => bar.Value;
             set => bar.Value = System.Math.Max(bar.Minimum, System.Math.Min(bar.Maximum, value));
+        }
+
+        /// <summary>Shown modally: the import's worker sends its progress and the close to this
+        /// thread, which waits here until the close comes (FileImportController, ImportProgressRunner);
+        /// closed otherwise, the worker would wait for this thread for ever.</summary>
+        void Geometry.IProgressDialog.Show()
+        {
+            ShowDialog();
+        }
+
+        void Geometry.IProgressDialog.Close()
+        {
+            finished = true;
+            Close();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            e.Cancel = !finished;
+            base.OnFormClosing(e);
         }
     }
 

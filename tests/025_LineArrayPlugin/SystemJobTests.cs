@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using Microsoft.Win32;
+using Xunit;
+
+/// <summary>
+/// The system-definition jobs from the main window's menus: the start-up scan, File > Import and
+/// the manage dialog; adding a source and changing its system (behind the licence check, which
+/// refuses every definition here); the array presets and auto-splay.
+/// </summary>
+[Collection("Program parts")]
+public class SystemJobTests
+{
+    private const string Logo = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==";
+
+    [Fact]
+    public void TheScannedDefinitionIsStoredAndTheUnlicensedOnesAreNeitherImportedNorListed()
+    {
+        var userData = UserData("Tower 12");
+        var chosen = Path.Combine(userData, "Line.gll");
+        File.WriteAllText(chosen, Definition("Line 8"));
+        using (var s = Start(userData))
+        {
+            // The start-up scan stored the definition of the system-definition folder and deleted its file.
+            Assert.False(File.Exists(Path.Combine(userData, "Temp", "Tower.gll")));
+            var search = s.Field<AppServices>("services").mwci.CreateObjectsQuery();
+            Assert.Equal(new[] { "Tower 12" }, search.Execute().Select(item => item.Name));
+
+            // File > Import: the licence check finds the chosen file's system not licensed, so it
+            // is reported as not valid and not stored.
+            BRASATRA.Focus.Properties.Settings.Default.LastImportSystemDefinitionsDirectory = userData;
+            ModalWindows.ChooseFile(chosen, () => s.Click("importSystemDefinitionFileToolStripMenuItem"));
+            BRASATRA.Focus.Properties.Settings.Default.LastImportSystemDefinitionsDirectory = "";
+            Assert.Equal(new[] { "Tower 12" }, search.Execute().Select(item => item.Name));
+
+            // File > Manage system definitions lists only licensed ones: none.
+            var dialog = Shown(() => s.Click("toolStripMenuItemManageSystemDefinitions"));
+            Assert.Equal("System definitions", dialog[0]);
+            Assert.DoesNotContain("Tower 12", dialog);
+        }
+    }
+
+    [Fact]
+    public void NoSourceIsAddedAndNoSystemChangedFromAnUnlicensedDefinition()
+    {
+        using (var s = Start(UserData("Tower 12")))
+        {
+            // Edit > Add line array: the picker lists no system (none is licensed), nothing is added.
+            var picker = Shown(() => s.Click("addLinearrayToolStripMenuItem"));
+            Assert.Equal("Select sound source", picker[0]);
+            Assert.DoesNotContain("Tower 12", picker);
+            Assert.Empty(s.Project.Layout.Elements);
+
+            // Edit > Change system of a line array made below the licence check: none to choose, it stays.
+            var array = AddArray(s);
+            var info = array.Info;
+            Assert.NotNull(Shown(() => s.Click("changeSystemToolStripMenuItem")));
+            Assert.Same(array, Assert.Single(s.Project.Layout.Elements));
+            Assert.Same(info, array.Info);
+            s.Project.CaptureState();
+        }
+    }
+
+    [Fact]
+    public void ThePresetsRebuildTheSelectedArrayAndAutoSplayOpensTheBeamSteeringView()
+    {
+        using (var s = new MainWindowSession())
+        {
+            AddArray(s);
+            // Edit > Array presets > Auto splay opens the beam steering view of the selected array.
+            Assert.Equal("Auto splay", Shown(() => s.Click("autoSplayToolStripMenuItem"))[0]);
+            // Edit > Array presets > Curved rebuilds the array through its scene section.
+            s.Click("curvedToolStripMenuItem");
+            // Taken as saved, so that closing the window asks nothing.
+            s.Project.CaptureState();
+        }
+    }
+
+    /// <summary>A user-data folder whose system-definition folder (Temp) holds one definition file.</summary>
+    private static string UserData(string name)
+    {
+        var userData = Path.Combine(Path.GetTempPath(), "sys-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(userData, "Temp"));
+        File.WriteAllText(Path.Combine(userData, "Temp", "Tower.gll"), Definition(name));
+        return userData;
+    }
+
+    /// <summary>The main window started with the edition's user-data folder set in the registry
+    /// (as the installer sets it) for as long as its start-up scan runs.</summary>
+    private static MainWindowSession Start(string userData)
+    {
+        var key = Registry.CurrentUser.CreateSubKey(LineArrayPlugin.ServiceLocator.GetServices().wbcd);
+        try
+        {
+            key.SetValue("UserData Path", userData);
+            return new MainWindowSession();
+        }
+        finally
+        {
+            key.DeleteValue("UserData Path");
+        }
+    }
+
+    private static string Definition(string name)
+    {
+        return "name = " + name + "\nmanufacturer = Acme\nkind = loudspeaker\nbox = " + name + ", 120, 90, 60\nlogo = " + Logo + "\n";
+    }
+
+    /// <summary>A line array of three L1 boxes made by the source factory one step below the
+    /// licence check (as ReportTests), added to the window's project and selected.</summary>
+    private static IToolWorkspace AddArray(MainWindowSession s)
+    {
+        var project = s.Project;
+        var entry = MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5");
+        var placement = (RenderContext)project.Canvas.Settings;
+        var reference = new ChannelInfo2(1, true, placement.StartOffset);
+        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
+        reference.Refresh();
+        var array = (IToolWorkspace)s.Field<AppContainer>("container").GetContainer().Resolve<IInstantiator>().Create(entry, placement,
+            new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, new StateStoreImpl());
+        array.Selection.Channel = 3;
+        Assert.True(project.Layout.vgns(array, null));
+        project.Attach(s, array);
+        s.Pump();
+        return array;
+    }
+
+    /// <summary>Runs an action and gives the title and texts of the first modal window it shows,
+    /// which ModalWindows.Confirm then closes.</summary>
+    private static string[] Shown(Action action)
+    {
+        string[] shown = null;
+        using (var timer = new Timer { Interval = 50 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (form != null && shown == null)
+                    shown = new[] { form.Text }.Concat(Descendants(form).Select(c => c.Text)).ToArray();
+            };
+            timer.Start();
+            ModalWindows.Confirm(action);
+        }
+        return shown;
+    }
+
+    private static IEnumerable<Control> Descendants(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+    }
+}
