@@ -61,7 +61,6 @@ public class SystemJobTests
             Assert.NotNull(Shown(() => s.Click("changeSystemToolStripMenuItem")));
             Assert.Same(array, Assert.Single(s.Project.Layout.Elements));
             Assert.Same(info, array.Info);
-            s.Project.CaptureState();
         }
     }
 
@@ -75,8 +74,6 @@ public class SystemJobTests
             Assert.Equal("Auto splay", Shown(() => s.Click("autoSplayToolStripMenuItem"))[0]);
             // Edit > Array presets > Curved rebuilds the array through its scene section.
             s.Click("curvedToolStripMenuItem");
-            // Taken as saved, so that closing the window asks nothing.
-            s.Project.CaptureState();
         }
     }
 

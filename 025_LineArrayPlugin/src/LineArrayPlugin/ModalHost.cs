@@ -159,8 +159,8 @@ namespace LineArrayPlugin
 
         public bool IsVisible => form.Visible;
 
-        /// <summary>A dialog's window returns once it is hidden or closed (its owner disposes what
-        /// the view shows right after); a tool window stays open beside the main window.</summary>
+        /// <summary>Shows a tool window beside the main window; any other window is a dialog,
+        /// which returns once it is hidden or closed (its callers read the view afterwards).</summary>
         public void Show()
         {
             if (form.FormBorderStyle == FormBorderStyle.FixedToolWindow || form.FormBorderStyle == FormBorderStyle.SizableToolWindow)

@@ -2,13 +2,13 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// The key of one acoustic input of a sound source (a box of a group), named by its label;
-    /// keys are compared by reference. Id is the frame that a channel's results carry. The source's
-    /// processor saves its keys with the project (its label; a key saved twice is one object).
+    /// keys are compared by reference. Id is the frame that a channel's results carry. The
+    /// source's processor saves its inputs as a list of these (its label under "L").
     /// </summary>
     public class SurfaceMaterial : IMatrixContainer
     {
         private const string TypeId = "S4.Focus.Model.SurfaceMaterial";
-        private const string LabelKey = "Label";
+        private const string LabelKey = "L";
         private static readonly ModelVersion CurrentVersion = new ModelVersion(1, 0);
 
         public SurfaceMaterial(string label)
@@ -27,8 +27,7 @@ namespace LineArrayPlugin
 
         public void Load(IDataSource source, KeyPrefix prefix, LoadCallback callback)
         {
-            string label = null;
-            source.Read(prefix + LabelKey, ref label, "");
+            source.Read(prefix + LabelKey, out string label, Label);
             Label = label;
         }
 
@@ -37,9 +36,10 @@ namespace LineArrayPlugin
             source.Write(prefix + LabelKey, Label);
         }
 
-        internal static void Register()
+        /// <summary>Registers the type for loading (with the processor that saves it).</summary>
+        public static void Register()
         {
-            FileStore.Register(TypeId, CurrentVersion, () => new SurfaceMaterial(""));
+            FileStore.Register(TypeId, CurrentVersion, () => new SurfaceMaterial(null));
         }
 
         public override string ToString()
