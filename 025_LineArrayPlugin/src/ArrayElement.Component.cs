@@ -90,10 +90,13 @@ namespace LineArrayPlugin {
         public Tuple<string, double> SelectedOption =>
             options.FirstOrDefault(option => Math.Abs(option.Item2 * Math.PI / 180d - splayAngleRad) < 1e-9);
 
-        /// <summary>The change that sets the splay angle to the option's, for the model to apply.</summary>
+        /// <summary>
+        /// The change that sets the splay angle to the option's, for the model to apply: on the
+        /// model's element of this Id (a snapshot of the element keeps it), else on this one.
+        /// </summary>
         public FilterPatch SelectOption(Tuple<string, double> option) {
             double radians = option.Item2 * Math.PI / 180d;
-            return new FilterPatch(state => SplayAngleRad = radians);
+            return new FilterPatch(state => (state.GetCollection<ArrayElement>().FirstOrDefault(element => element.Id == Id) ?? this).SplayAngleRad = radians);
         }
     }
 }

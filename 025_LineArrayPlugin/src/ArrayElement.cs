@@ -204,6 +204,8 @@ namespace LineArrayPlugin {
             copy.id = this.id;
             copy.title = this.title;
             copy.definition = this.definition;
+            copy.options = this.options;
+            copy.splayAngleRad = this.splayAngleRad;
 
             for (var i = 0; i < this.tags.Count; i++) {
                 copy.tags.Add(this.tags[i]);

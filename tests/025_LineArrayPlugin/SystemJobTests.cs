@@ -65,15 +65,20 @@ public class SystemJobTests
     }
 
     [Fact]
-    public void ThePresetsRebuildTheSelectedArrayAndAutoSplayOpensTheBeamSteeringView()
+    public void ThePresetsSetTheSelectedArraysSplayAnglesAndAutoSplayOpensTheBeamSteeringView()
     {
         using (var s = new MainWindowSession())
         {
-            AddArray(s);
+            var array = AddArray(s);
             // Edit > Array presets > Auto splay opens the beam steering view of the selected array.
             Assert.Equal("Auto splay", Shown(() => s.Click("autoSplayToolStripMenuItem"))[0]);
-            // Edit > Array presets > Curved rebuilds the array through its scene section.
+            // Edit > Array presets: below the first box, Curved takes the angle nearest half the
+            // range (0, 2, 5: 2°) at every joint, J keeps the upper half straight.
             s.Click("curvedToolStripMenuItem");
+            Assert.Equal(new[] { "0", "2", "2" }, array.Selection.Markers.Select(marker => marker.Node.Label));
+            Assert.Equal(-4.0, array.Selection.Items[2].Origin.Elevation.Degrees, 9);
+            s.Click("jArrayToolStripMenuItem");
+            Assert.Equal(new[] { "0", "0", "2" }, array.Selection.Markers.Select(marker => marker.Node.Label));
         }
     }
 

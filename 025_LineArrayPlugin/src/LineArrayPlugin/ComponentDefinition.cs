@@ -5,9 +5,9 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// What an acoustic component of an array is: its name and caption, its main axis (engine
-    /// frame), whether it is shown opened, and the frame type it hangs in, given as the frame's
-    /// edges in the component's own coordinates (its handles). Setting the frame type raises
-    /// PropertyChanged with "FrameTypeDefinition".
+    /// frame), whether it sounds (IsOpen: a box does, a frame not), and the frame type it hangs
+    /// in, given as the frame's edges in the component's own coordinates (its handles). Setting
+    /// the frame type raises PropertyChanged with "FrameTypeDefinition".
     /// </summary>
     internal class ComponentDefinition : PropertyOwner
     {
@@ -35,15 +35,15 @@ namespace LineArrayPlugin
         public IDictionary<string, InputConfiguration> Configurations => InputConfigurations;
 
         /// <summary>
-        /// What a box of a system definition is: its name, aimed forward, framed by the edges of
-        /// its outline, with the input configurations its entry gives (no frame and none for an
-        /// entry the definition lacks).
+        /// What a box of a system definition is: its name, aimed forward, sounding, framed by the
+        /// edges of its outline, with the input configurations its entry gives (no frame and none
+        /// for an entry the definition lacks).
         /// </summary>
         public static ComponentDefinition Of(string name, EaseEntry entry)
         {
             var configurations = entry == null ? new Dictionary<string, InputConfiguration>() : new BoxDefinition(entry).InputConfigurations;
             var frames = entry == null ? new List<ISurface>() : entry.Outline.Edges.Select(edge => new ISurface(entry.Outline.Vertices[edge[0] - 1].gtif.ToVector3(), entry.Outline.Vertices[edge[1] - 1].gtif.ToVector3())).ToList();
-            return new ComponentDefinition(name, name, new Location2(1.0, 0.0, 0.0), false, frames, configurations);
+            return new ComponentDefinition(name, name, new Location2(1.0, 0.0, 0.0), true, frames, configurations);
         }
 
         public string Name { get; }

@@ -20,7 +20,11 @@ namespace LineArrayPlugin
     {
     }
 
-    /// <summary>Orders array elements by their Id, so a sorted map of elements has one order.</summary>
+    /// <summary>
+    /// Orders array elements as they hang, top first (by the height of their top, Offset.Z), so the
+    /// last of a sorted map is the lowest box and the one before it the box above; elements at one
+    /// height by their Id.
+    /// </summary>
     internal class KeyComparer : IComparer<ArrayElement>
     {
         public int Compare(ArrayElement x, ArrayElement y)
@@ -31,7 +35,8 @@ namespace LineArrayPlugin
                 return -1;
             if (y == null)
                 return 1;
-            return x.Id.CompareTo(y.Id);
+            int height = y.Offset.Z.CompareTo(x.Offset.Z);
+            return height != 0 ? height : x.Id.CompareTo(y.Id);
         }
     }
 
