@@ -21,6 +21,12 @@
 //                                   named by an earlier box line; may repeat (appends)
 //   steps = X12, 30, 1              the optimizer's number of steps and step size (cm) for
 //                                   an array of a type named by an earlier box line
+//   configuration = X12, Standard   an input configuration of a type named by an earlier box
+//                                   line: its name; may repeat
+//   preset = Long throw, X12        a rigging the definition supplies: its name and its frame,
+//                                   a type named by an earlier box line; may repeat
+//   element = X12, -3, Standard     a box of the last preset, top first: its type, its gain in
+//                                   dB and one of that type's configurations; may repeat
 //   range = 50, 18000               the recommended frequency range in Hz (lowest, highest)
 //   file = data/X12.xhn, 5120, X12.xhn, 9f2c...
 //                                   a file the definition was built from: path, size in
@@ -80,6 +86,45 @@ namespace s4fs
 
         /// <summary>The files the definition was built from, with their checksums.</summary>
         public IList<SourceFileChecksum> Files { get; } = new List<SourceFileChecksum>();
+
+        /// <summary>The riggings the definition supplies, in file order.</summary>
+        public IList<PresetData> Presets { get; } = new List<PresetData>();
+    }
+
+    /// <summary>
+    /// A rigging a system definition supplies: its name, the box type of its frame and its boxes,
+    /// top first.
+    /// </summary>
+    public class PresetData
+    {
+        public PresetData(string name, string frame)
+        {
+            Name = name;
+            Frame = frame;
+        }
+
+        public string Name { get; }
+
+        public string Frame { get; }
+
+        public IList<PresetElement> Elements { get; } = new List<PresetElement>();
+    }
+
+    /// <summary>A box of a rigging: its type, its gain in dB and its input configuration.</summary>
+    public class PresetElement
+    {
+        public PresetElement(string box, double gain, string configuration)
+        {
+            Box = box;
+            Gain = gain;
+            Configuration = configuration;
+        }
+
+        public string Box { get; }
+
+        public double Gain { get; }
+
+        public string Configuration { get; }
     }
 
     /// <summary>
@@ -248,6 +293,21 @@ namespace s4fs
                     return ParseSplay(system, value);
                 case "steps":
                     return ParseSteps(system, value);
+                case "configuration":
+                    var configuration = value.Split(',');
+                    BoxData configured = configuration.Length == 2 ? FindBox(system, configuration[0].Trim()) : null;
+                    if (configured == null || configuration[1].Trim().Length == 0)
+                        return false;
+                    configured.Configurations.Add(configuration[1].Trim());
+                    return true;
+                case "preset":
+                    var preset = value.Split(',');
+                    if (preset.Length != 2 || preset[0].Trim().Length == 0 || FindBox(system, preset[1].Trim()) == null)
+                        return false;
+                    system.Presets.Add(new PresetData(preset[0].Trim(), preset[1].Trim()));
+                    return true;
+                case "element":
+                    return ParseElement(system, value);
                 case "file":
                     var file = value.Split(',');
                     long size;
@@ -325,6 +385,25 @@ namespace s4fs
                 return false;
             box.StepCount = count;
             box.StepSize = size;
+            return true;
+        }
+
+        /// <summary>
+        /// Reads "name, gain, configuration" for a box named before, as the last preset's next
+        /// box; false when there is no preset, no such box or configuration of it, or the gain
+        /// can't be read.
+        /// </summary>
+        private static bool ParseElement(SourceData system, string value)
+        {
+            var parts = value.Split(',');
+            double gain;
+            if (parts.Length != 3 || system.Presets.Count == 0
+                || !double.TryParse(parts[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out gain))
+                return false;
+            BoxData box = FindBox(system, parts[0].Trim());
+            if (box == null || !box.Configurations.Contains(parts[2].Trim()))
+                return false;
+            system.Presets[system.Presets.Count - 1].Elements.Add(new PresetElement(box.Name, gain, parts[2].Trim()));
             return true;
         }
 

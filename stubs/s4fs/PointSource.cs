@@ -46,6 +46,9 @@ namespace s4fs
         /// <summary>The splay angles between two boxes of this type, in file order.</summary>
         public IList<SplayAngle> SplayAngles { get; } = new List<SplayAngle>();
 
+        /// <summary>The names of the box's input configurations, in file order (none = not given).</summary>
+        public IList<string> Configurations { get; } = new List<string>();
+
         /// <summary>
         /// The optimizer's steps for an array of this type: their number and their size in
         /// centimetres (-1 = not given).

@@ -79,6 +79,16 @@ public class SystemJobTests
             Assert.Equal(-4.0, array.Selection.Items[2].Origin.Elevation.Degrees, 9);
             s.Click("jArrayToolStripMenuItem");
             Assert.Equal(new[] { "0", "0", "2" }, array.Selection.Markers.Select(marker => marker.Node.Label));
+            // Edit > Array presets lists the definition's own preset; clicking it hangs its boxes
+            // with their gains and input configurations.
+            var presets = s.Field<ToolStripMenuItem>("arrayPresetsToolStripMenuItem");
+            presets.ShowDropDown();
+            var preset = presets.DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "Long throw");
+            presets.HideDropDown();
+            preset.PerformClick();
+            s.Pump();
+            Assert.Equal(new[] { -3.0, -1.5, 0.0, 0.0 }, array.Selection.Items.Select(item => item.Weight));
+            Assert.Equal(new[] { "Long", "Long", "Standard", "Standard" }, array.Selection.Items.Select(item => item.Title));
         }
     }
 
@@ -113,11 +123,14 @@ public class SystemJobTests
     }
 
     /// <summary>A line array of three L1 boxes made by the source factory one step below the
-    /// licence check (as ReportTests), added to the window's project and selected.</summary>
+    /// licence check (as ReportTests), added to the window's project and selected; its definition
+    /// supplies a preset of four boxes.</summary>
     private static IToolWorkspace AddArray(MainWindowSession s)
     {
         var project = s.Project;
-        var entry = MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5");
+        var entry = MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5",
+            "configuration = L1, Standard", "configuration = L1, Long", "preset = Long throw, L1",
+            "element = L1, -3, Long", "element = L1, -1.5, Long", "element = L1, 0, Standard", "element = L1, 0, Standard");
         var placement = (RenderContext)project.Canvas.Settings;
         var reference = new ChannelInfo2(1, true, placement.StartOffset);
         reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());

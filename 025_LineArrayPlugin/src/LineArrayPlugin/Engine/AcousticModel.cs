@@ -37,8 +37,10 @@ namespace LineArrayPlugin
             Files = data.Files.ToList().AsReadOnly();
             Entries = new NamedItemList<EaseEntry>(entry => entry.Name);
             foreach (var box in Boxes)
-                Entries.Add(new EaseEntry(box));
+                Entries.Add(new EaseEntry(box, box.Configurations.Select(name => new ActionGroup(name, new ActionBinding[0]))));
             Catalog = new EaseCatalog(this);
+            foreach (var preset in data.Presets)
+                Catalog.Presets.Add(new StringPair(preset.Name, ToStream(preset)));
             switch (data.Kind)
             {
                 case s4fs.SourceData.SourceKind.line:
@@ -135,6 +137,21 @@ namespace LineArrayPlugin
         public ArraySystem ArraySystem => new ArraySystem(Entries);
 
         public EaseCatalog phhk => Catalog;
+
+        /// <summary>A rigging of the file as the catalog stream of its frame and boxes.</summary>
+        private GroupStream ToStream(s4fs.PresetData preset)
+        {
+            var stream = new GroupStream();
+            stream.Write(Catalog, Entries.Find(preset.Frame));
+            stream.Write(Catalog, preset.Elements.Count);
+            for (int i = 0; i < preset.Elements.Count; i++)
+            {
+                stream.Elements[i].SetFolder(preset.Elements[i].Box, 0);
+                stream.Elements[i].Weight = preset.Elements[i].Gain;
+                stream.Elements[i].Variant = preset.Elements[i].Configuration;
+            }
+            return stream;
+        }
 
         /// <summary>
         /// Decodes a system-definition file; throws InvalidDataException when it can't be read.

@@ -5,10 +5,7 @@ namespace LineArrayPlugin
         /// <summary>The definition's filter sets (its Definition's Filters), found by name.</summary>
         public ActionRecordList Records => model.Definition.Filters;
 
-        /// <summary>
-        /// The riggings stored with the definition, found by name. The system-definition file
-        /// carries none, so the list is empty.
-        /// </summary>
+        /// <summary>The riggings stored with the definition (its presets), found by name.</summary>
         public NamedItemList<StringPair> Presets { get; } = new NamedItemList<StringPair>(preset => preset.Name);
     }
 }
