@@ -70,10 +70,10 @@ public class PropertyStore : IPropertyStore
         {
             return value;
         }
-        if (value is LowerBound)
+        // A gain (009's LowerBound) is held as its number.
+        if (value is LowerBound bound)
         {
-            // A gain coefficient (009's GainProcessor) is kept as its number, which archives.
-            return ((LowerBound)value).Value;
+            return bound.Value;
         }
         Array array = value as Array;
         if (array != null)

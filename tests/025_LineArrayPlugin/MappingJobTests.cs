@@ -75,22 +75,11 @@ public class MappingJobTests
         });
     }
 
-    /// <summary>
-    /// Runs the steps in a new main window; the project is then taken as saved, so closing the
-    /// window asks nothing (the save prompt's No is not a button Mono's message box marks).
-    /// </summary>
     private static void InWindow(Action<MainWindowSession> steps)
     {
         using (var s = new MainWindowSession())
         {
-            try
-            {
-                steps(s);
-            }
-            finally
-            {
-                s.Project.CaptureState();
-            }
+            steps(s);
         }
     }
 

@@ -144,7 +144,8 @@ namespace LineArrayPlugin
             var view = settings.View as Control;
             if (view != null)
             {
-                form.ClientSize = view.Size;
+                // A view that sizes itself (the move tool's button table) is shown at its preferred size.
+                form.ClientSize = view.AutoSize ? view.PreferredSize : view.Size;
                 view.Dock = DockStyle.Fill;
                 form.Controls.Add(view);
             }
@@ -159,9 +160,14 @@ namespace LineArrayPlugin
 
         public bool IsVisible => form.Visible;
 
+        /// <summary>Shows a tool window beside the main window; any other window is a dialog,
+        /// which returns once it is hidden or closed (its callers read the view afterwards).</summary>
         public void Show()
         {
-            form.Show();
+            if (form.FormBorderStyle == FormBorderStyle.FixedToolWindow || form.FormBorderStyle == FormBorderStyle.SizableToolWindow)
+                form.Show();
+            else
+                form.ShowDialog();
         }
 
         /// <summary>Shows the window and returns once it is hidden or closed.</summary>

@@ -24,10 +24,7 @@ namespace LineArrayPlugin
 
         public event Action<IEnumerable<TItem>> Removed;
 
-        /// <summary>
-        /// The current items, read anew at each enumeration (a holder of this sequence, such as
-        /// SelectionTracker2 showing all, sees later changes), from a copy taken as it starts.
-        /// </summary>
+        /// <summary>The items as they are when enumerated (a holder that keeps Items sees later changes).</summary>
         public IEnumerable<TItem> Items => CurrentItems();
 
         public Waveform Kind => modeSource.Mode;
@@ -41,8 +38,6 @@ namespace LineArrayPlugin
             Sync();
         }
 
-        protected abstract IEnumerable<TModel> CurrentModels();
-
         private IEnumerable<TItem> CurrentItems()
         {
             foreach (TItem item in entries.Select(entry => entry.Value).ToList())
@@ -50,6 +45,8 @@ namespace LineArrayPlugin
                 yield return item;
             }
         }
+
+        protected abstract IEnumerable<TModel> CurrentModels();
 
         protected abstract TItem CreateItem(TModel model);
 
@@ -148,13 +145,16 @@ namespace LineArrayPlugin
         }
     }
 
-    /// <summary>The project's sound sources as sections (one source model a source).</summary>
+    /// <summary>
+    /// The project's sound sources as sections: one scene controller a source (ILocator), which
+    /// moves it and commits an edit (Rebuild), as the move tool, the height snaps and the presets do.
+    /// </summary>
     internal class SectionItemCollection : ModelItemCollection<IWorkspaceItem, ISectionItem>
     {
         private readonly IDocumentContext project;
-        private readonly IFinder22 sectionFactory;
+        private readonly ILocator sectionFactory;
 
-        public SectionItemCollection(IDocumentContext project, IFinder22 sectionFactory, IModeSource modeSource)
+        public SectionItemCollection(IDocumentContext project, ILocator sectionFactory, IModeSource modeSource)
             : base(modeSource)
         {
             this.project = project;
@@ -172,7 +172,7 @@ namespace LineArrayPlugin
 
         protected override ISectionItem CreateItem(IWorkspaceItem model)
         {
-            return sectionFactory.Find(model);
+            return sectionFactory.Locate(model);
         }
     }
 

@@ -2,8 +2,8 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// The key of one acoustic input of a sound source (a box of a group), named by its label;
-    /// keys are compared by reference. Id is the frame that a channel's results carry. The source's
-    /// processor saves its inputs as a list of these objects (the label under "L").
+    /// keys are compared by reference. Id is the frame that a channel's results carry. The
+    /// source's processor saves its inputs as a list of these (its label under "L").
     /// </summary>
     public class SurfaceMaterial : IMatrixContainer
     {
@@ -17,11 +17,6 @@ namespace LineArrayPlugin
             Id = FrameInfo.Create();
         }
 
-        private SurfaceMaterial()
-            : this(null)
-        {
-        }
-
         public string Label { get; private set; }
 
         public FrameInfo Id { get; }
@@ -32,8 +27,7 @@ namespace LineArrayPlugin
 
         public void Load(IDataSource source, KeyPrefix prefix, LoadCallback callback)
         {
-            string label = null;
-            source.Read(prefix + LabelKey, ref label, null);
+            source.Read(prefix + LabelKey, out string label, Label);
             Label = label;
         }
 
@@ -42,10 +36,10 @@ namespace LineArrayPlugin
             source.Write(prefix + LabelKey, Label);
         }
 
-        /// <summary>Registers the type for loading (with the processor that saves it).</summary>
-        internal static void Register()
+        /// <summary>Registers the type for loading (AppHost.tgmj.rvaz).</summary>
+        public static void Register()
         {
-            FileStore.Register(TypeId, CurrentVersion, () => new SurfaceMaterial());
+            FileStore.Register(TypeId, CurrentVersion, () => new SurfaceMaterial(null));
         }
 
         public override string ToString()
