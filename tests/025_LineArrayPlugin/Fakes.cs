@@ -85,27 +85,45 @@ static class ModalWindows
         }
     }
 
-    /// <summary>Runs an action and answers each file dialog it shows (Mono's open and save
-    /// dialogs are forms) with the given path, as a user types it into the file name box.</summary>
+    /// <summary>Runs an action and answers the modal windows it shows, one after another: a file
+    /// dialog (Mono's open and save dialogs are forms) gets the path typed into its file name box,
+    /// as a user types it, any other window its accept button. Two timers, so that a window opened
+    /// from an answer is answered too.</summary>
     public static void ChooseFile(string path, Action action)
     {
-        using (var timer = new Timer { Interval = 200 })
+        // Mono's dialogs open in the folder the last one closed in (its config's LastFolder), and
+        // refuse to save while that folder is gone (another test's deleted temporary folder): the
+        // dialog starts in the folder of the path, as a user browses there first.
+        typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", System.IO.Path.GetDirectoryName(path) });
+        var ticks = new System.Collections.Generic.Dictionary<Form, int>();
+        EventHandler answer = (sender, e) =>
         {
-            timer.Tick += (sender, e) =>
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
             {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
+                ticks[form] = ticks.TryGetValue(form, out var n) ? n + 1 : 1;
+                var fileName = Descendants(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (ticks[form] > 50 || form.AcceptButton == null)
                 {
-                    var fileName = Descendants(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                    if (fileName == null || form.AcceptButton == null)
-                    {
-                        form.Close();
-                        continue;
-                    }
-                    fileName.Text = path;
+                    form.Close();
+                }
+                else if (fileName == null || ticks[form] == 10)
+                {
+                    // Answered once, after a second (Mono's file dialog hangs when it is closed
+                    // while it still makes the thumbnails of the pictures in its folder).
+                    ticks[form] = 40;
+                    if (fileName != null)
+                        fileName.Text = path;
                     form.AcceptButton.PerformClick();
                 }
-            };
-            timer.Start();
+            }
+        };
+        using (var first = new Timer { Interval = 100 })
+        using (var second = new Timer { Interval = 100 })
+        {
+            first.Tick += answer;
+            second.Tick += answer;
+            first.Start();
+            second.Start();
             action();
         }
     }

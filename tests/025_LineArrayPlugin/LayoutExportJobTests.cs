@@ -46,7 +46,7 @@ public class LayoutExportJobTests : IDisposable
                 Assert.True((bool)s.Call("ProcessCmdKey", shiftF1, Keys.Shift | Keys.F1));
                 Assert.False(levelView.IsHidden);
 
-                AnswerDialogs(file, () => s.Click("windowLayoutsInEineTextdateiSpeichernToolStripMenuItem"));
+                ModalWindows.ChooseFile(file, () => s.Click("windowLayoutsInEineTextdateiSpeichernToolStripMenuItem"));
                 Assert.Contains("Name=\"Window Layout\"", File.ReadAllText(file));
             }
         }
@@ -70,7 +70,7 @@ public class LayoutExportJobTests : IDisposable
             Settings.Default.MappingSettingsMappingOn = false;
             using (var s = new MainWindowSession())
             {
-                WithoutOpeners(() => AnswerDialogs(file, () => s.Click("createReportMenuItem")));
+                WithoutOpeners(() => ModalWindows.ChooseFile(file, () => s.Click("createReportMenuItem")));
 
                 // The project's default temperature in the project chapter.
                 Assert.Contains("20.0&#176;C", File.ReadAllText(file));
@@ -98,52 +98,5 @@ public class LayoutExportJobTests : IDisposable
         {
             Environment.SetEnvironmentVariable("PATH", path);
         }
-    }
-
-    // Answers the modal windows an action shows, one after another: a file dialog gets the path
-    // typed into its file name box (after a second: Mono's dialog must not be closed while it still
-    // makes the thumbnails of pictures in its folder, it hangs), any other window its accept button.
-    // Two timers, so that a window opened from an answer is answered too.
-    private static void AnswerDialogs(string path, Action action)
-    {
-        // Mono's dialogs open in the folder the last one closed in (its config's LastFolder), and
-        // refuse to save while that folder is gone (another test's deleted temporary folder): the
-        // dialog starts in the folder of the path, as a user browses there first.
-        typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(path) });
-        var ticks = new Dictionary<Form, int>();
-        EventHandler answer = (sender, e) =>
-        {
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f.Modal && f.Visible).ToArray())
-            {
-                ticks[form] = ticks.TryGetValue(form, out var n) ? n + 1 : 1;
-                var fileName = Descendants(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                if (ticks[form] > 50 || form.AcceptButton == null)
-                {
-                    form.Close();
-                }
-                else if (fileName == null || ticks[form] == 10)
-                {
-                    // Each window is answered once (the other timer may see it again before it closes).
-                    ticks[form] = 40;
-                    if (fileName != null)
-                        fileName.Text = path;
-                    form.AcceptButton.PerformClick();
-                }
-            }
-        };
-        using (var first = new Timer { Interval = 100 })
-        using (var second = new Timer { Interval = 100 })
-        {
-            first.Tick += answer;
-            second.Tick += answer;
-            first.Start();
-            second.Start();
-            action();
-        }
-    }
-
-    private static IEnumerable<Control> Descendants(Control parent)
-    {
-        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }
 }

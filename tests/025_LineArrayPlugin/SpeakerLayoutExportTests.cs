@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using System.IO.Abstractions;
 using System.Linq;
 using LineArrayPlugin;
 using Xunit;
 
-[Collection(nameof(ModalWindows))]
+[Collection("Program parts")]
 public class SpeakerLayoutExportTests : IDisposable
 {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "xld-" + Guid.NewGuid().ToString("N"));
@@ -20,17 +19,14 @@ public class SpeakerLayoutExportTests : IDisposable
         Directory.Delete(folder, true);
     }
 
+    // File > Export xld: one block a box of the project's sub-array, at the box's position.
     [Fact]
     public void TheXldFileHoldsOneBlockPerElementOfALinearArrayAtItsPosition()
     {
-        using (var parts = new ProgramParts())
-        using (var container = parts.Container())
+        using (var s = new MainWindowSession())
         {
-            var windsor = container.GetContainer();
-            var project = parts.MakeCurrent();
-            // The services the main window hands the project's layout for sub-arrays.
-            project.Layout.Apply(windsor.Resolve<IClipFactory>());
-            project.Layout.Apply(windsor.Resolve<IQueryEngine>());
+            var project = s.Project;
+            var windsor = s.Field<AppContainer>("container").GetContainer();
 
             // A sub-array of one loudspeaker type, made by the source factory the licence check
             // wraps (LicensedSourceFactory refuses every source here), and added to the project.
@@ -51,15 +47,15 @@ public class SpeakerLayoutExportTests : IDisposable
             var clip = project.Layout.vgog(array.Content).irrw;
             clip.Index = 3;
             clip.Pitch = 0.5;
+            s.Pump();
 
-            var dialog = new ExportDialog();
-            dialog.ywfi(folder);
-            var exporter = new SpeakerLayoutExporter(parts.ProjectInfo, Fake.Of<IViewSettings>(("yvwj", dialog)), new FileSystem(), new MessageBoxFactory());
-            ModalWindows.Confirm(() => exporter.Submit(project));
+            var file = Path.Combine(folder, "Hall.xld");
+            ModalWindows.ChooseFile(file, () => s.Click("exportXldMenuItem"));
 
-            var lines = File.ReadAllLines(Directory.GetFiles(folder, "*.xld").Single());
+            var lines = File.ReadAllLines(file);
             Assert.Equal(new[] { "\"Label\",\"Sub #1\"", "\"Position\",2,0.5,3", "\"Label\",\"Sub #2\"", "\"Position\",2,1,3", "\"Label\",\"Sub #3\"", "\"Position\",2,1.5,3" },
                 lines.Where(line => line.StartsWith("\"Label\"") || line.StartsWith("\"Position\"")));
+            project.CaptureState();
         }
     }
 }
