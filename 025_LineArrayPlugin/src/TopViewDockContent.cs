@@ -704,7 +704,24 @@ namespace LineArrayPlugin
             Bitmap image = placement.Image;
             float top = placement.OffsetY + (float)height;
             float right = placement.OffsetX + (float)(height * image.Width / image.Height);
-            graphics.DrawImage(image, new[] { new PointF(placement.OffsetX, top), new PointF(right, top), new PointF(placement.OffsetX, placement.OffsetY) });
+            DrawOnPlan(graphics, image, new[] { new PointF(placement.OffsetX, top), new PointF(right, top), new PointF(placement.OffsetX, placement.OffsetY) });
+        }
+
+        /// <summary>
+        /// Draws an image onto the plan points of its upper-left, upper-right and lower-left
+        /// corners. The corners are taken to pixels here: Mono's DrawImage onto points leaves the
+        /// plan transform out.
+        /// </summary>
+        private static void DrawOnPlan(Graphics graphics, Image image, PointF[] corners)
+        {
+            using (Matrix plan = graphics.Transform)
+            {
+                plan.TransformPoints(corners);
+            }
+            var state = graphics.Save();
+            graphics.ResetTransform();
+            graphics.DrawImage(image, corners);
+            graphics.Restore(state);
         }
 
         /// <summary>The level map's height bands, the lower ones first, over the area they cover.</summary>
@@ -723,14 +740,8 @@ namespace LineArrayPlugin
                 Bitmap bitmap = map[band];
                 if (bitmap != null)
                 {
-                    // Rows run from the top of the area (its largest y) down. The corners are taken
-                    // to pixels here: Mono's DrawImage onto points leaves the plan transform out.
-                    PointF[] corners = { new PointF(area.Left, area.Bottom), new PointF(area.Right, area.Bottom), new PointF(area.Left, area.Top) };
-                    graphics.Transform.TransformPoints(corners);
-                    var plan = graphics.Save();
-                    graphics.ResetTransform();
-                    graphics.DrawImage(bitmap, corners);
-                    graphics.Restore(plan);
+                    // Rows run from the top of the area (its largest y) down.
+                    DrawOnPlan(graphics, bitmap, new[] { new PointF(area.Left, area.Bottom), new PointF(area.Right, area.Bottom), new PointF(area.Left, area.Top) });
                 }
             }
             graphics.InterpolationMode = interpolation;
