@@ -148,16 +148,8 @@ public class EditJobTests
     /// licence check wraps (LicensedSourceFactory refuses every source here).</summary>
     private static IWorkspaceItem AddSource(MainWindowSession s)
     {
-        var entry = MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5");
-        var placement = (RenderContext)s.Project.Canvas.Settings;
-        var reference = new ChannelInfo2(1, true, placement.StartOffset);
-        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
-        reference.Refresh();
-        var source = s.Field<AppContainer>("container").GetContainer().Resolve<IInstantiator>().Create(entry, placement,
-            new FilterStage(s.Project.Options, reference).OutputBuffer, reference, s.Project.Options);
-        Assert.True(s.Project.Layout.vgns(source, null));
-        s.Project.Attach(s, source);
-        s.Pump();
+        var source = s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5"));
+        s.Add(source);
         return source;
     }
 

@@ -53,20 +53,11 @@ public class HelpAndTransmitJobTests
     /// refuses every source here).</summary>
     private static IWorkspaceItem AddSource(MainWindowSession s, params string[] definition)
     {
-        var windsor = s.Field<AppContainer>("container").GetContainer();
-        var project = s.Project;
-        var placement = (RenderContext)project.Canvas.Settings;
-        var reference = new ChannelInfo2(1, true, placement.StartOffset);
-        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
-        reference.Refresh();
-        var source = (IWorkspaceItem)windsor.Resolve<IInstantiator>().Create(MappingTests.Definition(definition[0] + ".gll", new[] { "name = " + definition[0], "manufacturer = Acme" }.Concat(definition.Skip(1)).ToArray()),
-            placement, new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, new StateStoreImpl());
-        Assert.True(project.Layout.vgns(source, null));
-        project.Attach(s.Window, source);
-        s.Pump();
+        var source = s.NewSource(MappingTests.Definition(definition[0] + ".gll", new[] { "name = " + definition[0], "manufacturer = Acme" }.Concat(definition.Skip(1)).ToArray()), new StateStoreImpl());
+        s.Add(source);
         // Taken as saved, so closing the window asks nothing (Mono's message box takes the
         // session's No for its default button, Yes, which would open Save as).
-        project.CaptureState();
+        s.Project.CaptureState();
         return source;
     }
 

@@ -62,6 +62,32 @@ internal sealed class MainWindowSession : IDisposable
         return result;
     }
 
+    /// <summary>
+    /// A source of the definition, made by the source factory that the licence check wraps
+    /// (LicensedSourceFactory refuses every source here); with objects, by the factory's overload
+    /// that takes them.
+    /// </summary>
+    public IWorkspaceItem NewSource(IArchiveEntry definition, IObjectCollection objects = null)
+    {
+        var project = Project;
+        var placement = (RenderContext)project.Canvas.Settings;
+        var reference = new ChannelInfo2(1, true, placement.StartOffset);
+        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
+        reference.Refresh();
+        var factory = Field<AppContainer>("container").GetContainer().Resolve<IInstantiator>();
+        var output = new FilterStage(project.Options, reference).OutputBuffer;
+        return objects == null ? factory.Create(definition, placement, output, reference, project.Options)
+            : factory.Create(definition, placement, output, reference, project.Options, objects);
+    }
+
+    /// <summary>Adds a source to the window's project, as Edit > Add line array adds it.</summary>
+    public void Add(IWorkspaceItem source)
+    {
+        Xunit.Assert.True(Project.Layout.vgns(source, null));
+        Project.Attach(Window, source);
+        Pump();
+    }
+
     /// <summary>Lets the window handle its pending messages (painting, layout, timers).</summary>
     public void Pump()
     {

@@ -92,16 +92,7 @@ public class MappingJobTests
     private static FrequencyPlotSettings MapOneBoxOverOneZone(MainWindowSession s, Action tick = null)
     {
         var project = s.Project;
-        var windsor = s.Field<AppContainer>("container").GetContainer();
-        var entry = MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100");
-        var placement = (RenderContext)project.Canvas.Settings;
-        var reference = new ChannelInfo2(1, true, placement.StartOffset);
-        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
-        reference.Refresh();
-        var box = (IWorkspaceItem)windsor.Resolve<IInstantiator>().Create(entry, placement,
-            new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, new StateStoreImpl());
-        Assert.True(project.Layout.vgns(box, null));
-        project.Attach(s.Window, box);
+        s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), new StateStoreImpl()));
         var zone = AudienceZoneState.CreateZone("Rectangle");
         zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
         project.Diagram.Add(zone);

@@ -26,21 +26,11 @@ public class SpeakerLayoutExportTests : IDisposable
         using (var s = new MainWindowSession())
         {
             var project = s.Project;
-            var windsor = s.Field<AppContainer>("container").GetContainer();
-
-            // A sub-array of one loudspeaker type, made by the source factory the licence check
-            // wraps (LicensedSourceFactory refuses every source here), and added to the project.
-            var entry = MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5");
-            var placement = (RenderContext)project.Canvas.Settings;
-            var reference = new ChannelInfo2(1, true, placement.StartOffset);
-            reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
-            reference.Refresh();
-            var array = (LinearArraySource)windsor.Resolve<IInstantiator>().Create(entry, placement,
-                new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options);
+            // A sub-array of one loudspeaker type, added to the project.
+            var array = (LinearArraySource)s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5"));
             array.Label = "Sub";
             array.Settings = new Vector32(2, 1, 3);
-            Assert.True(project.Layout.vgns(array, null));
-            project.Attach(this, array);
+            s.Add(array);
 
             // Its LineArrayModel, as the sub-array's properties set it: the fewest boxes it allows
             // (three), 0.5 m apart, centred on the source.

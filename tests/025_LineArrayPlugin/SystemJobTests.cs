@@ -127,20 +127,12 @@ public class SystemJobTests
     /// supplies a preset of four boxes.</summary>
     private static IToolWorkspace AddArray(MainWindowSession s)
     {
-        var project = s.Project;
         var entry = MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5",
             "configuration = L1, Standard", "configuration = L1, Long", "preset = Long throw, L1",
             "element = L1, -3, Long", "element = L1, -1.5, Long", "element = L1, 0, Standard", "element = L1, 0, Standard");
-        var placement = (RenderContext)project.Canvas.Settings;
-        var reference = new ChannelInfo2(1, true, placement.StartOffset);
-        reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
-        reference.Refresh();
-        var array = (IToolWorkspace)s.Field<AppContainer>("container").GetContainer().Resolve<IInstantiator>().Create(entry, placement,
-            new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, new StateStoreImpl());
+        var array = (IToolWorkspace)s.NewSource(entry, new StateStoreImpl());
         array.Selection.Channel = 3;
-        Assert.True(project.Layout.vgns(array, null));
-        project.Attach(s, array);
-        s.Pump();
+        s.Add(array);
         return array;
     }
 
