@@ -49,7 +49,6 @@ public class EditJobTests
             }
             finally
             {
-                Saved(s);
             }
         }
     }
@@ -80,8 +79,8 @@ public class EditJobTests
                 s.Click("moveActiveSourcesToolStripMenuItem");
                 var tool = Application.OpenForms.Cast<Form>().Single(f => f.Text == BRASATRA.Focus.Strings.MoveSourcesTitle);
                 // The window shows all its buttons.
-                Assert.All(Controls(tool).OfType<Button>(), b => Assert.True(tool.ClientRectangle.Contains(tool.RectangleToClient(b.RectangleToScreen(b.ClientRectangle))), b.Text));
-                Controls(tool).OfType<NumericUpDown>().First().Value = 1.5m;
+                Assert.All(ModalWindows.Descendants(tool).OfType<Button>(), b => Assert.True(tool.ClientRectangle.Contains(tool.RectangleToClient(b.RectangleToScreen(b.ClientRectangle))), b.Text));
+                ModalWindows.Descendants(tool).OfType<NumericUpDown>().First().Value = 1.5m;
                 Press(s, tool, "Right");
                 Press(s, tool, "Far");
                 Press(s, tool, "OK");
@@ -94,7 +93,6 @@ public class EditJobTests
             finally
             {
                 ConversionMath.SetOrigin(0, 0);
-                Saved(s);
             }
         }
     }
@@ -139,7 +137,6 @@ public class EditJobTests
             }
             finally
             {
-                Saved(s);
             }
         }
     }
@@ -153,21 +150,10 @@ public class EditJobTests
         return source;
     }
 
-    /// <summary>Marks the project as saved (as File > Save does), so closing the window asks nothing.</summary>
-    private static void Saved(MainWindowSession s)
-    {
-        s.Project.CaptureState();
-    }
-
     private static void Press(MainWindowSession s, Form tool, string button)
     {
-        Controls(tool).OfType<Button>().Single(b => b.Text == button).PerformClick();
+        ModalWindows.Descendants(tool).OfType<Button>().Single(b => b.Text == button).PerformClick();
         s.Pump();
-    }
-
-    private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
-    {
-        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
     }
 
     /// <summary>Runs an action that shows a modal dialog, types the texts into its text boxes in
@@ -180,7 +166,7 @@ public class EditJobTests
             {
                 foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
                 {
-                    var boxes = Controls(form).OfType<TextBox>().ToArray();
+                    var boxes = ModalWindows.Descendants(form).OfType<TextBox>().ToArray();
                     for (int i = 0; i < texts.Length && i < boxes.Length; i++)
                         boxes[i].Text = texts[i];
                     if (form.AcceptButton != null)

@@ -128,7 +128,8 @@ static class ModalWindows
         }
     }
 
-    private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+    /// <summary>A window's controls and all the controls inside them.</summary>
+    public static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
     {
         return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }

@@ -55,9 +55,6 @@ public class HelpAndTransmitJobTests
     {
         var source = s.NewSource(MappingTests.Definition(definition[0] + ".gll", new[] { "name = " + definition[0], "manufacturer = Acme" }.Concat(definition.Skip(1)).ToArray()), new StateStoreImpl());
         s.Add(source);
-        // Taken as saved, so closing the window asks nothing (Mono's message box takes the
-        // session's No for its default button, Yes, which would open Save as).
-        s.Project.CaptureState();
         return source;
     }
 

@@ -45,7 +45,6 @@ public class SpeakerLayoutExportTests : IDisposable
             var lines = File.ReadAllLines(file);
             Assert.Equal(new[] { "\"Label\",\"Sub #1\"", "\"Position\",2,0.5,3", "\"Label\",\"Sub #2\"", "\"Position\",2,1,3", "\"Label\",\"Sub #3\"", "\"Position\",2,1.5,3" },
                 lines.Where(line => line.StartsWith("\"Label\"") || line.StartsWith("\"Position\"")));
-            project.CaptureState();
         }
     }
 }

@@ -147,16 +147,11 @@ public class SystemJobTests
             {
                 var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
                 if (form != null && shown == null)
-                    shown = new[] { form.Text }.Concat(Descendants(form).Select(c => c.Text)).ToArray();
+                    shown = new[] { form.Text }.Concat(ModalWindows.Descendants(form).Select(c => c.Text)).ToArray();
             };
             timer.Start();
             ModalWindows.Confirm(action);
         }
         return shown;
-    }
-
-    private static IEnumerable<Control> Descendants(Control parent)
-    {
-        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }
 }
