@@ -58,8 +58,8 @@ public class LayoutExportJobTests : IDisposable
     }
 
     // File > Create report, its options confirmed, writes the new project's report where the user
-    // names it (an .html name picks HTML). Mapping is off: with it on, the new project's mapped
-    // sources (null) stop the top view's picture.
+    // names it (an .html name picks HTML). Mapping is on: the new project's mapped lists come from
+    // the mapping toolbar, and the top view's picture reads them.
     [Fact]
     public void ANewProjectsReportIsWrittenAsHtml()
     {
@@ -67,7 +67,7 @@ public class LayoutExportJobTests : IDisposable
         var file = Path.Combine(folder, "report.html");
         try
         {
-            Settings.Default.MappingSettingsMappingOn = false;
+            Settings.Default.MappingSettingsMappingOn = true;
             using (var s = new MainWindowSession())
             {
                 WithoutOpeners(() => ModalWindows.ChooseFile(file, () => s.Click("createReportMenuItem")));

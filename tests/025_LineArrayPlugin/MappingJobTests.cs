@@ -14,6 +14,7 @@ public class MappingJobTests
     [Fact]
     public void ChangingTheToolbarFrequencyChangesTheMappedLevels()
     {
+        MainWindow.AppSettings.MappingSettingsFrequency = 1000;
         InWindow(s =>
         {
             var toolbar = MapOneBoxOverOneZone(s);
@@ -22,9 +23,9 @@ public class MappingJobTests
             Assert.True(WaitFor(s, () => !float.IsNaN(lowest()) && !float.IsInfinity(lowest())));
             float before = lowest();
 
-            // The toolbar's lowest frequency (its highest when the lowest is chosen).
+            // From 1 kHz to the toolbar's lowest frequency, whose third-octave band is cut off below.
             var frequencies = toolbar.hudo.Items.OfType<ToolStripComboBox>().First();
-            frequencies.SelectedIndex = frequencies.SelectedIndex == 0 ? frequencies.Items.Count - 1 : 0;
+            frequencies.SelectedIndex = 0;
             Assert.Equal(toolbar.Frequency, MainWindow.AppSettings.MappingSettingsFrequency);
             Assert.True(WaitFor(s, () => Math.Abs(lowest() - before) > 0.5f));
         });

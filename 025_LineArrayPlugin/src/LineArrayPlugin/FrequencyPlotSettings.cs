@@ -283,17 +283,16 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// The mapping takes the project's current source: it becomes the one chosen source (none
-        /// when there is no current source or it is not listed).
+        /// The project tells its current source whenever its mapped areas change: while no source
+        /// is chosen, the mapping takes that one (if it is listed).
         /// </summary>
         public void SetCurrent(IWorkspaceItem item)
         {
-            selectedSources.Clear();
-            if (item != null && sources.Contains(item))
+            if (selectedSources.Count == 0 && item != null && sources.Contains(item))
             {
                 selectedSources.Add(item);
+                RebuildSourceItems();
             }
-            RebuildSourceItems();
         }
 
         public void SetElements(IEnumerable<IElement2> items)
@@ -314,6 +313,9 @@ namespace LineArrayPlugin
                 sourcesButton.DropDownItems.Add(menuItem);
             }
             sourcesButton.Enabled = sources.Count > 0;
+            // The project's mapping lists follow the toolbar's choice, also when the project hands
+            // in its lists (a new project starts without them).
+            OnChanged(false, false);
         }
 
         private void RebuildAreaItems()
@@ -328,6 +330,7 @@ namespace LineArrayPlugin
                 areasButton.DropDownItems.Add(menuItem);
             }
             areasButton.Enabled = elements.Count > 0 && zones.Count > 0;
+            OnChanged(false, false);
         }
 
         private void Toggle<T>(List<T> selection, T item, bool selected)

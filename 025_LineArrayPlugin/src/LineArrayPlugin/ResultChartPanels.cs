@@ -7,14 +7,16 @@ namespace LineArrayPlugin
     /// <summary>
     /// The frequency response window: hosts the FrequencyChart of the receivers' levels for the
     /// project. uvoe gets the chart's status text, fgit the picture "Save image" takes; adgg
-    /// reloads the band values after a mapping change and adgc redraws.
+    /// takes up the project anew after a mapping change and adgc redraws (as rykr and rykq below).
     /// </summary>
     internal class ExportOptions : DockContent
     {
+        private readonly ProjectModel project;
         private readonly FrequencyChart chart;
 
         public ExportOptions(ProjectModel project, IEntryTracker entryTracker, IChangeReceiver changeReceiver)
         {
+            this.project = project;
             Text = "Frequency Response";
             TabText = Text;
             chart = new FrequencyChart(entryTracker, changeReceiver) { Dock = DockStyle.Fill, Project = project };
@@ -32,7 +34,7 @@ namespace LineArrayPlugin
 
         public BitmapHandler fgit { get; set; }
 
-        public void adgg() => chart.LoadBandValues();
+        public void adgg() => chart.Project = project;
 
         public void adgc() => chart.RefreshChart();
 
