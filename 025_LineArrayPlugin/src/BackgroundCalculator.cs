@@ -202,10 +202,7 @@ namespace LineArrayPlugin
             if (count > 0) { layout.Start.txtx = (float)(sum / count); }
             layout.Start.txtv = (float)min;
             layout.Start.txtw = (float)max;
-            // wtqi is called while txtw still holds the maximum. Afterwards txtw holds the count
-            // that FinishStart divides by.
             layout.Start.wtqi();
-            layout.Start.txtw = count;
         }
 
         private static void SetEndStatistics(ILayoutInfo layout, int count, double sum, double min, double max)
@@ -215,7 +212,6 @@ namespace LineArrayPlugin
             layout.End.txtv = (float)min;
             layout.End.txtw = (float)max;
             layout.End.wtqi();
-            layout.End.txtw = count;
         }
 
         private static void AddToHistogram(ILayoutInfo layout, MappingLevelsData data, BeamMarker marker, int selectedCount)
@@ -230,14 +226,13 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Standard deviation is sqrt(mean of squares minus squared mean), with txtw holding the
-        /// count. For values 1 and 3 this gives sqrt(10/2 - 4) = 1. The wtqi argument is 1% of the
-        /// count, e.g. 5 for 500 markers.
+        /// Standard deviation is sqrt(mean of squares minus squared mean). For values 1 and 3 this
+        /// gives sqrt(10/2 - 4) = 1. The wtqi argument is 1% of the count, e.g. 5 for 500 markers.
         /// </summary>
         private static void FinishStart(ILayoutInfo layout, int count, double sumOfSquares)
         {
             layout.Start.wtqi(0.01f * count);
-            layout.Start.txua = (float)Math.Sqrt(sumOfSquares / layout.Start.txtw - layout.Start.txtx * layout.Start.txtx);
+            layout.Start.txua = (float)Math.Sqrt(sumOfSquares / count - layout.Start.txtx * layout.Start.txtx);
         }
 
         private static void FinishEnd(ILayoutInfo layout, int count, double sumOfSquares)
@@ -246,7 +241,7 @@ namespace LineArrayPlugin
             if (count > 0)
             {
                 layout.End.wtqi(0.01f * count);
-                layout.End.txua = (float)Math.Sqrt(sumOfSquares / layout.End.txtw - layout.End.txtx * layout.End.txtx);
+                layout.End.txua = (float)Math.Sqrt(sumOfSquares / count - layout.End.txtx * layout.End.txtx);
             }
             else { layout.End = null; }
         }

@@ -710,9 +710,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// Draws an image onto the plan points of its upper-left, upper-right and lower-left
         /// corners. The corners are taken to pixels here: Mono's DrawImage onto points leaves the
-        /// plan transform out.
+        /// plan transform out. A clip, in pixels, cuts the image to it.
         /// </summary>
-        private static void DrawOnPlan(Graphics graphics, Image image, PointF[] corners)
+        private static void DrawOnPlan(Graphics graphics, Image image, PointF[] corners, GraphicsPath clip = null)
         {
             using (Matrix plan = graphics.Transform)
             {
@@ -720,6 +720,10 @@ namespace LineArrayPlugin
             }
             var state = graphics.Save();
             graphics.ResetTransform();
+            if (clip != null)
+            {
+                graphics.SetClip(clip, CombineMode.Intersect);
+            }
             graphics.DrawImage(image, corners);
             graphics.Restore(state);
         }
@@ -735,13 +739,25 @@ namespace LineArrayPlugin
             RectangleF area = map.Area;
             InterpolationMode interpolation = graphics.InterpolationMode;
             graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
-            foreach (Alignment4 band in map.Bands.OrderBy(band => band))
+            // The cells around the zones' edge points reach past the zones: the map is cut to them.
+            using (GraphicsPath zones = new GraphicsPath(System.Drawing.Drawing2D.FillMode.Winding))
             {
-                Bitmap bitmap = map[band];
-                if (bitmap != null)
+                foreach (AudienceZoneBase zone in project.Nodes)
                 {
-                    // Rows run from the top of the area (its largest y) down.
-                    DrawOnPlan(graphics, bitmap, new[] { new PointF(area.Left, area.Bottom), new PointF(area.Right, area.Bottom), new PointF(area.Left, area.Top) });
+                    using (GraphicsPath path = zone.GetPath())
+                    {
+                        zones.AddPath(path, false);
+                    }
+                }
+                zones.Transform(graphics.Transform);
+                foreach (Alignment4 band in map.Bands.OrderBy(band => band))
+                {
+                    Bitmap bitmap = map[band];
+                    if (bitmap != null)
+                    {
+                        // Rows run from the top of the area (its largest y) down.
+                        DrawOnPlan(graphics, bitmap, new[] { new PointF(area.Left, area.Bottom), new PointF(area.Right, area.Bottom), new PointF(area.Left, area.Top) }, zones);
+                    }
                 }
             }
             graphics.InterpolationMode = interpolation;

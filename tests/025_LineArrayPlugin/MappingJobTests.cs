@@ -56,6 +56,33 @@ public class MappingJobTests
         });
     }
 
+    // The mapping points lie on a grid over the zone, and the cells around its edge points reach
+    // past it: the map is cut to the zone. The legend then shows the mapped levels' range.
+    [Fact]
+    public void TheLevelMapStaysInTheZoneAndItsLegendSpansTheLevels()
+    {
+        InWindow(s =>
+        {
+            var top = s.Field<TopViewDockContent>("topView");
+            Func<PointF, Color> colourAt = plan =>
+            {
+                using (var picture = top.ufof())
+                {
+                    return picture.GetPixel(PixelOf(top, plan).X, PixelOf(top, plan).Y);
+                }
+            };
+            var toolbar = MapOneBoxOverOneZone(s, () => { });
+            PointF inside = new PointF(10, -1.9f), outside = new PointF(10, -3);
+            Color unmapped = colourAt(inside), beside = colourAt(outside);
+            Tick(s, toolbar);
+
+            Assert.True(WaitFor(s, () => colourAt(inside) != unmapped && Private<Control>(top, "legend").Visible));
+            Assert.Equal(beside, colourAt(outside));
+            var range = s.Window.ColorSpectrum.Origin();
+            Assert.InRange(range.Maximum - range.Minimum, 1f, 60f);
+        });
+    }
+
     [Fact]
     public void ThePointerOverTheZoneShowsItsLevelInTheStatusBar()
     {

@@ -28,9 +28,8 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// Level statistics and histogram of a set of markers: txtx the mean, txua the standard
-    /// deviation, txtv the minimum, txtw the maximum (BackgroundCalculator then keeps the count
-    /// there), BinWidth the width of a bin in dB and the indexer the count of bin i (the levels
-    /// round(level / BinWidth) == i). wtqi() starts the bins for the current range; wtqi(min)
+    /// deviation, txtv the minimum, txtw the maximum, BinWidth the width of a bin in dB and the
+    /// indexer the count of bin i (the levels round(level / BinWidth) == i). wtqi() starts the bins for the current range; wtqi(min)
     /// finds the first and last bins holding at least min markers.
     /// </summary>
     public class EnergyHistogram
