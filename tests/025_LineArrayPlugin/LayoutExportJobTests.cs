@@ -83,6 +83,29 @@ public class LayoutExportJobTests : IDisposable
         }
     }
 
+    // File > Export picture offers each shown view that can give its picture, and the picture is the
+    // view's drawing. (The save dialog after it refuses its hidden file types: README, Jobs.)
+    [Fact]
+    public void ExportPictureOffersTheShownViewsPictures()
+    {
+        using (var s = new MainWindowSession())
+        {
+            foreach (string name in new[] { "exportTopViewToolStripMenuItem", "exportFrequencyResponseToolStripMenuItem", "exportTimeOfArrivalToolStripMenuItem" })
+            {
+                var item = s.Field<ToolStripMenuItem>(name);
+                var view = (DockContent)item.Tag;
+                view.Activate();
+                s.Pump();
+                s.Call("OnExportPictureOpening", s.Field<ToolStripMenuItem>("exportPictureToolStripMenuItem"), EventArgs.Empty);
+                Assert.True(item.Enabled, name);
+                using (var picture = ((IImageSource)item.Tag).GetImage())
+                {
+                    Assert.True(picture.Width > 0 && picture.Width <= view.Width, name);
+                }
+            }
+        }
+    }
+
     // The jobs open the written file (Process.Start of the file). Under Mono that runs the desktop's
     // opener (xdg-open ...) when one is on the PATH; with none it tries the file itself and fails,
     // and the program shows its message. The PATH is emptied meanwhile, so that no program starts.

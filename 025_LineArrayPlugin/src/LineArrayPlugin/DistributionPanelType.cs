@@ -14,7 +14,7 @@ namespace LineArrayPlugin
     /// clears it. The pointer's bin goes to MessageHandler; "Save image" hands the drawing to
     /// ImageHandler.
     /// </summary>
-    internal class DistributionPanelType : DockContent
+    internal class DistributionPanelType : DockContent, IImageSource
     {
         private readonly Panel plot = new Panel { Dock = DockStyle.Fill, BackColor = Color.White };
         private readonly List<EnergyHistogram> histograms = new List<EnergyHistogram>();
@@ -61,6 +61,13 @@ namespace LineArrayPlugin
 
         /// <summary>Whether the window shows a distribution (the report then takes its picture).</summary>
         public bool IsTopViewVisible() => histograms.Count > 0;
+
+        /// <summary>File > Export picture takes the distribution as the window shows it.</summary>
+        public bool HasImage() => IsTopViewVisible();
+
+        public Bitmap GetImage() => RenderImage(plot.ClientSize.Width, plot.ClientSize.Height);
+
+        public Bitmap CaptureImage(int width, int height) => RenderImage(width, height);
 
         /// <summary>The distribution drawn on a new picture of the given size.</summary>
         public Bitmap RenderImage(int width, int height)
@@ -127,7 +134,7 @@ namespace LineArrayPlugin
                 return;
             }
 
-            ImageHandler(RenderImage(plot.ClientSize.Width, plot.ClientSize.Height));
+            ImageHandler(GetImage());
         }
     }
 }

@@ -9,7 +9,7 @@ namespace LineArrayPlugin
     /// project. uvoe gets the chart's status text, fgit the picture "Save image" takes; adgg
     /// takes up the project anew after a mapping change and adgc redraws (as rykr and rykq below).
     /// </summary>
-    internal class ExportOptions : DockContent
+    internal class ExportOptions : DockContent, IImageSource
     {
         private readonly ProjectModel project;
         private readonly FrequencyChart chart;
@@ -22,7 +22,7 @@ namespace LineArrayPlugin
             chart = new FrequencyChart(entryTracker, changeReceiver) { Dock = DockStyle.Fill, Project = project };
             Controls.Add(chart);
             ContextMenuStrip menu = new ContextMenuStrip();
-            menu.Items.Add("Save image", null, (sender, e) => fgit?.Invoke(chart.RenderBitmap(chart.Width, chart.Height)));
+            menu.Items.Add("Save image", null, (sender, e) => fgit?.Invoke(GetImage()));
             chart.ContextMenuStrip = menu;
         }
 
@@ -43,6 +43,13 @@ namespace LineArrayPlugin
 
         /// <summary>The receivers' frequency responses drawn on a new picture (the report's).</summary>
         public Bitmap RenderReceiverMap(int width, int height) => chart.RenderBitmap(width, height);
+
+        /// <summary>File > Export picture takes the chart as the window shows it.</summary>
+        public bool HasImage() => chart.Visible;
+
+        public Bitmap GetImage() => RenderReceiverMap(chart.Width, chart.Height);
+
+        public Bitmap CaptureImage(int width, int height) => RenderReceiverMap(width, height);
     }
 
     /// <summary>
@@ -50,7 +57,7 @@ namespace LineArrayPlugin
     /// on the chart's axes opens the main window's options at the chart's page. xcgb gets the zoom text, kenn the
     /// picture "Save image" takes; rykr takes up the project's sources anew, rykq redraws.
     /// </summary>
-    internal class TimeOfArrivalPanelType : DockContent, IChangeReceiver
+    internal class TimeOfArrivalPanelType : DockContent, IChangeReceiver, IImageSource
     {
         private readonly ProjectModel project;
         private readonly TimeOfArrivalChart chart;
@@ -63,7 +70,7 @@ namespace LineArrayPlugin
             chart = new TimeOfArrivalChart(entryTracker, soundSources, this) { Dock = DockStyle.Fill, Project = project };
             Controls.Add(chart);
             ContextMenuStrip menu = new ContextMenuStrip();
-            menu.Items.Add("Save image", null, (sender, e) => kenn?.Invoke(chart.RenderBitmap(chart.Width, chart.Height)));
+            menu.Items.Add("Save image", null, (sender, e) => kenn?.Invoke(GetImage()));
             chart.ContextMenuStrip = menu;
         }
 
@@ -78,6 +85,13 @@ namespace LineArrayPlugin
         public void rykr() => chart.Project = project;
 
         public void rykq() => chart.RefreshChart();
+
+        /// <summary>File > Export picture takes the chart as the window shows it.</summary>
+        public bool HasImage() => chart.Visible;
+
+        public Bitmap GetImage() => CaptureImage(chart.Width, chart.Height);
+
+        public Bitmap CaptureImage(int width, int height) => chart.RenderBitmap(width, height);
 
         /// <summary>The key MainWindow.GetDockContent finds this window by in a saved layout.</summary>
         protected override string GetPersistString() => "TimeOfArrival";
