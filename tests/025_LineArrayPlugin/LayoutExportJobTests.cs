@@ -83,6 +83,24 @@ public class LayoutExportJobTests : IDisposable
         }
     }
 
+    // The name's extension picks the other formats: .rtf RTF, .docx DOCX, any other PDF.
+    [Fact]
+    public void TheReportIsWrittenInTheFormatItsNameAsksFor()
+    {
+        var expected = new Dictionary<string, string> { { "rtf", "{\\rtf1" }, { "docx", "PK" }, { "report", "%PDF-" } };
+        foreach (var format in expected)
+        {
+            var file = Path.Combine(folder, "report." + format.Key);
+            using (var s = new MainWindowSession())
+            {
+                WithoutOpeners(() => ModalWindows.ChooseFile(file, () => s.Click("createReportMenuItem")));
+            }
+            string text = File.ReadAllText(file, System.Text.Encoding.GetEncoding(28591));
+            Assert.StartsWith(format.Value, text);
+            Assert.True(format.Key != "docx" || text.Contains("word/document.xml"));
+        }
+    }
+
     // File > Export picture offers each shown view that can give its picture, and the picture is the
     // view's drawing. (The save dialog after it refuses its hidden file types: README, Jobs.)
     [Fact]
