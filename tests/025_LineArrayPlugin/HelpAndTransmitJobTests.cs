@@ -94,6 +94,28 @@ public class HelpAndTransmitJobTests
         }
     }
 
+    // Help > Index, the website and the news sign-up hand their document or address to the desktop
+    // (Process.Start). The help document is not shipped, and the addresses are the plain texts of
+    // their readable keys, so each start fails, and the program warns that it could not open it.
+    [Fact]
+    public void HelpTheWebsiteAndTheNewsSignUpWarnWhenTheDesktopCannotOpenThem()
+    {
+        using (var s = new MainWindowSession())
+        {
+            IProjectInfo product = LineArrayPlugin.ServiceLocator.GetServices();
+            var warnings = new Dictionary<string, string>
+            {
+                { "indexToolStripMenuItem", string.Format(BRASATRA.Focus.Strings.sehn, "\"" + product.Email + "\"") },
+                { "easeFocusWebsiteToolStripMenuItem", string.Format(BRASATRA.Focus.Strings.seil, product.Address) },
+                { "signUpForNewsToolStripMenuItem", string.Format(BRASATRA.Focus.Strings.ErrorOpeningLink, product.PostalCode) },
+            };
+            foreach (var item in warnings)
+            {
+                Assert.Equal(item.Value, Assert.Single(Windows(() => s.Click(item.Key))).Text);
+            }
+        }
+    }
+
     [Fact]
     public void HelpShowsTheAboutBoxOfTheProductAndOfTheProjectsSystem()
     {
