@@ -102,7 +102,7 @@ public class LayoutExportJobTests : IDisposable
     }
 
     // File > Export picture offers each shown view that can give its picture, and the picture is the
-    // view's drawing. (The save dialog after it refuses its hidden file types: README, Jobs.)
+    // view's drawing (README, Jobs: no file is written).
     [Fact]
     public void ExportPictureOffersTheShownViewsPictures()
     {
@@ -121,6 +121,9 @@ public class LayoutExportJobTests : IDisposable
                     Assert.True(picture.Width > 0 && picture.Width <= view.Width, name);
                 }
             }
+            // The click takes the picture to the save dialog, which refuses the hidden file types.
+            var refusal = Assert.Throws<ArgumentException>(() => s.Click("exportTopViewToolStripMenuItem"));
+            Assert.Contains("set_Filter", refusal.StackTrace);
         }
     }
 
