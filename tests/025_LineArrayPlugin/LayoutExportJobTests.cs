@@ -108,7 +108,7 @@ public class LayoutExportJobTests : IDisposable
     {
         using (var s = new MainWindowSession())
         {
-            foreach (string name in new[] { "exportTopViewToolStripMenuItem", "exportFrequencyResponseToolStripMenuItem", "exportTimeOfArrivalToolStripMenuItem" })
+            foreach (string name in new[] { "exportTopViewToolStripMenuItem", "exportFrequencyResponseToolStripMenuItem", "exportTimeOfArrivalToolStripMenuItem", "exportGlobalFilterToolStripMenuItem" })
             {
                 var item = s.Field<ToolStripMenuItem>(name);
                 var view = (DockContent)item.Tag;

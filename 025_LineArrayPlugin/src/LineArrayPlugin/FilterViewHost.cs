@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -10,7 +11,7 @@ namespace LineArrayPlugin
     /// Bound to a filter bank (GlobalSettingsBinder), it also shows the bank's global gain (dB),
     /// delay (ms) and polarity above the content, with an indicator that they are active.
     /// </summary>
-    internal class FilterViewHost : DockContent, Geometry.IFilterView
+    internal class FilterViewHost : DockContent, Geometry.IFilterView, IImageSource
     {
         private readonly string key;
         private readonly FlowLayoutPanel settings = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, Visible = false };
@@ -92,6 +93,21 @@ namespace LineArrayPlugin
         public object pycl()
         {
             return this;
+        }
+
+        /// <summary>File > Export picture takes the content as the window shows it.</summary>
+        public bool HasImage() => content != null && content.Visible;
+
+        public Bitmap GetImage() => CaptureImage(content.Width, content.Height);
+
+        public Bitmap CaptureImage(int width, int height) => PictureOf(content, width, height);
+
+        /// <summary>A control's drawing on a new picture of the given size.</summary>
+        internal static Bitmap PictureOf(Control control, int width, int height)
+        {
+            Bitmap picture = new Bitmap(Math.Max(1, width), Math.Max(1, height));
+            control.DrawToBitmap(picture, new Rectangle(0, 0, picture.Width, picture.Height));
+            return picture;
         }
 
         protected override string GetPersistString()

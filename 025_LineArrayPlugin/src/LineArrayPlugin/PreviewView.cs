@@ -1,4 +1,6 @@
 using System.ComponentModel.Composition;
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -20,7 +22,7 @@ namespace LineArrayPlugin
     }
 
     [Export]
-    internal class PreviewView : DockContent, IPreviewView
+    internal class PreviewView : DockContent, IPreviewView, IImageSource
     {
         public PreviewView()
         {
@@ -63,6 +65,15 @@ namespace LineArrayPlugin
                 }
             }
         }
+
+        /// <summary>File > Export picture takes the previewed content as the pane shows it.</summary>
+        public bool HasImage() => Previewed != null && Previewed.Visible;
+
+        public Bitmap GetImage() => CaptureImage(Previewed.Width, Previewed.Height);
+
+        public Bitmap CaptureImage(int width, int height) => FilterViewHost.PictureOf(Previewed, width, height);
+
+        private Control Previewed => Controls.Cast<Control>().FirstOrDefault();
 
         private bool isEmpty;
     }
