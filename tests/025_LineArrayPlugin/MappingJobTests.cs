@@ -103,6 +103,19 @@ public class MappingJobTests
         });
     }
 
+    // File > New leaves nothing of the old project's mapping: its source and area are gone.
+    [Fact]
+    public void ANewProjectMapsNothingOfTheOldOne()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            ModalWindows.Answer(DialogResult.No, () => s.Click("newProjectToolStripMenuItem"));
+            Assert.Empty(s.Project.MappingSoundSources);
+            Assert.Empty(s.Project.MappingAudienceAreas);
+        });
+    }
+
     private static void InWindow(Action<MainWindowSession> steps)
     {
         using (var s = new MainWindowSession())

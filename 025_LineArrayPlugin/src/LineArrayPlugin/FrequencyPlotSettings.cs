@@ -244,11 +244,11 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Checks exactly these sources.
+        /// Checks exactly these sources, of those listed.
         /// </summary>
         public void bcqe(List<IWorkspaceItem> active)
         {
-            selectedSources = active.ToList();
+            selectedSources = active.Where(sources.Contains).ToList();
             RebuildSourceItems();
         }
 
@@ -262,11 +262,12 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Checks exactly these audience areas.
+        /// Checks exactly these audience areas, of those listed (a new project keeps the old
+        /// project's mapped areas, whose zones are gone).
         /// </summary>
         public void yohh(List<IElement2> active)
         {
-            selectedElements = active.ToList();
+            selectedElements = active.Where(elements.Contains).ToList();
             RebuildAreaItems();
         }
 
