@@ -48,7 +48,7 @@ namespace BRASATRA.Focus
         public static string HeightLimitMessage { get { return "Height limit exceeded: {0}"; } }
         public static string HeightLimitMessageSecondary { get { return "Secondary height limit exceeded: {0}"; } }
         public static string HeightLimitsHeaderFormat { get { return "Height limits [{0}]"; } }
-        public static string HintNoSectionItems { get { return "No audience zone."; } }
+        public static string HintNoSectionItems { get { return "No section items."; } }
         public static string HintNoSelection { get { return "Nothing selected."; } }
         public static string HintNotReady { get { return "Not ready."; } }
         public static string Hz4DigitsLarge { get { return "{0} Hz"; } }
