@@ -103,6 +103,20 @@ public class MappingJobTests
         });
     }
 
+    // Unticking the selected source in the toolbar takes it off the mapping, and it stays off.
+    [Fact]
+    public void UntickingTheSelectedSourceTakesItOffTheMapping()
+    {
+        InWindow(s =>
+        {
+            var sources = MapOneBoxOverOneZone(s).hudo.Items.OfType<ToolStripDropDownButton>().First();
+            sources.DropDownItems.Cast<ToolStripItem>().Single().PerformClick();
+            s.Pump();
+            Assert.Empty(s.Project.MappingSoundSources);
+            Assert.False(((ToolStripMenuItem)sources.DropDownItems[0]).Checked);
+        });
+    }
+
     // File > New leaves nothing of the old project's mapping: its source and area are gone.
     [Fact]
     public void ANewProjectMapsNothingOfTheOldOne()
@@ -151,7 +165,12 @@ public class MappingJobTests
     {
         foreach (ToolStripDropDownButton list in toolbar.hudo.Items.OfType<ToolStripDropDownButton>())
         {
-            list.DropDownItems.Cast<ToolStripItem>().Single().PerformClick();
+            // The selected source may be ticked already: the mapping takes it once a zone comes.
+            var item = (ToolStripMenuItem)list.DropDownItems.Cast<ToolStripItem>().Single();
+            if (!item.Checked)
+            {
+                item.PerformClick();
+            }
             s.Pump();
         }
         Assert.Equal(1, s.Project.MappingSoundSources.Count);

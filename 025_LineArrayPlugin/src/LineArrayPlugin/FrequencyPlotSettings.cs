@@ -32,6 +32,7 @@ namespace LineArrayPlugin
         private List<IWorkspaceItem> selectedSources = new List<IWorkspaceItem>();
         private List<IElement2> selectedElements = new List<IElement2>();
         private List<AudienceZoneBase> zones = new List<AudienceZoneBase>();
+        private IWorkspaceItem current;
         private BandSet bands;
         private bool expertMode;
         private bool updating;
@@ -285,11 +286,14 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The project tells its current source whenever its mapped areas change: while no source
-        /// is chosen, the mapping takes that one (if it is listed).
+        /// is chosen, the mapping takes a source that has become current (if it is listed). One
+        /// that stays current is not taken again once the user has unticked it.
         /// </summary>
         public void SetCurrent(IWorkspaceItem item)
         {
-            if (selectedSources.Count == 0 && item != null && sources.Contains(item))
+            bool becameCurrent = item != current;
+            current = item;
+            if (becameCurrent && selectedSources.Count == 0 && item != null && sources.Contains(item))
             {
                 selectedSources.Add(item);
                 RebuildSourceItems();
