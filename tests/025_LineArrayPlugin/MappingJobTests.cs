@@ -117,6 +117,27 @@ public class MappingJobTests
         });
     }
 
+    // A receiver placed in the top view gets the frequency view's plot of its levels (its own
+    // scale in dB, not the levels less those of a reference receiver).
+    [Fact]
+    public void AReceiverPlacedInTheZoneIsPlottedInTheFrequencyView()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            var top = s.Field<TopViewDockContent>("topView");
+            typeof(TopViewDockContent).GetMethod("PlaceReceiver", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(top, new object[] { new PointF(10, 0), new PointF(11, 0) });
+            var view = s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("frequencyResponseView");
+            view.Activate();
+            var chart = Private<FrequencyChart>(view, "chart");
+            Assert.True(WaitFor(s, () => chart.LevelsByReceiver != null && chart.LevelsByReceiver.Count == 1));
+            double[] levels = chart.LevelsByReceiver.Values.Single();
+            Assert.InRange(levels.Max(), chart.YAxis.Minimum - 0.01, chart.YAxis.Maximum + 0.01);
+            Assert.True(levels.Max() > 60);
+        });
+    }
+
     // File > New leaves nothing of the old project's mapping: its source and area are gone.
     [Fact]
     public void ANewProjectMapsNothingOfTheOldOne()

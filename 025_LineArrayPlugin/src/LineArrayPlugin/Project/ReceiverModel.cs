@@ -93,9 +93,10 @@ namespace LineArrayPlugin
         public int Number { get; set; }
 
         /// <summary>
-        /// The receiver's place in the project's receiver list.
+        /// The receiver's number (Number, which the project makes unique), under the name the
+        /// receiver list and the frequency chart key and colour receivers by.
         /// </summary>
-        public int Index { get; set; }
+        public int Index { get { return Number; } set { Number = value; } }
 
         public IElement2 Anchor { get; set; }
 
