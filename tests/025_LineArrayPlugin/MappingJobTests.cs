@@ -118,10 +118,11 @@ public class MappingJobTests
     }
 
     // A receiver placed in the top view gets the frequency view's plot of its levels (its own
-    // scale in dB, not the levels less those of a reference receiver).
+    // scale in dB, not the levels less those of a reference receiver), band by band.
     [Fact]
     public void AReceiverPlacedInTheZoneIsPlottedInTheFrequencyView()
     {
+        MainWindow.AppSettings.MappingSettingsBandwidth = 0;
         InWindow(s =>
         {
             MapOneBoxOverOneZone(s);
@@ -135,6 +136,9 @@ public class MappingJobTests
             double[] levels = chart.LevelsByReceiver.Values.Single();
             Assert.InRange(levels.Max(), chart.YAxis.Minimum - 0.01, chart.YAxis.Maximum + 0.01);
             Assert.True(levels.Max() > 60);
+            // Its bands are third octaves while the mapping takes a third-octave band, and they
+            // end at the top of the audible range.
+            Assert.Equal("20.2k", chart.BandLabels.Last());
         });
     }
 

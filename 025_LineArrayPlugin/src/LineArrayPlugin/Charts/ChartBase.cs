@@ -210,9 +210,14 @@ namespace LineArrayPlugin
             var ticks = new List<PriorityLabel>();
             foreach (ChartPoint point in points)
             {
-                string label = (point.LabelFlags & ChartColor.Label) != 0 || point.LabelFlags == ChartColor.Default ? point.Label : "";
-                Features priority = (point.TickFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
-                Features gridPriority = (point.LabelFlags & ChartColor.Major) != 0 ? Features.Flag2 : Features.Flag1;
+                bool labelled = (point.LabelFlags & ChartColor.Label) != 0 || point.LabelFlags == ChartColor.Default;
+                string label = labelled ? point.Label : "";
+                // The tick layout takes the first level (Flag1, Flag2, ...) whose ticks' labels
+                // all fit, and a tick belongs to every level whose bit it has: so each tick is at
+                // level 1, a labelled one at 2 too, a major label at 3 too (its grid line likewise).
+                bool majorLabel = (point.LabelFlags & ChartColor.Major) != 0;
+                Features priority = Features.Flag1 | (labelled ? Features.Flag2 : 0) | (majorLabel ? Features.Flag3 : 0);
+                Features gridPriority = Features.Flag1 | ((point.TickFlags & ChartColor.Major) != 0 ? Features.Flag2 : 0) | (majorLabel ? Features.Flag3 : 0);
                 ticks.Add(new PriorityLabel(point.Value, label, priority, gridPriority));
             }
             switch (axis)

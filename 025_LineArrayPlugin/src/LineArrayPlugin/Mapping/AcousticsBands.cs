@@ -3,16 +3,17 @@ using LineArrayPlugin;
 /// <summary>
 /// The frequency band sets the program computes and shows in (011's Acoustics, with the
 /// program's band sets). All start from 7.8125 Hz (1 kHz / 2^7), so their bands line up:
-/// Standard (and semd) is the calculation grid, 24 bands an octave up to 20 kHz; Octave and
-/// ThirdOctave are the display resolutions (FrequencyView_BandResolution 1 and 2).
+/// Standard (and semd) is the calculation grid, 24 bands an octave up to 20 kHz; ThirdOctave and
+/// Octave are the display resolutions (FrequencyView_BandResolution 1 and 2: the main window
+/// shows third octaves while the mapping takes a third-octave band, octaves for wider bands).
 /// </summary>
 public partial class Acoustics
 {
     public enum PathKind
     {
         Standard = 0,
-        Octave = 1,
-        ThirdOctave = 2,
+        ThirdOctave = 1,
+        Octave = 2,
         semd = Standard,
     }
 
@@ -43,9 +44,9 @@ public partial class Acoustics
             case PathKind.Octave:
                 return new BandSet(LowestBand, 1, 12);
             case PathKind.ThirdOctave:
-                return new BandSet(LowestBand, 3, 75);
+                return new BandSet(LowestBand, 3, 35);
             case PathKind.Standard:
-                return new BandSet(LowestBand, 24, 593);
+                return new BandSet(LowestBand, 24, 273);
         }
         throw new System.ArgumentOutOfRangeException("kind");
     }
