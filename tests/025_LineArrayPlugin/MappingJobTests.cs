@@ -120,7 +120,7 @@ public class MappingJobTests
     // A receiver placed in the top view gets the frequency view's plot of its levels (its own
     // scale in dB, not the levels less those of a reference receiver), band by band.
     [Fact]
-    public void AReceiverPlacedInTheZoneIsPlottedInTheFrequencyView()
+    public void AReceiverPlacedInTheZoneIsPlottedInTheFrequencyAndTimeOfArrivalViews()
     {
         MainWindow.AppSettings.MappingSettingsBandwidth = 0;
         InWindow(s =>
@@ -139,6 +139,15 @@ public class MappingJobTests
             // Its bands are third octaves while the mapping takes a third-octave band, and they
             // end at the top of the audible range.
             Assert.Equal("20.2k", chart.BandLabels.Last());
+
+            // Selected, the receiver gets the time-of-arrival view's plot: the box 10 m away
+            // arrives after about 29 ms.
+            s.Project.Attach(s.Window, s.Project.Strokes[0]);
+            s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView").Activate();
+            var arrivals = Private<TimeOfArrivalChart>(s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView"), "chart");
+            Func<System.Collections.Generic.Dictionary<IWorkspaceItem, double>> times = () => Private<System.Collections.Generic.Dictionary<IWorkspaceItem, double>>(arrivals, "_timeOfArrivalMsReal");
+            Assert.True(WaitFor(s, () => times() != null && times().Count == 1));
+            Assert.InRange(times().Values.Single(), 28.0, 31.0);
         });
     }
 

@@ -53,7 +53,8 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// The time-of-arrival window: hosts the TimeOfArrivalChart of the project's sources; a click
+    /// The time-of-arrival window: hosts the TimeOfArrivalChart of the project's sources at the
+    /// receiver selected last; a click
     /// on the chart's axes opens the main window's options at the chart's page. xcgb gets the zoom text, kenn the
     /// picture "Save image" takes; rykr takes up the project's sources anew, rykq redraws.
     /// </summary>
@@ -68,6 +69,8 @@ namespace LineArrayPlugin
             Text = "Time of Arrival";
             TabText = Text;
             chart = new TimeOfArrivalChart(entryTracker, soundSources, this) { Dock = DockStyle.Fill, Project = project };
+            // The chart shows the arrivals at the receiver selected last (its region).
+            soundSources.ValueChanged += selected => chart.CurrentRegion = selected as ReceiverModel ?? chart.CurrentRegion;
             Controls.Add(chart);
             ContextMenuStrip menu = new ContextMenuStrip();
             menu.Items.Add("Save image", null, (sender, e) => kenn?.Invoke(GetImage()));
