@@ -106,7 +106,9 @@ namespace LineArrayPlugin
     /// <summary>
     /// Starts the mapping calculation with the program (ItemInitializer finishes every IFinalizer2
     /// at start-up): binds the audience zones' mapping (ZoneMappingAggregatorFactory) to the
-    /// aggregated progress; disposing stops it.
+    /// aggregated progress; disposing stops it. The level lines' levels, which the level view
+    /// draws, are kept up to date from the start too: the container makes their updater for this
+    /// part (and disposes it).
     /// </summary>
     internal class MappingCalculationStart : IFinalizer2, IDisposable
     {
@@ -114,10 +116,11 @@ namespace LineArrayPlugin
         private readonly IAttachable progress;
         private IDisposable binding;
 
-        public MappingCalculationStart(IBinderHandle mapping, IAttachable progress)
+        public MappingCalculationStart(IBinderHandle mapping, IAttachable progress, MappingLevelsUpdater levelLines)
         {
             Guard.NotNull(mapping, "mapping");
             Guard.NotNull(progress, "progress");
+            Guard.NotNull(levelLines, "levelLines");
             this.mapping = mapping;
             this.progress = progress;
         }

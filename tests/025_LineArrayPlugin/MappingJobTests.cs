@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -145,9 +146,27 @@ public class MappingJobTests
             s.Project.Attach(s.Window, s.Project.Strokes[0]);
             s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView").Activate();
             var arrivals = Private<TimeOfArrivalChart>(s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView"), "chart");
-            Func<System.Collections.Generic.Dictionary<IWorkspaceItem, double>> times = () => Private<System.Collections.Generic.Dictionary<IWorkspaceItem, double>>(arrivals, "_timeOfArrivalMsReal");
+            Func<Dictionary<IWorkspaceItem, double>> times = () => Private<Dictionary<IWorkspaceItem, double>>(arrivals, "_timeOfArrivalMsReal");
             Assert.True(WaitFor(s, () => times() != null && times().Count == 1));
             Assert.InRange(times().Values.Single(), 28.0, 31.0);
+        });
+    }
+
+    // The level view draws the level over the distance through the mapped zone: it falls from
+    // the box's near end of the zone to the far end.
+    [Fact]
+    public void TheLevelViewDrawsTheLevelFallingOverTheZone()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            var view = s.Field<LevelViewDockContent>("levelView");
+            view.Activate();
+            var chart = Private<LevelView>(view, "levelView");
+            Func<List<List<Point2D>>> lines = () => Private<List<List<Point2D>>>(chart, "linesData");
+            Assert.True(WaitFor(s, () => lines() != null && lines().Any(line => line.Count > 2)));
+            var levels = lines().First(line => line.Count > 2);
+            Assert.True(levels.First().CoordinateY > levels.Last().CoordinateY + 6);
         });
     }
 
