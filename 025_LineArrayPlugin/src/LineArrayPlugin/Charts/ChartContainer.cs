@@ -70,7 +70,11 @@ namespace LineArrayPlugin
 
         public bool PanEnabled { get; set; }
 
-        public AxisKind Kind { get; set; }
+        /// <summary>
+        /// No labels until a view asks for them (the top view, the array view and the visualizer
+        /// do); the level view lays the canvas over its own chart, whose axes stay the labelled ones.
+        /// </summary>
+        public AxisKind Kind { get; set; } = AxisKind.Hidden;
 
         public AxisScale Scale { get; set; }
 
