@@ -160,23 +160,11 @@ public class EditJobTests
     /// order and confirms it (its accept button).</summary>
     private static void Type(string[] texts, Action action)
     {
-        using (var timer = new Timer { Interval = 200 })
+        ModalWindows.Visit(form =>
         {
-            timer.Tick += (sender, e) =>
-            {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
-                {
-                    var boxes = ModalWindows.Descendants(form).OfType<TextBox>().ToArray();
-                    for (int i = 0; i < texts.Length && i < boxes.Length; i++)
-                        boxes[i].Text = texts[i];
-                    if (form.AcceptButton != null)
-                        form.AcceptButton.PerformClick();
-                    else
-                        form.Close();
-                }
-            };
-            timer.Start();
-            action();
-        }
+            var boxes = ModalWindows.Descendants(form).OfType<TextBox>().ToArray();
+            for (int i = 0; i < texts.Length && i < boxes.Length; i++)
+                boxes[i].Text = texts[i];
+        }, action);
     }
 }

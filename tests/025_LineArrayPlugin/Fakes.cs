@@ -128,6 +128,28 @@ static class ModalWindows
         }
     }
 
+    /// <summary>Runs an action and hands each modal window it shows to <paramref name="look"/>,
+    /// then confirms the window (its accept button) or closes it when it has none.</summary>
+    public static void Visit(Action<Form> look, Action action)
+    {
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+                {
+                    look(form);
+                    if (form.AcceptButton != null)
+                        form.AcceptButton.PerformClick();
+                    else
+                        form.Close();
+                }
+            };
+            timer.Start();
+            action();
+        }
+    }
+
     /// <summary>A window's controls and all the controls inside them.</summary>
     public static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
     {

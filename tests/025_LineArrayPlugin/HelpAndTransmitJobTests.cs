@@ -22,29 +22,17 @@ public class HelpAndTransmitJobTests
     private static List<Seen> Windows(Action action)
     {
         var seen = new List<Seen>();
-        using (var timer = new Timer { Interval = 200 })
+        ModalWindows.Visit(form =>
         {
-            timer.Tick += (sender, e) =>
+            // Mono's message box draws its text itself.
+            var message = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            seen.Add(new Seen
             {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
-                {
-                    // Mono's message box draws its text itself.
-                    var message = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                    seen.Add(new Seen
-                    {
-                        Kind = form.GetType(),
-                        Caption = form.Text,
-                        Text = message != null ? (string)message.GetValue(form) : string.Join("|", form.Controls.OfType<Label>().Select(l => l.Text)),
-                    });
-                    if (form.AcceptButton != null)
-                        form.AcceptButton.PerformClick();
-                    else
-                        form.Close();
-                }
-            };
-            timer.Start();
-            action();
-        }
+                Kind = form.GetType(),
+                Caption = form.Text,
+                Text = message != null ? (string)message.GetValue(form) : string.Join("|", form.Controls.OfType<Label>().Select(l => l.Text)),
+            });
+        }, action);
         return seen;
     }
 
