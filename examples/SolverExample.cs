@@ -18,6 +18,21 @@ public static class SolverExample
             return 2;
         }
         var values = args.Skip(1).Select(ParseComplex).ToArray();
+        try
+        {
+            Solve(n, values);
+        }
+        catch (Exception e) when (e.GetType() == typeof(Exception))
+        {
+            // The solvers' own checks (a singular matrix) throw a plain Exception with their answer.
+            Console.WriteLine(e.Message);
+            return 1;
+        }
+        return 0;
+    }
+
+    private static void Solve(int n, Complex[] values)
+    {
         if (values.All(v => v.Imaginary == 0))
         {
             var a = new RealMatrix(n, n);
@@ -41,7 +56,6 @@ public static class SolverExample
             for (int i = 0; i < n; i++)
                 Console.WriteLine("x{0} = {1}", i + 1, x[i]);
         }
-        return 0;
     }
 
     private static Complex ParseComplex(string text)

@@ -6,13 +6,14 @@ using System.Linq;
 /// 019: for a sample of numbers between LOW and HIGH (019 LOW HIGH X1 X2 ...): its mean with a 95 %
 /// margin, whether it passes the Kolmogorov-Smirnov test for a uniform spread over [LOW, HIGH], the
 /// Clopper-Pearson interval of the share above the middle, and the natural spline through the
-/// sample (at 0, 1, 2, ...) halfway between its points.
+/// sample (at 0, 1, 2, ...) halfway between its points. The sample has three values at least.
 /// </summary>
 public static class StatisticsExample
 {
     public static int Run(string[] args)
     {
-        if (args.Length < 4)
+        // The natural spline needs three points at least (one interior knot).
+        if (args.Length < 5)
         {
             Console.Error.WriteLine("usage: 019 LOW HIGH X1 X2 X3 ...");
             return 2;

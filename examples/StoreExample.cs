@@ -26,12 +26,14 @@ public static class StoreExample
             else if (pair[1].Contains(",") && pair[1].Split(',').All(p => int.TryParse(p, out _))) store.SetIntArray(pair[0], pair[1].Split(',').Select(int.Parse).ToArray());
             else store.SetString(pair[0], pair[1]);
         }
+        // A repeated key holds only its last value.
+        var keys = pairs.Select(p => p[0]).Distinct().ToArray();
         var bytes = store.SerializeToBytes(true);
-        Console.WriteLine("{0} values in {1} bytes", pairs.Length, bytes.Length);
+        Console.WriteLine("{0} values in {1} bytes", keys.Length, bytes.Length);
         var read = new TypedDictionaryStore();
         read.DeserializeFromBytes(bytes, true);
-        foreach (var pair in pairs)
-            Console.WriteLine("{0} = {1}", pair[0], Describe(read, pair[0]));
+        foreach (var key in keys)
+            Console.WriteLine("{0} = {1}", key, Describe(read, key));
         return 0;
     }
 
