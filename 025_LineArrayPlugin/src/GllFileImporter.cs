@@ -109,7 +109,7 @@ namespace LineArrayPlugin
 
         private bool IsEmptyDirectory(string directory)
         {
-            return !fileSystem.Directory.GetFiles(directory).Any();
+            return !fileSystem.Directory.GetFileSystemEntries(directory).Any();
         }
     }
 }

@@ -887,7 +887,21 @@ namespace LineArrayPlugin
             ProgressCounter counter = new ProgressCounter();
             gllImporter = new GllFileImporter(services.mwcw, SystemFileLoader.GetSearchDirectories().Select(directory => directory.FullName), services.mwcv, services.mwci);
             importRunner = new ImportProgressRunner(new BatchImportProgress(gllImporter), new ProgressDialogPresenter(new ReportFactoryBase.tuek(), counter), counter, new ReportFactoryBase.tudu());
+            // A file that can't be imported stays where it is; once the scan has ended, it is told
+            // of with its error.
+            List<string> failedFiles = new List<string>();
+            string scannedFile = null;
+            gllImporter.FileStarted += file => scannedFile = file;
+            gllImporter.ErrorOccurred += error => failedFiles.Add(scannedFile + ": " + error.Message);
             importRunner.RunImport();
+            if (failedFiles.Count > 0)
+            {
+                MessageBox messageBox = CreateMessageBox();
+                messageBox.cljx = Strings.ImportFailed + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, failedFiles);
+                messageBox.cljy = Strings.ImportCaption;
+                messageBox.cljw = MessageIcon.Warning;
+                messageBox.ttes();
+            }
         }
 
         private void InitializeProjectNode()

@@ -11,7 +11,7 @@ using Xunit;
 public class HelpAndTransmitJobTests
 {
     /// <summary>A modal window as the user saw it: its kind, caption and text.</summary>
-    private sealed class Seen
+    internal sealed class Seen
     {
         public Type Kind;
         public string Caption;
@@ -19,7 +19,7 @@ public class HelpAndTransmitJobTests
     }
 
     /// <summary>Runs an action and notes each modal window it shows, then confirms or closes it.</summary>
-    private static List<Seen> Windows(Action action)
+    internal static List<Seen> Windows(Action action)
     {
         var seen = new List<Seen>();
         ModalWindows.Visit(form =>

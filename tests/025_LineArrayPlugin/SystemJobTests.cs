@@ -45,6 +45,25 @@ public class SystemJobTests
     }
 
     [Fact]
+    public void TheScanTellsOfAFileItCannotDecodeAndKeepsTheFoldersStillHoldingIt()
+    {
+        var userData = UserData("Tower 12");
+        var sub = Directory.CreateDirectory(Path.Combine(userData, "Temp", "sub")).FullName;
+        File.WriteAllText(Path.Combine(sub, "bad.gll"), "name = Broken\nthis line is not a key\n");
+        MainWindowSession s = null;
+        var seen = HelpAndTransmitJobTests.Windows(() => s = Start(userData));
+        using (s)
+        {
+            // The window opened: the readable definition is stored and its file deleted; the
+            // unreadable one is told of and stays, and so do the folders that still hold it.
+            Assert.Equal(new[] { "Tower 12" }, s.Field<AppServices>("services").mwci.CreateObjectsQuery().Execute().Select(item => item.Name));
+            Assert.False(File.Exists(Path.Combine(userData, "Temp", "Tower.gll")));
+            Assert.True(File.Exists(Path.Combine(sub, "bad.gll")));
+            Assert.Contains(seen, w => w.Caption == "Import" && w.Text.Contains("bad.gll: The system definition can't be decoded."));
+        }
+    }
+
+    [Fact]
     public void NoSourceIsAddedAndNoSystemChangedFromAnUnlicensedDefinition()
     {
         using (var s = Start(UserData("Tower 12")))
