@@ -22,7 +22,8 @@ public class StartTests
         }
     }
 
-    // --reset-settings puts the saved settings back to their defaults before the window opens.
+    // --reset-settings puts the saved settings back to their defaults before the window opens,
+    // also when none has been read yet, as at a new start (Reload forgets the values read).
     [Fact]
     public void ResetSettingsRestoresTheDefaults()
     {
@@ -31,6 +32,7 @@ public class StartTests
         {
             MainWindow.AppSettings.ExpertMode_FilterVisible = !filterVisible;
             MainWindow.AppSettings.Save();
+            MainWindow.AppSettings.Reload();
             StartAndClose("Program.exe", "--reset-settings");
             MainWindow.AppSettings.Reload();
             Assert.False(MainWindow.AppSettings.ExpertMode_FilterVisible);

@@ -23,6 +23,17 @@ namespace BRASATRA.Focus.Properties {
         }
 
         /// <summary>
+        /// Puts every setting back to its default. Mono's provider resets only the values already
+        /// read (none before the start reads one), so each is read first.
+        /// </summary>
+        public new void Reset() {
+            foreach (System.Configuration.SettingsProperty property in Properties) {
+                _ = this[property.Name];
+            }
+            base.Reset();
+        }
+
+        /// <summary>
         /// The settings' PropertyChanged, to be followed for as long as a subscription scope lasts.
         /// </summary>
         public PropertyChangedEvents PropertyChangedEvents => new PropertyChangedEvents(this);
