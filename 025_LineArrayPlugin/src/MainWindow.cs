@@ -1969,6 +1969,9 @@ namespace LineArrayPlugin
         private void LoadProject(string fileName)
         {
             calculation.nlma();
+            // The compound operation ends on every path: a rejected version and an error too.
+            try
+            {
             FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
             BinaryReader reader = new BinaryReader(stream);
             // The file begins with a length-prefixed string that holds the header document with
@@ -2029,7 +2032,11 @@ namespace LineArrayPlugin
                 messageBox.ttes();
             }
             project.FilePath = fileName;
+            }
+            finally
+            {
             calculation.nlmb();
+            }
             ApplyLoadedProject();
         }
 

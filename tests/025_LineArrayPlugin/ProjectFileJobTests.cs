@@ -71,6 +71,20 @@ public class ProjectFileJobTests : IDisposable
         }
     }
 
+    // File > Open of a file that is no project (a text file named .cs3) fails, and the edits
+    // after it are still recorded: the title gets its "*".
+    [Fact]
+    public void EditsAreRecordedAfterAFailedOpen()
+    {
+        File.WriteAllText(fileName, "no project");
+        using (var s = new MainWindowSession())
+        {
+            ModalWindows.ChooseFile(fileName, () => s.Click("openToolStripMenuItem"));
+            Type(s, "tbTitle", "Hall E");
+            Assert.Contains("*]", s.Window.Text);
+        }
+    }
+
     // A saved file heads File > Recent, and its entry opens it again.
     [Fact]
     public void TheRecentFilesEntryOpensTheFile()
