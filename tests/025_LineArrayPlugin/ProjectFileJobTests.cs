@@ -85,6 +85,20 @@ public class ProjectFileJobTests : IDisposable
         }
     }
 
+    // A saved project with a source opens again: the import view lists its unlicensed system and
+    // a warning says its source is dropped; once both are closed, the window is usable again.
+    [Fact]
+    public void TheWindowIsUsableAfterOpeningAProjectWithASource()
+    {
+        using (var s = new MainWindowSession())
+        {
+            s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), new StateStoreImpl()));
+            ModalWindows.ChooseFile(fileName, () => s.Click("saveasToolStripMenuItem"));
+            ModalWindows.ChooseFile(fileName, () => s.Click("openToolStripMenuItem"));
+            Assert.True(s.Window.Enabled);
+        }
+    }
+
     // A saved file heads File > Recent, and its entry opens it again.
     [Fact]
     public void TheRecentFilesEntryOpensTheFile()

@@ -37,10 +37,12 @@ public class SystemJobTests
             BRASATRA.Focus.Properties.Settings.Default.LastImportSystemDefinitionsDirectory = "";
             Assert.Equal(new[] { "Tower 12" }, search.Execute().Select(item => item.Name));
 
-            // File > Manage system definitions lists only licensed ones: none.
+            // File > Manage system definitions lists only licensed ones: none; closed, it gives the
+            // window back.
             var dialog = Shown(() => s.Click("toolStripMenuItemManageSystemDefinitions"));
             Assert.Equal("System definitions", dialog[0]);
             Assert.DoesNotContain("Tower 12", dialog);
+            Assert.True(s.Window.Enabled);
         }
     }
 
@@ -55,12 +57,14 @@ public class SystemJobTests
             Assert.DoesNotContain("Tower 12", picker);
             Assert.Empty(s.Project.Layout.Elements);
 
-            // Edit > Change system of a line array made below the licence check: none to choose, it stays.
+            // Edit > Change system of a line array made below the licence check: none to choose, it
+            // stays, and the closed dialog gives the window back.
             var array = AddArray(s);
             var info = array.Info;
             Assert.NotNull(Shown(() => s.Click("changeSystemToolStripMenuItem")));
             Assert.Same(array, Assert.Single(s.Project.Layout.Elements));
             Assert.Same(info, array.Info);
+            Assert.True(s.Window.Enabled);
         }
     }
 

@@ -3,6 +3,7 @@ global using ModalHostOptions = LineArrayPlugin.ModalHostSettings;
 global using DialogDefinition = LineArrayPlugin.ModalHostSettings;
 
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace LineArrayPlugin
@@ -167,13 +168,24 @@ namespace LineArrayPlugin
             if (form.FormBorderStyle == FormBorderStyle.FixedToolWindow || form.FormBorderStyle == FormBorderStyle.SizableToolWindow)
                 form.Show();
             else
-                form.ShowDialog();
+                ShowDialog();
         }
 
         /// <summary>Shows the window and returns once it is hidden or closed.</summary>
         public void ShowModal()
         {
+            ShowDialog();
+        }
+
+        /// <summary>Mono's ShowDialog disables the other windows and enables them again only when
+        /// the dialog closes with a result, not when it is hidden (as Close does): the windows
+        /// enabled before are enabled again once it returns.</summary>
+        private void ShowDialog()
+        {
+            var enabled = Application.OpenForms.Cast<Form>().Where(f => f.Enabled).ToArray();
             form.ShowDialog();
+            foreach (var window in enabled)
+                window.Enabled = true;
         }
 
         public void Hide()
