@@ -649,6 +649,8 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterTransient<Geometry.ILegendView, ReportFactoryBase.LegendView>(container);
             ContainerExtensions.RegisterTransient<Geometry.ILabelView, ReportFactoryBase.LabelView>(container);
             ContainerExtensions.RegisterTransient<Geometry.IRulerView, ReportFactoryBase.RulerView>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngeu, ReportFactoryBase.ColorLegendPanel>(container);
+            ContainerExtensions.RegisterTransient<Geometry.ngdy, ReportFactoryBase.SidebarSettingsView>(container);
             ContainerExtensions.RegisterTransient<Geometry.ViewState, ReportFactoryBase.ViewStateImpl>(container);
             // The chart container is built once, at registration time, before any resolve. Windsor
             // returns this same object for Key22. With managedExternally false, the container owns
@@ -722,6 +724,7 @@ namespace LineArrayPlugin
             ContainerExtensions.RegisterSingleton<ElementVisu, OriginMarkerGroup>(container);
             ContainerExtensions.RegisterSingleton<ElementVisu, ArrowLayer>(container);
             ContainerExtensions.RegisterSingleton<ElementVisu, HeightLimitVisu>(container);
+            ContainerExtensions.RegisterSingleton<ElementVisu, GridSeriesBinder>(container);
         }
 
         private void RegisterConnectorVisuals()

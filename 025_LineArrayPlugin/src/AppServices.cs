@@ -73,7 +73,7 @@ namespace LineArrayPlugin
             ITransaction mwbr,
             IRecorder transmitter,
             ISecondaryPropertiesState mwdk,
-            IHolder mwaj,
+            IPayload mwaj,
             IItemCollection2<IConnection> mwau,
             IEnabledSession mway,
             IItemCollection2<IItemContainer> mwav,
@@ -462,9 +462,10 @@ namespace LineArrayPlugin
         public ISecondaryPropertiesState mwdk { get; }
 
         /// <summary>
-        /// The side view's chart (its content goes into the side view window).
+        /// The side view's panel (ColorLegendBinding): its payload, the chart framed by its ruler
+        /// beside the colour legend, goes into the side view window.
         /// </summary>
-        public IHolder mwaj { get; }
+        public IPayload mwaj { get; }
 
         /// <summary>
         /// The object properties view's services (LogSink): the project's coverage links, whether

@@ -18,8 +18,6 @@ namespace LineArrayPlugin
         #region IHolder implementation
         #region Facade
         public object Content => this.gui.tazb();
-
-        public object ofpj => Content;
         #endregion // Facade
         #endregion // IHolder implementation
 

@@ -41,6 +41,8 @@ namespace LineArrayPlugin
         #region IPayload implementation
         #region Facade
         public object Payload => this.ui;
+
+        public object ofpj => this.Payload;
         #endregion // Facade
         #endregion // IPayload implementation
 

@@ -709,17 +709,17 @@ namespace LineArrayPlugin
         {
             get;
         }
-
-        /// <summary>Content under the name the main window reads it by.</summary>
-        object ofpj
-        {
-            get;
-        }
     }
 
     internal interface IPayload
     {
         object Payload
+        {
+            get;
+        }
+
+        /// <summary>The payload under the name the main window reads it by.</summary>
+        object ofpj
         {
             get;
         }

@@ -13,6 +13,8 @@ using ApplicationContext = LineArrayPlugin.ApplicationContext;
 /// </summary>
 public class ChartCanvasTests
 {
+    private static readonly double PixelsPerMetre = Units.coqu * 39.37007874015748;
+
     private static ApplicationContext Canvas(out Control control)
     {
         var canvas = (ApplicationContext)new ConfigurationBuilder().Build();
@@ -42,9 +44,10 @@ public class ChartCanvasTests
         var bar = new MatrixBar(2, 3, 0, new LineArrayPlugin.ColorBrush(Color.Red), MatrixBar.BarOrientation.Horizontal);
         canvas.SetItems(new List<ChildItem> { bar });
 
-        // 5 by 4 model units on 250 by 200 pixels: 50 pixels a unit, y upwards.
-        Assert.Equal(50, canvas.ujbn, 6);
-        Assert.Equal(50, canvas.ujbo, 6);
+        // 5 by 4 model units on 250 by 200 pixels: 50 pixels a unit (its scale is in screen
+        // metres: dpi * 39.37 pixels a metre), y upwards.
+        Assert.Equal(50 / PixelsPerMetre, canvas.ujbn, 9);
+        Assert.Equal(50 / PixelsPerMetre, canvas.ujbo, 9);
         Assert.Equal(-1, canvas.ujbp.Min.X, 6);
         Assert.Equal(1, canvas.ujbp.Max.Y, 6);
         // The bar runs from (-0.5, -2) to (3, -2): pixel row 200 - 1 * 50.
@@ -79,7 +82,7 @@ public class ChartCanvasTests
         Assert.Equal(1 + 3 / 1.2, canvas.ujbg.Max.X, 6);
         Assert.Equal(-1 - 2 / 1.2, canvas.ujbg.Min.Y, 6);
         Assert.Equal(canvas.ujbg.Max.X, canvas.ujbp.Max.X, 6);
-        Assert.Equal(60, canvas.ujbn, 6);
+        Assert.Equal(60 / PixelsPerMetre, canvas.ujbn, 9);
     }
 
     [Fact]
@@ -95,6 +98,6 @@ public class ChartCanvasTests
         // 10 units on 250 pixels: a screen metre (dpi * 39.37 pixels) shows that many / 25 units.
         Assert.True(changes > 0);
         Assert.Equal(2, camera.Release, 6);
-        Assert.Equal(Units.coqu * 39.37007874015748 / 25, camera.Attack, 6);
+        Assert.Equal(PixelsPerMetre / 25, camera.Attack, 6);
     }
 }

@@ -48,9 +48,10 @@ namespace Geometry
     }
 
     /// <summary>
-    /// The ruler of a view: wsgv sets what it measures, wsgw gives its control, mkyz is the count
-    /// the user chose, wsgr/wsgs show and hide it, wsgu sets the measured section (x1, y1, x2, y2)
-    /// and wsgt the longest length it offers.
+    /// The ruler round a view: wsgv gives it the view's content, wsgw gives the control to host
+    /// (the content with the ruler beside it), mkyz is the width the ruler takes, wsgr/wsgs show
+    /// and hide it, wsgu sets the measured section (x1, y1, x2, y2) and wsgt the display units a
+    /// metre.
     /// </summary>
     internal interface IRulerView
     {
@@ -66,7 +67,7 @@ namespace Geometry
 
         void wsgu(double x1, double y1, double x2, double y2);
 
-        void wsgt(double maxLength);
+        void wsgt(double unitsPerMetre);
     }
 
     /// <summary>A modal progress dialog: its range, its value, shown and closed by its presenter.</summary>

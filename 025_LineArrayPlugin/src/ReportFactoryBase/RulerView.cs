@@ -1,41 +1,44 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace ReportFactoryBase
 {
     /// <summary>
-    /// The vertical ruler beside a view: it labels the heights of the shown section (wsgu: its
-    /// corners x1, y1, x2, y2, in m) with ticks at 1-2-5 steps, up to the longest length (wsgt).
-    /// wsgr/wsgs show and hide it; mkyz is the width it takes (0 while hidden); wsgv takes the
-    /// content it measures, wsgw gives the ruler's control.
+    /// The ruler round a view (Geometry.IRulerView): the content given (wsgv) fills it, and a strip
+    /// at its left labels the heights of the shown section (wsgu: its corners x1, y1, x2, y2, in m)
+    /// in the display unit (wsgt: display units a metre) with ticks at 1-2-5 steps, beside the
+    /// part of the content that shows the section (its filling part, a chart below its toolbars).
+    /// wsgr/wsgs show and hide the strip; mkyz is the width it takes (0 while hidden); wsgw gives
+    /// the control to host.
     /// </summary>
-    internal class RulerView : Control, Geometry.IRulerView
+    internal class RulerView : Panel, Geometry.IRulerView
     {
         private const int RulerWidth = 40;
         private const int MinTickSpacing = 30;
-        private object content;
+        private Control content;
         private double bottom;
         private double top = 1;
-        private double maxLength = double.MaxValue;
+        private double unitsPerMetre = 1;
 
         public RulerView()
         {
-            Width = RulerWidth;
-            Dock = DockStyle.Left;
+            Dock = DockStyle.Fill;
             DoubleBuffered = true;
+            ResizeRedraw = true;
             BackColor = SystemColors.Control;
+            wsgr();
         }
 
-        public int mkyz => Visible ? Width : 0;
-
-        /// <summary>The content measured (the view beside the ruler).</summary>
-        public object Content => content;
+        public int mkyz => Padding.Left;
 
         public void wsgv(object content)
         {
-            this.content = content;
+            this.content = (Control)content;
+            this.content.Dock = DockStyle.Fill;
+            Controls.Add(this.content);
             Invalidate();
         }
 
@@ -46,12 +49,14 @@ namespace ReportFactoryBase
 
         public void wsgr()
         {
-            Visible = true;
+            Padding = new Padding(RulerWidth, 0, 0, 0);
+            Invalidate();
         }
 
         public void wsgs()
         {
-            Visible = false;
+            Padding = Padding.Empty;
+            Invalidate();
         }
 
         public void wsgu(double x1, double y1, double x2, double y2)
@@ -61,33 +66,40 @@ namespace ReportFactoryBase
             Invalidate();
         }
 
-        public void wsgt(double maxLength)
+        public void wsgt(double unitsPerMetre)
         {
-            this.maxLength = maxLength;
+            this.unitsPerMetre = unitsPerMetre;
             Invalidate();
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            double span = top - bottom;
-            if (span <= 0 || Height <= 0)
+            Rectangle area = MeasuredArea();
+            double span = (top - bottom) * unitsPerMetre;
+            if (mkyz == 0 || span <= 0 || area.Height <= 0)
             {
                 return;
             }
-            double step = TickStep(span * MinTickSpacing / Height);
-            double upper = Math.Min(top, bottom + maxLength);
+            double step = TickStep(span * MinTickSpacing / area.Height);
             using (Pen pen = new Pen(ForeColor))
             using (Brush brush = new SolidBrush(ForeColor))
             {
-                for (double value = Math.Ceiling(bottom / step) * step; value <= upper; value += step)
+                for (double value = Math.Ceiling(bottom * unitsPerMetre / step) * step; value <= top * unitsPerMetre; value += step)
                 {
-                    float y = (float)((top - value) / span * Height);
-                    e.Graphics.DrawLine(pen, Width - 8, y, Width, y);
+                    float y = area.Top + (float)((top * unitsPerMetre - value) / span * area.Height);
+                    e.Graphics.DrawLine(pen, RulerWidth - 8, y, RulerWidth, y);
                     e.Graphics.DrawString(value.ToString("0.##", CultureInfo.CurrentCulture), Font, brush, 1, y);
                 }
-                e.Graphics.DrawLine(pen, Width - 1, 0, Width - 1, Height);
+                e.Graphics.DrawLine(pen, RulerWidth - 1, area.Top, RulerWidth - 1, area.Bottom);
             }
+        }
+
+        /// <summary>Where the content shows the section, in the ruler's coordinates.</summary>
+        private Rectangle MeasuredArea()
+        {
+            Control shown = content?.Controls.Cast<Control>().FirstOrDefault(c => c.Dock == DockStyle.Fill) ?? content;
+            return shown == null ? ClientRectangle : RectangleToClient(shown.RectangleToScreen(shown.ClientRectangle));
         }
 
         /// <summary>The smallest step of 1, 2 or 5 times a power of ten not below the given one.</summary>

@@ -9,15 +9,17 @@ namespace LineArrayPlugin
     /// The 2-D canvas of a view (the chart container): 002's Visualizer2DControl hosts it, 026's
     /// AxisScaler maps the requested section (ujbg, also Viewport/Range/View/Extent) onto the
     /// control's pixels, and ChartPainter draws its visuals and overlays within the section that
-    /// is then shown (ujbp) at the scaler's scale (ujbn, ujbo; sesv when they change). With ujbe
-    /// the section keeps its aspect ratio, else it is stretched over the control. While Enabled,
-    /// the wheel zooms (ZoomEnabled) and a drag with the middle or right button pans (PanEnabled)
-    /// the requested section; attached chart elements get the shown section as it moves. Without a
-    /// background (ujbq) the canvas is transparent; highlighted visuals take HighlightColor.
+    /// is then shown (ujbp) at the scaler's scale (ujbn, ujbo, in screen metres a model unit; sesv
+    /// when they change). With ujbe the section keeps its aspect ratio, else it is stretched over
+    /// the control. While Enabled, the wheel zooms (ZoomEnabled) and a drag with the middle or
+    /// right button pans (PanEnabled) the requested section; attached chart elements get the shown
+    /// section as it moves. Without a background (ujbq) the canvas is transparent; highlighted
+    /// visuals take HighlightColor.
     /// </summary>
     internal class ChartContainer : ApplicationContext, IPainter
     {
         private const double ZoomStep = 1.2;
+        private static readonly double PixelsPerMetre = Units.coqu * 39.37007874015748;
 
         private readonly ChartSection section = new ChartSection();
         private readonly AxisScaler scaler = new AxisScaler();
@@ -108,9 +110,14 @@ namespace LineArrayPlugin
 
         public Rectangle2 ujbg => requested;
 
-        public double ujbn => scaler.Width;
+        /// <summary>
+        /// The scale in x: the screen length a model unit takes, in metres (the scaler's pixels a
+        /// unit over the screen's pixels a metre). Its reciprocal is the model length a metre of
+        /// screen shows, by which the view's visuals size their marks and the grid its steps.
+        /// </summary>
+        public double ujbn => scaler.Width / PixelsPerMetre;
 
-        public double ujbo => scaler.Height;
+        public double ujbo => scaler.Height / PixelsPerMetre;
 
         public bool ujbe
         {

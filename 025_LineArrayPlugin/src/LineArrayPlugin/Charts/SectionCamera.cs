@@ -5,14 +5,12 @@ namespace LineArrayPlugin
     /// <summary>
     /// The level view's camera (IEnvelope): where the side view's canvas shows the model, so the
     /// level view's distance axis lines up with it. Attack is the model length one metre of screen
-    /// shows (screen pixels per metre over the canvas's pixels per model unit), Decay the pixel
+    /// shows (the reciprocal of the canvas's scale, screen metres a model unit), Decay the pixel
     /// column of the shown section's left edge and Release the model x there; Changed follows the
     /// canvas's scale and shown section.
     /// </summary>
     internal class SectionCamera : IEnvelope
     {
-        private const double InchesPerMetre = 39.37007874015748;
-
         private readonly ApplicationContext canvas;
 
         public SectionCamera(ApplicationContext canvas)
@@ -24,7 +22,7 @@ namespace LineArrayPlugin
 
         public event Action Changed;
 
-        public double Attack => Units.coqu * InchesPerMetre / canvas.ujbn;
+        public double Attack => 1 / canvas.ujbn;
 
         public double Decay => 0d;
 

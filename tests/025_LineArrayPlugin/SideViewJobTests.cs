@@ -1,0 +1,116 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BRASATRA.Focus;
+using LineArrayPlugin;
+using ReportFactoryBase;
+using Xunit;
+
+// Issue 28: the side view's ruler, colour legend, hint and grid, driven through the main window.
+// The settings are saved to the user's config: each test puts back what it changed.
+[Collection("Program parts")]
+public class SideViewJobTests
+{
+    private static BRASATRA.Focus.Properties.Settings Settings => MainWindow.AppSettings;
+
+    // The side view's window shows its chart in the ruler's frame (ShowSideRuler shows and hides
+    // the ruler) beside the sidebar with the colour legend, whose switch is
+    // SideviewColorLegendOpen; the hint shows while nothing is selected.
+    [Fact]
+    public void TheSideViewShowsItsChartInTheRulerBesideTheLegendAndTheHint()
+    {
+        bool ruler = Settings.ShowSideRuler, legendOpen = GuiSettings.Default.SideviewColorLegendOpen;
+        try
+        {
+            using (var s = new MainWindowSession())
+            {
+                var panel = s.Field<Control>("sideView").Controls.OfType<ColorLegendPanel>().Single();
+                var chart = panel.Controls.OfType<RulerView>().Single().Controls.OfType<ChartPanel>().Single();
+                var hint = panel.Controls.OfType<Label>().Single();
+                Assert.True(hint.Visible);
+                var zone = AudienceZoneState.CreateZone("Rectangle");
+                zone.Drag(new PointF(-100, -100), new PointF(100, 100), null, false);
+                s.Project.Diagram.Add(zone);
+                s.Pump();
+                // A click on the zone, in the middle of the top view it covers, selects it.
+                var plan = (Control)typeof(TopViewDockContent).GetField("canvas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Field<TopViewDockContent>("topView"));
+                var middle = new MouseEventArgs(MouseButtons.Left, 1, plan.Width / 2, plan.Height / 2, 0);
+                foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                {
+                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plan, new object[] { middle });
+                }
+                s.Pump();
+                Assert.False(hint.Visible);
+
+                Settings.ShowSideRuler = false;
+                s.Pump();
+                Assert.Equal(0, chart.Left);
+                Settings.ShowSideRuler = true;
+                s.Pump();
+                Assert.True(chart.Left > 0);
+
+                var sidebar = panel.Controls.OfType<SidebarSettingsView>().Single();
+                Assert.Contains(s.Window.ColorSpectrum.End, sidebar.Controls.Cast<Control>());
+                var legendSwitch = sidebar.Controls.OfType<CheckBox>().Single();
+                legendSwitch.Checked = !legendSwitch.Checked;
+                Assert.Equal(legendSwitch.Checked, GuiSettings.Default.SideviewColorLegendOpen);
+            }
+        }
+        finally
+        {
+            Settings.ShowSideRuler = ruler;
+            Settings.Save();
+            GuiSettings.Default.SideviewColorLegendOpen = legendOpen;
+            GuiSettings.Default.Save();
+        }
+    }
+
+    // The side view's grid: lines at every step across the section the view shows, following it
+    // when it moves; automatic steps are 5 to 12.5 mm of screen apart, manual ones
+    // Grid_Manual_DistanceMeter; Low shows points and Draft no grid.
+    [Fact]
+    public void TheSideViewsGridFollowsItsSectionAndSettings()
+    {
+        int kind = Settings.ShowGridSide;
+        bool automatic = Settings.SideView_Grid_AutoSize;
+        double distance = Settings.Grid_Manual_DistanceMeter;
+        try
+        {
+            Settings.ShowGridSide = 0;
+            Settings.SideView_Grid_AutoSize = true;
+            using (var s = new MainWindowSession())
+            {
+                var chart = (ChartContainer)s.Field<AppContainer>("container").GetContainer().Resolve<IChartContainer>(ServiceKeys.ComponentKey22);
+                var grid = chart.Elements.OfType<GridSeriesBinder>().Single();
+                Func<double[]> lines = () => ((AxisLayer)grid.LabelItems.Single()).Items.OfType<AxisTickSeries>().First()
+                    .Items.OfType<GridLine>().Select(line => ((BarPath)line.Shapes.Single()).Points[0].X).ToArray();
+                double pixelsPerMetreOfScreen = Units.coqu * 39.37007874015748;
+                double pixelsPerUnit = ((Control)chart.buvp()).Width / (chart.ujbp.Max.X - chart.ujbp.Min.X);
+                double step = lines()[1] - lines()[0];
+                Assert.InRange(step * pixelsPerUnit, 0.005 * pixelsPerMetreOfScreen, 0.0125 * pixelsPerMetreOfScreen);
+
+                Settings.Grid_Manual_DistanceMeter = 2.5;
+                Settings.SideView_Grid_AutoSize = false;
+                chart.ujbg.uudi(new Point2D(100, 0), new Point2D(140, 10));
+                s.Pump();
+                Assert.All(lines().Zip(lines().Skip(1), (a, b) => b - a), gap => Assert.Equal(2.5, gap, 9));
+                Assert.True(lines().First() <= chart.ujbp.Min.X && lines().First() > chart.ujbp.Min.X - 2.5);
+                Assert.True(lines().Last() >= chart.ujbp.Max.X && lines().Last() < chart.ujbp.Max.X + 2.5);
+
+                Settings.ShowGridSide = (int)Quality.Low;
+                Assert.IsType<PointGridLayer>(grid.LabelItems.Single());
+                Settings.ShowGridSide = (int)Quality.Draft;
+                Assert.Empty(grid.LabelItems);
+            }
+        }
+        finally
+        {
+            Settings.ShowGridSide = kind;
+            Settings.SideView_Grid_AutoSize = automatic;
+            Settings.Grid_Manual_DistanceMeter = distance;
+            Settings.Save();
+        }
+    }
+}
