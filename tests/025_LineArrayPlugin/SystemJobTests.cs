@@ -125,7 +125,7 @@ public class SystemJobTests
     /// <summary>A line array of three L1 boxes made by the source factory one step below the
     /// licence check (as ReportTests), added to the window's project and selected; its definition
     /// supplies a preset of four boxes.</summary>
-    private static IToolWorkspace AddArray(MainWindowSession s)
+    internal static IToolWorkspace AddArray(MainWindowSession s)
     {
         var entry = MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5",
             "configuration = L1, Standard", "configuration = L1, Long", "preset = Long throw, L1",

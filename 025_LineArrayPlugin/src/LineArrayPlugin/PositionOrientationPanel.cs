@@ -5,8 +5,10 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// The position (X, Y, Z in metres) and aiming (yaw and pitch in degrees) fields of the line
-    /// array editor. Bind(workspace) shows a source's values; an edit by the user calls the handler
-    /// given to Bind(handler), and the owner reads the fields back.
+    /// array editor. Bind(workspace) shows a source's values and follows its changes; an edit (of a
+    /// field, or a value set through its property) places the source's section there (its Owner,
+    /// committed with Rebuild, as the move tool does) and then calls the handler given to
+    /// Bind(handler).
     /// </summary>
     internal class PositionOrientationPanel : UserControl
     {
@@ -17,6 +19,7 @@ namespace LineArrayPlugin
         private readonly NumericUpDown pitch = Field(1);
         private Action changed;
         private bool loading;
+        private IWorkspaceItem source;
 
         public PositionOrientationPanel()
         {
@@ -51,34 +54,50 @@ namespace LineArrayPlugin
         /// <summary>Shows the source's position and aiming; a workspace that is no source clears nothing.</summary>
         public void Bind(IToolWorkspace workspace)
         {
-            var source = workspace as IWorkspaceItem;
+            if (source != null)
+                source.Updated2 -= OnSourceUpdated;
+            source = workspace;
             if (source == null)
                 return;
-            PositionX = source.Settings.X;
-            PositionY = source.Settings.Y;
-            PositionZ = source.Settings.Z;
-            OrientationYaw = source.Mode.Azimuth.Degrees;
-            OrientationPitch = source.Mode.Elevation.Degrees;
+            source.Updated2 += OnSourceUpdated;
+            OnSourceUpdated(null, null);
         }
 
-        private void OnValueChanged(object sender, EventArgs e)
-        {
-            if (!loading)
-                changed?.Invoke();
-        }
-
-        /// <summary>Sets a field without reporting it as an edit.</summary>
-        private void Set(NumericUpDown field, double value)
+        /// <summary>Shows the source's values without reporting them as an edit.</summary>
+        private void OnSourceUpdated(object sender, ProjectChangeArgs e)
         {
             loading = true;
             try
             {
-                field.Value = Math.Max(field.Minimum, Math.Min(field.Maximum, (decimal)value));
+                PositionX = source.Settings.X;
+                PositionY = source.Settings.Y;
+                PositionZ = source.Settings.Z;
+                OrientationYaw = source.Mode.Azimuth.Degrees;
+                OrientationPitch = source.Mode.Elevation.Degrees;
             }
             finally
             {
                 loading = false;
             }
+        }
+
+        private void OnValueChanged(object sender, EventArgs e)
+        {
+            if (loading)
+                return;
+            ISectionItem section = source?.Controller;
+            if (section != null)
+            {
+                section.Owner.Location.Position = new Point3D(PositionX, PositionY, PositionZ);
+                section.Owner.Rotation.CopyFrom(new SoundSourceGeometryCalculator().FromEulerAngles(OrientationYaw * Math.PI / 180, OrientationPitch * Math.PI / 180, source.Mode.Roll.Radians));
+                section.Rebuild();
+            }
+            changed?.Invoke();
+        }
+
+        private static void Set(NumericUpDown field, double value)
+        {
+            field.Value = Math.Max(field.Minimum, Math.Min(field.Maximum, (decimal)value));
         }
 
         private static NumericUpDown Field(int decimals)

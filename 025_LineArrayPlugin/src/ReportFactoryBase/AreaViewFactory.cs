@@ -46,17 +46,19 @@ namespace ReportFactoryBase
         public AreaEditView()
         {
             AutoSize = true;
-            var layout = new TableLayoutPanel { AutoSize = true, ColumnCount = 4, Dock = DockStyle.Fill };
+            // Two columns, a label and its field a row, so that the view fits the narrow docked
+            // properties panel.
+            var layout = new TableLayoutPanel { AutoSize = true, ColumnCount = 2, RowCount = 1, Dock = DockStyle.Fill };
             layout.Controls.Add(title, 0, 0);
             layout.Controls.Add(subtitle, 1, 0);
-            AddRow(layout, 1, "Name", name, null, null);
-            AddRow(layout, 2, "Start X [" + DisplayUnits.utwn + "]", backgroundX, "Start Y [" + DisplayUnits.utwn + "]", backgroundY);
-            AddRow(layout, 3, "End X [" + DisplayUnits.utwn + "]", foregroundX, "End Y [" + DisplayUnits.utwn + "]", foregroundY);
-            AddRow(layout, 4, "Length [" + DisplayUnits.utwn + "]", length, "Angle [°]", angle);
+            AddRow(layout, "Name", name, null, null);
+            AddRow(layout, "Start X [" + DisplayUnits.utwn + "]", backgroundX, "Start Y [" + DisplayUnits.utwn + "]", backgroundY);
+            AddRow(layout, "End X [" + DisplayUnits.utwn + "]", foregroundX, "End Y [" + DisplayUnits.utwn + "]", foregroundY);
+            AddRow(layout, "Length [" + DisplayUnits.utwn + "]", length, "Angle [°]", angle);
             alignment.Items.AddRange(new object[] { Geometry.AreaAlignment.Left, Geometry.AreaAlignment.Center, Geometry.AreaAlignment.Right });
             var delete = new Button { Text = "Delete", AutoSize = true };
             delete.Click += (sender, e) => DeleteRequested?.Invoke();
-            AddRow(layout, 5, "Ear height", alignment, null, delete);
+            AddRow(layout, "Ear height", alignment, null, delete);
             var toggles = new FlowLayoutPanel { AutoSize = true };
             VisibleChanges = AddToggle(toggles, "Visible");
             EnabledChanges = AddToggle(toggles, "Enabled");
@@ -64,8 +66,8 @@ namespace ReportFactoryBase
             GroupedChanges = AddToggle(toggles, "Grouped");
             PinnedChanges = AddToggle(toggles, "Pinned");
             ExpandedChanges = AddToggle(toggles, "Expanded");
-            layout.Controls.Add(toggles, 0, 6);
-            layout.SetColumnSpan(toggles, 4);
+            layout.Controls.Add(toggles, 0, layout.RowCount++);
+            layout.SetColumnSpan(toggles, 2);
             Controls.Add(layout);
 
             name.Leave += (sender, e) => CommitName();
@@ -204,17 +206,21 @@ namespace ReportFactoryBase
             return new TextBox { Width = 70, TextAlign = System.Windows.Forms.HorizontalAlignment.Right };
         }
 
-        private static void AddRow(TableLayoutPanel layout, int row, string firstLabel, Control first, string secondLabel, Control second)
+        /// <summary>Adds a row of the first label and field, and one of the second (a field without
+        /// a label stands under the first).</summary>
+        private static void AddRow(TableLayoutPanel layout, string firstLabel, Control first, string secondLabel, Control second)
         {
+            int row = layout.RowCount++;
             layout.Controls.Add(new Label { Text = firstLabel, AutoSize = true, Anchor = AnchorStyles.Left }, 0, row);
             layout.Controls.Add(first, 1, row);
-            if (secondLabel != null)
-            {
-                layout.Controls.Add(new Label { Text = secondLabel, AutoSize = true, Anchor = AnchorStyles.Left }, 2, row);
-            }
             if (second != null)
             {
-                layout.Controls.Add(second, 3, row);
+                row = layout.RowCount++;
+                layout.Controls.Add(second, 1, row);
+            }
+            if (secondLabel != null)
+            {
+                layout.Controls.Add(new Label { Text = secondLabel, AutoSize = true, Anchor = AnchorStyles.Left }, 0, row);
             }
         }
 
