@@ -110,6 +110,8 @@ public class HelpAndTransmitJobTests
         using (var s = new MainWindowSession())
         {
             IProjectInfo product = LineArrayPlugin.ServiceLocator.GetServices();
+            // The item names the product (its text is the profile's Phone resource).
+            Assert.Equal("About " + product.Title, s.Field<ToolStripMenuItem>("aboutEASEFocus2ToolStripMenuItem").Text);
             var about = Assert.Single(Windows(() => s.Click("aboutEASEFocus2ToolStripMenuItem")));
             Assert.Equal(typeof(AboutDialog), about.Kind);
             Assert.Equal(string.Join("\r\n", product.Title, product.Version, product.Copyright, product.Address, product.Email), about.Text);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -6,7 +7,7 @@ using LineArrayPlugin;
 using Xunit;
 
 /// <summary>
-/// The object properties view of the main window, as a user sees and edits them.
+/// The object and project properties views of the main window, as a user sees and edits them.
 /// </summary>
 [Collection("Program parts")]
 public class PropertiesJobTests
@@ -44,6 +45,24 @@ public class PropertiesJobTests
             Assert.Subset(new HashSet<string>(ShownFields(s).Select(c => c.Name)), new HashSet<string> { "textBoxLabel", "textBoxFrontCenterX", "textBoxFrontCenterY", "textBoxWidth", "textBoxDepth", "textBoxOrientation" });
             s.Click("selectNextObjectToolStripMenuItem");
             Assert.Subset(new HashSet<string>(ShownFields(s).Select(c => c.Name)), new HashSet<string> { "textBoxX", "textBoxY", "textBoxZ", "textBoxAngle", "checkBoxAnchored" });
+        }
+    }
+
+    // The project properties show the air's pressure in hPa and its humidity in %, and the button
+    // to the other project settings says so; the status bar shows its message counters whole.
+    [Fact]
+    public void TheProjectPropertiesAndTheStatusBarReadRight()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
+            Func<string, Control> field = name => (Control)typeof(ProjectPropertiesPanel).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel);
+            Assert.Equal(new[] { "1010 hPa", "60 %", "Other project settings" }, new[] { field("cbPressure").Text, field("cbHumidity").Text, field("buttonOtherProjectSettings2").Text });
+
+            var strip = s.Field<StatusStrip>("_statusStrip");
+            var counters = strip.Items.OfType<ToolStripControlHost>().Single().Control;
+            Assert.True(strip.DisplayRectangle.Contains(counters.Bounds), counters.Bounds + " outside " + strip.DisplayRectangle);
+            Assert.Equal(counters.PreferredSize, counters.Size);
         }
     }
 

@@ -72,6 +72,16 @@ namespace ReportFactoryBase
             successes.Text = count + " successes";
         }
 
+        /// <summary>
+        /// The status strip that hosts the view does not size it to its links (Mono's control host
+        /// keeps a hosted control's own size), so the view takes the size its links need.
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            Size = PreferredSize;
+        }
+
         private static LinkLabel CreateLink(Color color)
         {
             return new LinkLabel { AutoSize = true, LinkColor = color, Margin = new Padding(4, 2, 4, 2) };

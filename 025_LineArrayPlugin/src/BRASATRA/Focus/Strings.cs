@@ -51,12 +51,15 @@ namespace BRASATRA.Focus
         public static string HintNoSectionItems { get { return "No section items."; } }
         public static string HintNoSelection { get { return "Nothing selected."; } }
         public static string HintNotReady { get { return "Not ready."; } }
-        public static string Hz4DigitsLarge { get { return "{0} Hz"; } }
-        public static string Hz4DigitsMedium { get { return "{0} Hz"; } }
-        public static string Hz4DigitsSmall { get { return "{0} Hz"; } }
-        public static string HzSmall { get { return "{0} Hz"; } }
-        public static string HzSmallLarge { get { return "{0} Hz"; } }
-        public static string HzSmallMedium { get { return "{0} Hz"; } }
+        // The labels of the air's pressure tiers (PriceTierCatalog: 980, 1010 and 1040 hPa) and of
+        // its relative humidity tiers (40, 60 and 80 %), which the project properties and the
+        // report show.
+        public static string Hz4DigitsLarge { get { return "{0} hPa"; } }
+        public static string Hz4DigitsMedium { get { return "{0} hPa"; } }
+        public static string Hz4DigitsSmall { get { return "{0} hPa"; } }
+        public static string HzSmall { get { return "{0} %"; } }
+        public static string HzSmallLarge { get { return "{0} %"; } }
+        public static string HzSmallMedium { get { return "{0} %"; } }
         public static string ImportCaption { get { return "Import"; } }
         public static string ImportExportViewSessionFile { get { return "Import view session file"; } }
         public static string ImportFailed { get { return "Import failed."; } }

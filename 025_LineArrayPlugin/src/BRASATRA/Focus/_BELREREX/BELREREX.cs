@@ -5,8 +5,8 @@ namespace BRASATRA.Focus._BELREREX
     /// <summary>
     /// The maker's resources that the edition profiles show (About box, window icon). The first
     /// commit holds no resource file: the author is the maker's name the code uses (the registry
-    /// path Software\BELREREX), the phone numbers are unknown and empty, and the icons are blank
-    /// placeholders.
+    /// path Software\BELREREX); the "phone" of a profile is the text of the main window's Help
+    /// item that opens the About box, its only reader; the icons are blank placeholders.
     /// </summary>
     internal static class BELREREX
     {
@@ -24,12 +24,12 @@ namespace BRASATRA.Focus._BELREREX
 
         public static string TalnoLiaPhone
         {
-            get { return ""; }
+            get { return "About TalnoLia+"; }
         }
 
         public static string FocusPhone
         {
-            get { return ""; }
+            get { return "About"; }
         }
 
         public static Icon TalnoLiaIcon
