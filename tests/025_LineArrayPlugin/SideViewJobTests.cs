@@ -26,6 +26,9 @@ public class SideViewJobTests
         {
             using (var s = new MainWindowSession())
             {
+                // A layout saved by an earlier start may have put another tab in front.
+                s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("sideView").Activate();
+                s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("topView").Activate();
                 var panel = s.Field<Control>("sideView").Controls.OfType<ColorLegendPanel>().Single();
                 var chart = panel.Controls.OfType<RulerView>().Single().Controls.OfType<ChartPanel>().Single();
                 var hint = panel.Controls.OfType<Label>().Single();
