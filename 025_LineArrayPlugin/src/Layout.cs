@@ -9,9 +9,11 @@ namespace LineArrayPlugin
     /// (Items, one a channel) with the splay angle chosen between each box and the one above it
     /// (Markers; marker 0 is the angle under the frame), and how the frame is suspended (Quality:
     /// no pinpoint, one pinpoint Gain, two pinpoints Gain and Count, or one pinpoint chosen by aim).
-    /// The boxes hang from the frame's anchor, each from the point the box above ends at, and each
-    /// splay angle tilts its box and every box below it. The elements' gain states (Options) come
-    /// from the job queue.
+    /// The boxes hang from the array's point, each from the point the box above ends at, as the
+    /// data engine's definition hangs them (LinearrayDefinition.Hang): the system definition names
+    /// no frame of its own, its frame is a box type, whose outline the array draws at that point,
+    /// round its first box. Each splay angle tilts its box and every box below it. The elements'
+    /// gain states (Options) come from the job queue.
     /// </summary>
     internal class Layout : IChannelModel
     {
@@ -98,8 +100,8 @@ namespace LineArrayPlugin
 
         public string SecondDetail => SecondPinpointLabel;
 
-        /// <summary>Where the first box hangs from the frame (its anchor).</summary>
-        public Vector32 Origin => shape == null ? new Vector32() : shape.Anchor.Clone();
+        /// <summary>Where the first box hangs: the array's point.</summary>
+        public Vector32 Origin => new Vector32();
 
         public List<IMarker2> Markers => markers;
 
@@ -504,7 +506,7 @@ namespace LineArrayPlugin
                 elements.Elements[i].SplayAngleRad = node == null ? 0.0 : node.Value * Math.PI / 180.0;
             }
 
-            LinearrayDefinition.Hang(elements.Elements, shape == null ? new Location2(0.0, 0.0, 0.0) : shape.tmkv.qkau());
+            LinearrayDefinition.Hang(elements.Elements, Origin.qkau());
             return elements.Elements;
         }
 

@@ -97,12 +97,12 @@ public class LineArrayGeometryTests : IDisposable
         var tile = Import("L1", H1, "0, 2, 5");
         var boxes = Hang(new Array(tile), tile, "0", "0", "0").Items;
 
-        // The definition names no frame: its box type is the frame, and the first box hangs
-        // from the frame's bottom front edge, one box height below the array's point.
-        AssertBox(boxes[0], 0, -H1, 0);
-        AssertBox(boxes[1], 0, -2 * H1, 0);
-        AssertBox(boxes[2], 0, -3 * H1, 0);
-        Assert.Equal(-4 * H1, boxes[2].Start.Z, 9);
+        // The definition names no frame (its box type is the frame, drawn round the first box):
+        // the first box hangs from the array's point, as the data engine hangs it.
+        AssertBox(boxes[0], 0, 0, 0);
+        AssertBox(boxes[1], 0, -H1, 0);
+        AssertBox(boxes[2], 0, -2 * H1, 0);
+        Assert.Equal(-3 * H1, boxes[2].Start.Z, 9);
     }
 
     [Fact]
@@ -111,13 +111,13 @@ public class LineArrayGeometryTests : IDisposable
         var tile = Import("L1", H1, "0, 2, 5");
         var boxes = Hang(new Array(tile), tile, "0", "2", "5").Items;
 
-        AssertBox(boxes[0], 0, -H1, 0);
+        AssertBox(boxes[0], 0, 0, 0);
         // 2° between the first and second box: the second hangs from the first's bottom, aimed 2° down.
-        AssertBox(boxes[1], 0, -2 * H1, -2);
+        AssertBox(boxes[1], 0, -H1, -2);
         // The third hangs from the bottom of the tilted second, which lies back by H1·sin 2°; 2° + 5° down.
-        AssertBox(boxes[2], -H1 * Sin(2), -2 * H1 - H1 * Cos(2), -7);
+        AssertBox(boxes[2], -H1 * Sin(2), -H1 - H1 * Cos(2), -7);
         Assert.Equal(-H1 * Sin(2) - H1 * Sin(7), boxes[2].Start.X, 9);
-        Assert.Equal(-2 * H1 - H1 * Cos(2) - H1 * Cos(7), boxes[2].Start.Z, 9);
+        Assert.Equal(-H1 - H1 * Cos(2) - H1 * Cos(7), boxes[2].Start.Z, 9);
     }
 
     [Fact]
@@ -132,9 +132,9 @@ public class LineArrayGeometryTests : IDisposable
         var boxes = layout.Items;
         Assert.Equal(new[] { "L2", "L2", "L2" }, boxes.Select(box => box.Shape.Label));
         Assert.Equal(new[] { "0", "2", "4" }, layout.Markers.Select(marker => marker.Node.Label));
-        AssertBox(boxes[0], 0, -H2, 0);
-        AssertBox(boxes[1], 0, -2 * H2, -2);
-        AssertBox(boxes[2], -H2 * Sin(2), -2 * H2 - H2 * Cos(2), -6);
+        AssertBox(boxes[0], 0, 0, 0);
+        AssertBox(boxes[1], 0, -H2, -2);
+        AssertBox(boxes[2], -H2 * Sin(2), -H2 - H2 * Cos(2), -6);
     }
 
     /// <summary>A source placed in the scene: its placement and its boxes as the scene shows them.</summary>

@@ -89,6 +89,9 @@ public class SystemJobTests
             s.Pump();
             Assert.Equal(new[] { -3.0, -1.5, 0.0, 0.0 }, array.Selection.Items.Select(item => item.Weight));
             Assert.Equal(new[] { "Long", "Long", "Standard", "Standard" }, array.Selection.Items.Select(item => item.Title));
+            // The rigging view draws the four boxes (the frame, a box type here, round the first).
+            var drawn = array.GetOutlines(array.Settings.X, array.Settings.Y, false).Where(path => path.PointCount == 4).Select(path => path.GetBounds());
+            Assert.Equal(4, drawn.Select(box => (Math.Round(box.X, 3), Math.Round(box.Y, 3), Math.Round(box.Height, 3))).Distinct().Count());
         }
     }
 
