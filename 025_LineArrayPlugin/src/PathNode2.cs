@@ -78,23 +78,42 @@ namespace LineArrayPlugin
             }
         }
 
-        // As the beam steering reads a box (IBoxView): the path's start is its acoustic centre and
-        // its end a point on its axis; its row (none for the first box of a chain) places it from
-        // the box before it and holds the splay angles it may take (degrees, handed on in radians)
-        // and the chosen one; its anchor's frame gives its aiming and the point it turns about.
+        // As the beam steering (023's fit) reads a box (IBoxView), in the array's frame as the
+        // rigging hangs its elements (x forward, z up): the box's point, where it hangs and where
+        // the data engine places its sound, is its acoustic centre; its axis points forward, and
+        // a splay angle turns it about the lateral axis (y: a positive angle tilts it down, as the
+        // rigging's markers do). Position is where it hangs in the frame of the box above (the
+        // context's point, which the anchor holds a quarter turn on, and that box's tilt: this
+        // box's less its own splay), or from the array's point for a chain's first box. Its row
+        // holds the splay angles it may take and the chosen one (degrees, handed on in radians);
+        // the first box has no row and keeps the tilt it has.
         public bool HasSource => IsEnabled;
 
-        public Point3D AcousticCenter => Start;
+        public Point3D AcousticCenter => new Point3D(0, 0, 0);
 
-        public Point3D AcousticAxis => End;
+        public Point3D AcousticAxis => new Point3D(1, 0, 0);
 
-        public Position3D Position => new Position3D(new Placement(HasRow ? DefaultSolver.ToVector(row.Value.Offset) : new Vector3(0, 0, 0)));
+        public Position3D Position
+        {
+            get
+            {
+                Location2 point = Element.Position;
+                if (context == null)
+                {
+                    return new Position3D(new Placement(new Vector3(point.X, point.Y, point.Z)));
+                }
+                Point3D above = context.Location.Position;
+                double x = point.X - above.Y, y = point.Y + above.X, z = point.Z - above.Z;
+                double tilt = Tilt - Element.SplayAngleRad;
+                return new Position3D(new Placement(new Vector3(x * Math.Cos(tilt) - z * Math.Sin(tilt), y, x * Math.Sin(tilt) + z * Math.Cos(tilt))));
+            }
+        }
 
         public Rotation2 Orientation => new Rotation2(header.Anchor.Orientation.Value);
 
-        public Point3D RotationAxis => header.Anchor.Location.Position;
+        public Point3D RotationAxis => new Point3D(0, 1, 0);
 
-        public IList<double> AllowedRotationAngles => HasRow ? row.Value.Values.Select(value => value.Item2 * Math.PI / 180.0).ToList() : new List<double>();
+        public IList<double> AllowedRotationAngles => HasRow ? row.Value.Values.Select(value => value.Item2 * Math.PI / 180.0).ToList() : new List<double> { Tilt };
 
         public IList<double> Values => AllowedRotationAngles;
 
@@ -123,6 +142,11 @@ namespace LineArrayPlugin
         public string nyyg => Label;
 
         private bool HasRow => row != null && row.HasValue && row.Value != null;
+
+        private ArrayElement Element => (ArrayElement)((IPayloadHolder)header).Payload;
+
+        /// <summary>How far the box is tilted down (radians).</summary>
+        private double Tilt => -Element.Origin.Elevation.Radians;
 
         public string Label
         {

@@ -95,6 +95,34 @@ public class SystemJobTests
         }
     }
 
+    // Edit > Array presets > Auto splay of four boxes hung 8 m high, a zone 20 m to 60 m in front:
+    // the dialog offers the four boxes and the area selection's three strategies, and Calculate
+    // (023's fit) tilts the array down so that its top box aims at the zone's farthest receiver
+    // point (57 m away, 6.8 m down) and splays the boxes below as the fit places them.
+    [Fact]
+    public void AutoSplayAimsTheArrayAtTheZoneInFrontOfIt()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var array = AddArray(s, 4, 8);
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            zone.Drag(new System.Drawing.PointF(20, -2), new System.Drawing.PointF(60, 2), null, false);
+            s.Project.Diagram.Add(zone);
+            // Selected as a click in the top view selects it: the side view shows its section.
+            s.Field<AppServices>("services").mwak.Add(array);
+            string[][] lists = null;
+            ModalWindows.Visit(form =>
+            {
+                lists = ModalWindows.Descendants(form).OfType<ComboBox>().Select(list => list.Items.Cast<object>().Select(item => item.ToString()).ToArray()).ToArray();
+                ModalWindows.Descendants(form).OfType<Button>().Single(button => button.Text == "Calculate").PerformClick();
+            }, () => s.Click("autoSplayToolStripMenuItem"));
+            Assert.Equal(new[] { "1: L1", "2: L1", "3: L1", "4: L1" }, lists[1]);
+            Assert.Equal(new[] { "currentAngleLimits", "tiltAngleKept", "userDefinedLimits" }, lists[2]);
+            Assert.Equal(-6.8, array.Mode.Elevation.Degrees, 1);
+            Assert.Equal(new[] { "0", "2", "0", "5" }, array.Selection.Markers.Select(marker => marker.Node.Label));
+        }
+    }
+
     /// <summary>A user-data folder whose system-definition folder (Temp) holds one definition file.</summary>
     private static string UserData(string name)
     {
@@ -125,16 +153,17 @@ public class SystemJobTests
         return "name = " + name + "\nmanufacturer = Acme\nkind = loudspeaker\nbox = " + name + ", 120, 90, 60\nlogo = " + Logo + "\n";
     }
 
-    /// <summary>A line array of three L1 boxes made by the source factory one step below the
-    /// licence check (as ReportTests), added to the window's project and selected; its definition
-    /// supplies a preset of four boxes.</summary>
-    private static IToolWorkspace AddArray(MainWindowSession s)
+    /// <summary>A line array of three L1 boxes (or as many as given, hung as high as given) made by
+    /// the source factory one step below the licence check (as ReportTests), added to the window's
+    /// project and selected; its definition supplies a preset of four boxes.</summary>
+    private static IToolWorkspace AddArray(MainWindowSession s, int boxes = 3, double height = 0)
     {
         var entry = MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5",
             "configuration = L1, Standard", "configuration = L1, Long", "preset = Long throw, L1",
             "element = L1, -3, Long", "element = L1, -1.5, Long", "element = L1, 0, Standard", "element = L1, 0, Standard");
         var array = (IToolWorkspace)s.NewSource(entry, new StateStoreImpl());
-        array.Selection.Channel = 3;
+        array.Selection.Channel = boxes;
+        array.Settings.lghs = height;
         s.Add(array);
         return array;
     }

@@ -1,17 +1,18 @@
 namespace Geometry
 {
     /// <summary>
-    /// How the views compare or limit things: the system modes of the data comparison (Equal,
-    /// FSUnequal, RESUnequal, matching EnumMapping's gteu) and the angle-limit choices of the
-    /// area selection (the current limits, the tilt angle kept, user-defined limits).
+    /// The strategy of the area selection (auto splay): its angle-limit choices, which the area
+    /// selection stores as the codes 0 to 2 (the current limits, the tilt angle kept, user-defined
+    /// limits), are, in that order, the system modes EnumMapping maps to gteu (Equal, FSUnequal,
+    /// RESUnequal): one value under both names.
     /// </summary>
     public enum SelectionStrategy
     {
-        Equal,
-        FSUnequal,
-        RESUnequal,
         currentAngleLimits,
         tiltAngleKept,
-        userDefinedLimits
+        userDefinedLimits,
+        Equal = currentAngleLimits,
+        FSUnequal = tiltAngleKept,
+        RESUnequal = userDefinedLimits
     }
 }

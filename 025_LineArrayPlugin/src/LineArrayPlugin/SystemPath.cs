@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -49,18 +50,27 @@ namespace LineArrayPlugin
             get { return system.Boxes.Select(box => (PathSegment)new BoxSegment(box)).ToList(); }
         }
 
+        /// <summary>
+        /// The array's placement in the fit's frame (x forward, z up, a positive turn about y
+        /// tilting down, as the splay angles do): the system's placement holds the array's pitch
+        /// the other way round, so its heading and roll are taken as they are and its pitch
+        /// reversed.
+        /// </summary>
         public AffineTransform Transform
         {
             get
             {
                 DefaultSolver placement = system.Transform;
-                return new AffineTransform(placement.Rotation.Value, new ScaleStep(placement.Translation.Offset));
+                Tuple<double, double, double> angles = AngleMath.fmeg(placement.Rotation.Value);
+                RotationAboutPoint pitchAndRoll = RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 1, 0), -angles.Item2), new RotationAboutPoint(new Vector3(1, 0, 0), angles.Item3));
+                return new AffineTransform(RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 0, 1), angles.Item1), pitchAndRoll), new ScaleStep(placement.Translation.Offset));
             }
         }
 
+        /// <summary>The axis the fit tilts the array about, in its frame: the lateral one (the system's Rotate tilts it down for a positive angle).</summary>
         public Vector3 Origin
         {
-            get { return ToVector(system.RotationAxis); }
+            get { return new Vector3(0, 1, 0); }
         }
 
         /// <summary>The array belongs to no context the fit would hand on.</summary>

@@ -45,7 +45,7 @@ namespace ReportFactoryBase
             AutoSize = true;
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
 
-            foreach (Geometry.SelectionStrategy strategy in Enum.GetValues(typeof(Geometry.SelectionStrategy)))
+            foreach (Geometry.SelectionStrategy strategy in Enum.GetValues(typeof(Geometry.SelectionStrategy)).Cast<Geometry.SelectionStrategy>().Distinct())
             {
                 strategyBox.Items.Add(strategy);
             }
