@@ -3401,7 +3401,18 @@ namespace LineArrayPlugin
 
         private void OnStartFilterOptimizerClick(object sender, EventArgs e)
         {
-            services.mwdl.snwe().snjv();
+            // The item is hidden, so only its shortcut starts it. A shortcut runs before its key's
+            // message is dispatched, and Mono's message loop hands an error on to
+            // Application.ThreadException (which shows it) only from a dispatched message, such as
+            // a click: the error is handed on here, so that the refusal is shown and the window stays.
+            try
+            {
+                services.mwdl.snwe().snjv();
+            }
+            catch (Exception error)
+            {
+                Application.OnThreadException(error);
+            }
         }
 
         private void OnShowProjectStatusClick(object sender, EventArgs e)

@@ -35,6 +35,7 @@ namespace LineArrayPlugin
             // Attached first so failures during the settings reset, theme loading and splash setup
             // are also logged to Error.log.
             currentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomainUnhandledException);
+            Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(ApplicationThreadException);
 
             if (arguments.Any(x => x.Equals("--reset-settings")))
             {
@@ -108,6 +109,21 @@ namespace LineArrayPlugin
             // A new delegate over the same static method compares equal, so this removes the
             // handler added at startup.
             currentDomain.UnhandledException -= new UnhandledExceptionEventHandler(CurrentDomainUnhandledException);
+            Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(ApplicationThreadException);
+        }
+
+        /// <summary>
+        /// An error a handler of a window raises is shown as WinForms shows it when nothing
+        /// handles it: in its dialog, where Ignore keeps the program and Abort ends it. WinForms
+        /// shows that dialog itself only in a user-interactive session, which Mono never reports,
+        /// and otherwise ends the program.
+        /// </summary>
+        private static void ApplicationThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+        {
+            if (new ThreadExceptionDialog(e.Exception).ShowDialog() == DialogResult.Abort)
+            {
+                Application.Exit();
+            }
         }
 
         private static void CurrentDomainUnhandledException(object sender, UnhandledExceptionEventArgs e)

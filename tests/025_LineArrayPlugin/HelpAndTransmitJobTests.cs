@@ -75,10 +75,13 @@ public class HelpAndTransmitJobTests
             Assert.Equal("Project messages", status.Caption);
 
             // Ctrl+Shift+I on a line array whose definition can be optimised: its system has no
-            // licence, so the optimisation refuses to start.
+            // licence, so the optimisation refuses to start; the refusal goes to the program's
+            // error handling (Application.ThreadException, which shows it), and the window stays.
             AddSource(s, "L1", "kind = line", "supportsOptimization = true", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5");
-            var refusal = Assert.Throws<Exception>(() => s.Call("OnStartFilterOptimizerClick", s.Window, EventArgs.Empty));
-            Assert.Equal("Cannot start optimization without license", refusal.Message);
+            var shortcut = System.Windows.Forms.Message.Create(s.Window.Handle, 0x100, (IntPtr)Keys.I, IntPtr.Zero);
+            var raised = Assert.Throws<InvalidOperationException>(() => s.Call("ProcessCmdKey", shortcut, Keys.Control | Keys.Shift | Keys.I));
+            Assert.Equal("Cannot start optimization without license", raised.InnerException.Message);
+            Assert.True(s.Window.Visible);
         }
     }
 
