@@ -12,12 +12,15 @@ using WeifenLuo.WinFormsUI.Docking;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The top view: the project's plan seen from above, as the main window's document. It shows
-    /// the background pictures, the level map of the mapping, the audience zones, receivers and
-    /// section lines (PaintView), the sound sources (the visuals of the signal holder), the colour
+    /// The top view: the project's plan seen from above, as the main window's document. Its canvas
+    /// is the control of the top view's chart container (the signal holder's Signal), which shows
+    /// the sound sources' visuals, zooms with the wheel about the pointer and pans with the middle
+    /// and right buttons; the plan under them (PaintView: the background pictures, the level map
+    /// of the mapping, the audience zones, receivers and section lines) is painted here in the
+    /// container's transform and shows through the transparent canvas. Over it stand the colour
     /// legend (whose range follows the computed levels), an overview of the whole plan and a
-    /// ruler; the level under the pointer goes to the status bar. The wheel zooms about the pointer,
-    /// dragging the empty plan pans it; a click selects the object under the pointer (for the
+    /// ruler; the level under the pointer goes to the status bar. Dragging the empty plan pans it
+    /// through the container; a click selects the object under the pointer (for the
     /// project and, unless locked, for the side views), dragging it or one of its handles edits
     /// it, a double click asks for its properties, the arrow keys move and turn it. Its menu adds
     /// sources, receivers, audience zones and section lines (a zone or a line is drawn by a drag),
@@ -30,8 +33,6 @@ namespace LineArrayPlugin
         private const float HitPixels = 5f;
         private const int OverviewWidth = 160;
         private const int OverviewHeight = 120;
-        private const float MinScale = 0.05f;
-        private const float MaxScale = 5000f;
 
         private readonly IObjectCollection highlighted;
         private readonly UndoRedoHandler history;
@@ -52,7 +53,8 @@ namespace LineArrayPlugin
         private readonly IMessageSink pictures;
         private readonly IStepControl updateSuspender;
         private readonly ProjectImageRenderer renderer;
-        private readonly TopViewCanvas canvas;
+        private readonly ApplicationContext chart;
+        private readonly Control canvas;
         private readonly ColorSpectrumControl legend;
         private readonly ToolTip toolTip;
         private readonly ContextMenuStrip contextMenu;
@@ -76,19 +78,16 @@ namespace LineArrayPlugin
         private BitmapCache levelMap;
         private INotice hoverNotice;
 
-        // The view: pixels per metre, and the plan point at the canvas's upper left corner.
-        private float scale = 10f;
-        private PointF offset = new PointF(-10f, 10f);
-        private bool fitPending = true;
+        private bool followingSection;
         private bool overviewOpen;
         private bool colorLegendOpen;
 
-        // The pointer: where a menu was opened, what a left press grabbed.
+        // The pointer: where a menu was opened (and the right button pressed), what a left press
+        // grabbed.
         private PointF menuPoint;
+        private Point? rightPress;
         private Point pressPixel;
         private PointF pressPoint;
-        private PointF panStart;
-        private bool panning;
         private DragHandle dragHandle;
         private int mouseHandleIndex = -1;
         private bool dragging;
@@ -157,13 +156,21 @@ namespace LineArrayPlugin
             CloseButtonVisible = false;
             CloseButton = false;
 
-            canvas = new TopViewCanvas { Dock = DockStyle.Fill, BackColor = Color.White, TabStop = true };
+            // The canvas is the top view's chart container's control: it zooms and pans while it
+            // takes input, keeping the plan's proportions, and the plan painted here shows through.
+            BackColor = Color.White;
+            chart = (ApplicationContext)soundSourceVisuals.Input;
+            chart.Enabled = true;
+            chart.ujbe = true;
+            chart.ujbp.vdjl += OnShownSectionChanged;
+            canvas = (Control)soundSourceVisuals.Signal;
+            canvas.TabStop = true;
             canvas.Paint += OnCanvasPaint;
             canvas.Resize += OnCanvasResize;
+            canvas.MouseEnter += OnCanvasMouseEnter;
             canvas.MouseDown += OnCanvasMouseDown;
             canvas.MouseMove += OnCanvasMouseMove;
             canvas.MouseUp += OnCanvasMouseUp;
-            canvas.MouseWheel += OnCanvasMouseWheel;
             canvas.MouseDoubleClick += OnCanvasMouseDoubleClick;
             canvas.MouseLeave += OnCanvasMouseLeave;
             canvas.KeyDown += OnCanvasKeyDown;
@@ -257,7 +264,7 @@ namespace LineArrayPlugin
                     project.MappingBitmaps.Changed += OnLevelMapChanged;
                     project.ViewRange.edeb += OnLevelsComputed;
                 }
-                fitPending = true;
+                ZoomToFitContent(false);
                 canvas.Invalidate();
             }
         }
@@ -303,7 +310,6 @@ namespace LineArrayPlugin
                 {
                     ruler.wsgs();
                 }
-                UpdateShownSection();
             }
         }
 
@@ -332,36 +338,24 @@ namespace LineArrayPlugin
         /// <summary>The plan point at the view's upper left corner; setting it pans the view.</summary>
         public PointF ViewOffset
         {
-            get { return offset; }
-            set
-            {
-                offset = value;
-                fitPending = false;
-                UpdateShownSection();
-            }
+            get { return new PointF((float)chart.ujbp.Min.X, (float)chart.ujbp.Max.Y); }
+            set { Shift(value.X - chart.ujbp.Min.X, value.Y - chart.ujbp.Max.Y); }
         }
 
         /// <summary>
-        /// Fits the whole plan (the project's bounds with a tenth on each side) into the view. With
-        /// repaint the view is drawn at once; a view not laid out yet fits when it gets its size.
+        /// Fits the whole plan (the project's bounds with a tenth on each side) into the view: the
+        /// container shows the section asked for whole and centred. With repaint the view is drawn
+        /// at once.
         /// </summary>
         public void ZoomToFitContent(bool repaint)
         {
-            if (project == null || canvas.ClientSize.Width <= 0 || canvas.ClientSize.Height <= 0)
+            if (project == null)
             {
-                fitPending = true;
                 return;
             }
-            fitPending = false;
             RectangleF bounds = project.GetBounds();
             bounds.Inflate(bounds.Width * 0.1f + 0.5f, bounds.Height * 0.1f + 0.5f);
-            Size size = canvas.ClientSize;
-            scale = Clamp(Math.Min(size.Width / bounds.Width, size.Height / bounds.Height));
-            // Centres the bounds: the view spans size / scale metres each way.
-            float spanX = size.Width / scale;
-            float spanY = size.Height / scale;
-            offset = new PointF(bounds.X + (bounds.Width - spanX) / 2f, bounds.Bottom - (bounds.Height - spanY) / 2f);
-            UpdateShownSection();
+            chart.ujbg.uudi(new Point2D(bounds.Left, bounds.Top), new Point2D(bounds.Right, bounds.Bottom));
             if (repaint)
             {
                 canvas.Update();
@@ -415,6 +409,7 @@ namespace LineArrayPlugin
             colorSpectrum.Changed -= OnColorSpectrumChanged;
             highlighted.ValueChanged -= OnHighlightChanged;
             sourceVisuals.Input.Changed -= OnVisualsChanged;
+            chart.ujbp.vdjl -= OnShownSectionChanged;
             canvas.Controls.Remove(legend);
             Close();
         }
@@ -463,7 +458,7 @@ namespace LineArrayPlugin
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
                 graphics.Clear(Color.White);
-                graphics.Transform = ViewMatrix();
+                graphics.Transform = PlanToPixels();
                 Rectangle area = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
                 PaintView(new PaintContext(new PaintEventArgs(graphics, area), false), area, Permissions.wapo | Permissions.wapp);
             }
@@ -585,20 +580,24 @@ namespace LineArrayPlugin
 
         #region The view: plan to pixels
 
-        private static float Clamp(float value)
+        /// <summary>
+        /// Plan (x right, y up) to canvas pixels (x right, y down), as the container shows its
+        /// section (ujbp) at its scales (ujbn, ujbo).
+        /// </summary>
+        private Matrix PlanToPixels()
         {
-            return Math.Max(MinScale, Math.Min(MaxScale, value));
+            Point2D shown = chart.ujbp.Min;
+            return new Matrix((float)chart.ujbn, 0f, 0f, -(float)chart.ujbo, (float)(-shown.X * chart.ujbn), (float)(canvas.ClientSize.Height + shown.Y * chart.ujbo));
         }
 
-        /// <summary>Plan (x right, y up) to canvas pixels (x right, y down).</summary>
-        private Matrix ViewMatrix()
-        {
-            return new Matrix(scale, 0f, 0f, -scale, -offset.X * scale, offset.Y * scale);
-        }
-
+        /// <summary>The plan point under a pixel of the canvas.</summary>
         private PointF ToPlan(Point pixel)
         {
-            return new PointF(offset.X + pixel.X / scale, offset.Y - pixel.Y / scale);
+            using (Matrix toPlan = PlanToPixels())
+            {
+                toPlan.Invert();
+                return Apply(toPlan, pixel);
+            }
         }
 
         private static RectangleF ToPlan(Matrix transform, RectangleF pixels)
@@ -626,63 +625,77 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Tells the shape (and so the source visuals) and the ruler the section of the plan shown
-        /// now, and redraws.
+        /// The section shown moved: the shape (whose range the container's section follows, and
+        /// which the pictures take) and the ruler are told. The section the shape hands back to
+        /// the container is the one shown, so what it raises again is not followed.
         /// </summary>
-        private void UpdateShownSection()
+        private void OnShownSectionChanged()
         {
-            Size size = canvas.ClientSize;
-            if (size.Width > 0 && size.Height > 0)
+            if (followingSection)
             {
-                Point2D lowerLeft = new Point2D(offset.X, offset.Y - size.Height / scale);
-                Point2D upperRight = new Point2D(offset.X + size.Width / scale, offset.Y);
-                viewShape.Shape.Position.uudi(lowerLeft, upperRight);
-                if (ruler != null)
-                {
-                    ruler.wsgu(lowerLeft.X, lowerLeft.Y, upperRight.X, upperRight.Y);
-                }
+                return;
             }
-            canvas.Invalidate();
+            Point2D lowerLeft = chart.ujbp.Min;
+            Point2D upperRight = chart.ujbp.Max;
+            followingSection = true;
+            viewShape.Shape.Position.uudi(lowerLeft, upperRight);
+            followingSection = false;
+            if (ruler != null)
+            {
+                ruler.wsgu(lowerLeft.X, lowerLeft.Y, upperRight.X, upperRight.Y);
+            }
         }
 
-        private void ZoomAt(Point pixel, float factor)
+        /// <summary>Moves the section asked of the container (and so the one shown) by plan metres.</summary>
+        private void Shift(double dx, double dy)
         {
-            PointF fixedPoint = ToPlan(pixel);
-            scale = Clamp(scale * factor);
-            offset = new PointF(fixedPoint.X - pixel.X / scale, fixedPoint.Y + pixel.Y / scale);
-            fitPending = false;
-            UpdateShownSection();
+            Point2D min = chart.ujbg.Min;
+            Point2D max = chart.ujbg.Max;
+            chart.ujbg.uudi(new Point2D(min.X + dx, min.Y + dy), new Point2D(max.X + dx, max.Y + dy));
         }
 
         #endregion
 
         #region Painting
 
+        /// <summary>
+        /// The plan, under the canvas: the transparent canvas paints what lies under it (this,
+        /// with the graphics moved to the canvas's place) before the sources, so the plan stands
+        /// in the canvas's place, in its transform.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Graphics graphics = e.Graphics;
+            System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
+            // The canvas's area in the pixels painted into; the plan goes before the graphics' own
+            // transform (set as the product: libgdiplus draws nothing in the clip after
+            // MultiplyTransform).
+            PointF[] area = { new PointF(canvas.Left, canvas.Top), new PointF(canvas.Right, canvas.Bottom) };
+            using (Matrix pixels = graphics.Transform)
+            using (Matrix plan = PlanToPixels())
+            {
+                pixels.TransformPoints(area);
+                plan.Translate(canvas.Left, canvas.Top, MatrixOrder.Append);
+                pixels.Multiply(plan, MatrixOrder.Prepend);
+                graphics.Transform = pixels;
+            }
+            PaintView(new PaintContext(e, true), RectangleF.FromLTRB(area[0].X, area[0].Y, area[1].X, area[1].Y), Permissions.wapo | Permissions.wapp);
+            graphics.Restore(state);
+        }
+
+        /// <summary>Over the sources the container has drawn: a plugin source's handles and the overview.</summary>
         private void OnCanvasPaint(object sender, PaintEventArgs e)
         {
-            if (fitPending)
+            if (project == null)
             {
-                ZoomToFitContent(false);
+                return;
             }
             Graphics graphics = e.Graphics;
-            graphics.Clear(canvas.BackColor);
             System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
-            graphics.Transform = ViewMatrix();
-            PaintView(new PaintContext(e, true), canvas.ClientRectangle, Permissions.wapo | Permissions.wapp);
+            graphics.Transform = PlanToPixels();
+            DrawMouseHandles(graphics, PixelSize(graphics));
             graphics.Restore(state);
-            // The sources are their visuals, drawn over the plan as the pictures draw them.
-            if (project != null && canvas.ClientSize.Width > 0 && canvas.ClientSize.Height > 0)
-            {
-                using (Bitmap sourcesPicture = new SystemRenderer(sourceVisuals.Input, viewShape.Shape, new List<ElementVisu> { sourceVisuals.Output })
-                    .CreateBitmapAt(canvas.ClientSize.Width, canvas.ClientSize.Height, Color.Transparent))
-                {
-                    graphics.DrawImageUnscaled(sourcesPicture, 0, 0);
-                }
-                state = graphics.Save();
-                graphics.Transform = ViewMatrix();
-                DrawMouseHandles(graphics, PixelSize(graphics));
-                graphics.Restore(state);
-            }
             if (overviewOpen)
             {
                 DrawOverview(graphics);
@@ -842,11 +855,11 @@ namespace LineArrayPlugin
             {
                 foreach (KeyValuePair<string, PointF> label in zoneLabels)
                 {
-                    graphics.DrawString(label.Key, projectInfo.Font, zoneBrush, ToPixel(transform, label.Value), centred);
+                    graphics.DrawString(label.Key, projectInfo.Font, zoneBrush, Apply(transform, label.Value), centred);
                 }
                 foreach (KeyValuePair<string, PointF> label in receiverLabels)
                 {
-                    PointF pixel = ToPixel(transform, label.Value);
+                    PointF pixel = Apply(transform, label.Value);
                     graphics.DrawString(label.Key, projectInfo.Font, receiverBrush, pixel.X + 6f, pixel.Y - projectInfo.Font.Height - 2f);
                 }
             }
@@ -854,7 +867,7 @@ namespace LineArrayPlugin
             transform.Dispose();
         }
 
-        private static PointF ToPixel(Matrix transform, PointF point)
+        private static PointF Apply(Matrix transform, PointF point)
         {
             PointF[] points = { point };
             transform.TransformPoints(points);
@@ -961,10 +974,10 @@ namespace LineArrayPlugin
                     }
                 }
             }
-            Size size = canvas.ClientSize;
+            Rectangle2 shown = chart.ujbp;
             using (Pen frame = new Pen(Color.Red, 2f * unit))
             {
-                graphics.DrawRectangle(frame, offset.X, offset.Y - size.Height / scale, size.Width / scale, size.Height / scale);
+                graphics.DrawRectangle(frame, (float)shown.Min.X, (float)shown.Min.Y, (float)shown.Width, (float)shown.Height);
             }
             graphics.Restore(state);
         }
@@ -988,61 +1001,85 @@ namespace LineArrayPlugin
         #region The pointer
 
         /// <summary>
-        /// The object under the pointer: the selected one first, then receivers, sources, lines
-        /// and zones. A source is hit within half a metre (or a few pixels) of where it stands, as
-        /// a line array has no outline in the plan.
+        /// The object under the pixel: the selected one first, then receivers, sources, lines and
+        /// zones. A zone is hit inside it or within a few pixels of its areas (the zone's own
+        /// tests), another object where its outline, taken to pixels, passes within a few pixels.
+        /// A source is hit within half a metre (or a few pixels) of where it stands, as a line
+        /// array has no outline in the plan.
         /// </summary>
-        private ShapeElement HitTest(PointF point)
+        private ShapeElement HitTest(Point pixel)
         {
-            float tolerance = HitPixels / scale;
+            PointF point = ToPlan(pixel);
+            double tolerance = HitPixels / chart.ujbn;
             double sourceRadius = Math.Max(0.5, 2 * tolerance);
             IEnumerable<ShapeElement> candidates = new[] { project.Parameters as ShapeElement }
                 .Concat(project.Strokes)
                 .Concat(project.Views.OfType<ShapeElement>())
                 .Concat(project.ItemSet.Items)
                 .Concat(project.Nodes.AsEnumerable().Reverse());
-            foreach (ShapeElement shape in candidates.Where(shape => shape != null))
+            using (Matrix toPixels = PlanToPixels())
+            using (Pen pen = new Pen(Color.Black, 2f * HitPixels))
             {
-                IWorkspaceItem source = shape as IWorkspaceItem;
-                if (source != null && Math.Abs(source.Width - point.X) <= sourceRadius && Math.Abs(source.Height - point.Y) <= sourceRadius)
+                foreach (ShapeElement shape in candidates.Where(shape => shape != null))
                 {
-                    return shape;
-                }
-                using (GraphicsPath path = shape.GetPath())
-                using (Pen pen = new Pen(Color.Black, 2f * tolerance))
-                {
-                    if (path.IsVisible(point) || path.IsOutlineVisible(point, pen))
+                    IWorkspaceItem source = shape as IWorkspaceItem;
+                    if (source != null && Math.Abs(source.Width - point.X) <= sourceRadius && Math.Abs(source.Height - point.Y) <= sourceRadius)
                     {
                         return shape;
+                    }
+                    AudienceZoneBase zone = shape as AudienceZoneBase;
+                    if (zone != null)
+                    {
+                        if (zone.ContainsPoint(point) || zone.TestRegionHit(point.X, point.Y, tolerance))
+                        {
+                            return shape;
+                        }
+                        continue;
+                    }
+                    using (GraphicsPath path = shape.GetPath())
+                    {
+                        path.Transform(toPixels);
+                        if (path.IsVisible(pixel) || path.IsOutlineVisible(pixel, pen))
+                        {
+                            return shape;
+                        }
                     }
                 }
             }
             return null;
         }
 
-        private DragHandle HandleAt(PointF point)
+        /// <summary>Whether a plan point stands within a handle's size of the pixel.</summary>
+        private bool IsNear(double x, double y, Point pixel)
+        {
+            using (Matrix toPixels = PlanToPixels())
+            {
+                PointF at = Apply(toPixels, new PointF((float)x, (float)y));
+                return Math.Abs(at.X - pixel.X) <= HandleSize && Math.Abs(at.Y - pixel.Y) <= HandleSize;
+            }
+        }
+
+        private DragHandle HandleAt(Point pixel)
         {
             ShapeElement selected = project.Parameters as ShapeElement;
             if (selected == null)
             {
                 return null;
             }
-            double radius = HandleSize / scale;
-            return selected.GetChildren().FirstOrDefault(handle => Math.Abs(handle.X - point.X) <= radius && Math.Abs(handle.Y - point.Y) <= radius);
+            return selected.GetChildren().FirstOrDefault(handle => IsNear(handle.X, handle.Y, pixel));
         }
 
-        private int MouseHandleAt(PointF point)
+        private int MouseHandleAt(Point pixel)
         {
             IMouseHandles handles = SelectedMouseHandles();
             if (handles == null)
             {
                 return -1;
             }
-            double radius = HandleSize / scale;
             for (int i = 0; i < handles.GetMouseHandleCount(); i++)
             {
                 MouseHandlePropertiesLine handle = handles.GetMouseHandleProperties(i) as MouseHandlePropertiesLine;
-                if (handle != null && Math.Abs(handle.StartX - point.X) <= radius && Math.Abs(handle.StartY - point.Y) <= radius)
+                if (handle != null && IsNear(handle.StartX, handle.StartY, pixel))
                 {
                     return i;
                 }
@@ -1050,27 +1087,29 @@ namespace LineArrayPlugin
             return -1;
         }
 
+        /// <summary>The pointer over the plan: the canvas takes the focus, so the wheel zooms it without a click first.</summary>
+        private void OnCanvasMouseEnter(object sender, EventArgs e)
+        {
+            if (!canvas.Focused && canvas.TopLevelControl != null && canvas.TopLevelControl.ContainsFocus)
+            {
+                canvas.Focus();
+            }
+        }
+
         private void OnCanvasMouseDown(object sender, MouseEventArgs e)
         {
             canvas.Focus();
             PointF point = ToPlan(e.Location);
             menuPoint = point;
-            if (project == null)
+            rightPress = e.Button == MouseButtons.Right ? e.Location : (Point?)null;
+            // The container pans with the middle and right buttons itself.
+            if (project == null || e.Button != MouseButtons.Left)
             {
                 return;
             }
-            if (e.Button == MouseButtons.Middle || (e.Button == MouseButtons.Left && overviewOpen && OverviewBox().Contains(e.Location)))
+            if (overviewOpen && OverviewBox().Contains(e.Location))
             {
-                if (e.Button == MouseButtons.Left)
-                {
-                    CentreOnOverview(e.Location);
-                    return;
-                }
-                StartPan(e.Location);
-                return;
-            }
-            if (e.Button != MouseButtons.Left)
-            {
+                CentreOnOverview(e.Location);
                 return;
             }
             pressPixel = e.Location;
@@ -1085,19 +1124,20 @@ namespace LineArrayPlugin
                 drawnObject.Drag(point, point, null, false);
                 return;
             }
-            mouseHandleIndex = MouseHandleAt(point);
+            mouseHandleIndex = MouseHandleAt(e.Location);
             if (mouseHandleIndex >= 0)
             {
                 BeginEdit();
                 return;
             }
-            dragHandle = HandleAt(point);
+            dragHandle = HandleAt(e.Location);
             if (dragHandle == null)
             {
-                ShapeElement hit = HitTest(point);
+                ShapeElement hit = HitTest(e.Location);
                 if (hit == null)
                 {
-                    StartPan(e.Location);
+                    chart.StartPan(e.Button, e.Location);
+                    canvas.Cursor = Cursors.SizeAll;
                     return;
                 }
                 Select(hit);
@@ -1119,12 +1159,6 @@ namespace LineArrayPlugin
                 return;
             }
             PointF point = ToPlan(e.Location);
-            if (panning)
-            {
-                offset = new PointF(panStart.X - e.X / scale, panStart.Y + e.Y / scale);
-                UpdateShownSection();
-                return;
-            }
             if (dragging)
             {
                 if (mouseHandleIndex >= 0)
@@ -1144,6 +1178,11 @@ namespace LineArrayPlugin
                 canvas.Invalidate();
                 return;
             }
+            if (e.Button != MouseButtons.None && !placingReceiver)
+            {
+                // The container pans.
+                return;
+            }
             if (placingReceiver || newObject != null)
             {
                 canvas.Cursor = Cursors.Cross;
@@ -1155,7 +1194,7 @@ namespace LineArrayPlugin
                 // status bar.
                 pointerLevel.Begin(new Point3D(point.X, point.Y, project.Zoom));
             }
-            UpdateHover(point);
+            UpdateHover(e.Location);
         }
 
         private void OnCanvasMouseUp(object sender, MouseEventArgs e)
@@ -1165,12 +1204,6 @@ namespace LineArrayPlugin
                 return;
             }
             PointF point = ToPlan(e.Location);
-            if (panning)
-            {
-                panning = false;
-                canvas.Cursor = Cursors.Default;
-                return;
-            }
             if (e.Button == MouseButtons.Left && placingReceiver)
             {
                 placingReceiver = false;
@@ -1185,6 +1218,8 @@ namespace LineArrayPlugin
             }
             if (!dragging)
             {
+                // A pan of the container ends.
+                canvas.Cursor = Cursors.Default;
                 return;
             }
             if (mouseHandleIndex >= 0)
@@ -1198,17 +1233,9 @@ namespace LineArrayPlugin
             EndEdit();
         }
 
-        private void OnCanvasMouseWheel(object sender, MouseEventArgs e)
-        {
-            if (e.Delta != 0)
-            {
-                ZoomAt(e.Location, e.Delta > 0 ? 1.25f : 0.8f);
-            }
-        }
-
         private void OnCanvasMouseDoubleClick(object sender, MouseEventArgs e)
         {
-            if (project != null && e.Button == MouseButtons.Left && HitTest(ToPlan(e.Location)) != null)
+            if (project != null && e.Button == MouseButtons.Left && HitTest(e.Location) != null)
             {
                 PropertiesRequested?.Invoke(this, EventArgs.Empty);
             }
@@ -1228,36 +1255,28 @@ namespace LineArrayPlugin
             toolTip.SetToolTip(canvas, null);
         }
 
-        private void StartPan(Point pixel)
-        {
-            panning = true;
-            panStart = new PointF(offset.X + pixel.X / scale, offset.Y - pixel.Y / scale);
-            canvas.Cursor = Cursors.SizeAll;
-        }
-
+        /// <summary>Centres the view on the plan point under the overview's pixel.</summary>
         private void CentreOnOverview(Point pixel)
         {
             Rectangle box = OverviewBox();
             using (Matrix matrix = OverviewMatrix(box, project.GetBounds()))
             {
                 matrix.Invert();
-                PointF[] centre = { pixel };
-                matrix.TransformPoints(centre);
-                Size size = canvas.ClientSize;
-                offset = new PointF(centre[0].X - size.Width / scale / 2f, centre[0].Y + size.Height / scale / 2f);
+                PointF centre = Apply(matrix, pixel);
+                Rectangle2 shown = chart.ujbp;
+                Shift(centre.X - (shown.Min.X + shown.Max.X) / 2, centre.Y - (shown.Min.Y + shown.Max.Y) / 2);
             }
-            fitPending = false;
-            UpdateShownSection();
         }
 
         /// <summary>Highlights the object under the pointer and names it in the tool tip.</summary>
-        private void UpdateHover(PointF point)
+        private void UpdateHover(Point pixel)
         {
-            DragHandle handle = HandleAt(point);
-            ShapeElement hit = HitTest(point);
+            PointF point = ToPlan(pixel);
+            DragHandle handle = HandleAt(pixel);
+            ShapeElement hit = HitTest(pixel);
             if (handle != null)
             {
-                canvas.Cursor = handle.GetCursor(point.X, point.Y, HandleSize / scale, ModifierKeys == Keys.Control);
+                canvas.Cursor = handle.GetCursor(point.X, point.Y, HandleSize / chart.ujbn, ModifierKeys == Keys.Control);
             }
             else
             {
@@ -1380,9 +1399,13 @@ namespace LineArrayPlugin
             {
                 return;
             }
+            // A nudge is a drag by one step: the step moves the object, the end finishes the edit.
             BeginEdit();
+            double x = handle.X + dx;
+            double y = handle.Y + dy;
             handle.BeginDrag(handle.X, handle.Y);
-            handle.UpdateDrag(handle.X + dx, handle.Y + dy, false, null, true);
+            handle.UpdateDrag(x, y, false, null, false);
+            handle.UpdateDrag(x, y, false, null, true);
             EndEdit();
         }
 
@@ -1476,6 +1499,15 @@ namespace LineArrayPlugin
 
         private void OnContextMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            // A drag with the right button pans the container: its release opens no menu.
+            Point release = canvas.PointToClient(MousePosition);
+            if (rightPress.HasValue && (Math.Abs(release.X - rightPress.Value.X) > SystemInformation.DragSize.Width || Math.Abs(release.Y - rightPress.Value.Y) > SystemInformation.DragSize.Height))
+            {
+                rightPress = null;
+                e.Cancel = true;
+                return;
+            }
+            rightPress = null;
             bool hasProject = project != null;
             IWorkspaceItem selectedSource = hasProject ? project.Parameters as IWorkspaceItem : null;
             addSourceItem.Enabled = hasProject && sourceDialog != null && sourceFactory != null;
@@ -1659,14 +1691,6 @@ namespace LineArrayPlugin
 
         private void OnCanvasResize(object sender, EventArgs e)
         {
-            if (fitPending)
-            {
-                ZoomToFitContent(false);
-            }
-            else
-            {
-                UpdateShownSection();
-            }
             RefreshColorLegend();
         }
 
@@ -1689,7 +1713,7 @@ namespace LineArrayPlugin
         {
             ClearCopiedSoundSource();
             SetLevelMap(null);
-            fitPending = true;
+            ZoomToFitContent(false);
             canvas.Invalidate();
         }
 
@@ -1801,15 +1825,5 @@ namespace LineArrayPlugin
         }
 
         #endregion
-
-        /// <summary>The top view's drawing surface: a double-buffered control that takes the focus.</summary>
-        private class TopViewCanvas : Control
-        {
-            public TopViewCanvas()
-            {
-                SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw
-                    | ControlStyles.UserPaint | ControlStyles.Selectable, true);
-            }
-        }
     }
 }

@@ -127,13 +127,10 @@ public class EditJobTests
                 topView.ViewOffset = new PointF(1000, 1000);
                 s.Click("scaleToFitToolStripMenuItem");
                 var bounds = s.Project.GetBounds();
-                var size = ((Control)typeof(TopViewDockContent).GetField("canvas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(topView)).ClientSize;
-                float scale = (float)typeof(TopViewDockContent).GetField("scale", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(topView);
-                // The view shows from its upper left corner (ViewOffset) size / scale metres right and down.
-                Assert.InRange(bounds.Left, topView.ViewOffset.X, topView.ViewOffset.X + size.Width / scale);
-                Assert.InRange(bounds.Right, topView.ViewOffset.X, topView.ViewOffset.X + size.Width / scale);
-                Assert.InRange(bounds.Top, topView.ViewOffset.Y - size.Height / scale, topView.ViewOffset.Y);
-                Assert.InRange(bounds.Bottom, topView.ViewOffset.Y - size.Height / scale, topView.ViewOffset.Y);
+                // The plan's corners are shown on the canvas.
+                var canvas = TopViewJobTests.Canvas(topView).ClientRectangle;
+                Assert.True(canvas.Contains(TopViewJobTests.PixelOf(topView, bounds.Location)));
+                Assert.True(canvas.Contains(TopViewJobTests.PixelOf(topView, new PointF(bounds.Right, bounds.Bottom))));
             }
             finally
             {

@@ -42,7 +42,7 @@ public class MappingJobTests
             {
                 using (var picture = top.ufof())
                 {
-                    return picture.GetPixel(PixelOf(top, new PointF(10, 0)).X, PixelOf(top, new PointF(10, 0)).Y);
+                    return picture.GetPixel(TopViewJobTests.PixelOf(top, new PointF(10, 0)).X, TopViewJobTests.PixelOf(top, new PointF(10, 0)).Y);
                 }
             };
             var toolbar = MapOneBoxOverOneZone(s, () => { });
@@ -69,7 +69,7 @@ public class MappingJobTests
             {
                 using (var picture = top.ufof())
                 {
-                    return picture.GetPixel(PixelOf(top, plan).X, PixelOf(top, plan).Y);
+                    return picture.GetPixel(TopViewJobTests.PixelOf(top, plan).X, TopViewJobTests.PixelOf(top, plan).Y);
                 }
             };
             var toolbar = MapOneBoxOverOneZone(s, () => { });
@@ -92,7 +92,7 @@ public class MappingJobTests
             MapOneBoxOverOneZone(s);
             var top = s.Field<TopViewDockContent>("topView");
             var canvas = Private<Control>(top, "canvas");
-            var pixel = PixelOf(top, new PointF(10, 0));
+            var pixel = TopViewJobTests.PixelOf(top, new PointF(10, 0));
             typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(canvas, new object[] { new MouseEventArgs(MouseButtons.None, 0, pixel.X, pixel.Y, 0) });
 
@@ -228,13 +228,6 @@ public class MappingJobTests
         }
         Assert.Equal(1, s.Project.MappingSoundSources.Count);
         Assert.Equal(1, s.Project.MappingAudienceAreas.Count);
-    }
-
-    private static Point PixelOf(TopViewDockContent top, PointF plan)
-    {
-        float scale = Private<float>(top, "scale");
-        PointF offset = Private<PointF>(top, "offset");
-        return new Point((int)((plan.X - offset.X) * scale), (int)((offset.Y - plan.Y) * scale));
     }
 
     private static bool WaitFor(MainWindowSession s, Func<bool> condition)

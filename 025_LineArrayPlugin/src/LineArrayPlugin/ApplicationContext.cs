@@ -8,7 +8,8 @@ namespace LineArrayPlugin
     /// visuals and chart elements it shows (buvn, buvq), overlays added and removed by key, the
     /// section it shows (ujbp, raising vdjl when it moves) and the one asked for (ujbg), its scale
     /// in x and y (ujbn, ujbo; sesv when they change), the pointer's cursor (buvm), axis and label
-    /// settings, the background (ujbq) and highlight colours. buvp gives the control to host.
+    /// settings, the background (ujbq) and highlight colours. buvp gives the control to host;
+    /// StartPan pans it with a button it does not pan with itself.
     /// </summary>
     internal interface ApplicationContext : IChartContainer
     {
@@ -45,6 +46,9 @@ namespace LineArrayPlugin
         void AddOverlays(IEnumerable<ChildItem> overlays);
 
         void RemoveOverlays(IEnumerable<AnnotationList> keys);
+
+        /// <summary>Starts a pan with a button pressed at a pixel of the control (y down).</summary>
+        void StartPan(System.Windows.Forms.MouseButtons button, System.Drawing.Point pixel);
     }
 
     /// <summary>

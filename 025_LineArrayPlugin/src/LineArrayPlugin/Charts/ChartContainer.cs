@@ -12,8 +12,9 @@ namespace LineArrayPlugin
     /// is then shown (ujbp) at the scaler's scale (ujbn, ujbo; sesv when they change). With ujbe
     /// the section keeps its aspect ratio, else it is stretched over the control. While Enabled,
     /// the wheel zooms (ZoomEnabled) and a drag with the middle or right button pans (PanEnabled)
-    /// the requested section; attached chart elements get the shown section as it moves. Without a
-    /// background (ujbq) the canvas is transparent; highlighted visuals take HighlightColor.
+    /// the requested section (StartPan starts one with another button); attached chart elements
+    /// get the shown section as it moves. Without a background (ujbq) the canvas is transparent;
+    /// highlighted visuals take HighlightColor.
     /// </summary>
     internal class ChartContainer : ApplicationContext, IPainter
     {
@@ -313,7 +314,28 @@ namespace LineArrayPlugin
 
         private void OnButtonPressed(MouseButtonIndex button, Point2D pixel)
         {
-            if (!enabled || !PanEnabled || (button != MouseButtonIndex.Middle && button != MouseButtonIndex.Right))
+            if (button == MouseButtonIndex.Middle || button == MouseButtonIndex.Right)
+            {
+                Pan(button, pixel);
+            }
+        }
+
+        /// <summary>
+        /// Starts a pan with a button pressed at the control's pixel (x right, y down), as the
+        /// middle and right buttons do: the requested section follows the pointer until the
+        /// button is released. The top view pans so with the left button on its empty plan.
+        /// </summary>
+        public void StartPan(System.Windows.Forms.MouseButtons button, System.Drawing.Point pixel)
+        {
+            if (view != null)
+            {
+                Pan(MouseButtonMap.GetButtonCode(button), new Point2D(pixel.X, view.Height - pixel.Y));
+            }
+        }
+
+        private void Pan(MouseButtonIndex button, Point2D pixel)
+        {
+            if (!enabled || !PanEnabled)
             {
                 return;
             }

@@ -1,0 +1,129 @@
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using Xunit;
+
+/// <summary>
+/// The top view's pointer and keys, driven through its canvas (the top view's chart container's
+/// control) in the main window, as a user clicks, drags, turns the wheel and presses keys there.
+/// </summary>
+[Collection("Program parts")]
+public class TopViewJobTests
+{
+    // A click selects what lies under it, tested in pixels: a 0.6 m receiver, a section line a
+    // few pixels beside it, and a press on the line's end handle drags that end alone.
+    [Fact]
+    public void AClickSelectsASmallReceiverASectionLineAndAHandle()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var receiver = new ReceiverModel { Position = new PointF(10, 5), Z = 1.2 };
+            var line = new LineArrayPlugin.LineSegment(0, -5, 20, -5);
+            s.Project.AddStroke(receiver);
+            s.Project.ItemSet.AddPlane(line);
+            s.Click("scaleToFitToolStripMenuItem");
+            var top = s.Field<TopViewDockContent>("topView");
+
+            Drag(top, new PointF(10, 5), new PointF(10, 5));
+            Assert.Same(receiver, s.Project.Parameters);
+            Mouse(top, "OnMouseDown", MouseButtons.Left, Point.Add(PixelOf(top, new PointF(5, -5)), new Size(0, 3)));
+            Mouse(top, "OnMouseUp", MouseButtons.Left, Point.Add(PixelOf(top, new PointF(5, -5)), new Size(0, 3)));
+            Assert.Same(line, s.Project.Parameters);
+
+            Drag(top, new PointF(20, -5), new PointF(25, -5));
+            Assert.Equal(0, line.X1, 0.1);
+            Assert.Equal(25, line.X2, 0.1);
+        }
+    }
+
+    // The arrow keys move the selected object by the move step.
+    [Fact]
+    public void TheArrowKeysMoveTheSelection()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var receiver = new ReceiverModel { Position = new PointF(10, 5), Z = 1.2 };
+            s.Project.AddStroke(receiver);
+            s.Project.Attach(s.Window, receiver);
+            var top = s.Field<TopViewDockContent>("topView");
+
+            for (int i = 0; i < 10; i++)
+            {
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Canvas(top), new object[] { new KeyEventArgs(Keys.Right) });
+            }
+            Assert.Equal(10 + 10 * MainWindow.AppSettings.MoveDelta, receiver.Position.X, 3);
+        }
+    }
+
+    // The top view's canvas is its chart container's: the pointer over it takes the focus (no
+    // click first), so the wheel zooms about the pointer, and a drag of the empty plan pans it.
+    [Fact]
+    public void TheWheelZoomsAboutThePointerAndADragOfTheEmptyPlanPans()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var top = s.Field<TopViewDockContent>("topView");
+            var canvas = Canvas(top);
+            Assert.Same(s.Field<AppServices>("services").mwam.Signal, canvas);
+            ((Control)typeof(ProjectPropertiesPanel).GetField("tbTitle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Field<ProjectPropertiesPanel>("projectPropertiesView"))).Focus();
+            typeof(Control).GetMethod("OnMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(canvas, new object[] { System.EventArgs.Empty });
+            Assert.True(canvas.Focused);
+
+            var pixel = new Point(canvas.Width / 3, canvas.Height / 3);
+            PointF under = PlanAt(top, pixel);
+            float left = top.ViewOffset.X;
+            Mouse(top, "OnMouseWheel", MouseButtons.None, pixel, 120);
+            Assert.True(top.ViewOffset.X > left);
+            AssertNear(under, PlanAt(top, pixel));
+
+            var moved = Point.Add(pixel, new Size(40, 20));
+            Mouse(top, "OnMouseDown", MouseButtons.Left, pixel);
+            Mouse(top, "OnMouseMove", MouseButtons.Left, moved);
+            Mouse(top, "OnMouseUp", MouseButtons.Left, moved);
+            AssertNear(under, PlanAt(top, moved));
+        }
+    }
+
+    /// <summary>The canvas pixel a plan point is shown at (the top view's transform).</summary>
+    internal static Point PixelOf(TopViewDockContent top, PointF plan)
+    {
+        using (var toPixels = (System.Drawing.Drawing2D.Matrix)typeof(TopViewDockContent).GetMethod("PlanToPixels", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(top, null))
+        {
+            var points = new[] { plan };
+            toPixels.TransformPoints(points);
+            return Point.Round(points[0]);
+        }
+    }
+
+    internal static Control Canvas(TopViewDockContent top)
+    {
+        return (Control)typeof(TopViewDockContent).GetField("canvas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(top);
+    }
+
+    private static PointF PlanAt(TopViewDockContent top, Point pixel)
+    {
+        return (PointF)typeof(TopViewDockContent).GetMethod("ToPlan", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Point) }, null).Invoke(top, new object[] { pixel });
+    }
+
+    /// <summary>A press at one plan point, a move to another and the release there.</summary>
+    private static void Drag(TopViewDockContent top, PointF from, PointF to)
+    {
+        Mouse(top, "OnMouseDown", MouseButtons.Left, PixelOf(top, from));
+        Mouse(top, "OnMouseMove", MouseButtons.Left, PixelOf(top, to));
+        Mouse(top, "OnMouseUp", MouseButtons.Left, PixelOf(top, to));
+    }
+
+    /// <summary>A mouse event of the canvas at a pixel (OnMouseDown, OnMouseMove, OnMouseUp, OnMouseWheel).</summary>
+    private static void Mouse(TopViewDockContent top, string handler, MouseButtons button, Point pixel, int delta = 0)
+    {
+        typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(Canvas(top), new object[] { new MouseEventArgs(button, 1, pixel.X, pixel.Y, delta) });
+    }
+
+    private static void AssertNear(PointF expected, PointF actual)
+    {
+        Assert.Equal(expected.X, actual.X, 0.01);
+        Assert.Equal(expected.Y, actual.Y, 0.01);
+    }
+}
