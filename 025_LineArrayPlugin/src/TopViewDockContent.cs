@@ -1002,8 +1002,9 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The object under the pixel: the selected one first, then receivers, sources, lines and
-        /// zones. A zone is hit inside it or within a few pixels of its areas (the zone's own
-        /// tests), another object where its outline, taken to pixels, passes within a few pixels.
+        /// zones. A zone is hit inside it or within a few pixels of its areas, a line within a few
+        /// pixels of it (their own tests), another object where its outline, taken to pixels,
+        /// passes within a few pixels.
         /// A source is hit within half a metre (or a few pixels) of where it stands, as a line
         /// array has no outline in the plan.
         /// </summary>
@@ -1036,6 +1037,15 @@ namespace LineArrayPlugin
                         }
                         continue;
                     }
+                    LineSegment line = shape as LineSegment;
+                    if (line != null)
+                    {
+                        if (line.IsNear(point, 1 / chart.ujbn, HitPixels))
+                        {
+                            return shape;
+                        }
+                        continue;
+                    }
                     using (GraphicsPath path = shape.GetPath())
                     {
                         path.Transform(toPixels);
@@ -1050,7 +1060,7 @@ namespace LineArrayPlugin
         }
 
         /// <summary>Whether a plan point stands within a handle's size of the pixel.</summary>
-        private bool IsNear(double x, double y, Point pixel)
+        private bool IsUnder(double x, double y, Point pixel)
         {
             using (Matrix toPixels = PlanToPixels())
             {
@@ -1066,7 +1076,7 @@ namespace LineArrayPlugin
             {
                 return null;
             }
-            return selected.GetChildren().FirstOrDefault(handle => IsNear(handle.X, handle.Y, pixel));
+            return selected.GetChildren().FirstOrDefault(handle => IsUnder(handle.X, handle.Y, pixel));
         }
 
         private int MouseHandleAt(Point pixel)
@@ -1079,7 +1089,7 @@ namespace LineArrayPlugin
             for (int i = 0; i < handles.GetMouseHandleCount(); i++)
             {
                 MouseHandlePropertiesLine handle = handles.GetMouseHandleProperties(i) as MouseHandlePropertiesLine;
-                if (handle != null && IsNear(handle.StartX, handle.StartY, pixel))
+                if (handle != null && IsUnder(handle.StartX, handle.StartY, pixel))
                 {
                     return i;
                 }

@@ -37,22 +37,23 @@ public class TopViewJobTests
         }
     }
 
-    // The arrow keys move the selected object by the move step.
+    // The arrow keys move the selected object (a zone) by the move step.
     [Fact]
     public void TheArrowKeysMoveTheSelection()
     {
         using (var s = new MainWindowSession())
         {
-            var receiver = new ReceiverModel { Position = new PointF(10, 5), Z = 1.2 };
-            s.Project.AddStroke(receiver);
-            s.Project.Attach(s.Window, receiver);
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            zone.Drag(new PointF(0, 0), new PointF(20, 10), null, false);
+            s.Project.Diagram.Add(zone);
+            s.Project.Attach(s.Window, zone);
             var top = s.Field<TopViewDockContent>("topView");
 
             for (int i = 0; i < 10; i++)
             {
                 typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Canvas(top), new object[] { new KeyEventArgs(Keys.Right) });
             }
-            Assert.Equal(10 + 10 * MainWindow.AppSettings.MoveDelta, receiver.Position.X, 3);
+            Assert.Equal(10 * MainWindow.AppSettings.MoveDelta, zone.GetPath().GetBounds().X, 3);
         }
     }
 
