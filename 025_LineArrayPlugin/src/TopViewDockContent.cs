@@ -1004,9 +1004,8 @@ namespace LineArrayPlugin
         /// The object under the pixel: the selected one first, then receivers, sources, lines and
         /// zones. A zone is hit inside it or within a few pixels of its areas, a line within a few
         /// pixels of it (their own tests), another object where its outline, taken to pixels,
-        /// passes within a few pixels.
-        /// A source is hit within half a metre (or a few pixels) of where it stands, as a line
-        /// array has no outline in the plan.
+        /// passes within a few pixels. A source is hit within half a metre (or a few pixels) of
+        /// where it stands, as a line array has no outline in the plan.
         /// </summary>
         private ShapeElement HitTest(Point pixel)
         {

@@ -24,6 +24,8 @@ public class TopViewJobTests
             s.Project.ItemSet.AddPlane(line);
             s.Click("scaleToFitToolStripMenuItem");
             var top = s.Field<TopViewDockContent>("topView");
+            // The overview (a user setting) would take the clicks in its corner.
+            top.OverviewOpen = false;
 
             Drag(top, new PointF(10, 5), new PointF(10, 5));
             Assert.Same(receiver, s.Project.Parameters);
