@@ -38,12 +38,11 @@ public class SideViewJobTests
                 s.Project.Diagram.Add(zone);
                 s.Pump();
                 // A click on the zone, in the middle of the top view it covers, selects it.
-                var plan = (Control)typeof(TopViewDockContent).GetField("canvas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Field<TopViewDockContent>("topView"));
-                var middle = new MouseEventArgs(MouseButtons.Left, 1, plan.Width / 2, plan.Height / 2, 0);
-                foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-                {
-                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plan, new object[] { middle });
-                }
+                var top = s.Field<TopViewDockContent>("topView");
+                var plan = TopViewJobTests.Canvas(top);
+                var middle = new Point(plan.Width / 2, plan.Height / 2);
+                TopViewJobTests.Mouse(top, "OnMouseDown", MouseButtons.Left, middle);
+                TopViewJobTests.Mouse(top, "OnMouseUp", MouseButtons.Left, middle);
                 s.Pump();
                 Assert.False(hint.Visible);
 

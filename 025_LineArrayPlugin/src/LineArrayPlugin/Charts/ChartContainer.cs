@@ -12,14 +12,15 @@ namespace LineArrayPlugin
     /// is then shown (ujbp) at the scaler's scale (ujbn, ujbo, in screen metres a model unit; sesv
     /// when they change). With ujbe the section keeps its aspect ratio, else it is stretched over
     /// the control. While Enabled, the wheel zooms (ZoomEnabled) and a drag with the middle or
-    /// right button pans (PanEnabled) the requested section; attached chart elements get the shown
-    /// section as it moves. Without a background (ujbq) the canvas is transparent; highlighted
-    /// visuals take HighlightColor.
+    /// right button pans (PanEnabled) the requested section (StartPan starts one with another
+    /// button); attached chart elements get the shown section as it moves. Without a background
+    /// (ujbq) the canvas is transparent; highlighted visuals take HighlightColor.
     /// </summary>
     internal class ChartContainer : ApplicationContext, IPainter
     {
         private const double ZoomStep = 1.2;
-        private static readonly double PixelsPerMetre = Units.coqu * 39.37007874015748;
+        /// <summary>The screen's pixels a metre.</summary>
+        internal static readonly double PixelsPerMetre = Units.coqu * 39.37007874015748;
 
         private readonly ChartSection section = new ChartSection();
         private readonly AxisScaler scaler = new AxisScaler();
@@ -320,7 +321,28 @@ namespace LineArrayPlugin
 
         private void OnButtonPressed(MouseButtonIndex button, Point2D pixel)
         {
-            if (!enabled || !PanEnabled || (button != MouseButtonIndex.Middle && button != MouseButtonIndex.Right))
+            if (button == MouseButtonIndex.Middle || button == MouseButtonIndex.Right)
+            {
+                Pan(button, pixel);
+            }
+        }
+
+        /// <summary>
+        /// Starts a pan with a button pressed at the control's pixel (x right, y down), as the
+        /// middle and right buttons do: the requested section follows the pointer until the
+        /// button is released. The top view pans so with the left button on its empty plan.
+        /// </summary>
+        public void StartPan(System.Windows.Forms.MouseButtons button, System.Drawing.Point pixel)
+        {
+            if (view != null)
+            {
+                Pan(MouseButtonMap.GetButtonCode(button), new Point2D(pixel.X, view.Height - pixel.Y));
+            }
+        }
+
+        private void Pan(MouseButtonIndex button, Point2D pixel)
+        {
+            if (!enabled || !PanEnabled)
             {
                 return;
             }
