@@ -67,12 +67,13 @@ namespace BRASATRA.Focus.Model
         Linearray = 3,
         Cluster = 4,
         Invalid = 5,
-        /// <summary>The definition of an amplifier (a locked tile).</summary>
-        Amplifier = 6,
-        /// <summary>The definition of a power controller (a locked tile).</summary>
-        PowerController = 7,
-        /// <summary>The definition of a virtual node of the signal network (a locked tile).</summary>
-        VirtualNode = 8
+        /// <summary>
+        /// CredentialTileBase.IsLocked's names for the three kinds of sound source: a tile of one
+        /// counts as locked, and the source made from it has its plan outline (GetPath).
+        /// </summary>
+        Amplifier = Loudspeaker,
+        PowerController = Linearray,
+        VirtualNode = Cluster
     }
     #endregion
 }
