@@ -6,11 +6,11 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// The side view's section frame through a sound source: the vertical plane along the
-    /// source's aiming axis (its End direction). Like the receiver projection, its bounds cover the
-    /// horizontal extent of every sound source, zone, receiver and line segment cut by the plane
-    /// and the global max height; a set top or bottom limit (the bounds setting) replaces the
-    /// vertical range. They are recomputed whenever the height, a tracked collection or a limit
-    /// changes; Updated tells that the frame moved.
+    /// source's aiming axis (its Start direction; End is its vertical). Like the receiver
+    /// projection, its bounds cover the horizontal extent of every sound source, zone, receiver
+    /// and line segment cut by the plane and the global max height; a set top or bottom limit
+    /// (the bounds setting) replaces the vertical range. They are recomputed whenever the height,
+    /// a tracked collection or a limit changes; Updated tells that the frame moved.
     /// </summary>
     internal class SoundSourceProjection : IProvidedItem, IDisposable
     {
@@ -46,7 +46,7 @@ namespace LineArrayPlugin
             trackedReceivers = TrackedCollections.xojf(receivers);
             trackedLineSegments = TrackedCollections.xojf(lineSegments);
 
-            plane = new PlaneGeometry(soundSource.Owner, soundSource.End, new Point3D(0.0, 0, 1));
+            plane = new PlaneGeometry(soundSource.Owner, soundSource.Start, new Point3D(0.0, 0, 1));
 
             Subscribe();
             UpdateBounds();
