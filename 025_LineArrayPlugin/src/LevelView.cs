@@ -33,6 +33,7 @@ namespace LineArrayPlugin {
         IModeSource viewState;
         IBoundsSetting zoom;
         IEnvelope camera;
+        IChangeSource source;
 
         private System.ComponentModel.IContainer components;
         private LayerForChart layerForLine;
@@ -95,6 +96,7 @@ namespace LineArrayPlugin {
         AnnotationList IChartElement.Anchor => dataBounds;
 
         public void BindSource(IChangeSource source) {
+            this.source = source;
             source.Changed += SourceChanged;
             source.Ready += SourceReady;
         }
@@ -399,7 +401,25 @@ namespace LineArrayPlugin {
         protected override void Dispose(bool disposing) {
             if(disposing &&(components != null))
                 components.Dispose();
+            if(disposing && camera != null)
+                Unbind();
             base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// What the view was bound to outlives it (the side view's camera, a calculation that ends
+        /// after the window has closed, the settings), so a disposed view answers none of it.
+        /// </summary>
+        private void Unbind() {
+            camera.Changed -= ScalesChanged;
+            source.Changed -= SourceChanged;
+            source.Ready -= SourceReady;
+            axisconfig.LowChanged -= ScalesChanged;
+            axisconfig.HighChanged -= YLimitsChanged;
+            axisconfig.LowLimitChanged -= YLimitsChanged;
+            axisconfig.HighLimitChanged -= YLimitsChanged;
+            zoom.TopChanged -= ScalesChanged;
+            project.Record.ValueModified -= ValueModified;
         }
 
         private void InitializeComponent() {
