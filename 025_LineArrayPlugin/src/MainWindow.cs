@@ -2763,6 +2763,10 @@ namespace LineArrayPlugin
                 {
                     item.Click -= new EventHandler(OnRestoreLayoutClick);
                     viewToolStripMenuItem.DropDownItems.Remove(item);
+                    // Mono answers a shortcut with every menu item that ever had one (a removed
+                    // item keeps its place under the View menu): without its shortcut, the old
+                    // item no longer takes Shift+F1 ... from the one that replaces it.
+                    item.ShortcutKeys = Keys.None;
                 }
             }
             if (removeLayoutItems != null)

@@ -41,6 +41,8 @@ public class LayoutExportJobTests : IDisposable
                 s.Click("viewLevelToolStripMenuItem");
                 Assert.True(levelView.IsHidden);
 
+                // The View menu opened twice: its restore items are made anew each time.
+                s.Call("OnViewMenuOpening", null, EventArgs.Empty);
                 s.Call("OnViewMenuOpening", null, EventArgs.Empty);
                 var shiftF1 = System.Windows.Forms.Message.Create(s.Window.Handle, 0x100, (IntPtr)Keys.F1, IntPtr.Zero);
                 Assert.True((bool)s.Call("ProcessCmdKey", shiftF1, Keys.Shift | Keys.F1));
