@@ -230,7 +230,7 @@ public class MappingJobTests
         Assert.Equal(1, s.Project.MappingAudienceAreas.Count);
     }
 
-    private static Point PixelOf(TopViewDockContent top, PointF plan)
+    internal static Point PixelOf(TopViewDockContent top, PointF plan)
     {
         float scale = Private<float>(top, "scale");
         PointF offset = Private<PointF>(top, "offset");
@@ -247,7 +247,7 @@ public class MappingJobTests
         return condition();
     }
 
-    private static T Private<T>(object owner, string name)
+    internal static T Private<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
     }

@@ -1,0 +1,67 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using LineArrayPlugin;
+using Xunit;
+
+// The top view and the level view with sources in the project, driven in the main window.
+[Collection("Program parts")]
+public class SourceViewJobTests
+{
+    // Scale to fit takes in every source: a loudspeaker and a line array each have their plan
+    // outline (two empty outlines ended the program in libgdiplus).
+    [Fact]
+    public void ScaleToFitShowsBothSources()
+    {
+        using (var s = new MainWindowSession())
+        {
+            AddTwoSources(s);
+            s.Click("scaleToFitToolStripMenuItem");
+            var top = s.Field<TopViewDockContent>("topView");
+            var view = MappingJobTests.Private<Control>(top, "canvas").ClientRectangle;
+            Assert.True(view.Contains(MappingJobTests.PixelOf(top, new PointF(0, 0))));
+            Assert.True(view.Contains(MappingJobTests.PixelOf(top, new PointF(12, 6))));
+        }
+    }
+
+    // Pressing the mouse on a source selects it, and the side view's section turns along it.
+    [Fact]
+    public void PressingOnASourceSelectsIt()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var first = AddTwoSources(s);
+            s.Click("scaleToFitToolStripMenuItem");
+            var top = s.Field<TopViewDockContent>("topView");
+            var pixel = MappingJobTests.PixelOf(top, new PointF(0, 0));
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(MappingJobTests.Private<Control>(top, "canvas"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, pixel.X, pixel.Y, 0) });
+            s.Pump();
+            Assert.Same(first, s.Project.Parameters);
+        }
+    }
+
+    // File > Exit disposes the level view; the side view's camera, which outlives it, no longer
+    // reaches it when it moves.
+    [Fact]
+    public void AClosedLevelViewNoLongerFollowsTheCamera()
+    {
+        var s = new MainWindowSession();
+        var camera = s.Field<AppContainer>("container").GetContainer().Resolve<IEnvelope>();
+        s.Dispose();
+        camera.GetType().GetMethod("OnChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(camera, null);
+    }
+
+    /// <summary>A loudspeaker at the origin and a line array at (12, 6), made one step below the
+    /// licence check and added as Edit > Add line array adds them; the loudspeaker is given back.</summary>
+    private static IWorkspaceItem AddTwoSources(MainWindowSession s)
+    {
+        var box = s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5"), new StateStoreImpl());
+        s.Add(box);
+        var array = s.NewSource(MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5"), new StateStoreImpl());
+        ((SourceBase)array).Settings = new Vector32(12, 6, 0);
+        s.Add(array);
+        return box;
+    }
+}
