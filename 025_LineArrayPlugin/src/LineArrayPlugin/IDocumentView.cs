@@ -6,9 +6,10 @@ namespace LineArrayPlugin
     /// <summary>
     /// The editable view of one sound source (SceneController): the section item (its frame, its
     /// element headers and rows, its viewports, its label and the start and end of its axis,
-    /// ISectionItem), which is disposed with the source.
+    /// ISectionItem), which is disposed with the source. It is the unit the project report
+    /// validates for a loudspeaker (IEnabledUnit).
     /// </summary>
-    internal interface IDocumentView : ISectionItem, IDisposable
+    internal interface IDocumentView : IEnabledUnit, IDisposable
     {
         /// <summary>Owner, under the name the layout export reads the source's placement by.</summary>
         DefaultSolver tvyx { get; }
