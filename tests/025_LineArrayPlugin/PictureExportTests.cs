@@ -24,9 +24,11 @@ public class PictureExportTests : IDisposable
     [Fact]
     public void TheSideViewIsSavedAsAPictureOfItsExtentWithItsFrameAndTheWatermark()
     {
-        // A side view 0.1 m wide and 0.05 m high, drawn at 0.2645833 mm a pixel (96 dpi).
+        // A side view 0.1 m wide and 0.05 m high, shown on a canvas of 377 by 188 pixels: the
+        // picture has the size it is shown at.
         var chart = new ConfigurationBuilder().Build();
         chart.Extent.SetRange(new Point2D(0, 0), new Point2D(0.1, 0.05));
+        ((System.Windows.Forms.Control)((ChartContainer)chart).CreateView()).Size = new Size(377, 188);
         var document = Fake.Of<IDocumentContext>();
         var spectrum = new ColorSpectrumModel(true);
         var mapping = new MappingSettingsModel();

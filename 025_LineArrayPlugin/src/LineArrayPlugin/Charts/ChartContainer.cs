@@ -86,9 +86,15 @@ namespace LineArrayPlugin
 
         public ChartSection Extent => section;
 
-        public double ScaleX { get; set; } = 1d;
+        /// <summary>
+        /// The drawing scale the canvas shows its section at: its pixels per model unit (ujbn, ujbo)
+        /// times the length a pixel stands for (Metrics.MmPerPixel), so a picture of the section
+        /// (SystemRenderer.CreateBitmap) comes out at the size it is shown (at 1:1 a side view of a
+        /// hall was hundreds of thousands of pixels wide, past what GDI+ can hold).
+        /// </summary>
+        public double ScaleX => ujbn * Metrics.MmPerPixel;
 
-        public double ScaleY { get; set; } = 1d;
+        public double ScaleY => ujbo * Metrics.MmPerPixel;
 
         public object AxisX { get; set; }
 

@@ -31,9 +31,9 @@ namespace LineArrayPlugin
 
         ChartSection Extent { get; }
 
-        double ScaleX { get; set; }
+        double ScaleX { get; }
 
-        double ScaleY { get; set; }
+        double ScaleY { get; }
 
         object AxisX { get; set; }
 
