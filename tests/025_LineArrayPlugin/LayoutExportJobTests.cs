@@ -85,6 +85,54 @@ public class LayoutExportJobTests : IDisposable
         }
     }
 
+    // The report of a project with a loudspeaker, a zone and a receiver holds the loudspeaker's
+    // chapter.
+    [Fact]
+    public void TheReportHoldsTheLoudspeakersChapter()
+    {
+        var file = Path.Combine(folder, "report.html");
+        using (var s = new MainWindowSession())
+        {
+            var box = AddBoxZoneAndReceiver(s);
+            WithoutOpeners(() => ModalWindows.ChooseFile(file, () => s.Click("createReportMenuItem")));
+            Assert.Contains("selx - " + box.Label, File.ReadAllText(file));
+        }
+    }
+
+    // File > Export picture > Export side view, while the side view lies behind the level view's
+    // tab, renders it on its own (at the size it is shown, not at 1:1) and writes the picture.
+    [Fact]
+    public void TheSideViewIsExportedAtTheSizeItIsShown()
+    {
+        var file = Path.Combine(folder, "side.bmp");
+        using (var s = new MainWindowSession())
+        {
+            AddBoxZoneAndReceiver(s);
+            s.Field<DockContent>("levelView").Activate();
+            ModalWindows.ChooseFile(file, () => s.Click("exportSideViewToolStripMenuItem"));
+            using (var picture = new System.Drawing.Bitmap(file))
+            {
+                Assert.InRange(picture.Width, 100, s.Window.Width);
+            }
+        }
+    }
+
+    /// <summary>A flat box at the origin (made one step below the licence check, added as Edit >
+    /// Add line array adds it), a zone 2 m to 18 m in front of it and a receiver at 10 m, placed as
+    /// the top view places them; the box is given back.</summary>
+    private static IWorkspaceItem AddBoxZoneAndReceiver(MainWindowSession s)
+    {
+        var box = s.NewSource(MappingTests.Definition("P0.gll", "name = P0", "manufacturer = Acme", "kind = loudspeaker", "box = P0, 100, 0, 0, 0.5, 0.4, 0.5"), new StateStoreImpl());
+        s.Add(box);
+        var zone = AudienceZoneState.CreateZone("Rectangle");
+        zone.Drag(new System.Drawing.PointF(2, -2), new System.Drawing.PointF(18, 2), null, false);
+        s.Project.Diagram.Add(zone);
+        typeof(TopViewDockContent).GetMethod("PlaceReceiver", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(s.Field<TopViewDockContent>("topView"), new object[] { new System.Drawing.PointF(10, 0), new System.Drawing.PointF(11, 0) });
+        s.Pump();
+        return box;
+    }
+
     // The name's extension picks the other formats: .rtf RTF, .docx DOCX, any other PDF.
     [Fact]
     public void TheReportIsWrittenInTheFormatItsNameAsksFor()
