@@ -682,6 +682,9 @@ namespace LineArrayPlugin
                           this.chart2D.ClientRectangle.Width,
                           this.chart2D.ClientRectangle.Height);
                     }
+
+                    // Mono's Graphics.Dispose does not give back a device context it handed out.
+                    screenGraphics.ReleaseHdc(referenceHdc);
                 }
             }
         }

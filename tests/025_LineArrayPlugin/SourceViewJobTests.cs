@@ -53,6 +53,27 @@ public class SourceViewJobTests
         camera.GetType().GetMethod("OnChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(camera, null);
     }
 
+    // The rigging view's Export writes the array's metafile (libgdiplus records none: the file
+    // stays empty, README) and gives the screen's device context back, which Mono's
+    // Graphics.Dispose does not (ObjectBusy, then a fatal error when it is finalized).
+    [Fact]
+    public void TheRiggingViewExportsItsMetafile()
+    {
+        var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".emf");
+        using (var s = new MainWindowSession())
+        {
+            AddTwoSources(s);
+            var rigging = s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("riggingView");
+            rigging.Activate();
+            s.Pump();
+            ModalWindows.ChooseFile(file, () => MappingJobTests.Private<Button>(rigging, "buttonExportMetafile").PerformClick());
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.True(System.IO.File.Exists(file));
+        }
+        System.IO.File.Delete(file);
+    }
+
     /// <summary>A loudspeaker at the origin and a line array at (12, 6), made one step below the
     /// licence check and added as Edit > Add line array adds them; the loudspeaker is given back.</summary>
     private static IWorkspaceItem AddTwoSources(MainWindowSession s)
