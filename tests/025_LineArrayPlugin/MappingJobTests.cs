@@ -237,7 +237,7 @@ public class MappingJobTests
         return condition();
     }
 
-    private static T Private<T>(object owner, string name)
+    internal static T Private<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
     }
