@@ -152,6 +152,29 @@ public class MappingJobTests
         });
     }
 
+    // The air's temperature, set in the project properties, recalculates the time of arrival:
+    // at 0 °C sound is slower, so the box 10 m away arrives later.
+    [Fact]
+    public void AColderAirDelaysTheTimeOfArrival()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            typeof(TopViewDockContent).GetMethod("PlaceReceiver", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(s.Field<TopViewDockContent>("topView"), new object[] { new PointF(10, 0), new PointF(11, 0) });
+            s.Project.Attach(s.Window, s.Project.Strokes[0]);
+            var view = s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView");
+            view.Activate();
+            Func<Dictionary<IWorkspaceItem, double>> times = () => Private<Dictionary<IWorkspaceItem, double>>(Private<TimeOfArrivalChart>(view, "chart"), "_timeOfArrivalMsReal");
+            Assert.True(WaitFor(s, () => times() != null && times().Count == 1));
+            double warm = times().Values.Single();
+            var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
+            Private<TextBox>(panel, "tbTemp").Text = "0";
+            panel.CommitTextFields();
+            Assert.True(WaitFor(s, () => times().Values.Single() > warm + 0.5), warm + " " + times().Values.Single());
+        });
+    }
+
     // The level view draws the level over the distance through the mapped zone: it falls from
     // the box's near end of the zone to the far end.
     [Fact]

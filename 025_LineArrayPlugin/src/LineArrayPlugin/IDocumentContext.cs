@@ -87,6 +87,9 @@ namespace LineArrayPlugin
 
         event Action Saved;
 
+        /// <summary>Project settings were applied (Apply), after the render context was rebuilt.</summary>
+        event Action<object, ProjectStateEventArgs> Saving;
+
         event EventHandler Reloaded;
 
         event NodeChangedHandler Changed;

@@ -4,8 +4,8 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// The air of the project as a data object of the calculation (Bounds: the temperature,
-    /// humidity and pressure of the project's render context), updated when the project changes
-    /// or another one is opened.
+    /// humidity and pressure of the project's render context), updated when the project changes,
+    /// another one is opened or its calculation settings are applied (Apply with Modified).
     /// </summary>
     internal class ProjectStateObserver : DataObject2, IBoundsSource
     {
@@ -18,6 +18,7 @@ namespace LineArrayPlugin
             this.project = project;
             project.Changed += (sender, args) => NotifyUpdated();
             project.Opened += NotifyUpdated;
+            project.Saving += (sender, args) => { if ((args.Flags & EdgeFlags.Modified) == EdgeFlags.Modified) NotifyUpdated(); };
         }
 
         public IPathRef Bounds => project.Canvas.Settings.Frame;
