@@ -94,12 +94,13 @@ public class SettingsJobTests
                 Assert.Contains(s.Field<ToolStripItem>("viewFilterMenuItem"), s.Field<ToolStripMenuItem>("viewToolStripMenuItem").DropDownItems.Cast<ToolStripItem>());
                 Assert.Equal("en-US", Settings.Language);
 
-                var background = ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor");
-                var light = background.Color;
+                // The views take up the theme's colours: the frequency chart's background turns dark.
+                var chart = Control<FrequencyChart>(s.Field<ExportOptions>("frequencyResponseView"), "chart");
+                var light = chart.PlotBackColor;
                 s.Click("darkThemeToolStripMenuItem");
-                Assert.NotEqual(light, ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor").Color);
+                Assert.Equal(System.Drawing.Color.FromArgb(unchecked((int)0xFF202020)), chart.PlotBackColor);
                 s.Click("defaultThemeToolStripMenuItem");
-                Assert.Equal(light, ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor").Color);
+                Assert.Equal(light, chart.PlotBackColor);
 
                 bool primary = s.Window.ColorSpectrum.IsSelected;
                 s.Click("colorLegendPriorityToolStripMenuItem");

@@ -38,8 +38,8 @@ namespace LineArrayPlugin
 
         public event Action<List<long>> ColorsChanged { add { InvalidatedIds += value; } remove { InvalidatedIds -= value; } }
 
-        /// <summary>The theme colour of that name.</summary>
-        public IColorSetting GetColor(string name) => new ThemeColorSetting(GetColorStyle(name));
+        /// <summary>The theme colour of that name (read from the theme in use, also after another is chosen).</summary>
+        public IColorSetting GetColor(string name) => new ThemeColorSetting(() => GetColorStyle(name));
 
         public IColorSetting xlpg(string name) => GetColor(name);
 
@@ -82,18 +82,27 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// A theme colour read from a 015 style (IStyle): Size is the style's id.
+    /// A theme colour read from a 015 style (IStyle): Size is the style's id. Made from a lookup,
+    /// it reads the style anew each time, so a view that keeps it gets the colours of the theme
+    /// chosen since.
     /// </summary>
     public class ThemeColorSetting : IColorSetting
     {
-        private readonly IStyle style;
+        private readonly Func<IStyle> lookup;
 
         public ThemeColorSetting(IStyle style)
+            : this(() => style)
         {
-            this.style = style;
         }
 
-        public Color Color => style.Color;
+        public ThemeColorSetting(Func<IStyle> lookup)
+        {
+            this.lookup = lookup;
+        }
+
+        private IStyle Style => lookup();
+
+        public Color Color => Style.Color;
 
         public Color Value => Color;
 
@@ -101,13 +110,13 @@ namespace LineArrayPlugin
 
         public Color MyColor => Color;
 
-        public long Id => style.Size;
+        public long Id => Style.Size;
 
         public long Key => Id;
 
         public long ipxt => Id;
 
-        public ColorPalette Palette => new ColorPalette(style.ColorMap, style.Color);
+        public ColorPalette Palette => new ColorPalette(Style.ColorMap, Style.Color);
 
         public ColorPalette ipxu => Palette;
     }
