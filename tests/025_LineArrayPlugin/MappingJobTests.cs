@@ -119,11 +119,13 @@ public class MappingJobTests
     }
 
     // A receiver placed in the top view gets the frequency view's plot of its levels (its own
-    // scale in dB, not the levels less those of a reference receiver), band by band.
+    // scale in dB, not the levels less those of a reference receiver), band by band: flat, as the
+    // box is, with room above it under the axis top, which names the levels unweighted.
     [Fact]
     public void AReceiverPlacedInTheZoneIsPlottedInTheFrequencyAndTimeOfArrivalViews()
     {
         MainWindow.AppSettings.MappingSettingsBandwidth = 0;
+        MainWindow.AppSettings.MappingSettingsWeighting = 0;
         InWindow(s =>
         {
             MapOneBoxOverOneZone(s);
@@ -135,8 +137,10 @@ public class MappingJobTests
             var chart = Private<FrequencyChart>(view, "chart");
             Assert.True(WaitFor(s, () => chart.LevelsByReceiver != null && chart.LevelsByReceiver.Count == 1));
             double[] levels = chart.LevelsByReceiver.Values.Single();
-            Assert.InRange(levels.Max(), chart.YAxis.Minimum - 0.01, chart.YAxis.Maximum + 0.01);
             Assert.True(levels.Max() > 60);
+            Assert.InRange(levels.Max() - levels.Min(), 0, 0.01);
+            Assert.InRange((chart.YAxis.Maximum - levels.Max()) / (chart.YAxis.Maximum - chart.YAxis.Minimum) * chart.Height, 5, chart.Height);
+            Assert.Equal("Sound Levels (dB)", chart.YAxis.Title);
             // Its bands are third octaves while the mapping takes a third-octave band, and they
             // end at the top of the audible range.
             Assert.Equal("20.2k", chart.BandLabels.Last());

@@ -19,7 +19,8 @@ namespace LineArrayPlugin
             this.project = project;
             Text = "Frequency Response";
             TabText = Text;
-            chart = new FrequencyChart(entryTracker, changeReceiver) { Dock = DockStyle.Fill, Project = project };
+            // The chart keeps LegendHeight pixels free above the highest curve when it scales itself.
+            chart = new FrequencyChart(entryTracker, changeReceiver) { Dock = DockStyle.Fill, Project = project, LegendHeight = 20 };
             Controls.Add(chart);
             ContextMenuStrip menu = new ContextMenuStrip();
             menu.Items.Add("Save image", null, (sender, e) => fgit?.Invoke(GetImage()));

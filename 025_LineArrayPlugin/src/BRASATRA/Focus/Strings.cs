@@ -65,7 +65,7 @@ namespace BRASATRA.Focus
         public static string InvalidFilesMessagePlural { get { return "These files are not valid:"; } }
         public static string JpegFileFilter { get { return "JPEG files"; } }
         public static string JpgFileFilter { get { return "JPG files"; } }
-        public static string LevelAxisTitle { get { return "Sound Levels (dB[A])"; } }
+        public static string LevelAxisTitle { get { return LineArrayPlugin.MainWindow.AppSettings.MappingSettingsWeighting == 1 ? "Sound Levels (dB[A])" : "Sound Levels (dB)"; } }
         public static string LevelHeader { get { return "Level"; } }
         public static string LoadErrorFormat { get { return "Load error: {0}"; } }
         public static string MessageCaption { get { return "Message"; } }

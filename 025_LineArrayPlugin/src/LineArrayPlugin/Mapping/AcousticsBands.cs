@@ -2,10 +2,12 @@ using LineArrayPlugin;
 
 /// <summary>
 /// The frequency band sets the program computes and shows in (011's Acoustics, with the
-/// program's band sets). All start from 7.8125 Hz (1 kHz / 2^7), so their bands line up:
-/// Standard (and semd) is the calculation grid, 24 bands an octave up to 20 kHz; ThirdOctave and
-/// Octave are the display resolutions (FrequencyView_BandResolution 1 and 2: the main window
-/// shows third octaves while the mapping takes a third-octave band, octaves for wider bands).
+/// program's band sets). Their bands line up on 7.8125 Hz (1 kHz / 2^7): ThirdOctave and Octave
+/// are the display resolutions (FrequencyView_BandResolution 1 and 2: the main window shows third
+/// octaves while the mapping takes a third-octave band, octaves for wider bands), from 7.8125 Hz
+/// up to 20 kHz; Standard (and semd) is the calculation grid, 24 bands an octave, reaching half an
+/// octave below the lowest and half a third octave above the highest shown band, so that each
+/// shown band sums all the grid bands it spans (5.7 Hz to 22 kHz).
 /// </summary>
 public partial class Acoustics
 {
@@ -46,7 +48,7 @@ public partial class Acoustics
             case PathKind.ThirdOctave:
                 return new BandSet(LowestBand, 3, 35);
             case PathKind.Standard:
-                return new BandSet(LowestBand, 24, 273);
+                return new BandSet(LowestBand / System.Math.Pow(2, 11 / 24.0), 24, 287);
         }
         throw new System.ArgumentOutOfRangeException("kind");
     }
