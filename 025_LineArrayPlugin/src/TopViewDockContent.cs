@@ -1733,7 +1733,8 @@ namespace LineArrayPlugin
         /// While the colour scale is automatic for the weighting in use (weighting 2: the S/N
         /// ratio, else the direct SPL), the top view's colour range follows the computed levels;
         /// a range narrower than 0.2 dB is widened by 0.1 dB each way, and levels without a finite
-        /// bound leave the range empty (NaN).
+        /// bound leave the range empty (NaN). A relative map shows the levels less the highest one,
+        /// so its range is the relative range below 0 dB.
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
@@ -1746,7 +1747,12 @@ namespace LineArrayPlugin
             }
             float minimum = levels.Start.txtv;
             float maximum = levels.Start.txtw;
-            if (float.IsInfinity(minimum) || float.IsInfinity(maximum))
+            if (MainWindow.AppSettings.MappingSettingsRelative)
+            {
+                minimum = -(float)MainWindow.AppSettings.MappingSettingsRelativeRangeDb;
+                maximum = 0f;
+            }
+            else if (float.IsInfinity(minimum) || float.IsInfinity(maximum))
             {
                 minimum = float.NaN;
                 maximum = float.NaN;

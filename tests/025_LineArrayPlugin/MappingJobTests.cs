@@ -84,6 +84,41 @@ public class MappingJobTests
         });
     }
 
+    // Relative, the map shows the levels less the highest one over the relative range, as its
+    // legend then does (-30 to 0 dB): the zone takes the legend's colours, not its lowest one.
+    [Fact]
+    public void TheRelativeMapTakesTheColoursOfItsLegend()
+    {
+        MainWindow.AppSettings.MappingSettingsRelative = false;
+        MainWindow.AppSettings.MappingSettingsRelativeRangeDb = 30;
+        try
+        {
+            InWindow(s =>
+            {
+                var top = s.Field<TopViewDockContent>("topView");
+                Func<Color> centre = () =>
+                {
+                    using (var picture = top.ufof())
+                    {
+                        return picture.GetPixel(PixelOf(top, new PointF(10, 0)).X, PixelOf(top, new PointF(10, 0)).Y);
+                    }
+                };
+                var toolbar = MapOneBoxOverOneZone(s, () => { });
+                Color unmapped = centre();
+                Tick(s, toolbar);
+                toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative").PerformClick();
+                Func<ColorBlendSettings> legend = () => s.Window.ColorSpectrum.Origin();
+                Assert.True(WaitFor(s, () => legend().Minimum == -30 && legend().Maximum == 0 && centre() != unmapped));
+                Assert.True(WaitFor(s, () => centre() != legend().GetColor(-30)));
+            });
+        }
+        finally
+        {
+            MainWindow.AppSettings.MappingSettingsRelative = false;
+            MainWindow.AppSettings.Save();
+        }
+    }
+
     [Fact]
     public void ThePointerOverTheZoneShowsItsLevelInTheStatusBar()
     {
