@@ -232,6 +232,27 @@ public class MappingJobTests
         });
     }
 
+    // The distribution view draws the mapped levels' histogram on a chart whose axes give the
+    // levels (dB) across and the number of points up, and take in every bin.
+    [Fact]
+    public void TheDistributionViewShowsTheLevelsOnLabelledAxes()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            var view = s.Field<DistributionPanelType>("distributionView");
+            view.Activate();
+            Assert.True(WaitFor(s, () => view.GetOptions() != null && view.GetOptions().Bins.Any(bin => bin.Value > 0)));
+            var chart = Private<ChartBase>(view, "chart");
+            var bins = view.GetOptions().Bins.Where(bin => bin.Value > 0).ToList();
+            Assert.Equal("Level (dB)", chart.XAxis.Title);
+            Assert.Equal("Points", chart.YAxis.Title);
+            Assert.True(chart.XAxis.Minimum < bins.Min(bin => bin.Key) * view.GetOptions().BinWidth);
+            Assert.True(chart.XAxis.Maximum > bins.Max(bin => bin.Key) * view.GetOptions().BinWidth);
+            Assert.InRange(chart.YAxis.Maximum, bins.Max(bin => bin.Value), 2 * bins.Max(bin => bin.Value));
+        });
+    }
+
     // File > New leaves nothing of the old project's mapping: its source and area are gone.
     [Fact]
     public void ANewProjectMapsNothingOfTheOldOne()

@@ -9,27 +9,32 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// The level distribution window: a bar per level bin of the mapping's histograms (how many
-    /// points of the audience areas get that level), coloured by the colour spectrum (Spectrum).
-    /// gswc(start, end) shows the histograms of a finished mapping (End drawn over Start), gswc()
-    /// clears it. The pointer's bin goes to MessageHandler; "Save image" hands the drawing to
-    /// ImageHandler.
+    /// points of the audience areas get that level), coloured by the colour spectrum (Spectrum),
+    /// on a chart whose x axis gives the level in dB and whose y axis the number of points, in the
+    /// theme's chart colours. gswc(start, end) shows the histograms of a finished mapping (End
+    /// drawn over Start), gswc() clears it. The pointer's bin goes to MessageHandler; "Save image"
+    /// hands the drawing to ImageHandler.
     /// </summary>
     internal class DistributionPanelType : DockContent, IImageSource
     {
-        private readonly Panel plot = new Panel { Dock = DockStyle.Fill, BackColor = Color.White };
+        private readonly ChartBase chart = new ChartBase { Dock = DockStyle.Fill };
         private readonly List<EnergyHistogram> histograms = new List<EnergyHistogram>();
 
         public DistributionPanelType()
         {
             Text = "Distribution";
             TabText = Text;
-            Controls.Add(plot);
-            plot.Paint += (sender, e) => Draw(e.Graphics, plot.ClientSize);
-            plot.Resize += (sender, e) => plot.Invalidate();
-            plot.MouseMove += OnPlotMouseMove;
+            Controls.Add(chart);
+            chart.XAxis.Title = "Level (dB)";
+            chart.YAxis.Title = "Points";
+            chart.ShowGrid = true;
+            chart.Painting += (sender, e) => Draw(e.Graphics);
+            chart.ChartMouse += OnChartMouse;
+            ApplyColors();
+            ThemeManager.ActiveTheme.ThemeChanged += ApplyColors;
             ContextMenuStrip menu = new ContextMenuStrip();
             menu.Items.Add("Save image", null, (sender, e) => SaveImage());
-            plot.ContextMenuStrip = menu;
+            chart.ContextMenuStrip = menu;
         }
 
         public ColorBlendSettings Spectrum { get; set; }
@@ -46,14 +51,14 @@ namespace LineArrayPlugin
         {
             histograms.Clear();
             histograms.AddRange(new[] { start, end }.Where(h => h != null));
-            plot.Invalidate();
+            UpdateAxes();
         }
 
         /// <summary>Clears the window (no mapping, or a new project).</summary>
         public void gswc()
         {
             histograms.Clear();
-            plot.Invalidate();
+            chart.Invalidate();
         }
 
         /// <summary>The distribution the report shows: the latest one shown, or null.</summary>
@@ -65,20 +70,17 @@ namespace LineArrayPlugin
         /// <summary>File > Export picture takes the distribution as the window shows it.</summary>
         public bool HasImage() => IsTopViewVisible();
 
-        public Bitmap GetImage() => RenderImage(plot.ClientSize.Width, plot.ClientSize.Height);
+        public Bitmap GetImage() => RenderImage(chart.ClientSize.Width, chart.ClientSize.Height);
 
         public Bitmap CaptureImage(int width, int height) => RenderImage(width, height);
 
         /// <summary>The distribution drawn on a new picture of the given size.</summary>
-        public Bitmap RenderImage(int width, int height)
-        {
-            Bitmap image = new Bitmap(width, height);
-            using (Graphics graphics = Graphics.FromImage(image))
-            {
-                Draw(graphics, new Size(width, height));
-            }
+        public Bitmap RenderImage(int width, int height) => chart.RenderBitmap(width, height);
 
-            return image;
+        protected override void Dispose(bool disposing)
+        {
+            ThemeManager.ActiveTheme.ThemeChanged -= ApplyColors;
+            base.Dispose(disposing);
         }
 
         private bool TryGetRange(out int firstBin, out int lastBin, out int maxCount)
@@ -90,46 +92,75 @@ namespace LineArrayPlugin
             return maxCount > 0;
         }
 
-        private void Draw(Graphics graphics, Size size)
+        /// <summary>
+        /// The axes take in the bins: the levels from half a bin below the first to half a bin
+        /// above the last, the points from 0 to a tenth above the fullest bin.
+        /// </summary>
+        private void UpdateAxes()
         {
-            graphics.Clear(plot.BackColor);
-            if (!TryGetRange(out int firstBin, out int lastBin, out int maxCount) || size.Width <= 0 || size.Height <= 0)
+            if (TryGetRange(out int firstBin, out int lastBin, out int maxCount))
+            {
+                float width = histograms[0].BinWidth;
+                chart.BeginUpdate();
+                chart.XAxis.Minimum = (firstBin - 0.5f) * width;
+                chart.XAxis.Maximum = (lastBin + 0.5f) * width;
+                chart.YAxis.Minimum = 0;
+                chart.YAxis.Maximum = maxCount * 1.1f;
+                chart.EndUpdate();
+            }
+            chart.Invalidate();
+        }
+
+        /// <summary>The bars, in the chart's units (dB across, points up).</summary>
+        private void Draw(Graphics graphics)
+        {
+            if (!TryGetRange(out _, out _, out _))
             {
                 return;
             }
 
-            float barWidth = (float)size.Width / (lastBin - firstBin + 1);
             foreach (EnergyHistogram histogram in histograms)
             {
-                foreach (KeyValuePair<int, int> bin in histogram.Bins)
+                foreach (KeyValuePair<int, int> bin in histogram.Bins.Where(bin => bin.Value > 0))
                 {
-                    float height = (float)size.Height * bin.Value / maxCount;
                     double level = bin.Key * histogram.BinWidth;
-                    Color color = Spectrum != null ? Spectrum.GetColor(level) : Color.SteelBlue;
+                    // A relative map's colours run over the levels less the highest one.
+                    double shown = MainWindow.AppSettings.MappingSettingsRelative ? level - histogram.Maximum : level;
+                    Color color = Spectrum != null ? Spectrum.GetColor(shown) : Color.SteelBlue;
                     using (Brush brush = new SolidBrush(color.A == 0 ? Color.Gray : color))
                     {
-                        graphics.FillRectangle(brush, (bin.Key - firstBin) * barWidth, size.Height - height, Math.Max(1f, barWidth - 1f), height);
+                        graphics.FillRectangle(brush, (float)level - 0.45f * histogram.BinWidth, 0f, 0.9f * histogram.BinWidth, bin.Value);
                     }
                 }
             }
         }
 
-        private void OnPlotMouseMove(object sender, MouseEventArgs e)
+        private void ApplyColors()
         {
-            if (MessageHandler == null || !TryGetRange(out int firstBin, out int lastBin, out _))
+            chart.PlotBackColor = ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor").Color;
+            chart.ForeColor = ThemeManager.ActiveTheme.GetColor("Charts_ForegroundColor").Color;
+            chart.TextColor = chart.ForeColor;
+            chart.XAxis.Color = chart.ForeColor;
+            chart.YAxis.Color = chart.ForeColor;
+            chart.GridColor = ThemeManager.ActiveTheme.GetColor("Grid_Color").Color;
+            chart.Invalidate();
+        }
+
+        private void OnChartMouse(object sender, ChartMouseArgs e)
+        {
+            if (e.Kind != MouseEventKind.Move || MessageHandler == null || histograms.Count == 0)
             {
                 return;
             }
 
-            float barWidth = (float)plot.ClientSize.Width / (lastBin - firstBin + 1);
-            int index = firstBin + (int)(e.X / barWidth);
             EnergyHistogram histogram = histograms[histograms.Count - 1];
+            int index = (int)Math.Round(e.Position.X / histogram.BinWidth);
             MessageHandler(false, string.Format("{0:0.0} dB: {1}", index * histogram.BinWidth, histogram[index]));
         }
 
         private void SaveImage()
         {
-            if (ImageHandler == null || plot.ClientSize.Width <= 0 || plot.ClientSize.Height <= 0)
+            if (ImageHandler == null || chart.ClientSize.Width <= 0 || chart.ClientSize.Height <= 0)
             {
                 return;
             }
