@@ -1731,10 +1731,11 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// While the colour scale is automatic for the weighting in use (weighting 2: the S/N
-        /// ratio, else the direct SPL), the top view's colour range follows the computed levels;
-        /// a range narrower than 0.2 dB is widened by 0.1 dB each way, and levels without a finite
-        /// bound leave the range empty (NaN). A relative map shows the levels less the highest one,
-        /// so its range is the relative range below 0 dB.
+        /// ratio, else the direct SPL), the top view's colour range follows the computed levels of
+        /// the points in the zones, as the map is cut to them (the statistics also count the grid
+        /// points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
+        /// way, and levels without a finite bound leave the range empty (NaN). A relative map
+        /// shows the levels less the highest one, so its range is the relative range below 0 dB.
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
@@ -1747,6 +1748,12 @@ namespace LineArrayPlugin
             }
             float minimum = levels.Start.txtv;
             float maximum = levels.Start.txtw;
+            List<double> inZones = ZoneLevels(levels as MappingLevelsState);
+            if (inZones.Count > 0)
+            {
+                minimum = (float)inZones.Min();
+                maximum = (float)inZones.Max();
+            }
             if (MainWindow.AppSettings.MappingSettingsRelative)
             {
                 minimum = -(float)MainWindow.AppSettings.MappingSettingsRelativeRangeDb;
@@ -1764,6 +1771,31 @@ namespace LineArrayPlugin
             }
             colorSpectrum.Move(minimum, maximum);
             colorSpectrum.Apply(this, true, false);
+        }
+
+        /// <summary>The levels of the points the statistics count (their mask) that lie in a zone or on its edge.</summary>
+        private List<double> ZoneLevels(MappingLevelsState levels)
+        {
+            var inZones = new List<double>();
+            if (levels == null || project == null)
+            {
+                return inZones;
+            }
+            List<GraphicsPath> zones = project.Nodes.Select(zone => zone.GetPath()).ToList();
+            using (Pen edge = new Pen(Color.Black, 0.01f))
+            {
+                foreach (BeamMarker marker in levels.Layout.Markers)
+                {
+                    PointF point = new PointF((float)marker.Position.X, (float)marker.Position.Y);
+                    if (((int)marker.Alignment & (int)levels.Layout.Mask) > 0 && !double.IsNaN(marker.Level)
+                        && zones.Any(zone => zone.IsVisible(point) || zone.IsOutlineVisible(point, edge)))
+                    {
+                        inZones.Add(marker.Level);
+                    }
+                }
+            }
+            zones.ForEach(zone => zone.Dispose());
+            return inZones;
         }
 
         private void SetLevelMap(BitmapCache cache)

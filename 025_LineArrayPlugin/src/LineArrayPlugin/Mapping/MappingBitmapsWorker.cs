@@ -8,7 +8,9 @@ namespace LineArrayPlugin
     /// <summary>
     /// Paints the top view's level map in the background (ICalculatorHost): for a request
     /// (Attach) it colours, for each height band of the markers, a cell of the request's
-    /// resolution around every marker by its level, and tells the bitmaps (Changed) once done.
+    /// resolution around every marker of the peak mask (a marker of a coarser grid too carries
+    /// the finer grids' bits, as the level statistics count it) by its level, and tells the
+    /// bitmaps (Changed) once done.
     /// A marker's level is its computed one, else the Calculator's value for it. With Relative,
     /// levels are taken relative to the highest, and cells more than RelativeRangeDb below it
     /// stay clear. A new request cancels a running one; Detach cancels without a new one.
@@ -61,7 +63,7 @@ namespace LineArrayPlugin
             int height = Math.Max(1, (int)Math.Ceiling((maxY - minY) * scale));
             int cell = Math.Max(1, (int)Math.Ceiling(resolution * scale));
             BitmapCache cache = new BitmapCache(new RectangleF((float)minX, (float)minY, (float)(maxX - minX), (float)(maxY - minY)));
-            foreach (IGrouping<Alignment4, BeamMarker> band in markers.Where(marker => marker.Alignment <= source.Peak).GroupBy(marker => marker.Alignment))
+            foreach (IGrouping<Alignment4, BeamMarker> band in markers.Where(marker => (marker.Alignment & source.Peak) != 0).GroupBy(marker => marker.Alignment))
             {
                 Bitmap bitmap = new Bitmap(width, height);
                 using (Graphics graphics = Graphics.FromImage(bitmap))
