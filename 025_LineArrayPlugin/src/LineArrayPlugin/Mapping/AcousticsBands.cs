@@ -5,9 +5,10 @@ using LineArrayPlugin;
 /// program's band sets). Their bands line up on 7.8125 Hz (1 kHz / 2^7): ThirdOctave and Octave
 /// are the display resolutions (FrequencyView_BandResolution 1 and 2: the main window shows third
 /// octaves while the mapping takes a third-octave band, octaves for wider bands), from 7.8125 Hz
-/// up to 20 kHz; Standard (and semd) is the calculation grid, 24 bands an octave, reaching half an
-/// octave below the lowest and half a third octave above the highest shown band, so that each
-/// shown band sums all the grid bands it spans (5.7 Hz to 22 kHz).
+/// up to 20 kHz; Standard (and semd) is the calculation grid, 24 bands an octave, from an octave
+/// below the lowest shown band (so that its octaves stay exact: 1 kHz is 1000 Hz) to half a third
+/// octave above the highest, so that each shown band sums all the grid bands it spans (3.9 Hz to
+/// 22 kHz).
 /// </summary>
 public partial class Acoustics
 {
@@ -48,7 +49,7 @@ public partial class Acoustics
             case PathKind.ThirdOctave:
                 return new BandSet(LowestBand, 3, 35);
             case PathKind.Standard:
-                return new BandSet(LowestBand / System.Math.Pow(2, 11 / 24.0), 24, 287);
+                return new BandSet(LowestBand / 2, 24, 300);
         }
         throw new System.ArgumentOutOfRangeException("kind");
     }
