@@ -1732,8 +1732,8 @@ namespace LineArrayPlugin
         /// <summary>
         /// While the colour scale is automatic for the weighting in use (weighting 2: the S/N
         /// ratio, else the direct SPL), the top view's colour range follows the computed levels of
-        /// the points in the zones, as the map is cut to them (the statistics also count the grid
-        /// points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
+        /// the points whose cells show in the zones, as the map is cut to them (the statistics also
+        /// count the grid points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
         /// way, and levels without a finite bound leave the range empty (NaN). A relative map
         /// shows the levels less the highest one, so its range is the relative range below 0 dB.
         /// </summary>
@@ -1773,7 +1773,10 @@ namespace LineArrayPlugin
             colorSpectrum.Apply(this, true, false);
         }
 
-        /// <summary>The levels of the points the statistics count (their mask) that lie in a zone or on its edge.</summary>
+        /// <summary>
+        /// The levels of the points the statistics count (their mask) whose cell of the map (the
+        /// grid's spacing wide, as the map paints it) reaches into a zone.
+        /// </summary>
         private List<double> ZoneLevels(MappingLevelsState levels)
         {
             var inZones = new List<double>();
@@ -1781,17 +1784,14 @@ namespace LineArrayPlugin
             {
                 return inZones;
             }
-            List<GraphicsPath> zones = project.Nodes.Select(zone => zone.GetPath()).ToList();
-            using (Pen edge = new Pen(Color.Black, 0.01f))
+            float cell = (float)MainWindow.AppSettings.HighestLevelInterval;
+            List<Region> zones = project.Nodes.Select(zone => new Region(zone.GetPath())).ToList();
+            foreach (BeamMarker marker in levels.Layout.Markers)
             {
-                foreach (BeamMarker marker in levels.Layout.Markers)
+                RectangleF around = new RectangleF((float)marker.Position.X - cell / 2, (float)marker.Position.Y - cell / 2, cell, cell);
+                if (((int)marker.Alignment & (int)levels.Layout.Mask) > 0 && !double.IsNaN(marker.Level) && zones.Any(zone => zone.IsVisible(around)))
                 {
-                    PointF point = new PointF((float)marker.Position.X, (float)marker.Position.Y);
-                    if (((int)marker.Alignment & (int)levels.Layout.Mask) > 0 && !double.IsNaN(marker.Level)
-                        && zones.Any(zone => zone.IsVisible(point) || zone.IsOutlineVisible(point, edge)))
-                    {
-                        inZones.Add(marker.Level);
-                    }
+                    inZones.Add(marker.Level);
                 }
             }
             zones.ForEach(zone => zone.Dispose());
