@@ -1735,7 +1735,7 @@ namespace LineArrayPlugin
         /// the points whose cells show in the zones, as the map is cut to them (the statistics also
         /// count the grid points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
         /// way, and levels without a finite bound leave the range empty (NaN). A relative map
-        /// shows the levels less the highest one, so its range is the relative range below 0 dB.
+        /// shows the levels down to the relative range below the highest one, its range.
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
@@ -1754,15 +1754,14 @@ namespace LineArrayPlugin
                 minimum = (float)inZones.Min();
                 maximum = (float)inZones.Max();
             }
-            if (MainWindow.AppSettings.MappingSettingsRelative)
-            {
-                minimum = -(float)MainWindow.AppSettings.MappingSettingsRelativeRangeDb;
-                maximum = 0f;
-            }
-            else if (float.IsInfinity(minimum) || float.IsInfinity(maximum))
+            if (float.IsInfinity(minimum) || float.IsInfinity(maximum))
             {
                 minimum = float.NaN;
                 maximum = float.NaN;
+            }
+            else if (MainWindow.AppSettings.MappingSettingsRelative)
+            {
+                minimum = maximum - (float)MainWindow.AppSettings.MappingSettingsRelativeRangeDb;
             }
             else if (minimum + 0.2f > maximum)
             {

@@ -92,8 +92,8 @@ public class MappingJobTests
         });
     }
 
-    // Relative, the map shows the levels less the highest one over the relative range, as its
-    // legend then does (-30 to 0 dB): the zone takes the legend's colours, not its lowest one.
+    // Relative, the map shows the levels down to 30 dB below the zone's highest one, as its legend
+    // then does: the zone takes the legend's colours, not its lowest one.
     [Fact]
     public void TheRelativeMapTakesTheColoursOfItsLegend()
     {
@@ -116,8 +116,8 @@ public class MappingJobTests
                 Tick(s, toolbar);
                 toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative").PerformClick();
                 Func<ColorBlendSettings> legend = () => s.Window.ColorSpectrum.Origin();
-                Assert.True(WaitFor(s, () => legend().Minimum == -30 && legend().Maximum == 0 && centre() != unmapped));
-                Assert.True(WaitFor(s, () => centre() != legend().GetColor(-30)));
+                Assert.True(WaitFor(s, () => Math.Abs(legend().Maximum - legend().Minimum - 30) < 0.01 && legend().Maximum < 92.2 && centre() != unmapped));
+                Assert.True(WaitFor(s, () => centre() != legend().GetColor(legend().Minimum)));
             });
         }
         finally

@@ -124,9 +124,7 @@ namespace LineArrayPlugin
                 foreach (KeyValuePair<int, int> bin in histogram.Bins.Where(bin => bin.Value > 0))
                 {
                     double level = bin.Key * histogram.BinWidth;
-                    // A relative map's colours run over the levels less the highest one.
-                    double shown = MainWindow.AppSettings.MappingSettingsRelative ? level - histogram.Maximum : level;
-                    Color color = Spectrum != null ? Spectrum.GetColor(shown) : Color.SteelBlue;
+                    Color color = Spectrum != null ? Spectrum.GetColor(level) : Color.SteelBlue;
                     using (Brush brush = new SolidBrush(color.A == 0 ? Color.Gray : color))
                     {
                         graphics.FillRectangle(brush, (float)level - 0.45f * histogram.BinWidth, 0f, 0.9f * histogram.BinWidth, bin.Value);

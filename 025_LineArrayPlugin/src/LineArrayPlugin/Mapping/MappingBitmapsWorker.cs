@@ -12,8 +12,9 @@ namespace LineArrayPlugin
     /// the finer grids' bits, as the level statistics count it) by its level, and tells the
     /// bitmaps (Changed) once done.
     /// A marker's level is its computed one, else the Calculator's value for it. With Relative,
-    /// levels are taken relative to the highest, and cells more than RelativeRangeDb below it
-    /// stay clear. A new request cancels a running one; Detach cancels without a new one.
+    /// cells below the colour scale's lower end stay clear (the top view then sets the scale to
+    /// the relative range below the zones' highest level). A new request cancels a running one;
+    /// Detach cancels without a new one.
     /// </summary>
     internal class MappingBitmapsWorker : ICalculatorHost
     {
@@ -53,7 +54,6 @@ namespace LineArrayPlugin
                 double level = marker.HasData || calculator == null ? marker.Level : calculator(marker);
                 levels[marker] = level;
             }
-            double highest = levels.Values.Where(level => !double.IsNaN(level)).DefaultIfEmpty(double.NaN).Max();
             double minX = markers.Min(marker => marker.Position.X) - resolution / 2;
             double maxX = markers.Max(marker => marker.Position.X) + resolution / 2;
             double minY = markers.Min(marker => marker.Position.Y) - resolution / 2;
@@ -77,13 +77,9 @@ namespace LineArrayPlugin
                             return cache;
                         }
                         double level = levels[marker];
-                        if (source.Relative)
+                        if (source.Relative && level < source.Colors.Minimum)
                         {
-                            level -= highest;
-                            if (level < -source.RelativeRangeDb)
-                            {
-                                continue;
-                            }
+                            continue;
                         }
                         using (Brush brush = new SolidBrush(source.Colors.GetColor(level)))
                         {
