@@ -1769,9 +1769,11 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// While the colour scale is automatic for the weighting in use (weighting 2: the S/N
-        /// ratio, else the direct SPL), the top view's colour range follows the computed levels;
-        /// a range narrower than 0.2 dB is widened by 0.1 dB each way, and levels without a finite
-        /// bound leave the range empty (NaN).
+        /// ratio, else the direct SPL), the top view's colour range follows the computed levels of
+        /// the points whose cells show in the zones, as the map is cut to them (the statistics also
+        /// count the grid points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
+        /// way, and levels without a finite bound leave the range empty (NaN). A relative map
+        /// shows the levels down to the relative range below the highest one, its range.
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
@@ -1784,10 +1786,20 @@ namespace LineArrayPlugin
             }
             float minimum = levels.Start.txtv;
             float maximum = levels.Start.txtw;
+            List<double> inZones = ZoneLevels(levels as MappingLevelsState);
+            if (inZones.Count > 0)
+            {
+                minimum = (float)inZones.Min();
+                maximum = (float)inZones.Max();
+            }
             if (float.IsInfinity(minimum) || float.IsInfinity(maximum))
             {
                 minimum = float.NaN;
                 maximum = float.NaN;
+            }
+            else if (MainWindow.AppSettings.MappingSettingsRelative)
+            {
+                minimum = maximum - (float)MainWindow.AppSettings.MappingSettingsRelativeRangeDb;
             }
             else if (minimum + 0.2f > maximum)
             {
@@ -1796,6 +1808,31 @@ namespace LineArrayPlugin
             }
             colorSpectrum.Move(minimum, maximum);
             colorSpectrum.Apply(this, true, false);
+        }
+
+        /// <summary>
+        /// The levels of the points the statistics count (their mask) whose cell of the map (the
+        /// grid's spacing wide, as the map paints it) reaches into a zone.
+        /// </summary>
+        private List<double> ZoneLevels(MappingLevelsState levels)
+        {
+            var inZones = new List<double>();
+            if (levels == null || project == null)
+            {
+                return inZones;
+            }
+            float cell = (float)MainWindow.AppSettings.HighestLevelInterval;
+            List<Region> zones = project.Nodes.Select(zone => new Region(zone.GetPath())).ToList();
+            foreach (BeamMarker marker in levels.Layout.Markers)
+            {
+                RectangleF around = new RectangleF((float)marker.Position.X - cell / 2, (float)marker.Position.Y - cell / 2, cell, cell);
+                if (((int)marker.Alignment & (int)levels.Layout.Mask) > 0 && !double.IsNaN(marker.Level) && zones.Any(zone => zone.IsVisible(around)))
+                {
+                    inZones.Add(marker.Level);
+                }
+            }
+            zones.ForEach(zone => zone.Dispose());
+            return inZones;
         }
 
         private void SetLevelMap(BitmapCache cache)

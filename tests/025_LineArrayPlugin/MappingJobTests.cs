@@ -58,10 +58,15 @@ public class MappingJobTests
     }
 
     // The mapping points lie on a grid over the zone, and the cells around its edge points reach
-    // past it: the map is cut to the zone. The legend then shows the mapped levels' range.
+    // past it: the map is cut to the zone. The legend then shows the range of the levels the zone
+    // shows (1 kHz third octave, ears 1.2 m up: from about 92 dB at 2 m to about 74 dB at 18 m,
+    // and the cells reaching past the far end), not of the grid points kept around it.
     [Fact]
     public void TheLevelMapStaysInTheZoneAndItsLegendSpansTheLevels()
     {
+        MainWindow.AppSettings.MappingSettingsFrequency = 1000;
+        MainWindow.AppSettings.MappingSettingsBandwidth = 0;
+        MainWindow.AppSettings.MappingSettingsWeighting = 0;
         InWindow(s =>
         {
             var top = s.Field<TopViewDockContent>("topView");
@@ -79,9 +84,47 @@ public class MappingJobTests
 
             Assert.True(WaitFor(s, () => colourAt(inside) != unmapped && Private<Control>(top, "legend").Visible));
             Assert.Equal(beside, colourAt(outside));
+            Assert.All(Enumerable.Range(5, 31).Select(x => colourAt(new PointF(x / 2f, 0))), colour => Assert.NotEqual(unmapped, colour));
             var range = s.Window.ColorSpectrum.Origin();
             Assert.InRange(range.Maximum - range.Minimum, 1f, 60f);
+            Assert.InRange(range.Minimum, 73f, range.Maximum);
+            Assert.InRange(range.Maximum, range.Minimum, 92.2f);
         });
+    }
+
+    // Relative, the map shows the levels down to 30 dB below the zone's highest one, as its legend
+    // then does: the zone takes the legend's colours, not its lowest one.
+    [Fact]
+    public void TheRelativeMapTakesTheColoursOfItsLegend()
+    {
+        MainWindow.AppSettings.MappingSettingsRelative = false;
+        MainWindow.AppSettings.MappingSettingsRelativeRangeDb = 30;
+        try
+        {
+            InWindow(s =>
+            {
+                var top = s.Field<TopViewDockContent>("topView");
+                Func<Color> centre = () =>
+                {
+                    using (var picture = top.ufof())
+                    {
+                        return picture.GetPixel(PixelOf(top, new PointF(10, 0)).X, PixelOf(top, new PointF(10, 0)).Y);
+                    }
+                };
+                var toolbar = MapOneBoxOverOneZone(s, () => { });
+                Color unmapped = centre();
+                Tick(s, toolbar);
+                toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative").PerformClick();
+                Func<ColorBlendSettings> legend = () => s.Window.ColorSpectrum.Origin();
+                Assert.True(WaitFor(s, () => Math.Abs(legend().Maximum - legend().Minimum - 30) < 0.01 && legend().Maximum < 92.2 && centre() != unmapped));
+                Assert.True(WaitFor(s, () => centre() != legend().GetColor(legend().Minimum)));
+            });
+        }
+        finally
+        {
+            MainWindow.AppSettings.MappingSettingsRelative = false;
+            MainWindow.AppSettings.Save();
+        }
     }
 
     [Fact]
@@ -116,11 +159,13 @@ public class MappingJobTests
     }
 
     // A receiver placed in the top view gets the frequency view's plot of its levels (its own
-    // scale in dB, not the levels less those of a reference receiver), band by band.
+    // scale in dB, not the levels less those of a reference receiver), band by band: flat, as the
+    // box is, with room above it under the axis top, which names the levels unweighted.
     [Fact]
     public void AReceiverPlacedInTheZoneIsPlottedInTheFrequencyAndTimeOfArrivalViews()
     {
         MainWindow.AppSettings.MappingSettingsBandwidth = 0;
+        MainWindow.AppSettings.MappingSettingsWeighting = 0;
         InWindow(s =>
         {
             MapOneBoxOverOneZone(s);
@@ -132,8 +177,10 @@ public class MappingJobTests
             var chart = Private<FrequencyChart>(view, "chart");
             Assert.True(WaitFor(s, () => chart.LevelsByReceiver != null && chart.LevelsByReceiver.Count == 1));
             double[] levels = chart.LevelsByReceiver.Values.Single();
-            Assert.InRange(levels.Max(), chart.YAxis.Minimum - 0.01, chart.YAxis.Maximum + 0.01);
             Assert.True(levels.Max() > 60);
+            Assert.InRange(levels.Max() - levels.Min(), 0, 0.01);
+            Assert.InRange((chart.YAxis.Maximum - levels.Max()) / (chart.YAxis.Maximum - chart.YAxis.Minimum) * chart.Height, 5, chart.Height);
+            Assert.Equal("Sound Levels (dB)", chart.YAxis.Title);
             // Its bands are third octaves while the mapping takes a third-octave band, and they
             // end at the top of the audible range.
             Assert.Equal("20.2k", chart.BandLabels.Last());
@@ -146,6 +193,29 @@ public class MappingJobTests
             Func<Dictionary<IWorkspaceItem, double>> times = () => Private<Dictionary<IWorkspaceItem, double>>(arrivals, "_timeOfArrivalMsReal");
             Assert.True(WaitFor(s, () => times() != null && times().Count == 1));
             Assert.InRange(times().Values.Single(), 28.0, 31.0);
+        });
+    }
+
+    // The air's temperature, set in the project properties, recalculates the time of arrival:
+    // at 0 °C sound is slower, so the box 10 m away arrives later.
+    [Fact]
+    public void AColderAirDelaysTheTimeOfArrival()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            typeof(TopViewDockContent).GetMethod("PlaceReceiver", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(s.Field<TopViewDockContent>("topView"), new object[] { new PointF(10, 0), new PointF(11, 0) });
+            s.Project.Attach(s.Window, s.Project.Strokes[0]);
+            var view = s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView");
+            view.Activate();
+            Func<Dictionary<IWorkspaceItem, double>> times = () => Private<Dictionary<IWorkspaceItem, double>>(Private<TimeOfArrivalChart>(view, "chart"), "_timeOfArrivalMsReal");
+            Assert.True(WaitFor(s, () => times() != null && times().Count == 1));
+            double warm = times().Values.Single();
+            var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
+            Private<TextBox>(panel, "tbTemp").Text = "0";
+            panel.CommitTextFields();
+            Assert.True(WaitFor(s, () => times().Values.Single() > warm + 0.5), warm + " " + times().Values.Single());
         });
     }
 
@@ -164,6 +234,27 @@ public class MappingJobTests
             Assert.True(WaitFor(s, () => lines() != null && lines().Any(line => line.Count > 2)));
             var levels = lines().First(line => line.Count > 2);
             Assert.True(levels.First().CoordinateY > levels.Last().CoordinateY + 6);
+        });
+    }
+
+    // The distribution view draws the mapped levels' histogram on a chart whose axes give the
+    // levels (dB) across and the number of points up, and take in every bin.
+    [Fact]
+    public void TheDistributionViewShowsTheLevelsOnLabelledAxes()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            var view = s.Field<DistributionPanelType>("distributionView");
+            view.Activate();
+            Assert.True(WaitFor(s, () => view.GetOptions() != null && view.GetOptions().Bins.Any(bin => bin.Value > 0)));
+            var chart = Private<ChartBase>(view, "chart");
+            var bins = view.GetOptions().Bins.Where(bin => bin.Value > 0).ToList();
+            Assert.Equal("Level (dB)", chart.XAxis.Title);
+            Assert.Equal("Points", chart.YAxis.Title);
+            Assert.True(chart.XAxis.Minimum < bins.Min(bin => bin.Key) * view.GetOptions().BinWidth);
+            Assert.True(chart.XAxis.Maximum > bins.Max(bin => bin.Key) * view.GetOptions().BinWidth);
+            Assert.InRange(chart.YAxis.Maximum, bins.Max(bin => bin.Value), 2 * bins.Max(bin => bin.Value));
         });
     }
 
