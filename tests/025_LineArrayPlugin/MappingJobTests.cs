@@ -108,7 +108,7 @@ public class MappingJobTests
                 {
                     using (var picture = top.ufof())
                     {
-                        return picture.GetPixel(PixelOf(top, new PointF(10, 0)).X, PixelOf(top, new PointF(10, 0)).Y);
+                        return picture.GetPixel(TopViewJobTests.PixelOf(top, new PointF(10, 0)).X, TopViewJobTests.PixelOf(top, new PointF(10, 0)).Y);
                     }
                 };
                 var toolbar = MapOneBoxOverOneZone(s, () => { });
