@@ -38,13 +38,7 @@ public class MappingJobTests
         InWindow(s =>
         {
             var top = s.Field<TopViewDockContent>("topView");
-            Func<Color> zoneCentre = () =>
-            {
-                using (var picture = top.ufof())
-                {
-                    return picture.GetPixel(TopViewJobTests.PixelOf(top, new PointF(10, 0)).X, TopViewJobTests.PixelOf(top, new PointF(10, 0)).Y);
-                }
-            };
+            Func<Color> zoneCentre = () => ZoneCentre(top);
             var toolbar = MapOneBoxOverOneZone(s, () => { });
             Color unmapped = zoneCentre();
             Tick(s, toolbar);
@@ -104,13 +98,7 @@ public class MappingJobTests
             InWindow(s =>
             {
                 var top = s.Field<TopViewDockContent>("topView");
-                Func<Color> centre = () =>
-                {
-                    using (var picture = top.ufof())
-                    {
-                        return picture.GetPixel(TopViewJobTests.PixelOf(top, new PointF(10, 0)).X, TopViewJobTests.PixelOf(top, new PointF(10, 0)).Y);
-                    }
-                };
+                Func<Color> centre = () => ZoneCentre(top);
                 var toolbar = MapOneBoxOverOneZone(s, () => { });
                 Color unmapped = centre();
                 Tick(s, toolbar);
@@ -316,6 +304,16 @@ public class MappingJobTests
         }
         Assert.Equal(1, s.Project.MappingSoundSources.Count);
         Assert.Equal(1, s.Project.MappingAudienceAreas.Count);
+    }
+
+    /// <summary>The colour the top view's picture shows at the zone's centre, 10 m ahead of the box.</summary>
+    private static Color ZoneCentre(TopViewDockContent top)
+    {
+        using (var picture = top.ufof())
+        {
+            var pixel = TopViewJobTests.PixelOf(top, new PointF(10, 0));
+            return picture.GetPixel(pixel.X, pixel.Y);
+        }
     }
 
     private static bool WaitFor(MainWindowSession s, Func<bool> condition)
