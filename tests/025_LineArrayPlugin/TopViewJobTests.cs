@@ -39,6 +39,26 @@ public class TopViewJobTests
         }
     }
 
+    // A section line drawn from the top view's menu runs where the drag went, and a drag of its
+    // end handle takes that end where it goes (no snapper turns them: its offset, 0, is added).
+    [Fact]
+    public void ASectionLineRunsWhereItIsDrawnAndItsEndIsDragged()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            MappingJobTests.Private<ToolStripItem>(top, "addLineItem").PerformClick();
+            Drag(top, new PointF(0, 0), new PointF(6, 8));
+            var line = (LineArrayPlugin.LineSegment)s.Project.Parameters;
+            Assert.Equal(8, line.Y2, 0.2);
+
+            Drag(top, new PointF(6, 8), new PointF(-6, 8));
+            Assert.Equal(-6, line.X2, 0.2);
+            Assert.Equal(8, line.Y2, 0.2);
+        }
+    }
+
     // The arrow keys move the selected object (a zone) by the move step.
     [Fact]
     public void TheArrowKeysMoveTheSelection()

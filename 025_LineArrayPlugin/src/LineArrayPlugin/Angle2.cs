@@ -149,10 +149,13 @@ namespace LineArrayPlugin
             Add(reference);
         }
 
+        /// <summary>
+        /// Turns the angle by a snapper's offset (PointSnapper.GetOffset), as a section line's
+        /// drags take it: the offset is a turn, 0 with no snapper, not a direction.
+        /// </summary>
         public void CopyFrom(Angle other)
         {
-            ForceUpdate = true;
-            Degrees = other.Degrees;
+            Add(other);
         }
 
         /// <summary>
