@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using LineArrayPlugin;
@@ -56,6 +58,29 @@ public class TopViewJobTests
             Drag(top, new PointF(6, 8), new PointF(-6, 8));
             Assert.Equal(-6, line.X2, 0.2);
             Assert.Equal(8, line.Y2, 0.2);
+        }
+    }
+
+    // A (tilted) source dragged in the top view takes its outline along, tilted as it was: the
+    // top view's chart container draws it from the source's section, which follows its pose.
+    [Fact]
+    public void ADraggedSourceTakesItsOutlineAlong()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var source = s.NewSource(MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5"), new StateStoreImpl());
+            ((SourceBase)source).Mode.Elevation = new Angle2(-10.0);
+            s.Add(source);
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            Drag(top, new PointF(0, 0), new PointF(-2, -3));
+            using (var picture = top.GetImage())
+            {
+                Func<PointF, bool> drawn = plan => Enumerable.Range(-4, 9).Any(dx => Enumerable.Range(-4, 9).Any(dy => picture.GetPixel(PixelOf(top, plan).X + dx, PixelOf(top, plan).Y + dy).ToArgb() != Color.White.ToArgb()));
+                Assert.True(drawn(new PointF(-2, -3)));
+                Assert.False(drawn(new PointF(0, 0)));
+            }
+            Assert.Equal(-10, new SoundSourceGeometryCalculator().ToEulerAngles(source.Controller.Owner.Rotation).Beta * 180 / Math.PI, 3);
         }
     }
 

@@ -8,8 +8,9 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A live collection of a document's model items (elements, poses, coefficients): adding and
-    /// removing raise ItemsAdded/ItemsRemoved; once started (Start, Build or cmkb), a property
-    /// change of an item that notifies is raised as ItemsChanged with the item and its arguments.
+    /// removing raise ItemsAdded/ItemsRemoved; once started (Start, Build, cmkb or GetItems), a
+    /// property change of an item that notifies is raised as ItemsChanged with the item and its
+    /// arguments.
     /// </summary>
     internal class ObservableCollection<T> : IEnumerable<T>
     {
@@ -65,8 +66,10 @@ namespace LineArrayPlugin
 
         public T this[int index] => items[index];
 
+        /// <summary>The items, the collection started (as the scene controller reads its poses).</summary>
         public IEnumerable<T> GetItems()
         {
+            Start();
             return items.ToList();
         }
 

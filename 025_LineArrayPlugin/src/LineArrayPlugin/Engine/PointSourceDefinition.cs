@@ -41,9 +41,16 @@ namespace LineArrayPlugin
             SpeedOfSound = s4fs.PointSource.StandardSpeedOfSound;
         }
 
+        /// <summary>
+        /// The state's aiming (the plan's azimuth, elevation and roll) in the frame of the pose's
+        /// position, turned a quarter the other way (ReverseRotation), as the scene controller turns
+        /// it back (InvertRotation) into the source's section.
+        /// </summary>
         private AxisVectors PoseAxes()
         {
-            return new AxisVectors(State.Orientation.Horizontal.Degrees, State.Orientation.Vertical.Degrees, State.Orientation.Rotation.Degrees);
+            var calculator = new SoundSourceGeometryCalculator();
+            EulerAngles angles = calculator.ToEulerAngles(GeometryExtensions.ReverseRotation(calculator.FromEulerAngles(State.Orientation.Horizontal.Radians, State.Orientation.Vertical.Radians, State.Orientation.Rotation.Radians)));
+            return new AxisVectors(angles.Alpha * 180 / Math.PI, angles.Beta * 180 / Math.PI, angles.Gamma * 180 / Math.PI);
         }
 
         /// <summary>The decoded system definition the boxes come from.</summary>
