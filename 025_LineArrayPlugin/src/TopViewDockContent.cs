@@ -219,6 +219,7 @@ namespace LineArrayPlugin
                 ruler.wsgv(canvas);
                 ruler.wsgs();
             }
+            canvas.Parent.Paint += OnPlanPaint;
 
             theme.ThemeChanged += OnThemeChanged;
             theme.ColorsChanged += OnColorsChanged;
@@ -664,14 +665,18 @@ namespace LineArrayPlugin
         #region Painting
 
         /// <summary>
-        /// The plan, under the canvas: the transparent canvas paints what lies under it (this,
-        /// with the graphics moved to the canvas's place) before the sources, so the plan stands
-        /// in the canvas's place, in its transform.
+        /// The plan, under the canvas: the transparent canvas paints what lies under it (its
+        /// parent, this or the ruler round it, with the graphics moved to the canvas's place)
+        /// before the sources, so the plan stands in the canvas's place, on the view's background,
+        /// in its transform.
         /// </summary>
-        protected override void OnPaint(PaintEventArgs e)
+        private void OnPlanPaint(object sender, PaintEventArgs e)
         {
-            base.OnPaint(e);
             Graphics graphics = e.Graphics;
+            using (Brush background = new SolidBrush(BackColor))
+            {
+                graphics.FillRectangle(background, canvas.Bounds);
+            }
             System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
             // The canvas's area in the pixels painted into; the plan goes before the graphics' own
             // transform (set as the product: libgdiplus draws nothing in the clip after

@@ -13,6 +13,29 @@ using Xunit;
 [Collection("Program parts")]
 public class TopViewJobTests
 {
+    // The plan (here a zone) shows on screen under the transparent canvas, on the view's white
+    // background, also where the ruler frames the canvas.
+    [Fact]
+    public void ThePlanShowsUnderTheCanvas()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            zone.Drag(new PointF(0, -5), new PointF(20, 5), null, false);
+            s.Project.Diagram.Add(zone);
+            s.Click("scaleToFitToolStripMenuItem");
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            var canvas = Canvas(top);
+            using (var shown = new Bitmap(canvas.Width, canvas.Height))
+            {
+                canvas.DrawToBitmap(shown, canvas.ClientRectangle);
+                Assert.Equal(Color.White.ToArgb(), shown.GetPixel(2, canvas.Height - 2).ToArgb());
+                Assert.NotEqual(Color.White.ToArgb(), shown.GetPixel(canvas.Width / 2, canvas.Height / 2).ToArgb());
+            }
+        }
+    }
+
     // A click selects what lies under it, tested in pixels: a 0.6 m receiver, a section line a
     // few pixels beside it, and a press on the line's end handle drags that end alone.
     [Fact]
