@@ -24,7 +24,7 @@ public static class SolverExample
         }
         catch (Exception e) when (e.GetType() == typeof(Exception))
         {
-            // The solvers' own checks (a singular matrix) throw a plain Exception with their answer.
+            // The solvers' own checks (a matrix with a row of zeros) throw a plain Exception with their answer.
             Console.WriteLine(e.Message);
             return 1;
         }

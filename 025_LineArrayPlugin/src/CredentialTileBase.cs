@@ -75,8 +75,8 @@ namespace LineArrayPlugin
         public Bitmap Thumbnail => entry.Preview;
 
         /// <summary>
-        /// Loudspeaker, line array and cluster definitions (named Amplifier, PowerController and
-        /// VirtualNode here) count as locked; every other kind does not.
+        /// Amplifier, power controller and virtual node definitions count as locked; every other
+        /// kind does not.
         /// </summary>
         public bool IsLocked
         {

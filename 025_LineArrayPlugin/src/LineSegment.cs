@@ -447,8 +447,8 @@ namespace LineArrayPlugin {
       PointF snapped = PointSnapper.Snap(end, snapper, new PointF[]{ end }, new Segment[0], SizeMode.Medium);
       X2 = snapped.X;
       Y2 = snapped.Y;
-      // Exact equality means no resolver moved the point. The direction is then turned by the
-      // offset resolver's offset, in place in the cached angle. The end is placed at the same length
+      // Exact equality means no resolver moved the point. The direction then comes from the offset
+      // resolver, written in place into the cached angle. The end is placed at the same length
       // from the start, and writing the fields keeps the cache from going stale again.
       if (snapped == end) {
         var recRadius = Length;
@@ -671,8 +671,8 @@ namespace LineArrayPlugin {
       PointF r1 = PointSnapper.Snap(ptf, snapper, new PointF[]{ ptf }, new Segment[0], SizeMode.Medium);
       // EndPoint ignores a point on the start, leaving the end where it was.
       EndPoint = r1;
-      // When no point snap applied, the angle is turned by the offset resolver's offset and the end
-      // is set at the unchanged length.
+      // When no point snap applied, the angle comes from the offset resolver and the end is set at
+      // the unchanged length.
       if (r1 == ptf) {
         var recRadius = Length;
         Direction.CopyFrom(PointSnapper.GetOffset(snapper, new Segment[]{AsSegment}, SizeMode.Medium));

@@ -80,8 +80,8 @@ namespace LineArrayPlugin {
       if (snapper != null) {
         return snapper.OffsetVector(new List<Segment>(segments), mode);
       }
-      // With no resolver this is a defined zero angle, not an undefined one, so a caller adding
-      // it keeps its direction.
+      // With no resolver this is a defined zero angle, not an undefined one, so a caller applying
+      // it gets a direction of 0.
       return new Angle2(0);
     }
   }

@@ -88,10 +88,9 @@ public class SideViewJobTests
                 var grid = chart.Elements.OfType<GridSeriesBinder>().Single();
                 Func<double[]> lines = () => ((AxisLayer)grid.LabelItems.Single()).Items.OfType<AxisTickSeries>().First()
                     .Items.OfType<GridLine>().Select(line => ((BarPath)line.Shapes.Single()).Points[0].X).ToArray();
-                double pixelsPerMetreOfScreen = Units.coqu * 39.37007874015748;
                 double pixelsPerUnit = ((Control)chart.buvp()).Width / (chart.ujbp.Max.X - chart.ujbp.Min.X);
                 double step = lines()[1] - lines()[0];
-                Assert.InRange(step * pixelsPerUnit, 0.005 * pixelsPerMetreOfScreen, 0.0125 * pixelsPerMetreOfScreen);
+                Assert.InRange(step * pixelsPerUnit, 0.005 * ChartContainer.PixelsPerMetre, 0.0125 * ChartContainer.PixelsPerMetre);
 
                 Settings.Grid_Manual_DistanceMeter = 2.5;
                 Settings.SideView_Grid_AutoSize = false;

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using LineArrayPlugin;
@@ -49,28 +50,34 @@ public class SourceViewJobTests
         var s = new MainWindowSession();
         var camera = s.Field<AppContainer>("container").GetContainer().Resolve<IEnvelope>();
         s.Dispose();
-        camera.GetType().GetMethod("OnChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(camera, null);
+        var changed = (Delegate)camera.GetType().GetField("Changed", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(camera);
+        Assert.DoesNotContain(changed?.GetInvocationList() ?? new Delegate[0], handler => handler.Target is LevelView);
     }
 
     // The rigging view's Export writes the array's metafile (libgdiplus records none: the file
     // stays empty, README) and gives the screen's device context back, which Mono's
-    // Graphics.Dispose does not (ObjectBusy, then a fatal error when it is finalized).
+    // Graphics.Dispose does not (ObjectBusy, then a fatal error when it is finalized): a second
+    // export works after the first.
     [Fact]
-    public void TheRiggingViewExportsItsMetafile()
+    public void TheRiggingViewExportsItsMetafileTwice()
     {
-        var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".emf");
+        var files = new[] { Guid.NewGuid(), Guid.NewGuid() }.Select(id => System.IO.Path.Combine(System.IO.Path.GetTempPath(), id.ToString("N") + ".emf")).ToArray();
         using (var s = new MainWindowSession())
         {
             AddTwoSources(s);
             var rigging = s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("riggingView");
             rigging.Activate();
             s.Pump();
-            ModalWindows.ChooseFile(file, () => MappingJobTests.Private<Button>(rigging, "buttonExportMetafile").PerformClick());
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            Assert.True(System.IO.File.Exists(file));
+            foreach (var file in files)
+            {
+                ModalWindows.ChooseFile(file, () => MappingJobTests.Private<Button>(rigging, "buttonExportMetafile").PerformClick());
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+            }
+            Assert.True(System.IO.File.Exists(files[1]));
         }
-        System.IO.File.Delete(file);
+        foreach (var file in files)
+            System.IO.File.Delete(file);
     }
 
     /// <summary>A loudspeaker at the origin and a line array at (12, 6), made one step below the

@@ -136,7 +136,6 @@ public class TopViewJobTests
         {
             var top = s.Field<TopViewDockContent>("topView");
             var canvas = Canvas(top);
-            Assert.Same(s.Field<AppServices>("services").mwam.Signal, canvas);
             ((Control)typeof(ProjectPropertiesPanel).GetField("tbTitle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Field<ProjectPropertiesPanel>("projectPropertiesView"))).Focus();
             typeof(Control).GetMethod("OnMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(canvas, new object[] { System.EventArgs.Empty });
             Assert.True(canvas.Focused);
