@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -115,6 +116,31 @@ public class ProjectFileJobTests : IDisposable
             s.Pump();
             Assert.Equal("Hall C", Box(s, "tbTitle").Text);
             Assert.StartsWith("[" + Path.GetFileName(fileName) + "]", s.Window.Text);
+        }
+    }
+
+    // A saved project opens whole after a zone was clicked in the top view: the clicked zone's
+    // view model goes with the old project, and the opened zone is reported once.
+    [Fact]
+    public void AProjectOpensAfterAZoneWasClicked()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            zone.Drag(new PointF(0, -5), new PointF(20, 5), null, false);
+            s.Project.Diagram.Add(zone);
+            s.Project.AddStroke(new ReceiverModel { Position = new PointF(10, 8), Z = 1.2 });
+            ModalWindows.ChooseFile(fileName, () => s.Click("saveasToolStripMenuItem"));
+            s.Click("scaleToFitToolStripMenuItem");
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            TopViewJobTests.Mouse(top, "OnMouseDown", MouseButtons.Left, TopViewJobTests.PixelOf(top, new PointF(10, 0)));
+            TopViewJobTests.Mouse(top, "OnMouseUp", MouseButtons.Left, TopViewJobTests.PixelOf(top, new PointF(10, 0)));
+            Assert.Same(zone, s.Project.Parameters);
+
+            ModalWindows.ChooseFile(fileName, () => s.Click("openToolStripMenuItem"));
+            Assert.Equal("[" + Path.GetFileName(fileName) + "] - " + MainWindow.ProductTitle, s.Window.Text);
+            Assert.Single(s.Project.StrokeSet.Strokes);
         }
     }
 

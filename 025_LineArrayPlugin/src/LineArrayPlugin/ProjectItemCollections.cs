@@ -62,6 +62,7 @@ namespace LineArrayPlugin
                     entries.RemoveAt(i);
                 }
             }
+            RaiseRemoved(removed);
             List<TItem> added = new List<TItem>();
             foreach (TModel model in models)
             {
@@ -72,7 +73,6 @@ namespace LineArrayPlugin
                     added.Add(item);
                 }
             }
-            RaiseRemoved(removed);
             if (added.Count > 0)
             {
                 Added?.Invoke(added);
