@@ -204,10 +204,13 @@ public class ConvolutionInput : DataObjectBase
 /// One stage of a convolution chain: the input buffer's channels go through the block (each block
 /// input takes the input channel of its index, or the first one) and the block's outputs become
 /// the output buffer's channels. It runs again when the input or the block changes, after the
-/// latency set (0: at once).
+/// latency set (0: at once). Runs come from the latency's timer, the UI thread and the calculation
+/// workers, and chains share buffers (the project's filter stage feeds every source's chain): one
+/// run at a time (Runs), the stages it sets off on its thread included.
 /// </summary>
 public class Convolution
 {
+    private static readonly object Runs = new object();
     private readonly ConvolutionInput block;
     private readonly ChannelInfo2 input;
     private readonly ChannelInfo2 output;
@@ -285,32 +288,35 @@ public class Convolution
 
     private void Run()
     {
-        SimulationSource processor;
-        lock (gate)
+        lock (Runs)
         {
-            if (detached)
+            SimulationSource processor;
+            lock (gate)
+            {
+                if (detached)
+                {
+                    return;
+                }
+                pending = false;
+                processor = block.Block == null ? null : block.Block.Storage;
+            }
+            if (processor == null || input.Channels.Count == 0)
             {
                 return;
             }
-            pending = false;
-            processor = block.Block == null ? null : block.Block.Storage;
+            List<SoundPath> inputs = new List<SoundPath>();
+            for (int i = 0; i < processor.Sources.Count; i++)
+            {
+                inputs.Add(input.Channels[i < input.Channels.Count ? i : 0].Spectrum);
+            }
+            List<SoundPath> outputs = new List<SoundPath>();
+            processor.Process(inputs, outputs);
+            output.Resize(outputs.Count);
+            for (int i = 0; i < outputs.Count; i++)
+            {
+                output.Channels[i].SetSpectrum(outputs[i]);
+            }
+            output.Refresh();
         }
-        if (processor == null || input.Channels.Count == 0)
-        {
-            return;
-        }
-        List<SoundPath> inputs = new List<SoundPath>();
-        for (int i = 0; i < processor.Sources.Count; i++)
-        {
-            inputs.Add(input.Channels[i < input.Channels.Count ? i : 0].Spectrum);
-        }
-        List<SoundPath> outputs = new List<SoundPath>();
-        processor.Process(inputs, outputs);
-        output.Resize(outputs.Count);
-        for (int i = 0; i < outputs.Count; i++)
-        {
-            output.Channels[i].SetSpectrum(outputs[i]);
-        }
-        output.Refresh();
     }
 }

@@ -118,6 +118,35 @@ public class SystemJobTests
         }
     }
 
+    // A change of the global filter runs the filter stage before the array on the window's thread,
+    // and the array's chain 200 ms later on the timer's. A second change made while that run is
+    // still in the chain (its last buffer's listener holds it) waits for the run to end before it
+    // resizes the chain's input.
+    [Fact]
+    public void AChangeWaitsForTheArraysChainRunningOnTheTimersThread()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var array = (SourceBase)AddArray(s);
+            var window = System.Threading.Thread.CurrentThread;
+            var inRun = new System.Threading.ManualResetEventSlim();
+            var runEnded = new System.Threading.ManualResetEventSlim();
+            array.Cursor.Updated += () =>
+            {
+                if (System.Threading.Thread.CurrentThread != window && !inRun.IsSet)
+                {
+                    inRun.Set();
+                    System.Threading.Thread.Sleep(1000);
+                    runEnded.Set();
+                }
+            };
+            s.Project.Options.Filter.GlobalGain = new Decibels(3);
+            Assert.True(inRun.Wait(5000));
+            s.Project.Options.Filter.GlobalGain = new Decibels(6);
+            Assert.True(runEnded.IsSet);
+        }
+    }
+
     // Edit > Array presets > Auto splay of four boxes hung 8 m high, a zone 20 m to 60 m in front:
     // the dialog offers the four boxes and the area selection's three strategies, and Calculate
     // (023's fit) tilts the array down so that its top box aims at the zone's farthest receiver
