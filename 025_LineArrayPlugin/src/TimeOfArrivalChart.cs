@@ -77,6 +77,7 @@ namespace LineArrayPlugin
             EndUpdate();
 
             ThemeManager.ActiveTheme.ColorsChanged += SetColors;
+            ThemeManager.ActiveTheme.ThemeChanged += SetColors;
             SetColors();
 
             Load += TimeOfArrival_Load;
@@ -599,6 +600,7 @@ namespace LineArrayPlugin
             // keep this instance reachable.
             MainWindow.AppSettings.PropertyChanged -= UserSettingsPropertyChanged;
             ThemeManager.ActiveTheme.ColorsChanged -= SetColors;
+            ThemeManager.ActiveTheme.ThemeChanged -= SetColors;
 
             if (disposing && (components != null))
             {

@@ -158,7 +158,7 @@ namespace LineArrayPlugin
 
             // The canvas is the top view's chart container's control: it zooms and pans while it
             // takes input, keeping the plan's proportions, and the plan painted here shows through.
-            BackColor = Color.White;
+            BackColor = theme.GetColor("Charts_BackroundColor").Color;
             chart = (ApplicationContext)soundSourceVisuals.Input;
             chart.Enabled = true;
             chart.ujbe = true;
@@ -368,6 +368,7 @@ namespace LineArrayPlugin
         {
             legend.Visible = colorLegendOpen && IsLevelMapShown && colorSpectrum.CanMove;
             legend.Height = Math.Max(60, Math.Min(240, canvas.ClientSize.Height - 16));
+            legend.Width = legend.PreferredSize.Width;
             legend.Invalidate();
             canvas.Invalidate();
         }
@@ -916,7 +917,7 @@ namespace LineArrayPlugin
             using (Brush back = new SolidBrush(theme.GetColor("MouseHandleBackground").Color))
             using (Pen edge = new Pen(theme.GetColor("MouseHandleOutline").Color, unit))
             {
-                foreach (DragHandle handle in selected.GetChildren())
+                foreach (DragHandle handle in HandlesOf(selected, unit))
                 {
                     RectangleF box = new RectangleF((float)handle.X - size / 2f, (float)handle.Y - size / 2f, size, size);
                     graphics.FillRectangle(back, box);
@@ -964,7 +965,10 @@ namespace LineArrayPlugin
             }
             Rectangle box = OverviewBox();
             RectangleF bounds = project.GetBounds();
-            graphics.FillRectangle(Brushes.White, box);
+            using (Brush background = new SolidBrush(BackColor))
+            {
+                graphics.FillRectangle(background, box);
+            }
             graphics.DrawRectangle(Pens.Gray, box);
             System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
             graphics.SetClip(box);
@@ -1085,7 +1089,25 @@ namespace LineArrayPlugin
             {
                 return null;
             }
-            return selected.GetChildren().FirstOrDefault(handle => IsUnder(handle.X, handle.Y, pixel));
+            return HandlesOf(selected, 1 / PixelsPerPlanX).FirstOrDefault(handle => IsUnder(handle.X, handle.Y, pixel));
+        }
+
+        /// <summary>
+        /// The object's handles, where those set out from it (a line's turning handle, a zone's)
+        /// take their offset in pixels: their Factor is the plan metres a pixel.
+        /// </summary>
+        private static List<DragHandle> HandlesOf(ShapeElement shape, double metresPerPixel)
+        {
+            List<DragHandle> handles = shape.GetChildren();
+            foreach (SkewedHandle handle in handles.OfType<SkewedHandle>())
+            {
+                handle.Factor = metresPerPixel;
+            }
+            foreach (ScaledHandle handle in handles.OfType<ScaledHandle>())
+            {
+                handle.Factor = metresPerPixel;
+            }
+            return handles;
         }
 
         private int MouseHandleAt(Point pixel)
@@ -1352,7 +1374,7 @@ namespace LineArrayPlugin
         /// <summary>
         /// The arrow keys move the selected object by the move step; with Ctrl, left and right
         /// turn a selected source by the rotation step. Ctrl+C copies a source, Ctrl+V pastes its
-        /// settings, Escape ends placing a receiver.
+        /// settings, Escape ends placing a receiver, Delete deletes the selected object.
         /// </summary>
         private void OnCanvasKeyDown(object sender, KeyEventArgs e)
         {
@@ -1376,6 +1398,13 @@ namespace LineArrayPlugin
             if (e.Control && e.KeyCode == Keys.V)
             {
                 PasteSettings();
+                return;
+            }
+            if (e.KeyCode == Keys.Delete)
+            {
+                BeginEdit();
+                project.DeleteSelected();
+                EndEdit();
                 return;
             }
             ShapeElement selected = project.Parameters as ShapeElement;
@@ -1872,6 +1901,7 @@ namespace LineArrayPlugin
 
         private void OnThemeChanged()
         {
+            BackColor = theme.GetColor("Charts_BackroundColor").Color;
             canvas.Invalidate();
         }
 

@@ -273,7 +273,7 @@ public class MappingJobTests
     /// front of it drawn as the top view draws one; then the box and the zone's area are ticked
     /// in the mapping toolbar, as a user picks what the mapping takes.
     /// </summary>
-    private static FrequencyPlotSettings MapOneBoxOverOneZone(MainWindowSession s, Action tick = null)
+    internal static FrequencyPlotSettings MapOneBoxOverOneZone(MainWindowSession s, Action tick = null)
     {
         var project = s.Project;
         s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), new StateStoreImpl()));
@@ -316,7 +316,7 @@ public class MappingJobTests
         }
     }
 
-    private static bool WaitFor(MainWindowSession s, Func<bool> condition)
+    internal static bool WaitFor(MainWindowSession s, Func<bool> condition)
     {
         for (int i = 0; i < 300 && !condition(); i++)
         {

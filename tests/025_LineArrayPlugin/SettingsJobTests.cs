@@ -94,11 +94,16 @@ public class SettingsJobTests
                 Assert.Contains(s.Field<ToolStripItem>("viewFilterMenuItem"), s.Field<ToolStripMenuItem>("viewToolStripMenuItem").DropDownItems.Cast<ToolStripItem>());
                 Assert.Equal("en-US", Settings.Language);
 
-                // The views take up the theme's colours: the frequency chart's background turns dark.
+                // The views take up the theme's colours: the frequency chart's background turns dark,
+                // as do the top view's, the rigging view's and the time-of-arrival chart's.
                 var chart = Control<FrequencyChart>(s.Field<ExportOptions>("frequencyResponseView"), "chart");
                 var light = chart.PlotBackColor;
                 s.Click("darkThemeToolStripMenuItem");
-                Assert.Equal(System.Drawing.Color.FromArgb(unchecked((int)0xFF202020)), chart.PlotBackColor);
+                var darkBack = System.Drawing.Color.FromArgb(unchecked((int)0xFF202020));
+                Assert.Equal(darkBack, chart.PlotBackColor);
+                Assert.Equal(darkBack, s.Field<TopViewDockContent>("topView").BackColor);
+                Assert.Equal(darkBack, Control<ChartBase>(s.Field<RiggingViewDockContent>("riggingView"), "chart2D").ChartBackColor);
+                Assert.Equal(darkBack, GlobalState.TimeOfArrivalChart.ChartBackColor);
                 s.Click("defaultThemeToolStripMenuItem");
                 Assert.Equal(light, chart.PlotBackColor);
 

@@ -121,9 +121,94 @@ public class TopViewJobTests
 
             for (int i = 0; i < 10; i++)
             {
-                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Canvas(top), new object[] { new KeyEventArgs(Keys.Right) });
+                Key(top, Keys.Right);
             }
             Assert.Equal(10 * MainWindow.AppSettings.MoveDelta, zone.GetPath().GetBounds().X, 3);
+        }
+    }
+
+    // Delete takes the selected receiver, zone and section line out, each as one step that Edit >
+    // Undo takes back.
+    [Fact]
+    public void DeleteTakesTheSelectionOutAndUndoBringsItBack()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var receiver = new ReceiverModel { Position = new PointF(10, 5), Z = 1.2 };
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            var line = new LineArrayPlugin.LineSegment(0, -5, 20, -5);
+            s.Project.AddStroke(receiver);
+            s.Project.Diagram.Add(zone);
+            s.Project.ItemSet.AddPlane(line);
+            s.Field<UndoRedoHandler>("calculation").nlly();
+            var top = s.Field<TopViewDockContent>("topView");
+            foreach (ShapeElement item in new ShapeElement[] { receiver, zone, line })
+            {
+                s.Project.Attach(s.Window, item);
+                Key(top, Keys.Delete);
+            }
+            Assert.Empty(s.Project.Strokes.Concat<object>(s.Project.Nodes).Concat(s.Project.ItemSet.Items));
+
+            s.Click("undoToolStripMenuItem");
+            Assert.Single(s.Project.ItemSet.Items);
+            s.Click("undoToolStripMenuItem");
+            Assert.Single(s.Project.Nodes);
+            s.Click("undoToolStripMenuItem");
+            Assert.Single(s.Project.Strokes);
+        }
+    }
+
+    // With a level map shown, its legend stands in the canvas: a press on the plan leaves the
+    // focus on the canvas, where the arrow keys move the selection.
+    [Fact]
+    public void TheCanvasKeepsTheFocusOverALevelMap()
+    {
+        using (var s = new MainWindowSession())
+        {
+            MappingJobTests.MapOneBoxOverOneZone(s);
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            Assert.True(MappingJobTests.WaitFor(s, () => MappingJobTests.Private<Control>(top, "legend").Visible));
+            Drag(top, new PointF(10, 0), new PointF(10, 0));
+            Assert.True(Canvas(top).Focused);
+        }
+    }
+
+    // A selected section line's turning handle stands a few pixels from its middle: a click on a
+    // source beside the line selects the source.
+    [Fact]
+    public void AClickOnASourceBesideASelectedLineSelectsTheSource()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var source = s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5"), new StateStoreImpl());
+            s.Add(source);
+            var line = new LineArrayPlugin.LineSegment(2, 0, 28, 0);
+            s.Project.ItemSet.AddPlane(line);
+            s.Click("scaleToFitToolStripMenuItem");
+            s.Project.Attach(s.Window, line);
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            s.Pump();
+            Drag(top, new PointF(0, 0), new PointF(0, 0));
+            Assert.Same(source, s.Project.Parameters);
+        }
+    }
+
+    // The colour legend is as wide as its numbers: a level of 100 dB and more is not cut.
+    [Fact]
+    public void TheLegendHoldsLevelsOfAHundredDecibels()
+    {
+        using (var s = new MainWindowSession())
+        {
+            s.Window.ColorSpectrum.Move(95f, 105.5f);
+            s.Window.ColorSpectrum.Apply(s.Window, true, false);
+            s.Pump();
+            var legend = MappingJobTests.Private<ColorSpectrumControl>(s.Field<TopViewDockContent>("topView"), "legend");
+            using (var graphics = legend.CreateGraphics())
+            {
+                Assert.True(legend.Width - Math.Max(8, legend.Width / 4) - 2 >= graphics.MeasureString("105.5 dB", legend.LabelFont).Width);
+            }
         }
     }
 
@@ -175,6 +260,12 @@ public class TopViewJobTests
     private static PointF PlanAt(TopViewDockContent top, Point pixel)
     {
         return (PointF)typeof(TopViewDockContent).GetMethod("ToPlan", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Point) }, null).Invoke(top, new object[] { pixel });
+    }
+
+    /// <summary>A key pressed on the canvas.</summary>
+    private static void Key(TopViewDockContent top, Keys key)
+    {
+        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Canvas(top), new object[] { new KeyEventArgs(key) });
     }
 
     /// <summary>A press at one plan point, a move to another and the release there.</summary>

@@ -128,6 +128,8 @@ namespace LineArrayPlugin
         public ColorSpectrumControl()
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
+            // A legend is only looked at: the focus stays with the view it stands in.
+            SetStyle(ControlStyles.Selectable, false);
             LabelFont = Font;
             TextColor = Color.Black;
             Unit = string.Empty;
@@ -187,6 +189,27 @@ namespace LineArrayPlugin
             graphics.Restore(state);
         }
 
+        /// <summary>
+        /// The width that holds the bar and the widest of its labels beside it (the bar takes a
+        /// quarter of the width, at least 8 pixels), at the control's height.
+        /// </summary>
+        public override Size GetPreferredSize(Size proposedSize)
+        {
+            float text = 0;
+            if (settings != null)
+            {
+                using (Bitmap sample = new Bitmap(1, 1))
+                using (Graphics graphics = Graphics.FromImage(sample))
+                {
+                    foreach (float value in new[] { settings.Maximum, (settings.Minimum + settings.Maximum) / 2, settings.Minimum })
+                    {
+                        text = Math.Max(text, graphics.MeasureString(LabelText(value), LabelFont).Width);
+                    }
+                }
+            }
+            return new Size((int)Math.Ceiling(Math.Max(text + 10, (text + 2) * 4 / 3)), Height);
+        }
+
         private void DrawLegend(Graphics graphics, Size size)
         {
             if (settings == null || size.Width <= 0 || size.Height <= 0)
@@ -231,8 +254,12 @@ namespace LineArrayPlugin
             {
                 return;
             }
-            string text = value.ToString("0.0", CultureInfo.CurrentCulture) + (string.IsNullOrEmpty(Unit) ? string.Empty : " " + Unit);
-            graphics.DrawString(text, LabelFont, brush, x, y);
+            graphics.DrawString(LabelText(value), LabelFont, brush, x, y);
+        }
+
+        private string LabelText(float value)
+        {
+            return value.ToString("0.0", CultureInfo.CurrentCulture) + (string.IsNullOrEmpty(Unit) ? string.Empty : " " + Unit);
         }
 
         private void OnSettingsChanged(object sender, PropertyChangedEventArgs e)
