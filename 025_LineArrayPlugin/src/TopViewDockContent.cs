@@ -158,12 +158,12 @@ namespace LineArrayPlugin
 
             // The canvas is the top view's chart container's control: it zooms and pans while it
             // takes input, keeping the plan's proportions, and the plan painted here shows through.
-            BackColor = theme.GetColor("Charts_BackroundColor").Color;
             chart = (ApplicationContext)soundSourceVisuals.Input;
             chart.Enabled = true;
             chart.ujbe = true;
             chart.ujbp.vdjl += OnShownSectionChanged;
             canvas = (Control)soundSourceVisuals.Signal;
+            ApplyThemeColors();
             canvas.TabStop = true;
             canvas.Paint += OnCanvasPaint;
             canvas.Resize += OnCanvasResize;
@@ -1901,8 +1901,15 @@ namespace LineArrayPlugin
 
         private void OnThemeChanged()
         {
-            BackColor = theme.GetColor("Charts_BackroundColor").Color;
+            ApplyThemeColors();
             canvas.Invalidate();
+        }
+
+        /// <summary>The theme's chart colours: the view's background and the canvas's coordinates.</summary>
+        private void ApplyThemeColors()
+        {
+            BackColor = theme.GetColor("Charts_BackroundColor").Color;
+            canvas.ForeColor = theme.GetColor("Charts_ForegroundColor").Color;
         }
 
         private void OnColorsChanged(List<long> ids)

@@ -407,9 +407,9 @@ namespace LineArrayPlugin
                 return;
             }
 
-            // Dark text on a light background, light on a dark one.
-            var back = background != null ? background.Color : System.Drawing.SystemColors.Control;
-            var colour = back.GetBrightness() < 0.5f ? System.Drawing.Color.White : System.Drawing.Color.Black;
+            // Dark text on a light background, light on a dark one; without a background (the
+            // canvas is transparent), in the canvas's text colour.
+            var colour = background == null ? view.ForeColor : background.Color.GetBrightness() < 0.5f ? System.Drawing.Color.White : System.Drawing.Color.Black;
             using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8f))
             using (var brush = new System.Drawing.SolidBrush(colour))
             {
