@@ -22,7 +22,8 @@ namespace LineArrayPlugin
     /// ruler; the level under the pointer goes to the status bar. Dragging the empty plan pans it
     /// through the container; a click selects the object under the pointer (for the
     /// project and, unless locked, for the side views), dragging it or one of its handles edits
-    /// it, a double click asks for its properties, the arrow keys move and turn it. Its menu adds
+    /// it, a double click asks for its properties, the arrow keys move and turn it, Delete deletes
+    /// it. Its menu adds
     /// sources, receivers, audience zones and section lines (a zone or a line is drawn by a drag),
     /// copies a source and pastes its settings onto another, moves the
     /// origin, exports the picture and opens the options.
