@@ -65,6 +65,36 @@ public class SettingsJobTests
         }
     }
 
+    // The project settings (Project properties > Other project settings) switch the upper height
+    // limit on and off with an array selected: the side view shows its limit only while it is on.
+    [Fact]
+    public void TheUpperHeightLimitOfASourceShowsWhileItIsOn()
+    {
+        double lower = Settings.LastLowerHeightLimit, upper = Settings.LastUpperHeightLimit;
+        try
+        {
+            using (var s = new MainWindowSession())
+            {
+                SystemJobTests.AddArray(s);
+                // A click on it in the top view selects it.
+                TopViewJobTests.Drag(s.Field<TopViewDockContent>("topView"), new System.Drawing.PointF(0.3f, 0.3f), new System.Drawing.PointF(0.3f, 0.3f));
+                var limit = s.Field<AppContainer>("container").GetContainer().ResolveAll<ChildItem>().OfType<HeightLimitVisu>().Single();
+                foreach (bool on in new[] { true, false })
+                {
+                    Answer<ProjectSettingsForm>(form => Control<CheckBox>(form, "checkBoxUpperHeightLimit").Checked = on,
+                        () => s.Call("ShowProjectSettings"));
+                    Assert.Equal(on, limit.IsVisible);
+                }
+            }
+        }
+        finally
+        {
+            Settings.LastLowerHeightLimit = lower;
+            Settings.LastUpperHeightLimit = upper;
+            Settings.Save();
+        }
+    }
+
     // File > Options: imperial units change the units the project panel shows, expert mode adds
     // the filter view to the View menu and the language chosen is kept for the next start; View > Colour theme swaps the colours; Edit > Colour legend
     // priority puts the other view's range first in the legend.

@@ -178,7 +178,7 @@ public class TopViewJobTests
     }
 
     /// <summary>A press at one plan point, a move to another and the release there.</summary>
-    private static void Drag(TopViewDockContent top, PointF from, PointF to)
+    internal static void Drag(TopViewDockContent top, PointF from, PointF to)
     {
         Mouse(top, "OnMouseDown", MouseButtons.Left, PixelOf(top, from));
         Mouse(top, "OnMouseMove", MouseButtons.Left, PixelOf(top, to));

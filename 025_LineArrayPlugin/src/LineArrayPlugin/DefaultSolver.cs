@@ -7,9 +7,10 @@ namespace LineArrayPlugin
     /// A placed frame of the scene (a source, an element, a zone): it maps a local point to the
     /// global frame by turning it by each of Drawables in order, then by Rotation (also
     /// Orientation, mtgm), and moving it by Translation (also Position, Location, mtgl) plus each of
-    /// Constraints. Moved (also yogo, Changed) is raised after every change.
+    /// Constraints. Moved (also yogo, Changed) is raised after every change. It is the anchor that
+    /// a section's headers hold (IRenderTarget).
     /// </summary>
-    internal class DefaultSolver : IScene, CoordinateSource, FrameProvider
+    internal class DefaultSolver : IScene, CoordinateSource, FrameProvider, IRenderTarget
     {
         public DefaultSolver()
         {
@@ -111,6 +112,11 @@ namespace LineArrayPlugin
         }
 
         public Point3D ToPosition(Point3D point)
+        {
+            return Transform(point);
+        }
+
+        public Point3D PositionOf(Point3D point)
         {
             return Transform(point);
         }

@@ -7,13 +7,13 @@ namespace LineArrayPlugin
     /// Base of the overlays of the 2-D views (grids, markers, labels, arrows, images). An overlay
     /// hands its parts to the view through the collections below, each overlay filling the ones it
     /// draws; the view redraws it on Changed, and adds or drops its child visuals on
-    /// ChildrenAdded / ChildrenRemoved. Its placement in the parent is qvgd; qvga hides it.
+    /// ChildrenAdded / ChildrenRemoved. Its placement in the parent is qvgd; qvga shows it.
     /// </summary>
     internal abstract class OverlayBase : ChildItem
     {
         private readonly ParentPosition placement = new ParentPosition();
         private readonly FrameInfo key = new FrameInfo();
-        private bool hidden;
+        private bool shown = true;
         private ChartAlignment alignment;
 
         /// <summary>Raised when the overlay must be drawn again.</summary>
@@ -35,14 +35,14 @@ namespace LineArrayPlugin
 
         public FrameInfo Frame => key;
 
-        /// <summary>True hides the overlay; a change redraws it.</summary>
+        /// <summary>True shows the overlay (as at first), false hides it; a change redraws it.</summary>
         public bool qvga
         {
-            get { return hidden; }
+            get { return shown; }
             set
             {
-                if (hidden == value) return;
-                hidden = value;
+                if (shown == value) return;
+                shown = value;
                 qkol();
             }
         }
@@ -72,7 +72,7 @@ namespace LineArrayPlugin
         public virtual int Layer => ZOrder;
         public virtual int SeriesCount => 0;
 
-        public virtual bool IsVisible => !hidden;
+        public virtual bool IsVisible => shown;
         public virtual bool HasLegend => false;
 
         // The parts the overlay draws: empty unless the overlay fills them.
