@@ -5,16 +5,16 @@ namespace LineArrayPlugin
     /// <summary>Makes the axis convention an exported file states its angles in (evdy).</summary>
     internal class nmgy
     {
-        /// <summary>The convention whose x axis points along forward and whose z axis along up.</summary>
-        public nmha evdy(Point3D forward, Point3D up)
+        /// <summary>The convention whose y axis points against right and whose z axis along up.</summary>
+        public nmha evdy(Point3D right, Point3D up)
         {
-            return new nmha(forward, up);
+            return new nmha(right, up);
         }
     }
 
     /// <summary>
-    /// An axis convention of an exported file: its x axis along a given model direction (forward),
-    /// its z axis along another (up), y completing them. hwre gives a model rotation's Euler
+    /// An axis convention of an exported file: its y axis against a given model direction (right),
+    /// its z axis along another (up), x (forward) completing them. hwre gives a model rotation's Euler
     /// angles (about z, then y, then x) as that convention states them.
     /// </summary>
     internal class nmha
@@ -22,14 +22,14 @@ namespace LineArrayPlugin
         // Turns the convention's axes onto the model's directions.
         private readonly AxisAngle toModel;
 
-        public nmha(Point3D forward, Point3D up)
+        public nmha(Point3D right, Point3D up)
         {
-            AxisAngle alongForward = AxisAngle.xpck(new Point3D(1, 0, 0), forward);
-            Point3D turnedUp = alongForward.Apply(new Point3D(0, 0, 1));
-            AxisAngle aboutForward = Opposite(turnedUp, up)
-                ? new AxisAngle(forward, Math.PI)
+            AxisAngle alongRight = AxisAngle.xpck(new Point3D(0, -1, 0), right);
+            Point3D turnedUp = alongRight.Apply(new Point3D(0, 0, 1));
+            AxisAngle aboutRight = Opposite(turnedUp, up)
+                ? new AxisAngle(right, Math.PI)
                 : AxisAngle.xpck(turnedUp, up);
-            toModel = AxisAngle.xpck(aboutForward, alongForward);
+            toModel = AxisAngle.xpck(aboutRight, alongRight);
         }
 
         public EulerAngles hwre(AxisAngle rotation)
