@@ -33,23 +33,27 @@ public class PropertiesJobTests
         }
     }
 
-    // View > Select next object shows a zone's and then a receiver's editor with all their fields.
+    // View > Select next object shows a zone's and then a receiver's editor with all their fields,
+    // titled with the receiver's name.
     [Fact]
     public void AZonesAndAReceiversEditorsShowTheirFields()
     {
         using (var s = new MainWindowSession())
         {
             s.Project.Diagram.Add(AudienceZoneState.CreateZone("Rectangle"));
-            s.Project.AddStroke(new ReceiverModel { Position = new PointF(30, 40), Z = 1.2 });
+            var receiver = new ReceiverModel { Position = new PointF(30, 40), Z = 1.2 };
+            s.Project.AddStroke(receiver);
             s.Click("selectNextObjectToolStripMenuItem");
             Assert.Subset(new HashSet<string>(ShownFields(s).Select(c => c.Name)), new HashSet<string> { "textBoxLabel", "textBoxFrontCenterX", "textBoxFrontCenterY", "textBoxWidth", "textBoxDepth", "textBoxOrientation" });
             s.Click("selectNextObjectToolStripMenuItem");
             Assert.Subset(new HashSet<string>(ShownFields(s).Select(c => c.Name)), new HashSet<string> { "textBoxX", "textBoxY", "textBoxZ", "textBoxAngle", "checkBoxAnchored" });
+            Assert.Equal("Object properties - " + receiver.Label, s.Field<LogSink>("objectPropertiesView").Text);
         }
     }
 
-    // The project properties show the air's pressure in hPa and its humidity in %, and the button
-    // to the other project settings says so; the status bar shows its message counters whole.
+    // The project properties show the air's pressure in hPa and its humidity in %, their fields
+    // (the lists' arrows too) inside the panel, and the button to the other project settings says
+    // so; the status bar shows its message counters whole.
     [Fact]
     public void TheProjectPropertiesAndTheStatusBarReadRight()
     {
@@ -58,6 +62,7 @@ public class PropertiesJobTests
             var panel = s.Field<ProjectPropertiesPanel>("projectPropertiesView");
             Func<string, Control> field = name => (Control)typeof(ProjectPropertiesPanel).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel);
             Assert.Equal(new[] { "1010 hPa", "60 %", "Other project settings" }, new[] { field("cbPressure").Text, field("cbHumidity").Text, field("buttonOtherProjectSettings2").Text });
+            Assert.All(field("cbPressure").Parent.Controls.Cast<Control>(), c => Assert.True(c.Parent.ClientRectangle.Contains(c.Bounds), c.Bounds + " outside " + c.Parent.ClientRectangle));
 
             var strip = s.Field<StatusStrip>("_statusStrip");
             var counters = strip.Items.OfType<ToolStripControlHost>().Single().Control;

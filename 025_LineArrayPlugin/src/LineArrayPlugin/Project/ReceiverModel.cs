@@ -50,6 +50,11 @@ namespace LineArrayPlugin
             set { label = value; }
         }
 
+        public override string ToString()
+        {
+            return Label;
+        }
+
         public override double Width
         {
             get { return position.X; }
