@@ -1432,14 +1432,10 @@ namespace LineArrayPlugin
 
         #region Editing
 
-        /// <summary>Selects the object for the project and, unless it is locked, for the side views.</summary>
+        /// <summary>Selects the object for the project (the side views follow it, OnSelectionChanged).</summary>
         private void Select(ShapeElement shape)
         {
             project.Attach(this, shape);
-            if (shownObject != null)
-            {
-                shownObject.Add(shape);
-            }
         }
 
         private void BeginEdit()
@@ -1737,14 +1733,19 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Another object was selected: the plugin handles followed are its, a selected source
-        /// tells its system, a zone's or a line's background picture is brought up to date.
+        /// Another object was selected (a click, Select next/previous ...): the side views show it
+        /// unless locked, the plugin handles followed are its, a selected source tells its
+        /// system, a zone's or a line's background picture is brought up to date.
         /// </summary>
         private void OnSelectionChanged(object sender, EventArgs e)
         {
             ReleaseMouseHandles();
             ConnectMouseHandles();
             IShapeModel selected = project == null ? null : project.Parameters;
+            if (shownObject != null)
+            {
+                shownObject.Add(selected);
+            }
             IWorkspaceItem source = selected as IWorkspaceItem;
             if (source != null)
             {

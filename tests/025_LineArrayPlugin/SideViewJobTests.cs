@@ -115,4 +115,35 @@ public class SideViewJobTests
             Settings.Save();
         }
     }
+
+    // View > Select next object: the side view shows the object selected, as after a click.
+    [Fact]
+    public void TheSideViewFollowsSelectNextObject()
+    {
+        using (var s = new MainWindowSession())
+        {
+            s.Project.AddStroke(new ReceiverModel { Position = new PointF(10, 5), Z = 1.2 });
+            s.Project.ItemSet.AddPlane(new LineArrayPlugin.LineSegment(0, -5, 20, -5));
+            var shown = s.Field<AppContainer>("container").GetContainer().Resolve<IObjectCollection>(ServiceKeys.ComponentKey17);
+            s.Click("selectNextObjectToolStripMenuItem");
+            s.Click("selectNextObjectToolStripMenuItem");
+            Assert.NotNull(s.Project.Parameters);
+            Assert.Same(s.Project.Parameters, shown.Value);
+        }
+    }
+
+    // The side view's toolbar buttons zoom in, zoom out and reset, and say so.
+    [Fact]
+    public void TheSideViewsZoomInButtonZoomsIn()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var chart = (ChartContainer)s.Field<AppContainer>("container").GetContainer().Resolve<IChartContainer>(ServiceKeys.ComponentKey22);
+            double width = chart.ujbp.Max.X - chart.ujbp.Min.X;
+            ModalWindows.Descendants(s.Field<Control>("sideView")).OfType<ToolStrip>().SelectMany(bar => bar.Items.OfType<ToolStripButton>())
+                .Single(button => button.Text == "Zoom in").PerformClick();
+            s.Pump();
+            Assert.True(chart.ujbp.Max.X - chart.ujbp.Min.X < width);
+        }
+    }
 }

@@ -25,7 +25,8 @@ public class SourceViewJobTests
         }
     }
 
-    // Pressing the mouse on a source selects it, and the side view's section turns along it.
+    // Pressing the mouse on a source selects it, and the side view's section turns along it,
+    // from the floor up to the highest source (the line array 8 m up).
     [Fact]
     public void PressingOnASourceSelectsIt()
     {
@@ -38,6 +39,8 @@ public class SourceViewJobTests
             TopViewJobTests.Mouse(top, "OnMouseDown", MouseButtons.Left, pixel);
             s.Pump();
             Assert.Same(first, s.Project.Parameters);
+            var section = ((ChartContainer)s.Field<AppContainer>("container").GetContainer().Resolve<IChartContainer>(ServiceKeys.ComponentKey22)).ujbp;
+            Assert.True(section.Min.Y <= 0 && section.Max.Y >= 8, section.Min.Y + " " + section.Max.Y);
         }
     }
 
@@ -73,14 +76,14 @@ public class SourceViewJobTests
         System.IO.File.Delete(file);
     }
 
-    /// <summary>A loudspeaker at the origin and a line array at (12, 6), made one step below the
+    /// <summary>A loudspeaker at the origin and a line array at (12, 6) 8 m up, made one step below the
     /// licence check and added as Edit > Add line array adds them; the loudspeaker is given back.</summary>
     private static IWorkspaceItem AddTwoSources(MainWindowSession s)
     {
         var box = s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5"), new StateStoreImpl());
         s.Add(box);
         var array = s.NewSource(MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5"), new StateStoreImpl());
-        ((SourceBase)array).Settings = new Vector32(12, 6, 0);
+        ((SourceBase)array).Settings = new Vector32(12, 6, 8);
         s.Add(array);
         return box;
     }

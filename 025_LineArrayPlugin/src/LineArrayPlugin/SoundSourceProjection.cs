@@ -8,9 +8,10 @@ namespace LineArrayPlugin
     /// The side view's section frame through a sound source: the vertical plane along the
     /// source's aiming axis (its Start direction; End is its vertical). Like the receiver
     /// projection, its bounds cover the horizontal extent of every sound source, zone, receiver
-    /// and line segment cut by the plane and the global max height; a set top or bottom limit
-    /// (the bounds setting) replaces the vertical range. They are recomputed whenever the height,
-    /// a tracked collection or a limit changes; Updated tells that the frame moved.
+    /// and line segment cut by the plane, and heights from 0 up to the global max height. The
+    /// bounds setting (the side view's settings: switches and pixel distances) sets no limit of
+    /// the section. They are recomputed whenever the height or a tracked collection changes;
+    /// Updated tells that the frame moved.
     /// </summary>
     internal class SoundSourceProjection : IProvidedItem, IDisposable
     {
@@ -19,7 +20,6 @@ namespace LineArrayPlugin
         private readonly IItemCollection2<IItemContainer> audienceZones;
         private readonly IItemCollection2<IPlacedItem> receivers;
         private readonly IItemCollection2<ILabelItem> lineSegments;
-        private readonly IBoundsSetting limits;
         private readonly SyncCollection<ISectionItem> trackedSoundSources;
         private readonly SyncCollection<IItemContainer> trackedAudienceZones;
         private readonly SyncCollection<IPlacedItem> trackedReceivers;
@@ -39,7 +39,6 @@ namespace LineArrayPlugin
             audienceZones = audienceZoneCollection;
             receivers = receiverCollection;
             lineSegments = lineSegmentCollection;
-            limits = boundsSetting;
 
             trackedSoundSources = TrackedCollections.xojf(soundSources);
             trackedAudienceZones = TrackedCollections.xojf(audienceZones);
@@ -66,10 +65,6 @@ namespace LineArrayPlugin
         public void Dispose()
         {
             maxHeight.LengthChanged -= UpdateBounds;
-            limits.TopChanged -= UpdateBounds;
-            limits.BottomChanged -= UpdateBounds;
-            limits.TopValueChanged -= UpdateBounds;
-            limits.BottomValueChanged -= UpdateBounds;
             trackedSoundSources.Dispose();
             trackedAudienceZones.Dispose();
             trackedReceivers.Dispose();
@@ -84,10 +79,6 @@ namespace LineArrayPlugin
             trackedAudienceZones.klaq += UpdateBounds;
             trackedReceivers.klaq += UpdateBounds;
             trackedLineSegments.klaq += UpdateBounds;
-            limits.TopChanged += UpdateBounds;
-            limits.BottomChanged += UpdateBounds;
-            limits.TopValueChanged += UpdateBounds;
-            limits.BottomValueChanged += UpdateBounds;
         }
 
         private void UpdateBounds()
@@ -96,8 +87,8 @@ namespace LineArrayPlugin
             List<double> values = ProjectionExtents.GetExtentValues(plane.Frame, soundSources, audienceZones, receivers, lineSegments).ToList();
             double left = values.Min();
             double right = values.Max();
-            double bottom = limits.HasBottom ? limits.BottomValue : 0.0;
-            double top = limits.HasTop ? limits.TopValue : Math.Max(maxHeight.Length, bottom);
+            double bottom = 0.0;
+            double top = maxHeight.Length;
 
             // A degenerate section grows to cover at least one unit each way.
             if (right - left < 1)

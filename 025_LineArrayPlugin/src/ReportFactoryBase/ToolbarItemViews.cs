@@ -6,14 +6,15 @@ using BRASATRA.Focus;
 namespace ReportFactoryBase
 {
     /// <summary>
-    /// The cut, copy and paste buttons of a view's toolbar (Geometry.ngfs): a click on one raises
-    /// ummi, ummj or ummk; dyig gives the three buttons.
+    /// The side view's zoom in, zoom out and reset buttons (Geometry.ngfs, whose ummi, ummj and
+    /// ummk run ScreenNavigator's Cut, Copy and Paste): a click on one raises ummi, ummj or ummk;
+    /// dyig gives the three buttons.
     /// </summary>
     internal class EditCommandsToolbarItems : Geometry.ngfs
     {
-        private readonly ToolStripButton cut = new ToolStripButton("Cut");
-        private readonly ToolStripButton copy = new ToolStripButton("Copy");
-        private readonly ToolStripButton paste = new ToolStripButton("Paste");
+        private readonly ToolStripButton cut = new ToolStripButton("Zoom in");
+        private readonly ToolStripButton copy = new ToolStripButton("Zoom out");
+        private readonly ToolStripButton paste = new ToolStripButton("Reset zoom");
 
         public EditCommandsToolbarItems()
         {
