@@ -259,6 +259,22 @@ public class MappingJobTests
         });
     }
 
+    // The side view's level map paints a point of its grid that also lies on a coarser grid
+    // (its mask has more bands than the peak's), as the top view's does.
+    [Fact]
+    public void TheSideViewsLevelMapPaintsAPointOfACoarserGrid()
+    {
+        InWindow(s =>
+        {
+            var registry = s.Field<AppContainer>("container").GetContainer().Resolve<IRegistry>();
+            bool painted = false;
+            registry.Changed += (sender, e) => painted = true;
+            var point = new BeamMarker(new Vector32(0, 0, 0), Alignment4.Center | Alignment4.Bottom, null) { Level = 90 };
+            registry.Register(new RegistryEntry(new List<BeamMarker> { point }, 1, Alignment4.Center, 0, 0, 0, 0));
+            Assert.True(WaitFor(s, () => painted));
+        });
+    }
+
     private static void InWindow(Action<MainWindowSession> steps)
     {
         using (var s = new MainWindowSession())
@@ -268,15 +284,15 @@ public class MappingJobTests
     }
 
     /// <summary>
-    /// A flat box (100 dB at 1 m) at the origin, made one step below the licence check (which
-    /// refuses every source) and added as File > Add line array adds it, and a zone 2 m to 18 m in
-    /// front of it drawn as the top view draws one; then the box and the zone's area are ticked
-    /// in the mapping toolbar, as a user picks what the mapping takes.
+    /// A flat box (100 dB at 1 m, 0.5 m wide) at the origin, made one step below the licence check
+    /// (which refuses every source) and added as File > Add line array adds it, and a zone 2 m to
+    /// 18 m in front of it drawn as the top view draws one; then the box and the zone's area are
+    /// ticked in the mapping toolbar, as a user picks what the mapping takes.
     /// </summary>
     private static FrequencyPlotSettings MapOneBoxOverOneZone(MainWindowSession s, Action tick = null)
     {
         var project = s.Project;
-        s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), new StateStoreImpl()));
+        s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 0, 0, 0.5, 0.4, 0.5"), new StateStoreImpl()));
         var zone = AudienceZoneState.CreateZone("Rectangle");
         zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
         project.Diagram.Add(zone);

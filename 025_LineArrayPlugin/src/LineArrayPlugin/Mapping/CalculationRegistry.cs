@@ -8,9 +8,9 @@ namespace LineArrayPlugin
     /// <summary>
     /// Paints the side view's level map in the background (IRegistry): for a request (Register)
     /// it colours, in the side view's plane (the projection's frame), a cell around every marker
-    /// of a height band up to the request's peak by its level with the side view's colour scale,
-    /// the cells of coarser bands first, and tells the image with the plane corners it spans
-    /// (Changed) once done. A new request cancels a running one; Unregister cancels and tells the
+    /// with a band of the request's peak (as the top view's painter) by its level with the side
+    /// view's colour scale, the cells of coarser bands first, and tells the image with the plane
+    /// corners it spans (Changed) once done. A new request cancels a running one; Unregister cancels and tells the
     /// image is gone (Ready).
     /// </summary>
     internal class CalculationRegistry : IRegistry
@@ -51,7 +51,7 @@ namespace LineArrayPlugin
             double resolution = entry.Resolution > 0 ? entry.Resolution : 1;
             List<BeamMarker> markers = entry.Markers == null
                 ? new List<BeamMarker>()
-                : entry.Markers.Where(marker => marker != null && marker.Alignment != Alignment4.None && marker.Alignment <= entry.Peak && !double.IsNaN(marker.Level)).ToList();
+                : entry.Markers.Where(marker => marker != null && (marker.Alignment & entry.Peak) != 0 && !double.IsNaN(marker.Level)).ToList();
             // The plane area spans the cell centres; the image reaches half a cell beyond them.
             double minX = entry.MinX - resolution / 2;
             double maxX = entry.MaxX + resolution / 2;
