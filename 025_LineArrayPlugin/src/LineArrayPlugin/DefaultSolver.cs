@@ -7,9 +7,10 @@ namespace LineArrayPlugin
     /// A placed frame of the scene (a source, an element, a zone): it maps a local point to the
     /// global frame by turning it by each of Drawables in order, then by Rotation (also
     /// Orientation, mtgm), and moving it by Translation (also Position, Location, mtgl) plus each of
-    /// Constraints. Moved (also yogo, Changed) is raised after every change.
+    /// Constraints. Moved (also yogo, Changed) is raised after every change. As a header's anchor
+    /// it is also the IRenderTarget that the views cast it to.
     /// </summary>
-    internal class DefaultSolver : IScene, CoordinateSource, FrameProvider
+    internal class DefaultSolver : IScene, CoordinateSource, FrameProvider, IRenderTarget
     {
         public DefaultSolver()
         {
@@ -114,6 +115,8 @@ namespace LineArrayPlugin
         {
             return Transform(point);
         }
+
+        Point3D IRenderTarget.PositionOf(Point3D point) => ToPosition(point);
 
         public Point3D wdlw(Point3D point)
         {
