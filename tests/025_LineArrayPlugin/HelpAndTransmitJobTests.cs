@@ -51,7 +51,7 @@ public class HelpAndTransmitJobTests
     {
         using (var s = new MainWindowSession())
         {
-            var source = AddSource(s, "P1", "kind = loudspeaker", "box = P1, 100, 0, 0, 0.5, 0.4, 0.5");
+            var source = AddSource(s, "P1", "kind = loudspeaker", "box = P1, 100");
             Assert.Same(source, s.Field<AppServices>("services").mwar.Value);
 
             // Shift+Alt+A: the permission check refuses the selected source before the FIR
@@ -120,7 +120,7 @@ public class HelpAndTransmitJobTests
             Assert.Equal(string.Join("\r\n", product.Title, product.Version, product.Copyright, product.Address, product.Email), about.Text);
 
             // With a source, the logo panel names its system, and a click on it tells about it.
-            AddSource(s, "P1", "kind = loudspeaker", "box = P1, 100, 0, 0, 0.5, 0.4, 0.5");
+            AddSource(s, "P1", "kind = loudspeaker", "box = P1, 100");
             var system = Assert.Single(Windows(() => s.Call("OnAboutSystemClick", s.Field<LogoPanel>("_panelLogo"), EventArgs.Empty)));
             Assert.Equal(typeof(AboutSystemDialog), system.Kind);
             Assert.Equal("P1", system.Caption);

@@ -284,15 +284,15 @@ public class MappingJobTests
     }
 
     /// <summary>
-    /// A flat box (100 dB at 1 m, 0.5 m wide) at the origin, made one step below the licence check
-    /// (which refuses every source) and added as File > Add line array adds it, and a zone 2 m to
-    /// 18 m in front of it drawn as the top view draws one; then the box and the zone's area are
-    /// ticked in the mapping toolbar, as a user picks what the mapping takes.
+    /// A flat box (100 dB at 1 m) at the origin, made one step below the licence check (which
+    /// refuses every source) and added as File > Add line array adds it, and a zone 2 m to 18 m in
+    /// front of it drawn as the top view draws one; then the box and the zone's area are ticked
+    /// in the mapping toolbar, as a user picks what the mapping takes.
     /// </summary>
     internal static FrequencyPlotSettings MapOneBoxOverOneZone(MainWindowSession s, Action tick = null)
     {
         var project = s.Project;
-        s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 0, 0, 0.5, 0.4, 0.5"), new StateStoreImpl()));
+        s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), new StateStoreImpl()));
         var zone = AudienceZoneState.CreateZone("Rectangle");
         zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
         project.Diagram.Add(zone);

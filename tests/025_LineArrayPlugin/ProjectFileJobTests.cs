@@ -93,7 +93,7 @@ public class ProjectFileJobTests : IDisposable
     {
         using (var s = new MainWindowSession())
         {
-            s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 0, 0, 0.5, 0.4, 0.5"), new StateStoreImpl()));
+            s.Add(s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), new StateStoreImpl()));
             ModalWindows.ChooseFile(fileName, () => s.Click("saveasToolStripMenuItem"));
             ModalWindows.ChooseFile(fileName, () => s.Click("openToolStripMenuItem"));
             Assert.True(s.Window.Enabled);

@@ -258,7 +258,8 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The box's outline: the cuboid of its width (x, centred), depth (y, front at 0, rear at
-        /// -depth) and height (z, top at 0, bottom at -height); empty when the size is not given.
+        /// -depth) and height (z, top at 0, bottom at -height); when the size is not given, the
+        /// point source's one point (its reference point), which the system's bounds take.
         /// </summary>
         public Mesh Outline { get; }
 
@@ -300,7 +301,10 @@ namespace LineArrayPlugin
         {
             var mesh = new Mesh();
             if (width <= 0.0 || height <= 0.0 || depth <= 0.0)
+            {
+                mesh.Vertices.Add(new Vertex("", 0.0, 0.0, 0.0));
                 return mesh;
+            }
             double x = width / 2.0;
             // Vertices 1-4 on the front (y = 0), 5-8 on the rear (y = -depth), each face going
             // top left, top right, bottom right, bottom left.
