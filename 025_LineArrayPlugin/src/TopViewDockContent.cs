@@ -1778,14 +1778,15 @@ namespace LineArrayPlugin
         /// the points whose cells show in the zones, as the map is cut to them (the statistics also
         /// count the grid points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
         /// way, and levels without a finite bound leave the range empty (NaN). A relative map
-        /// shows the levels down to the relative range below the highest one, its range.
+        /// shows the levels down to the relative range below the highest one, its range, whether
+        /// the scale is automatic or not.
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
             bool automatic = MainWindow.AppSettings.MappingSettingsWeighting == 2
                 ? MainWindow.AppSettings.MappingColorSpectrumAutoSNRatio
                 : MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL;
-            if (!automatic || levels == null || levels.Start == null)
+            if (!automatic && !MainWindow.AppSettings.MappingSettingsRelative || levels == null || levels.Start == null)
             {
                 return;
             }

@@ -24,8 +24,11 @@ public class MappingJobTests
             Assert.True(WaitFor(s, () => !float.IsNaN(lowest()) && !float.IsInfinity(lowest())));
             float before = lowest();
 
-            // From 1 kHz to the toolbar's lowest frequency, whose third-octave band is cut off below.
+            // From 1 kHz to the toolbar's lowest frequency, whose third-octave band is cut off below:
+            // the list is the calculation grid the frequency view shows, 8 Hz to 20 kHz.
             var frequencies = toolbar.hudo.Items.OfType<ToolStripComboBox>().First();
+            Assert.Equal(273, frequencies.Items.Count);
+            Assert.Equal("8 Hz", frequencies.Items[0]);
             frequencies.SelectedIndex = 0;
             Assert.Equal(toolbar.Frequency, MainWindow.AppSettings.MappingSettingsFrequency);
             Assert.True(WaitFor(s, () => Math.Abs(lowest() - before) > 0.5f));
@@ -115,6 +118,35 @@ public class MappingJobTests
         }
     }
 
+    // With a manual colour scale too, a relative map over 6 dB (picked in the toolbar) paints the
+    // zone's near end (92 dB at 2 m) and clears its middle (80 dB at 10 m); its legend spans 6 dB.
+    [Fact]
+    public void TheRelativeMapWithAManualScaleClearsTheCellsBelowItsRange()
+    {
+        try
+        {
+            InWindow(s =>
+            {
+                MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL = false;
+                var top = s.Field<TopViewDockContent>("topView");
+                var toolbar = MapOneBoxOverOneZone(s, () => { });
+                Color unmapped = ZoneCentre(top);
+                Tick(s, toolbar);
+                toolbar.hudo.Items.OfType<ToolStripComboBox>().Last().SelectedItem = "6";
+                toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative").PerformClick();
+                Func<ColorBlendSettings> legend = () => s.Window.ColorSpectrum.Origin();
+                Assert.True(WaitFor(s, () => Math.Abs(legend().Maximum - legend().Minimum - 6) < 0.01 && ZoneCentre(top, 2.5f) != unmapped));
+                Assert.Equal(unmapped, ZoneCentre(top));
+            });
+        }
+        finally
+        {
+            MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL = true;
+            MainWindow.AppSettings.MappingSettingsRelative = false;
+            MainWindow.AppSettings.Save();
+        }
+    }
+
     [Fact]
     public void ThePointerOverTheZoneShowsItsLevelInTheStatusBar()
     {
@@ -147,8 +179,8 @@ public class MappingJobTests
     }
 
     // A receiver placed in the top view gets the frequency view's plot of its levels (its own
-    // scale in dB, not the levels less those of a reference receiver), band by band: flat, as the
-    // box is, with room above it under the axis top, which names the levels unweighted.
+    // scale in dB, not the levels less those of a reference receiver), band by band, with room
+    // above it under the axis top, which names the levels unweighted.
     [Fact]
     public void AReceiverPlacedInTheZoneIsPlottedInTheFrequencyAndTimeOfArrivalViews()
     {
@@ -166,7 +198,6 @@ public class MappingJobTests
             Assert.True(WaitFor(s, () => chart.LevelsByReceiver != null && chart.LevelsByReceiver.Count == 1));
             double[] levels = chart.LevelsByReceiver.Values.Single();
             Assert.True(levels.Max() > 60);
-            Assert.InRange(levels.Max() - levels.Min(), 0, 0.01);
             Assert.InRange((chart.YAxis.Maximum - levels.Max()) / (chart.YAxis.Maximum - chart.YAxis.Minimum) * chart.Height, 5, chart.Height);
             Assert.Equal("Sound Levels (dB)", chart.YAxis.Title);
             // Its bands are third octaves while the mapping takes a third-octave band, and they
@@ -246,6 +277,28 @@ public class MappingJobTests
         });
     }
 
+    // The pointer over the distribution's fullest bar shows its level and count in the status bar.
+    [Fact]
+    public void ThePointerOverADistributionBarShowsItsBinInTheStatusBar()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            var view = s.Field<DistributionPanelType>("distributionView");
+            view.Activate();
+            var chart = Private<ChartBase>(view, "chart");
+            Assert.True(WaitFor(s, () => view.GetOptions() != null && view.GetOptions().Bins.Any(bin => bin.Value > 0) && !chart.PlotArea.IsEmpty));
+            var fullest = view.GetOptions().Bins.OrderBy(bin => bin.Value).Last();
+            float level = fullest.Key * view.GetOptions().BinWidth;
+            int x = chart.PlotArea.Left + (int)Math.Round((level - chart.XAxis.Minimum) / (chart.XAxis.Maximum - chart.XAxis.Minimum) * chart.PlotArea.Width);
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.None, 0, x, chart.PlotArea.Top + chart.PlotArea.Height / 2, 0) });
+            var label = s.Field<ToolStripStatusLabel>("toolStripStatusLabelMouseSPL");
+            Assert.True(label.Visible);
+            Assert.Equal(string.Format("{0:0.0} dB: {1}", level, fullest.Value), label.Text);
+        });
+    }
+
     // File > New leaves nothing of the old project's mapping: its source and area are gone.
     [Fact]
     public void ANewProjectMapsNothingOfTheOldOne()
@@ -306,12 +359,12 @@ public class MappingJobTests
         Assert.Equal(1, s.Project.MappingAudienceAreas.Count);
     }
 
-    /// <summary>The colour the top view's picture shows at the zone's centre, 10 m ahead of the box.</summary>
-    private static Color ZoneCentre(TopViewDockContent top)
+    /// <summary>The colour the top view's picture shows on the zone's axis x m ahead of the box (its centre, 10 m).</summary>
+    private static Color ZoneCentre(TopViewDockContent top, float x = 10)
     {
         using (var picture = top.ufof())
         {
-            var pixel = TopViewJobTests.PixelOf(top, new PointF(10, 0));
+            var pixel = TopViewJobTests.PixelOf(top, new PointF(x, 0));
             return picture.GetPixel(pixel.X, pixel.Y);
         }
     }

@@ -153,7 +153,7 @@ namespace LineArrayPlugin
 
             EnergyHistogram histogram = histograms[histograms.Count - 1];
             int index = (int)Math.Round(e.Position.X / histogram.BinWidth);
-            MessageHandler(false, string.Format("{0:0.0} dB: {1}", index * histogram.BinWidth, histogram[index]));
+            MessageHandler(true, string.Format("{0:0.0} dB: {1}", index * histogram.BinWidth, histogram[index]));
         }
 
         private void SaveImage()

@@ -5,10 +5,8 @@ using LineArrayPlugin;
 /// program's band sets). Their bands line up on 7.8125 Hz (1 kHz / 2^7): ThirdOctave and Octave
 /// are the display resolutions (FrequencyView_BandResolution 1 and 2: the main window shows third
 /// octaves while the mapping takes a third-octave band, octaves for wider bands), from 7.8125 Hz
-/// up to 20 kHz; Standard (and semd) is the calculation grid, 24 bands an octave, from an octave
-/// below the lowest shown band (so that its octaves stay exact: 1 kHz is 1000 Hz) to half a third
-/// octave above the highest, so that each shown band sums all the grid bands it spans (3.9 Hz to
-/// 22 kHz).
+/// up to 20 kHz; Standard (and semd) is the calculation grid, 24 bands an octave over the same
+/// range (273 bands), so a shown band at either end sums only the grid bands inside it.
 /// </summary>
 public partial class Acoustics
 {
@@ -49,7 +47,7 @@ public partial class Acoustics
             case PathKind.ThirdOctave:
                 return new BandSet(LowestBand, 3, 35);
             case PathKind.Standard:
-                return new BandSet(LowestBand / 2, 24, 300);
+                return new BandSet(LowestBand, 24, 273);
         }
         throw new System.ArgumentOutOfRangeException("kind");
     }

@@ -12,9 +12,9 @@ namespace LineArrayPlugin
     /// the finer grids' bits, as the level statistics count it) by its level, and tells the
     /// bitmaps (Changed) once done.
     /// A marker's level is its computed one, else the Calculator's value for it. With Relative,
-    /// cells below the colour scale's lower end stay clear (the top view then sets the scale to
-    /// the relative range below the zones' highest level). A new request cancels a running one;
-    /// Detach cancels without a new one.
+    /// cells more than RelativeRangeDb below the colour scale's upper end stay clear (the top view
+    /// then sets the scale's upper end to the zones' highest level). A new request cancels a
+    /// running one; Detach cancels without a new one.
     /// </summary>
     internal class MappingBitmapsWorker : ICalculatorHost
     {
@@ -77,7 +77,7 @@ namespace LineArrayPlugin
                             return cache;
                         }
                         double level = levels[marker];
-                        if (source.Relative && level < source.Colors.Minimum)
+                        if (source.Relative && level < source.Colors.Maximum - source.RelativeRangeDb)
                         {
                             continue;
                         }
