@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -152,6 +154,25 @@ public class SettingsJobTests
             Settings.Save();
             UnitConverter.UseMetric = useMetric;
             System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
+        }
+    }
+
+    // A setting left at its default is saved as itself by File > Exit, so the next start's Relative
+    // list offers the default ranges (issue 44: Mono wrote it empty, and the list came back empty).
+    [Fact]
+    public void TheNextStartsRelativeListOffersTheDefaultRanges()
+    {
+        // A new user: no settings saved yet (the file of Mono's provider, named once one is read).
+        _ = Settings.MappingSettingsRelativeRanges;
+        File.Delete((string)typeof(SettingsProvider).Assembly.GetType("System.Configuration.CustomizableFileSettingsProvider")
+            .GetProperty("UserLocalFullPath", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+        Settings.Reload();
+        new MainWindowSession().Dispose();
+        Settings.Reload();
+        using (var s = new MainWindowSession())
+        {
+            var ranges = s.Field<FrequencyPlotSettings>("plotSettings").hudo.Items.OfType<ToolStripComboBox>().Last();
+            Assert.Equal(new[] { "6", "12", "18", "24" }, ranges.Items.Cast<string>());
         }
     }
 

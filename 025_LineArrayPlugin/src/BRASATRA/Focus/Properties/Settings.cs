@@ -34,6 +34,18 @@ namespace BRASATRA.Focus.Properties {
         }
 
         /// <summary>
+        /// Raises SettingsSaving once every setting holds its own value as set. Mono's provider
+        /// writes a value not set since the start empty, and a text setting then reads back "";
+        /// set through its value (not the indexer), no PropertyChanged is raised.
+        /// </summary>
+        protected override void OnSettingsSaving(object sender, CancelEventArgs e) {
+            foreach (System.Configuration.SettingsPropertyValue value in PropertyValues) {
+                value.PropertyValue = value.PropertyValue;
+            }
+            base.OnSettingsSaving(sender, e);
+        }
+
+        /// <summary>
         /// The settings' PropertyChanged, to be followed for as long as a subscription scope lasts.
         /// </summary>
         public PropertyChangedEvents PropertyChangedEvents => new PropertyChangedEvents(this);
