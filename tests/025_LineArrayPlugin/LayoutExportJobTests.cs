@@ -99,6 +99,25 @@ public class LayoutExportJobTests : IDisposable
         }
     }
 
+    // The report's sources table gives a source's yaw, pitch and roll as the object properties set
+    // them (issue 44: the first angle column read the roll).
+    [Fact]
+    public void TheReportsSourcesTableGivesTheYawPitchAndRoll()
+    {
+        var file = Path.Combine(folder, "report.html");
+        using (var s = new MainWindowSession())
+        {
+            SystemJobTests.AddArray(s);
+            s.Click("selectNextObjectToolStripMenuItem");
+            var fields = PropertiesJobTests.ShownFields(s).OfType<NumericUpDown>().ToArray();
+            fields[3].Value = 30m;
+            fields[4].Value = -10m;
+            s.Pump();
+            WithoutOpeners(() => ModalWindows.ChooseFile(file, () => s.Click("createReportMenuItem")));
+            Assert.Matches(@">30\.0<[^>]*>\s*<td[^>]*>-10\.0<[^>]*>\s*<td[^>]*>0\.0<", File.ReadAllText(file));
+        }
+    }
+
     // File > Export picture > Export side view, while the side view lies behind the level view's
     // tab, renders it on its own (at the size it is shown, not at 1:1) and writes the picture.
     [Fact]

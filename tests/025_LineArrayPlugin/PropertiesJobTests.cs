@@ -73,7 +73,7 @@ public class PropertiesJobTests
 
     /// <summary>The visible fields of the object properties view, after checking that each lies
     /// inside the view and none covers another.</summary>
-    private static Control[] ShownFields(MainWindowSession s)
+    internal static Control[] ShownFields(MainWindowSession s)
     {
         var view = s.Field<LogSink>("objectPropertiesView");
         view.Show();

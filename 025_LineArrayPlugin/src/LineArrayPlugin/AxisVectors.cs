@@ -1,8 +1,8 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The aiming of a sound source or an element: azimuth (also Horizontal, elof), elevation
-    /// (also Vertical, Tilt, eloh) and roll (also Rotation, elog). The angles are changed in
+    /// The aiming of a sound source or an element: azimuth (also Horizontal, Rotation, elof),
+    /// elevation (also Vertical, Tilt, eloh) and roll (also elog). The angles are changed in
     /// place, so copies are taken with Clone.
     /// </summary>
     internal class AxisVectors
@@ -32,7 +32,7 @@ namespace LineArrayPlugin
 
         public Angle2 Tilt { get => Elevation; set => Elevation = value; }
 
-        public Angle2 Rotation { get => Roll; set => Roll = value; }
+        public Angle2 Rotation { get => Azimuth; set => Azimuth = value; }
 
         public Angle2 elof { get => Azimuth; set => Azimuth = value; }
 
