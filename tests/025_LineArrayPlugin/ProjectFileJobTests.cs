@@ -119,8 +119,9 @@ public class ProjectFileJobTests : IDisposable
         }
     }
 
-    // A saved project opens whole after a zone was clicked in the top view: the clicked zone's
-    // view model goes with the old project, and the opened zone is reported once.
+    // A saved project opens whole after a zone was clicked in the top view and the side view
+    // locked on it: the clicked zone's view model goes with the old project, and the opened zone
+    // is reported once.
     [Fact]
     public void AProjectOpensAfterAZoneWasClicked()
     {
@@ -137,6 +138,9 @@ public class ProjectFileJobTests : IDisposable
             TopViewJobTests.Mouse(top, "OnMouseDown", MouseButtons.Left, TopViewJobTests.PixelOf(top, new PointF(10, 0)));
             TopViewJobTests.Mouse(top, "OnMouseUp", MouseButtons.Left, TopViewJobTests.PixelOf(top, new PointF(10, 0)));
             Assert.Same(zone, s.Project.Parameters);
+            // The side view follows the selection unless locked on the zone.
+            ModalWindows.Descendants(s.Field<Control>("sideView")).OfType<ToolStrip>().SelectMany(bar => bar.Items.OfType<ToolStripButton>())
+                .Single(button => button.Text == "Lock").PerformClick();
 
             ModalWindows.ChooseFile(fileName, () => s.Click("openToolStripMenuItem"));
             Assert.Equal("[" + Path.GetFileName(fileName) + "] - " + MainWindow.ProductTitle, s.Window.Text);
