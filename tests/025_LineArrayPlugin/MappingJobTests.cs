@@ -89,13 +89,12 @@ public class MappingJobTests
         });
     }
 
-    // Relative, the map shows the levels down to 30 dB below the zone's highest one, as its legend
-    // then does: the zone takes the legend's colours, not its lowest one.
+    // Relative, the map shows the levels down to 24 dB (picked in the toolbar) below the zone's
+    // highest one, as its legend then does: the zone takes the legend's colours, not its lowest one.
     [Fact]
     public void TheRelativeMapTakesTheColoursOfItsLegend()
     {
         MainWindow.AppSettings.MappingSettingsRelative = false;
-        MainWindow.AppSettings.MappingSettingsRelativeRangeDb = 30;
         try
         {
             InWindow(s =>
@@ -105,9 +104,10 @@ public class MappingJobTests
                 var toolbar = MapOneBoxOverOneZone(s, () => { });
                 Color unmapped = centre();
                 Tick(s, toolbar);
+                toolbar.hudo.Items.OfType<ToolStripComboBox>().Last().SelectedItem = "24";
                 toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative").PerformClick();
                 Func<ColorBlendSettings> legend = () => s.Window.ColorSpectrum.Origin();
-                Assert.True(WaitFor(s, () => Math.Abs(legend().Maximum - legend().Minimum - 30) < 0.01 && legend().Maximum < 92.2 && centre() != unmapped));
+                Assert.True(WaitFor(s, () => Math.Abs(legend().Maximum - legend().Minimum - 24) < 0.01 && legend().Maximum < 92.2 && centre() != unmapped));
                 Assert.True(WaitFor(s, () => centre() != legend().GetColor(legend().Minimum)));
             });
         }
@@ -313,18 +313,22 @@ public class MappingJobTests
     }
 
     // The side view's level map paints a point of its grid that also lies on a coarser grid
-    // (its mask has more bands than the peak's), as the top view's does.
+    // (its mask has more bands than the peak's), as the top view's does, in its level's colour,
+    // and not a point of a band the peak lacks (far off, beside the image).
     [Fact]
     public void TheSideViewsLevelMapPaintsAPointOfACoarserGrid()
     {
         InWindow(s =>
         {
-            var registry = s.Field<AppContainer>("container").GetContainer().Resolve<IRegistry>();
-            bool painted = false;
-            registry.Changed += (sender, e) => painted = true;
+            var container = s.Field<AppContainer>("container").GetContainer();
+            var registry = container.Resolve<IRegistry>();
+            int? cell = null;
+            registry.Changed += (sender, e) => cell = e.oivy.Image.GetPixel(0, 0).ToArgb();
             var point = new BeamMarker(new Vector32(0, 0, 0), Alignment4.Center | Alignment4.Bottom, null) { Level = 90 };
-            registry.Register(new RegistryEntry(new List<BeamMarker> { point }, 1, Alignment4.Center, 0, 0, 0, 0));
-            Assert.True(WaitFor(s, () => painted));
+            var other = new BeamMarker(new Vector32(100, 100, 100), Alignment4.Bottom, null) { Level = 90 };
+            registry.Register(new RegistryEntry(new List<BeamMarker> { point, other }, 1, Alignment4.Center, 0, 0, 0, 0));
+            Assert.True(WaitFor(s, () => cell.HasValue));
+            Assert.Equal(container.Resolve<ISelectableItem>().Size().GetColor(90).ToArgb(), cell);
         });
     }
 
