@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     /// <summary>
     /// The loaded colour themes and the one in use: as a theme (IDockPanel) it serves the selected
     /// theme's colours, gradients and images, and tells the views when another theme is
-    /// selected.
+    /// selected (Invalidated, and InvalidatedIds with the ids of all its colours).
     /// </summary>
     public class LegendOptions : IDockPanel
     {
@@ -50,6 +50,7 @@ namespace LineArrayPlugin
             }
             selected = theme;
             EventHelper.Raise(Invalidated);
+            EventHelper.Raise(InvalidatedIds, theme.Colors.Keys.Union(theme.ColorMaps.Keys).Select(nm => theme.GetColorStyle(nm).Size).ToList());
         }
 
         public override IStyle GetColorStyle(string nm)

@@ -131,7 +131,6 @@ namespace LineArrayPlugin
             DisplayUnits.UnitsChanged += this.OnUnitsChanged;
             this.ApplyColors();
             ThemeManager.ActiveTheme.ColorsChanged += this.OnThemeColorsChanged;
-            ThemeManager.ActiveTheme.ThemeChanged += this.OnThemeColorsChanged;
         }
 
         /// <summary>
@@ -743,7 +742,6 @@ namespace LineArrayPlugin
             // The static event handlers are removed here even when disposing is false.
             DisplayUnits.UnitsChanged -= this.OnUnitsChanged;
             ThemeManager.ActiveTheme.ColorsChanged -= this.OnThemeColorsChanged;
-            ThemeManager.ActiveTheme.ThemeChanged -= this.OnThemeColorsChanged;
             if (disposing && this.components != null)
             {
                 this.components.Dispose();

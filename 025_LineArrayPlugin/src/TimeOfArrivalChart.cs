@@ -77,7 +77,6 @@ namespace LineArrayPlugin
             EndUpdate();
 
             ThemeManager.ActiveTheme.ColorsChanged += SetColors;
-            ThemeManager.ActiveTheme.ThemeChanged += SetColors;
             SetColors();
 
             Load += TimeOfArrival_Load;
@@ -600,7 +599,6 @@ namespace LineArrayPlugin
             // keep this instance reachable.
             MainWindow.AppSettings.PropertyChanged -= UserSettingsPropertyChanged;
             ThemeManager.ActiveTheme.ColorsChanged -= SetColors;
-            ThemeManager.ActiveTheme.ThemeChanged -= SetColors;
 
             if (disposing && (components != null))
             {

@@ -125,17 +125,31 @@ public class SettingsJobTests
                 Assert.Equal("en-US", Settings.Language);
 
                 // The views take up the theme's colours: the frequency chart's background turns dark,
-                // as do the top view's, the rigging view's and the time-of-arrival chart's.
+                // as do the top view's, the rigging view's and the time-of-arrival chart's, and back.
+                // The top view's coordinates along its left edge and the rigging view's boxes are
+                // drawn light, not black.
                 var chart = Control<FrequencyChart>(s.Field<ExportOptions>("frequencyResponseView"), "chart");
+                var rigging = s.Field<RiggingViewDockContent>("riggingView");
                 var light = chart.PlotBackColor;
+                SystemJobTests.AddArray(s);
                 s.Click("darkThemeToolStripMenuItem");
                 var darkBack = System.Drawing.Color.FromArgb(unchecked((int)0xFF202020));
                 Assert.Equal(darkBack, chart.PlotBackColor);
                 Assert.Equal(darkBack, s.Field<TopViewDockContent>("topView").BackColor);
-                Assert.Equal(darkBack, Control<ChartBase>(s.Field<RiggingViewDockContent>("riggingView"), "chart2D").ChartBackColor);
+                Assert.Equal(darkBack, Control<ChartBase>(rigging, "chart2D").ChartBackColor);
                 Assert.Equal(darkBack, GlobalState.TimeOfArrivalChart.ChartBackColor);
+                var canvas = TopViewJobTests.Canvas(s.Field<TopViewDockContent>("topView"));
+                using (var shown = new System.Drawing.Bitmap(canvas.Width, canvas.Height))
+                using (var box = rigging.GetImage())
+                {
+                    canvas.DrawToBitmap(shown, canvas.ClientRectangle);
+                    Assert.Contains(Enumerable.Range(6, 30).SelectMany(x => Enumerable.Range(0, canvas.Height).Select(y => shown.GetPixel(x, y))), c => c.GetBrightness() > 0.6f);
+                    Assert.DoesNotContain(Enumerable.Range(0, box.Width).SelectMany(x => Enumerable.Range(0, box.Height).Select(y => box.GetPixel(x, y))), c => c.ToArgb() == System.Drawing.Color.Black.ToArgb());
+                }
                 s.Click("defaultThemeToolStripMenuItem");
                 Assert.Equal(light, chart.PlotBackColor);
+                Assert.Equal(light, Control<ChartBase>(rigging, "chart2D").ChartBackColor);
+                Assert.Equal(light, GlobalState.TimeOfArrivalChart.ChartBackColor);
 
                 bool primary = s.Window.ColorSpectrum.IsSelected;
                 s.Click("colorLegendPriorityToolStripMenuItem");

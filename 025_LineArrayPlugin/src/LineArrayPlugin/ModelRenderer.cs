@@ -46,8 +46,9 @@ namespace LineArrayPlugin
             AddMargins(ref bounds, top, right, bottom, left);
 
         /// <summary>
-        /// Draws the source's outlines (filled white, outlined black) and, with Dimensions, its
-        /// overall height to the right and its depth below.
+        /// Draws the source's outlines (filled in the theme's chart background, outlined in its chart
+        /// foreground colour, as the rigging view's chart) and, with Dimensions, its overall height
+        /// to the right and its depth below.
         /// </summary>
         public static void Render(IWorkspaceItem source, Graphics graphics, RenderFlags flags)
         {
@@ -57,13 +58,14 @@ namespace LineArrayPlugin
                 return;
             }
 
-            using (var pen = new Pen(Color.Black, 0f))
+            using (var pen = new Pen(ThemeManager.ActiveTheme.GetColor("Charts_ForegroundColor").Color, 0f))
+            using (var fill = new SolidBrush(ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor").Color))
             {
                 if ((flags & RenderFlags.Outline) != 0)
                 {
                     foreach (GraphicsPath path in outlines)
                     {
-                        graphics.FillPath(Brushes.White, path);
+                        graphics.FillPath(fill, path);
                         graphics.DrawPath(pen, path);
                     }
                 }
@@ -168,20 +170,20 @@ namespace LineArrayPlugin
             graphics.DrawLine(pen, x, bounds.Top, x, bounds.Bottom);
             graphics.DrawLine(pen, bounds.Right, bounds.Top, x + gap / 2, bounds.Top);
             graphics.DrawLine(pen, bounds.Right, bounds.Bottom, x + gap / 2, bounds.Bottom);
-            DrawLabel(graphics, FormatLength(bounds.Height), new PointF(x + gap / 2, bounds.Top + bounds.Height / 2), gap);
+            DrawLabel(graphics, FormatLength(bounds.Height), new PointF(x + gap / 2, bounds.Top + bounds.Height / 2), gap, pen.Color);
 
             // Depth, below the outlines (the smaller Y is the rectangle's Top).
             float y = bounds.Top - gap;
             graphics.DrawLine(pen, bounds.Left, y, bounds.Right, y);
             graphics.DrawLine(pen, bounds.Left, bounds.Top, bounds.Left, y - gap / 2);
             graphics.DrawLine(pen, bounds.Right, bounds.Top, bounds.Right, y - gap / 2);
-            DrawLabel(graphics, FormatLength(bounds.Width), new PointF(bounds.Left + bounds.Width / 2, y - gap / 2), gap);
+            DrawLabel(graphics, FormatLength(bounds.Width), new PointF(bounds.Left + bounds.Width / 2, y - gap / 2), gap, pen.Color);
         }
 
         private static string FormatLength(double metres) => DisplayUnits.ToLength(metres).ToString("0.00") + " " + DisplayUnits.LengthUnit;
 
         // Text is drawn upright: the Y flip of the model transform is undone around the anchor.
-        private static void DrawLabel(Graphics graphics, string text, PointF anchor, float height)
+        private static void DrawLabel(Graphics graphics, string text, PointF anchor, float height, Color colour)
         {
             System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
             try
@@ -189,8 +191,9 @@ namespace LineArrayPlugin
                 graphics.TranslateTransform(anchor.X, anchor.Y);
                 graphics.ScaleTransform(1f, -1f);
                 using (var font = new Font(FontFamily.GenericSansSerif, Math.Max(height, 1e-6f), GraphicsUnit.World))
+                using (var brush = new SolidBrush(colour))
                 {
-                    graphics.DrawString(text, font, Brushes.Black, PointF.Empty);
+                    graphics.DrawString(text, font, brush, PointF.Empty);
                 }
             }
             finally
