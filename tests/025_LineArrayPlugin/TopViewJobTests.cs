@@ -158,6 +158,27 @@ public class TopViewJobTests
         }
     }
 
+    // A section line that Undo brought back (the project reloaded) is deleted again by Delete.
+    [Fact]
+    public void DeleteTakesOutALineThatUndoBroughtBack()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var line = new LineArrayPlugin.LineSegment(0, -5, 20, -5);
+            s.Project.ItemSet.AddPlane(line);
+            s.Field<UndoRedoHandler>("calculation").nlly();
+            var top = s.Field<TopViewDockContent>("topView");
+            s.Project.Attach(s.Window, line);
+            Key(top, Keys.Delete);
+            s.Click("undoToolStripMenuItem");
+
+            s.Project.Attach(s.Window, s.Project.ItemSet.Items.Single());
+            Key(top, Keys.Delete);
+            s.Pump();
+            Assert.Empty(s.Project.ItemSet.Items);
+        }
+    }
+
     // With a level map shown, its legend stands in the canvas: a press on the plan leaves the
     // focus on the canvas, where the arrow keys move the selection.
     [Fact]

@@ -35,7 +35,7 @@ namespace LineArrayPlugin
         {
             foreach (T item in items.ToList())
             {
-                RemoveItem(item);
+                Detach(item);
             }
         }
 
@@ -65,7 +65,7 @@ namespace LineArrayPlugin
             int count = ArchiveValues.Read(store, prefix, "Count", 0);
             for (int i = 0; i < count; i++)
             {
-                AddItem(Load(store, string.Format("{0}[{1}]", prefix, i)));
+                Attach(Load(store, string.Format("{0}[{1}]", prefix, i)));
             }
         }
 
@@ -79,6 +79,14 @@ namespace LineArrayPlugin
         }
 
         protected abstract T Load(SourceTarget store, string key);
+
+        /// <summary>
+        /// How Clear and LoadFrom take a shape out and put one in: a set that announces its
+        /// removals and additions announces these too.
+        /// </summary>
+        protected virtual void Detach(T item) => RemoveItem(item);
+
+        protected virtual void Attach(T item) => AddItem(item);
 
         protected abstract void OnItemChanged(object sender, ChangeArgs args);
     }
@@ -187,6 +195,12 @@ namespace LineArrayPlugin
         }
 
         protected override LineSegment Load(SourceTarget store, string key) => new LineSegment(store, key);
+
+        // The first commit's SourceRepository keeps its table of lines by Detached: a reload
+        // (undo, redo, File > Open) replaces the lines with their notices.
+        protected override void Detach(LineSegment plane) => Remove(plane);
+
+        protected override void Attach(LineSegment plane) => AddPlane(plane);
 
         protected override void OnItemChanged(object sender, ChangeArgs args)
         {
