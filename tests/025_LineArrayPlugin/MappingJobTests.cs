@@ -328,6 +328,38 @@ public class MappingJobTests
         });
     }
 
+    // Options... > Cancel leaves the mapped zone as it was; a new mapping resolution (as the
+    // options' grid sets it) keeps the zone and maps it again on the coarser grid.
+    [Fact]
+    public void OptionsKeepTheZoneAndANewResolutionMapsItAgain()
+    {
+        int resolution = MainWindow.AppSettings.MappingSettingsResolution;
+        MainWindow.AppSettings.MappingSettingsResolution = 1;
+        try
+        {
+            InWindow(s =>
+            {
+                var top = s.Field<TopViewDockContent>("topView");
+                var toolbar = MapOneBoxOverOneZone(s, () => { });
+                Color unmapped = ZoneCentre(top);
+                Tick(s, toolbar);
+                Assert.True(WaitFor(s, () => ZoneCentre(top) != unmapped));
+                ModalWindows.Answer(DialogResult.Cancel, () => s.Click("optionsToolStripMenuItem"));
+                Assert.Single(s.Project.Nodes);
+                Color mapped = ZoneCentre(top);
+
+                MainWindow.AppSettings.MappingSettingsResolution = 2;
+                Assert.Single(s.Project.Nodes);
+                Assert.True(WaitFor(s, () => ZoneCentre(top) != mapped && ZoneCentre(top) != unmapped));
+            });
+        }
+        finally
+        {
+            MainWindow.AppSettings.MappingSettingsResolution = resolution;
+            MainWindow.AppSettings.Save();
+        }
+    }
+
     private static void InWindow(Action<MainWindowSession> steps)
     {
         using (var s = new MainWindowSession())
