@@ -75,7 +75,7 @@ namespace LineArrayPlugin
             }
 
             var shapes = model.Shapes;
-            var layoutFrame = Intersector.yfol(geometrySnapshotService, extentSource.Extent.pink);
+            var layoutFrame = Intersector.yfol(geometrySnapshotService, extentSource.Extent.Plane);
             var segments =
                 (from shape in shapes
                  let intersection = shape.tnth(layoutFrame)

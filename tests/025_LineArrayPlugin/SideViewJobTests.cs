@@ -131,6 +131,28 @@ public class SideViewJobTests
         }
     }
 
+    // A section line along y across a zone shows the zone's cut, 8 m to 12 m along it: the cut
+    // of the zone's areas takes the section's plane where the line stands.
+    [Fact]
+    public void ASectionLineAlongYShowsTheZonesCut()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
+            s.Project.Diagram.Add(zone);
+            var line = new LineArrayPlugin.LineSegment(10, -10, 10, 10);
+            s.Project.ItemSet.AddPlane(line);
+            s.Project.Attach(s.Window, line);
+            s.Pump();
+            var chart = (ChartContainer)s.Field<AppContainer>("container").GetContainer().Resolve<IChartContainer>(ServiceKeys.ComponentKey22);
+            var cut = chart.Elements.OfType<VisuCollection<IItemContainer>>().Single().Children.OfType<ZoneVisualGroup>().Single().Visuals
+                .OfType<AudienceAreaOutlineOverlay>().Single().Shapes.First().Points;
+            Assert.Equal(8, cut.First().X, 6);
+            Assert.Equal(12, cut.Last().X, 6);
+        }
+    }
+
     // The side view's toolbar buttons zoom in, zoom out and reset, and say so.
     [Fact]
     public void TheSideViewsZoomInButtonZoomsIn()

@@ -27,9 +27,6 @@ namespace LineArrayPlugin
             return new Plane3D(local, first, second);
         }
 
-        /// <summary>The world plane through the origin with the given normal, in the item's coordinates.</summary>
-        public static Plane3D yfol(FrameProvider frame, Point3D normal) => yfol(frame, new Plane3D(normal, 0.0));
-
         public static Plane3D Create(FrameProvider frame, Plane3D plane) => yfol(frame, plane);
 
         private static Vector3 ToVector(Point3D p) => new Vector3(p.X, p.Y, p.Z);
