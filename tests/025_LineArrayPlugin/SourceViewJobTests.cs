@@ -27,7 +27,7 @@ public class SourceViewJobTests
     }
 
     // Pressing the mouse on a source selects it, and the side view's section turns along it,
-    // from the floor up to the highest source (the line array 8 m up).
+    // from its box (at Z 0, hanging to -0.4 m) up to the highest source (the line array 8 m up).
     [Fact]
     public void PressingOnASourceSelectsIt()
     {
@@ -41,7 +41,7 @@ public class SourceViewJobTests
             s.Pump();
             Assert.Same(first, s.Project.Parameters);
             var section = ((ChartContainer)s.Field<AppContainer>("container").GetContainer().Resolve<IChartContainer>(ServiceKeys.ComponentKey22)).ujbp;
-            Assert.True(section.Min.Y <= 0 && section.Max.Y >= 8, section.Min.Y + " " + section.Max.Y);
+            Assert.True(section.Min.Y <= -0.4 && section.Max.Y >= 8, section.Min.Y + " " + section.Max.Y);
         }
     }
 

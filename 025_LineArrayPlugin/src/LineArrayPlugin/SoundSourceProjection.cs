@@ -8,7 +8,8 @@ namespace LineArrayPlugin
     /// The side view's section frame through a sound source: the vertical plane along the
     /// source's aiming axis (its Start direction; End is its vertical). Like the receiver
     /// projection, its bounds cover the horizontal extent of every sound source, zone, receiver
-    /// and line segment cut by the plane, and heights from 0 up to the global max height. The
+    /// and line segment cut by the plane, and heights from 0 (or the source's lowest point, when it
+    /// hangs below the floor) up to the global max height. The
     /// bounds setting (the side view's settings: switches and pixel distances) sets no limit of
     /// the section. They are recomputed whenever the height or a tracked collection changes;
     /// Updated tells that the frame moved.
@@ -26,6 +27,7 @@ namespace LineArrayPlugin
         private readonly SyncCollection<ILabelItem> trackedLineSegments;
         private readonly Rectangle2 bounds = new Rectangle2(default(Point2D), default(Point2D));
         private readonly PlaneGeometry plane;
+        private readonly ISectionItem source;
 
         public SoundSourceProjection(ISectionItem soundSource, ILengthSource globalMaxHeight,
                      IItemCollection2<ISectionItem> soundSourceCollection,
@@ -46,6 +48,7 @@ namespace LineArrayPlugin
             trackedLineSegments = TrackedCollections.xojf(lineSegments);
 
             plane = new PlaneGeometry(soundSource.Owner, soundSource.Start, new Point3D(0.0, 0, 1));
+            source = soundSource;
 
             Subscribe();
             UpdateBounds();
@@ -87,7 +90,7 @@ namespace LineArrayPlugin
             List<double> values = ProjectionExtents.GetExtentValues(plane.Frame, soundSources, audienceZones, receivers, lineSegments).ToList();
             double left = values.Min();
             double right = values.Max();
-            double bottom = 0.0;
+            double bottom = Math.Min(0.0, CoverageBounds.ComputeBounds(source, plane.Frame).Min.Y);
             double top = maxHeight.Length;
 
             // A degenerate section grows to cover at least one unit each way.
