@@ -14,11 +14,11 @@ namespace LineArrayPlugin {
         }
 
         /// <summary>
-        /// The aiming (azimuth, elevation, roll) as a rotation, followed by the same quarter turn
-        /// about the third axis, so it is in the frame RotateQuarterCcw takes points to.
+        /// The aiming (azimuth, elevation, roll) as a rotation in the frame RotateQuarterCcw takes
+        /// points to: the quarter turn back, the rotation, then the quarter turn.
         /// </summary>
         public static AxisAngle RotateQuarterCcw(AxisVectors orientation) {
-            return AxisAngle.xpck(quarterTurn, orientation.FromQnqrPoints());
+            return AxisAngle.xpck(quarterTurn, AxisAngle.xpck(orientation.FromQnqrPoints(), quarterTurn.xpck()));
         }
 
         public static Location2 RotateQuarterCw(Location2 location) {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -150,6 +151,27 @@ public class SideViewJobTests
                 .OfType<AudienceAreaOutlineOverlay>().Single().Shapes.First().Points;
             Assert.Equal(8, cut.First().X, 6);
             Assert.Equal(12, cut.Last().X, 6);
+        }
+    }
+
+    // The side view's aim line of a line array pitched -10 degrees runs at -10 degrees: the anchor
+    // of its box turns the box's aiming axis (x) along the array's aim, not across the section;
+    // the box (0.8 m wide, 0.3 m deep) shows its depth there, tilted.
+    [Fact]
+    public void TheAimLineOfAPitchedArrayRunsAtItsPitch()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var array = s.NewSource(MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.8, 0.4, 0.3", "splay = L1, 0, 2, 5"), new StateStoreImpl());
+            ((SourceBase)array).Mode.Elevation = new Angle2(-10.0);
+            s.Add(array);
+            var chart = (ChartContainer)s.Field<AppContainer>("container").GetContainer().Resolve<IChartContainer>(ServiceKeys.ComponentKey22);
+            Func<ChildItem, IEnumerable<ChildItem>> below = null;
+            below = item => new[] { item }.Concat(((item as VisuBase)?.Children ?? (item as OverlayBase)?.Visus ?? new ChildItem[0]).SelectMany(below));
+            var line = chart.Elements.SelectMany(below).OfType<MouseHandleLineVisual>().SelectMany(visual => visual.Shapes).Single().Points;
+            Assert.Equal(-10, Math.Atan2(line[1].Y - line[0].Y, line[1].X - line[0].X) * 180 / Math.PI, 3);
+            var box = chart.Elements.SelectMany(below).OfType<SoundSourceOutlineVisual>().SelectMany(visual => visual.Shapes).SelectMany(shape => shape.Points).ToList();
+            Assert.Equal(0.3 * Math.Cos(Math.PI / 18) + 0.4 * Math.Sin(Math.PI / 18), box.Max(point => point.X) - box.Min(point => point.X), 3);
         }
     }
 

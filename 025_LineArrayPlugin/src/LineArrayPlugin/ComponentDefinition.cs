@@ -36,13 +36,14 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// What a box of a system definition is: its name, aimed forward, sounding, framed by the
-        /// edges of its outline, with the input configurations its entry gives (no frame and none
-        /// for an entry the definition lacks).
+        /// edges of its outline (turned a quarter into the component's coordinates, as the mesh's
+        /// points are by ToAxisVector), with the input configurations its entry gives (no frame and
+        /// none for an entry the definition lacks).
         /// </summary>
         public static ComponentDefinition Of(string name, EaseEntry entry)
         {
             var configurations = entry == null ? new Dictionary<string, InputConfiguration>() : new BoxDefinition(entry).InputConfigurations;
-            var frames = entry == null ? new List<ISurface>() : entry.Outline.Edges.Select(edge => new ISurface(entry.Outline.Vertices[edge[0] - 1].gtif.ToVector3(), entry.Outline.Vertices[edge[1] - 1].gtif.ToVector3())).ToList();
+            var frames = entry == null ? new List<ISurface>() : entry.Outline.Edges.Select(edge => new ISurface(entry.Outline.Vertices[edge[0] - 1].gtif.ToAxisVector(), entry.Outline.Vertices[edge[1] - 1].gtif.ToAxisVector())).ToList();
             return new ComponentDefinition(name, name, new Location2(1.0, 0.0, 0.0), true, frames, configurations);
         }
 
