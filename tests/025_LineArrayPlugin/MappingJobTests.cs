@@ -25,10 +25,11 @@ public class MappingJobTests
             float before = lowest();
 
             // From 1 kHz to the toolbar's lowest frequency, whose third-octave band is cut off below:
-            // the list is the calculation grid the frequency view shows, 8 Hz to 20 kHz.
+            // the list is the calculation grid the frequency view shows, 8 Hz to 20 kHz, each
+            // entry named once (below 30 Hz with a decimal).
             var frequencies = toolbar.hudo.Items.OfType<ToolStripComboBox>().First();
-            Assert.Equal(273, frequencies.Items.Count);
-            Assert.Equal("8 Hz", frequencies.Items[0]);
+            Assert.Equal(273, frequencies.Items.Cast<string>().Distinct().Count());
+            Assert.Equal("7.8 Hz", frequencies.Items[0]);
             frequencies.SelectedIndex = 0;
             Assert.Equal(toolbar.Frequency, MainWindow.AppSettings.MappingSettingsFrequency);
             Assert.True(WaitFor(s, () => Math.Abs(lowest() - before) > 0.5f));

@@ -402,11 +402,15 @@ namespace LineArrayPlugin
             return count == 0 ? -1 : Math.Max(0, Math.Min(count - 1, index));
         }
 
+        /// <summary>
+        /// A frequency of the list: from 1 kHz up in kHz, below 30 Hz (where whole hertz would
+        /// repeat) with a decimal, so that no two entries read the same.
+        /// </summary>
         private static string FormatFrequency(double frequency)
         {
             return frequency >= 1000
                 ? (frequency / 1000).ToString("0.##", CultureInfo.CurrentCulture) + " kHz"
-                : frequency.ToString("0", CultureInfo.CurrentCulture) + " Hz";
+                : frequency.ToString(frequency < 30 ? "0.0" : "0", CultureInfo.CurrentCulture) + " Hz";
         }
     }
 }
