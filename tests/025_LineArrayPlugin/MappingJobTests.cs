@@ -278,7 +278,8 @@ public class MappingJobTests
         });
     }
 
-    // The pointer over the distribution's fullest bar shows its level and count in the status bar.
+    // The pointer over the distribution's fullest bar shows its level and count in the status bar,
+    // and off the bars no level.
     [Fact]
     public void ThePointerOverADistributionBarShowsItsBinInTheStatusBar()
     {
@@ -297,6 +298,11 @@ public class MappingJobTests
             var label = s.Field<ToolStripStatusLabel>("toolStripStatusLabelMouseSPL");
             Assert.True(label.Visible);
             Assert.Equal(string.Format("{0:0.0} dB: {1}", level, fullest.Value), label.Text);
+
+            // Off the bars (here over the axis, where the chart gives no level) it shows no level.
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.None, 0, chart.PlotArea.Left / 2, chart.PlotArea.Top + chart.PlotArea.Height / 2, 0) });
+            Assert.False(label.Visible);
         });
     }
 

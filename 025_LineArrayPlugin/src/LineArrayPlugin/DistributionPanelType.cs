@@ -12,8 +12,8 @@ namespace LineArrayPlugin
     /// points of the audience areas get that level), coloured by the colour spectrum (Spectrum),
     /// on a chart whose x axis gives the level in dB and whose y axis the number of points, in the
     /// theme's chart colours. gswc(start, end) shows the histograms of a finished mapping (End
-    /// drawn over Start), gswc() clears it. The pointer's bin goes to MessageHandler; "Save image"
-    /// hands the drawing to ImageHandler.
+    /// drawn over Start), gswc() clears it. The pointer's bin goes to MessageHandler (off the bars,
+    /// in a bin without points, no level shows); "Save image" hands the drawing to ImageHandler.
     /// </summary>
     internal class DistributionPanelType : DockContent, IImageSource
     {
@@ -153,7 +153,7 @@ namespace LineArrayPlugin
 
             EnergyHistogram histogram = histograms[histograms.Count - 1];
             int index = (int)Math.Round(e.Position.X / histogram.BinWidth);
-            MessageHandler(true, string.Format("{0:0.0} dB: {1}", index * histogram.BinWidth, histogram[index]));
+            MessageHandler(histogram[index] > 0, string.Format("{0:0.0} dB: {1}", index * histogram.BinWidth, histogram[index]));
         }
 
         private void SaveImage()
