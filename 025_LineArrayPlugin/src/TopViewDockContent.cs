@@ -735,7 +735,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// Draws an image onto the plan points of its upper-left, upper-right and lower-left
         /// corners. The corners are taken to pixels here: Mono's DrawImage onto points leaves the
-        /// plan transform out. A clip, in pixels, cuts the image to it.
+        /// plan transform out, and it blends the image's pixels whatever the interpolation mode,
+        /// so the image is drawn through a transform onto them instead. A clip, in pixels, cuts
+        /// the image to it.
         /// </summary>
         private static void DrawOnPlan(Graphics graphics, Image image, PointF[] corners, GraphicsPath clip = null)
         {
@@ -749,7 +751,11 @@ namespace LineArrayPlugin
             {
                 graphics.SetClip(clip, CombineMode.Intersect);
             }
-            graphics.DrawImage(image, corners);
+            using (Matrix pixels = new Matrix(new RectangleF(0, 0, image.Width, image.Height), corners))
+            {
+                graphics.Transform = pixels;
+            }
+            graphics.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height));
             graphics.Restore(state);
         }
 

@@ -148,6 +148,36 @@ public class MappingJobTests
         }
     }
 
+    // A relative map over 6 dB, drawn scaled onto the plan, paints each pixel in a colour of its
+    // legend (blue, cyan, lime, yellow, red and the blends between neighbours: one channel
+    // full, one empty), not blends of its cells with their neighbours or cleared cells.
+    [Fact]
+    public void TheRelativeMapPaintsOnlyColoursOfItsLegend()
+    {
+        InRelativeWindow(s =>
+        {
+            var top = s.Field<TopViewDockContent>("topView");
+            var toolbar = MapOneBoxOverOneZone(s);
+            toolbar.RelativeRangeDb = 6;
+            toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative").PerformClick();
+            var painted = new List<Color>();
+            Assert.True(WaitFor(s, () =>
+            {
+                painted.Clear();
+                using (var map = new Bitmap(top.ClientSize.Width, top.ClientSize.Height))
+                using (var graphics = Graphics.FromImage(map))
+                {
+                    graphics.Transform = (System.Drawing.Drawing2D.Matrix)typeof(TopViewDockContent).GetMethod("PlanToPixels", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(top, null);
+                    var area = new Rectangle(Point.Empty, map.Size);
+                    top.PaintView(new PaintContext(new PaintEventArgs(graphics, area), false), area, Permissions.wapo);
+                    painted.AddRange(Enumerable.Range(0, map.Width * map.Height).Select(i => map.GetPixel(i % map.Width, i / map.Width)).Where(colour => colour.A == 255));
+                }
+                return s.Window.ColorSpectrum.Origin().Maximum - s.Window.ColorSpectrum.Origin().Minimum < 6.01 && painted.Count > 0;
+            }));
+            Assert.All(painted, colour => Assert.True(Math.Min(colour.R, Math.Min(colour.G, colour.B)) <= 1 && Math.Max(colour.R, Math.Max(colour.G, colour.B)) >= 254, colour.ToString()));
+        });
+    }
+
     [Fact]
     public void ThePointerOverTheZoneShowsItsLevelInTheStatusBar()
     {
@@ -333,6 +363,25 @@ public class MappingJobTests
             registry.Register(new RegistryEntry(new List<BeamMarker> { point }, 1, Alignment4.Center, 0, 0, 0, 0));
             Assert.True(WaitFor(s, () => painted));
         });
+    }
+
+    /// <summary>
+    /// Runs the steps in the window, Relative off at first, and puts the colour scale back after
+    /// (automatic, not relative).
+    /// </summary>
+    private static void InRelativeWindow(Action<MainWindowSession> steps)
+    {
+        MainWindow.AppSettings.MappingSettingsRelative = false;
+        try
+        {
+            InWindow(steps);
+        }
+        finally
+        {
+            MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL = true;
+            MainWindow.AppSettings.MappingSettingsRelative = false;
+            MainWindow.AppSettings.Save();
+        }
     }
 
     private static void InWindow(Action<MainWindowSession> steps)
