@@ -78,6 +78,8 @@ namespace LineArrayPlugin
         private IRowSource handleRows;
         private BitmapCache levelMap;
         private INotice hoverNotice;
+        // The manual colour scale's own range while a relative map moves the scale.
+        private ColorBlendSettings manualRange;
 
         private bool followingSection;
         private bool overviewOpen;
@@ -1816,13 +1818,20 @@ namespace LineArrayPlugin
         /// count the grid points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
         /// way, and levels without a finite bound leave the range empty (NaN). A relative map
         /// shows the levels down to the relative range below the highest one, its range, whether
-        /// the scale is automatic or not.
+        /// the scale is automatic or not; a manual scale gets its own range back once Relative is
+        /// off.
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
             bool automatic = MainWindow.AppSettings.MappingSettingsWeighting == 2
                 ? MainWindow.AppSettings.MappingColorSpectrumAutoSNRatio
                 : MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL;
+            if (!automatic && !MainWindow.AppSettings.MappingSettingsRelative && manualRange != null)
+            {
+                colorSpectrum.Move(manualRange.Minimum, manualRange.Maximum);
+                colorSpectrum.Apply(this, true, false);
+            }
+            manualRange = automatic || !MainWindow.AppSettings.MappingSettingsRelative ? null : manualRange ?? colorSpectrum.Origin();
             if (!automatic && !MainWindow.AppSettings.MappingSettingsRelative || levels == null || levels.Start == null)
             {
                 return;

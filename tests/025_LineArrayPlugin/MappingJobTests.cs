@@ -148,6 +148,27 @@ public class MappingJobTests
         }
     }
 
+    // With a manual colour scale, Relative off brings the scale's own range back (here the one
+    // the automatic scale left), not the relative map's 6 dB.
+    [Fact]
+    public void RelativeOffBringsTheManualScalesRangeBack()
+    {
+        InRelativeWindow(s =>
+        {
+            var toolbar = MapOneBoxOverOneZone(s);
+            toolbar.RelativeRangeDb = 6;
+            Func<ColorBlendSettings> legend = () => s.Window.ColorSpectrum.Origin();
+            Assert.True(WaitFor(s, () => legend().Maximum - legend().Minimum > 10));
+            MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL = false;
+            ColorBlendSettings manual = legend();
+            var relative = toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative");
+            relative.PerformClick();
+            Assert.True(WaitFor(s, () => legend().Maximum - legend().Minimum < 6.01));
+            relative.PerformClick();
+            Assert.True(WaitFor(s, () => legend().Minimum == manual.Minimum && legend().Maximum == manual.Maximum));
+        });
+    }
+
     // A relative map over 6 dB, drawn scaled onto the plan, paints each pixel in a colour of its
     // legend (blue, cyan, lime, yellow, red and the blends between neighbours: one channel
     // full, one empty), not blends of its cells with their neighbours or cleared cells.
