@@ -737,9 +737,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// Draws an image onto the plan points of its upper-left, upper-right and lower-left
         /// corners. The corners are taken to pixels here: Mono's DrawImage onto points leaves the
-        /// plan transform out, and it blends the image's pixels whatever the interpolation mode,
-        /// so the image is drawn through a transform onto them instead. A clip, in pixels, cuts
-        /// the image to it.
+        /// plan transform out, and it blends the image's pixels whatever the interpolation mode;
+        /// since the plan is not turned, the corners span a rectangle, and onto that Mono keeps
+        /// the mode. A clip, in pixels, cuts the image to it.
         /// </summary>
         private static void DrawOnPlan(Graphics graphics, Image image, PointF[] corners, GraphicsPath clip = null)
         {
@@ -753,11 +753,7 @@ namespace LineArrayPlugin
             {
                 graphics.SetClip(clip, CombineMode.Intersect);
             }
-            using (Matrix pixels = new Matrix(new RectangleF(0, 0, image.Width, image.Height), corners))
-            {
-                graphics.Transform = pixels;
-            }
-            graphics.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height));
+            graphics.DrawImage(image, new RectangleF(corners[0].X, corners[0].Y, corners[1].X - corners[0].X, corners[2].Y - corners[0].Y));
             graphics.Restore(state);
         }
 
