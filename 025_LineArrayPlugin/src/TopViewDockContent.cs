@@ -78,6 +78,8 @@ namespace LineArrayPlugin
         private IRowSource handleRows;
         private BitmapCache levelMap;
         private INotice hoverNotice;
+        // The manual colour scale's own range while a relative map moves the scale.
+        private ColorBlendSettings manualRange;
 
         private bool followingSection;
         private bool overviewOpen;
@@ -735,7 +737,9 @@ namespace LineArrayPlugin
         /// <summary>
         /// Draws an image onto the plan points of its upper-left, upper-right and lower-left
         /// corners. The corners are taken to pixels here: Mono's DrawImage onto points leaves the
-        /// plan transform out. A clip, in pixels, cuts the image to it.
+        /// plan transform out, and it blends the image's pixels whatever the interpolation mode;
+        /// since the plan is not turned, the corners span a rectangle, and onto that Mono keeps
+        /// the mode. A clip, in pixels, cuts the image to it.
         /// </summary>
         private static void DrawOnPlan(Graphics graphics, Image image, PointF[] corners, GraphicsPath clip = null)
         {
@@ -749,7 +753,7 @@ namespace LineArrayPlugin
             {
                 graphics.SetClip(clip, CombineMode.Intersect);
             }
-            graphics.DrawImage(image, corners);
+            graphics.DrawImage(image, new RectangleF(corners[0].X, corners[0].Y, corners[1].X - corners[0].X, corners[2].Y - corners[0].Y));
             graphics.Restore(state);
         }
 
@@ -1810,13 +1814,20 @@ namespace LineArrayPlugin
         /// count the grid points kept around the zones); a range narrower than 0.2 dB is widened by 0.1 dB each
         /// way, and levels without a finite bound leave the range empty (NaN). A relative map
         /// shows the levels down to the relative range below the highest one, its range, whether
-        /// the scale is automatic or not.
+        /// the scale is automatic or not; a manual scale gets its own range back once Relative is
+        /// off.
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
             bool automatic = MainWindow.AppSettings.MappingSettingsWeighting == 2
                 ? MainWindow.AppSettings.MappingColorSpectrumAutoSNRatio
                 : MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL;
+            if (!automatic && !MainWindow.AppSettings.MappingSettingsRelative && manualRange != null)
+            {
+                colorSpectrum.Move(manualRange.Minimum, manualRange.Maximum);
+                colorSpectrum.Apply(this, true, false);
+            }
+            manualRange = automatic || !MainWindow.AppSettings.MappingSettingsRelative ? null : manualRange ?? colorSpectrum.Origin();
             if (!automatic && !MainWindow.AppSettings.MappingSettingsRelative || levels == null || levels.Start == null)
             {
                 return;

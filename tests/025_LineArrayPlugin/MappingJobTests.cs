@@ -25,10 +25,11 @@ public class MappingJobTests
             float before = lowest();
 
             // From 1 kHz to the toolbar's lowest frequency, whose third-octave band is cut off below:
-            // the list is the calculation grid the frequency view shows, 8 Hz to 20 kHz.
+            // the list is the calculation grid the frequency view shows, 8 Hz to 20 kHz, each
+            // entry named once (below 30 Hz with a decimal).
             var frequencies = toolbar.hudo.Items.OfType<ToolStripComboBox>().First();
-            Assert.Equal(273, frequencies.Items.Count);
-            Assert.Equal("8 Hz", frequencies.Items[0]);
+            Assert.Equal(273, frequencies.Items.Cast<string>().Distinct().Count());
+            Assert.Equal("7.8 Hz", frequencies.Items[0]);
             frequencies.SelectedIndex = 0;
             Assert.Equal(toolbar.Frequency, MainWindow.AppSettings.MappingSettingsFrequency);
             Assert.True(WaitFor(s, () => Math.Abs(lowest() - before) > 0.5f));
@@ -145,6 +146,57 @@ public class MappingJobTests
             MainWindow.AppSettings.MappingSettingsRelative = false;
             MainWindow.AppSettings.Save();
         }
+    }
+
+    // With a manual colour scale, Relative off brings the scale's own range back (here the one
+    // the automatic scale left), not the relative map's 6 dB.
+    [Fact]
+    public void RelativeOffBringsTheManualScalesRangeBack()
+    {
+        InRelativeWindow(s =>
+        {
+            var toolbar = MapOneBoxOverOneZone(s);
+            toolbar.RelativeRangeDb = 6;
+            Func<ColorBlendSettings> legend = () => s.Window.ColorSpectrum.Origin();
+            Assert.True(WaitFor(s, () => legend().Maximum - legend().Minimum > 10));
+            MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL = false;
+            ColorBlendSettings manual = legend();
+            var relative = toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative");
+            relative.PerformClick();
+            Assert.True(WaitFor(s, () => legend().Maximum - legend().Minimum < 6.01));
+            relative.PerformClick();
+            Assert.True(WaitFor(s, () => legend().Minimum == manual.Minimum && legend().Maximum == manual.Maximum));
+        });
+    }
+
+    // A relative map over 6 dB, drawn scaled onto the plan, paints each pixel in a colour of its
+    // legend (blue, cyan, lime, yellow, red and the blends between neighbours: one channel
+    // full, one empty), not blends of its cells with their neighbours or cleared cells.
+    [Fact]
+    public void TheRelativeMapPaintsOnlyColoursOfItsLegend()
+    {
+        InRelativeWindow(s =>
+        {
+            var top = s.Field<TopViewDockContent>("topView");
+            var toolbar = MapOneBoxOverOneZone(s);
+            toolbar.RelativeRangeDb = 6;
+            toolbar.hudo.Items.OfType<ToolStripButton>().Single(button => button.Text == "Relative").PerformClick();
+            var painted = new List<Color>();
+            Assert.True(WaitFor(s, () =>
+            {
+                painted.Clear();
+                using (var map = new Bitmap(top.ClientSize.Width, top.ClientSize.Height))
+                using (var graphics = Graphics.FromImage(map))
+                {
+                    graphics.Transform = (System.Drawing.Drawing2D.Matrix)typeof(TopViewDockContent).GetMethod("PlanToPixels", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(top, null);
+                    var area = new Rectangle(Point.Empty, map.Size);
+                    top.PaintView(new PaintContext(new PaintEventArgs(graphics, area), false), area, Permissions.wapo);
+                    painted.AddRange(Enumerable.Range(0, map.Width * map.Height).Select(i => map.GetPixel(i % map.Width, i / map.Width)).Where(colour => colour.A == 255));
+                }
+                return s.Window.ColorSpectrum.Origin().Maximum - s.Window.ColorSpectrum.Origin().Minimum < 6.01 && painted.Count > 0;
+            }));
+            Assert.All(painted, colour => Assert.True(Math.Min(colour.R, Math.Min(colour.G, colour.B)) <= 1 && Math.Max(colour.R, Math.Max(colour.G, colour.B)) >= 254, colour.ToString()));
+        });
     }
 
     [Fact]
@@ -277,7 +329,8 @@ public class MappingJobTests
         });
     }
 
-    // The pointer over the distribution's fullest bar shows its level and count in the status bar.
+    // The pointer over the distribution's fullest bar shows its level and count in the status bar,
+    // and off the bars no level.
     [Fact]
     public void ThePointerOverADistributionBarShowsItsBinInTheStatusBar()
     {
@@ -296,6 +349,11 @@ public class MappingJobTests
             var label = s.Field<ToolStripStatusLabel>("toolStripStatusLabelMouseSPL");
             Assert.True(label.Visible);
             Assert.Equal(string.Format("{0:0.0} dB: {1}", level, fullest.Value), label.Text);
+
+            // Off the bars (here over the axis, where the chart gives no level) it shows no level.
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.None, 0, chart.PlotArea.Left / 2, chart.PlotArea.Top + chart.PlotArea.Height / 2, 0) });
+            Assert.False(label.Visible);
         });
     }
 
@@ -360,6 +418,25 @@ public class MappingJobTests
         finally
         {
             MainWindow.AppSettings.MappingSettingsResolution = resolution;
+            MainWindow.AppSettings.Save();
+        }
+    }
+
+    /// <summary>
+    /// Runs the steps in the window, Relative off at first, and puts the colour scale back after
+    /// (automatic, not relative).
+    /// </summary>
+    private static void InRelativeWindow(Action<MainWindowSession> steps)
+    {
+        MainWindow.AppSettings.MappingSettingsRelative = false;
+        try
+        {
+            InWindow(steps);
+        }
+        finally
+        {
+            MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL = true;
+            MainWindow.AppSettings.MappingSettingsRelative = false;
             MainWindow.AppSettings.Save();
         }
     }
