@@ -156,7 +156,8 @@ public class SideViewJobTests
 
     // The side view's aim line of a line array pitched -10 degrees runs at -10 degrees: the anchor
     // of its box turns the box's aiming axis (x) along the array's aim, not across the section;
-    // the box (0.8 m wide, 0.3 m deep) shows its depth there, tilted.
+    // the box (0.8 m wide, 0.3 m deep) shows its depth there, tilted. Yawed 30 degrees, the
+    // section turns with the array and shows the same.
     [Fact]
     public void TheAimLineOfAPitchedArrayRunsAtItsPitch()
     {
@@ -164,6 +165,7 @@ public class SideViewJobTests
         {
             var array = s.NewSource(MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.8, 0.4, 0.3", "splay = L1, 0, 2, 5"), new StateStoreImpl());
             ((SourceBase)array).Mode.Elevation = new Angle2(-10.0);
+            ((SourceBase)array).Mode.Azimuth = new Angle2(30.0);
             s.Add(array);
             var chart = (ChartContainer)s.Field<AppContainer>("container").GetContainer().Resolve<IChartContainer>(ServiceKeys.ComponentKey22);
             Func<ChildItem, IEnumerable<ChildItem>> below = null;

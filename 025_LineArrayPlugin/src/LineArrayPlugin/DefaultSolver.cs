@@ -379,6 +379,8 @@ namespace LineArrayPlugin
 
         Point3D ToWorld(Point3D point);
 
+        Point3D wdlv(Point3D point);
+
         DefaultSolver.SolverRotation mtgm { get; }
 
         event Action yogo;

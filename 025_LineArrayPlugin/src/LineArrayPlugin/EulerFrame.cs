@@ -15,7 +15,8 @@ namespace LineArrayPlugin
     /// <summary>
     /// An axis convention of an exported file: its y axis against a given model direction (right),
     /// its z axis along another (up), x (forward) completing them. hwre gives a model rotation's Euler
-    /// angles (about z, then y, then x) as that convention states them.
+    /// angles (about z, then the elevation, then x) as that convention states them, read as a
+    /// source's aiming is (SoundSourceGeometryCalculator).
     /// </summary>
     internal class nmha
     {
@@ -35,8 +36,7 @@ namespace LineArrayPlugin
         public EulerAngles hwre(AxisAngle rotation)
         {
             AxisAngle inConvention = AxisAngle.xpck(toModel.xpck(), AxisAngle.xpck(rotation, toModel));
-            Tuple<double, double, double> angles = AngleMath.fmeg(inConvention);
-            return new EulerAngles(angles.Item1, angles.Item2, angles.Item3);
+            return new SoundSourceGeometryCalculator().ToEulerAngles(inConvention);
         }
 
         private static bool Opposite(Point3D a, Point3D b)

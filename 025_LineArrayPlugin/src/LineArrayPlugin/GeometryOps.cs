@@ -1,9 +1,9 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// Moves frames and directions between placements: ydtx gives a frame placed by a coordinate
-    /// source, or the same frame with its origin at a point; ydty turns a direction by a
-    /// source's rotation (its position left out).
+    /// Moves frames and directions between placements: ydtx gives a frame of the model in a
+    /// coordinate source's own coordinates, or the same frame with its origin at a point; ydty
+    /// turns a direction by a source's rotation (its position left out).
     /// </summary>
     internal static class GeometryOps
     {
@@ -13,12 +13,16 @@ namespace LineArrayPlugin
             return new CoordinateFrame(new Plane3D(origin, frame.XAxis, frame.YAxis), origin, frame.XAxis, frame.YAxis);
         }
 
-        /// <summary>The frame as the source places it in the model.</summary>
+        /// <summary>
+        /// The frame of the model in the source's own coordinates (taken in by wdlv, as
+        /// HeightLimitedSource takes the section into its owner), so that the source's own points
+        /// map onto it.
+        /// </summary>
         public static CoordinateFrame ydtx(CoordinateSource source, CoordinateFrame frame)
         {
-            Point3D origin = ToWorld(source, frame.Origin);
-            Point3D xAxis = ToWorld(source, frame.Origin + frame.XAxis) - origin;
-            Point3D yAxis = ToWorld(source, frame.Origin + frame.YAxis) - origin;
+            Point3D origin = source.wdlv(frame.Origin);
+            Point3D xAxis = source.wdlv(frame.Origin + frame.XAxis) - origin;
+            Point3D yAxis = source.wdlv(frame.Origin + frame.YAxis) - origin;
             return new CoordinateFrame(new Plane3D(origin, xAxis, yAxis), origin, xAxis, yAxis);
         }
 

@@ -45,7 +45,7 @@ namespace LineArrayPlugin
         public EulerAngles ToEulerAngles(AxisAngle rotation)
         {
             Tuple<double, double, double> angles = AngleMath.fmeg(rotation);
-            return new EulerAngles(angles.Item1, angles.Item2, angles.Item3);
+            return new EulerAngles(angles.Item1, -angles.Item2, angles.Item3);
         }
 
         public EulerAngles ToEulerAngles(DefaultSolver.SolverRotation rotation)
@@ -53,11 +53,15 @@ namespace LineArrayPlugin
             return ToEulerAngles(rotation.Value);
         }
 
-        /// <summary>The rotation that turns by gamma about x, then beta about y, then alpha about z.</summary>
+        /// <summary>
+        /// The rotation that turns by gamma about x, then beta up (about -y: a positive elevation
+        /// raises the aim, x, towards z, as the source's boxes and the side view tilt), then alpha
+        /// about z.
+        /// </summary>
         public AxisAngle FromEulerAngles(double alpha, double beta, double gamma)
         {
             var aboutZ = new AxisAngle(new Vector3(0, 0, 1), alpha);
-            var aboutY = new AxisAngle(new Vector3(0, 1, 0), beta);
+            var aboutY = new AxisAngle(new Vector3(0, 1, 0), -beta);
             var aboutX = new AxisAngle(new Vector3(1, 0, 0), gamma);
             return AxisAngle.xpck(aboutZ, AxisAngle.xpck(aboutY, aboutX));
         }

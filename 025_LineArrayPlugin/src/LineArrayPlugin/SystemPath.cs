@@ -52,9 +52,7 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The array's placement in the fit's frame (x forward, z up, a positive turn about y
-        /// tilting down, as the splay angles do): the system's placement holds the array's pitch
-        /// the other way round, so its heading and roll are taken as they are and its pitch
-        /// reversed.
+        /// tilting down, as the splay angles do), as the system's placement turns it.
         /// </summary>
         public AffineTransform Transform
         {
@@ -62,12 +60,12 @@ namespace LineArrayPlugin
             {
                 DefaultSolver placement = system.Transform;
                 Tuple<double, double, double> angles = AngleMath.fmeg(placement.Rotation.Value);
-                RotationAboutPoint pitchAndRoll = RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 1, 0), -angles.Item2), new RotationAboutPoint(new Vector3(1, 0, 0), angles.Item3));
+                RotationAboutPoint pitchAndRoll = RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 1, 0), angles.Item2), new RotationAboutPoint(new Vector3(1, 0, 0), angles.Item3));
                 return new AffineTransform(RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 0, 1), angles.Item1), pitchAndRoll), new ScaleStep(placement.Translation.Offset));
             }
         }
 
-        /// <summary>The axis the fit tilts the array about, in its frame: the lateral one (the system's Rotate tilts it down for a positive angle).</summary>
+        /// <summary>The axis the fit tilts the array about, in its frame: the lateral one.</summary>
         public Vector3 Origin
         {
             get { return new Vector3(0, 1, 0); }
@@ -79,9 +77,13 @@ namespace LineArrayPlugin
             get { return null; }
         }
 
+        /// <summary>
+        /// Tilts the array down by the fit's angle: the system's Rotate turns about Start x End (its
+        /// -y, PathCollection), which raises the aim for a positive angle, so it takes the angle reversed.
+        /// </summary>
         public void AddOffset(double value)
         {
-            system.Rotate(value);
+            system.Rotate(-value);
         }
 
         public void Finish()
