@@ -60,10 +60,7 @@ namespace LineArrayPlugin
         /// </summary>
         public AxisAngle FromEulerAngles(double alpha, double beta, double gamma)
         {
-            var aboutZ = new AxisAngle(new Vector3(0, 0, 1), alpha);
-            var aboutY = new AxisAngle(new Vector3(0, 1, 0), -beta);
-            var aboutX = new AxisAngle(new Vector3(1, 0, 0), gamma);
-            return AxisAngle.xpck(aboutZ, AxisAngle.xpck(aboutY, aboutX));
+            return AngleCalculator.fmeg(alpha, beta, gamma);
         }
 
         public EulerAngles Convert(DefaultSolver.SolverRotation rotation)
