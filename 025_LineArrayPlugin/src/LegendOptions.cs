@@ -50,7 +50,8 @@ namespace LineArrayPlugin
             }
             selected = theme;
             EventHelper.Raise(Invalidated);
-            EventHelper.Raise(InvalidatedIds, theme.Colors.Keys.Union(theme.ColorMaps.Keys).Select(nm => theme.GetColorStyle(nm).Size).ToList());
+            EventHelper.Raise(InvalidatedIds, theme.Colors.Keys.Union(theme.ColorMaps.Keys)
+                .Select(nm => theme.GetColorStyle(nm).Size).ToList());
         }
 
         public override IStyle GetColorStyle(string nm)

@@ -43,7 +43,8 @@ namespace LineArrayPlugin
         public static ComponentDefinition Of(string name, EaseEntry entry)
         {
             var configurations = entry == null ? new Dictionary<string, InputConfiguration>() : new BoxDefinition(entry).InputConfigurations;
-            var frames = entry == null ? new List<ISurface>() : entry.Outline.Edges.Select(edge => new ISurface(entry.Outline.Vertices[edge[0] - 1].gtif.ToAxisVector(), entry.Outline.Vertices[edge[1] - 1].gtif.ToAxisVector())).ToList();
+            var frames = entry == null ? new List<ISurface>() : entry.Outline.Edges.Select(edge => new ISurface(
+                entry.Outline.Vertices[edge[0] - 1].gtif.ToAxisVector(), entry.Outline.Vertices[edge[1] - 1].gtif.ToAxisVector())).ToList();
             return new ComponentDefinition(name, name, new Location2(1.0, 0.0, 0.0), true, frames, configurations);
         }
 

@@ -60,7 +60,8 @@ namespace LineArrayPlugin
             {
                 DefaultSolver placement = system.Transform;
                 Tuple<double, double, double> angles = AngleMath.fmeg(placement.Rotation.Value);
-                RotationAboutPoint pitchAndRoll = RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 1, 0), angles.Item2), new RotationAboutPoint(new Vector3(1, 0, 0), angles.Item3));
+                RotationAboutPoint pitchAndRoll = RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 1, 0), angles.Item2),
+                    new RotationAboutPoint(new Vector3(1, 0, 0), angles.Item3));
                 return new AffineTransform(RotationAboutPoint.xpck(new RotationAboutPoint(new Vector3(0, 0, 1), angles.Item1), pitchAndRoll), new ScaleStep(placement.Translation.Offset));
             }
         }

@@ -46,8 +46,8 @@ namespace LineArrayPlugin
                 double bottom = double.MaxValue;
                 foreach (ArrayElement element in GetCollection<ArrayElement>())
                 {
-                    double cos = element.Origin.Roll.Cos;
-                    double sin = element.Origin.Roll.Sin;
+                    double cos = element.Origin.Elevation.Cos;
+                    double sin = element.Origin.Elevation.Sin;
                     foreach (Vector32 point in element.Shape.Points)
                     {
                         double z = element.Offset.Z + point.Z * cos + point.X * sin;

@@ -141,7 +141,7 @@ namespace LineArrayPlugin
                 }
                 foreach (ArrayElement element in state.GetObjects<ArrayElement>())
                 {
-                    key.Add(element.Shape.Name ?? "").Add(element.Offset.X).Add(element.Offset.Y).Add(element.Offset.Z).Add(element.Origin.Roll.Degrees);
+                    key.Add(element.Shape.Name ?? "").Add(element.Offset.X).Add(element.Offset.Y).Add(element.Offset.Z).Add(element.Origin.Elevation.Degrees);
                 }
             }
             foreach (IDeviceInfo device in devices)
