@@ -171,6 +171,32 @@ public class SettingsJobTests
         }
     }
 
+    // Options > Cancel, nothing changed, leaves the time-of-arrival tab shown (issue 48: the
+    // settings reloaded raised expert mode's notice, and without expert mode that hid the tab).
+    [Fact]
+    public void OptionsCancelLeavesTheTimeOfArrivalTabShown()
+    {
+        bool expert = Settings.ExpertMode;
+        try
+        {
+            Settings.ExpertMode = false;
+            Settings.Save();
+            using (var s = new MainWindowSession())
+            {
+                var view = s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView");
+                Assert.False(view.IsHidden);
+                Answer<OptionsDialog>(dialog => dialog.AcceptButton = dialog.CancelButton,
+                    () => s.Click("optionsToolStripMenuItem"));
+                Assert.False(view.IsHidden);
+            }
+        }
+        finally
+        {
+            Settings.ExpertMode = expert;
+            Settings.Save();
+        }
+    }
+
     // A setting left at its default is saved as itself by File > Exit, so the next start's Relative
     // list offers the default ranges (issue 44: Mono wrote it empty, and the list came back empty).
     [Fact]

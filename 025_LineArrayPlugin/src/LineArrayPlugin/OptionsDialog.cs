@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using FocusSettings = BRASATRA.Focus.Properties.Settings;
 
@@ -9,7 +12,7 @@ namespace LineArrayPlugin
     /// The options dialog: the program's settings (a property grid over Settings.Default), the
     /// language and the options value of the main window. bmjm opens it at the page a view asked
     /// for (the charts' pages, the level view's axes, the top view's). OK saves the settings and
-    /// sets the language and value; Cancel reloads the saved settings.
+    /// sets the language and value; Cancel puts back the settings that the dialog changed.
     /// </summary>
     internal class OptionsDialog : Form
     {
@@ -18,6 +21,7 @@ namespace LineArrayPlugin
         private readonly TabControl pages = new TabControl { Dock = DockStyle.Fill };
         private readonly PropertyGrid settingsGrid = new PropertyGrid { Dock = DockStyle.Fill };
         private readonly TextBox language = new TextBox { Dock = DockStyle.Top };
+        private readonly Dictionary<string, object> before = new Dictionary<string, object>();
         private readonly NumericUpDown value = new NumericUpDown { Dock = DockStyle.Top, DecimalPlaces = 2, Minimum = decimal.MinValue, Maximum = decimal.MaxValue };
 
         public OptionsDialog(IValueSource options, IProjectInfo projectInfo, INamed languageSelector)
@@ -30,6 +34,8 @@ namespace LineArrayPlugin
             StartPosition = FormStartPosition.CenterParent;
 
             settingsGrid.SelectedObject = FocusSettings.Default;
+            foreach (SettingsProperty setting in FocusSettings.Default.Properties)
+                before[setting.Name] = FocusSettings.Default[setting.Name];
             TabPage settingsPage = new TabPage("Settings");
             settingsPage.Controls.Add(settingsGrid);
             pages.TabPages.Add(settingsPage);
@@ -74,7 +80,9 @@ namespace LineArrayPlugin
         {
             if (DialogResult != DialogResult.OK)
             {
-                FocusSettings.Default.Reload();
+                // Only these: a setting written anew raises its change notice, unchanged or not.
+                foreach (var setting in before.Where(s => !Equals(FocusSettings.Default[s.Key], s.Value)))
+                    FocusSettings.Default[setting.Key] = setting.Value;
                 return;
             }
 
