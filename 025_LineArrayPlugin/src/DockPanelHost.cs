@@ -33,6 +33,9 @@ namespace LineArrayPlugin
             {
                 return;
             }
+            // Mono rebuilds the window of a view that moves into a shown pane and leaves the old
+            // windows of its controls on screen: the panel's windows go first and are built anew.
+            DestroyHandle();
             foreach (IDockContent content in Contents.ToArray())
             {
                 content.DockHandler.DockPanel = null;
@@ -41,6 +44,7 @@ namespace LineArrayPlugin
             {
                 LoadFromXml(stream, getContent);
             }
+            CreateControl();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BRASATRA.Focus;
 using LineArrayPlugin;
@@ -191,4 +192,31 @@ public class SideViewJobTests
             Assert.True(chart.ujbp.Max.X - chart.ujbp.Min.X < width);
         }
     }
+
+    // Issue 48: a start on the layout that File > Exit saved holds the sidebar's windows once (Mono
+    // left the old ones of a view moved into a pane on screen: a second Legend and Options...).
+    [Fact]
+    public void TheNextStartsSideViewHoldsItsSidebarOnce()
+    {
+        new MainWindowSession().Dispose();
+        using (var s = new MainWindowSession())
+        {
+            var sidebar = s.Field<Control>("sideView").Controls.OfType<ColorLegendPanel>().Single()
+                .Controls.OfType<SidebarSettingsView>().Single();
+            IntPtr display = XOpenDisplay(null);
+            XQueryTree(display, sidebar.Handle, out _, out _, out _, out int windows);
+            XCloseDisplay(display);
+            Assert.Equal(sidebar.Controls.Cast<Control>().Count(c => c.IsHandleCreated), windows);
+        }
+    }
+
+    [DllImport("libX11")]
+    private static extern IntPtr XOpenDisplay(string name);
+
+    [DllImport("libX11")]
+    private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent,
+        out IntPtr children, out int count);
+
+    [DllImport("libX11")]
+    private static extern int XCloseDisplay(IntPtr display);
 }
