@@ -8,8 +8,8 @@ namespace LineArrayPlugin
     internal static class GeometryExtensions2
     {
         /// <summary>
-        /// Maps the 2D origin and the points (1,0) and (0,1) through the frame and then the
-        /// provider into world space. The axes are the differences from the mapped origin. The
+        /// Maps the 2D origin and the points (1,0) and (0,1) through the frame and then into the
+        /// provider's own coordinates. The axes are the differences from the mapped origin. The
         /// (1,0) direction comes before the (0,1) direction in both constructors.
         /// </summary>
         public static CoordinateFrame ToCoordinateFrame(this FrameProvider frameProvider, CoordinateFrame frame)

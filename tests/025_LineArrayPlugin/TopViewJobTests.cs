@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -104,6 +105,26 @@ public class TopViewJobTests
                 Assert.False(drawn(new PointF(0, 0)));
             }
             Assert.Equal(-10, new SoundSourceGeometryCalculator().ToEulerAngles(source.Controller.Owner.Rotation).Beta * 180 / Math.PI, 3);
+        }
+    }
+
+    // A source yawed 30 degrees shows its box (0.6 m deep from its anchor) along its aim: the
+    // middle of the box's outline lies 30 degrees from the plan's x axis, as its aim line does.
+    [Fact]
+    public void AYawedSourcesBoxLiesAlongItsAim()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var source = s.NewSource(MappingTests.Definition("L1.gll", "name = L1", "manufacturer = Acme", "kind = line", "box = L1, 130, 90, 10, 0.6, 0.4, 0.6", "splay = L1, 0, 2, 5"), new StateStoreImpl());
+            ((SourceBase)source).Mode.Azimuth = new Angle2(30.0);
+            s.Add(source);
+            var top = s.Field<TopViewDockContent>("topView");
+            var chart = (ChartContainer)MappingJobTests.Private<ISignalHolder>(top, "sourceVisuals").Input;
+            Func<ChildItem, IEnumerable<ChildItem>> below = null;
+            below = item => new[] { item }.Concat(((item as VisuBase)?.Children ?? (item as OverlayBase)?.Visus ?? new ChildItem[0]).SelectMany(below));
+            var box = chart.Elements.SelectMany(below).OfType<SoundSourceShiftedOutline>()
+                .SelectMany(visual => visual.Shapes).SelectMany(shape => shape.Points).ToList();
+            Assert.Equal(30, Math.Atan2(box.Average(point => point.Y), box.Average(point => point.X)) * 180 / Math.PI, 3);
         }
     }
 

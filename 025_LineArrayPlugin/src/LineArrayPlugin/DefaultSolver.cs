@@ -111,6 +111,12 @@ namespace LineArrayPlugin
             return Transform(point);
         }
 
+        /// <summary>
+        /// Through CoordinateSource the first commit's ToCoordinateFrame takes a view's plane into
+        /// this frame (for the sources' box outlines), as HeightLimitedSource does by wdlv.
+        /// </summary>
+        Point3D CoordinateSource.ToWorld(Point3D point) => wdlv(point);
+
         public Point3D ToPosition(Point3D point)
         {
             return Transform(point);
@@ -367,7 +373,8 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// A placed frame as the geometry helpers read it: its mapping to the world (wdlw, also
-    /// ToWorld), its turn (mtgm) and its change event (yogo).
+    /// ToWorld of a Vector3) and back (wdlv, also ToWorld of a Point3D), its turn (mtgm) and its
+    /// change event (yogo).
     /// </summary>
     internal interface CoordinateSource
     {
