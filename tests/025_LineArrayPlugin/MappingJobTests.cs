@@ -171,7 +171,8 @@ public class MappingJobTests
 
     // A relative map over 6 dB, drawn scaled onto the plan, paints each pixel in a colour of its
     // legend (blue, cyan, lime, yellow, red and the blends between neighbours: one channel
-    // full, one empty), not blends of its cells with their neighbours or cleared cells.
+    // full, one empty), not blends of its cells with their neighbours or cleared cells, with
+    // the paint's clip set as on screen.
     [Fact]
     public void TheRelativeMapPaintsOnlyColoursOfItsLegend()
     {
@@ -188,6 +189,7 @@ public class MappingJobTests
                 using (var map = new Bitmap(top.ClientSize.Width, top.ClientSize.Height))
                 using (var graphics = Graphics.FromImage(map))
                 {
+                    graphics.SetClip(new Rectangle(Point.Empty, map.Size));
                     graphics.Transform = (System.Drawing.Drawing2D.Matrix)typeof(TopViewDockContent).GetMethod("PlanToPixels", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(top, null);
                     var area = new Rectangle(Point.Empty, map.Size);
                     top.PaintView(new PaintContext(new PaintEventArgs(graphics, area), false), area, Permissions.wapo);
