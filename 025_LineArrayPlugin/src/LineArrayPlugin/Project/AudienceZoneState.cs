@@ -90,18 +90,9 @@ namespace LineArrayPlugin
             Resized?.Invoke(this, new FlagWithState(false, null));
         }
 
-        /// <summary>
-        /// Drops what a new mapping resolution (MainWindow's only call) makes stale and keeps the
-        /// zones: each area forgets what it took from the zone (Flush, as the mapping's
-        /// LevelSpectraWatcher does when an area's levels are gone). The map itself is made again
-        /// on the new grid by the mapping's own resolution notice (HighestLevelIntervalModel).
-        /// </summary>
         public new void Clear()
         {
-            foreach (IElement2 element in GetItems())
-            {
-                element.Flush();
-            }
+            // A new resolution (MainWindow's only call) keeps the zones; the mapping remaps them itself.
         }
 
         public new void LoadFrom(SourceTarget store, string prefix)
