@@ -1859,8 +1859,8 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// The levels of the points the statistics count (their mask) whose cell of the map (the
-        /// grid's spacing wide, as the map paints it) reaches into a zone.
+        /// The levels of the points the statistics count (their mask) whose cell of the map (its
+        /// finest grid's step wide, as the map paints it) reaches into a zone.
         /// </summary>
         private List<double> ZoneLevels(MappingLevelsState levels)
         {
@@ -1869,10 +1869,11 @@ namespace LineArrayPlugin
             {
                 return inZones;
             }
-            float cell = (float)MainWindow.AppSettings.HighestLevelInterval;
             List<Region> zones = project.Nodes.Select(zone => new Region(zone.GetPath())).ToList();
             foreach (BeamMarker marker in levels.Layout.Markers)
             {
+                int step = marker.Alignment.FindHighestSetBit().GetWeight();
+                float cell = (float)(step * MainWindow.AppSettings.HighestLevelInterval);
                 RectangleF around = new RectangleF((float)marker.Position.X - cell / 2, (float)marker.Position.Y - cell / 2, cell, cell);
                 if (((int)marker.Alignment & (int)levels.Layout.Mask) > 0 && !double.IsNaN(marker.Level) && zones.Any(zone => zone.IsVisible(around)))
                 {

@@ -393,7 +393,9 @@ public class MappingJobTests
     }
 
     // Options... > Cancel leaves the mapped zone as it was; a new mapping resolution (as the
-    // options' grid sets it) keeps the zone and maps it again on the coarser grid.
+    // options' grid sets it) keeps the zone and maps it again on the coarser grid, whose 9 m
+    // cells cover the zone (around the points at 0, 9 and 18 m); the legend spans the cell
+    // reaching 2.5 m into it from the point under the box (97.8 dB).
     [Fact]
     public void OptionsKeepTheZoneAndANewResolutionMapsItAgain()
     {
@@ -405,7 +407,7 @@ public class MappingJobTests
             {
                 var top = s.Field<TopViewDockContent>("topView");
                 var toolbar = MapOneBoxOverOneZone(s, () => { });
-                Color unmapped = ZoneCentre(top);
+                Color unmapped = ZoneCentre(top), bare = ZoneCentre(top, 5);
                 Tick(s, toolbar);
                 Assert.True(WaitFor(s, () => ZoneCentre(top) != unmapped));
                 ModalWindows.Answer(DialogResult.Cancel, () => s.Click("optionsToolStripMenuItem"));
@@ -415,6 +417,8 @@ public class MappingJobTests
                 MainWindow.AppSettings.MappingSettingsResolution = 2;
                 Assert.Single(s.Project.Nodes);
                 Assert.True(WaitFor(s, () => ZoneCentre(top) != mapped && ZoneCentre(top) != unmapped));
+                Assert.All(new[] { 2.5f, 5, 14, 17.5f }, x => Assert.NotEqual(bare, ZoneCentre(top, x)));
+                Assert.InRange(s.Window.ColorSpectrum.Origin().Maximum, 97f, 98f);
             });
         }
         finally

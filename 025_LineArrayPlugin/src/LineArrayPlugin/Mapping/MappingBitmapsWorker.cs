@@ -7,8 +7,8 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// Paints the top view's level map in the background (ICalculatorHost): for a request
-    /// (Attach) it colours, for each height band of the markers, a cell of the request's
-    /// resolution around every marker of the peak mask (a marker of a coarser grid too carries
+    /// (Attach) it colours, for each height band of the markers, a cell of the band's finest grid's
+    /// step around every marker of the peak mask (a marker of a coarser grid too carries
     /// the finer grids' bits, as the level statistics count it) by its level, and tells the
     /// bitmaps (Changed) once done.
     /// A marker's level is its computed one, else the Calculator's value for it. With Relative,
@@ -54,18 +54,21 @@ namespace LineArrayPlugin
                 double level = marker.HasData || calculator == null ? marker.Level : calculator(marker);
                 levels[marker] = level;
             }
-            double minX = markers.Min(marker => marker.Position.X) - resolution / 2;
-            double maxX = markers.Max(marker => marker.Position.X) + resolution / 2;
-            double minY = markers.Min(marker => marker.Position.Y) - resolution / 2;
-            double maxY = markers.Max(marker => marker.Position.Y) + resolution / 2;
+            // A band's cells span its finest grid's step, its weight times the resolution (GridSink).
+            double reach = resolution * markers.Max(m => m.Alignment.FindHighestSetBit().GetWeight()) / 2;
+            double minX = markers.Min(marker => marker.Position.X) - reach;
+            double maxX = markers.Max(marker => marker.Position.X) + reach;
+            double minY = markers.Min(marker => marker.Position.Y) - reach;
+            double maxY = markers.Max(marker => marker.Position.Y) + reach;
             double scale = Math.Min(1 / resolution, MaxSide / Math.Max(maxX - minX, maxY - minY));
             int width = Math.Max(1, (int)Math.Ceiling((maxX - minX) * scale));
             int height = Math.Max(1, (int)Math.Ceiling((maxY - minY) * scale));
-            int cell = Math.Max(1, (int)Math.Ceiling(resolution * scale));
             BitmapCache cache = new BitmapCache(new RectangleF((float)minX, (float)minY, (float)(maxX - minX), (float)(maxY - minY)));
             foreach (IGrouping<Alignment4, BeamMarker> band in markers.Where(marker => (marker.Alignment & source.Peak) != 0).GroupBy(marker => marker.Alignment))
             {
                 Bitmap bitmap = new Bitmap(width, height);
+                int step = band.Key.FindHighestSetBit().GetWeight();
+                int cell = Math.Max(1, (int)Math.Ceiling(step * resolution * scale));
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
                     graphics.Clear(Color.Transparent);
