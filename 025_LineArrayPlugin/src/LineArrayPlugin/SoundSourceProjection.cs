@@ -10,8 +10,8 @@ namespace LineArrayPlugin
     /// projection, its bounds cover the horizontal extent of every sound source, zone, receiver
     /// and line segment cut by the plane, and heights from 0 (or the source's lowest point, when
     /// it hangs below the floor) up to the global max height. The bounds setting (the side view's
-    /// settings: switches and pixel distances) sets no limit of the section. They are recomputed whenever the height or a tracked collection changes;
-    /// Updated tells that the frame moved.
+    /// settings: switches and pixel distances) sets no limit of the section. They are recomputed
+    /// whenever the height or a tracked collection changes; Updated tells that the frame moved.
     /// </summary>
     internal class SoundSourceProjection : IProvidedItem, IDisposable
     {

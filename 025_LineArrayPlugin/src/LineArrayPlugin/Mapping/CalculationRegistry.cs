@@ -68,8 +68,9 @@ namespace LineArrayPlugin
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
                 graphics.Clear(Color.Transparent);
-                // A marker stands for a cell as wide as its finest band's spacing; the coarse
-                // cells are painted first, so the finer ones lie over them.
+                // A marker stands for a cell as wide as its coarsest band's spacing (FindLowestSetBit
+                // starts at the coarsest); the coarse cells are painted first, so the finer ones lie
+                // over them.
                 foreach (BeamMarker marker in markers.OrderByDescending(m => m.Alignment.FindLowestSetBit().GetWeight()))
                 {
                     if (cancelled())
