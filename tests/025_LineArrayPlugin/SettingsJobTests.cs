@@ -171,8 +171,9 @@ public class SettingsJobTests
         }
     }
 
-    // Options > Cancel, nothing changed, leaves the time-of-arrival tab shown (issue 48: the
-    // settings reloaded raised expert mode's notice, and without expert mode that hid the tab).
+    // Options > Cancel leaves the time-of-arrival tab shown, with nothing changed (issue 48: the
+    // settings reloaded raised expert mode's notice, and without expert mode that hid the tab) and
+    // after expert mode was switched on in the grid (issue 52: putting it back hid the tab).
     [Fact]
     public void OptionsCancelLeavesTheTimeOfArrivalTabShown()
     {
@@ -185,9 +186,17 @@ public class SettingsJobTests
             {
                 var view = s.Field<WeifenLuo.WinFormsUI.Docking.DockContent>("timeOfArrivalView");
                 Assert.False(view.IsHidden);
-                Answer<OptionsDialog>(dialog => dialog.AcceptButton = dialog.CancelButton,
-                    () => s.Click("optionsToolStripMenuItem"));
-                Assert.False(view.IsHidden);
+                foreach (bool expertMode in new[] { false, true })
+                {
+                    Answer<OptionsDialog>(dialog =>
+                    {
+                        object settings = Control<PropertyGrid>(dialog, "settingsGrid").SelectedObject;
+                        TypeDescriptor.GetProperties(settings)["ExpertMode"].SetValue(settings, expertMode);
+                        dialog.AcceptButton = dialog.CancelButton;
+                    }, () => s.Click("optionsToolStripMenuItem"));
+                    Assert.False(view.IsHidden);
+                    Assert.False(Settings.ExpertMode);
+                }
             }
         }
         finally

@@ -9,10 +9,10 @@ using FocusSettings = BRASATRA.Focus.Properties.Settings;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The options dialog: the program's settings (a property grid over Settings.Default), the
-    /// language and the options value of the main window. bmjm opens it at the page a view asked
-    /// for (the charts' pages, the level view's axes, the top view's). OK saves the settings and
-    /// sets the language and value; Cancel puts back the settings that the dialog changed.
+    /// The options dialog: the program's settings (a property grid over a copy of Settings.Default),
+    /// the language and the options value of the main window. bmjm opens it at the page a view asked
+    /// for (the charts' pages, the level view's axes, the top view's). OK writes the settings changed
+    /// in the grid, saves them and sets the language and value; Cancel writes nothing.
     /// </summary>
     internal class OptionsDialog : Form
     {
@@ -22,6 +22,7 @@ namespace LineArrayPlugin
         private readonly PropertyGrid settingsGrid = new PropertyGrid { Dock = DockStyle.Fill };
         private readonly TextBox language = new TextBox { Dock = DockStyle.Top };
         private readonly Dictionary<string, object> before = new Dictionary<string, object>();
+        private readonly FocusSettings edited = new FocusSettings();
         private readonly NumericUpDown value = new NumericUpDown { Dock = DockStyle.Top, DecimalPlaces = 2, Minimum = decimal.MinValue, Maximum = decimal.MaxValue };
 
         public OptionsDialog(IValueSource options, IProjectInfo projectInfo, INamed languageSelector)
@@ -33,9 +34,9 @@ namespace LineArrayPlugin
             Size = new Size(520, 560);
             StartPosition = FormStartPosition.CenterParent;
 
-            settingsGrid.SelectedObject = FocusSettings.Default;
             foreach (SettingsProperty setting in FocusSettings.Default.Properties)
-                before[setting.Name] = FocusSettings.Default[setting.Name];
+                edited[setting.Name] = before[setting.Name] = FocusSettings.Default[setting.Name];
+            settingsGrid.SelectedObject = edited;
             TabPage settingsPage = new TabPage("Settings");
             settingsPage.Controls.Add(settingsGrid);
             pages.TabPages.Add(settingsPage);
@@ -80,12 +81,13 @@ namespace LineArrayPlugin
         {
             if (DialogResult != DialogResult.OK)
             {
-                // Only these: a setting written anew raises its change notice, unchanged or not.
-                foreach (var setting in before.Where(s => !Equals(FocusSettings.Default[s.Key], s.Value)))
-                    FocusSettings.Default[setting.Key] = setting.Value;
                 return;
             }
 
+            // Only those changed in the grid: a setting written raises its change notice, and a
+            // notice's handler may write others (leaving expert mode records the views shown).
+            foreach (var setting in before.Where(s => !Equals(edited[s.Key], s.Value)))
+                FocusSettings.Default[setting.Key] = edited[setting.Key];
             if (languageSelector != null)
             {
                 // The language applied is kept for the next start (OnSettingsLoaded applies it).
