@@ -77,6 +77,8 @@ namespace LineArrayPlugin
         private IConnector3 handleConnector;
         private IRowSource handleRows;
         private BitmapCache levelMap;
+        // The levels the colour scale was last set from, set again when a map on another grid comes.
+        private ILayoutInfo scaledLevels;
         private INotice hoverNotice;
         // The manual colour scale's own range while a relative map moves the scale.
         private ColorBlendSettings manualRange;
@@ -1819,6 +1821,7 @@ namespace LineArrayPlugin
         /// </summary>
         private void ScaleColorSpectrum(ILayoutInfo levels)
         {
+            scaledLevels = levels;
             bool automatic = MainWindow.AppSettings.MappingSettingsWeighting == 2
                 ? MainWindow.AppSettings.MappingColorSpectrumAutoSNRatio
                 : MainWindow.AppSettings.MappingColorSpectrumAutoDirectSPL;
@@ -1860,12 +1863,13 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The levels of the points the statistics count (their mask) whose cell of the map (its
-        /// finest grid's step wide, as the map paints it) reaches into a zone.
+        /// finest grid's step wide, by the shown map's resolution, as the map paints it) reaches
+        /// into a zone; none before a map is shown.
         /// </summary>
         private List<double> ZoneLevels(MappingLevelsState levels)
         {
             var inZones = new List<double>();
-            if (levels == null || project == null)
+            if (levels == null || project == null || levelMap == null)
             {
                 return inZones;
             }
@@ -1873,7 +1877,7 @@ namespace LineArrayPlugin
             foreach (BeamMarker marker in levels.Layout.Markers)
             {
                 int step = marker.Alignment.FindHighestSetBit().GetWeight();
-                float cell = (float)(step * MainWindow.AppSettings.HighestLevelInterval);
+                float cell = (float)(step * levelMap.Resolution);
                 RectangleF around = new RectangleF((float)marker.Position.X - cell / 2, (float)marker.Position.Y - cell / 2, cell, cell);
                 if (((int)marker.Alignment & (int)levels.Layout.Mask) > 0 && !double.IsNaN(marker.Level) && zones.Any(zone => zone.IsVisible(around)))
                 {
@@ -1886,11 +1890,18 @@ namespace LineArrayPlugin
 
         private void SetLevelMap(BitmapCache cache)
         {
+            // The grid's spacing is read once (HighestLevelIntervalModel): the levels come before
+            // the first map, whose resolution the legend then takes.
+            bool regridded = cache != null && cache.Resolution != levelMap?.Resolution;
             if (levelMap != null && !ReferenceEquals(levelMap, cache))
             {
                 levelMap.Dispose();
             }
             levelMap = cache;
+            if (regridded)
+            {
+                ScaleColorSpectrum(scaledLevels);
+            }
             RefreshColorLegend();
         }
 

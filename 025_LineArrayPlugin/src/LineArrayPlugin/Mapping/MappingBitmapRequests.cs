@@ -93,15 +93,22 @@ namespace LineArrayPlugin
     {
         private readonly Dictionary<Alignment4, Bitmap> bitmaps = new Dictionary<Alignment4, Bitmap>();
 
-        public BitmapCache(RectangleF area)
+        public BitmapCache(RectangleF area, double resolution)
         {
             Area = area;
+            Resolution = resolution;
         }
 
         /// <summary>
         /// The area (in m) the bitmaps cover.
         /// </summary>
         public RectangleF Area { get; private set; }
+
+        /// <summary>
+        /// The resolution (in m) the cells were painted by, the grid's spacing: a band's cells are its
+        /// finest grid's weight times it.
+        /// </summary>
+        public double Resolution { get; private set; }
 
         public IEnumerable<Alignment4> Bands => bitmaps.Keys;
 

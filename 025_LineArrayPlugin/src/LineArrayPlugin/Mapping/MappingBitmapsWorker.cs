@@ -46,7 +46,7 @@ namespace LineArrayPlugin
             double resolution = source.Resolution > 0 ? source.Resolution : 1;
             if (markers.Count == 0)
             {
-                return new BitmapCache(RectangleF.Empty);
+                return new BitmapCache(RectangleF.Empty, resolution);
             }
             Dictionary<BeamMarker, double> levels = new Dictionary<BeamMarker, double>();
             foreach (BeamMarker marker in markers)
@@ -63,7 +63,8 @@ namespace LineArrayPlugin
             double scale = Math.Min(1 / resolution, MaxSide / Math.Max(maxX - minX, maxY - minY));
             int width = Math.Max(1, (int)Math.Ceiling((maxX - minX) * scale));
             int height = Math.Max(1, (int)Math.Ceiling((maxY - minY) * scale));
-            BitmapCache cache = new BitmapCache(new RectangleF((float)minX, (float)minY, (float)(maxX - minX), (float)(maxY - minY)));
+            RectangleF area = new RectangleF((float)minX, (float)minY, (float)(maxX - minX), (float)(maxY - minY));
+            BitmapCache cache = new BitmapCache(area, resolution);
             foreach (IGrouping<Alignment4, BeamMarker> band in markers.Where(marker => (marker.Alignment & source.Peak) != 0).GroupBy(marker => marker.Alignment))
             {
                 Bitmap bitmap = new Bitmap(width, height);
