@@ -37,21 +37,29 @@ public class MappingTests
         return SystemFileLoader.LoadSystemBytes(Encoding.UTF8.GetBytes(string.Join("\n", lines.Concat(new[] { "logo = " + logo }))), fileName);
     }
 
-    [Fact]
-    public void TheLevelOfOneSourceOverOneZoneFallsSixDecibelsPerDoublingOfDistance()
+    /// <summary>
+    /// One flat box (100 dB at 1 m) standing at the origin, built as the source factory builds it
+    /// below the licence check (which refuses every source here).
+    /// </summary>
+    private static IWorkspaceItem NewBox(ProjectModel project, SystemDefinitionRepository systemDefinitions,
+        IObjectCollection selection)
     {
-        var project = NewProject(out var systemDefinitions, out var selection);
-        // One flat box (100 dB at 1 m) standing at the origin, built as the source factory builds
-        // it below the licence check (which refuses every source here), and mapped.
         var tile = systemDefinitions.Wrap(Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100"), true);
         var placement = (RenderContext)project.Canvas.Settings;
         var reference = new ChannelInfo2(1, true, placement.StartOffset);
         reference.Channels[0].SetSpectrum((SoundPath)placement.Spectrum.Clone());
         reference.Refresh();
-        var box = new SoundSourceBuilderFactory(new ChainFactory(), new ExportDialogImpl(), new MessageBoxFactory()).Build(tile,
+        return new SoundSourceBuilderFactory(new ChainFactory(), new ExportDialogImpl(), new MessageBoxFactory()).Build(tile,
             new ImplementationCreator().CreateGroup(SystemDefinitionRepository.GetAcousticModel(tile.Data.Data)), placement,
             new FilterStage(project.Options, reference).OutputBuffer, reference, project.Options, selection);
-        project.ydqy = new List<IWorkspaceItem> { box };
+    }
+
+    [Fact]
+    public void TheLevelOfOneSourceOverOneZoneFallsSixDecibelsPerDoublingOfDistance()
+    {
+        var project = NewProject(out var systemDefinitions, out var selection);
+        // One flat box at the origin, mapped.
+        project.ydqy = new List<IWorkspaceItem> { NewBox(project, systemDefinitions, selection) };
         // A zone 2 m to 18 m in front of it, added as the top view adds one.
         var zone = AudienceZoneState.CreateZone("Rectangle");
         zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
@@ -87,5 +95,32 @@ public class MappingTests
         // Level + 20 lg(distance) is the same everywhere: a point twice as far is 6.02 dB lower.
         var reduced = mapped.Select(point => point.Levels[0] + 20 * Math.Log10(Math.Sqrt(point.Position.X * point.Position.X + point.Position.Y * point.Position.Y + point.Position.Z * point.Position.Z))).ToList();
         Assert.All(reduced, value => Assert.InRange(value, reduced[0] - 0.01, reduced[0] + 0.01));
+    }
+
+    [Fact]
+    public void AResultWithAnInputSkippedIsNotKeptForTheNextCalculation()
+    {
+        var project = NewProject(out var systemDefinitions, out var selection);
+        var box = NewBox(project, systemDefinitions, selection);
+        // The box as a worker reads it while a pitch change rebuilds its paths: first the key of
+        // its input from before the rebuild (keys are compared by reference), then its keys.
+        var stale = new[] { new SurfaceMaterial("Array 1") };
+        var keyed = (IKeyedCollection)box;
+        var source = Fake.Of<IKeyedCollection>(("Keys", (Func<IEnumerable<SurfaceMaterial>>)(() => stale ?? keyed.Keys)),
+            ("Insert", (Func<SurfaceMaterial, IEnumerable<Point3D>, Spectrum, IPathRef, PathCandidate>)keyed.Insert),
+            ("Payload", box));
+
+        // A point 10 m in front, calculated twice at the same pose as SpectrumMappingCalculation asks.
+        var inputs = new SpectraAndDelays(box.Cursor, box.Anchor);
+        var calculator = new CachedCalculatorFactory(new LruCalculationCacheFactory(), new NullCalculationCacheFactory())
+            .CreateFactory();
+        var point = new List<BeamMarker> { new BeamMarker(new Vector32(10, 0, 0), default, null) };
+        Func<double> level = () => calculator.Prepare(source, point, inputs.SpectraDataObject.Spectra.First().Frequencies,
+            inputs.SpectraDataObject.Spectra, inputs.SoundSourceDelays.GetValues(), new ProjectStateObserver(project).Bounds,
+            new ProjectDataObject(project).Value).Levels[0][0].kypu;
+        Assert.Equal(0, level());
+        // The next one, with the box's own key, computes the level anew: 100 dB at 1 m is 80 dB at 10 m.
+        stale = null;
+        Assert.Equal(80, 20 * Math.Log10(level()), 2);
     }
 }

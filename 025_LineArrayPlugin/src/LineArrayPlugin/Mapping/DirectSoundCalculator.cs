@@ -14,7 +14,8 @@ namespace LineArrayPlugin
     /// seconds (Delays, NaN when no input reaches it) and the pressure magnitudes on the result
     /// frequencies (Levels: the power mean of the calculation frequencies within each result
     /// band). Results are kept in the cache by a key over all inputs, the source's engine state
-    /// included.
+    /// included; a result from which an input was skipped (a key the source no longer has, as
+    /// while it rebuilds its paths) is not kept, so the next call computes it anew.
     /// </summary>
     internal class DirectSoundCalculator : IWorkerFactory
     {
@@ -41,13 +42,18 @@ namespace LineArrayPlugin
                 return cached.Value;
             }
 
-            var result = Calculate(collection, devices, spectrum, paths, weights, reference, offset);
-            cache.Write(key, result);
+            var result = Calculate(collection, devices, spectrum, paths, weights, reference, offset, out bool complete);
+            if (complete)
+            {
+                cache.Write(key, result);
+            }
             return result;
         }
 
-        private static CalculationResult Calculate(IKeyedCollection collection, IList<IDeviceInfo> devices, Spectrum spectrum, IList<SoundPath> paths, IList<double> weights, IPathRef reference, Spectrum offset)
+        private static CalculationResult Calculate(IKeyedCollection collection, IList<IDeviceInfo> devices, Spectrum spectrum,
+            IList<SoundPath> paths, IList<double> weights, IPathRef reference, Spectrum offset, out bool complete)
         {
+            complete = true;
             var positions = devices.Select(device => device.Position.Convert()).ToList();
             var sums = devices.Select(device => new SoundPath(spectrum)).ToList();
             var arrivals = Enumerable.Repeat(double.PositiveInfinity, devices.Count).ToArray();
@@ -58,6 +64,7 @@ namespace LineArrayPlugin
                 PathCandidate candidate = collection.Insert(keys[input], positions, spectrum, reference);
                 if (!candidate.IsContained)
                 {
+                    complete = false;
                     continue;
                 }
 
