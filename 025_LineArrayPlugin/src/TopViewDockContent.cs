@@ -77,7 +77,7 @@ namespace LineArrayPlugin
         private IConnector3 handleConnector;
         private IRowSource handleRows;
         private BitmapCache levelMap;
-        // The levels the colour scale was last set from, set again when a map on another grid comes.
+        // The levels the colour scale was last set from, set again when the first map after none comes.
         private ILayoutInfo scaledLevels;
         private INotice hoverNotice;
         // The manual colour scale's own range while a relative map moves the scale.
@@ -1023,20 +1023,23 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// The object under the pixel: the selected one first, then receivers, sources, lines and
-        /// zones. A zone is hit inside it or within a few pixels of its areas, a line within a few
-        /// pixels of it (their own tests), another object where its outline, taken to pixels,
-        /// passes within a few pixels. A source is hit within half a metre (or a few pixels) of
-        /// where it stands, as a line array has no outline in the plan.
+        /// zones, but a selected zone only first among the zones, so what stands in it is hit. A
+        /// zone is hit inside it or within a few pixels of its areas, a line within a few pixels
+        /// of it (their own tests), another object where its outline, taken to pixels, passes
+        /// within a few pixels. A source is hit within half a metre (or a few pixels) of where it
+        /// stands, as a line array has no outline in the plan.
         /// </summary>
         private ShapeElement HitTest(Point pixel)
         {
             PointF point = ToPlan(pixel);
             double tolerance = HitPixels / PixelsPerPlanX;
             double sourceRadius = Math.Max(0.5, 2 * tolerance);
-            IEnumerable<ShapeElement> candidates = new[] { project.Parameters as ShapeElement }
+            ShapeElement selected = project.Parameters as ShapeElement;
+            IEnumerable<ShapeElement> candidates = new[] { selected }.Where(shape => !(shape is AudienceZoneBase))
                 .Concat(project.Strokes)
                 .Concat(project.Views.OfType<ShapeElement>())
                 .Concat(project.ItemSet.Items)
+                .Concat(new[] { selected }.OfType<AudienceZoneBase>())
                 .Concat(project.Nodes.AsEnumerable().Reverse());
             using (Matrix toPixels = PlanToPixels())
             using (Pen pen = new Pen(Color.Black, 2f * HitPixels))
@@ -1096,7 +1099,9 @@ namespace LineArrayPlugin
             {
                 return null;
             }
-            return HandlesOf(selected, 1 / PixelsPerPlanX).FirstOrDefault(handle => IsUnder(handle.X, handle.Y, pixel));
+            // A hidden handle (a zone's move handle, at its centre) gives way to another object there.
+            ShapeElement hit = HitTest(pixel);
+            return HandlesOf(selected, 1 / PixelsPerPlanX).FirstOrDefault(handle => IsUnder(handle.X, handle.Y, pixel) && (handle.isActive || hit == null || hit == selected));
         }
 
         /// <summary>
@@ -1892,13 +1897,13 @@ namespace LineArrayPlugin
         {
             // The grid's spacing is read once (HighestLevelIntervalModel): the levels come before
             // the first map, whose resolution the legend then takes.
-            bool regridded = cache != null && cache.Resolution != levelMap?.Resolution;
+            bool firstMap = cache != null && levelMap == null;
             if (levelMap != null && !ReferenceEquals(levelMap, cache))
             {
                 levelMap.Dispose();
             }
             levelMap = cache;
-            if (regridded)
+            if (firstMap)
             {
                 ScaleColorSpectrum(scaledLevels);
             }

@@ -392,11 +392,11 @@ public class MappingJobTests
         });
     }
 
-    // Options... > Cancel leaves the mapped zone as it was; a new mapping resolution (as the
-    // options' grid sets it) keeps the zone and maps it again on the coarser grid, whose 9 m
-    // cells cover the zone (around the points at 0, 9 and 18 m); the legend spans the cell
-    // reaching 2.5 m into it from the point under the box (97.8 dB), also after a new
-    // HighestLevelInterval with OK (the grid keeps the spacing it was made with until a restart).
+    // Options... > Cancel leaves the mapped zone as it was; a new mapping resolution keeps the
+    // zone and maps it again on the coarser grid, whose 9 m cells cover the zone (around the
+    // points at 0, 9 and 18 m); the legend spans the cell reaching 2.5 m into it from the point
+    // under the box (97.8 dB), also after HighestLevelInterval is changed in the options' grid
+    // and OK pressed (the grid keeps the spacing it was made with until a restart).
     [Fact]
     public void OptionsKeepTheZoneAndANewResolutionMapsItAgain()
     {
@@ -415,8 +415,12 @@ public class MappingJobTests
                 ModalWindows.Answer(DialogResult.Cancel, () => s.Click("optionsToolStripMenuItem"));
                 Assert.Single(s.Project.Nodes);
                 Color mapped = ZoneCentre(top);
-                MainWindow.AppSettings.HighestLevelInterval = interval / 3;
-                ModalWindows.Answer(DialogResult.OK, () => s.Click("optionsToolStripMenuItem"));
+                ModalWindows.Visit(form =>
+                {
+                    object settings = ModalWindows.Descendants(form).OfType<PropertyGrid>().Single().SelectedObject;
+                    System.ComponentModel.TypeDescriptor.GetProperties(settings)["HighestLevelInterval"].SetValue(settings, interval / 3);
+                }, () => s.Click("optionsToolStripMenuItem"));
+                Assert.Equal(interval / 3, MainWindow.AppSettings.HighestLevelInterval);
 
                 MainWindow.AppSettings.MappingSettingsResolution = 2;
                 Assert.Single(s.Project.Nodes);

@@ -237,6 +237,34 @@ public class TopViewJobTests
         }
     }
 
+    // A click on a receiver or a source inside the selected zone selects it, and a click elsewhere
+    // in the zone selects the zone again (issue 55: the selected zone shadowed all in it).
+    [Fact]
+    public void AClickOnAReceiverOrSourceInsideTheSelectedZoneSelectsIt()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var source = s.NewSource(MappingTests.Definition("P1.gll", "name = P1", "manufacturer = Acme", "kind = loudspeaker", "box = P1, 100, 90, 10, 0.5, 0.4, 0.5"), new StateStoreImpl());
+            s.Add(source);
+            var receiver = new ReceiverModel { Position = new PointF(4.98f, 3), Z = 1.2 };
+            s.Project.AddStroke(receiver);
+            var zone = AudienceZoneState.CreateZone("Rectangle");
+            zone.Drag(new PointF(-11, 7), new PointF(11, -7), null, false);
+            s.Project.Diagram.Add(zone);
+            s.Click("scaleToFitToolStripMenuItem");
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            s.Pump();
+            foreach (var (at, selected) in new[] { (new PointF(4.98f, 3), (object)receiver), (new PointF(0, 0), source) })
+            {
+                Drag(top, new PointF(-6, -4), new PointF(-6, -4));
+                Assert.Same(zone, s.Project.Parameters);
+                Drag(top, at, at);
+                Assert.Same(selected, s.Project.Parameters);
+            }
+        }
+    }
+
     // The colour legend is as wide as its numbers: a level of 100 dB and more is not cut.
     [Fact]
     public void TheLegendHoldsLevelsOfAHundredDecibels()

@@ -35,7 +35,9 @@ namespace LineArrayPlugin
             StartPosition = FormStartPosition.CenterParent;
 
             foreach (SettingsProperty setting in FocusSettings.Default.Properties)
+            {
                 edited[setting.Name] = before[setting.Name] = FocusSettings.Default[setting.Name];
+            }
             settingsGrid.SelectedObject = edited;
             TabPage settingsPage = new TabPage("Settings");
             settingsPage.Controls.Add(settingsGrid);
@@ -87,7 +89,9 @@ namespace LineArrayPlugin
             // Only those changed in the grid: a setting written raises its change notice, and a
             // notice's handler may write others (leaving expert mode records the views shown).
             foreach (var setting in before.Where(s => !Equals(edited[s.Key], s.Value)))
+            {
                 FocusSettings.Default[setting.Key] = edited[setting.Key];
+            }
             if (languageSelector != null)
             {
                 // The language applied is kept for the next start (OnSettingsLoaded applies it).
