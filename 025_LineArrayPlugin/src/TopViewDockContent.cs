@@ -1092,7 +1092,8 @@ namespace LineArrayPlugin
             }
         }
 
-        private DragHandle HandleAt(Point pixel)
+        /// <summary>The selected object's handle under the pixel; hit is the object there (HitTest).</summary>
+        private DragHandle HandleAt(Point pixel, ShapeElement hit)
         {
             ShapeElement selected = project.Parameters as ShapeElement;
             if (selected == null)
@@ -1100,7 +1101,6 @@ namespace LineArrayPlugin
                 return null;
             }
             // A hidden handle (a zone's move handle, at its centre) gives way to another object there.
-            ShapeElement hit = HitTest(pixel);
             return HandlesOf(selected, 1 / PixelsPerPlanX).FirstOrDefault(handle => IsUnder(handle.X, handle.Y, pixel) && (handle.isActive || hit == null || hit == selected));
         }
 
@@ -1183,10 +1183,10 @@ namespace LineArrayPlugin
                 BeginEdit();
                 return;
             }
-            dragHandle = HandleAt(e.Location);
+            ShapeElement hit = HitTest(e.Location);
+            dragHandle = HandleAt(e.Location, hit);
             if (dragHandle == null)
             {
-                ShapeElement hit = HitTest(e.Location);
                 if (hit == null)
                 {
                     chart.StartPan(e.Button, e.Location);
@@ -1325,8 +1325,8 @@ namespace LineArrayPlugin
         private void UpdateHover(Point pixel)
         {
             PointF point = ToPlan(pixel);
-            DragHandle handle = HandleAt(pixel);
             ShapeElement hit = HitTest(pixel);
+            DragHandle handle = HandleAt(pixel, hit);
             if (handle != null)
             {
                 canvas.Cursor = handle.GetCursor(point.X, point.Y, HandleSize / PixelsPerPlanX, ModifierKeys == Keys.Control);
