@@ -1100,7 +1100,7 @@ namespace LineArrayPlugin
             {
                 return null;
             }
-            // A hidden handle (a zone's move handle, at its centre) gives way to another object there.
+            // An inactive handle (a move handle) gives way to another object under it.
             return HandlesOf(selected, 1 / PixelsPerPlanX).FirstOrDefault(handle => IsUnder(handle.X, handle.Y, pixel) && (handle.isActive || hit == null || hit == selected));
         }
 

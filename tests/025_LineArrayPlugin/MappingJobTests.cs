@@ -396,7 +396,7 @@ public class MappingJobTests
     // zone and maps it again on the coarser grid, whose 9 m cells cover the zone (around the
     // points at 0, 9 and 18 m); the legend spans the cell reaching 2.5 m into it from the point
     // under the box (97.8 dB), also after HighestLevelInterval is changed in the options' grid
-    // and OK pressed (the grid keeps the spacing it was made with until a restart).
+    // and OK pressed (the mapping grid keeps the spacing it was made with until a restart).
     [Fact]
     public void OptionsKeepTheZoneAndANewResolutionMapsItAgain()
     {

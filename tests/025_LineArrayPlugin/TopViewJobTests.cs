@@ -265,6 +265,48 @@ public class TopViewJobTests
         }
     }
 
+    // An annulus's area is measured from its inner arc (issue 58): drawn, its area ends at its
+    // outer arc, as after its depth is set to 1 in its editor (0 to 1 m); then, with the annulus
+    // selected, a click on a rectangle zone in its hole selects the rectangle, and a click on its
+    // band the annulus.
+    [Fact]
+    public void AnAnnulussAreaLiesOnItsBandAndLeavesItsHoleFree()
+    {
+        using (var s = new MainWindowSession())
+        {
+            var annulus = (Annulus)AudienceZoneState.CreateZone("Annulus");
+            annulus.Drag(new PointF(0, 0), new PointF(0, 9.91f), null, false);
+            Func<double, PointF> onAxis = r => new PointF((float)(annulus.CenterX + r * Math.Cos(annulus.Orientation.Radians)), (float)(annulus.CenterY + r * Math.Sin(annulus.Orientation.Radians)));
+            var hole = onAxis(10);
+            var rectangle = AudienceZoneState.CreateZone("Rectangle");
+            rectangle.Drag(PointF.Subtract(hole, new SizeF(2, 2)), PointF.Add(hole, new SizeF(2, 2)), null, false);
+            s.Project.Diagram.Add(rectangle);
+            s.Project.Diagram.Add(annulus);
+            Assert.Equal(annulus.Size, annulus.Layout.Elements.Single().Rotation, 6);
+            s.Click("scaleToFitToolStripMenuItem");
+            var top = s.Field<TopViewDockContent>("topView");
+            top.OverviewOpen = false;
+            s.Pump();
+
+            Drag(top, onAxis(25), onAxis(25));
+            Assert.Same(annulus, s.Project.Parameters);
+            var depth = (TextBox)PropertiesJobTests.ShownFields(s).Single(c => c.Name == "textBoxDepth");
+            depth.Text = "1";
+            foreach (char typed in "1\r")
+            {
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(depth, new object[] { new KeyPressEventArgs(typed) });
+            }
+            Assert.Equal(new[] { 0.0, 1.0 }, new[] { annulus.Layout.Elements.Single().X, annulus.Layout.Elements.Single().Rotation });
+
+            Drag(top, hole, hole);
+            Assert.Same(rectangle, s.Project.Parameters);
+            Drag(top, onAxis(20.5), onAxis(20.5));
+            Assert.Same(annulus, s.Project.Parameters);
+            Drag(top, hole, hole);
+            Assert.Same(rectangle, s.Project.Parameters);
+        }
+    }
+
     // The colour legend is as wide as its numbers: a level of 100 dB and more is not cut.
     [Fact]
     public void TheLegendHoldsLevelsOfAHundredDecibels()

@@ -90,7 +90,9 @@ namespace LineArrayPlugin
         public double Rotation
         {
             get { return end; }
-            set { end = value; Flush(); }
+            // A locked area ends within the zone's depth, also when the zone hands it its radius
+            // (ApplyRadiusToLockedElements), which is an annulus's outer radius.
+            set { end = IsLocked ? Math.Min(value, zone.Size) : value; Flush(); }
         }
 
         public double Scale
@@ -170,7 +172,9 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Whether the model point lies on the area, or no farther than tolerance from it.
+        /// Whether the model point lies on the area, or no farther than tolerance from it. In an
+        /// arc zone the area's distances are taken from the inner arc (an annulus's Thickness, 0
+        /// for a plain arc), as the zone measures them.
         /// </summary>
         public bool Intersects(double x, double y, double tolerance)
         {
@@ -179,7 +183,8 @@ namespace LineArrayPlugin
             {
                 double dx = x - arc.CenterX, dy = y - arc.CenterY;
                 double radius = Math.Sqrt(dx * dx + dy * dy);
-                if (radius < Math.Min(start, end) - tolerance || radius > Math.Max(start, end) + tolerance)
+                double along = radius - arc.Thickness;
+                if (along < Math.Min(start, end) - tolerance || along > Math.Max(start, end) + tolerance)
                 {
                     return false;
                 }
@@ -200,11 +205,12 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Keeps the area within the zone's depth; a locked area ends where the zone ends.
+        /// Keeps the area within the zone's depth (Size: an annulus's band, the radius of every
+        /// other zone); a locked area ends where the zone ends.
         /// </summary>
         public void Reflow()
         {
-            double depth = zone.Radius;
+            double depth = zone.Size;
             if (IsLocked)
             {
                 end = depth;
@@ -256,8 +262,9 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// How far along the area the point lies: 0 at its start, 1 at its end (the distance from
-        /// the centre for an arc zone, along the zone's axis otherwise).
+        /// How far along the area the point lies: 0 at its start, 1 at its end (in an arc zone the
+        /// distance from an annulus's inner arc or a plain arc's centre, along the zone's axis
+        /// otherwise).
         /// </summary>
         private double Along(double x, double y)
         {
@@ -269,7 +276,7 @@ namespace LineArrayPlugin
             if (arc != null)
             {
                 double dx = x - arc.CenterX, dy = y - arc.CenterY;
-                return (Math.Sqrt(dx * dx + dy * dy) - start) / (end - start);
+                return (Math.Sqrt(dx * dx + dy * dy) - arc.Thickness - start) / (end - start);
             }
             PointF from = Corners[4], to = Corners[5];
             double ax = to.X - from.X, ay = to.Y - from.Y;
