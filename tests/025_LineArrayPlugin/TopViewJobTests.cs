@@ -266,7 +266,8 @@ public class TopViewJobTests
     }
 
     // An annulus's area is measured from its inner arc (issue 58): drawn, its area ends at its
-    // outer arc, as after its depth is set to 1 in its editor (0 to 1 m); then, with the annulus
+    // outer arc, as after its depth is set to 1 in its editor (0 to 1 m, and its area row's End X
+    // reads 1.00 at once, issue 61); then, with the annulus
     // selected, a click on a rectangle zone in its hole selects the rectangle, and a click on its
     // band the annulus.
     [Fact]
@@ -297,6 +298,8 @@ public class TopViewJobTests
                 typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(depth, new object[] { new KeyPressEventArgs(typed) });
             }
             Assert.Equal(new[] { 0.0, 1.0 }, new[] { annulus.Layout.Elements.Single().X, annulus.Layout.Elements.Single().Rotation });
+            var row = ModalWindows.Descendants(s.Field<LogSink>("objectPropertiesView")).OfType<ReportFactoryBase.AreaEditView>().Single();
+            Assert.Equal(1.0.ToString("F2"), MappingJobTests.Private<TextBox>(row, "foregroundX").Text);
 
             Drag(top, hole, hole);
             Assert.Same(rectangle, s.Project.Parameters);

@@ -95,11 +95,14 @@ namespace LineArrayPlugin
 
         /// <summary>
         /// Rebuilds the triangles after the zone's geometry changed, and tells the listeners of
-        /// StateChanged that the area changed (Running) and is settled again (Stopped).
+        /// StateChanged that the area's start (Idle) and end (Starting) may have moved, that the
+        /// area changed (Running) and is settled again (Stopped).
         /// </summary>
         public void Invalidate()
         {
             shapes = zone.CollectMarkers(element);
+            StateChanged?.Invoke(PlaybackState.Idle);
+            StateChanged?.Invoke(PlaybackState.Starting);
             StateChanged?.Invoke(PlaybackState.Running);
             StateChanged?.Invoke(PlaybackState.Stopped);
         }
