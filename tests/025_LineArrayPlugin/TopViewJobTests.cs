@@ -267,9 +267,8 @@ public class TopViewJobTests
 
     // An annulus's area is measured from its inner arc (issue 58): drawn, its area ends at its
     // outer arc, as after its depth is set to 1 in its editor (0 to 1 m, and its area row's End X
-    // reads 1.00 at once, issue 61); then, with the annulus
-    // selected, a click on a rectangle zone in its hole selects the rectangle, and a click on its
-    // band the annulus.
+    // reads 1.00 at once, issue 61); then, with the annulus selected, a click on a rectangle zone
+    // in its hole selects the rectangle, and a click on its band the annulus.
     [Fact]
     public void AnAnnulussAreaLiesOnItsBandAndLeavesItsHoleFree()
     {
