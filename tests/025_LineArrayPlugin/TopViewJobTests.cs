@@ -267,8 +267,10 @@ public class TopViewJobTests
 
     // An annulus's area is measured from its inner arc (issue 58): drawn, its area ends at its
     // outer arc, as after its depth is set to 1 in its editor (0 to 1 m, and its area row's End X
-    // reads 1.00 at once, issue 61); then, with the annulus selected, a click on a rectangle zone
-    // in its hole selects the rectangle, and a click on its band the annulus.
+    // reads 1.00 at once, issue 61; a Start X of 0.3 typed in that row reads 0.30 and Length 0.70
+    // at once, and an End X typed there goes back to the zone's end, issue 64); then, with the
+    // annulus selected, a click on a rectangle zone in its hole selects the rectangle, and a click
+    // on its band the annulus.
     [Fact]
     public void AnAnnulussAreaLiesOnItsBandAndLeavesItsHoleFree()
     {
@@ -299,6 +301,15 @@ public class TopViewJobTests
             Assert.Equal(new[] { 0.0, 1.0 }, new[] { annulus.Layout.Elements.Single().X, annulus.Layout.Elements.Single().Rotation });
             var row = ModalWindows.Descendants(s.Field<LogSink>("objectPropertiesView")).OfType<ReportFactoryBase.AreaEditView>().Single();
             Assert.Equal(1.0.ToString("F2"), MappingJobTests.Private<TextBox>(row, "foregroundX").Text);
+            Func<string, double, string[]> typeInRow = (field, value) =>
+            {
+                var box = MappingJobTests.Private<TextBox>(row, field);
+                box.Text = value.ToString();
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+                return new[] { box.Text, MappingJobTests.Private<TextBox>(row, "length").Text };
+            };
+            Assert.Equal(new[] { 0.3.ToString("F2"), 0.7.ToString("F2") }, typeInRow("backgroundX", 0.3));
+            Assert.Equal(new[] { 1.0.ToString("F2"), 0.7.ToString("F2") }, typeInRow("foregroundX", 0.5));
 
             Drag(top, hole, hole);
             Assert.Same(rectangle, s.Project.Parameters);

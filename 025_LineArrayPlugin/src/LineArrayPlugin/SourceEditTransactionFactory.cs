@@ -84,10 +84,6 @@ namespace LineArrayPlugin
                 }
                 element.Reflow();
                 Target.Update();
-                view.SetForegroundX(Target.Foreground.X);
-                view.SetForegroundY(Target.Foreground.Y);
-                view.SetLength(LineSegmentExtensions.GetLength(Target));
-                view.SetAngle(LineSegmentExtensions.GetAngle(Target));
             }
         }
     }

@@ -85,12 +85,14 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Reports the area as changed, so the zone reflows it and the views follow.
+        /// Reports the area as changed, so the zone reflows it, and then reports the states as
+        /// Invalidate does, so the area's rows, header and handles follow the edit.
         /// </summary>
         public void Update()
         {
             shapes = zone.CollectMarkers(element);
             zone.RaiseZoneChanged(element, AudienceZoneChangedTypes.Profile, ProjectChangedStage.FromGUI);
+            Invalidate();
         }
 
         /// <summary>
