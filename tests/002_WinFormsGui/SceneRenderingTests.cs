@@ -52,7 +52,7 @@ public class WinFormsGuiSceneTests
         }
     }
 
-    static void Raise(Control control, string handler, EventArgs args) =>
+    internal static void Raise(Control control, string handler, EventArgs args) =>
         typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args });
 
     [Fact]

@@ -296,7 +296,7 @@ public class TopViewJobTests
             depth.Text = "1";
             foreach (char typed in "1\r")
             {
-                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(depth, new object[] { new KeyPressEventArgs(typed) });
+                WinFormsGuiSceneTests.Raise(depth, "OnKeyPress", new KeyPressEventArgs(typed));
             }
             Assert.Equal(new[] { 0.0, 1.0 }, new[] { annulus.Layout.Elements.Single().X, annulus.Layout.Elements.Single().Rotation });
             var row = ModalWindows.Descendants(s.Field<LogSink>("objectPropertiesView")).OfType<ReportFactoryBase.AreaEditView>().Single();
@@ -305,7 +305,7 @@ public class TopViewJobTests
             {
                 var box = MappingJobTests.Private<TextBox>(row, field);
                 box.Text = value.ToString();
-                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+                WinFormsGuiSceneTests.Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
                 return new[] { box.Text, MappingJobTests.Private<TextBox>(row, "length").Text };
             };
             Assert.Equal(new[] { 0.3.ToString("F2"), 0.7.ToString("F2") }, typeInRow("backgroundX", 0.3));
@@ -347,7 +347,7 @@ public class TopViewJobTests
             var top = s.Field<TopViewDockContent>("topView");
             var canvas = Canvas(top);
             ((Control)typeof(ProjectPropertiesPanel).GetField("tbTitle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Field<ProjectPropertiesPanel>("projectPropertiesView"))).Focus();
-            typeof(Control).GetMethod("OnMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(canvas, new object[] { System.EventArgs.Empty });
+            WinFormsGuiSceneTests.Raise(canvas, "OnMouseEnter", System.EventArgs.Empty);
             Assert.True(canvas.Focused);
 
             var pixel = new Point(canvas.Width / 3, canvas.Height / 3);
@@ -389,7 +389,7 @@ public class TopViewJobTests
     /// <summary>A key pressed on the canvas.</summary>
     private static void Key(TopViewDockContent top, Keys key)
     {
-        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Canvas(top), new object[] { new KeyEventArgs(key) });
+        WinFormsGuiSceneTests.Raise(Canvas(top), "OnKeyDown", new KeyEventArgs(key));
     }
 
     /// <summary>A press at one plan point, a move to another and the release there.</summary>
