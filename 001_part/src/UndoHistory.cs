@@ -108,6 +108,7 @@ public class UndoHistory : IUndoRedo
             // The redone state becomes the new top of the undo list before it is applied.
             undoStates.Add(state);
             ApplyState(state);
+            coalescePending = false;
             OnStateChanged();
         }
     }
@@ -184,6 +185,7 @@ public class UndoHistory : IUndoRedo
             redoStates.Add(current);
             undoStates.RemoveAt(undoStates.Count - 1);
             ApplyState(previous);
+            coalescePending = false;
             OnStateChanged();
         }
     }
