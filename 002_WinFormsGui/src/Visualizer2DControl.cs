@@ -261,7 +261,7 @@ internal class Visualizer2DControl : UserControl, IRedrawable
         // OpeningLayout cancels every opening while this flag is false. It is true only during
         // this Show call, so the menu never opens from a plain right click.
         readyForLayoutEvents = true;
-        ContextMenuStrip.Show();
+        ContextMenuStrip.Show(pointerPositionGetter());
         readyForLayoutEvents = false;
     }
 
