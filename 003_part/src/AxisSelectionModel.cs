@@ -31,7 +31,7 @@ public class AxisSelectionModel : IAxisSelection
         set
         {
             selectedAxisLimitIndex = value;
-            NotifyPropertyChanged("SelectedAxisLimitIndex");
+            NotifyPropertyChanged("SelectedLimitIndex");
         }
     }
     
@@ -41,7 +41,7 @@ public class AxisSelectionModel : IAxisSelection
         set
         {
             selectedAxisSpaceIndex = value;
-            NotifyPropertyChanged("SelectedAxisSpaceIndex");
+            NotifyPropertyChanged("SelectedSpaceIndex");
         }
     }
     
