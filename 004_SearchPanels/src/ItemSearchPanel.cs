@@ -116,12 +116,14 @@ namespace SearchPanels
         /// </summary>
         private void _UpdateWidth(string[] oldItems, string[] newItems)
         {
-            Graphics graphics = CreateGraphics();
-            double _GetWidth(string text) => Math.Ceiling((double)graphics.MeasureString(text, Font).Width);
-            int oldWidth = oldItems.Length != 0 ? (int)oldItems.Select(_GetWidth).Max() : 0;
-            int newWidth = newItems.Length != 0 ? (int)newItems.Select(_GetWidth).Max() : 0;
-            int difference = newWidth - oldWidth;
-            Width = Width + (difference >= DELTA_WIDTH ? difference : DELTA_WIDTH);
+            using (Graphics graphics = CreateGraphics())
+            {
+                double _GetWidth(string text) => Math.Ceiling((double)graphics.MeasureString(text, Font).Width);
+                int oldWidth = oldItems.Length != 0 ? (int)oldItems.Select(_GetWidth).Max() : 0;
+                int newWidth = newItems.Length != 0 ? (int)newItems.Select(_GetWidth).Max() : 0;
+                int difference = newWidth - oldWidth;
+                Width = Width + (difference >= DELTA_WIDTH ? difference : DELTA_WIDTH);
+            }
         }
 
         private void _SelectionChanged(object sender, EventArgs e)
@@ -133,7 +135,7 @@ namespace SearchPanels
             else
                 selection.AddRange(_listBoxPrefilter.SelectedItems.Cast<object>().Select(item => item.ToString()));
 
-            _filtersChanged(selection);
+            _filtersChanged?.Invoke(selection);
         }
 
         protected override void Dispose(bool disposing)
