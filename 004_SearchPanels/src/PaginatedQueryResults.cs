@@ -158,8 +158,10 @@ namespace SearchPanels
 
         private void _UpdatePageSize()
         {
-            // _elementHeight must be non-zero, which SetRowHeight ensures. E.g. 259 / 24 = 10
+            // Nothing is computed until SetRowHeight sets a non-zero _elementHeight. E.g. 259 / 24 = 10
             // rows; an area shorter than one row still gives 1.
+            if (_elementHeight == 0)
+                return;
             int newPageSize = _results.Height / _elementHeight;
             int currentPageSize = Math.Max(1, newPageSize);
             // Observers are told only when the count actually changes.
