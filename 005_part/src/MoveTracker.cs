@@ -31,5 +31,6 @@ public class MoveTracker
 		this.bounds.chsv.dqde = this.offset - this.start + position;
 
 		this.offset = this.bounds.utvi(Vector2.remv());
+		this.start = position;
 	}
 }
