@@ -168,7 +168,7 @@ using BRASATRA.Core; using BRASATRA.Geometry; using System; using System.Collect
 			return InchesToDrawing(angle,scaleX,scaleY,point);
 		case Dimension.Millimeters:
 			var millimeters=point*(1d/Conversion.coqu/39.37007874015748);
-			return InchesToDrawing(angle,scaleX,scaleY,millimeters);
+			return millimeters;
 		case Dimension.Inches:
 			return point;
 		default:
