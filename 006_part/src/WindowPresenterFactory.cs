@@ -10,6 +10,7 @@ public class WindowPresenterFactory : PresenterFactory
 	private readonly IViewProvider _exporter;
 	private readonly LayoutStore _startup;
 
+	[ImportingConstructor]
 	public WindowPresenterFactory(IViewProvider exporter, LayoutStore startup)
 	{
 		_exporter = exporter;
