@@ -136,7 +136,7 @@ namespace ALSAZO.GUI
             }
         }
 
-        [Description("Indicates, if grid lines for the major ticks of this axis should be visible."), DefaultValue(false)]
+        [Description("Indicates, if grid lines for the major ticks of this axis should be visible."), DefaultValue(true)]
         public bool axis_MajorGridlines
         {
             get { return _majorGridlines; }
