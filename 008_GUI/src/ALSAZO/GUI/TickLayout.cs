@@ -187,6 +187,19 @@ namespace ALSAZO.GUI
                     // ticks.
                     _PredefTicks = acceptable.ToArray();
                 }
+                else if (_maxVal == _minVal)
+                {
+                    // An empty range has no step, so a single label at the value is used.
+                    string lb = _minVal.ToString();
+                    _maxStringWidth = Math.Max(_maxStringWidth, Static.MeasureWidth(_prefix + lb + _suffix, _fnt));
+                    _PredefTicks = new PriorityLabel[1];
+                    _PredefTicks[0] = new PriorityLabel(_minVal, lb);
+                    _PredefTicks[0].Mode = Mode.Auto;
+                    _allpostickspredef = new List<PriorityLabel>();
+                    PriorityLabel singleTick = new PriorityLabel(_minVal, "");
+                    singleTick.Mode = Mode.Auto;
+                    _allpostickspredef.Add(singleTick);
+                }
                 else
                 {
                     // The step is 10^floor(log10(range)) divided by each entry in turn, so the
