@@ -15,6 +15,7 @@ public class ChartControl : UserControl
 {
     #region Variablen
     Axis xAxis, leftYAxis, rightYAxis;
+    Axis shownXAxis, shownLeftYAxis, shownRightYAxis;
     Rectangle plotArea;
     Size minPlotSize = new Size(40, 20);
     bool equalScale;
@@ -741,7 +742,7 @@ public class ChartControl : UserControl
             }
             UpdateLayout();
             e.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
-            DrawChart(e.Graphics, plotArea, XAxis, LeftYAxis, RightYAxis, leftAxisMap, rightAxisMap);
+            DrawChart(e.Graphics, plotArea, shownXAxis, shownLeftYAxis, shownRightYAxis, leftAxisMap, rightAxisMap);
         }
     }
     #endregion
@@ -1086,7 +1087,7 @@ public class ChartControl : UserControl
         if (updateSuspendCount == 0)
             CalculateLayout(Math.Max(AutoScrollMinSize.Width, ClientSize.Width),
               Math.Max(AutoScrollMinSize.Height, ClientSize.Height),
-              out plotArea, out xAxis, out leftYAxis, out rightYAxis, out leftAxisMap, out rightAxisMap);
+              out plotArea, out shownXAxis, out shownLeftYAxis, out shownRightYAxis, out leftAxisMap, out rightAxisMap);
     }
     #endregion
     #region Layers

@@ -8,8 +8,8 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// An axis of a ChartBase: its range, title and colours. Until it is set on a chart it keeps
-    /// its settings itself; once set, it reads and writes the chart's own axis (008's Axis, which
-    /// the chart replaces at each layout) and redraws the chart on a change.
+    /// its settings itself; once set, it reads and writes the chart's own axis (008's Axis) and
+    /// redraws the chart on a change.
     /// </summary>
     internal class AxisLabel
     {
