@@ -273,9 +273,10 @@ internal class ColorSelectionForm : Form
 
     private void buttonOk_Click(object sender, EventArgs e)
     {
-        // OwnerButton must be set before OK is pressed. SetColor also raises the button's
+        // Without an owner button OK just closes the form. SetColor also raises the button's
         // ColorChanged.
-        ownerButton.SetColor(NewColor);
+        if (ownerButton != null)
+            ownerButton.SetColor(NewColor);
         this.Close();
     }
     private void pictureBoxCurrentColor_Paint(object sender, PaintEventArgs e)
