@@ -131,7 +131,7 @@ public class ColorValueEditor : ColorEditor
 				object value = valueProperty.GetValue(colorUI, new object[0]);
 				
 				// Synthesize the alpha information in the returned color
-				if (value is Color)
+				if (value is Color && (Color)value != Color.Empty)
 				{
 					// Picking red with the bar at 128 returns ARGB 128, 255, 0, 0.
 					value = Color.FromArgb(alphaBar.Value, (Color)value);
