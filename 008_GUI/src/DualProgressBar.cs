@@ -93,7 +93,7 @@ public class DualProgressBar : UserControl
             return this.secondaryValue;
         }
     }
-    [Category("DualProgressBar"), Description("The Maximum Value for the primary scale."), DefaultValue(0)]
+    [Category("DualProgressBar"), Description("The Maximum Value for the primary scale."), DefaultValue(100)]
     public int PrimaryMaximum
     {
         set
