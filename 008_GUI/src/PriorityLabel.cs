@@ -83,8 +83,9 @@ public struct PriorityLabel
     /// <returns>True if all properties are equal, false otherwise</returns>
     public override bool Equals(object obj)
     {
-        // obj must be a boxed PriorityLabel; null or any other type throws instead of returning
-        // false.
+        // obj must be a boxed PriorityLabel; null or any other type returns false.
+        if (!(obj is PriorityLabel))
+            return false;
         PriorityLabel evaluated = (PriorityLabel)obj;
 
         // Value uses float equality, so a NaN value is never equal, even to itself.
