@@ -35,11 +35,15 @@ public class SymbolButton : UserControl
         }
         set
         {
-            // Only the symbol is repainted. The square side is reapplied only through SymbolSize
-            // or the size overrides, not here, even though GetSideLength depends on Content.
+            // The symbol is repainted and the square side is reapplied, because GetSideLength
+            // depends on Content.
             if (content != value)
             {
                 content = value;
+                int side = GetSideLength();
+                base.MaximumSize = new System.Drawing.Size(side, side);
+                base.MinimumSize = new System.Drawing.Size(side, side);
+                this.Size = new System.Drawing.Size(side, side);
                 this.Invalidate();
             }
         }
