@@ -18,7 +18,7 @@ public class SynchronizationMatrix : UserControl
     /// </summary>
     private static Bitmap checkedIcon, filledIcon, showIcon;
     private static Boolean gotIconSize;
-    private Boolean toggleRowsCols;
+    private Boolean toggleRowsCols = true;
     private Boolean exclusiveColumns;
     private Boolean exclusiveRows;
     private int suppressionCounter = 0;
@@ -762,7 +762,7 @@ public class SynchronizationMatrix : UserControl
 
                 filledIcon = new Bitmap(iconSize, iconSize);
                 Graphics w = Graphics.FromImage(filledIcon);
-                w.DrawImageUnscaled(tc, st, st, iconSize, iconSize);
+                w.DrawImageUnscaled(tc, -st, -st, iconSize, iconSize);
                 // Unchecking repaints the CheckBox, and its Paint handler triggers the next step.
                 checkBox.Checked = false;
             }
@@ -1201,7 +1201,7 @@ public class SynchronizationMatrix : UserControl
                 if (DesignMode)
                 {
                     // Uses a fixed hover cell as a design-time preview.
-                    hoverRow = 3; hoverCol = 2;
+                    if ((rows.Length > 3) && (columns.Length > 2)) { hoverRow = 3; hoverCol = 2; }
                 }
                 if ((hoverRow >= 0) && (hoverCol >= 0))
                 {
@@ -1210,7 +1210,7 @@ public class SynchronizationMatrix : UserControl
                     {
                         // Passes the opposite value to preview what clicking the hovered cell
                         // would change.
-                        List<CellPair> l = GetIndirectlyLinked(hoverRow, hoverCol, !values[hoverRow][hoverCol]);
+                        List<CellPair> l = GetIndirectlyLinked(hoverRow, hoverCol, !GetCellValue(hoverRow, hoverCol));
                         for (int i = 0; i < l.Count; i++)
                         {
                             // Cells in the hovered row left of the hovered cell, or in the hovered
