@@ -60,7 +60,12 @@ public class FilterProcessor : IFilterProcessor, IProcessor, IComponent, IDescri
 
     public void ApplyFilterTo(SampledSignal dt)
     {
-        dt.OwnedBy(filter);
+        lock (SyncRoot)
+        {
+            if (filter == null)
+                filter = (SampledSignal)filterU;
+            dt.OwnedBy(filter);
+        }
     }
 
     public virtual SampledSignal Kernel
@@ -158,9 +163,10 @@ public class FilterProcessor : IFilterProcessor, IProcessor, IComponent, IDescri
             if (filterU == null)
             {
                 double t_res;
-                filterU = filter.ToUniform(out t_res);
+                FilterSpec uniform = filter.ToUniform(out t_res);
                 if (t_res > 0)
                     throw new Exception("Filter was initialized with wrapped spectrum. Unwraping not possible due to low resolution. If you still want to use the filter with unwrapped signals either increase resolution of the TF or initialize the filter with an unwrapped tf! (Then you can control the unwrapping error yourself. This class defaults to zero error tolerance!)");
+                filterU = uniform;
             }
 
             outputs[0].CopyFrom(inputs[0]);
