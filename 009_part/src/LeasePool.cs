@@ -48,8 +48,16 @@ public class LeasePool<T> where T : class, System.ICloneable
     Monitor.Enter(mLock);
     if (mDirty)
     {
-      var res = (T)mElement.Clone();
       mCount--;
+      if (mCount == 0)
+      {
+        var last = mElement;
+        mElement = null;
+        Monitor.Pulse(mLock);
+        Monitor.Exit(mLock);
+        return last;
+      }
+      var res = (T)mElement.Clone();
       Monitor.Pulse(mLock);
       Monitor.Exit(mLock);
       return res;
