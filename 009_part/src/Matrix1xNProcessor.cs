@@ -144,7 +144,7 @@ public class Matrix1xNProcessor : IProcessor, IComponent, IDescribable, IConfigu
                 inputVectors.RemoveAt(inputVectors.Count-1);
 
             foreach (var inVector in inputVectors)
-                inVector.Add(outputVectors[0]);
+                inVector.CopyFrom(outputVectors[0]);
             return true;
         }
     }
