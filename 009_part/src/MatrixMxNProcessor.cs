@@ -349,7 +349,7 @@ public class MatrixMxNProcessor : IProcessor, IComponent, IDescribable, IConfigu
                 int inputIndex;
                 if (outputDict.TryGetValue(outputSignals[i], out inputIndex))
                 {
-                    inputVectors[i].Add(outputVectors[inputIndex]);
+                    inputVectors[i].CopyFrom(outputVectors[inputIndex]);
                 }
                 else
                 {
