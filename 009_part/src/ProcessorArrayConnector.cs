@@ -96,7 +96,8 @@ public class ProcessorArrayConnector : SinkBlock
     private void Process_SINGLE()
     {
         // since there is only one input slot
-        view.Array.ProcessSignals(inputSlots[0].Values, outSlot.Values);
+        if (!view.Array.ProcessSignals(inputSlots[0].Values, outSlot.Values))
+            throw new InvalidOperationException("Processing failed.");
     }
 
     private void Process_MULTIPLE()
@@ -112,7 +113,8 @@ public class ProcessorArrayConnector : SinkBlock
         }
 
         // Process
-        view.Array.ProcessSignals(inputSignals, outSlot.Values);
+        if (!view.Array.ProcessSignals(inputSignals, outSlot.Values))
+            throw new InvalidOperationException("Processing failed.");
     }
 
     private void Process_TUPLES()
@@ -124,7 +126,8 @@ public class ProcessorArrayConnector : SinkBlock
             count++;
         }
 
-        view.Array.ProcessSignals(inputSignals, outSlot.Values);
+        if (!view.Array.ProcessSignals(inputSignals, outSlot.Values))
+            throw new InvalidOperationException("Processing failed.");
     }
 
     protected override void UpdateSink(IList<InputSource> modifiedSlots)
