@@ -344,8 +344,8 @@ public partial class Acoustics
                 {
                     // Real and imaginary parts of the transform of an exponential decay with rate
                     // decayRate that starts at time start.
-                    spectrum[0, k] += reverberantEnergy * decayRate * (decayRate * cosine + omega * sine) / (decayRate * decayRate + omega * omega);
-                    spectrum[1, k] += reverberantEnergy * decayRate * (decayRate * sine - omega * cosine) / (decayRate * decayRate + omega * omega);
+                    spectrum[0, k] += reverberantEnergy * decayRate * (decayRate * cosine - omega * sine) / (decayRate * decayRate + omega * omega);
+                    spectrum[1, k] += reverberantEnergy * decayRate * (decayRate * sine + omega * cosine) / (decayRate * decayRate + omega * omega);
                 }
 
                 for (int source = 0; source < sourceEnergies.Length; source++)
