@@ -19,7 +19,7 @@ public class SoundAtmosphere : CachedAtmosphere, IAtmosphereModel, IAcousticMedi
     }
 
     /// <summary>
-    /// Recomputed whenever the current temperature differs from the one captured at construction.
+    /// Recomputed whenever the current temperature differs from the one last used to compute it.
     /// </summary>
     public double SpeedOfSound
     {
@@ -27,7 +27,8 @@ public class SoundAtmosphere : CachedAtmosphere, IAtmosphereModel, IAcousticMedi
         {
             if (referenceTemperature != Temperature)
             {
-                speedOfSound = ComputeSpeedOfSound(Temperature);
+                referenceTemperature = Temperature;
+                speedOfSound = ComputeSpeedOfSound(referenceTemperature);
             }
             return speedOfSound;
         }
