@@ -51,11 +51,11 @@ public class SurfaceGrid : GridBase, IRenderable, IDrawable, IReportSink
                 }
 
         if ( showColumnLines == true )
-            for ( int i = 0; i < rows; i++ )
+            for ( int i = 1; i < rows; i++ )
                 for ( int j = 0; j < columns; j++ )
                 {
-                    // For i=0, k wraps to the last row, so each column closes into a loop. With a
-                    // single row, each line joins a point to itself.
+                    // Since i starts at 1, k is always i-1. Column lines join neighbours and never
+                    // wrap.
                     int k = ( rows + i - 1 ) % rows;
                     canvas.FillPath( gridColor, walj[i, j][0], walj[i, j][2], walj[k, j][0], walj[k, j][2] );
                 }

@@ -100,8 +100,8 @@ public class DrawingWireframeTests
     {
         var canvas = new RecordingCanvas();
         new SurfaceGrid(2, 3).Draw(canvas, RenderOptions.World);
-        // 2 rows of 2 row lines, and 2 x 3 column lines that wrap round.
-        Assert.Equal(4 + 6, canvas.Lines.Count);
+        // 2 rows of 2 row lines, and 3 column lines joining the 2 rows.
+        Assert.Equal(4 + 3, canvas.Lines.Count);
         AssertLine(canvas.Lines[0], 0, 1, 0, 0);
 
         canvas = new RecordingCanvas();
