@@ -191,8 +191,9 @@ public class Angle
             // the wrap and keeps the cached sine and cosine.
             if (this.ForceUpdate || degrees != value)
             {
-                // Wraps into (-180, 180] by one turn per pass. For example, 540 becomes 180 and
-                // -180 becomes 180.
+                // Removes whole turns, then wraps into (-180, 180] by one turn per pass. For
+                // example, 540 becomes 180 and -180 becomes 180.
+                value %= 360.0;
                 while (value <= -180.0)
                 {
                     value += 360.0;
