@@ -78,10 +78,9 @@ namespace App.Listing
 
         public IEnumerable<ListItem> GetAllFilteredItems()
         {
-            // Flags are passed as a dictionary here, so duplicate flag names throw
-            // ArgumentException before TryExecute runs.
+            // Flags are passed as a dictionary here, so for duplicate flag names the last value wins.
             IDictionaryQuery query = standardQueryObjectFactory.CreateAllItemsQuery(
-                flagsMatchSpecificValuesFilter.Flags.ToDictionary(flag => flag.Name, flag => flag.Value),
+                flagsMatchSpecificValuesFilter.Flags.GroupBy(flag => flag.Name).ToDictionary(group => group.Key, group => group.Last().Value),
                 anyPropertyMatchesSearchTermFilter.SearchText,
                 propertyMatchesAnySearchTermFilter.MatchingValues
             );
