@@ -13,6 +13,7 @@ public sealed class DriverDiscovery : DiscoveryBase
     /// Keyed by file name without directory, so each announcement file maps to at most one driver.
     /// </summary>
     private readonly IDictionary<string, DriverApplication> _appDict = new Dictionary<string, DriverApplication>();
+    private readonly object _syncRoot = new object();
     private const string _driverDiscoveryExtension = "driver";
     private readonly string _directoryPath;
     private readonly Action<string> _logCallback;
@@ -42,20 +43,21 @@ public sealed class DriverDiscovery : DiscoveryBase
         // The watcher starts before the initial scan so files created during the scan are not
         // missed. A file seen by both goes through OnCreate, which hands known names to OnChange.
         var fileSystemWatcher = new FileSystemWatcher(_directoryPath);
-        fileSystemWatcher.Changed += OnChange;
-        fileSystemWatcher.Deleted += OnDelete;
-        fileSystemWatcher.Created += OnCreate;
+        fileSystemWatcher.Changed += (s, e) => { lock (_syncRoot) OnChange(s, e); };
+        fileSystemWatcher.Deleted += (s, e) => { lock (_syncRoot) OnDelete(s, e); };
+        fileSystemWatcher.Created += (s, e) => { lock (_syncRoot) OnCreate(s, e); };
         fileSystemWatcher.EnableRaisingEvents = true;
 
         // Perform a directory scan
         foreach (var file in Directory.GetFiles(_directoryPath))
-            OnCreate(this, new FileSystemEventArgs(WatcherChangeTypes.Created, _directoryPath, Path.GetFileName(file)));
+            lock (_syncRoot) OnCreate(this, new FileSystemEventArgs(WatcherChangeTypes.Created, _directoryPath, Path.GetFileName(file)));
     }
 
     /// <summary>
-    /// Live view of the cache, not a copy.
+    /// A copy of the cache, taken under the lock, so a watcher event cannot change it while it
+    /// is read.
     /// </summary>
-    public IEnumerable<DriverApplication> Drivers => _appDict.Values;
+    public IEnumerable<DriverApplication> Drivers { get { lock (_syncRoot) return _appDict.Values.ToList(); } }
 
     /// <summary>
     /// The drivers under the name 025 reads them by (it calls this class crnc).
