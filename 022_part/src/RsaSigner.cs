@@ -14,7 +14,7 @@ public class RsaSigner : ISigner
     public PrivateKey GenerateKey() =>
         new PrivateKey(
             KeyEncoding.ExportKeyString(
-                new RSACryptoServiceProvider().ExportParameters(true)));
+                new RSACryptoServiceProvider(2048).ExportParameters(true)));
 
     /// <summary>
     ///     Generates an BRASATRA public key from an BRASATRA private key, suitable for signing access tokens.
