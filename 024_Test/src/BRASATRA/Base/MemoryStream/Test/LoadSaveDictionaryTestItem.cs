@@ -279,6 +279,10 @@ namespace BRASATRA.Base.MemoryStream.Test
 
       LoadSaveDictionaryTestItem LoadTestItem = new LoadSaveDictionaryTestItem();
       LoadTestItem.ReadItem("TestItem", TestDictionary, out Err);
+      if (!LoadTestItem.IsEqualTo(TestItem))
+      {
+        throw new InvalidOperationException("Values read back differ from the values written.");
+      }
 
       LoadSaveDictionaryTestItem NoTestItem = new LoadSaveDictionaryTestItem();
       // Nothing was written under "TestItem2", so every field of NoTestItem takes its ReadItem
