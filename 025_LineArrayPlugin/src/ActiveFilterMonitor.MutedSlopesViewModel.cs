@@ -19,7 +19,7 @@ class ActiveFilterMonitor : ISubscription, IDisposable
     System.Action
         changed;
     readonly string[]
-        watchedProperties = new[] { "HasGain", "Gain", "Bypass", "SlopeList", "SelectedSlopeIndex" };
+        watchedProperties = new[] { "HasGain", "Gain", "Bypass", "SlopeList", "SelectedSlopeIndex", "SuppressWarning" };
 
     public ActiveFilterMonitor(FilterItem soundSource)
     {
