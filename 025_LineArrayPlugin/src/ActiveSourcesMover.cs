@@ -69,6 +69,11 @@ namespace LineArrayPlugin
             // The rotation centre is the mean X and Y of the owners' positions, with Z set to
             // zero. For example, sources at (0,2) and (4,2) give a centre of (2,2,0). Average
             // throws if there are no sections.
+            if (!activeSoundSources.Sections.Any())
+            {
+                return;
+            }
+
             Point3D mountingCenter = new Point3D(
                 activeSoundSources.Sections.Average(source => source.Owner.Position.X),
                 activeSoundSources.Sections.Average(source => source.Owner.Position.Y),
@@ -161,7 +166,7 @@ namespace LineArrayPlugin
 
             // Rebuild runs once, through the first section, and only after at least one move or
             // rotation.
-            if (hasChanged)
+            if (hasChanged && activeSoundSources.Sections.Any())
             {
                 activeSoundSources.Sections.First().Rebuild();
             }
