@@ -40,7 +40,7 @@ namespace LineArrayPlugin
         #region Work methods
         private void OnCancelled()
         {
-            this.dialog.lopg();
+            this.OnReleased();
         }
 
         private void OnConfirmed()
