@@ -115,7 +115,9 @@ namespace LineArrayPlugin
 
 		public override void Cancel(FrameInfo nextScreenItem, Point2D mouseLocation)
 		{
+			this.stepControl.StepDown();
 			this.changes.Remove(this.item.Payload);
+			this.centerChanges.Remove(this.item.Payload);
 		}
 
 		/// <summary>
