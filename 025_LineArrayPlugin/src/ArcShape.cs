@@ -646,7 +646,7 @@ namespace LineArrayPlugin
             PointF endHit = GeometryMath.SegmentLineIntersection(lineX, lineY, lineAngle, CenterX, CenterY, EndX, EndY);
             if (!(float.IsNaN(endHit.X) || float.IsNaN(endHit.Y)))
             {
-                if (plane_intersection_points.Count == 0 || float.IsNaN(startHit.X) || !float.IsNaN(startHit.Y) || startHit.X - endHit.X > 0.001 || startHit.Y - endHit.Y > 0.001)
+                if (plane_intersection_points.Count == 0 || float.IsNaN(startHit.X) || float.IsNaN(startHit.Y) || Math.Abs(startHit.X - endHit.X) > 0.001 || Math.Abs(startHit.Y - endHit.Y) > 0.001)
                 {
                     plane_intersection_points.Add(endHit);
                 }
