@@ -110,8 +110,12 @@ namespace LineArrayPlugin
         /// </summary>
         private static Point2D Interpolate(Point2D interpolateTo, Point2D interpolateFrom, double angle)
         {
-            var slope = (interpolateTo.Y - interpolateFrom.Y) / (interpolateTo.X - interpolateFrom.X);
             var deltaAngle = angle - interpolateFrom.X;
+            if (deltaAngle == 0)
+            {
+                return new Point2D(angle, interpolateFrom.Y);
+            }
+            var slope = (interpolateTo.Y - interpolateFrom.Y) / (interpolateTo.X - interpolateFrom.X);
             return new Point2D(angle, interpolateFrom.Y + deltaAngle * slope);
         }
 
