@@ -100,7 +100,6 @@ namespace LineArrayPlugin
 			// Layout must exist before InitializeDefaults runs, because that method calls
 			// Layout.Reset(). Size is read here while the radius field still holds its default.
 			Layout = new ZoneLayout(this, 0.0, Size);
-			Layout.AreaChanged += new MovingHandler(OnLayoutChanged);
 
 			Placement = new PlacementOptions();
 			Coordinates = new DisplayCoordinates();
