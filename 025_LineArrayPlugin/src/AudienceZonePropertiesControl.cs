@@ -151,6 +151,11 @@ namespace LineArrayPlugin
 			DisplayUnits.adwv += this.OnUnitChanged;
 			ConversionMath.lgbe += this.OnScalingFactorChanged;
 			ThemeManager.ActiveTheme.laxy += this.Language_LanguageChanged;
+			if (zone != null)
+			{
+				zone.ZoneChanged += this.AudienceZone_Changed;
+				zone.DataChanged += AudienceZone_Changing;
+			}
 		}
 
 		private void updateDialogItems()
@@ -521,7 +526,10 @@ namespace LineArrayPlugin
 				groupBoxZoneWarnings.SuspendLayout();
 				tableLayoutPanelWarnings.SuspendLayout();
 				{
+					List<Control> oldWarningControls = tableLayoutPanelWarnings.Controls.Cast<Control>().ToList();
 					tableLayoutPanelWarnings.Controls.Clear();
+					foreach (Control oldWarningControl in oldWarningControls)
+						oldWarningControl.Dispose();
 					tableLayoutPanelWarnings.RowStyles.Clear();
 					// Each conflict adds two controls, an icon and then its message. The layout
 					// relies on the column count from the resources to put each pair on one row.
@@ -600,6 +608,7 @@ namespace LineArrayPlugin
 			// removed whether or not disposing is true.
 			DisplayUnits.adwv -= this.OnUnitChanged;
 			ConversionMath.lgbe -= this.OnScalingFactorChanged;
+			ThemeManager.ActiveTheme.laxy -= this.Language_LanguageChanged;
 
 			if (disposing && (this.components != null))
 			{
