@@ -13,6 +13,7 @@ namespace LineArrayPlugin
 	[Export]
 	internal class ChartStyleOverlayFactory : IEndpointResolver
 	{
+		[ImportingConstructor]
 		public ChartStyleOverlayFactory(
 			IExtentSource extentSource,
 			IDockPanel themeManager,
