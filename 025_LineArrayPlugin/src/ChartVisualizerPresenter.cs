@@ -82,6 +82,7 @@ namespace LineArrayPlugin
             this.requestedVisibleSection.Plane.vdjl -= this.OnRequestedSectionChanged;
             this.visualizer.ujbp.vdjl -= this.OnVisibleSectionChanged;
             this.visualizer.sesv -= this.OnScalingChanged;
+            this.currentCursor.PositionChanged -= this.OnCursorMoved;
         }
         #endregion // IDisposable implementation
 
