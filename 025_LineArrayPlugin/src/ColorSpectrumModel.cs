@@ -321,7 +321,7 @@ namespace LineArrayPlugin
                 maxSideView = max;
                 sideViewDirty = true;
                 // The top view uses the side range only while it is not the selected view.
-                topViewDirty = !isSelected;
+                topViewDirty |= !isSelected;
             }
         }
 
