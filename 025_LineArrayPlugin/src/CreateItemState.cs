@@ -89,6 +89,7 @@ namespace LineArrayPlugin
             // marker from the latest entry.
             chart.RemoveElements(Enumerable.Repeat(element.Frame, 1));
             host.RemoveItems(Enumerable.Repeat(node.Surface, 1));
+            port.Updated -= OnPortUpdated;
             TransitionTo(next);
         }
     }
