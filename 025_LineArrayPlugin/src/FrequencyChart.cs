@@ -222,6 +222,11 @@ namespace LineArrayPlugin
                   }
                }
             }
+            if (y1 > y2)
+            {
+               y1 = -1;
+               y2 = 1;
+            }
             // Adds a 5% bottom margin, at least 0.05. The top is then raised so legendHeight
             // pixels stay free. With 60..90, Height 300 and legendHeight 20: y1 = 58.5, y3 = 31.5
             // / 280 = 0.1125, and y2 = 92.25.
@@ -353,7 +358,7 @@ namespace LineArrayPlugin
                for (int i = 0; i < devices.Count; i++)
                {
                   ReceiverModel y4 = (devices[i].Owner as IPlacedItem).Payload as ReceiverModel;
-                  if (y4 != null && !hiddenIds.Contains(y4.Key.Id))
+                  if (y4 != null && !hiddenIds.Contains(y4.Key.Id) && levels.ContainsKey(y4))
                   {
                      using (var z = new Pen(ReceiverColorProvider.GetReceiverColor(y4.Index, true, false, false)))
                      {
