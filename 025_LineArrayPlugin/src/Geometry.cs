@@ -61,6 +61,12 @@ namespace LineArrayPlugin
                 (float)(startX + tempT * distanceXTemp),
                 (float)(startY + tempT * distanceYTemp));
         }
+        private static double SegmentParameter(PointF point, PointF start, PointF end)
+        {
+            var dx = (double)end.X - start.X;
+            var dy = (double)end.Y - start.Y;
+            return ((point.X - start.X) * dx + (point.Y - start.Y) * dy) / (dx * dx + dy * dy);
+        }
         public static PointF SegmentIntersection(PointF startA, PointF endA, PointF startB, PointF endB)
         {
             // Nearly parallel segments cannot be solved with LineParameter, so an endpoint of one
@@ -70,7 +76,7 @@ namespace LineArrayPlugin
             {
                 if (GeometryMath.PointToLine(startB, startA, endA) < 0.001)
                 {
-                    var tTemp = GeometryMath.PointToLine(startB, startA, endA);
+                    var tTemp = SegmentParameter(startB, startA, endA);
                     if (tTemp > 0 && tTemp < 1)
                     {
                         return startB;
@@ -78,7 +84,7 @@ namespace LineArrayPlugin
                 }
                 if (GeometryMath.PointToLine(endB, startA, endA) < 0.001)
                 {
-                    var tTemp = GeometryMath.PointToLine(endB, startA, endA);
+                    var tTemp = SegmentParameter(endB, startA, endA);
                     if (tTemp > 0 && tTemp < 1)
                     {
                         return endB;
@@ -86,7 +92,7 @@ namespace LineArrayPlugin
                 }
                 if (GeometryMath.PointToLine(startA, startB, endB) < 0.001)
                 {
-                    var tTemp = GeometryMath.PointToLine(startA, startB, endB);
+                    var tTemp = SegmentParameter(startA, startB, endB);
                     if (tTemp > 0 && tTemp < 1)
                     {
                         return startA;
@@ -94,7 +100,7 @@ namespace LineArrayPlugin
                 }
                 if (GeometryMath.PointToLine(endA, startB, endB) < 0.001)
                 {
-                    var tTemp = GeometryMath.PointToLine(endA, startB, endB);
+                    var tTemp = SegmentParameter(endA, startB, endB);
                     if (tTemp > 0 && tTemp < 1)
                     {
                         return endA;
