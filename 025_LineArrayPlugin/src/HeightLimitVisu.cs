@@ -148,6 +148,11 @@ namespace LineArrayPlugin
 
         private void OnLimitStateChanged()
         {
+            if (this.polygon is null)
+            {
+                return;
+            }
+
             if (this.heightLimits.IsActive || this.heightLimits.IsLocked)
             {
                 this.polygon.dtkx = this.violatedColor;
