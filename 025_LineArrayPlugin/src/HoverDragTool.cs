@@ -116,8 +116,12 @@ namespace LineArrayPlugin
             this.centerChanges.Remove(this.item.Payload);
         }
 
-        public override void Cancel(FrameInfo nextScreenItem, Point2D mouseLocation) =>
+        public override void Cancel(FrameInfo nextScreenItem, Point2D mouseLocation)
+        {
+            this.stepControl.StepDown();
             this.changes.Remove(this.item.Payload);
+            this.centerChanges.Remove(this.item.Payload);
+        }
 
         /// <summary>
         /// Dispose method.
