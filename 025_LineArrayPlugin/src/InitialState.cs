@@ -19,6 +19,7 @@ namespace LineArrayPlugin
         readonly ChildrenHost host;
 
         ModelNode2 node;
+        IUpdatablePort port;
 
         public InitialState(EditorContext context, ToggleableItem toggleItem, AudienceAreaCollection areas, ViewState state, IPortProvider ports, IItemCollection2<IItemContainer> selectedItems, ChildrenHost childrenHost)
         {
@@ -38,7 +39,7 @@ namespace LineArrayPlugin
             List<IItemMirror> lst = new List<IItemMirror>();
             // First throws InvalidOperationException when nothing is selected, so this state needs
             // at least one selected container.
-            IUpdatablePort port = portProvider.GetPort(selection.Items.First());
+            port = portProvider.GetPort(selection.Items.First());
             // This binds the parameterless Finish, which returns to the loading state.
             port.Updated += Finish;
             node = new ModelNode2(0, port);
@@ -71,6 +72,7 @@ namespace LineArrayPlugin
             // The flag is cleared before the transition, so the next state does not see an
             // insertion in progress.
             viewState.IsInsertingAudienceArea = false;
+            port.Updated -= Finish;
             host.RemoveItems(Enumerable.Repeat(node.Metadata, 1));
             TransitionTo(state);
         }
