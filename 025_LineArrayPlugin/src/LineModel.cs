@@ -24,13 +24,14 @@ namespace LineArrayPlugin {
 
         private void UpdatePlacement() {
             // Color.X becomes x and Color.Y becomes z, with y fixed at 0, so the 2D start point
-            // lies on the horizontal plane. Each call appends another constraint and leaves
-            // earlier ones in place.
+            // lies on the horizontal plane. Each call replaces the earlier constraint.
+            solver.Constraints.Clear();
             solver.Constraints.Add(new Placement(new Point3D(amountColor.Color.X, 0, amountColor.Color.Y)));
         }
 
         private void UpdateRotation() {
             // Rotates about the negative Y axis by Amount, which the tracker stores in radians.
+            solver.Drawables.Clear();
             solver.Drawables.Add(new AxisAngle(new Point3D(0, -1, 0), amountColor.Amount));
         }
 
@@ -154,7 +155,7 @@ namespace LineArrayPlugin {
         }
 
         /// <summary>
-        /// Reads the current Color and Amount. Entries appended here accumulate alongside those
+        /// Reads the current Color and Amount. Entries set here replace those
         /// added by the constructor and by earlier calls.
         /// </summary>
         public void Activate() {
