@@ -66,6 +66,13 @@ namespace LineArrayPlugin
 
             this._panelPositionOrientation.Bind(this.OnSettingsChanged);
             _documentContext.Reloaded += this.OnDocumentReloaded;
+            this.Disposed += this.OnEditorDisposed;
+        }
+
+        private void OnEditorDisposed(object sender, EventArgs e)
+        {
+            _documentContext.Reloaded -= this.OnDocumentReloaded;
+            UnsubscribeWorkspace();
         }
 
         #endregion
@@ -127,6 +134,7 @@ namespace LineArrayPlugin
                 _optimizationGroupBox.Controls.Remove(control);
                 _runner.Completed -= this.OnRunnerCompleted;
                 _runner.Dispose();
+                _runner = null;
             }
         }
 
