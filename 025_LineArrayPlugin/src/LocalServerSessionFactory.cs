@@ -25,7 +25,7 @@ namespace LineArrayPlugin
         /// <summary>
         /// These are the fields the search box filter matches against.
         /// </summary>
-        private readonly string[] searchFields = new string[] { "Name", "Version", "Creator", " Description", "Tags" };
+        private readonly string[] searchFields = new string[] { "Name", "Version", "Creator", "Description", "Tags" };
 
         public LocalServerSessionFactory(DatabaseService localServer, IServiceOne selectionFactory, ISupplier flagFilterSupplier, FlagFilterFactory searchTermBoxFilterFactory, IServiceThree manufacturerFilterFactory, IServiceFive paginationFactory, IServiceSix localServerStateFactory, IServiceTwelve itemInfoFactory, IServiceThirteen itemsOnPageFactory, CombinedFilterFactory combinedFilterFactory, IServiceEighteen pageQueryFactory, IServiceFifteen serviceFifteen, IServiceSixteen serviceSixteen, IServiceSeventeen changesManagerFactory)
         {
