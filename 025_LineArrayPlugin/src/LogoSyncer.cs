@@ -20,7 +20,10 @@ namespace LineArrayPlugin
         public void SyncLogo()
         {
             ISectionItem selected;
-            selectedSourceFinder.TryFindSelected(out selected);
+            if (!selectedSourceFinder.TryFindSelected(out selected))
+            {
+                return;
+            }
             panelLogo.Settings = (selected.Payload as IWorkspaceItem).Info;
         }
     }
