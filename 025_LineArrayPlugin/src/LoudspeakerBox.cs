@@ -226,8 +226,9 @@ namespace LineArrayPlugin
             // "S1.FilterDefKey_0". They must match the keys written in Unassign.
             boxType = store.miuk(prefix + "." + "BoxTypeKey", defaultBoxType);
             inputConfig = store.miuk(prefix + "." + "InputConfigKey", "");
-            // Only as many filter keys are read as Lines holds at this moment. ValidateSelections
-            // then fits the list to the restored input configuration.
+            // ValidateSelections first fits the list to the restored input configuration, so one
+            // filter key is read per label, and then checks the restored values.
+            ValidateSelections();
             for (int i = 0; i < this.Lines.Count; i++)
                 this.filterDefinitions[i] = store.miuk((prefix + "." + "FilterDefKey" + "_" + i), "");
             ValidateSelections();
@@ -263,7 +264,7 @@ namespace LineArrayPlugin
 
         public override void Update(object sender, ChangeFlags flags, BRASATRA.Focus.Model.ProjectChangedStage stage)
         {
-            group = this.CurrentGroup;
+            group = BuildGroup();
             this.PushNetworkState();
             base.Update(sender, flags, stage);
         }
@@ -279,9 +280,8 @@ namespace LineArrayPlugin
             Grid.ycmf(copy.Grid);
             copy.BoxType = this.BoxType;
             copy.Text = this.Text;
-            // The copy receives this box's list instance, so later edits through either box affect
-            // both.
-            copy.Lines = filterDefinitions;
+            // The copy receives its own list with the same entries, so later edits stay separate.
+            copy.Lines = new System.Collections.Generic.List<string>(filterDefinitions);
             var document = new ProjectDocument();
             // Network state travels through a scratch document under prefix "C": it is written
             // here and read back by Rename.
@@ -310,7 +310,7 @@ namespace LineArrayPlugin
             this.Mode.elog.oela = other.Mode.elog.oela;
             this.BoxType = other.BoxType;
             this.Text = other.Text;
-            this.Lines = other.Lines;
+            this.Lines = new System.Collections.Generic.List<string>(other.Lines);
             var document = new ProjectDocument();
             other.SaveNetworkState(document, "C");
             this.Rename(document, "C");
