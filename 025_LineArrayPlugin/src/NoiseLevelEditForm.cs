@@ -271,7 +271,18 @@ namespace LineArrayPlugin
 		{
 			if (this.saveFileDialogNoiseLevel.ShowDialog(this) == DialogResult.OK)
 			{
-				this.profile.Export(this.saveFileDialogNoiseLevel.FileName);
+				try
+				{
+					this.profile.Export(this.saveFileDialogNoiseLevel.FileName);
+				}
+				catch (NoiseFileSaveException ex)
+				{
+					ShowMessage(string.Format(Strings.SaveErrorFormat, ex.Details), Strings.ErrorCaption, MessageIcon.Error);
+				}
+				catch (Exception ex2)
+				{
+					ShowMessage(ex2.Message, Strings.ErrorCaption, MessageIcon.Error);
+				}
 			}
 		}
 
