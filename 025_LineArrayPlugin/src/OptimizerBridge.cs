@@ -103,6 +103,7 @@ namespace LineArrayPlugin {
                 mode = Geometry.OptimizerMode.Filtered;
                 RaiseModeChanged(Geometry.OptimizerMode.Filtered);
             }
+            selectedSet = id;
             RaiseFilterSetSelected(id);
         }
         /// <summary>
