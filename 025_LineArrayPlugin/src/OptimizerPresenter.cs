@@ -46,12 +46,18 @@ namespace LineArrayPlugin {
             }
         }
         /// <summary>
-        /// Unhooks only the session handler.
+        /// Unhooks the session handler and the optimizer handlers.
         /// </summary>
         public void Dispose() {
             if (session != null) {
                 session.Changed -= OnSessionChanged;
             }
+            optimizer.ExportRequested -= StartOptimization;
+            optimizer.FilterSetRemoved -= OnFilterSetRemoved;
+            optimizer.FilterSetSelected -= OnFilterSetSelected;
+            optimizer.EditRequested -= ExportFilters;
+            optimizer.ModeChanged -= OnModeChanged;
+            optimizer.TransmitRequested -= OnTransmitRequested;
         }
         public ProjectModel Project {
             set {
@@ -154,6 +160,9 @@ namespace LineArrayPlugin {
             EventHelper.Raise(Completed);
         }
         private void OnModeChanged(Geometry.OptimizerMode mode) {
+            if (session == null) {
+                return;
+            }
             var filterMode = ModeMap.Lookup(mode);
             // An unchanged mode writes nothing and raises no Completed.
             if (session.Mode == filterMode) {
