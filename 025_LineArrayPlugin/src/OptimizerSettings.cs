@@ -749,7 +749,13 @@ handler(this, new PropertyChangedEventArgs(propertyName));
 public void
 NotifyAll()
 {
-ResetToDefaults();
+OnPropertyChanged("AreaType");
+OnPropertyChanged("Weight");
+OnPropertyChanged("RelativeTargetLevel");
+OnPropertyChanged("LevelDecreasePerDoublingDistance");
+OnPropertyChanged("LevelDecreaseFromFrontToBack");
+OnPropertyChanged("LevelDecreaseMode");
+OnPropertyChanged("CoherentChannelGroupAssign");
 }
 public void
 Load(global::IDataSource data, KeyPrefix prefix, LoadCallback callback)
