@@ -23,7 +23,7 @@ namespace LineArrayPlugin
     private IColorSetting color;
 
     /// <summary>
-    /// Builds every shape at once. The color must be non-null because SetColorStyle reads its Key.
+    /// Builds every shape at once. The color must be non-null because the shapes draw with it.
     /// </summary>
     internal OriginMarker(IColorSetting color, int zIndex, string horizontalLabel, string verticalLabel)
     {
@@ -117,8 +117,8 @@ namespace LineArrayPlugin
 
     internal void SetColorStyle(IColorSetting colorSetting)
     {
-      // Skips the rebuild when the key is unchanged, so repeated theme notifications do no work.
-      if (this.color.Key == colorSetting.Key) return;
+      // Skips the rebuild when the same setting instance is passed again, so repeated theme notifications do no work.
+      if (ReferenceEquals(this.color, colorSetting)) return;
       this.color = colorSetting;
       this.Rebuild();
     }

@@ -45,7 +45,7 @@ namespace LineArrayPlugin
     public override ICollection<ElementVisu> Children => this.items;
 
     /// <summary>
-    /// Both handlers re-read the color; SetColorStyle ignores a setting with the same key.
+    /// Both handlers re-read the color; SetColorStyle ignores only the same setting passed again.
     /// </summary>
     private void OnThemeChanged()
     {
