@@ -96,8 +96,6 @@ namespace LineArrayPlugin
             markerCount = 0;
 
             Initialize();
-
-            base.AddChildren(Items);
         }
 
         /// <summary>
