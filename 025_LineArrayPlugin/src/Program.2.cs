@@ -40,12 +40,7 @@ namespace LineArrayPlugin
             if (arguments.Any(x => x.Equals("--reset-settings")))
             {
                 BRASATRA.Focus.GUI.WinForms.Properties.Settings.Default.Reset();
-                MainWindow.AppSettings.Reset();
-                MainWindow.AppSettings.Reset();
-                MainWindow.AppSettings.ShouldUpgradeSettings = false;
-                MainWindow.AppSettings.Save();
-                MainWindow.AppSettings.Save();
-                ResetRequested = false;
+                ResetRequested = true;
             }
             ThemeManager.SetThemeLoader(new ThemeLoader());
             MainWindow.Splash = new SplashForm(ServiceLocator.GetServices());
