@@ -90,9 +90,9 @@ namespace LineArrayPlugin
             rectangleF.Width *= 1.2f;
             rectangleF.Height *= 1.2f;
 
-            // The legend takes 50 pixels, so the horizontal scale is measured against the
-            // remaining width.
-            float scaleX = rectangleF.Width / (float)(this.IsMappingShown ? width - 50 : width);
+            // The legend is appended beside the bitmap, so the horizontal scale is measured
+            // against the full width.
+            float scaleX = rectangleF.Width / (float)width;
             float scaleY = rectangleF.Height / (float)height;
             if (scaleX > scaleY)
             {
