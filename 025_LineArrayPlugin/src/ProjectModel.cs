@@ -394,6 +394,7 @@ namespace LineArrayPlugin
             {
                 // A new list on each read, so callers can change the result without touching the
                 // mapping.
+                if (this.mappingSoundSources == null) return new List<object>();
                 return new List<object>(this.mappingSoundSources);
             }
         }
