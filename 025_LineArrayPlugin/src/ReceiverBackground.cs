@@ -23,6 +23,7 @@ namespace LineArrayPlugin
 
 			this.set_at_the_limit = set_at_the_limit;
 			this.set_at_the_limit.ValueChanged += onFlagChanged;
+			is_flag = set_at_the_limit.Value == soundSource.Payload;
 
 			this.regionColorSet = regionColorSet;
 			this.regionColorSet.laxy += onColorsChanged;
