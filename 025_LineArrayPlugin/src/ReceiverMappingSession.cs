@@ -87,6 +87,13 @@ namespace LineArrayPlugin
 
 			// Entries are rebuilt each time the level spectra worker raises Started.
 			levelSpectraDataObject.Started += UpdateEntries;
+
+			foreach (IPlacedItem receiver in this.receiverCollection.Items)
+			{
+				receiver.Owner.yogo += OnReceiverChanged;
+			}
+
+			UpdateMappingPoints();
 		}
 
 		/// <summary>
@@ -115,6 +122,15 @@ namespace LineArrayPlugin
 		{
 			// Only the calculation chain is owned here; the collection and factories are passed
 			// in.
+			receiverCollection.Added -= OnReceiversAdded;
+			receiverCollection.Removed -= OnReceiversRemoved;
+			levelSpectraDataObject.Started -= UpdateEntries;
+
+			foreach (IPlacedItem receiver in receiverCollection.Items)
+			{
+				receiver.Owner.yogo -= OnReceiverChanged;
+			}
+
 			calculationChain.Dispose();
 		}
 
