@@ -18,6 +18,7 @@ namespace LineArrayPlugin
 
     private readonly IPoint2D scalingFactors;
 
+    [ImportingConstructor]
     public ReferencePointMeasurementFactory(IFlagSetFactory flagSetFactory, IWireLookup lengthIndicatorFactory, IWireLengthFactory angleSymbolFactory, IPoint2D scalingFactors)
     {
       this.flagSetFactory = flagSetFactory;
