@@ -14,6 +14,7 @@ namespace LineArrayPlugin
 	[Export]
 	internal class ReferencePointOverlayFactory : IEndpointFactory
 	{
+		[ImportingConstructor]
 		public ReferencePointOverlayFactory(IDockPanel themeManager, IChannelIndices layerInfo)
 		{
 			this.themeManager = themeManager;
