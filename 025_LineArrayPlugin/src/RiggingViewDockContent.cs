@@ -153,6 +153,12 @@ namespace LineArrayPlugin
                         this.model.Reloaded -= this.OnModelReloaded;
                     }
 
+                    if (this.content != null)
+                    {
+                        this.content.Updated2 -= this.OnContentUpdated;
+                        this.content = null;
+                    }
+
                     this.model = value;
                     if (this.model != null)
                     {
