@@ -415,6 +415,14 @@ namespace LineArrayPlugin
 		public void Dispose()
 		{
 			_item.Updated2 -= OnItemUpdated;
+			_elements.ItemsAdded -= OnElementsAdded;
+			_elements.ItemsRemoved -= OnElementsRemoved;
+			_poses.ItemsChanged -= OnPosesChanged;
+			if (_rowSource != null)
+			{
+				_rowSource.Added -= OnSourcesAdded;
+				_rowSource.Removed -= OnSourcesRemoved;
+			}
 			_refreshTimer.Stop();
 			_refreshTimer.Tick -= OnRefreshTimerTick;
 			_refreshTimer.Dispose();
