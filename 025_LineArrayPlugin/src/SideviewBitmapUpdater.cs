@@ -116,6 +116,9 @@ namespace LineArrayPlugin
 			mappingSettings.SlopeChanged -= OnLevelSpectraChanged;
 			mappingSettings.BypassChanged -= OnLevelSpectraChanged;
 			mappingSettings.IndexChanged -= OnLevelSpectraChanged;
+			levelSpectraDataObject.Started -= OnLevelSpectraChanged;
+			computeMappingLevelsWorker.Changed -= OnMappingLevelsComputed;
+			colorSpectrum.Changed -= OnColorSpectrumChanged;
 		}
 
 		/// <summary>
