@@ -163,7 +163,10 @@ namespace LineArrayPlugin
                 // Black pixels take the current ForeColor, so one image serves every theme colour.
                 colorMap[0] = new ColorMap { OldColor = Color.FromArgb(0, 0, 0), NewColor = ForeColor };
                 // The top-left pixel is taken as the background colour and made transparent.
-                colorMap[1] = new ColorMap { OldColor = new Bitmap(ButtonImage).GetPixel(0, 0), NewColor = Color.Transparent };
+                using (Bitmap copy = new Bitmap(ButtonImage))
+                {
+                    colorMap[1] = new ColorMap { OldColor = copy.GetPixel(0, 0), NewColor = Color.Transparent };
+                }
                 attributes.SetRemapTable(colorMap);
                 e.Graphics.DrawImage(ButtonImage, new Rectangle(0, 0, ButtonImage.Width, ButtonImage.Height), 0, 0, ButtonImage.Width, ButtonImage.Height, GraphicsUnit.Pixel, attributes);
             }
