@@ -103,8 +103,11 @@ namespace LineArrayPlugin
             this.changes.Remove(this.item.Payload);
         }
 
-        public override void Cancel(FrameInfo nextScreenItem, Point2D mouseLocation) =>
+        public override void Cancel(FrameInfo nextScreenItem, Point2D mouseLocation)
+        {
+            this.stepControl.StepDown();
             this.changes.Remove(this.item.Payload);
+        }
 
 		/// <summary>
 		/// Dispose method.
