@@ -72,7 +72,8 @@ namespace LineArrayPlugin
 
 		private void updateVisibility()
 		{
-			IsVisible = listener.ukwq;
+			isVisible = listener.ukwq;
+			qkol();
 		}
 
 		#region Fields
