@@ -289,7 +289,7 @@ namespace LineArrayPlugin
 
         public void Translate(double temperature, double humidity, double pressure)
         {
-            if (this.temperature == temperature && this.humidity == humidity)
+            if (this.temperature == temperature && this.humidity == humidity && this.pressure == pressure)
             {
                 return;
             }
