@@ -239,6 +239,9 @@ namespace LineArrayPlugin
       public void Restore(ComponentRegistry snapshot)
       {
         bool flag = false;
+        ChangeFlags flags = ChangeFlags.LinksChanged;
+        lock (syncRoot)
+        {
         if (snapshot.InputCount != matrix.Inputs.Count)
         {
           flag = true;
@@ -277,7 +280,6 @@ namespace LineArrayPlugin
         }
         if (!flag)
           return;
-        ChangeFlags flags = ChangeFlags.LinksChanged;
         lock (syncRoot)
         {
           // Every output is cleared before reapplying, so no link from the current state survives.
@@ -293,6 +295,7 @@ namespace LineArrayPlugin
             if (link.Output < matrix.Outputs.Count)
               matrix.Connect(link.Input, link.Output);
           }
+        }
         }
         OnChanged(flags);
       }
