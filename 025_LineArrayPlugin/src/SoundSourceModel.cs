@@ -42,8 +42,8 @@ namespace LineArrayPlugin
         }
         private readonly Dictionary<ArrayElement, IHeaderItem> headersByElement = new Dictionary<ArrayElement, IHeaderItem>();
         /// <summary>
-        /// Sorted by KeyComparer. Body chaining in AddElements and RemoveElements relies on this
-        /// order: index Count-1 is the last key, and Count-2 the one before it.
+        /// Sorted by KeyComparer. Body chaining (RelinkBodies) relies on this order: each
+        /// component's Body is the row of the next key.
         /// </summary>
         private readonly SortedDictionary<ArrayElement, AcousticComponentViewModel> componentsByElement = new
 SortedDictionary<ArrayElement, AcousticComponentViewModel>(new KeyComparer());
@@ -120,10 +120,11 @@ SortedDictionary<ArrayElement, AcousticComponentViewModel>(new KeyComparer());
                 // Removing the context element also clears Header.
                 if (element == contextElement) { contextElement = null; Header = null; }
             }
-            // The component that is now last in key order gets no Body. Example: for A→B→C,
+            // The chain is relinked in key order. Example: for A→B→C, removing B leaves A→C, and
             // removing C leaves B last with Body null.
-            if (componentsByElement.Count > 0)
-                componentsByElement[componentsByElement.Keys.ElementAt(componentsByElement.Count - 1)].Body = null;
+            RelinkBodies();
+            if (placeholder != null)
+                placeholder.Body = componentsByElement.Count > 0 ? (SplayAngleViewModel)rowsByElement[componentsByElement.Keys.First()] : null;
             EventHelper.Raise(HeadersRemoved, removedHeaders);
             rows.Commit();
         }
@@ -138,15 +139,14 @@ SortedDictionary<ArrayElement, AcousticComponentViewModel>(new KeyComparer());
                 headers.Add(component);
                 addedHeaders.Add(component);
                 var row = new SplayAngleViewModel(item.Host.Model, element, component, item);
-                // The first element's row also becomes the placeholder's body.
-                if (componentsByElement.Count == 1 && placeholder != null)
+                // The first element's row in key order also becomes the placeholder's body.
+                if (componentsByElement.Keys.First() == element && placeholder != null)
                     placeholder.Body = row;
                 // The component for the item's context element becomes Header.
                 if (element == item.Context) { Header = component; contextElement = element; }
                 rowsByElement.Add(element, row);
                 rows.Add(row);
-                if (componentsByElement.Count > 1)
-                    componentsByElement[componentsByElement.Keys.ElementAt(componentsByElement.Count - 2)].Body = row;
+                RelinkBodies();
             }
             EventHelper.Raise(HeadersAdded, addedHeaders);
             // Commit runs once per batch, after all rows are added.
@@ -184,6 +184,12 @@ propertyNames.Contains("Orientation")); }
                 Owner.Orientation.CopyFrom(GeometryExtensions.InvertRotation(GeometryExtensions.RotateQuarterCcw(orientation)));
                 SubscribeOrientation();
             }
+        }
+        private void RelinkBodies()
+        {
+            var keys = componentsByElement.Keys.ToList();
+            for (int i = 0; i < keys.Count; i++)
+                componentsByElement[keys[i]].Body = i + 1 < keys.Count ? (SplayAngleViewModel)rowsByElement[keys[i + 1]] : null;
         }
         private void OnRowsAdded(IEnumerable<IRowItem> added)
         {
