@@ -508,6 +508,8 @@ namespace LineArrayPlugin
                             {
                                 // With no other set left, the network drops to Bypass.
                                 this._SetActiveFilter(FilterMode.Bypass);
+                                this.m_activeFilterSetItem = null;
+                                this._ChangeNotifcation(ChangeFlags.Selection);
                             }
                         }
 
@@ -602,12 +604,17 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Returns early on an unchanged mode, so no Mode flag is raised and no filter is
-        /// rewritten.
+        /// Returns early on an unchanged mode, or on Filtered with no active set, so no Mode flag
+        /// is raised and no filter is rewritten.
         /// </summary>
         private void _SetActiveFilter(FilterMode newActiveFilterMode)
         {
             if (this.m_ActiveFilterMode == newActiveFilterMode)
+            {
+                return;
+            }
+
+            if (newActiveFilterMode == FilterMode.Filtered && this.m_activeFilterSetItem == null)
             {
                 return;
             }
@@ -894,8 +901,15 @@ namespace LineArrayPlugin
             {
                 this._ResetChanges();
                 this.m_InMatrix.Changed -= this._UpdateInReferences;
-                action();
-                this.m_InMatrix.Changed += this._UpdateInReferences;
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    this.m_InMatrix.Changed += this._UpdateInReferences;
+                }
+
                 changes = this._GetChanges();
             }
 
