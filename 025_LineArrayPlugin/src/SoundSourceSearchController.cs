@@ -186,8 +186,9 @@ namespace LineArrayPlugin
 
     private void OnSelectionChanged()
     {
-      // The use button is enabled only while at least one row is selected; null counts as empty.
-      changeSystemView.EnableUseSelectedItems(!((ItemSelector)queryModel.Rows).SelectedItems.IsNullOrEmpty());
+      // The use button is enabled only while exactly one row is selected; null counts as empty.
+      var selectedItems = ((ItemSelector)queryModel.Rows).SelectedItems;
+      changeSystemView.EnableUseSelectedItems(!selectedItems.IsNullOrEmpty() && selectedItems.Count() == 1);
     }
 
     private void CloseDialog()
