@@ -59,6 +59,8 @@ namespace LineArrayPlugin
         public void Dispose()
         {
             extentSource.Resized -= Invalidate;
+            ((CoordinateSource)geometrySnapshotService).yogo -= Invalidate;
+            model.StateChanged -= Invalidate;
         }
 
         #endregion
