@@ -241,8 +241,10 @@ namespace LineArrayPlugin
             }
             catch (Exception)
             {
-                // Any exception during the update ends here and resets the always-on results.
+                // Any exception during the update ends here, resets the always-on results and ends
+                // the progress display.
                 EnsureUiNotifiedCalculationAborted();
+                EnsureUiNotifiedCalculationFinished();
             }
         }
 
@@ -508,8 +510,8 @@ namespace LineArrayPlugin
         /// </summary>
         private double[] CombineAtTransitionFrequency(double[] summationLevels, double[] directLevels)
         {
-            // Requires 1 <= transitionIndex <= length - 2, because neighbours on both sides are
-            // blended. The weights act on decibel values. Example: at transitionIndex - 1, 90 dB
+            // Neighbours on both sides are blended where they exist. The weights act on decibel
+            // values. Example: at transitionIndex - 1, 90 dB
             // summation and 82 dB direct give 88 dB.
             var result = new double[summationLevels.Length];
 
@@ -520,9 +522,20 @@ namespace LineArrayPlugin
 
             var indexBelow = transitionIndex - 1;
             var indexAbove = transitionIndex + 1;
-            result[indexBelow] = summationLevels[indexBelow] * 0.75 + directLevels[indexBelow] * 0.25;
-            result[transitionIndex] = summationLevels[transitionIndex] * 0.5 + directLevels[transitionIndex] * 0.5;
-            result[indexAbove] = summationLevels[indexAbove] * 0.25 + directLevels[indexAbove] * 0.75;
+            if (indexBelow >= 0 && indexBelow < result.Length)
+            {
+                result[indexBelow] = summationLevels[indexBelow] * 0.75 + directLevels[indexBelow] * 0.25;
+            }
+
+            if (transitionIndex < result.Length)
+            {
+                result[transitionIndex] = summationLevels[transitionIndex] * 0.5 + directLevels[transitionIndex] * 0.5;
+            }
+
+            if (indexAbove < result.Length)
+            {
+                result[indexAbove] = summationLevels[indexAbove] * 0.25 + directLevels[indexAbove] * 0.75;
+            }
 
             for (var i = transitionIndex + 2; i < result.Length; ++i)
             {
