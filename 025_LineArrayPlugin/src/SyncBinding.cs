@@ -62,6 +62,7 @@ namespace LineArrayPlugin
 
         public void Dispose()
         {
+            StepUp();
         }
 
         /// <summary>
