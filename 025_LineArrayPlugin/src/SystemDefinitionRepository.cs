@@ -108,7 +108,7 @@ namespace LineArrayPlugin
         {
             var definition = Find(name);
 
-            return Wrap(definition.Value, true);
+            return Wrap(definition?.Value, true);
         }
 
         /// <summary>
