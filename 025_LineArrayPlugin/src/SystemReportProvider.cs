@@ -360,13 +360,16 @@ namespace LineArrayPlugin
       float cutoff = 1.2f; // Cutoff ratio to create padding inside the box if image height : width > cutoff
       // A tall drawing is shrunk so it does not overfill the box. Height 700 by width 350 gives
       // ratio 2.0, so factor = 1.2 / 2.0 = 0.6. Ratios below 1.2 keep factor 1.
-      float imgratio = (float)image.Height / (float)image.Width;
+      float imgratio = image == null ? 0f : (float)image.Height / (float)image.Width;
       if( imgratio >= cutoff )
       {
         factor = cutoff / imgratio;
       }
 
-      section.opig.arhm( new ImageElement( image, "", factor ) );
+      if( image != null )
+      {
+        section.opig.arhm( new ImageElement( image, "", factor ) );
+      }
       return section;
     }
 
