@@ -37,7 +37,7 @@ namespace LineArrayPlugin {
         }
         public static void ResetThemes() {
             themes = null;
-            sequenceColors = null;
+            sequenceColors = new Dictionary<int, ThemeColor>();
             themeLoader = null;
         }
 
