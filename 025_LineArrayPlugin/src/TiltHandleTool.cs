@@ -48,8 +48,8 @@ namespace LineArrayPlugin
             // paired.
             this.updateSuspender.StepUp();
             this.BeginDrag();
-            this.SetOrigin(position);
-            this.CreateDimensionAt(position);
+            this.SetOrigin(this.pointTransform.Transform(position));
+            this.CreateDimensionAt(this.pointTransform.Transform(position));
         }
         public override void OnDragMove(FrameInfo frame, Point2D position)
         {
