@@ -389,9 +389,18 @@ namespace LineArrayPlugin
                     {
                         _referenceSoundSource = soundSourceCode;
                     }
-                    timeMinimum = Math.Min(timeMinimum, _timeOfArrivalMsReal[soundSourceCode]);
+                    if (!double.IsNaN(_timeOfArrivalMsReal[soundSourceCode]))
+                    {
+                        timeMinimum = Math.Min(timeMinimum, _timeOfArrivalMsReal[soundSourceCode]);
+                    }
                     var name = soundSourceCode.Label.Length > 25 ? (soundSourceCode.Label.Substring(0, 20) + "...") : soundSourceCode.Label;
                     dataForDisplay.Add(new ChartPoint(index, name, ChartColor.Default));
+                }
+
+                // All times were NaN, so the MaxValue seed is still in place. Fall back to 0.
+                if (timeMinimum == double.MaxValue)
+                {
+                    timeMinimum = 0;
                 }
 
                 chartMinimum = MainWindow.AppSettings.TimeOfArrivalLowerLimit;
