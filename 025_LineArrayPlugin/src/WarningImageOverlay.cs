@@ -28,6 +28,8 @@ namespace LineArrayPlugin
 
 		public void Dispose()
 		{
+			themeManager.ThemeChanged -= onThemeChanged;
+			themeManager.ColorsRemovedFromCache -= onThemeChanged;
 			// Hands the image shape to the point sink.
 			pointSink.Accept(imageShape);
 		}
