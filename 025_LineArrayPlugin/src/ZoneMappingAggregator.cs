@@ -345,6 +345,8 @@ namespace LineArrayPlugin
 				return;
 			}
 
+			colorSpectrumHelper.Changed -= OnColorSpectrumChanged;
+			mappingLevelsWorker.Changed -= OnMappingLevelsComputed;
 			audienceZones.Added -= OnZonesAdded;
 			audienceZones.Removed -= OnZonesRemoved;
 			mappingSettings.MuteChanged -= UpdateMappingLevels;
