@@ -212,8 +212,6 @@ namespace LineArrayPlugin
       // Each item must have been added before, or the lookup throws KeyNotFoundException.
       foreach (var item in items)
       {
-        ((IDisposable)selectedAreaVisus[item.Key]).Dispose();
-        ((IDisposable)unselectedAreaVisus[item.Key]).Dispose();
         removed.Add(selectedAreaVisus[item.Key]);
         removed.Add(unselectedAreaVisus[item.Key]);
         selectedVisus.Remove(selectedAreaVisus[item.Key]);
