@@ -237,7 +237,11 @@ public class CanvasController :
 
 	internal void SetDocument(IVisualObject model)
 	{
+		fModel.Modified -= Update;
+		fModel.Extent.AreaChanged -= _VisibleLayersChanged;
 		fModel = model;
+		fModel.Modified += Update;
+		fModel.Extent.AreaChanged += _VisibleLayersChanged;
 	}
 
 	private IEnumerable<DrawItem> Items => fImageMap.Values;
