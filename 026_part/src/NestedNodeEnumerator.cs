@@ -39,8 +39,7 @@ internal class NestedNodeEnumerator : IEnumerator<LayoutNode>
 		// NextStack stopped on an id present in LevelBuckets, so this lookup cannot miss.
 		int num = (int)fSteps.Current;
 		fFrame = fStack.LevelBuckets[num].GetEnumerator();
-		fFrame.MoveNext();
-		return true;
+		return MoveNext();
 	}
 
 	public void Reset()
