@@ -35,11 +35,12 @@ internal class NodeSetEnumerator : IEnumerator<LayoutNode>
 		{
 			return false;
 		}
-		if (fNodes.MoveNext()) return true;
-		if (!fLevels.MoveNext()) return false;
-		int level = ((KeyValuePair<int, HashSet<LayoutNode>>)fLevels.Current).Key;
-		fNodes = fGraph.LevelBuckets[level].GetEnumerator();
-		fNodes.MoveNext();
+		while (!fNodes.MoveNext())
+		{
+			if (!fLevels.MoveNext()) return false;
+			int level = ((KeyValuePair<int, HashSet<LayoutNode>>)fLevels.Current).Key;
+			fNodes = fGraph.LevelBuckets[level].GetEnumerator();
+		}
 		return true;
 	}
 
