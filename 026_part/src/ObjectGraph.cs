@@ -137,7 +137,7 @@ public class ObjectGraph : IEnumerable<LayoutNode>, IDisposable
         }
 
         // A key stands for its whole subtree, so removing a parent also removes its descendants.
-        foreach (ItemKey key in keys.SelectMany(ExpandKey))
+        foreach (ItemKey key in keys.Where(entries.ContainsKey).SelectMany(ExpandKey).Where(entries.ContainsKey))
         {
             // The depth is read before RemoveEntry, because the entry is gone afterwards.
             if (!sortedSet.Contains(entries[key].Item1.Depth))
@@ -338,13 +338,19 @@ public class ObjectGraph : IEnumerable<LayoutNode>, IDisposable
     private void OnScopeChanged(NodeSource source)
     {
         entries[source.Key].Item2.RecomputeScope();
-        // The whole subtree gets new anchors, but only the source's depth is recomputed here.
+        // The whole subtree gets new anchors, and every depth it spans is recomputed here.
+        var depths = new SortedSet<int>();
         foreach (ItemKey key in CollectKeys(source))
         {
             entries[key].Item2.RebuildAnchors();
+            depths.Add(entries[key].Item1.Depth);
         }
 
-        this.UpdateDepth(source.Depth);
+        foreach (int depth in depths)
+        {
+            this.UpdateDepth(depth);
+        }
+
         ChangeNotifier.Raise(Changed);
     }
 
