@@ -97,6 +97,35 @@ public class EditJobTests
         }
     }
 
+    // The move window stays open when its only source is deleted in the top view: Rotate and OK
+    // then do nothing.
+    [Fact]
+    public void TheMoveWindowRotatesAndClosesAfterItsSourceIsDeleted()
+    {
+        using (var s = new MainWindowSession())
+        {
+            AddSource(s);
+            s.Click("moveActiveSourcesToolStripMenuItem");
+            var tool = Application.OpenForms.Cast<Form>().Single(f => f.Text == BRASATRA.Focus.Strings.MoveSourcesTitle && f.Visible);
+            try
+            {
+                Press(s, tool, "Right");
+                WinFormsGuiSceneTests.Raise(TopViewJobTests.Canvas(s.Field<TopViewDockContent>("topView")), "OnKeyDown", new KeyEventArgs(Keys.Delete));
+                s.Pump();
+                Assert.Empty(s.Project.WorkspaceItems);
+
+                Press(s, tool, "Rotate");
+                Press(s, tool, "OK");
+                Assert.False(tool.Visible);
+            }
+            finally
+            {
+                // Closing only hides the tool window: it goes, so the other tests find their own.
+                tool.Dispose();
+            }
+        }
+    }
+
     // View > each docked view hides it and shows it again; Scale to fit brings the whole plan into
     // the top view; Select next and previous object walk through the project's objects.
     [Fact]
