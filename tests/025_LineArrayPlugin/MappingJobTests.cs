@@ -218,6 +218,38 @@ public class MappingJobTests
         });
     }
 
+    // The report's picture of the plan with the level map keeps the plan's proportions beside its
+    // legend: the zone, 16 m by 4 m, is mapped four times as wide as deep.
+    [Fact]
+    public void TheReportsPictureWithTheLevelMapKeepsThePlansProportions()
+    {
+        InWindow(s =>
+        {
+            MapOneBoxOverOneZone(s);
+            var top = s.Field<TopViewDockContent>("topView");
+            Assert.True(WaitFor(s, () => !float.IsNaN(s.Window.ColorSpectrum.Origin().Minimum)));
+            using (var picture = top.RenderImage(400, 400))
+            {
+                Assert.Equal(450, picture.Width);
+                // The map's coloured pixels in the plan (the legend lies right of it), across the
+                // zone three quarters down it (clear of the source's number) and down its middle.
+                Func<int, int, bool> mapped = (x, y) =>
+                {
+                    Color c = picture.GetPixel(x, y);
+                    return Math.Max(c.R, Math.Max(c.G, c.B)) - Math.Min(c.R, Math.Min(c.G, c.B)) > 100;
+                };
+                var rows = Enumerable.Range(0, 400).Where(y => Enumerable.Range(0, 400).Any(x => mapped(x, y))).ToList();
+                int row = rows.Min() + (rows.Max() - rows.Min()) * 3 / 4;
+                var across = Enumerable.Range(0, 400).Where(x => mapped(x, row)).ToList();
+                int column = (across.Min() + across.Max()) / 2;
+                var down = Enumerable.Range(0, 400).Where(y => mapped(column, y)).ToList();
+                double width = across.Max() - across.Min() + 1;
+                double depth = down.Max() - down.Min() + 1;
+                Assert.InRange(width / depth, 3.8, 4.2);
+            }
+        });
+    }
+
     // Unticking the selected source in the toolbar takes it off the mapping, and it stays off.
     [Fact]
     public void UntickingTheSelectedSourceTakesItOffTheMapping()
