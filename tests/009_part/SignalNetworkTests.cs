@@ -123,6 +123,20 @@ public class SignalNetworkTests
     }
 
     [Fact]
+    public void MatrixOverwritesItsOutputsWhenProcessedAgain()
+    {
+        var matrix = new MatrixMxNProcessor(1, 1);
+        matrix.ConnectByIndex(0, 0);
+        var outputs = new List<ComplexSignal>();
+
+        Assert.True(matrix.ProcessSignals(new List<ComplexSignal> { Ones() }, outputs));
+        Assert.True(matrix.ProcessSignals(new List<ComplexSignal> { Ones() }, outputs));
+
+        AssertClose(1, outputs[0][1]);
+        Assert.Same(Grid, outputs[0].Axis);
+    }
+
+    [Fact]
     public void FilterSpecIsAppliedAsKernelAndCoarsePhaseCannotBeUnwrapped()
     {
         var spec = new FilterSpec(Grid);
