@@ -44,12 +44,12 @@ namespace App.Listing
 
         public int IndexOf(ListItem item)
         {
-            // ToDictionary throws if two flags share a name, so flag names must be unique.
+            // For flags that share a name, the last value wins.
             // RequestedPage is the page size.
             IQuery<int> query = standardQueryObjectFactory.CreateIndexQuery(
                 item.Id,
                 pagination.RequestedPage,
-                flagsMatchSpecificValuesFilter.Flags.ToDictionary(flag => flag.Name, flag => flag.Value),
+                flagsMatchSpecificValuesFilter.Flags.GroupBy(flag => flag.Name).ToDictionary(group => group.Key, group => group.Last().Value),
                 anyPropertyMatchesSearchTermFilter.SearchText,
                 propertyMatchesAnySearchTermFilter.MatchingValues
             );
