@@ -73,6 +73,15 @@ public class ListingTests
     }
 
     [Fact]
+    public void AFlagSetTwiceStillFindsTheFilteredItems()
+    {
+        var listing = new ListingFakeListing();
+        listing.Flags.DeselectFlag(new Flag("Line", "1"));
+        Assert.Equal(new[] { "i0", "i1", "i2", "i3", "i4", "i5" }, listing.Query.GetAllFilteredItems().Select(item => item.Id));
+        Assert.Equal(2, listing.Indexer.IndexOf(new ListItem { Id = "i5" }));
+    }
+
+    [Fact]
     public void AFailedQueryFaultsItsContextAndStopsFurtherQueries()
     {
         var listing = new ListingFakeListing();
