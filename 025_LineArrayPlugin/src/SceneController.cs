@@ -662,11 +662,9 @@ namespace LineArrayPlugin
 					_header = null;
 				}
 			}
-			// After removal, the last view in KeyComparer order is left with no Body.
-			if (_componentViews.Count > 0)
-			{
-				_componentViews[_componentViews.Keys.ElementAt(_componentViews.Count - 1)].Body = null;
-			}
+			// After removal, the views are chained again in KeyComparer order, so the last one is
+			// left with no Body.
+			RelinkBodies();
 			EventHelper.Raise(_headersRemoved, list);
 			// Flushes once per batch, after the loop has finished changing the rows.
 			_rows.Flush();
@@ -700,15 +698,24 @@ namespace LineArrayPlugin
 				IRowItem row = new SplayAngleViewModel(_item.Host.Document, element, view, _item);
 				_splayRows.Add(element, row);
 				_rows.Add(row);
-				// Attaches the new row as the Body of the second-to-last view in KeyComparer
-				// order.
-				if (_componentViews.Count > 1)
-				{
-					_componentViews[_componentViews.Keys.ElementAt(_componentViews.Count - 2)].Body = row;
-				}
+				// Attaches the new row as the Body of the view before it in KeyComparer order.
+				RelinkBodies();
 			}
 			EventHelper.Raise(_headersAdded, list);
 			_rows.Flush();
+		}
+
+		/// <summary>
+		/// Each view's Body is the splay row of the next view in KeyComparer order, or null where
+		/// that element has no row.
+		/// </summary>
+		private void RelinkBodies()
+		{
+			List<ArrayElement> keys = _componentViews.Keys.ToList();
+			for (int i = 0; i < keys.Count; i++)
+			{
+				_componentViews[keys[i]].Body = i + 1 < keys.Count && _splayRows.TryGetValue(keys[i + 1], out IRowItem row) ? row : null;
+			}
 		}
 
 		private void OnPosesChanged(IEnumerable<Tuple<PoseRecord, PropertyChangedEventArgs>> changes)
