@@ -57,16 +57,36 @@ public class MappingTests
     [Fact]
     public void TheLevelOfOneSourceOverOneZoneFallsSixDecibelsPerDoublingOfDistance()
     {
+        var mapped = MapAZoneInFrontOfABox(new SummationSettingsDataObject(new SoundPressureSettings()));
+        Assert.NotNull(mapped);
+
+        // Level + 20 lg(distance) is the same everywhere: a point twice as far is 6.02 dB lower.
+        var reduced = mapped.Select(point => point.Levels[0] + 20 * Math.Log10(Math.Sqrt(point.Position.X * point.Position.X + point.Position.Y * point.Position.Y + point.Position.Z * point.Position.Z))).ToList();
+        Assert.All(reduced, value => Assert.InRange(value, reduced[0] - 0.01, reduced[0] + 0.01));
+    }
+
+    [Fact]
+    public void ASummationLimitAtTheLowestFrequencyStillMapsTheZone()
+    {
+        // Options: complex summation on, its limit frequency (0 Hz) nearest the lowest band.
+        Assert.NotNull(MapAZoneInFrontOfABox(new SummationSettingsDataObject(Fake.Of<IValueSource>(("IsLocked", true), ("Value", 0.0)))));
+    }
+
+    /// <summary>
+    /// One flat box at the origin, mapped over a zone 2 m to 18 m in front of it as
+    /// ZoneMappingAggregator maps it: the zone's projection, the grid sink filling its mapping
+    /// points, and a direct-sound calculation chain over them. Gives the mapped points once each
+    /// has a level, or null when that takes longer than 30 s.
+    /// </summary>
+    private static List<BeamMarker> MapAZoneInFrontOfABox(SummationSettingsDataObject summation)
+    {
         var project = NewProject(out var systemDefinitions, out var selection);
-        // One flat box at the origin, mapped.
         project.ydqy = new List<IWorkspaceItem> { NewBox(project, systemDefinitions, selection) };
-        // A zone 2 m to 18 m in front of it, added as the top view adds one.
+        // The zone is added as the top view adds one.
         var zone = AudienceZoneState.CreateZone("Rectangle");
         zone.Drag(new PointF(2, -2), new PointF(18, 2), null, false);
         project.Diagram.Add(zone);
 
-        // The zone's area mapped as ZoneMappingAggregator maps it: its projection, the grid sink
-        // filling its mapping points, and a direct-sound calculation chain over them.
         var gui = new ReportFactoryBase.GuiFrameworkImpl();
         var view = new AcousticZoneViewModel(zone);
         var points = new EmptyDataObjectProvider().GetChannels();
@@ -82,19 +102,14 @@ public class MappingTests
                 calculated.Set();
             }
         };
-        var calculations = new SpectrumMappingCalculationFactory(new ProjectStateObserver(project), new ProjectDataObject(project), new TransferFunctionMultiplier(),
-            new SummationSettingsDataObject(new SoundPressureSettings()), gui);
+        var calculations = new SpectrumMappingCalculationFactory(new ProjectStateObserver(project), new ProjectDataObject(project), new TransferFunctionMultiplier(), summation, gui);
         using (var surface = (IDisposable)new ZoneProjectorFactory(gui).Create(view.Children.Single(), view))
         using (var grid = (IDisposable)new LinkedDataObjectFactory(new NotifyingDataObject(new HighestLevelIntervalModel())).MergeChannels((IChannelReader)surface, points))
         using (new DirectSoundSimulationFactory(calculations, new AcousticSourceFactory(), project).Start(new MappingSettingsDataObject(new MappingSettingsModel { IsMuted = true }),
             points, levels, new ProgressTracker(), new CachedCalculatorFactory(new LruCalculationCacheFactory(), new NullCalculationCacheFactory()).CreateFactory(), true, ThreadPriority.BelowNormal))
         {
-            Assert.True(calculated.Wait(30000));
+            return calculated.Wait(30000) ? mapped : null;
         }
-
-        // Level + 20 lg(distance) is the same everywhere: a point twice as far is 6.02 dB lower.
-        var reduced = mapped.Select(point => point.Levels[0] + 20 * Math.Log10(Math.Sqrt(point.Position.X * point.Position.X + point.Position.Y * point.Position.Y + point.Position.Z * point.Position.Z))).ToList();
-        Assert.All(reduced, value => Assert.InRange(value, reduced[0] - 0.01, reduced[0] + 0.01));
     }
 
     [Fact]
