@@ -1,4 +1,4 @@
-// 025's names for lower-part types that are the same thing (h4's joins).
+// 025's names for lower-part types that are the same thing.
 // IPosition: a 3-D point (quht, quhu, quhv = x, y, z) is 014's Point3D.
 global using IPosition = Point3D;
 // SimulationResult: a level in dB (sqkj = the dB value) is 003's Decibels, as FilterBank.GlobalGain takes it.

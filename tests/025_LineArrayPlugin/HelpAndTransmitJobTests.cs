@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using LineArrayPlugin;
 using Xunit;
 
-// Issue 15, jobs 18-20, from the main window's own items: FIR transmission, the filter optimiser
+// From the main window's own items: FIR transmission, the filter optimiser
 // and the project status, and the help menu.
 [Collection("Program parts")]
 public class HelpAndTransmitJobTests

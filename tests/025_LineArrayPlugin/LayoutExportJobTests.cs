@@ -100,7 +100,7 @@ public class LayoutExportJobTests : IDisposable
     }
 
     // The report's sources table gives a source's yaw, pitch and roll as the object properties set
-    // them (issue 44: the first angle column read the roll).
+    // them (the first angle column read the roll).
     [Fact]
     public void TheReportsSourcesTableGivesTheYawPitchAndRoll()
     {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using LineArrayPlugin;
 using Xunit;
 
-// Job 11: the mapping over the audience zones and its toolbar, driven in the main window.
+// The mapping over the audience zones and its toolbar, driven in the main window.
 [Collection("Program parts")]
 public class MappingJobTests
 {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using LineArrayPlugin;
 using Xunit;
 
-// Issue 15, jobs 10 and 14: the properties panels, the project settings and options dialogs, the
+// The properties panels, the project settings and options dialogs, the
 // colour theme and the colour-legend priority, driven through the main window's own items.
 // The settings are saved to the user's config: each test puts back what it changed.
 [Collection("Program parts")]
@@ -171,9 +171,9 @@ public class SettingsJobTests
         }
     }
 
-    // Options > Cancel leaves the time-of-arrival tab shown, with nothing changed (issue 48: the
-    // settings reloaded raised expert mode's notice, and without expert mode that hid the tab) and
-    // after expert mode was switched on in the grid (issue 52: putting it back hid the tab).
+    // Options > Cancel leaves the time-of-arrival tab shown, with nothing changed (the settings
+    // reloaded raised expert mode's notice, and without expert mode that hid the tab) and
+    // after expert mode was switched on in the grid (putting it back hid the tab).
     [Fact]
     public void OptionsCancelLeavesTheTimeOfArrivalTabShown()
     {
@@ -207,7 +207,7 @@ public class SettingsJobTests
     }
 
     // A setting left at its default is saved as itself by File > Exit, so the next start's Relative
-    // list offers the default ranges (issue 44: Mono wrote it empty, and the list came back empty).
+    // list offers the default ranges (Mono wrote it empty, and the list came back empty).
     [Fact]
     public void TheNextStartsRelativeListOffersTheDefaultRanges()
     {

@@ -10,7 +10,7 @@ using LineArrayPlugin;
 using ReportFactoryBase;
 using Xunit;
 
-// Issue 28: the side view's ruler, colour legend, hint and grid, driven through the main window.
+// The side view's ruler, colour legend, hint and grid, driven through the main window.
 // The settings are saved to the user's config: each test puts back what it changed.
 [Collection("Program parts")]
 public class SideViewJobTests
@@ -193,7 +193,7 @@ public class SideViewJobTests
         }
     }
 
-    // Issue 48: a start on the layout that File > Exit saved holds the sidebar's windows once (Mono
+    // A start on the layout that File > Exit saved holds the sidebar's windows once (Mono
     // left the old ones of a view moved into a pane on screen: a second Legend and Options...).
     [Fact]
     public void TheNextStartsSideViewHoldsItsSidebarOnce()

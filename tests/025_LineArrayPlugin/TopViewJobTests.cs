@@ -238,7 +238,7 @@ public class TopViewJobTests
     }
 
     // A click on a receiver or a source inside the selected zone selects it, and a click elsewhere
-    // in the zone selects the zone again (issue 55: the selected zone shadowed all in it).
+    // in the zone selects the zone again (the selected zone shadowed all in it).
     [Fact]
     public void AClickOnAReceiverOrSourceInsideTheSelectedZoneSelectsIt()
     {
@@ -265,10 +265,10 @@ public class TopViewJobTests
         }
     }
 
-    // An annulus's area is measured from its inner arc (issue 58): drawn, its area ends at its
+    // An annulus's area is measured from its inner arc: drawn, its area ends at its
     // outer arc, as after its depth is set to 1 in its editor (0 to 1 m, and its area row's End X
-    // reads 1.00 at once, issue 61; a Start X of 0.3 typed in that row reads 0.30 and Length 0.70
-    // at once, and an End X typed there goes back to the zone's end, issue 64); then, with the
+    // reads 1.00 at once; a Start X of 0.3 typed in that row reads 0.30 and Length 0.70
+    // at once, and an End X typed there goes back to the zone's end); then, with the
     // annulus selected, a click on a rectangle zone in its hole selects the rectangle, and a click
     // on its band the annulus.
     [Fact]

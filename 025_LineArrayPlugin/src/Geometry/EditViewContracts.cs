@@ -233,7 +233,7 @@ namespace LineArrayPlugin
 
 namespace Geometry
 {
-    /// <summary>Makes the filter panel of a line array (h2's FilterControl).</summary>
+    /// <summary>Makes the filter panel of a line array (FilterControl).</summary>
     internal interface IFilterControlFactory
     {
         FilterControl Create();

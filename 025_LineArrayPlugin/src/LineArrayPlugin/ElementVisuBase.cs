@@ -4,7 +4,7 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A 2-D visual that owns resources (event subscriptions) and is disposed with its view; it is
-    /// a scene child (ElementVisu, h6's ChildItem) too, so its placement can be read.
+    /// a scene child (ElementVisu, ChildItem) too, so its placement can be read.
     /// </summary>
     internal interface ElementVisuBase : IDisposable, ChildItem
     {

@@ -1,3 +1,3 @@
 // ISourceInput: what PassThroughSpectrumProcessor is made from (a loudspeaker definition it
-// clones as the processor target) is the IPathSink (agreed with h2 in NOTES.md).
+// clones as the processor target) is the IPathSink.
 global using ISourceInput = LineArrayPlugin.IPathSink;

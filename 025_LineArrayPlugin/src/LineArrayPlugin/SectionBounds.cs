@@ -4,7 +4,7 @@ using System.Linq;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A view section (h7's Rectangle2) that the projections also build around a set of points
+    /// A view section (Rectangle2) that the projections also build around a set of points
     /// and grow one point at a time (uudi).
     /// </summary>
     internal class SectionBounds : Rectangle2
