@@ -23,8 +23,8 @@ public class SceneDrawer : IPainter
 
     public SceneDrawer(IScreenTransform modelScreenTransformation, IEnumerable<VisualObject> visuObjContainer)
     {
-        Guard.vtib(modelScreenTransformation, "modelScreenTransformation");
-        Guard.vtib(visuObjContainer, "visuObjContainer");
+        Guard.NotNull(modelScreenTransformation, "modelScreenTransformation");
+        Guard.NotNull(visuObjContainer, "visuObjContainer");
 
         transformation = modelScreenTransformation;
         visualObjects = visuObjContainer;

@@ -25,8 +25,8 @@ public class ColoredPolygon : ColoredPolygonBase
 	/// <param name="colors">The colors of the edges of the polygon.</param>
 	public ColoredPolygon(PolygonData polygon, System.Collections.Generic.ICollection<ColorValue> colors)
 	{
-		Guard.vtib(polygon, "polygon");
-		Guard.vtib(colors, "colors");
+		Guard.NotNull(polygon, "polygon");
+		Guard.NotNull(colors, "colors");
 		if (colors.Any(c => c == null))
 		{
 			throw new ArgumentException();

@@ -15,7 +15,7 @@ public class FilledPolygon : FilledPolygonBase
 	/// <param name="polygon">The polygon region that is to be rendered solid.</param>
 	public FilledPolygon(ColorValue color, PolygonData polygon)
 	{
-		Guard.vtib(polygon, "polygon");
+		Guard.NotNull(polygon, "polygon");
 
 		this.Color = color ?? throw new System.ArgumentNullException();
 		// The polygon is stored as a copy, and the Polygon setter also copies. Later edits to a

@@ -62,8 +62,8 @@ public class Polyline : PolylineBase
 	/// <param name="join">The style of joint attached to the corners of the polyline.</param>
 	public Polyline(System.Collections.Generic.IEnumerable<Vector2> points, ColorValue color, double thickness, LineCap cap, LineJoin join)
 	{
-		Guard.vtib(points, "points");
-		Guard.vtib(color, "color");
+		Guard.NotNull(points, "points");
+		Guard.NotNull(color, "color");
 
 		// The points are copied into a new list, so a lazy sequence is enumerated once here. Later
 		// changes to the source do not affect this polyline.

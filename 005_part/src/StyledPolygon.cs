@@ -36,7 +36,7 @@ public class StyledPolygon : StyledPolygonBase
 	/// <param name="strokeColor">The color of the outline stroke.</param>
 	public StyledPolygon(PolygonData polygon, ColorValue fillColor, ColorValue strokeColor)
 	{
-		Guard.vtib(polygon, "polygon");
+		Guard.NotNull(polygon, "polygon");
 
 		this.Polygon = new PolygonData(polygon);
 		// The defaults are a stroke width of 1 and the zero values of LineCap and LineJoin.

@@ -16,8 +16,8 @@ namespace SpeakerBundles
         /// <param name="data">The file content.</param>
         public BundleFile(string fileName, byte[] data)
         {
-            ArgumentGuard.vtib(fileName, nameof(fileName));
-            ArgumentGuard.vtib(data, nameof(data));
+            ArgumentGuard.NotNull(fileName, nameof(fileName));
+            ArgumentGuard.NotNull(data, nameof(data));
 
             this.name = fileName;
             this.content = data;

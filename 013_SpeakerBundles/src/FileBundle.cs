@@ -25,8 +25,8 @@ namespace SpeakerBundles
         /// <exception cref="ArgumentException">Thrown if any additional source file is <c>null</c>.</exception>
         public FileBundle(DataType type, IFile primaryFile, params IFile[] additionalFiles)
         {
-            ArgumentGuard.vtib(primaryFile, nameof(primaryFile));
-            ArgumentGuard.vtib(additionalFiles, nameof(additionalFiles));
+            ArgumentGuard.NotNull(primaryFile, nameof(primaryFile));
+            ArgumentGuard.NotNull(additionalFiles, nameof(additionalFiles));
 
             if (additionalFiles.Any(file => file == null))
             {

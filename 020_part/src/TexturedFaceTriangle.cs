@@ -18,7 +18,7 @@ public class TexturedFaceTriangle
     public TexturedFaceTriangle(
         IEnumerable<ITexturedFaceTriangleVertex> triangleVertices)
     {
-        Guard.vtib(triangleVertices, "vertices");
+        Guard.NotNull(triangleVertices, "vertices");
 
         if (triangleVertices.Count() != 3)
         {

@@ -3,7 +3,6 @@ namespace S4Fs.Adapters
     using System;
     using System.ComponentModel.Composition;
     using s4fs;
-    using exin = global::ArgumentGuard;
     using SourceRequest = SpeakerBundles.IFileBundle;
     using SourceType = SpeakerBundles.DataType;
 
@@ -14,7 +13,7 @@ namespace S4Fs.Adapters
 
         public GllSourceFactory(IGllDataReader fileGllAdapter)
         {
-            exin.vtib(fileGllAdapter, "fileGllAdapter");
+            ArgumentGuard.NotNull(fileGllAdapter, "fileGllAdapter");
             this.reader = fileGllAdapter;
         }
 

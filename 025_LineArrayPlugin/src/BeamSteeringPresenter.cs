@@ -41,10 +41,10 @@ namespace LineArrayPlugin
         /// <param name="viewFactory">Factory creating the view.</param>
         internal BeamSteeringPresenter(IDocumentContext project, ISystemView lineArray, AreaSelectionState settings, IViewFactory2 viewFactory)
         {
-            Guard.vtib(project, "project");
-            Guard.vtib(lineArray, "lineArray");
-            Guard.vtib(settings, "settings");
-            Guard.vtib(viewFactory, "viewFactory");
+            Guard.NotNull(project, "project");
+            Guard.NotNull(lineArray, "lineArray");
+            Guard.NotNull(settings, "settings");
+            Guard.NotNull(viewFactory, "viewFactory");
 
             this.project = project;
             this.lineArray = lineArray;

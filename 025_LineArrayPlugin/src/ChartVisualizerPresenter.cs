@@ -25,21 +25,21 @@ namespace LineArrayPlugin
         public ChartVisualizerPresenter(Geometry.ngev gui, ApplicationContext visualizer, IObjectProvider primaryToolbarController, IObjectProvider secondaryToolbarController, IHandleFactory3 mappingCalculationProgressFactory, IRunnerFactory mappingCalculationProgressBarControllerFactory, ITracker mappingCalculationChainFactory, IEnumerable<ChildItem> visus, IEnumerable<IMeasureProvider> editors, IBasePlane requestedVisibleSection, IPositionHolder actualShownModelSection, IFader actualScreenRatioOutput, ThemeResources themeManager, IPoint2D actualScreenScalingFactors, ISlider currentCursor)
         {
             // All dependencies are checked before any is stored or used.
-            Guard.vtib(gui, nameof(gui));
-            Guard.vtib(visualizer, nameof(visualizer));
-            Guard.vtib(primaryToolbarController, nameof(primaryToolbarController));
-            Guard.vtib(secondaryToolbarController, nameof(secondaryToolbarController));
-            Guard.vtib(mappingCalculationProgressFactory, nameof(mappingCalculationProgressFactory));
-            Guard.vtib(mappingCalculationProgressBarControllerFactory, nameof(mappingCalculationProgressBarControllerFactory));
-            Guard.vtib(mappingCalculationChainFactory, nameof(mappingCalculationChainFactory));
-            Guard.vtib(visus, nameof(visus));
-            Guard.vtib(editors, nameof(editors));
-            Guard.vtib(requestedVisibleSection, nameof(requestedVisibleSection));
-            Guard.vtib(actualShownModelSection, nameof(actualShownModelSection));
-            Guard.vtib(actualScreenRatioOutput, nameof(actualScreenRatioOutput));
-            Guard.vtib(themeManager, nameof(themeManager));
-            Guard.vtib(actualScreenScalingFactors, nameof(actualScreenScalingFactors));
-            Guard.vtib(currentCursor, nameof(currentCursor));
+            Guard.NotNull(gui, nameof(gui));
+            Guard.NotNull(visualizer, nameof(visualizer));
+            Guard.NotNull(primaryToolbarController, nameof(primaryToolbarController));
+            Guard.NotNull(secondaryToolbarController, nameof(secondaryToolbarController));
+            Guard.NotNull(mappingCalculationProgressFactory, nameof(mappingCalculationProgressFactory));
+            Guard.NotNull(mappingCalculationProgressBarControllerFactory, nameof(mappingCalculationProgressBarControllerFactory));
+            Guard.NotNull(mappingCalculationChainFactory, nameof(mappingCalculationChainFactory));
+            Guard.NotNull(visus, nameof(visus));
+            Guard.NotNull(editors, nameof(editors));
+            Guard.NotNull(requestedVisibleSection, nameof(requestedVisibleSection));
+            Guard.NotNull(actualShownModelSection, nameof(actualShownModelSection));
+            Guard.NotNull(actualScreenRatioOutput, nameof(actualScreenRatioOutput));
+            Guard.NotNull(themeManager, nameof(themeManager));
+            Guard.NotNull(actualScreenScalingFactors, nameof(actualScreenScalingFactors));
+            Guard.NotNull(currentCursor, nameof(currentCursor));
             this.themeManager = themeManager;
             this.currentCursor = currentCursor;
             this.visualizer = visualizer;

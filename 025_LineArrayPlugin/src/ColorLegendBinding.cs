@@ -30,11 +30,11 @@ namespace LineArrayPlugin
 
         private static void Import(Geometry.ngeu ui, IValueProvider2 colorLegendController, IValueHandle frameController, IObjectCollection selectedObject, ChangeTracker removedItemsUnlocker)
         {
-            Guard.vtib(ui, "ui");
-            Guard.vtib(colorLegendController, "colorLegendController");
-            Guard.vtib(frameController, "frameController");
-            Guard.vtib(selectedObject, "selectedObject");
-            Guard.vtib(removedItemsUnlocker, "removedItemsUnlocker");
+            Guard.NotNull(ui, "ui");
+            Guard.NotNull(colorLegendController, "colorLegendController");
+            Guard.NotNull(frameController, "frameController");
+            Guard.NotNull(selectedObject, "selectedObject");
+            Guard.NotNull(removedItemsUnlocker, "removedItemsUnlocker");
         }
         #endregion // Construction and destruction
 

@@ -73,12 +73,12 @@ namespace LineArrayPlugin
         private void Initialize(IHeaderItem element, ElementMetrics parentPosition, DefaultSolver parent3DPosition, IWireFactory aimingLineVisuFactory,
                           IWireBuilder box2DCaseVisuFactory, IChannelWriterFactory tiltedInnerProjectionPlaneFactory, int exactZOrder)
         {
-            Guard.vtib(element, nameof(element));
-            Guard.vtib(parentPosition, nameof(parentPosition));
-            Guard.vtib(parent3DPosition, nameof(parent3DPosition));
-            Guard.vtib(aimingLineVisuFactory, nameof(aimingLineVisuFactory));
-            Guard.vtib(box2DCaseVisuFactory, nameof(box2DCaseVisuFactory));
-            Guard.vtib(tiltedInnerProjectionPlaneFactory, nameof(tiltedInnerProjectionPlaneFactory));
+            Guard.NotNull(element, nameof(element));
+            Guard.NotNull(parentPosition, nameof(parentPosition));
+            Guard.NotNull(parent3DPosition, nameof(parent3DPosition));
+            Guard.NotNull(aimingLineVisuFactory, nameof(aimingLineVisuFactory));
+            Guard.NotNull(box2DCaseVisuFactory, nameof(box2DCaseVisuFactory));
+            Guard.NotNull(tiltedInnerProjectionPlaneFactory, nameof(tiltedInnerProjectionPlaneFactory));
             this.element = element;
             this.parentPosition = parentPosition;
             this.parent3DPosition = parent3DPosition;

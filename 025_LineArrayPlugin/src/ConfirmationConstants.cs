@@ -31,7 +31,7 @@ namespace LineArrayPlugin
 
         public CachingSystemFactory(IBlobDecoder genSystemFactory)
         {
-            Guard.vtib(genSystemFactory, "genSystemFactory");
+            Guard.NotNull(genSystemFactory, "genSystemFactory");
             inner = genSystemFactory;
             cache = new KeyedCache<ulong, AcousticModel>();
         }

@@ -88,10 +88,10 @@ namespace LineArrayPlugin
 
         private static void ValidateArguments(IAudioClip source, IAudioClip target, CopyOptions settings, IStepFactory copySoundSourceSettingsCommandFactory)
         {
-            Guard.vtib(source, "source");
-            Guard.vtib(target, "target");
-            Guard.vtib(settings, "settings");
-            Guard.vtib(copySoundSourceSettingsCommandFactory, "copySoundSourceSettingsCommandFactory");
+            Guard.NotNull(source, "source");
+            Guard.NotNull(target, "target");
+            Guard.NotNull(settings, "settings");
+            Guard.NotNull(copySoundSourceSettingsCommandFactory, "copySoundSourceSettingsCommandFactory");
         }
     }
 }

@@ -19,9 +19,9 @@ namespace LineArrayPlugin
 
         public DatabaseServiceLauncher(ServerFactory localServerFactory, RegistryReader getValueFromRegistry, ConfigFactory localServerConfigFactory)
         {
-            Guard.vtib(localServerFactory, "localServerFactory");
-            Guard.vtib(getValueFromRegistry, "getValueFromRegistry");
-            Guard.vtib(localServerConfigFactory, "localServerConfigFactory");
+            Guard.NotNull(localServerFactory, "localServerFactory");
+            Guard.NotNull(getValueFromRegistry, "getValueFromRegistry");
+            Guard.NotNull(localServerConfigFactory, "localServerConfigFactory");
             this.localServerFactory = localServerFactory;
             this.getValueFromRegistry = getValueFromRegistry;
             this.localServerConfigFactory = localServerConfigFactory;

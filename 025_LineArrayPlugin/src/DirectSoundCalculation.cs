@@ -34,14 +34,14 @@ namespace LineArrayPlugin
         {
             // All dependencies are checked before the worker chain is started, so a missing one
             // starts nothing.
-            Guard.vtib(directSoundCalculatorFactory, "directSoundCalculatorFactory");
-            Guard.vtib(statusBar, "statusBar");
-            Guard.vtib(project, "project");
-            Guard.vtib(mappingSettings, "mappingSettings");
-            Guard.vtib(mappingPointDataObjectFactory, "mappingPointDataObjectFactory");
-            Guard.vtib(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-            Guard.vtib(simulationSettings, "simulationSettings");
-            Guard.vtib(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+            Guard.NotNull(directSoundCalculatorFactory, "directSoundCalculatorFactory");
+            Guard.NotNull(statusBar, "statusBar");
+            Guard.NotNull(project, "project");
+            Guard.NotNull(mappingSettings, "mappingSettings");
+            Guard.NotNull(mappingPointDataObjectFactory, "mappingPointDataObjectFactory");
+            Guard.NotNull(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+            Guard.NotNull(simulationSettings, "simulationSettings");
+            Guard.NotNull(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
             this.statusBar = statusBar;
             this.project = project;
             this.mappingPoint = mappingPointDataObjectFactory.CreateChannel(Alignment4.ttex);

@@ -13,9 +13,9 @@ namespace LineArrayPlugin
 
         public EnableMonitor(IParameterSet parameters, IDocumentContext document, ISelectableItem selection)
         {
-            Guard.vtib(parameters);
-            Guard.vtib(document);
-            Guard.vtib(selection);
+            Guard.NotNull(parameters);
+            Guard.NotNull(document);
+            Guard.NotNull(selection);
 
             this.parameters = parameters;
             this.document = document;

@@ -16,9 +16,9 @@ namespace LineArrayPlugin {
         private IList<PathNode> results;
 
         public ResampledFilterSet(IResultSet2 inputFilters, ITransferFunctionResampler transferFunctionResampler, Spectrum targetFrequencies) {
-            Guard.vtib(inputFilters, "inputFilters");
-            Guard.vtib(transferFunctionResampler, "transferFunctionResampler");
-            Guard.vtib(targetFrequencies, "targetFrequencies");
+            Guard.NotNull(inputFilters, "inputFilters");
+            Guard.NotNull(transferFunctionResampler, "transferFunctionResampler");
+            Guard.NotNull(targetFrequencies, "targetFrequencies");
             this.transferFunctionResampler = transferFunctionResampler;
             this.targetFrequencies = targetFrequencies;
             // Both fields must be assigned before this line, because resample reads them.
@@ -50,8 +50,8 @@ namespace LineArrayPlugin {
         private readonly FilterDefinitionSet input;
 
         public FilterGroup(FilterDefinitionSet input, ILookup filterFactory) {
-            Guard.vtib(input, "input");
-            Guard.vtib(filterFactory, "filterFactory");
+            Guard.NotNull(input, "input");
+            Guard.NotNull(filterFactory, "filterFactory");
             this.input = input;
             this.Items = input.Filters.Select(filterFactory.Lookup).ToList();
         }
@@ -77,7 +77,7 @@ namespace LineArrayPlugin {
         private readonly ILookup filterFactory;
 
         public FilterGroupFactory(ILookup filterFactory) {
-            Guard.vtib(filterFactory, "filterFactory");
+            Guard.NotNull(filterFactory, "filterFactory");
             this.filterFactory = filterFactory;
         }
 
@@ -88,8 +88,8 @@ namespace LineArrayPlugin {
 
     internal class FilterGroupSelection : IGroupSource2 {
         public FilterGroupSelection(IFinder2 filterSelectionFactory, IOptionSet linearrayProperties) {
-            Guard.vtib(filterSelectionFactory, "filterSelectionFactory");
-            Guard.vtib(linearrayProperties, "linearrayProperties");
+            Guard.NotNull(filterSelectionFactory, "filterSelectionFactory");
+            Guard.NotNull(linearrayProperties, "linearrayProperties");
             // One group per grux entry of every mode, flattened in mode order.
             Groups = linearrayProperties.tofk.SelectMany(i => i.Mode.grux).Select(filterSelectionFactory.Find).ToList();
         }
@@ -102,7 +102,7 @@ namespace LineArrayPlugin {
         private ISessionHost sessionHost;
 
         public FilterEvaluator(IResultSet2 invertedInputFilters) {
-            Guard.vtib(invertedInputFilters, "invertedInputFilters");
+            Guard.NotNull(invertedInputFilters, "invertedInputFilters");
             this.invertedInputFilters = invertedInputFilters;
         }
 

@@ -57,11 +57,11 @@ namespace LineArrayPlugin {
         }
 
         private static void validateArguments(Block signalProcessor, IWorkspaceItem legacySoundSource, IPlacement calculationSettings, IProcessor filterChannelFactory, IFilterChannelGroupFactory filterChannelGroupFactory) {
-            Guard.vtib(signalProcessor, "signalProcessor");
-            Guard.vtib(legacySoundSource, "legacySoundSource");
-            Guard.vtib(calculationSettings, "calculationSettings");
-            Guard.vtib(filterChannelFactory, "filterChannelFactory");
-            Guard.vtib(filterChannelGroupFactory, "filterChannelGroupFactory");
+            Guard.NotNull(signalProcessor, "signalProcessor");
+            Guard.NotNull(legacySoundSource, "legacySoundSource");
+            Guard.NotNull(calculationSettings, "calculationSettings");
+            Guard.NotNull(filterChannelFactory, "filterChannelFactory");
+            Guard.NotNull(filterChannelGroupFactory, "filterChannelGroupFactory");
         }
     }
 }

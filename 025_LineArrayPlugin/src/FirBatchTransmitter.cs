@@ -20,9 +20,9 @@ namespace LineArrayPlugin
                     IMessageBoxFactory messageBoxFactory, 
                     IPermissions firMakerLicenseChecker)
         {
-            Guard.vtib(firGenerationSettingsEditorReducedFactory, "firGenerationSettingsEditorReducedFactory");
-            Guard.vtib(messageBoxFactory, "messageBoxFactory");
-            Guard.vtib(firMakerLicenseChecker, "firMakerLicenseChecker");
+            Guard.NotNull(firGenerationSettingsEditorReducedFactory, "firGenerationSettingsEditorReducedFactory");
+            Guard.NotNull(messageBoxFactory, "messageBoxFactory");
+            Guard.NotNull(firMakerLicenseChecker, "firMakerLicenseChecker");
             this.settingsEditorFactory = firGenerationSettingsEditorReducedFactory;
             this.messageBoxFactory = messageBoxFactory;
             this.licenseChecker = firMakerLicenseChecker;

@@ -17,10 +17,10 @@ namespace LineArrayPlugin
                             IMessageBoxFactory messageBoxFactory, 
                             IPermissions firMakerLicenseChecker)
         {
-            Guard.vtib(firGenerationSettingsEditorReducedFactory, "firGenerationSettingsEditorReducedFactory");
-            Guard.vtib(driver, "driver");
-            Guard.vtib(messageBoxFactory, "messageBoxFactory");
-            Guard.vtib(firMakerLicenseChecker, "firMakerLicenseChecker");
+            Guard.NotNull(firGenerationSettingsEditorReducedFactory, "firGenerationSettingsEditorReducedFactory");
+            Guard.NotNull(driver, "driver");
+            Guard.NotNull(messageBoxFactory, "messageBoxFactory");
+            Guard.NotNull(firMakerLicenseChecker, "firMakerLicenseChecker");
             this.settingsEditorFactory = firGenerationSettingsEditorReducedFactory;
             this.driver = driver;
             this.messageBoxFactory = messageBoxFactory;

@@ -15,8 +15,8 @@ namespace LineArrayPlugin
 
         public FlagsFilterProvider(Support.IServiceFour flagsMatchSpecificValuesFilterFactory, IProjectInfo applicationCustomization)
         {
-            Guard.vtib(flagsMatchSpecificValuesFilterFactory, "flagsMatchSpecificValuesFilterFactory");
-            Guard.vtib(applicationCustomization, "applicationCustomization");
+            Guard.NotNull(flagsMatchSpecificValuesFilterFactory, "flagsMatchSpecificValuesFilterFactory");
+            Guard.NotNull(applicationCustomization, "applicationCustomization");
 
             _flagsMatchSpecificValuesFilterFactory = flagsMatchSpecificValuesFilterFactory;
             _applicationCustomization = applicationCustomization;

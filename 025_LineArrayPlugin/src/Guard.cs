@@ -22,10 +22,6 @@ public abstract class Guard
 
     public static void NotNull(object value) => NotNull(value, "value");
 
-    public static void vtib(object value, string name) => NotNull(value, name);
-
-    public static void vtib(object value) => NotNull(value, "value");
-
     public static void RequireNotNull(object value, string name) => NotNull(value, name);
 
     public static void RequireNotNull(object value) => NotNull(value, "value");

@@ -19,12 +19,12 @@ namespace LineArrayPlugin
         public HeightLimitVisu(IObjectCollection selection, IItemCollection2<ISectionItem> models, IExtentSource projection, IChannelIndices layer, IPreparer heightLimitsFactory, ThemeResources themeManager)
         {
             this.qvgf = ChartAlignment.Near;
-            Guard.vtib(selection, nameof(selection));
-            Guard.vtib(models, nameof(models));
-            Guard.vtib(projection, nameof(projection));
-            Guard.vtib(layer, nameof(layer));
-            Guard.vtib(heightLimitsFactory, nameof(heightLimitsFactory));
-            Guard.vtib(themeManager, nameof(themeManager));
+            Guard.NotNull(selection, nameof(selection));
+            Guard.NotNull(models, nameof(models));
+            Guard.NotNull(projection, nameof(projection));
+            Guard.NotNull(layer, nameof(layer));
+            Guard.NotNull(heightLimitsFactory, nameof(heightLimitsFactory));
+            Guard.NotNull(themeManager, nameof(themeManager));
             this.models = models;
             this.projection = projection;
             this.layer = layer;

@@ -9,7 +9,7 @@ namespace LineArrayPlugin {
     /// </summary>
     internal class InvertedFilterSet : IResultSet2 {
         public InvertedFilterSet(IResultSet2 source) {
-            Guard.vtib(source, "inputFilters");
+            Guard.NotNull(source, "inputFilters");
             Results = source.Results.Select(Invert).ToList();
         }
 

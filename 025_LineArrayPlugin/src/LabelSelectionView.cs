@@ -17,9 +17,9 @@ namespace LineArrayPlugin
         /// </summary>
         public LabelSelectionView(ILockable lockableSelection, Geometry.nggw viewFactory, IOpenerUntyped labelService)
         {
-            Guard.vtib(lockableSelection, "lockableSelection");
-            Guard.vtib(viewFactory, "viewFactory");
-            Guard.vtib(labelService, "labelService");
+            Guard.NotNull(lockableSelection, "lockableSelection");
+            Guard.NotNull(viewFactory, "viewFactory");
+            Guard.NotNull(labelService, "labelService");
             selection = lockableSelection;
             view = viewFactory.rgmn();
             opener = labelService;

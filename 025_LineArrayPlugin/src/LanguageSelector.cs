@@ -22,7 +22,7 @@ namespace LineArrayPlugin
         public LanguageSelector(IFileSystem fileSystem)
         {
             this.fileSystem = fileSystem;
-            Guard.vtib(fileSystem,"fileSystem");
+            Guard.NotNull(fileSystem,"fileSystem");
             languages = LoadLanguages();
         }
 

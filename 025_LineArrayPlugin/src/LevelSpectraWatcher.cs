@@ -23,8 +23,8 @@ namespace LineArrayPlugin
 		/// </exception>
 		public LevelSpectraWatcher(IEditableItem area, IItemWorker levelSpectraDataObject)
 		{
-			Guard.vtib(area, "area");
-			Guard.vtib(levelSpectraDataObject, "levelSpectraDataObject");
+			Guard.NotNull(area, "area");
+			Guard.NotNull(levelSpectraDataObject, "levelSpectraDataObject");
 
 			this.area = area;
 			this.levelSpectraDataObject = levelSpectraDataObject;

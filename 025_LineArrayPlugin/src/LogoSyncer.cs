@@ -7,8 +7,8 @@ namespace LineArrayPlugin
 
         public LogoSyncer(ISettingsHolder panelLogo, ITryParser selectedSourceFinder)
         {
-            Guard.vtib(panelLogo, "panelLogo");
-            Guard.vtib(selectedSourceFinder, "getSelectedSoundSource");
+            Guard.NotNull(panelLogo, "panelLogo");
+            Guard.NotNull(selectedSourceFinder, "getSelectedSoundSource");
             this.panelLogo = panelLogo;
             this.selectedSourceFinder = selectedSourceFinder;
         }

@@ -26,8 +26,8 @@ namespace LineArrayPlugin
         /// </summary>
         public OutputChannelsAccess(IWorkspaceItem soundSource, IOpener2 inputsChangeObserverFactory)
         {
-            Guard.vtib(soundSource, "soundSource");
-            Guard.vtib(inputsChangeObserverFactory, "soundSourceProcessorInputsChangeObserverFactory");
+            Guard.NotNull(soundSource, "soundSource");
+            Guard.NotNull(inputsChangeObserverFactory, "soundSourceProcessorInputsChangeObserverFactory");
             this.soundSource = soundSource;
             this.inputsChangeObserver = inputsChangeObserverFactory.Open(soundSource);
             // The handler is subscribed before the first update, so a change that arrives between
@@ -77,7 +77,7 @@ namespace LineArrayPlugin
         private readonly IOutputChannelProvider factory;
         public InstanceModuleBinder(IOutputChannelProvider factory)
         {
-            Guard.vtib(factory, "factory");
+            Guard.NotNull(factory, "factory");
             this.factory = factory;
         }
         public void Bind(PluginRegistration registration, IToolWorkspace workspace)
@@ -94,7 +94,7 @@ namespace LineArrayPlugin
     {
         public FilterAccess(IWorkspaceItem soundSource)
         {
-            Guard.vtib(soundSource, "soundSource");
+            Guard.NotNull(soundSource, "soundSource");
             this.soundSource = soundSource;
         }
         public void SetFilter(int channelIndex, ITransferFunction transferFunction)

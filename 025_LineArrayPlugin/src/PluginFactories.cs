@@ -121,8 +121,8 @@ namespace LineArrayPlugin
             euwb transferFunctionExtractor,
             euwc signalProcConverter)
         {
-            Guard.vtib(transferFunctionExtractor, "extractTransferFunctionFromGenericFilterBank");
-            Guard.vtib(signalProcConverter, "signalProcS3ToS4Converter");
+            Guard.NotNull(transferFunctionExtractor, "extractTransferFunctionFromGenericFilterBank");
+            Guard.NotNull(signalProcConverter, "signalProcS3ToS4Converter");
             this.transferFunctionExtractor = transferFunctionExtractor;
             this.signalProcConverter = signalProcConverter;
         }

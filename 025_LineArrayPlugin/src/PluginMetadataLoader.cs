@@ -25,8 +25,8 @@ namespace LineArrayPlugin
 
 		public PluginMetadataLoader([NotNull] IRangeLimits supportedPluginMetadataFormatVersion, [NotNull] IByteLoader pluginTypeInstantiator)
 		{
-			Guard.vtib(supportedPluginMetadataFormatVersion, nameof (supportedPluginMetadataFormatVersion));
-			Guard.vtib(pluginTypeInstantiator, nameof (pluginTypeInstantiator));
+			Guard.NotNull(supportedPluginMetadataFormatVersion, nameof (supportedPluginMetadataFormatVersion));
+			Guard.NotNull(pluginTypeInstantiator, nameof (pluginTypeInstantiator));
 			supportedFormatVersion = supportedPluginMetadataFormatVersion;
 			typeInstantiator = pluginTypeInstantiator;
 		}

@@ -21,10 +21,10 @@ namespace LineArrayPlugin
 
         public ProgressPresenter(IPointerSource progressSource, Geometry.ngeq progressView, Geometry.GuiFramework guiFramework, ITimestamped clock)
         {
-            Guard.vtib(progressSource, "progress");
-            Guard.vtib(progressView, "view");
-            Guard.vtib(guiFramework, "guiFramework");
-            Guard.vtib(clock, "time");
+            Guard.NotNull(progressSource, "progress");
+            Guard.NotNull(progressView, "view");
+            Guard.NotNull(guiFramework, "guiFramework");
+            Guard.NotNull(clock, "time");
             progress = progressSource;
             view = progressView;
             time = clock;

@@ -14,8 +14,8 @@ namespace LineArrayPlugin
             _operation = operation;
             _project = project;
 
-            Guard.vtib(operation, "operation");
-            Guard.vtib(project, "project");
+            Guard.NotNull(operation, "operation");
+            Guard.NotNull(project, "project");
 
         }
 

@@ -11,8 +11,8 @@ namespace LineArrayPlugin
 
         public ProjectChangeApplier(IDocumentContext context, UndoRedoHandler undoRedo)
         {
-            Guard.vtib(context);
-            Guard.vtib(undoRedo);
+            Guard.NotNull(context);
+            Guard.NotNull(undoRedo);
             this.context = context;
             this.undoRedo = undoRedo;
         }

@@ -69,17 +69,17 @@ namespace LineArrayPlugin
 		/// </exception>
 		public SideviewBitmapUpdater(IRegistry createSideviewMappingBitmapsWorker, IChangeSource computeMappingLevelsWorker, ISelectableItem colorSpectrum, IMeasurement mappingResolutionSettings, IParameterSet mappingSettings, IChannelData mappingPointsDataObject, IWorkerProvider levelSpectraDataObjectFactory, IEnabledSource simulationSettingsDataObject, IWorkerLauncher directSoundCalculationChainFactory, ITouchTarget calculationProgress, IWorkerFactory directSoundCalculator)
 		{
-			Guard.vtib(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
-			Guard.vtib(computeMappingLevelsWorker, "computeMappingLevelsWorker");
-			Guard.vtib(colorSpectrum, "colorSpectrum");
-			Guard.vtib(mappingResolutionSettings, "mappingResolutionSettings");
-			Guard.vtib(mappingSettings, "mappingSettings");
-			Guard.vtib(mappingPointsDataObject, "mappingPointsDataObject");
-			Guard.vtib(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-			Guard.vtib(simulationSettingsDataObject, "simulationSettingsDataObject");
-			Guard.vtib(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
-			Guard.vtib(calculationProgress, "calculationProgress");
-			Guard.vtib(directSoundCalculator, "directSoundCalculator");
+			Guard.NotNull(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
+			Guard.NotNull(computeMappingLevelsWorker, "computeMappingLevelsWorker");
+			Guard.NotNull(colorSpectrum, "colorSpectrum");
+			Guard.NotNull(mappingResolutionSettings, "mappingResolutionSettings");
+			Guard.NotNull(mappingSettings, "mappingSettings");
+			Guard.NotNull(mappingPointsDataObject, "mappingPointsDataObject");
+			Guard.NotNull(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+			Guard.NotNull(simulationSettingsDataObject, "simulationSettingsDataObject");
+			Guard.NotNull(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+			Guard.NotNull(calculationProgress, "calculationProgress");
+			Guard.NotNull(directSoundCalculator, "directSoundCalculator");
 
 			this.createSideviewMappingBitmapsWorker = createSideviewMappingBitmapsWorker;
 			this.computeMappingLevelsWorker = computeMappingLevelsWorker;

@@ -57,16 +57,16 @@ namespace LineArrayPlugin
 		{
 			// Null dependencies are rejected here, at construction, instead of at the first Track
 			// call.
-			Guard.vtib(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
-			Guard.vtib(computeMappingLevelsWorker, "computeMappingLevelsWorker");
-			Guard.vtib(colorSpectrum, "colorSpectrum");
-			Guard.vtib(mappingResolutionSettings, "mappingResolutionSettings");
-			Guard.vtib(mappingSettings, "mappingSettings");
-			Guard.vtib(mappingPointsDataObject, "mappingPointsDataObject");
-			Guard.vtib(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-			Guard.vtib(simulationSettingsDataObject, "simulationSettingsDataObject");
-			Guard.vtib(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
-			Guard.vtib(directSoundCalculatorFactory, "directSoundCalculatorFactory");
+			Guard.NotNull(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
+			Guard.NotNull(computeMappingLevelsWorker, "computeMappingLevelsWorker");
+			Guard.NotNull(colorSpectrum, "colorSpectrum");
+			Guard.NotNull(mappingResolutionSettings, "mappingResolutionSettings");
+			Guard.NotNull(mappingSettings, "mappingSettings");
+			Guard.NotNull(mappingPointsDataObject, "mappingPointsDataObject");
+			Guard.NotNull(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+			Guard.NotNull(simulationSettingsDataObject, "simulationSettingsDataObject");
+			Guard.NotNull(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+			Guard.NotNull(directSoundCalculatorFactory, "directSoundCalculatorFactory");
 
 			this.createSideviewMappingBitmapsWorker = createSideviewMappingBitmapsWorker;
 			this.computeMappingLevelsWorker = computeMappingLevelsWorker;

@@ -25,11 +25,11 @@ namespace LineArrayPlugin
 		public SignedPluginLoader([NotNull] IGroupedNames pluginModules, [NotNull] HashFunction hashFunction, [NotNull] HashDataAggregator hashDataAggregator,
 			[NotNull] __nbc07fdc0d074166add6118ab digitalSigning, [NotNull] IByteLoader pluginTypeInstantiator)
 		{
-			Guard.vtib(pluginModules, nameof (pluginModules));
-			Guard.vtib(hashFunction, nameof (hashFunction));
-			Guard.vtib(hashDataAggregator, nameof (hashDataAggregator));
-			Guard.vtib(digitalSigning, nameof (digitalSigning));
-			Guard.vtib(pluginTypeInstantiator, nameof (pluginTypeInstantiator));
+			Guard.NotNull(pluginModules, nameof (pluginModules));
+			Guard.NotNull(hashFunction, nameof (hashFunction));
+			Guard.NotNull(hashDataAggregator, nameof (hashDataAggregator));
+			Guard.NotNull(digitalSigning, nameof (digitalSigning));
+			Guard.NotNull(pluginTypeInstantiator, nameof (pluginTypeInstantiator));
 			modules = pluginModules;
 			nydo = digitalSigning;
 			typeInstantiator = pluginTypeInstantiator;

@@ -13,13 +13,13 @@ namespace LineArrayPlugin
 		public SoundSourceLayers2(ISectionItem soundSource, IObjectCollection selectedItem, IExtentSource projectionPlane, IChannelIndices layerInfo,
 			IWireSource possibleAnglesVisuFactory, IPointBuilder soundSource3DVisuFactory, IPointFactory soundSource2DVisuFactory)
 		{
-			Guard.vtib(soundSource, "soundSource");
-			Guard.vtib(selectedItem, "selectedItem");
-			Guard.vtib(projectionPlane, "projectionPlane");
-			Guard.vtib(layerInfo, "layerInfo");
-			Guard.vtib(possibleAnglesVisuFactory, "possibleAnglesVisuFactory");
-			Guard.vtib(soundSource2DVisuFactory, "soundSource2DVisuFactory");
-			Guard.vtib(soundSource3DVisuFactory, "soundSource3DVisuFactory");
+			Guard.NotNull(soundSource, "soundSource");
+			Guard.NotNull(selectedItem, "selectedItem");
+			Guard.NotNull(projectionPlane, "projectionPlane");
+			Guard.NotNull(layerInfo, "layerInfo");
+			Guard.NotNull(possibleAnglesVisuFactory, "possibleAnglesVisuFactory");
+			Guard.NotNull(soundSource2DVisuFactory, "soundSource2DVisuFactory");
+			Guard.NotNull(soundSource3DVisuFactory, "soundSource3DVisuFactory");
 
 			qvgf = Axis.Center;
 

@@ -15,7 +15,7 @@ namespace LineArrayPlugin
 
         public SoundSourcePositionSetter(ISectionItem soundSource, CompositeSnapper zone)
         {
-            Guard.vtib(soundSource, "soundSource");
+            Guard.NotNull(soundSource, "soundSource");
 
             _soundSource = soundSource;
             _soundSourceCopy = new AxisAngle(_soundSource.Owner.mtgm);

@@ -96,9 +96,9 @@ namespace LineArrayPlugin
 
         private static void ValidateArguments(ISectionItem source, ISectionItem target, IFlagSet settings)
         {
-            Guard.vtib(source, "source");
-            Guard.vtib(target, "target");
-            Guard.vtib(settings, "settings");
+            Guard.NotNull(source, "source");
+            Guard.NotNull(target, "target");
+            Guard.NotNull(settings, "settings");
         }
     }
 }

@@ -9,9 +9,9 @@ namespace LineArrayPlugin
         private readonly IEntryInfo subArrayInfo;
         public SubArrayReportSection(IEntryInfo subArrayInfo, IAudioClip linearSubArray, IConnectionChecker inputConfigurationsHasAnyChoices)
         {
-            Guard.vtib(subArrayInfo, nameof(subArrayInfo));
-            Guard.vtib(linearSubArray, nameof(linearSubArray));
-            Guard.vtib(inputConfigurationsHasAnyChoices, nameof(inputConfigurationsHasAnyChoices));
+            Guard.NotNull(subArrayInfo, nameof(subArrayInfo));
+            Guard.NotNull(linearSubArray, nameof(linearSubArray));
+            Guard.NotNull(inputConfigurationsHasAnyChoices, nameof(inputConfigurationsHasAnyChoices));
             this.subArrayInfo = subArrayInfo;
             subArray = linearSubArray;
             configurations = inputConfigurationsHasAnyChoices;

@@ -12,9 +12,9 @@ namespace LineArrayPlugin
 
         public SystemDefinitionIdReplacer(DataStore projectSettings, string idToBeReplaced, string replacementId)
         {
-            Guard.vtib(projectSettings, "projectSettings");
-            Guard.vtib(idToBeReplaced, "idToBeReplaced");
-            Guard.vtib(replacementId, "replacementId");
+            Guard.NotNull(projectSettings, "projectSettings");
+            Guard.NotNull(idToBeReplaced, "idToBeReplaced");
+            Guard.NotNull(replacementId, "replacementId");
 
             _projectSettings = projectSettings;
             _idToBeReplaced = idToBeReplaced;

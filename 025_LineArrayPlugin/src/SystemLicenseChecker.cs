@@ -34,9 +34,9 @@ namespace LineArrayPlugin
 
         private static void PreConditions(ISnapshotFactory systemDefinitionInfoFactory, IFlagCheck gllLicenseValidator, IReader2 genSystemFromSystemDefinitionInfoFactory)
         {
-            Guard.vtib(systemDefinitionInfoFactory, "systemDefinitionInfoFactory");
-            Guard.vtib(gllLicenseValidator, "gllLicenseValidator");
-            Guard.vtib(genSystemFromSystemDefinitionInfoFactory, "genSystemFromSystemDefinitionInfoFactory");
+            Guard.NotNull(systemDefinitionInfoFactory, "systemDefinitionInfoFactory");
+            Guard.NotNull(gllLicenseValidator, "gllLicenseValidator");
+            Guard.NotNull(genSystemFromSystemDefinitionInfoFactory, "genSystemFromSystemDefinitionInfoFactory");
         }
 
         private bool HasLicense(AcousticModel system)

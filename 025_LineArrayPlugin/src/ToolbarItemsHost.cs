@@ -9,9 +9,9 @@ namespace LineArrayPlugin
         /// </summary>
         public ToolbarItemsHost(Geometry.ngfr toolbarView, IStateQuery toolbarItemsController, ILockable lockableSelection)
         {
-            Guard.vtib(toolbarView, "toolbar");
-            Guard.vtib(toolbarItemsController, "toolbarItemsController");
-            Guard.vtib(lockableSelection, "lockableSelection");
+            Guard.NotNull(toolbarView, "toolbar");
+            Guard.NotNull(toolbarItemsController, "toolbarItemsController");
+            Guard.NotNull(lockableSelection, "lockableSelection");
             toolbar = toolbarView;
             // Toolbar items are queried once, for the lock state at construction. Later changes
             // are not pushed here.

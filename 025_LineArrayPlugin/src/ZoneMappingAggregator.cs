@@ -99,20 +99,20 @@ namespace LineArrayPlugin
 		/// </exception>
 		public ZoneMappingAggregator(IEntryFactory2 surfaceFactory, IItemCollection2<IItemContainer> audienceZones, IChangeSource mappingLevelsWorker, ICalculatorHost mappingBitmapsWorker, ISelectableItem colorSpectrumHelper, IMeasurement mappingResolutionSettings, IChannelSource mappingPointsFactory, IChannelMerger agentFactory, IWorkerProvider levelSpectraDataObjectFactory, IWorkerLauncher directSoundCalculationChainFactory, IEnabledSource simulationSettingsDataObject, IAttachable aggregatedProgress, IParameterSet mappingSettings, IWorkerFactoryProvider directSoundCalculatorFactory)
 		{
-			Guard.vtib(surfaceFactory, "surfaceFactory");
-			Guard.vtib(audienceZones, "audienceZones");
-			Guard.vtib(mappingLevelsWorker, "mappingLevelsWorker");
-			Guard.vtib(mappingBitmapsWorker, "mappingBitmapsWorker");
-			Guard.vtib(colorSpectrumHelper, "colorSpectrumHelper");
-			Guard.vtib(mappingResolutionSettings, "mappingResolutionSettings");
-			Guard.vtib(mappingPointsFactory, "mappingPointsFactory");
-			Guard.vtib(agentFactory, "agentFactory");
-			Guard.vtib(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-			Guard.vtib(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
-			Guard.vtib(simulationSettingsDataObject, "simulationSettingsDataObject");
-			Guard.vtib(aggregatedProgress, "aggregatedProgress");
-			Guard.vtib(mappingSettings, "mappingSettings");
-			Guard.vtib(directSoundCalculatorFactory, "directSoundCalculatorFactory");
+			Guard.NotNull(surfaceFactory, "surfaceFactory");
+			Guard.NotNull(audienceZones, "audienceZones");
+			Guard.NotNull(mappingLevelsWorker, "mappingLevelsWorker");
+			Guard.NotNull(mappingBitmapsWorker, "mappingBitmapsWorker");
+			Guard.NotNull(colorSpectrumHelper, "colorSpectrumHelper");
+			Guard.NotNull(mappingResolutionSettings, "mappingResolutionSettings");
+			Guard.NotNull(mappingPointsFactory, "mappingPointsFactory");
+			Guard.NotNull(agentFactory, "agentFactory");
+			Guard.NotNull(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+			Guard.NotNull(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+			Guard.NotNull(simulationSettingsDataObject, "simulationSettingsDataObject");
+			Guard.NotNull(aggregatedProgress, "aggregatedProgress");
+			Guard.NotNull(mappingSettings, "mappingSettings");
+			Guard.NotNull(directSoundCalculatorFactory, "directSoundCalculatorFactory");
 
 			this.surfaceFactory = surfaceFactory;
 			this.audienceZones = audienceZones;

@@ -11,7 +11,7 @@ namespace LineArrayPlugin
     {
         public IEntryInfo2 Lookup(Geometry.FilterDefinition definition)
         {
-            Guard.vtib(definition, "definition");
+            Guard.NotNull(definition, "definition");
             return new FilterEntryInfo(definition.Name, definition.DisplayName, definition.Filters.Cast<PathNode>().ToList());
         }
 
