@@ -1,16 +1,16 @@
 /// <summary>
-/// A 3-D point of the geometry library: quht is X, quhu is Y and quhv is Z.
+/// A 3-D point of the geometry library.
 /// </summary>
 public struct Point3
 {
-    public double quht;
-    public double quhu;
-    public double quhv;
+    public double X;
+    public double Y;
+    public double Z;
 
     public Point3(double x, double y, double z)
     {
-        quht = x;
-        quhu = y;
-        quhv = z;
+        X = x;
+        Y = y;
+        Z = z;
     }
 }

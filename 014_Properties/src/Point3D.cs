@@ -241,12 +241,11 @@ public class Point3D : Spatial
 
     public static Point3D FromPoint3(Point3 point)
     {
-        // The components are passed in the order quht, quhu, quhv with no axis swap, matching
+        // The components are passed in the order X, Y, Z with no axis swap, matching
         // ToPoint3.
-        return new Point3D(point.quht, point.quhu, point.quhv);
+        return new Point3D(point.X, point.Y, point.Z);
     }
 
-    // 025's vector names for a point (IPosition): quht/quhu/quhv are X/Y/Z.
     public Point3D(Point3D other) : this(other.X, other.Y, other.Z)
     {
     }
@@ -257,28 +256,10 @@ public class Point3D : Spatial
         return new Point3D(X, Y, z);
     }
 
-    public double quht
-    {
-        get { return x; }
-        set { x = value; }
-    }
-
-    public double quhu
-    {
-        get { return y; }
-        set { y = value; }
-    }
-
-    public double quhv
-    {
-        get { return z; }
-        set { z = value; }
-    }
-
     /// <summary>The squared length.</summary>
-    public double quhx => x * x + y * y + z * z;
+    public double LengthSquared => x * x + y * y + z * z;
 
-    public double Length => Math.Sqrt(quhx);
+    public double Length => Math.Sqrt(LengthSquared);
 
     /// <summary>The distance from the origin (the length).</summary>
     public double Distance => Length;

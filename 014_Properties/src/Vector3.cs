@@ -1,20 +1,20 @@
 using System;
 
 /// <summary>
-/// A 3-D vector of the geometry library: quht is X, quhu is Y and quhv is Z. The product of two
-/// vectors is their dot product; quhx is the squared length.
+/// A 3-D vector of the geometry library. The product of two vectors is their dot product;
+/// LengthSquared is the squared length.
 /// </summary>
 public struct Vector3
 {
-    public double quht;
-    public double quhu;
-    public double quhv;
+    public double X;
+    public double Y;
+    public double Z;
 
     public Vector3(double x, double y, double z)
     {
-        quht = x;
-        quhu = y;
-        quhv = z;
+        X = x;
+        Y = y;
+        Z = z;
     }
 
     /// <summary>
@@ -27,11 +27,11 @@ public struct Vector3
             switch (index)
             {
                 case 0:
-                    return quht;
+                    return X;
                 case 1:
-                    return quhu;
+                    return Y;
                 case 2:
-                    return quhv;
+                    return Z;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(index));
             }
@@ -41,7 +41,7 @@ public struct Vector3
     /// <summary>
     /// The squared length.
     /// </summary>
-    public double quhx => this * this;
+    public double LengthSquared => this * this;
 
     /// <summary>
     /// The origin.
@@ -56,29 +56,29 @@ public struct Vector3
     /// <summary>
     /// The same vector with the second component replaced.
     /// </summary>
-    public Vector3 qbys(double y) => new Vector3(quht, y, quhv);
+    public Vector3 qbys(double y) => new Vector3(X, y, Z);
 
     /// <summary>
     /// This vector with its Z replaced by the given value.
     /// </summary>
-    public Vector3 qbyt(double z) => new Vector3(quht, quhu, z);
+    public Vector3 qbyt(double z) => new Vector3(X, Y, z);
 
     public Vector3 Cross(Vector3 other) =>
-        new Vector3(quhu * other.quhv - quhv * other.quhu,
-                    quhv * other.quht - quht * other.quhv,
-                    quht * other.quhu - quhu * other.quht);
+        new Vector3(Y * other.Z - Z * other.Y,
+                    Z * other.X - X * other.Z,
+                    X * other.Y - Y * other.X);
 
-    public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.quht + b.quht, a.quhu + b.quhu, a.quhv + b.quhv);
+    public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
 
-    public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.quht - b.quht, a.quhu - b.quhu, a.quhv - b.quhv);
+    public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.quht, -a.quhu, -a.quhv);
+    public static Vector3 operator -(Vector3 a) => new Vector3(-a.X, -a.Y, -a.Z);
 
-    public static Vector3 operator *(Vector3 a, double f) => new Vector3(a.quht * f, a.quhu * f, a.quhv * f);
+    public static Vector3 operator *(Vector3 a, double f) => new Vector3(a.X * f, a.Y * f, a.Z * f);
 
     public static Vector3 operator *(double f, Vector3 a) => a * f;
 
-    public static double operator *(Vector3 a, Vector3 b) => a.quht * b.quht + a.quhu * b.quhu + a.quhv * b.quhv;
+    public static double operator *(Vector3 a, Vector3 b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
 
-    public override string ToString() => "(" + quht + ", " + quhu + ", " + quhv + ")";
+    public override string ToString() => "(" + X + ", " + Y + ", " + Z + ")";
 }

@@ -60,7 +60,7 @@ public class Frame
 
     private static Vector3 Unit(Vector3 v)
     {
-        double length = Math.Sqrt(v.quhx);
+        double length = Math.Sqrt(v.LengthSquared);
         if (length == 0)
         {
             throw new ArgumentException("A frame needs a plane and a direction that are not degenerate.");

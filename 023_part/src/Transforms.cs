@@ -11,14 +11,14 @@ public class RotationAboutPoint
 
     public RotationAboutPoint(Vector3 axis, double angle)
     {
-        double length = Math.Sqrt(axis.quhx);
+        double length = Math.Sqrt(axis.LengthSquared);
         if (length == 0)
         {
             m[0] = m[4] = m[8] = 1;
             return;
         }
 
-        double x = axis.quht / length, y = axis.quhu / length, z = axis.quhv / length;
+        double x = axis.X / length, y = axis.Y / length, z = axis.Z / length;
         double c = Math.Cos(angle), s = Math.Sin(angle), t = 1 - c;
         m[0] = t * x * x + c; m[1] = t * x * y - s * z; m[2] = t * x * z + s * y;
         m[3] = t * x * y + s * z; m[4] = t * y * y + c; m[5] = t * y * z - s * x;
@@ -59,9 +59,9 @@ public class RotationAboutPoint
     internal double this[int row, int column] => m[row * 3 + column];
 
     internal Vector3 Apply(Vector3 v) =>
-        new Vector3(m[0] * v.quht + m[1] * v.quhu + m[2] * v.quhv,
-                    m[3] * v.quht + m[4] * v.quhu + m[5] * v.quhv,
-                    m[6] * v.quht + m[7] * v.quhu + m[8] * v.quhv);
+        new Vector3(m[0] * v.X + m[1] * v.Y + m[2] * v.Z,
+                    m[3] * v.X + m[4] * v.Y + m[5] * v.Z,
+                    m[6] * v.X + m[7] * v.Y + m[8] * v.Z);
 }
 
 /// <summary>

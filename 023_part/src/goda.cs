@@ -211,7 +211,7 @@ public class PathSmoother {
         while (enumerator.MoveNext()) {
             point = enumerator.Current;
             projected = frame.sojr(point);
-            if ((previous - enumerator.Current).quhx > System.Math.Pow(distance, 2)) {
+            if ((previous - enumerator.Current).LengthSquared > System.Math.Pow(distance, 2)) {
                 // next note is too far away, split.
                 if (cluster.Count >= 2) {
                     // This notes set is sufficiently large to include in the final set.
@@ -372,9 +372,9 @@ internal static partial class PathExtensions {
                 accumulator.twvr(segment.Translation);
                 accumulator.twvr(segment.Rotation);
                 var direction = accumulator.wdlw(segment.StartPoint) - accumulator.wdlw(Vector3.qbyr());
-                // The first peg at or after start whose direction has a non-zero quht or quhu is
+                // The first peg at or after start whose direction has a non-zero X or Y is
                 // used. Earlier pegs are skipped.
-                if ((direction.quht != 0 || direction.quhu != 0) && index >= start) {
+                if ((direction.X != 0 || direction.Y != 0) && index >= start) {
                     result = direction;
                     break;
                 }
@@ -383,13 +383,13 @@ internal static partial class PathExtensions {
                 segment = segment.Next;
             }
 
-            if (result.quht != 0 || result.quhu != 0) {
+            if (result.X != 0 || result.Y != 0) {
                 break;
             }
         }
 
         // No direction found, so fall back to the rotation of the transform.
-        if (result.quht == 0 && result.quhu == 0) {
+        if (result.X == 0 && result.Y == 0) {
             var rotation = AngleMath.fmeg(path.Transform.mtgm);
             var angle = rotation.Item1;
             result = new Vector3(System.Math.Cos(angle), System.Math.Sin(angle), 0d);
@@ -411,7 +411,7 @@ internal static partial class PathExtensions {
             var p = elem;
             // Points exactly on the line through the entry point are kept, because a zero dot
             // product passes.
-            if (((new Vector3(p.quht, p.quhu, 0)) - entryPos) * entryDir >= 0) {
+            if (((new Vector3(p.X, p.Y, 0)) - entryPos) * entryDir >= 0) {
                 newList.Add(p);
             }
         }
@@ -440,7 +440,7 @@ internal static partial class PathExtensions {
         }
 
         Vector3 pos1 = lastHelper.wdlw(seg.CenterPoint);
-        return pos1.quhv > pos0.quhv;
+        return pos1.Z > pos0.Z;
     }
     /// <summary>
     /// Steps the segment at the given index to its next candidate and snaps the following

@@ -95,15 +95,15 @@ namespace LineArrayPlugin
 
         private void Update()
         {
-            // The quhu and quht values swap places, with quhu negated and z set to 0. So (a, b) in
-            // quht, quhu order becomes (-b, a).
+            // The Y and X values swap places, with Y negated and z set to 0. So (a, b) in
+            // X, Y order becomes (-b, a).
             Point3D direction = new Point3D(-GeometryOps.ydtx(plane.Extent, Point3D.qbyr())
                                                           .pink
-                                                          .quhu,
+                                                          .Y,
                                                       GeometryOps.ydtx(plane.Extent,
                                                                 Point3D.qbyr())
                                                           .pink
-                                                          .quht,
+                                                          .X,
                                                       0);
 
             Point3D axis = GeometryOps.ydty((CoordinateSource)system, new Point3D(1, 0, 0))
@@ -111,9 +111,9 @@ namespace LineArrayPlugin
 
             AxisAngle rotation = new AxisAngle();
 
-            // The rotation is computed only when axis.quhx exceeds 1e-10. Otherwise the
+            // The rotation is computed only when axis.LengthSquared exceeds 1e-10. Otherwise the
             // default-constructed AxisAngle is used.
-            if (axis.quhx > 1e-10)
+            if (axis.LengthSquared > 1e-10)
             {
                 rotation = AxisAngle.xpck(direction, axis);
 
@@ -139,9 +139,9 @@ namespace LineArrayPlugin
 
             Point3D newYAxis = frame.sojr(new Point2D(0, 1));
 
-            // Only a change above 1e-9, measured by quhx, replaces the axes and raises Resized.
+            // Only a change above 1e-9, measured by LengthSquared, replaces the axes and raises Resized.
             // Smaller changes leave extent as it was, and no event is raised.
-            if ((newXAxis - xAxis).quhx > 1e-9 || (newYAxis - yAxis).quhx > 1e-9)
+            if ((newXAxis - xAxis).LengthSquared > 1e-9 || (newYAxis - yAxis).LengthSquared > 1e-9)
             {
                 xAxis = newXAxis;
 

@@ -107,12 +107,12 @@ namespace LineArrayPlugin
         private Point3D ConvertCoordinates(Point3D position)
         {
             // X and Y go through the converter, and Z passes through unchanged.
-            double x = CoordinateConverter.lpkl(position.quht);
-            double y = CoordinateConverter.lpkm(position.quhu);
+            double x = CoordinateConverter.lpkl(position.X);
+            double y = CoordinateConverter.lpkm(position.Y);
             return new Point3D(
                 x,
                 y,
-                position.quhv);
+                position.Z);
         }
     }
 }

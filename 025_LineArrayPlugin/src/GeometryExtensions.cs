@@ -87,7 +87,7 @@ namespace LineArrayPlugin {
                 normals[i] = vertex.gtif.ToAxisVector();
                 // This parses as reversed ^ (edgeIndex < 0). A negative entry flips the normal,
                 // and reversed flips it again.
-                if (reversed ^ edgeIndex < 0) normals[i] = normals[i].qbys(-normals[i].quhu);
+                if (reversed ^ edgeIndex < 0) normals[i] = normals[i].qbys(-normals[i].Y);
             }
             return new ISurface(normals[0], normals[1]);
         }

@@ -83,8 +83,8 @@ namespace LineArrayPlugin
                 // The start point is folded into a vertical plane as (horizontal distance,
                 // height). For example, (3, 4, 1) becomes (5, 1).
                 Point2D projected = new Point2D(
-                    Math.Sqrt((start.quht * start.quht) + (start.quhu * start.quhu)),
-                    start.quhv);
+                    Math.Sqrt((start.X * start.X) + (start.Y * start.Y)),
+                    start.Z);
                 return AngleMath.idbx(up, projected).pvkp;
             }
 

@@ -19,10 +19,10 @@ namespace LineArrayPlugin
             receiver.hogo = null;
             // The end point is the position plus the offset, ignoring z. For example, (1,2,5) with
             // offset (3,4) gives an end of (4,6).
-            PointF end = new PointF((float)position.quht + (float)offset.ppnl, (float)position.quhu + (float)offset.ppnm);
-            receiver.hogo = new PointF((float)position.quht, (float)position.quhu);
-            receiver.Drag(new PointF((float)position.quht, (float)position.quhu), end, null, false);
-            receiver.hogo = position.quhv;
+            PointF end = new PointF((float)position.X + (float)offset.ppnl, (float)position.Y + (float)offset.ppnm);
+            receiver.hogo = new PointF((float)position.X, (float)position.Y);
+            receiver.Drag(new PointF((float)position.X, (float)position.Y), end, null, false);
+            receiver.hogo = position.Z;
             if (target != null)
             {
                 // First throws if no diagram item has the target's key.

@@ -340,7 +340,7 @@ namespace LineArrayPlugin
             for (int index = 0; index < mesh.nxaf.vdhk; index++)
             {
                 var rotated = rotation.xpcl(new IPosition(mesh.nxaf.get_vdhk(index).get_gtif(0), mesh.nxaf.get_vdhk(index).get_gtif(1), mesh.nxaf.get_vdhk(index).get_gtif(2)));
-                mesh.nxaf.set_vdhk(index, new Vertex("", rotated.quht, rotated.quhu, rotated.quhv));
+                mesh.nxaf.set_vdhk(index, new Vertex("", rotated.X, rotated.Y, rotated.Z));
             }
 
             var transform = new System.Drawing.Drawing2D.Matrix();
@@ -813,7 +813,7 @@ namespace LineArrayPlugin
                     // Receiver coordinates are passed as (y, −x, z), the same swap that
                     // PushNetworkState and BuildGroup apply to the box position, so both ends use
                     // one frame.
-                    var location = new IEdgeRef(receivers[index].quhu, -receivers[index].quht, receivers[index].quhv);
+                    var location = new IEdgeRef(receivers[index].Y, -receivers[index].X, receivers[index].Z);
                     IResult response; double travelTime;
                     data.xfie(row, column, location, atmosphere, flag, bands, out response, out travelTime);
                     ((ISpectralTransform)response).xjzq(options, level, phase, ref delay);

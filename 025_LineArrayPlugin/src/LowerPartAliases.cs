@@ -1,5 +1,5 @@
 // 025's names for lower-part types that are the same thing.
-// IPosition: a 3-D point (quht, quhu, quhv = x, y, z) is 014's Point3D.
+// IPosition: a 3-D point (X, Y, Z) is 014's Point3D.
 global using IPosition = Point3D;
 // SimulationResult: a level in dB (sqkj = the dB value) is 003's Decibels, as FilterBank.GlobalGain takes it.
 global using SimulationResult = Decibels;

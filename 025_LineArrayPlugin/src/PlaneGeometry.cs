@@ -113,10 +113,10 @@ namespace LineArrayPlugin
 
             Point3D xAxis = point.qbyr();
 
-            // xAxis with quhu and quht swapped and quhu negated, z set to 0, giving a horizontal
+            // xAxis with Y and X swapped and Y negated, z set to 0, giving a horizontal
             // vector perpendicular to it.
-            Point3D planeNormal = new Point3D(-xAxis.quhu,
-                                               xAxis.quht,
+            Point3D planeNormal = new Point3D(-xAxis.Y,
+                                               xAxis.X,
                                                0);
 
             Point3D zAxis = new Point3D(0, 0, 1);

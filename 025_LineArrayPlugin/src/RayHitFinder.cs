@@ -37,14 +37,14 @@ namespace LineArrayPlugin
             // of a shape are used.
             return (from container in items.Items
                     let position = container.Owner.wdlv(new Point3D(point.ppnl, point.ppnm, 0d))
-                    let projected = new Point2D(position.quht, position.quhu)
+                    let projected = new Point2D(position.X, position.Y)
                     from child in container.Children
                     from shape in child.Shapes
                     let triangle = new Triangle2(new Point2D[]
                     {
-                        new Point2D(shape[0].quht, shape[0].quhu),
-                        new Point2D(shape[1].quht, shape[1].quhu),
-                        new Point2D(shape[2].quht, shape[2].quhu)
+                        new Point2D(shape[0].X, shape[0].Y),
+                        new Point2D(shape[1].X, shape[1].Y),
+                        new Point2D(shape[2].X, shape[2].Y)
                     })
                     where nmhr.vonx(triangle, projected)
                     select new HitResult(child, shape, projected)).ToArray();
@@ -78,7 +78,7 @@ namespace LineArrayPlugin
                 Plane3D plane = new Plane3D(shape[0], shape[1] - shape[0], shape[2] - shape[0]);
                 ISurface ray = new ISurface(new Point3D(point.ppnl, point.ppnm, -999d), new Point3D(point.ppnl, point.ppnm, 999d));
                 nmhk state = default(nmhk);
-                return nmhl.xqex(ray, plane, ref state).quhv;
+                return nmhl.xqex(ray, plane, ref state).Z;
             }
         }
     }

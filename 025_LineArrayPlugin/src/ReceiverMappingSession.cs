@@ -204,7 +204,7 @@ namespace LineArrayPlugin
 				// The three coordinates of this result map in order onto ArrayPosition below.
 				Point3D position = receiver.Owner.wdlw(Point3D.qbyr());
 
-				BeamMarker marker = new BeamMarker(new ArrayPosition(position.quht, position.quhu, position.quhv), Alignment4.Center, receiver);
+				BeamMarker marker = new BeamMarker(new ArrayPosition(position.X, position.Y, position.Z), Alignment4.Center, receiver);
 				// Each marker starts with fresh PointResultData, so no earlier result is carried
 				// over.
 				marker.LevelsBySource = new PointResultData();

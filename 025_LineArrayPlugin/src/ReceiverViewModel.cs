@@ -52,7 +52,7 @@ namespace LineArrayPlugin {
         private void updateLocation() {
             IPosition newLocation = new IPosition(receiver.Width, receiver.Height, receiver.Z);
             // A change at or below double.Epsilon, or a NaN difference, counts as unchanged.
-            if (!((newLocation - location).quhx > double.Epsilon)) {
+            if (!((newLocation - location).LengthSquared > double.Epsilon)) {
                 return;
             }
 

@@ -25,9 +25,9 @@ namespace LineArrayPlugin
         public void Apply(Point3D position)
         {
             // Only x and y are snapped, in single precision. Z passes through unchanged.
-            var scPos = new PointF(System.Convert.ToSingle(position.quht), System.Convert.ToSingle(position.quhu));
+            var scPos = new PointF(System.Convert.ToSingle(position.X), System.Convert.ToSingle(position.Y));
             var pos = PointSnapper.Snap(scPos, _zone, new[] { scPos }, new Segment[0], SizeMode.Small);
-            position = new Point3D(pos.X, pos.Y, position.quhv);
+            position = new Point3D(pos.X, pos.Y, position.Z);
 
             // Moves by the offset from reni, so the source lands on the snapped position.
             var delta = position - _soundSource.Owner.mtgl.reni;

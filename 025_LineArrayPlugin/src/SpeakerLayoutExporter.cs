@@ -169,7 +169,7 @@ namespace LineArrayPlugin
 
         private static string FormatPosition(Point3D position)
         {
-            return FormatNumber(position.quht) + "," + FormatNumber(position.quhu) + "," + FormatNumber(position.quhv);
+            return FormatNumber(position.X) + "," + FormatNumber(position.Y) + "," + FormatNumber(position.Z);
         }
 
         /// <summary>

@@ -71,19 +71,19 @@ namespace LineArrayPlugin
                 row[0] = $"{BRASATRA.Focus.Strings.selb}:";
                 // X and Y pass through CoordinateConverter before jgxw, but Z does not, so the
                 // three axes are converted differently.
-                row[1] = $"X={DisplayUnits.jgxw(CoordinateConverter.lpkl(subArrayInfo.Point.quht)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"X={DisplayUnits.jgxw(CoordinateConverter.lpkl(subArrayInfo.Point.X)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Y={DisplayUnits.jgxw(CoordinateConverter.lpkm(subArrayInfo.Point.quhu)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"Y={DisplayUnits.jgxw(CoordinateConverter.lpkm(subArrayInfo.Point.Y)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Z={DisplayUnits.jgxw(subArrayInfo.Point.quhv).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"Z={DisplayUnits.jgxw(subArrayInfo.Point.Z).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {

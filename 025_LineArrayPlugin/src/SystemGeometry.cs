@@ -7,7 +7,7 @@ namespace LineArrayPlugin
     internal static class SystemGeometry
     {
         /// <summary>
-        /// The box spans quht and quhv of all points, widened by the margins on both sides; the
+        /// The box spans X and Z of all points, widened by the margins on both sides; the
         /// third coordinate is ignored. For example, x values 2..5 with marginX 1 give 1..6. An
         /// item with no points makes Min throw.
         /// </summary>
@@ -15,10 +15,10 @@ namespace LineArrayPlugin
         {
             // Materialised once, so the four scans do not enumerate the items four times.
             Point3D[] points = item.GetItems().ToArray();
-            var minX = points.Min(point => point.quht) - marginX;
-            var maxX = points.Max(point => point.quht) + marginX;
-            var maxY = points.Max(point => point.quhv) + marginY;
-            var minY = points.Min(point => point.quhv) - marginY;
+            var minX = points.Min(point => point.X) - marginX;
+            var maxX = points.Max(point => point.X) + marginX;
+            var maxY = points.Max(point => point.Z) + marginY;
+            var minY = points.Min(point => point.Z) - marginY;
             return new BoundingBox2(new Point2D(minX, minY), new Point2D(maxX, maxY));
         }
 

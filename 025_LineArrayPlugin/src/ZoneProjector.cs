@@ -87,7 +87,7 @@ namespace LineArrayPlugin
                     // rather than failing.
                     return Enumerable.Repeat<double>(0, transformedPoints.Count).ToList();
                 }
-                return transformedPoints.Select(p => _zone.Measure(_area, p.quht, p.quhu) + _area.Opacity).ToList();
+                return transformedPoints.Select(p => _zone.Measure(_area, p.X, p.Y) + _area.Opacity).ToList();
             });
 
             var queriedPointsAndRelativeHeights = new List<ProjectedPoint>();
@@ -95,7 +95,7 @@ namespace LineArrayPlugin
             for (int i = 0; i < transformedPoints.Count; i++)
             {
 
-                var point = new Point2D(transformedPoints[i].quht, transformedPoints[i].quhu);
+                var point = new Point2D(transformedPoints[i].X, transformedPoints[i].Y);
 
                 var constantHeight = 0d;
                 // Assumes the area has at least one shape: with no edges, Min on the empty list
@@ -153,9 +153,9 @@ namespace LineArrayPlugin
                 // Triangles use the untransformed x and y of each loop's first three vertices.
                 _triangles = meshes.Select(mesh => new Triangle2(new[]
                 {
-                    new Point2D(mesh.get_ekyg(0).quht, mesh.get_ekyg(0).quhu),
-                    new Point2D(mesh.get_ekyg(1).quht, mesh.get_ekyg(1).quhu),
-                    new Point2D(mesh.get_ekyg(2).quht, mesh.get_ekyg(2).quhu)
+                    new Point2D(mesh.get_ekyg(0).X, mesh.get_ekyg(0).Y),
+                    new Point2D(mesh.get_ekyg(1).X, mesh.get_ekyg(1).Y),
+                    new Point2D(mesh.get_ekyg(2).X, mesh.get_ekyg(2).Y)
                 })).ToList();
 
                 // The edge list is reused across recalculations, so old edges must go first.
@@ -174,7 +174,7 @@ namespace LineArrayPlugin
                 _area2D = new BoundingBox(meshes
                         .SelectMany(mesh => mesh.ekyg)
                         .Select(vertex => zoneTransform.wdlw(vertex))
-                        .Select(vertex => new Point2D(vertex.quht, vertex.quhu))
+                        .Select(vertex => new Point2D(vertex.X, vertex.Y))
                 );
 
                 // Set last, so an exception above leaves the cache stale and the next read

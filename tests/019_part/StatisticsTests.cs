@@ -78,11 +78,11 @@ public class StatisticsFunctionTests
         {
             var ray = generator.NextRay();
             var d = ray.Direction;
-            Assert.Equal(1.0, d.quhx, 9);
+            Assert.Equal(1.0, d.LengthSquared, 9);
             var offset = ray.Origin - center;
             Assert.Equal(-4.2, offset * d, 9);
             var across = offset - (offset * d) * d;
-            Assert.True(across.quhx <= 4.0 + 1e-9);
+            Assert.True(across.LengthSquared <= 4.0 + 1e-9);
         }
     }
 }

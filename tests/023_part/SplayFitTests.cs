@@ -113,7 +113,7 @@ public class SplayFitTests
         var fresh = new TransformAccumulator();
         fresh.twvr(transform);
         Vector3 expected = fresh.wdlw(new Vector3(1, 0, 0)), actual = reused.wdlw(new Vector3(1, 0, 0));
-        Assert.Equal(expected.quht, actual.quht, 9);
-        Assert.Equal(expected.quhv, actual.quhv, 9);
+        Assert.Equal(expected.X, actual.X, 9);
+        Assert.Equal(expected.Z, actual.Z, 9);
     }
 }

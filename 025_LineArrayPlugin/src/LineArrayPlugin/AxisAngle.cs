@@ -19,7 +19,7 @@ namespace LineArrayPlugin
 
         public AxisAngle(Vector3 axis, double angle)
         {
-            double length = Math.Sqrt(axis.quhx);
+            double length = Math.Sqrt(axis.LengthSquared);
             this.axis = length == 0 ? new Vector3(0, 0, 1) : axis * (1 / length);
             this.angle = length == 0 ? 0 : angle;
         }
@@ -38,7 +38,7 @@ namespace LineArrayPlugin
         }
 
         /// <summary>The unit axis of the rotation.</summary>
-        public Point3D nbxb => new Point3D(axis.quht, axis.quhu, axis.quhv);
+        public Point3D nbxb => new Point3D(axis.X, axis.Y, axis.Z);
 
         /// <summary>The angle of the rotation, in radians.</summary>
         public double nbxc => angle;
@@ -76,15 +76,15 @@ namespace LineArrayPlugin
         /// <summary>The shortest rotation that turns the direction from onto the direction to.</summary>
         public static AxisAngle xpck(Vector3 from, Vector3 to)
         {
-            double lengths = Math.Sqrt(from.quhx * to.quhx);
+            double lengths = Math.Sqrt(from.LengthSquared * to.LengthSquared);
             if (lengths == 0) return new AxisAngle();
             double cos = Math.Max(-1, Math.Min(1, from * to / lengths));
             Vector3 cross = from.Cross(to);
-            if (cross.quhx < 1e-24)
+            if (cross.LengthSquared < 1e-24)
             {
                 if (cos > 0) return new AxisAngle();
                 // Opposite directions: half a turn about any axis at right angles to them.
-                Vector3 other = Math.Abs(from.quht) < Math.Abs(from.quhv) ? new Vector3(1, 0, 0) : new Vector3(0, 0, 1);
+                Vector3 other = Math.Abs(from.X) < Math.Abs(from.Z) ? new Vector3(1, 0, 0) : new Vector3(0, 0, 1);
                 return new AxisAngle(from.Cross(other), Math.PI);
             }
             return new AxisAngle(cross, Math.Acos(cos));
@@ -111,7 +111,7 @@ namespace LineArrayPlugin
         public Point3D Apply(Point3D p)
         {
             Vector3 turned = Apply(ToVector(p));
-            return new Point3D(turned.quht, turned.quhu, turned.quhv);
+            return new Point3D(turned.X, turned.Y, turned.Z);
         }
 
         public Point3D xpcl(Point3D p)
@@ -132,7 +132,7 @@ namespace LineArrayPlugin
 
         private static AxisAngle FromQuaternion(double w, Vector3 v)
         {
-            double sin = Math.Sqrt(v.quhx);
+            double sin = Math.Sqrt(v.LengthSquared);
             if (sin < 1e-12) return new AxisAngle();
             return new AxisAngle(v, 2 * Math.Atan2(sin, w));
         }

@@ -45,7 +45,7 @@ namespace LineArrayPlugin
         /// <summary>The distance of the plane from the origin along Normal.</summary>
         public double Distance { get; }
 
-        internal static Point3D ToPoint(Vector3 v) => new Point3D(v.quht, v.quhu, v.quhv);
+        internal static Point3D ToPoint(Vector3 v) => new Point3D(v.X, v.Y, v.Z);
     }
 
     /// <summary>

@@ -141,7 +141,7 @@ namespace LineArrayPlugin
 
         internal static Point3D ToPoint(Vector3 vector)
         {
-            return new Point3D(vector.quht, vector.quhu, vector.quhv);
+            return new Point3D(vector.X, vector.Y, vector.Z);
         }
 
         public Vector3 ToWorld(Vector3 point)
@@ -217,18 +217,18 @@ namespace LineArrayPlugin
 
             public Point3D Origin => Position;
 
-            public double X => offset.quht;
+            public double X => offset.X;
 
-            public double Y => offset.quhu;
+            public double Y => offset.Y;
 
-            public double Z => offset.quhv;
+            public double Z => offset.Z;
 
             /// <summary>The shift's X, Y and Z, each set on its own.</summary>
-            public double renf { get => offset.quht; set => Offset = new Vector3(value, offset.quhu, offset.quhv); }
+            public double renf { get => offset.X; set => Offset = new Vector3(value, offset.Y, offset.Z); }
 
-            public double reng { get => offset.quhu; set => Offset = new Vector3(offset.quht, value, offset.quhv); }
+            public double reng { get => offset.Y; set => Offset = new Vector3(offset.X, value, offset.Z); }
 
-            public double renh { get => offset.quhv; set => Offset = new Vector3(offset.quht, offset.quhu, value); }
+            public double renh { get => offset.Z; set => Offset = new Vector3(offset.X, offset.Y, value); }
 
             public event Action Changed;
 

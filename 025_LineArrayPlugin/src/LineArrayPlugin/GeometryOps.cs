@@ -35,7 +35,7 @@ namespace LineArrayPlugin
         private static Point3D ToWorld(CoordinateSource source, Point3D point)
         {
             Vector3 world = source.ToWorld(new Vector3(point.X, point.Y, point.Z));
-            return new Point3D(world.quht, world.quhu, world.quhv);
+            return new Point3D(world.X, world.Y, world.Z);
         }
     }
 }

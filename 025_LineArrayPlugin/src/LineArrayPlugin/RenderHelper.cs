@@ -14,7 +14,7 @@ namespace LineArrayPlugin
         public static IPosition ydty(DefaultSolver owner, IPosition direction)
         {
             Vector3 turned = owner.ToWorld(new Vector3(direction.X, direction.Y, direction.Z)) - owner.ToWorld(new Vector3(0, 0, 0));
-            return new IPosition(turned.quht, turned.quhu, turned.quhv);
+            return new IPosition(turned.X, turned.Y, turned.Z);
         }
     }
 }

@@ -10,14 +10,14 @@ namespace BRASATRA.Geometry.Extensions
         /// </summary>
         public static Vector3 CreateOrthogonalNormal(this Vector3 vector)
         {
-            double x = Math.Abs(vector.quht);
-            double y = Math.Abs(vector.quhu);
-            double z = Math.Abs(vector.quhv);
+            double x = Math.Abs(vector.X);
+            double y = Math.Abs(vector.Y);
+            double z = Math.Abs(vector.Z);
             Vector3 axis = x <= y && x <= z ? new Vector3(1, 0, 0)
                 : y <= z ? new Vector3(0, 1, 0)
                 : new Vector3(0, 0, 1);
             Vector3 normal = vector.Cross(axis);
-            return normal * (1.0 / Math.Sqrt(normal.quhx));
+            return normal * (1.0 / Math.Sqrt(normal.LengthSquared));
         }
     }
 }
