@@ -103,7 +103,7 @@ public class SceneDrawer : IPainter
             {
                 // Convert.ToInt32 throws OverflowException outside the int range. The break then
                 // ends the loop, so this image and all later images of the object are skipped.
-                rect = new Rectangle(Convert.ToInt32(Math.Round(op1_.ppnl)), Convert.ToInt32(Math.Round(op1_.ppnm)), Convert.ToInt32(height), Convert.ToInt32(width));
+                rect = new Rectangle(Convert.ToInt32(Math.Round(op1_.X)), Convert.ToInt32(Math.Round(op1_.Y)), Convert.ToInt32(height), Convert.ToInt32(width));
             }
             catch (OverflowException)
             {
@@ -158,7 +158,7 @@ public class SceneDrawer : IPainter
             for (int i = 0; i < points.Count; i++)
             {
                 Point2D v = this.transformPoint(visualObject, transformation, points[i]);
-                realUnitsPoints[i] = new PointF((float)v.ppnl, (float)v.ppnm);
+                realUnitsPoints[i] = new PointF((float)v.X, (float)v.Y);
             }
 
             // The whole line is dropped if any point lies outside ±1e9; it is not clipped.
@@ -197,7 +197,7 @@ public class SceneDrawer : IPainter
             {
                 Point2D v = points.get_ryte(i);
                 Point2D pos = this.transformPoint(visualObject, transformation, v);
-                realUnitsPoints[i] = new PointF((float)pos.ppnl, (float)pos.ppnm);
+                realUnitsPoints[i] = new PointF((float)pos.X, (float)pos.Y);
                 val[i] = (byte)1;
             }
 
@@ -240,7 +240,7 @@ public class SceneDrawer : IPainter
                     Matrix rotation = new Matrix();
                     // The angle is in radians and negated, so pvkp = π/2 gives -90 degrees, turned
                     // about the text anchor. graphics.Transform is set to this matrix alone.
-                    rotation.RotateAt((float)(-visualObject.Scope.chsv.pvkp / Math.PI * 180), new PointF((float)v.ppnl, (float)v.ppnm));
+                    rotation.RotateAt((float)(-visualObject.Scope.chsv.pvkp / Math.PI * 180), new PointF((float)v.X, (float)v.Y));
                     graphics.Transform = rotation;
                 }
                 else
@@ -258,7 +258,7 @@ public class SceneDrawer : IPainter
                 // DrawString places the string's top-left corner at this point; adding the box's
                 // min X and subtracting its max Y applies the alignment. A unit box (-2, -0.6)-(2,
                 // 0.6) at font height 20 draws at v + (-40, -12).
-                graphics.DrawString(visuObject.qkgv, font, solidBrush, new PointF((float)v.ppnl + (float)offset.wovw.ppnl, (float)v.ppnm - (float)offset.wovx.ppnm));
+                graphics.DrawString(visuObject.qkgv, font, solidBrush, new PointF((float)v.X + (float)offset.wovw.X, (float)v.Y - (float)offset.wovx.Y));
             }
         }
 
@@ -268,7 +268,7 @@ public class SceneDrawer : IPainter
 
     static BoundingBox scaleTextBounds(BoundingBox textDim, double fontHeight)
     {
-        return new BoundingBox(new Point2D(textDim.wovw.ppnl, textDim.wovw.ppnm) * fontHeight, new Point2D(textDim.wovx.ppnl, textDim.wovx.ppnm) * fontHeight);
+        return new BoundingBox(new Point2D(textDim.wovw.X, textDim.wovw.Y) * fontHeight, new Point2D(textDim.wovx.X, textDim.wovx.Y) * fontHeight);
     }
 
     /// <summary>
@@ -351,7 +351,7 @@ public class SceneDrawer : IPainter
         for (int i = 0; i < polyCorners.ryte; i++)
         {
             var pos = screenTransform.xudh(polyCorners.get_ryte(i), orientation, coordinateSystem);
-            vertices[i] = new PointF((float)pos.ppnl, (float)pos.ppnm);
+            vertices[i] = new PointF((float)pos.X, (float)pos.Y);
             val[i] = (byte)1;
         }
         return vertices;

@@ -31,9 +31,9 @@ public class TextBoundsProvider : ITextBounds
         var localop1 = localEl.wovw;
         // All four corners are mapped because, after mapping, the two original extreme corners
         // need not be the extremes.
-        var localop2 = new Point2D(localEl.wovx.ppnl, localEl.wovw.ppnm);
+        var localop2 = new Point2D(localEl.wovx.X, localEl.wovw.Y);
         var localop3 = localEl.wovx;
-        var localop4 = new Point2D(localEl.wovw.ppnl, localEl.wovx.ppnm);
+        var localop4 = new Point2D(localEl.wovw.X, localEl.wovx.Y);
 
         Point2D op1 = transformation.xudk(localop1, orientation);
         Point2D op2 = transformation.xudk(localop2, orientation);
@@ -48,10 +48,10 @@ public class TextBoundsProvider : ITextBounds
     /// </summary>
     BoundingBox CreateBoundingBox(Point2D op1, Point2D op2, Point2D op3, Point2D op4)
     {
-        var xmin = Math.Min(Math.Min(op1.ppnl, op2.ppnl), Math.Min(op3.ppnl, op4.ppnl));
-        var xmax = Math.Max(Math.Max(op1.ppnl, op2.ppnl), Math.Max(op3.ppnl, op4.ppnl));
-        var ymin = Math.Min(Math.Min(op1.ppnm, op2.ppnm), Math.Min(op3.ppnm, op4.ppnm));
-        var ymax = Math.Max(Math.Max(op1.ppnm, op2.ppnm), Math.Max(op3.ppnm, op4.ppnm));
+        var xmin = Math.Min(Math.Min(op1.X, op2.X), Math.Min(op3.X, op4.X));
+        var xmax = Math.Max(Math.Max(op1.X, op2.X), Math.Max(op3.X, op4.X));
+        var ymin = Math.Min(Math.Min(op1.Y, op2.Y), Math.Min(op3.Y, op4.Y));
+        var ymax = Math.Max(Math.Max(op1.Y, op2.Y), Math.Max(op3.Y, op4.Y));
         var minCorner = new Point2D(xmin, ymin);
         var maxCorner = new Point2D((xmax), (ymax));
         return new BoundingBox(minCorner, maxCorner);

@@ -91,7 +91,7 @@ namespace SearchPanels
             _UpdateSearchSettingsOptions(oldSettingsArray, newSettingsArray);
         }
 
-        private void _TextBoxSearchStringTextChanged(object sender, EventArgs e) => EventRaiser.remn(_searchRequest);
+        private void _TextBoxSearchStringTextChanged(object sender, EventArgs e) => EventRaiser.Raise(_searchRequest);
 
         /// <summary>
         /// Selection events are off while the list is edited, so the edits raise no

@@ -70,7 +70,7 @@ namespace SearchPanels
             else
                 selection.AddRange(_manufacturerList.SelectedItems.Cast<string>());
 
-            EventRaiser.remn<IEnumerable<string>>(_filtersUpdated, selection);
+            EventRaiser.Raise<IEnumerable<string>>(_filtersUpdated, selection);
         }
 
         protected override void Dispose(bool disposing)

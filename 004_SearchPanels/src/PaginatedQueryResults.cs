@@ -145,11 +145,11 @@ namespace SearchPanels
             {
                 case Keys.Left:
                 case Keys.Up:
-                    EventRaiser.remn(_leftArrowPressed);
+                    EventRaiser.Raise(_leftArrowPressed);
                     return true;
                 case Keys.Right:
                 case Keys.Down:
-                    EventRaiser.remn(_rightArrowPressed);
+                    EventRaiser.Raise(_rightArrowPressed);
                     return true;
                 default:
                     return base.ProcessCmdKey(ref msg, keyData);
@@ -168,7 +168,7 @@ namespace SearchPanels
             if (currentPageSize != _currentPageSize)
             {
                 _currentPageSize = currentPageSize;
-                EventRaiser.remn(_pageSizeObservers, _currentPageSize);
+                EventRaiser.Raise(_pageSizeObservers, _currentPageSize);
             }
         }
 

@@ -38,7 +38,7 @@ public class AnchorTransform : ICoordinateMapper
 		{
 			this.direction = value;
 			// Every setter raises LayoutChanged, even when the new value equals the old one.
-			EventHelper.remn(this.LayoutChanged);
+			EventHelper.Raise(this.LayoutChanged);
 		}
 	}
 
@@ -52,7 +52,7 @@ public class AnchorTransform : ICoordinateMapper
 		set
 		{
 			this.layout = value;
-			EventHelper.remn(this.LayoutChanged);
+			EventHelper.Raise(this.LayoutChanged);
 		}
 	}
 
@@ -67,7 +67,7 @@ public class AnchorTransform : ICoordinateMapper
 		set
 		{
 			this.anchor = value;
-			EventHelper.remn(this.LayoutChanged);
+			EventHelper.Raise(this.LayoutChanged);
 		}
 	}
 
@@ -81,7 +81,7 @@ public class AnchorTransform : ICoordinateMapper
 		set
 		{
 			this.distance = value;
-			EventHelper.remn(this.LayoutChanged);
+			EventHelper.Raise(this.LayoutChanged);
 		}
 	}
 
@@ -95,7 +95,7 @@ public class AnchorTransform : ICoordinateMapper
 		set
 		{
 			this.scale = value;
-			EventHelper.remn(this.LayoutChanged);
+			EventHelper.Raise(this.LayoutChanged);
 		}
 	}
 

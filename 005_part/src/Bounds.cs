@@ -24,14 +24,14 @@ public class Bounds
     public Point2D utvi(Point2D point)
     {
         double cos = Math.Cos(chsv.pvkp), sin = Math.Sin(chsv.pvkp);
-        return new Point2D(cos * point.ppnl - sin * point.ppnm, sin * point.ppnl + cos * point.ppnm) + chsv.dqde;
+        return new Point2D(cos * point.X - sin * point.Y, sin * point.X + cos * point.Y) + chsv.dqde;
     }
 
     public Point2D utvh(Point2D point)
     {
         var p = point - chsv.dqde;
         double cos = Math.Cos(chsv.pvkp), sin = Math.Sin(chsv.pvkp);
-        return new Point2D(cos * p.ppnl + sin * p.ppnm, -sin * p.ppnl + cos * p.ppnm);
+        return new Point2D(cos * p.X + sin * p.Y, -sin * p.X + cos * p.Y);
     }
 
     public Bounds utvh() => new Bounds(chsv.dqde, chsv.pvkp);

@@ -170,13 +170,13 @@ public class GraphicNode : GraphicNodeBase
 	/// <summary>Fires the Created event.</summary>
 	protected void OnCreated()
 	{
-		EventHelper.remn<GraphicNodeBase>(this.Created, this);
+		EventHelper.Raise<GraphicNodeBase>(this.Created, this);
 	}
 
 	/// <summary>Fires the Attached event.</summary>
 	protected void OnAttached()
 	{
-		EventHelper.remn<GraphicNodeBase>(this.Attached, this);
+		EventHelper.Raise<GraphicNodeBase>(this.Attached, this);
 	}
 
 	/// <summary>
@@ -185,13 +185,13 @@ public class GraphicNode : GraphicNodeBase
 	/// </summary>
 	private void OnDetaching()
 	{
-		EventHelper.remn<GraphicNodeBase>(this.Detaching, this);
+		EventHelper.Raise<GraphicNodeBase>(this.Detaching, this);
 	}
 
 	/// <summary>Fires the Invalidated event.</summary>
 	protected void OnInvalidated()
 	{
-		EventHelper.remn<GraphicNodeBase>(this.Invalidated, this);
+		EventHelper.Raise<GraphicNodeBase>(this.Invalidated, this);
 	}
 
 	/// <summary>Fires the ChildAdded event.</summary>
@@ -199,14 +199,14 @@ public class GraphicNode : GraphicNodeBase
 	protected void OnChildAdded(System.Collections.Generic.ICollection<GraphicNodeBase> nodes)
 	{
 		// Handlers receive the caller's nodes collection as passed, not a copy.
-		EventHelper.remn<GraphicNodeBase, System.Collections.Generic.ICollection<GraphicNodeBase>>(this.ChildAdded, this, nodes);
+		EventHelper.Raise<GraphicNodeBase, System.Collections.Generic.ICollection<GraphicNodeBase>>(this.ChildAdded, this, nodes);
 	}
 
 	/// <summary>Fires the ChildRemoved event.</summary>
 	/// <param name="nodes">The child nodes that were removed from this node.</param>
 	protected void OnChildRemoved(System.Collections.Generic.ICollection<GraphicNodeBase> nodes)
 	{
-		EventHelper.remn<GraphicNodeBase, System.Collections.Generic.ICollection<GraphicNodeBase>>(this.ChildRemoved, this, nodes);
+		EventHelper.Raise<GraphicNodeBase, System.Collections.Generic.ICollection<GraphicNodeBase>>(this.ChildRemoved, this, nodes);
 	}
 
 	/// <summary>
@@ -214,7 +214,7 @@ public class GraphicNode : GraphicNodeBase
 	/// </summary>
 	private void OnDetached()
 	{
-		EventHelper.remn<GraphicNodeBase>(this.Detached, this);
+		EventHelper.Raise<GraphicNodeBase>(this.Detached, this);
 	}
 
 	// The node under the names 026's layout and 002's drawer read (GraphicNodeBase, 026's

@@ -25,7 +25,7 @@ using BRASATRA.Core; using System; using System.Collections.Generic; using Syste
 		}
 		set {
 			inputUnit=value;
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 	public Dimension Layout {
@@ -34,7 +34,7 @@ using BRASATRA.Core; using System; using System.Collections.Generic; using Syste
 		}
 		set {
 			layout=value;
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 	public double Scale {
@@ -43,7 +43,7 @@ using BRASATRA.Core; using System; using System.Collections.Generic; using Syste
 		}
 		set {
 			scale=value;
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 	Action layoutChanged;
@@ -90,7 +90,7 @@ using BRASATRA.Core; using System; using System.Collections.Generic; using Syste
 		set {
 			start=value;
 			direction=(end-start).remv();
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 	public Vector2 End {
@@ -100,7 +100,7 @@ using BRASATRA.Core; using System; using System.Collections.Generic; using Syste
 		set {
 			end=value;
 			direction=(end-start).remv();
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 }

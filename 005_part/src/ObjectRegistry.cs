@@ -160,7 +160,7 @@ internal class ObjectRegistry : ISceneEditor {
 		}
 	}
 	void RaiseNodeRemoved(ObjectId id) {
-		EventHelper.remn(nodeRemoved,id);
+		EventHelper.Raise(nodeRemoved,id);
 	}
 	readonly Dictionary<ObjectId,Tuple<ISceneNode,TransformNode>> entries=new Dictionary<ObjectId,Tuple<ISceneNode,TransformNode>>();
 	double scaleX=1;

@@ -22,7 +22,7 @@ public class PathData : ExtentBox
     public PathData(IEnumerable<Point2D> points)
     {
         var list = points.ToList();
-        Set(new Point2D(list.Min(p => p.ppnl), list.Min(p => p.ppnm)), new Point2D(list.Max(p => p.ppnl), list.Max(p => p.ppnm)));
+        Set(new Point2D(list.Min(p => p.X), list.Min(p => p.Y)), new Point2D(list.Max(p => p.X), list.Max(p => p.Y)));
     }
 
     public event Action vdjl;
@@ -37,9 +37,9 @@ public class PathData : ExtentBox
 
     public Point2D siwk => max;
 
-    public double lwbq => max.ppnl - min.ppnl;
+    public double lwbq => max.X - min.X;
 
-    public double lwbr => max.ppnm - min.ppnm;
+    public double lwbr => max.Y - min.Y;
 
     public void uudi(Point2D first, Point2D second)
     {
@@ -49,8 +49,8 @@ public class PathData : ExtentBox
 
     private void Set(Point2D first, Point2D second)
     {
-        min = new Point2D(Math.Min(first.ppnl, second.ppnl), Math.Min(first.ppnm, second.ppnm));
-        max = new Point2D(Math.Max(first.ppnl, second.ppnl), Math.Max(first.ppnm, second.ppnm));
+        min = new Point2D(Math.Min(first.X, second.X), Math.Min(first.Y, second.Y));
+        max = new Point2D(Math.Max(first.X, second.X), Math.Max(first.Y, second.Y));
     }
 }
 

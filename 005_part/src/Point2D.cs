@@ -1,32 +1,27 @@
 using System;
 
 /// <summary>
-/// Immutable 2-D point or vector of the drawing library: ppnl is X and ppnm is Y. 002, 010 and 026
-/// call it Point2D; 005 calls it Vector2 (a using alias in its files). The product of two points
-/// is their dot product.
+/// Immutable 2-D point or vector of the drawing library. 002, 010 and 026 call it Point2D; 005
+/// calls it Vector2 (a using alias in its files). The product of two points is their dot product.
 /// </summary>
 public struct Point2D
 {
     public Point2D(double x, double y)
     {
-        ppnl = x;
-        ppnm = y;
+        X = x;
+        Y = y;
     }
 
-    public double ppnl { get; }
+    public double X { get; }
 
-    public double ppnm { get; }
-
-    public double X => ppnl;
-
-    public double Y => ppnm;
+    public double Y { get; }
 
     // The level view names the coordinates CoordinateX / CoordinateY.
-    public double CoordinateX => ppnl;
+    public double CoordinateX => X;
 
-    public double CoordinateY => ppnm;
+    public double CoordinateY => Y;
 
-    public double this[int index] => index == 0 ? ppnl : index == 1 ? ppnm : throw new IndexOutOfRangeException();
+    public double this[int index] => index == 0 ? X : index == 1 ? Y : throw new IndexOutOfRangeException();
 
     /// <summary>
     /// The origin.
@@ -36,7 +31,7 @@ public struct Point2D
     /// <summary>
     /// The signed angle in radians that turns a onto b, counter-clockwise positive, in (-π, π].
     /// </summary>
-    public static double remv(Point2D a, Point2D b) => Math.Atan2(a.ppnl * b.ppnm - a.ppnm * b.ppnl, a * b);
+    public static double remv(Point2D a, Point2D b) => Math.Atan2(a.X * b.Y - a.Y * b.X, a * b);
 
     /// <summary>
     /// The origin (025's name).
@@ -67,34 +62,34 @@ public struct Point2D
     public static Point2D Empty() => remv();
 
     /// <summary>This point with X replaced.</summary>
-    public Point2D WithX(double x) => new Point2D(x, ppnm);
+    public Point2D WithX(double x) => new Point2D(x, Y);
 
     /// <summary>This point with Y replaced.</summary>
-    public Point2D WithY(double y) => new Point2D(ppnl, y);
+    public Point2D WithY(double y) => new Point2D(X, y);
 
     /// <summary>The unit vector of this direction.</summary>
     public Point2D Normalize() => this / Length;
 
     /// <summary>The distance from the origin.</summary>
-    public double Length => Math.Sqrt(ppnl * ppnl + ppnm * ppnm);
+    public double Length => Math.Sqrt(X * X + Y * Y);
 
     public double ppnn => Length;
 
-    public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.ppnl + b.ppnl, a.ppnm + b.ppnm);
+    public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.X + b.X, a.Y + b.Y);
 
-    public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.ppnl - b.ppnl, a.ppnm - b.ppnm);
+    public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.X - b.X, a.Y - b.Y);
 
-    public static Point2D operator -(Point2D a) => new Point2D(-a.ppnl, -a.ppnm);
+    public static Point2D operator -(Point2D a) => new Point2D(-a.X, -a.Y);
 
-    public static Point2D operator *(Point2D a, double f) => new Point2D(a.ppnl * f, a.ppnm * f);
+    public static Point2D operator *(Point2D a, double f) => new Point2D(a.X * f, a.Y * f);
 
     public static Point2D operator *(double f, Point2D a) => a * f;
 
-    public static Point2D operator /(Point2D a, double f) => new Point2D(a.ppnl / f, a.ppnm / f);
+    public static Point2D operator /(Point2D a, double f) => new Point2D(a.X / f, a.Y / f);
 
-    public static double operator *(Point2D a, Point2D b) => a.ppnl * b.ppnl + a.ppnm * b.ppnm;
+    public static double operator *(Point2D a, Point2D b) => a.X * b.X + a.Y * b.Y;
 
-    public override string ToString() => "(" + ppnl + ", " + ppnm + ")";
+    public override string ToString() => "(" + X + ", " + Y + ")";
 }
 
 public static class Point2DExtensions

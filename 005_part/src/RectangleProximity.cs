@@ -20,7 +20,7 @@ using BRASATRA.Core; using System; public class RectangleProximity : ICoordinate
 		}
 		set {
 			inputUnit=value;
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 	public Dimension Layout {
@@ -29,7 +29,7 @@ using BRASATRA.Core; using System; public class RectangleProximity : ICoordinate
 		}
 		set {
 			layout=value;
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 	public double Scale {
@@ -38,7 +38,7 @@ using BRASATRA.Core; using System; public class RectangleProximity : ICoordinate
 		}
 		set {
 			scale=value;
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 	/// <summary>
@@ -73,18 +73,18 @@ using BRASATRA.Core; using System; public class RectangleProximity : ICoordinate
 	/// </summary>
 	public Vector2 MapPoint(Vector2 point) {
 		var dx=0.0;
-		if(point.ppnl<region.wovw.ppnl) {
-			dx=point.ppnl-region.wovw.ppnl;
-		} else if(point.ppnl>region.wovx.ppnl) {
-			dx=point.ppnl-region.wovx.ppnl;
+		if(point.X<region.wovw.X) {
+			dx=point.X-region.wovw.X;
+		} else if(point.X>region.wovx.X) {
+			dx=point.X-region.wovx.X;
 		} else {
 			dx=0.0;
 		}
 		var dy=0.0;
-		if(point.ppnm<region.wovw.ppnm) {
-			dy=point.ppnm-region.wovw.ppnm;
-		} else if(point.ppnm>region.wovx.ppnm) {
-			dy=point.ppnm-region.wovx.ppnm;
+		if(point.Y<region.wovw.Y) {
+			dy=point.Y-region.wovw.Y;
+		} else if(point.Y>region.wovx.Y) {
+			dy=point.Y-region.wovx.Y;
 		} else {
 			dy=0.0;
 		}
@@ -96,7 +96,7 @@ using BRASATRA.Core; using System; public class RectangleProximity : ICoordinate
 		}
 		set {
 			region=value;
-			EventHelper.remn(layoutChanged);
+			EventHelper.Raise(layoutChanged);
 		}
 	}
 }

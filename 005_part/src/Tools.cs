@@ -165,7 +165,7 @@ internal class ScaledDragState : ToolBase
         }
 
         var move = to - from;
-        dragged.Bounds.chsv.dqde += new Vector2(move.ppnl / scale.ScaleX, move.ppnm / scale.ScaleY);
+        dragged.Bounds.chsv.dqde += new Vector2(move.X / scale.ScaleX, move.Y / scale.ScaleY);
         state.LastPoint = to;
         state.IsDirty = true;
     }

@@ -106,7 +106,7 @@ using BRASATRA.Core; using BRASATRA.Geometry; using System; using System.Collect
 				throw new Exception("Unknown UnitOfLength.");
 			}
 			// A distance exactly equal to Scale still counts as a hit.
-			var length=Math.Sqrt(distance.ppnl*distance.ppnl+distance.ppnm*distance.ppnm);
+			var length=Math.Sqrt(distance.X*distance.X+distance.Y*distance.Y);
 			if(length<=component.Shape.Scale) {
 				// Dictionary.Add throws if two components share a NodeId.
 				hits.Add(component.NodeId,component);
@@ -130,12 +130,12 @@ using BRASATRA.Core; using BRASATRA.Geometry; using System; using System.Collect
 	}
 	static Vector2 DrawingToInches(double angle,double scaleX,double scaleY,Vector2 point) {
 		var axisScale=GetAxisScale(angle,scaleX,scaleY);
-		return new Vector2(point.ppnl*axisScale.Item1,point.ppnm*axisScale.Item2);
+		return new Vector2(point.X*axisScale.Item1,point.Y*axisScale.Item2);
 	}
 	static Vector2 InchesToDrawing(double angle,double scaleX,double scaleY,Vector2 point) {
 		var axisScale=GetAxisScale(angle,scaleX,scaleY);
 		// A zero axis scale yields infinite coordinates here.
-		return new Vector2(point.ppnl*(1d/axisScale.Item1),point.ppnm*(1d/axisScale.Item2));
+		return new Vector2(point.X*(1d/axisScale.Item1),point.Y*(1d/axisScale.Item2));
 	}
 	static Vector2 ConvertFromDrawing(Dimension target,double angle,double scaleX,double scaleY,Vector2 point) {
 		switch(target) {

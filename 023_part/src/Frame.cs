@@ -56,7 +56,7 @@ public class Frame
     /// <summary>
     /// The point at the given frame coordinates.
     /// </summary>
-    public Vector3 sojr(Vector2 point) => origin + point.ppnl * xAxis + point.ppnm * yAxis;
+    public Vector3 sojr(Vector2 point) => origin + point.X * xAxis + point.Y * yAxis;
 
     private static Vector3 Unit(Vector3 v)
     {

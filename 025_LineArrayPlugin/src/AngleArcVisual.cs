@@ -100,7 +100,7 @@ namespace LineArrayPlugin
 
     private void Refresh()
     {
-      color = themeManager.xlpg("Rigging_AngleColor");
+      color = themeManager.GetColor("Rigging_AngleColor");
       CreateSegments();
       qkol();
     }

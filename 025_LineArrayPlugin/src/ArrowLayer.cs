@@ -60,8 +60,8 @@ namespace LineArrayPlugin
 
         private void UpdateColors()
         {
-            this.backgroundColor = this.themeManager.xlpg("Arrow_BackgroundColor");
-            this.outlineColor = this.themeManager.xlpg("Arrow_OutlineColor");
+            this.backgroundColor = this.themeManager.GetColor("Arrow_BackgroundColor");
+            this.outlineColor = this.themeManager.GetColor("Arrow_OutlineColor");
         }
 
         private void CreateShapes()
@@ -91,7 +91,7 @@ namespace LineArrayPlugin
         private void UpdatePosition()
         {
             // Combines the x of siwj with the y of siwk of the shown section.
-            var bottomRight = new Point2D(this.positionHolder.Position.siwj.ppnl, this.positionHolder.Position.siwk.ppnm);
+            var bottomRight = new Point2D(this.positionHolder.Position.siwj.X, this.positionHolder.Position.siwk.Y);
             this.qvgd.chsv.dqde = bottomRight;
         }
         #endregion // Work methods

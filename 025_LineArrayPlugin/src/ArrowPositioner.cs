@@ -77,14 +77,14 @@ namespace LineArrayPlugin
         {
             var p1 = this.labelItem.Foreground;
             var p2 = this.labelItem.Background;
-            var dx = p1.ppnl - p2.ppnl;
-            var dy = p1.ppnm - p2.ppnm;
+            var dx = p1.X - p2.X;
+            var dy = p1.Y - p2.Y;
             // Atan2 gives radians in (-π, π] for the Background-to-Foreground direction. For
             // example, Foreground (1, 1) and Background (0, 0) give π/4.
             var rot = Math.Atan2(dy, dx);
             this.solver.mtgm.xpco(new AxisAngle(new Point3D(0, 0, 1), rot));
             // The frame rotates about Z and its origin sits on the Background point at z = 0.
-            this.solver.mtgl.reni = new Point3D(p2.ppnl, p2.ppnm, 0);
+            this.solver.mtgl.reni = new Point3D(p2.X, p2.Y, 0);
         }
         #endregion // Work methods
 

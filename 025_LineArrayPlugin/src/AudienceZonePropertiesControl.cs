@@ -216,24 +216,24 @@ namespace LineArrayPlugin
 			tbAliasPerformance.Text = zone.Label;
 			// F2 rounds for display, so 12.345 shows as "12.35" in the current culture.
 			tbOrientationPerformance.Text = string.Format("{0:F2}", zone.Orientation.oela);
-			tbDepthPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(zone.Size));
+			tbDepthPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(zone.Size));
 			// Reading chains ConversionMath, then DisplayUnits, then two-decimal text. Writing
 			// applies the paired conversions in reverse order, so the two chains must stay
 			// matched.
-			tbArcCenterXPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkl(zone.Left)));
-			tbArcCenterYPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkm(zone.Top)));
-			tbTrapezBackLeftXPerformnace.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkl(zone.Distance)));
-			tbTrapezBackLeftYPerformnace.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkm(zone.Spread)));
-			tbTrapezBackRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkl(zone.Weight)));
-			tbTrapezBackRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkm(zone.Length)));
-			tbRectBottomLeftXPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkl(zone.Tilt)));
-			tbRectBottomLeftYPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkm(zone.Offset)));
-			tbRectBottomRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkl(zone.Scale)));
-			tbRectBottomRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(ConversionMath.lpkm(zone.Opacity)));
+			tbArcCenterXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Left)));
+			tbArcCenterYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Top)));
+			tbTrapezBackLeftXPerformnace.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Distance)));
+			tbTrapezBackLeftYPerformnace.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Spread)));
+			tbTrapezBackRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Weight)));
+			tbTrapezBackRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Length)));
+			tbRectBottomLeftXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Tilt)));
+			tbRectBottomLeftYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Offset)));
+			tbRectBottomRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Scale)));
+			tbRectBottomRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Opacity)));
 
 			if (rectangle != null)
 			{
-				tbCircleRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(rectangle.SideALength));
+				tbCircleRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(rectangle.SideALength));
 			}
 
 			if (arc != null)
@@ -243,13 +243,13 @@ namespace LineArrayPlugin
 
 			if (annulus != null)
 			{
-				tbArcInnerRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(annulus.Thickness));
+				tbArcInnerRadiusPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(annulus.Thickness));
 			}
 
 			if (trapez != null)
 			{
-				tbTrapezBackEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(trapez.SideBLength));
-				tbTrapezFrontEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.jgxw(trapez.SideALength));
+				tbTrapezBackEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(trapez.SideBLength));
+				tbTrapezFrontEdgePerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(trapez.SideALength));
 
 				if (rightTrapez != null)
 				{
@@ -323,7 +323,7 @@ namespace LineArrayPlugin
 				// Setting Size can move nbae, so it is saved first and restored after, and the
 				// point stays fixed when only the depth changes.
 				PointF anchor = zone.Position;
-				zone.Size = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Size));
+				zone.Size = DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Size));
 				zone.Position = anchor;
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 			}
@@ -331,52 +331,52 @@ namespace LineArrayPlugin
 			{
 				// X coordinates go through lpkn and Y through lpko, matching lpkl and lpkm in
 				// updateDataEntries. Lengths and angles skip this step.
-				zone.Tilt = ConversionMath.lpkn(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Tilt)));
+				zone.Tilt = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Tilt)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbRectBottomLeftYPerformance.Equals(tb))
 			{
-				zone.Offset = ConversionMath.lpko(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Offset)));
+				zone.Offset = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Offset)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbRectBottomRightXPerformance.Equals(tb))
 			{
-				zone.Scale = ConversionMath.lpkn(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Scale)));
+				zone.Scale = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Scale)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbRectBottomRightYPerformance.Equals(tb))
 			{
-				zone.Opacity = ConversionMath.lpko(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Opacity)));
+				zone.Opacity = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Opacity)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbArcCenterXPerformance.Equals(tb))
 			{
-				zone.Left = ConversionMath.lpkn(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Left)));
+				zone.Left = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Left)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbArcCenterYPerformance.Equals(tb))
 			{
-				zone.Top = ConversionMath.lpko(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Top)));
+				zone.Top = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Top)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackLeftXPerformnace.Equals(tb))
 			{
-				zone.Distance = ConversionMath.lpkn(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Distance)));
+				zone.Distance = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Distance)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackLeftYPerformnace.Equals(tb))
 			{
-				zone.Spread = ConversionMath.lpko(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Spread)));
+				zone.Spread = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Spread)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackRightXPerformance.Equals(tb))
 			{
-				zone.Weight = ConversionMath.lpkn(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Weight)));
+				zone.Weight = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Weight)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackRightYPerformance.Equals(tb))
 			{
-				zone.Length = ConversionMath.lpko(DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zone.Length)));
+				zone.Length = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Length)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbCircleRadiusPerformance.Equals(tb))
@@ -384,7 +384,7 @@ namespace LineArrayPlugin
 				RectangularZone circle = zone as RectangularZone;
 				if (circle != null)
 				{
-					circle.SideALength = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, circle.SideALength));
+					circle.SideALength = DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, circle.SideALength));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}
@@ -402,7 +402,7 @@ namespace LineArrayPlugin
 				Annulus zoneArc = zone as Annulus;
 				if (zoneArc != null)
 				{
-					zoneArc.Thickness = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zoneArc.Thickness));
+					zoneArc.Thickness = DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zoneArc.Thickness));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}
@@ -411,7 +411,7 @@ namespace LineArrayPlugin
 				TrapezoidZone zoneTrapez = zone as TrapezoidZone;
 				if (zoneTrapez != null)
 				{
-					zoneTrapez.SideBLength = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zoneTrapez.SideBLength));
+					zoneTrapez.SideBLength = DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zoneTrapez.SideBLength));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}
@@ -420,7 +420,7 @@ namespace LineArrayPlugin
 				TrapezoidZone zoneTrapez = zone as TrapezoidZone;
 				if (zoneTrapez != null)
 				{
-					zoneTrapez.SideALength = DisplayUnits.jgxv(ValueParser.scoz(tb.Text, zoneTrapez.SideALength));
+					zoneTrapez.SideALength = DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zoneTrapez.SideALength));
 					zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Size, ProjectChangedStage.FromGUI);
 				}
 			}

@@ -102,7 +102,7 @@ namespace LineArrayPlugin
                 worker.CancelAsync();
             }
 
-            EventHelper.remn(ready);
+            EventHelper.Raise(ready);
         }
 
         /// <summary>

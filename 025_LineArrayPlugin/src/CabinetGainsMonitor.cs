@@ -89,13 +89,13 @@ namespace LineArrayPlugin
 
 		private void RaiseOpened()
 		{
-			EventHelper.remn(Opened);
+			EventHelper.Raise(Opened);
 		}
 
 
 		private void RaiseClosed()
 		{
-			EventHelper.remn(Closed);
+			EventHelper.Raise(Closed);
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace LineArrayPlugin
 		#region Private Handles region color events
 		private void updateColor()
 		{
-			headerColor = regionColorSet.xlpg("Charts_LegendTextColor");
+			headerColor = regionColorSet.GetColor("Charts_LegendTextColor");
 		}
 
 		private void onColorsChanged()

@@ -94,8 +94,8 @@ namespace LineArrayPlugin
         /// </summary>
         private void UpdateScreenRatio()
         {
-            var h = this.visualizer.ujbp.siwk.ppnl - this.visualizer.ujbp.siwj.ppnl;
-            var v = this.visualizer.ujbp.siwk.ppnm - this.visualizer.ujbp.siwj.ppnm;
+            var h = this.visualizer.ujbp.siwk.X - this.visualizer.ujbp.siwj.X;
+            var v = this.visualizer.ujbp.siwk.Y - this.visualizer.ujbp.siwj.Y;
             h *= this.visualizer.ujbn;
             v *= this.visualizer.ujbo;
             this.actualScreenRatioOutput.Level = h / v;
@@ -162,7 +162,7 @@ namespace LineArrayPlugin
         private void UpdateBackgroundColor()
         {
             // Same string as BackroundColorThemeKey. The spelling must match the theme entry.
-            this.visualizer.ujbq = this.themeManager.xlpg("Charts_BackroundColor");
+            this.visualizer.ujbq = this.themeManager.GetColor("Charts_BackroundColor");
         }
 
         private void OnCursorMoved()

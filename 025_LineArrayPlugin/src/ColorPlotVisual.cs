@@ -118,7 +118,7 @@ namespace LineArrayPlugin
     /// </summary>
     private void Refresh()
     {
-      color = themeManager.xlpg("ColorPlot");
+      color = themeManager.GetColor("ColorPlot");
       CreateSegments();
       qkol();
     }
@@ -159,7 +159,7 @@ namespace LineArrayPlugin
       };
       // When start and end coincide, Atan2(0, 0) is 0, so the marks lie as they would for a line
       // along +x.
-      double angle = Atan2(endPoint.ppnm - startPoint.ppnm, endPoint.ppnl - startPoint.ppnl);
+      double angle = Atan2(endPoint.Y - startPoint.Y, endPoint.X - startPoint.X);
       Rotation rotation = new Rotation(angle);
       // Marks are turned while still centred on the origin, then moved onto their end point.
       list2 = Enumerable.ToList(Enumerable.Select(Enumerable.Select(list2, point => rotation.toyf(point)), point => point + startPoint));

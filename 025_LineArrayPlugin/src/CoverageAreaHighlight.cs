@@ -50,7 +50,7 @@ namespace LineArrayPlugin
       this.themeManager.laxy += new Action(OnThemeChanged);
       this.themeManager.laxz += new Action<List<long>>(OnThemeColorsChanged);
       // The colour is looked up once here; later theme events redraw with this same instance.
-      color = this.themeManager.xlpg("SideView_SoundSource_BackgroundColor");
+      color = this.themeManager.GetColor("SideView_SoundSource_BackgroundColor");
       // UpdateHighlight ends with qkol, so visibility is set before that first call.
       UpdateVisibility();
       UpdateHighlight();

@@ -30,7 +30,7 @@ namespace LineArrayPlugin
                 // Raises ActiveChanged here, and again through OnSettingsPropertyChanged if the
                 // settings object reports the change.
                 MainWindow.AppSettings.AreCoverageAreasVisible = value;
-                EventHelper.remn(ActiveChanged);
+                EventHelper.Raise(ActiveChanged);
             }
         }
 
@@ -46,7 +46,7 @@ namespace LineArrayPlugin
                 return;
             }
 
-            EventHelper.remn(ActiveChanged);
+            EventHelper.Raise(ActiveChanged);
         }
 
 

@@ -24,7 +24,7 @@ namespace LineArrayPlugin
             set
             {
                 position = value;
-                EventHelper.remn(PositionChanged);
+                EventHelper.Raise(PositionChanged);
             }
         }
 

@@ -111,7 +111,7 @@ namespace LineArrayPlugin
 
             // readyChanged is handed on after every recompute, whether or not IsReady actually
             // changed.
-            EventHelper.remn(readyChanged);
+            EventHelper.Raise(readyChanged);
         }
 
         /// <summary>

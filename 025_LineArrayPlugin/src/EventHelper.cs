@@ -18,12 +18,6 @@ public abstract class EventHelper
     public static void Raise<T1, T2, T3>(Action<T1, T2, T3> handler, T1 arg1, T2 arg2, T3 arg3) =>
         handler?.Invoke(arg1, arg2, arg3);
 
-    public static void remn(Action handler) => Raise(handler);
-
-    public static void remn<T>(Action<T> handler, T arg) => Raise(handler, arg);
-
-    public static void remn<T1, T2>(Action<T1, T2> handler, T1 arg1, T2 arg2) => Raise(handler, arg1, arg2);
-
     public static void Call(Action handler) => Raise(handler);
 
     public static void Call<T>(Action<T> handler, T arg) => Raise(handler, arg);

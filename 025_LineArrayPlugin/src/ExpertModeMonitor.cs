@@ -50,7 +50,7 @@ namespace LineArrayPlugin
             }
 
             UpdateExpertMode();
-            EventHelper.remn(VisibilityChanged);
+            EventHelper.Raise(VisibilityChanged);
         }
     }
 }

@@ -208,7 +208,7 @@ namespace LineArrayPlugin
 
     private ThemeColor GetTextColor()
     {
-      return themeManager.xlpg("MeasureTextColor");
+      return themeManager.GetColor("MeasureTextColor");
     }
   }
 }

@@ -69,7 +69,7 @@ namespace LineArrayPlugin
                 // The event is raised only on a real change. Assigning the same value is silent.
                 if (previous != this.isActive)
                 {
-                    EventHelper.remn(this.ActiveChanged);
+                    EventHelper.Raise(this.ActiveChanged);
                 }
             }
         }
@@ -87,7 +87,7 @@ namespace LineArrayPlugin
                 this.isLocked = value;
                 if (previous != this.isLocked)
                 {
-                    EventHelper.remn(this.LockChanged);
+                    EventHelper.Raise(this.LockChanged);
                 }
             }
         }
@@ -105,7 +105,7 @@ namespace LineArrayPlugin
                 this.isHeld = value;
                 if (previous != this.isHeld)
                 {
-                    EventHelper.remn(this.HeldChanged);
+                    EventHelper.Raise(this.HeldChanged);
                 }
             }
         }
@@ -188,7 +188,7 @@ namespace LineArrayPlugin
             }
 
             setCurrent.Invoke(limit);
-            EventHelper.remn(changed);
+            EventHelper.Raise(changed);
         }
 
         private double GetLeftLimit()

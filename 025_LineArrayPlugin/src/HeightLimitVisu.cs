@@ -45,9 +45,9 @@ namespace LineArrayPlugin
 
         private void UpdateColors()
         {
-            this.violatedColor = this.themeManager.xlpg("HeightLimitViolated");
-            this.satisfiedColor = this.themeManager.xlpg("HeightLimitSatisfied");
-            this.outlineColor = this.themeManager.xlpg("HeightLimitOutline");
+            this.violatedColor = this.themeManager.GetColor("HeightLimitViolated");
+            this.satisfiedColor = this.themeManager.GetColor("HeightLimitSatisfied");
+            this.outlineColor = this.themeManager.GetColor("HeightLimitOutline");
         }
 
         private void OnThemeChanged()
@@ -214,12 +214,12 @@ namespace LineArrayPlugin
         private BoundingBox ComputeExtents()
         {
             var heightLimit = CoverageBounds.ComputeBounds(this.selectedModel, this.projection.Extent);
-            var left = heightLimit.wovw.ppnl;
+            var left = heightLimit.wovw.X;
             // Infinite bounds are clamped so the polygon stays finite. A Right of -∞ gives a
             // bottom of -1000, and a Left of +∞ gives a top of 1000. Finite values pass through
             // unchanged.
             var bottom = double.IsNegativeInfinity(this.heightLimits.Right) ? -1000d : this.heightLimits.Right;
-            var right = heightLimit.wovx.ppnl;
+            var right = heightLimit.wovx.X;
             var top = double.IsPositiveInfinity(this.heightLimits.Left) ? 1000d : this.heightLimits.Left;
             return new BoundingBox(new Point2D(left, bottom), new Point2D(right, top));
 

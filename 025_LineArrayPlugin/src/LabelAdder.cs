@@ -19,7 +19,7 @@ namespace LineArrayPlugin
             receiver.hogo = null;
             // The end point is the position plus the offset, ignoring z. For example, (1,2,5) with
             // offset (3,4) gives an end of (4,6).
-            PointF end = new PointF((float)position.X + (float)offset.ppnl, (float)position.Y + (float)offset.ppnm);
+            PointF end = new PointF((float)position.X + (float)offset.X, (float)position.Y + (float)offset.Y);
             receiver.hogo = new PointF((float)position.X, (float)position.Y);
             receiver.Drag(new PointF((float)position.X, (float)position.Y), end, null, false);
             receiver.hogo = position.Z;

@@ -106,22 +106,22 @@ namespace LineArrayPlugin
             if (e.PropertyName == "LevelView_SynchronizeWithLevelView")
             {
                 ReadSynchronizeWithLevelView();
-                EventHelper.remn(LowChanged);
+                EventHelper.Raise(LowChanged);
             }
             else if (e.PropertyName == "LevelViewScaleAuto")
             {
                 ReadScaleAuto();
-                EventHelper.remn(HighChanged);
+                EventHelper.Raise(HighChanged);
             }
             else if (e.PropertyName == "LevelViewLowerLimit")
             {
                 ReadLowerLimit();
-                EventHelper.remn(LowLimitChanged);
+                EventHelper.Raise(LowLimitChanged);
             }
             else if (e.PropertyName == "LevelViewUpperLimit")
             {
                 ReadUpperLimit();
-                EventHelper.remn(HighLimitChanged);
+                EventHelper.Raise(HighLimitChanged);
             }
         }
 

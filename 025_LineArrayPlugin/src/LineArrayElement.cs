@@ -50,7 +50,7 @@ namespace LineArrayPlugin
             string name = row?.Name ?? "";
             AngleToNextElement = new S4.Plugin.LineArrayMechanics.Angle(name, angle);
             // The event is raised only after the new angle has been stored.
-            EventHelper.remn(AngleChanged);
+            EventHelper.Raise(AngleChanged);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace LineArrayPlugin
         {
             // Rebuilding first means Changed handlers see the new elements.
             Rebuild();
-            EventHelper.remn(Changed);
+            EventHelper.Raise(Changed);
         }
         private static IEnumerable<IHeaderItem> EnumerateChain(IHeaderItem header)
         {

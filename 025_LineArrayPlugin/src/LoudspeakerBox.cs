@@ -940,7 +940,7 @@ namespace LineArrayPlugin
 
         private void RaiseReady()
         {
-            EventHelper.remn(ready);
+            EventHelper.Raise(ready);
         }
 
         private void Refresh()

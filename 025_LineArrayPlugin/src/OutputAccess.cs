@@ -52,7 +52,7 @@ namespace LineArrayPlugin
                 // BoxIndex and Find gives InputIndex.
                 this.channelInfos.Add(new ChannelInfo(this.soundSource.Owner3.IndexOf(key), this.soundSource.Owner3.Find(key)));
             }
-            EventHelper.remn(this.ChannelInfosChanged);
+            EventHelper.Raise(this.ChannelInfosChanged);
         }
         private readonly IWorkspaceItem soundSource;
         private readonly IOpenHandle inputsChangeObserver;

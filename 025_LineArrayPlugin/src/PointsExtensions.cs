@@ -15,7 +15,7 @@ namespace LineArrayPlugin
             for (var i = 0; i < points.Count; i++)
             {
                 Point2D point = points[i];
-                var pointF = new PointF(Convert.ToSingle(point.ppnl), Convert.ToSingle(point.ppnm));
+                var pointF = new PointF(Convert.ToSingle(point.X), Convert.ToSingle(point.Y));
                 yield return pointF;
             }
         }

@@ -63,33 +63,33 @@ namespace LineArrayPlugin
             this.isActive = true;
             // Only X is reset at the start. Y keeps its value until End.
             this.X = 0;
-            EventHelper.remn(this.Pressed);
+            EventHelper.Raise(this.Pressed);
         }
 
         public void End()
         {
             this.Y = 0;
-            EventHelper.remn(this.Exited);
+            EventHelper.Raise(this.Exited);
         }
 
         public void Cancel()
         {
             this.isActive = false;
-            EventHelper.remn(this.Released);
+            EventHelper.Raise(this.Released);
         }
 
         public void MoveBy(float offset)
         {
             // The offset is scaled by 100, so 0.25 gives X = 25.
             this.X = offset * 100;
-            EventHelper.remn(this.Moved);
+            EventHelper.Raise(this.Moved);
         }
 
         public void ScaleBy(float factor)
         {
             // The factor is scaled by 100, so 1.5 gives Y = 150.
             this.Y = factor * 100;
-            EventHelper.remn(this.Entered);
+            EventHelper.Raise(this.Entered);
         }
     }
 }

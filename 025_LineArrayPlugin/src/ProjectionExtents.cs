@@ -16,7 +16,7 @@ namespace LineArrayPlugin
                                           IItemCollection2<IPlacedItem> receivers,
                                           IItemCollection2<ILabelItem> lineSegments)
         {
-            // All points go through the frame, and only their ppnl value is kept. The trailing 0.0
+            // All points go through the frame, and only their X value is kept. The trailing 0.0
             // means the sequence is never empty, so Max and Min in callers do not throw on an
             // empty scene. It also means the range always includes 0: items at 3 and 7 give 0 to
             // 7.
@@ -25,7 +25,7 @@ namespace LineArrayPlugin
                                     .Concat(GetPoints(receivers))
                                     .Concat(GetPoints(lineSegments))
                                     .Select(frame.sojr)
-                                    .Select(point => point.ppnl)
+                                    .Select(point => point.X)
                                     .Concat(Enumerable.Repeat(0.0, 1));
         }
 
@@ -81,10 +81,10 @@ namespace LineArrayPlugin
             {
                 List<Point3D> endpoints = new List<Point3D>();
 
-                // Only the ppnl and ppnm values of each end are used, with z set to 0.
-                endpoints.Add(new Point3D(lineSegment.Foreground.ppnl, lineSegment.Foreground.ppnm, 0));
+                // Only the X and Y values of each end are used, with z set to 0.
+                endpoints.Add(new Point3D(lineSegment.Foreground.X, lineSegment.Foreground.Y, 0));
 
-                endpoints.Add(new Point3D(lineSegment.Background.ppnl, lineSegment.Background.ppnm, 0));
+                endpoints.Add(new Point3D(lineSegment.Background.X, lineSegment.Background.Y, 0));
 
                 return endpoints;
             }

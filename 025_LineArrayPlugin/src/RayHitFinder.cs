@@ -36,7 +36,7 @@ namespace LineArrayPlugin
             // mapped into each container's owner space at z 0, and only the first three vertices
             // of a shape are used.
             return (from container in items.Items
-                    let position = container.Owner.wdlv(new Point3D(point.ppnl, point.ppnm, 0d))
+                    let position = container.Owner.wdlv(new Point3D(point.X, point.Y, 0d))
                     let projected = new Point2D(position.X, position.Y)
                     from child in container.Children
                     from shape in child.Shapes
@@ -76,7 +76,7 @@ namespace LineArrayPlugin
                 // The plane runs through the first three vertices, and the vertical segment spans
                 // z from -999 to 999 through the point. The height is the intersection's z.
                 Plane3D plane = new Plane3D(shape[0], shape[1] - shape[0], shape[2] - shape[0]);
-                ISurface ray = new ISurface(new Point3D(point.ppnl, point.ppnm, -999d), new Point3D(point.ppnl, point.ppnm, 999d));
+                ISurface ray = new ISurface(new Point3D(point.X, point.Y, -999d), new Point3D(point.X, point.Y, 999d));
                 nmhk state = default(nmhk);
                 return nmhl.xqex(ray, plane, ref state).Z;
             }

@@ -92,18 +92,18 @@ namespace LineArrayPlugin
 
 		private void loadColors()
 		{
-			flagBorderColor = regionColorSet.xlpg("Receiver_FlagOutlineColor");
+			flagBorderColor = regionColorSet.GetColor("Receiver_FlagOutlineColor");
 			darkness_list = new List<IColorSetting>()
 			{
-				regionColorSet.xlpg("Receiver_BackgroundColor_1"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_2"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_3"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_4"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_5"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_6"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_7"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_8"),
-				regionColorSet.xlpg("Receiver_BackgroundColor_9")
+				regionColorSet.GetColor("Receiver_BackgroundColor_1"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_2"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_3"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_4"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_5"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_6"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_7"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_8"),
+				regionColorSet.GetColor("Receiver_BackgroundColor_9")
 			};
 		}
 

@@ -23,7 +23,7 @@ namespace LineArrayPlugin
             BackgroundColors = new IColorSetting[9];
             for (int i = 0; i < 9; i++)
             {
-                BackgroundColors[i] = ThemeManager.ActiveTheme.xlpg("Receiver_BackgroundColor_" + (i + 1).ToString("D"));
+                BackgroundColors[i] = ThemeManager.ActiveTheme.GetColor("Receiver_BackgroundColor_" + (i + 1).ToString("D"));
             }
         }
 

@@ -149,7 +149,7 @@ namespace LineArrayPlugin
 				entries.Add(new Tuple<IPlacedItem, BeamMarker>(marker.Owner as IPlacedItem, marker));
 			}
 
-			EventHelper.remn(Changed);
+			EventHelper.Raise(Changed);
 		}
 
 		/// <summary>

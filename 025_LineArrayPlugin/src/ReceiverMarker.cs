@@ -100,8 +100,8 @@ namespace LineArrayPlugin
 
 		private void updateColors()
 		{
-			graphicCircleObject = regionColorSet.xlpg("Receiver_CircleColor");
-			graphicCrossObject = regionColorSet.xlpg("Receiver_CrossColor");
+			graphicCircleObject = regionColorSet.GetColor("Receiver_CircleColor");
+			graphicCrossObject = regionColorSet.GetColor("Receiver_CrossColor");
 		}
 
 		private void rebuildShapes()

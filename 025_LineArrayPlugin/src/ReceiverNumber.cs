@@ -59,7 +59,7 @@ namespace LineArrayPlugin
 
 		private void updateColors()
 		{
-			numberColor = regionColorSet.xlpg("Receiver_NumberColor");
+			numberColor = regionColorSet.GetColor("Receiver_NumberColor");
 		}
 
 		private void drawReceiver()

@@ -51,12 +51,12 @@ namespace LineArrayPlugin
             // The view comes from the service locator and gets its theme colours before any marker
             // is added.
             view = (IReceiverDisplay)ServiceLocator.riwg().pohv(typeof(IReceiverDisplay));
-            view.rrqc = ThemeManager.ActiveTheme.xlpg("Receiver_FlagOutlineColor");
-            view.rrqd = ThemeManager.ActiveTheme.xlpg("Receiver_CrossColor");
-            view.rrqe = ThemeManager.ActiveTheme.xlpg("Receiver_CircleColor");
-            view.rrqf = ThemeManager.ActiveTheme.xlpg("Receiver_NumberColor");
-            view.rrqg = ThemeManager.ActiveTheme.xlpg("Charts_ForegroundColor");
-            view.rrqh = ThemeManager.ActiveTheme.xlpg("Charts_BackroundColor");
+            view.rrqc = ThemeManager.ActiveTheme.GetColor("Receiver_FlagOutlineColor");
+            view.rrqd = ThemeManager.ActiveTheme.GetColor("Receiver_CrossColor");
+            view.rrqe = ThemeManager.ActiveTheme.GetColor("Receiver_CircleColor");
+            view.rrqf = ThemeManager.ActiveTheme.GetColor("Receiver_NumberColor");
+            view.rrqg = ThemeManager.ActiveTheme.GetColor("Charts_ForegroundColor");
+            view.rrqh = ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor");
             // At construction the flag needs ydqy present and non-empty and ydrj non-empty.
             view.rrpy = this.model.ydqy != null && this.model.ydqy.Count > 0 && this.model.ydrj.Count > 0;
             view.caug += OnReceiverClicked;

@@ -16,7 +16,7 @@ namespace LineArrayPlugin
 
 			children.Add(new ReceiverMarker(soundSource, selection, regionColorSet, layerInfo));
 			// Uses the closed point list, drawn 0.0005 wide with round caps.
-			outlines.Add(new OutlineVisu(OutlineShapes.GetFlagOutlinePoints(), regionColorSet.xlpg("Receiver_FlagOutlineColor"), outlineWidth, FillMode.Default, LineCap.Round));
+			outlines.Add(new OutlineVisu(OutlineShapes.GetFlagOutlinePoints(), regionColorSet.GetColor("Receiver_FlagOutlineColor"), outlineWidth, FillMode.Default, LineCap.Round));
 		}
 
 		public override ICollection<ElementVisu> Children => children;

@@ -271,21 +271,21 @@ namespace LineArrayPlugin
     private void UpdateMeasurements()
     {
       Point2D origin = new Point2D(0.0, referencePoint.Value);
-      double num = Atan2(area.Background.ppnm - referencePoint.Value, area.Background.ppnl);
-      double num2 = Atan2(area.Foreground.ppnm - referencePoint.Value, area.Foreground.ppnl);
+      double num = Atan2(area.Background.Y - referencePoint.Value, area.Background.X);
+      double num2 = Atan2(area.Foreground.Y - referencePoint.Value, area.Foreground.X);
       // The span angle is the slope from Background to Foreground. It also turns the span offset.
-      double num3 = Atan2(area.Foreground.ppnm - area.Background.ppnm, area.Foreground.ppnl - area.Background.ppnl);
-      backgroundHorizontal.StartPoint = new Point2D(0.0, area.Background.ppnm);
+      double num3 = Atan2(area.Foreground.Y - area.Background.Y, area.Foreground.X - area.Background.X);
+      backgroundHorizontal.StartPoint = new Point2D(0.0, area.Background.Y);
       backgroundHorizontal.EndPoint = area.Background;
-      backgroundVertical.StartPoint = new Point2D(area.Background.ppnl, 0.0);
+      backgroundVertical.StartPoint = new Point2D(area.Background.X, 0.0);
       backgroundVertical.EndPoint = area.Background;
       backgroundReference.StartPoint = origin;
       backgroundReference.EndPoint = area.Background;
       backgroundAngle.qvgd.chsv.dqde = origin;
       backgroundAngle.Length = num;
-      foregroundHorizontal.StartPoint = new Point2D(0.0, area.Foreground.ppnm);
+      foregroundHorizontal.StartPoint = new Point2D(0.0, area.Foreground.Y);
       foregroundHorizontal.EndPoint = area.Foreground;
-      foregroundVertical.StartPoint = new Point2D(area.Foreground.ppnl, 0.0);
+      foregroundVertical.StartPoint = new Point2D(area.Foreground.X, 0.0);
       foregroundVertical.EndPoint = area.Foreground;
       foregroundReference.StartPoint = origin;
       foregroundReference.EndPoint = area.Foreground;
@@ -323,7 +323,7 @@ namespace LineArrayPlugin
 
     private ThemeColor GetLineColor()
     {
-      return themeManager.xlpg("ColorPlot");
+      return themeManager.GetColor("ColorPlot");
     }
 
     private BarPath CreateLine(Point2D start, Point2D end)

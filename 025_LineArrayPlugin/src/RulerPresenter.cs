@@ -95,7 +95,7 @@ namespace LineArrayPlugin
         private void OnLayoutChanged()
         {
             BoundingBox position = layout.Position;
-            view.wsgu(position.siwj.ppnl, position.siwj.ppnm, position.siwk.ppnl, position.siwk.ppnm);
+            view.wsgu(position.siwj.X, position.siwj.Y, position.siwk.X, position.siwk.Y);
         }
 
         /// <summary>Updates the Ruler's length.</summary>

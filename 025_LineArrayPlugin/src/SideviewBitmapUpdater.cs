@@ -214,7 +214,7 @@ namespace LineArrayPlugin
 			{
 				// Built from the current levels, resolution, peak and the extents of the mapping
 				// points position.
-				createSideviewMappingBitmapsWorker.Register(new ynsc(levels, mappingResolutionSettings.Value, peakLevel, mappingPointsDataObject.Position.siwj.ppnl, mappingPointsDataObject.Position.siwk.ppnl, mappingPointsDataObject.Position.siwj.ppnm, mappingPointsDataObject.Position.siwk.ppnm));
+				createSideviewMappingBitmapsWorker.Register(new ynsc(levels, mappingResolutionSettings.Value, peakLevel, mappingPointsDataObject.Position.siwj.X, mappingPointsDataObject.Position.siwk.X, mappingPointsDataObject.Position.siwj.Y, mappingPointsDataObject.Position.siwk.Y));
 				isRegistered = true;
 			}
 		}

@@ -54,8 +54,8 @@ namespace LineArrayPlugin
 		private void showImage(object sender, ElementChangedArgs e)
 		{
 			// The offset is the per-axis difference of the two points carried by the image.
-			double offsetX = e.oivy.siwk.ppnl - e.oivy.siwj.ppnl;
-			double offsetY = e.oivy.siwk.ppnm - e.oivy.siwj.ppnm;
+			double offsetX = e.oivy.siwk.X - e.oivy.siwj.X;
+			double offsetY = e.oivy.siwk.Y - e.oivy.siwj.Y;
 			Bitmap bitmap = e.oivy;
 			IWarningElement transferStarVisu = new ImageVisuShape(bitmap, offsetX, offsetY, default(Point2D), AxisScale.None, 1.0);
 

@@ -20,7 +20,7 @@ namespace LineArrayPlugin
 				}
 
 				MainWindow.AppSettings.SoundPressureSummationLimitFrequency = value;
-				EventHelper.remn(ValueChanged);
+				EventHelper.Raise(ValueChanged);
 			}
 		}
 
@@ -35,7 +35,7 @@ namespace LineArrayPlugin
 			{
 				MainWindow.AppSettings.SoundPressureSummationComplexSummationEnabled = value;
 				// Changing the lock also raises ValueChanged; there is no separate event for it.
-				EventHelper.remn(ValueChanged);
+				EventHelper.Raise(ValueChanged);
 			}
 		}
 

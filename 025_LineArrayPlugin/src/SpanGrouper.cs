@@ -35,7 +35,7 @@ namespace LineArrayPlugin
         private void Invalidate()
         {
             boundaries = null;
-            EventHelper.remn(Triggered);
+            EventHelper.Raise(Triggered);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace LineArrayPlugin
         #endregion
 
         /// <summary>
-        /// Returns each run of touching segments as one path, ordered by ppnl. With segments [0,1],
+        /// Returns each run of touching segments as one path, ordered by X. With segments [0,1],
         /// [1,2] and [3,4] the result is two paths: 0-1-2 and 3-4.
         /// </summary>
         public IEnumerable<PointPath> GetEvents()
@@ -86,10 +86,10 @@ namespace LineArrayPlugin
                  let end3d = ((CoordinateSource)geometrySnapshotService).wdlw(intersection.woff)
                  let start2d = extentSource.Extent.sojr(start3d)
                  let end2d = extentSource.Extent.sojr(end3d)
-                 let low = start2d.ppnl < end2d.ppnl ? start2d : end2d
-                 let high = start2d.ppnl < end2d.ppnl ? end2d : start2d
+                 let low = start2d.X < end2d.X ? start2d : end2d
+                 let high = start2d.X < end2d.X ? end2d : start2d
                  let segment = new Segment2D(low, high)
-                 orderby segment.cvav.ppnl
+                 orderby segment.cvav.X
                  select segment).ToList();
 
             // An empty result is not cached, so the next call computes it again.
@@ -99,8 +99,8 @@ namespace LineArrayPlugin
             var localResult = new List<PointPath>();
             var adjacentBetweenLineLocations = new PointPath();
             segments.Sort((left, right) => {
-                var x = left.cvav.ppnl;
-                return x.CompareTo(right.cvav.ppnl);
+                var x = left.cvav.X;
+                return x.CompareTo(right.cvav.X);
             });
             // The first segment is also visited by the loop. Its start matches the seeded point
             // with zero gap, so only its end is appended there.

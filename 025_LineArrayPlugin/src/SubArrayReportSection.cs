@@ -69,21 +69,21 @@ namespace LineArrayPlugin
             {
                 string[] row = new string[2];
                 row[0] = $"{BRASATRA.Focus.Strings.selb}:";
-                // X and Y pass through CoordinateConverter before jgxw, but Z does not, so the
+                // X and Y pass through CoordinateConverter before ConvertDistanceToDisplay, but Z does not, so the
                 // three axes are converted differently.
-                row[1] = $"X={DisplayUnits.jgxw(CoordinateConverter.lpkl(subArrayInfo.Point.X)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"X={DisplayUnits.ConvertDistanceToDisplay(CoordinateConverter.lpkl(subArrayInfo.Point.X)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Y={DisplayUnits.jgxw(CoordinateConverter.lpkm(subArrayInfo.Point.Y)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"Y={DisplayUnits.ConvertDistanceToDisplay(CoordinateConverter.lpkm(subArrayInfo.Point.Y)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Z={DisplayUnits.jgxw(subArrayInfo.Point.Z).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"Z={DisplayUnits.ConvertDistanceToDisplay(subArrayInfo.Point.Z).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
@@ -121,7 +121,7 @@ namespace LineArrayPlugin
                 row[0] = $"{BRASATRA.Focus.Strings.sefi}:";
                 // Index elements have Index - 1 gaps between them. For example, 8 elements at a
                 // pitch of 0.25 give 1.75.
-                row[1] = $"{DisplayUnits.jgxw(subArray.Pitch * (subArray.Index - 1)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"{DisplayUnits.ConvertDistanceToDisplay(subArray.Pitch * (subArray.Index - 1)).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
@@ -135,7 +135,7 @@ namespace LineArrayPlugin
             {
                 string[] row = new string[2];
                 row[0] = $"{BRASATRA.Focus.Strings.setp}:";
-                row[1] = $"{DisplayUnits.jgxw(subArray.Pitch).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"{DisplayUnits.ConvertDistanceToDisplay(subArray.Pitch).ToString("0.00")} {DisplayUnits.utwn}";
                 rows.Add(row);
             }
             {
@@ -201,9 +201,9 @@ namespace LineArrayPlugin
                 var row = new System.Collections.Generic.List<string>();
                 // Element labels are one-based.
                 row.Add(string.Format(BRASATRA.Focus.Strings.sejb, i + 1, 1));
-                row.Add(DisplayUnits.jgxw(points[i].get_quhw(0)).ToString("0.00"));
-                row.Add(DisplayUnits.jgxw(points[i].get_quhw(1)).ToString("0.00"));
-                row.Add(DisplayUnits.jgxw(points[i].get_quhw(2)).ToString("0.00"));
+                row.Add(DisplayUnits.ConvertDistanceToDisplay(points[i].get_quhw(0)).ToString("0.00"));
+                row.Add(DisplayUnits.ConvertDistanceToDisplay(points[i].get_quhw(1)).ToString("0.00"));
+                row.Add(DisplayUnits.ConvertDistanceToDisplay(points[i].get_quhw(2)).ToString("0.00"));
                 // Seconds to milliseconds with one decimal. For example, 0.0123 gives "12.3".
                 row.Add((1000 * delays[i]).ToString("0.0"));
                 if (MainWindow.AppSettings.ExpertMode)

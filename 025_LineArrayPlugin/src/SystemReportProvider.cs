@@ -317,10 +317,10 @@ namespace LineArrayPlugin
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.semf ), this.source.Info.Description } );
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.sejg ), this.source.Info.Title } );
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.sekg ), this.source.Label } );
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.selb ), String.Format( "X={0} {1}", DisplayUnits.jgxw( ConversionMath.lpkl( this.source.Settings.lghq ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
-      mnwz.Add( new String[] { String.Empty, String.Format( "Y={0} {1}", DisplayUnits.jgxw( ConversionMath.lpkm( this.source.Settings.lghr ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.selb ), String.Format( "X={0} {1}", DisplayUnits.ConvertDistanceToDisplay( ConversionMath.lpkl( this.source.Settings.lghq ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
+      mnwz.Add( new String[] { String.Empty, String.Format( "Y={0} {1}", DisplayUnits.ConvertDistanceToDisplay( ConversionMath.lpkm( this.source.Settings.lghr ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
       // Z is formatted directly, while X and Y first pass through lpkl and lpkm.
-      mnwz.Add( new String[] { String.Empty, String.Format( "Z={0} {1}", DisplayUnits.jgxw( this.source.Settings.lghs ).ToString( "0.00" ), DisplayUnits.utwn ) } );
+      mnwz.Add( new String[] { String.Empty, String.Format( "Z={0} {1}", DisplayUnits.ConvertDistanceToDisplay( this.source.Settings.lghs ).ToString( "0.00" ), DisplayUnits.utwn ) } );
       mnwz.Add( new String[] { Strings.sekv + ":", String.Format( Strings.selz, this.source.Mode.elof.oela.ToString( "0.0" ) ) } );
       mnwz.Add( new String[] { String.Empty, String.Format( Strings.semb, this.source.Mode.eloh.oela.ToString( "0.0" ) ) } );
 
@@ -482,7 +482,7 @@ namespace LineArrayPlugin
     private static List<String[]> QueryMagicCrescentParametersForReport( ExternalSoundSource source )
     {
       List<String[]> mnwz = new List<String[]>();
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.semr ), String.Format( "{0:F2} {1}", DisplayUnits.jgxu( source.Depth ), DisplayUnits.utwp ) } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.semr ), String.Format( "{0:F2} {1}", DisplayUnits.jgxu( source.Depth ), DisplayUnits.WeightUnit ) } );
 
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.selr ), source.LinearraySystem.suie.febv.ncoi.vvoi.osoi } );
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.seja ), source.LinearraySystem.suie.febv.ncoh.ToString() } );
@@ -506,7 +506,7 @@ namespace LineArrayPlugin
         ModelRenderer.yape( source, out yti, out wlt );
         // The sign of yti is dropped, so only the size of the angle is shown.
         mnwz.Add( new String[] { String.Format( "{0}:", Strings.seuo ), String.Format( "{0:F1} °", Math.Abs( yti ) ) } );
-        mnwz.Add( new String[] { String.Format( "{0}:", Strings.seuj ), String.Format( "{0:F2} {1}", DisplayUnits.jgxw( source.Progress ), DisplayUnits.utwn ) } );
+        mnwz.Add( new String[] { String.Format( "{0}:", Strings.seuj ), String.Format( "{0:F2} {1}", DisplayUnits.ConvertDistanceToDisplay( source.Progress ), DisplayUnits.utwn ) } );
       }
       return mnwz;
     }

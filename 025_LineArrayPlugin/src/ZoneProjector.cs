@@ -75,7 +75,7 @@ namespace LineArrayPlugin
             EnsureCalculated();
             var zoneTransform = GetZoneTransform();
 
-            var transformedPoints = points.Select(p => zoneTransform.wdlv(new Point3D(p.ppnl, p.ppnm, 0))).ToList();
+            var transformedPoints = points.Select(p => zoneTransform.wdlv(new Point3D(p.X, p.Y, 0))).ToList();
 
             // Zone and area state is read only inside InvokeOnGui, like the meshes and the
             // transform.

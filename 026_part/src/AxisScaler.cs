@@ -221,8 +221,8 @@ public class AxisScaler : IVisualObject
 	/// </summary>
 	public Point2D Translate(Point2D point)
 	{
-		double x = Geometry.siwj.ppnl + 1 / Width * (point.ppnl - offsetX);
-		double y = Geometry.siwj.ppnm + 1 / Height * (point.ppnm - offsetY);
+		double x = Geometry.siwj.X + 1 / Width * (point.X - offsetX);
+		double y = Geometry.siwj.Y + 1 / Height * (point.Y - offsetY);
 		return new Point2D(x, y);
 	}
 	/// <summary>
@@ -288,7 +288,7 @@ public class AxisScaler : IVisualObject
 	{
 		// Treats both components as physical lengths. Invalidate then divides by the axis scales
 		// to turn those pixel lengths into model units.
-		Point2D measured = new Point2D(Measure(point.ppnl, RenderOptions.Physical), Measure(point.ppnm, RenderOptions.Physical));
+		Point2D measured = new Point2D(Measure(point.X, RenderOptions.Physical), Measure(point.Y, RenderOptions.Physical));
 		return Invalidate(measured, scope);
 	}
 	public Point2D Arrange(Point2D point, NodeScope scope)
@@ -299,7 +299,7 @@ public class AxisScaler : IVisualObject
 	}
 	public Point2D Invalidate(Point2D point, NodeScope scope)
 	{
-		Point2D scaled = new Point2D(point.ppnl / Width, point.ppnm / Height);
+		Point2D scaled = new Point2D(point.X / Width, point.Y / Height);
 		Point2D transformed = scope.utvi(scaled);
 		return ApplyOrigin(ToView(transformed));
 	}
@@ -397,20 +397,20 @@ public class AxisScaler : IVisualObject
 		bool isLimiting;
 		if (axis == Axis.X)
 		{
-			sourceStart = Geometry.siwj.ppnl;
-			sourceEnd = Geometry.siwk.ppnl;
-			targetStart = viewArea.siwj.ppnl;
-			targetEnd = viewArea.siwk.ppnl;
+			sourceStart = Geometry.siwj.X;
+			sourceEnd = Geometry.siwk.X;
+			targetStart = viewArea.siwj.X;
+			targetEnd = viewArea.siwk.X;
 			scale = Width;
 			// The comparison is strict, so with equal ratios neither axis counts as limiting.
 			isLimiting = IsXRatioSmaller();
 		}
 		else
 		{
-			sourceStart = Geometry.siwj.ppnm;
-			sourceEnd = Geometry.siwk.ppnm;
-			targetStart = viewArea.siwj.ppnm;
-			targetEnd = viewArea.siwk.ppnm;
+			sourceStart = Geometry.siwj.Y;
+			sourceEnd = Geometry.siwk.Y;
+			targetStart = viewArea.siwj.Y;
+			targetEnd = viewArea.siwk.Y;
 			scale = Height;
 			isLimiting = IsYRatioSmaller();
 		}
@@ -494,7 +494,7 @@ public class AxisScaler : IVisualObject
 		UpdateExtent();
 		if (System.Math.Abs(Width - previousWidth) > 0.00001 || System.Math.Abs(Height - previousHeight) > 0.00001)
 		{
-			ChangeNotifier.remn(modified);
+			ChangeNotifier.Raise(modified);
 		}
 	}
 	private void UpdateViewArea()
@@ -506,8 +506,8 @@ public class AxisScaler : IVisualObject
 	}
 	private Point2D ToView(Point2D point)
 	{
-		double x = offsetX + Width * (point.ppnl - Geometry.siwj.ppnl);
-		double y = offsetY + Height * (point.ppnm - Geometry.siwj.ppnm);
+		double x = offsetX + Width * (point.X - Geometry.siwj.X);
+		double y = offsetY + Height * (point.Y - Geometry.siwj.Y);
 		return new Point2D(x, y);
 	}
 	private Point2D ApplyOrigin(Point2D point)
@@ -522,7 +522,7 @@ public class AxisScaler : IVisualObject
 			case PageSetup.BottomLeft:
 			{
 				// Flips against the full pixelHeight, not the margin-reduced view.
-				result = new Point2D(point.ppnl, pixelHeight - point.ppnm);
+				result = new Point2D(point.X, pixelHeight - point.Y);
 				break;
 			}
 			default:

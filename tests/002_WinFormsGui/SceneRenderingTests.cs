@@ -80,10 +80,10 @@ public class WinFormsGuiSceneTests
             new TextLabel("Hello", new Point2D(0, 0), new ColorStop(Color.Black), 1, FontFamilyKind.Arial, false, alignment, true, true, 0);
         var centred = measurer.MeasureText(Text(TextAlignment.MiddleCenter));
         var topLeft = measurer.MeasureText(Text(TextAlignment.TopLeft));
-        Assert.True(topLeft.wovx.ppnl > 0 && topLeft.wovx.ppnm > 0);
-        Assert.Equal(0, topLeft.wovw.ppnl);
-        Assert.Equal(-centred.wovw.ppnl, centred.wovx.ppnl, 6);
-        Assert.Equal(topLeft.wovx.ppnl, centred.wovx.ppnl - centred.wovw.ppnl, 6);
+        Assert.True(topLeft.wovx.X > 0 && topLeft.wovx.Y > 0);
+        Assert.Equal(0, topLeft.wovw.X);
+        Assert.Equal(-centred.wovw.X, centred.wovx.X, 6);
+        Assert.Equal(topLeft.wovx.X, centred.wovx.X - centred.wovw.X, 6);
     }
 
     [Fact]

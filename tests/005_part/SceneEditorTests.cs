@@ -108,7 +108,7 @@ public class SceneEditorTests
     {
         var segment = new LineSegmentProximity(new Vector2(0, 0), new Vector2(10, 0), Dimension.Drawing, 1, Dimension.Drawing);
         Assert.Equal(new Vector2(0, 3), segment.MapPoint(new Vector2(4, 3)));
-        Assert.Equal(double.MaxValue, segment.MapPoint(new Vector2(11, 0)).ppnl);
+        Assert.Equal(double.MaxValue, segment.MapPoint(new Vector2(11, 0)).X);
         Assert.Equal(new Vector2(-2, 3), Box().MapPoint(new Vector2(-2, 13)));
         var anchor = new AnchorTransform(new Vector2(1, 1), 5, Dimension.Drawing, 1, Dimension.Drawing);
         Assert.Equal(new Vector2(3, 4), anchor.MapPoint(new Vector2(7, 9)));

@@ -14,11 +14,11 @@ public class CanvasFrameworkTests
         // A 200x100 view of a 100x100 model: uniform scale 1, centred, y flipped.
         var scaler = Scaler(200, 100, PlacementInfo.Uniform);
         var pixel = scaler.Render(new Point2D(10, 20), new Bounds(), RenderOptions.World);
-        Assert.Equal(60, pixel.ppnl, 9);
-        Assert.Equal(80, pixel.ppnm, 9);
+        Assert.Equal(60, pixel.X, 9);
+        Assert.Equal(80, pixel.Y, 9);
         var model = scaler.Translate(new Point2D(60, 20));
-        Assert.Equal(10, model.ppnl, 9);
-        Assert.Equal(20, model.ppnm, 9);
+        Assert.Equal(10, model.X, 9);
+        Assert.Equal(20, model.Y, 9);
         Assert.Equal(5.0, scaler.Measure(5, RenderOptions.Device));
     }
 

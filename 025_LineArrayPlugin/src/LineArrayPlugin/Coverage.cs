@@ -77,13 +77,13 @@ namespace LineArrayPlugin
         {
             Point2D r = second - first;
             Point2D s = other.second - other.first;
-            double denominator = r.ppnl * s.ppnm - r.ppnm * s.ppnl;
+            double denominator = r.X * s.Y - r.Y * s.X;
             if (denominator == 0.0)
             {
                 return false;
             }
             Point2D offset = other.first - first;
-            double t = (offset.ppnl * s.ppnm - offset.ppnm * s.ppnl) / denominator;
+            double t = (offset.X * s.Y - offset.Y * s.X) / denominator;
             intersection = first + r * t;
             return true;
         }

@@ -54,19 +54,7 @@ namespace LineArrayPlugin
 
         public static string WeightUnit => WeightUnitLabel;
 
-        public static string utwp => WeightUnitLabel;
-
         public static string TemperatureUnit => TemperatureUnitLabel;
-
-        /// <summary>
-        /// Metres to the display length unit.
-        /// </summary>
-        public static double jgxw(double metres) => ConvertDistanceToDisplay(metres);
-
-        /// <summary>
-        /// A display length back to metres.
-        /// </summary>
-        public static double jgxv(double value) => ConvertDistanceFromDisplay(value);
 
         public static double ToDisplayLength(double metres) => ConvertDistanceToDisplay(metres);
 

@@ -20,8 +20,8 @@ namespace LineArrayPlugin
             {
                 Point2D a = corners[i];
                 Point2D b = corners[j];
-                if ((a.ppnm > point.ppnm) != (b.ppnm > point.ppnm)
-                    && point.ppnl < (b.ppnl - a.ppnl) * (point.ppnm - a.ppnm) / (b.ppnm - a.ppnm) + a.ppnl)
+                if ((a.Y > point.Y) != (b.Y > point.Y)
+                    && point.X < (b.X - a.X) * (point.Y - a.Y) / (b.Y - a.Y) + a.X)
                 {
                     inside = !inside;
                 }

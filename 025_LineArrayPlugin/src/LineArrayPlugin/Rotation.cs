@@ -26,7 +26,7 @@ namespace LineArrayPlugin
         {
             double cos = System.Math.Cos(Angle);
             double sin = System.Math.Sin(Angle);
-            return new Point2D(point.ppnl * cos - point.ppnm * sin, point.ppnl * sin + point.ppnm * cos);
+            return new Point2D(point.X * cos - point.Y * sin, point.X * sin + point.Y * cos);
         }
     }
 }

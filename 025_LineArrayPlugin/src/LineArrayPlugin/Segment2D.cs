@@ -77,7 +77,7 @@ namespace LineArrayPlugin
 
         private static double Cross(Point2D a, Point2D b)
         {
-            return a.ppnl * b.ppnm - a.ppnm * b.ppnl;
+            return a.X * b.Y - a.Y * b.X;
         }
     }
 }

@@ -41,8 +41,6 @@ namespace LineArrayPlugin
         /// <summary>The theme colour of that name (read from the theme in use, also after another is chosen).</summary>
         public IColorSetting GetColor(string name) => new ThemeColorSetting(() => GetColorStyle(name));
 
-        public IColorSetting xlpg(string name) => GetColor(name);
-
         public IColorSetting GetRgbaThemeBy(string name) => GetColor(name);
 
         public IColorSetting GetColorSetting(string name) => GetColor(name);

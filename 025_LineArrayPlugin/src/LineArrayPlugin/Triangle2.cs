@@ -44,7 +44,7 @@ namespace LineArrayPlugin
 
         private static double Side(Point2D p, Point2D a, Point2D b)
         {
-            return (p.ppnl - b.ppnl) * (a.ppnm - b.ppnm) - (a.ppnl - b.ppnl) * (p.ppnm - b.ppnm);
+            return (p.X - b.X) * (a.Y - b.Y) - (a.X - b.X) * (p.Y - b.Y);
         }
     }
 }

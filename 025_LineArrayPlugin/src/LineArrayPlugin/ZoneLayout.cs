@@ -383,7 +383,7 @@ namespace LineArrayPlugin
                     Point2D crossing = default(Point2D);
                     if (first.Intersects(second, ref crossing))
                     {
-                        found.Add(new Connection(elements[i], elements[j], new PointF((float)crossing.ppnl, (float)crossing.ppnm)));
+                        found.Add(new Connection(elements[i], elements[j], new PointF((float)crossing.X, (float)crossing.Y)));
                     }
                 }
             }

@@ -36,8 +36,8 @@ namespace LineArrayPlugin
             get { return new Point2D(element.X, element.Y); }
             set
             {
-                element.X = value.ppnl;
-                element.Y = value.ppnm;
+                element.X = value.X;
+                element.Y = value.Y;
                 Update();
             }
         }
@@ -47,8 +47,8 @@ namespace LineArrayPlugin
             get { return new Point2D(element.Rotation, element.Scale); }
             set
             {
-                element.Rotation = value.ppnl;
-                element.Scale = value.ppnm;
+                element.Rotation = value.X;
+                element.Scale = value.Y;
                 Update();
             }
         }

@@ -72,11 +72,11 @@ namespace ReportFactoryBase
 
             name.Leave += (sender, e) => CommitName();
             name.KeyDown += (sender, e) => { if (e.KeyCode == Keys.Enter) CommitName(); };
-            Hook(backgroundX, value => BackgroundXEdited?.Invoke(value), DisplayUnits.jgxv);
-            Hook(backgroundY, value => BackgroundYEdited?.Invoke(value), DisplayUnits.jgxv);
-            Hook(foregroundX, value => ForegroundXEdited?.Invoke(value), DisplayUnits.jgxv);
-            Hook(foregroundY, value => ForegroundYEdited?.Invoke(value), DisplayUnits.jgxv);
-            Hook(length, value => LengthEdited?.Invoke(value), DisplayUnits.jgxv);
+            Hook(backgroundX, value => BackgroundXEdited?.Invoke(value), DisplayUnits.ConvertDistanceFromDisplay);
+            Hook(backgroundY, value => BackgroundYEdited?.Invoke(value), DisplayUnits.ConvertDistanceFromDisplay);
+            Hook(foregroundX, value => ForegroundXEdited?.Invoke(value), DisplayUnits.ConvertDistanceFromDisplay);
+            Hook(foregroundY, value => ForegroundYEdited?.Invoke(value), DisplayUnits.ConvertDistanceFromDisplay);
+            Hook(length, value => LengthEdited?.Invoke(value), DisplayUnits.ConvertDistanceFromDisplay);
             Hook(angle, value => AngleEdited?.Invoke(value), degrees => degrees * Math.PI / 180.0);
             alignment.SelectedIndexChanged += (sender, e) =>
             {
@@ -134,22 +134,22 @@ namespace ReportFactoryBase
 
         public void SetBackgroundX(double value)
         {
-            Show(backgroundX, DisplayUnits.jgxw(value));
+            Show(backgroundX, DisplayUnits.ConvertDistanceToDisplay(value));
         }
 
         public void SetBackgroundY(double value)
         {
-            Show(backgroundY, DisplayUnits.jgxw(value));
+            Show(backgroundY, DisplayUnits.ConvertDistanceToDisplay(value));
         }
 
         public void SetForegroundX(double value)
         {
-            Show(foregroundX, DisplayUnits.jgxw(value));
+            Show(foregroundX, DisplayUnits.ConvertDistanceToDisplay(value));
         }
 
         public void SetForegroundY(double value)
         {
-            Show(foregroundY, DisplayUnits.jgxw(value));
+            Show(foregroundY, DisplayUnits.ConvertDistanceToDisplay(value));
         }
 
         public void SetAlignment(Geometry.AreaAlignment value)
@@ -161,7 +161,7 @@ namespace ReportFactoryBase
 
         public void SetLength(double value)
         {
-            Show(length, DisplayUnits.jgxw(value));
+            Show(length, DisplayUnits.ConvertDistanceToDisplay(value));
         }
 
         public void SetAngle(double value)
