@@ -7,14 +7,14 @@ using SampleRate = BRASATRA.VirtualDSP.Schema.nssz;
 
 public class FirSchemaConverter
 {
-    private static FirLimit ToFirLimit(FIRLimits limits, double minTapValue, double maxTapValue)
+    private static FirLimit ToFirLimit(FIRLimits limits, double maxLatencyInSeconds, double maxAccumulatedPhaseDerivationInRadians)
     {
         return new FirLimit(
             new SampleRate(limits.SampleRate),
             limits.MinTaps,
             limits.MaxTaps,
-            minTapValue,
-            maxTapValue);
+            maxLatencyInSeconds,
+            maxAccumulatedPhaseDerivationInRadians);
     }
 
     public static FirConfig ToFirConfig(FIRSchema firSchema)
@@ -23,8 +23,8 @@ public class FirSchemaConverter
 
         foreach (FIRLimits limits in firSchema.Limits)
         {
-            // Every sample-rate limit gets a fixed minimum tap value of 1 and the schema-wide
-            // maximum. For example, MaxTapValue 1 gives the range 1 to 1.
+            // Every sample-rate limit gets a fixed latency limit of 1 and the schema-wide
+            // MaxTapValue as its phase-derivation limit.
             list.Add(ToFirLimit(limits, 1d, firSchema.MaxTapValue));
         }
 
