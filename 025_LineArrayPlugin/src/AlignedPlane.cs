@@ -98,11 +98,11 @@ namespace LineArrayPlugin
             // The Y and X values swap places, with Y negated and z set to 0. So (a, b) in
             // X, Y order becomes (-b, a).
             Point3D direction = new Point3D(-GeometryOps.ydtx(plane.Extent, Point3D.qbyr())
-                                                          .pink
+                                                          .Normal
                                                           .Y,
                                                       GeometryOps.ydtx(plane.Extent,
                                                                 Point3D.qbyr())
-                                                          .pink
+                                                          .Normal
                                                           .X,
                                                       0);
 

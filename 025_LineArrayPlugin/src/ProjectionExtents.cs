@@ -44,13 +44,13 @@ namespace LineArrayPlugin
         /// </summary>
         private static IEnumerable<Point3D> GetPoints(CoordinateFrame frame, IItemCollection2<IItemContainer> zones)
         {
-            Point3D normal = frame.pinl;
+            Point3D origin = frame.Origin;
 
-            double distance = normal * frame.pink;
+            double distance = origin * frame.Normal;
 
             // The sign of distance moves onto the vector so the Plane3D always gets a non-negative
             // distance. For example, -2.5 becomes the negated vector with 2.5.
-            Plane3D plane = new Plane3D(frame.pink * (distance > 0 ? 1.0 : -1.0),
+            Plane3D plane = new Plane3D(frame.Normal * (distance > 0 ? 1.0 : -1.0),
                                         Math.Abs(distance));
 
             foreach (IItemContainer zone in zones.Items)

@@ -115,7 +115,7 @@ namespace LineArrayPlugin
         private double AxisSign()
         {
             Point3D axis = viewport.Position.ToGlobal(viewport.Size) - viewport.Position.ToGlobal(IPosition.Origin());
-            return axis * projection.Extent.pink >= 0 ? 1d : -1d;
+            return axis * projection.Extent.Normal >= 0 ? 1d : -1d;
         }
     }
 

@@ -97,10 +97,6 @@ namespace LineArrayPlugin
         /// <summary>The unit normal of the plane.</summary>
         public Point3D Normal => Plane.Normal;
 
-        public Point3D pink => Normal;
-
-        public Point3D pinl => Origin;
-
         /// <summary>The point of space at these frame coordinates.</summary>
         public Point3D ToWorld(Point2D point) => origin + xAxis * point.X + yAxis * point.Y;
 
