@@ -484,7 +484,7 @@ namespace LineArrayPlugin
     internal interface IElementState
     {
         bool IsActive { get; }
-        bool IsMuted { get; }
+        bool CanSetGain { get; }
         double Gain { get; set; }
         string Name { get; }
         Geometry.ISpeakerConfiguration Mode { get; }

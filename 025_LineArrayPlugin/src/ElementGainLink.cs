@@ -36,7 +36,7 @@ namespace LineArrayPlugin {
         /// <summary>
         /// Can set the gain?
         /// </summary>
-        public bool IsMuted => master == null;
+        public bool CanSetGain => master == null;
 
         /// <summary>
         /// Gain associated with this element.

@@ -120,7 +120,7 @@ namespace LineArrayPlugin
 
         private void UpdateGainSettable()
         {
-            _comboBoxGain.Enabled = _model.IsMuted && _model.IsActive;
+            _comboBoxGain.Enabled = _model.CanSetGain && _model.IsActive;
         }
 
         private void OnGainSelectionChanged(object sender, EventArgs e)
