@@ -73,8 +73,6 @@ public struct Point2D
     /// <summary>The distance from the origin.</summary>
     public double Length => Math.Sqrt(X * X + Y * Y);
 
-    public double ppnn => Length;
-
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.X + b.X, a.Y + b.Y);
 
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.X - b.X, a.Y - b.Y);

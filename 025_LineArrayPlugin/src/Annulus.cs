@@ -177,7 +177,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.CenterX + this.Thickness * this.Orientation.oekz;
+                return this.CenterX + this.Thickness * this.Orientation.Cosine;
             }
             set
             {
@@ -190,7 +190,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return this.CenterY + this.Thickness * this.Orientation.oelc;
+                return this.CenterY + this.Thickness * this.Orientation.Sine;
             }
             set
             {
@@ -535,22 +535,22 @@ namespace LineArrayPlugin
 
         public override double MeasureAngle(IElement2 element)
         {
-            return this.CenterX + (element.X + this.Thickness) * this.Orientation.oekz;
+            return this.CenterX + (element.X + this.Thickness) * this.Orientation.Cosine;
         }
 
         public override double MeasureWeight(IElement2 element)
         {
-            return this.CenterY + (element.X + this.Thickness) * this.Orientation.oelc;
+            return this.CenterY + (element.X + this.Thickness) * this.Orientation.Sine;
         }
 
         public override double MeasureRatio(IElement2 element)
         {
-            return this.CenterX + (element.Rotation + this.Thickness) * this.Orientation.oekz;
+            return this.CenterX + (element.Rotation + this.Thickness) * this.Orientation.Cosine;
         }
 
         public override double MeasureMinimum(IElement2 element)
         {
-            return this.CenterY + (element.Rotation + this.Thickness) * this.Orientation.oelc;
+            return this.CenterY + (element.Rotation + this.Thickness) * this.Orientation.Sine;
         }
 
         protected override void UpdateHandleAnchor()

@@ -127,16 +127,11 @@ namespace LineArrayPlugin {
         /// <summary>The box shape the element is built from (Shape), as the engine reads it.</summary>
         public IGeometry qgxx => Shape;
 
-        /// <summary>Where the element is placed (Position).</summary>
-        public Location2 qgxs => Position;
-
         /// <summary>The element's box (Shape), as the reports read its name and catalog id.</summary>
         public IGeometry Box => Shape;
 
         /// <summary>The element's gain in dB (Weight).</summary>
         public double Gain => Weight;
-
-        public double qgxy => Weight;
 
         /// <summary>The element's aiming (Angles: azimuth, elevation, roll in radians) by index.</summary>
         public lasu qgxt => new lasu(Angles[0], Angles[1], Angles[2]);

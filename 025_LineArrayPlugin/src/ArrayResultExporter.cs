@@ -80,7 +80,7 @@ namespace LineArrayPlugin
             var chain = new ConvolutionChain(session, stage.OutputBuffer, input, ConvolutionChain.ChainMode.elfs, false, null, new ChannelInfo2(1, false, stage.OutputBuffer.qbiq[0].osqc));
             // Polls every millisecond, blocking the calling thread until the chain output is
             // ready.
-            while (((DataObjectBase)chain.Output).vxpu != DataObjectState.Ready) { System.Threading.Thread.Sleep(1); }
+            while (((DataObjectBase)chain.Output).State != DataObjectState.Ready) { System.Threading.Thread.Sleep(1); }
             var spectra = chain.Output.qbiq;
             validator.Update(spectra);
             // The spectra are read before the chain and stage are released.

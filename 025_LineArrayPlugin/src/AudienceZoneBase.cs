@@ -112,9 +112,6 @@ namespace LineArrayPlugin
 			set { placement = value; }
 		}
 
-		/// <summary>The zone's areas (Layout) under the other names its callers use.</summary>
-		public ZoneLayout nbac => Layout;
-
 		public ZoneLayout Elements => Layout;
 
 		public ZoneLayout Profile => Layout;

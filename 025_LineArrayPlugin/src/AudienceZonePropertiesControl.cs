@@ -193,13 +193,13 @@ namespace LineArrayPlugin
 
 		private void InitializeCaptions()
 		{
-			labelWidth.Text = string.Format(BRASATRA.Focus.Strings.seqj, DisplayUnits.utwn);
-			labelDepth.Text = string.Format(BRASATRA.Focus.Strings.seox, DisplayUnits.utwn);
-			labelInnerRadius.Text = string.Format(BRASATRA.Focus.Strings.sepc, DisplayUnits.utwn);
-			labelBackEdgeTrapez.Text = string.Format(BRASATRA.Focus.Strings.sepg, DisplayUnits.utwn);
-			labelFrontEdgeTrapez.Text = string.Format(BRASATRA.Focus.Strings.seph, DisplayUnits.utwn);
-			labelXCaption.Text = string.Format("X [{0}]", DisplayUnits.utwn);
-			labelYCaption.Text = string.Format("Y [{0}]", DisplayUnits.utwn);
+			labelWidth.Text = string.Format(BRASATRA.Focus.Strings.seqj, DisplayUnits.DistanceUnitLabel);
+			labelDepth.Text = string.Format(BRASATRA.Focus.Strings.seox, DisplayUnits.DistanceUnitLabel);
+			labelInnerRadius.Text = string.Format(BRASATRA.Focus.Strings.sepc, DisplayUnits.DistanceUnitLabel);
+			labelBackEdgeTrapez.Text = string.Format(BRASATRA.Focus.Strings.sepg, DisplayUnits.DistanceUnitLabel);
+			labelFrontEdgeTrapez.Text = string.Format(BRASATRA.Focus.Strings.seph, DisplayUnits.DistanceUnitLabel);
+			labelXCaption.Text = string.Format("X [{0}]", DisplayUnits.DistanceUnitLabel);
+			labelYCaption.Text = string.Format("Y [{0}]", DisplayUnits.DistanceUnitLabel);
 		}
 
 		private void updateDataEntries()
@@ -220,16 +220,16 @@ namespace LineArrayPlugin
 			// Reading chains ConversionMath, then DisplayUnits, then two-decimal text. Writing
 			// applies the paired conversions in reverse order, so the two chains must stay
 			// matched.
-			tbArcCenterXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Left)));
-			tbArcCenterYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Top)));
-			tbTrapezBackLeftXPerformnace.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Distance)));
-			tbTrapezBackLeftYPerformnace.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Spread)));
-			tbTrapezBackRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Weight)));
-			tbTrapezBackRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Length)));
-			tbRectBottomLeftXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Tilt)));
-			tbRectBottomLeftYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Offset)));
-			tbRectBottomRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(zone.Scale)));
-			tbRectBottomRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(zone.Opacity)));
+			tbArcCenterXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayX(zone.Left)));
+			tbArcCenterYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayY(zone.Top)));
+			tbTrapezBackLeftXPerformnace.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayX(zone.Distance)));
+			tbTrapezBackLeftYPerformnace.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayY(zone.Spread)));
+			tbTrapezBackRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayX(zone.Weight)));
+			tbTrapezBackRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayY(zone.Length)));
+			tbRectBottomLeftXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayX(zone.Tilt)));
+			tbRectBottomLeftYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayY(zone.Offset)));
+			tbRectBottomRightXPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayX(zone.Scale)));
+			tbRectBottomRightYPerformance.Text = string.Format("{0:F2}", DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayY(zone.Opacity)));
 
 			if (rectangle != null)
 			{
@@ -329,54 +329,54 @@ namespace LineArrayPlugin
 			}
 			else if (tbRectBottomLeftXPerformance.Equals(tb))
 			{
-				// X coordinates go through lpkn and Y through lpko, matching lpkl and lpkm in
+				// X coordinates go through FromDisplayX and Y through FromDisplayY, matching ToDisplayX and ToDisplayY in
 				// updateDataEntries. Lengths and angles skip this step.
-				zone.Tilt = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Tilt)));
+				zone.Tilt = ConversionMath.FromDisplayX(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Tilt)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbRectBottomLeftYPerformance.Equals(tb))
 			{
-				zone.Offset = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Offset)));
+				zone.Offset = ConversionMath.FromDisplayY(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Offset)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbRectBottomRightXPerformance.Equals(tb))
 			{
-				zone.Scale = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Scale)));
+				zone.Scale = ConversionMath.FromDisplayX(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Scale)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbRectBottomRightYPerformance.Equals(tb))
 			{
-				zone.Opacity = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Opacity)));
+				zone.Opacity = ConversionMath.FromDisplayY(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Opacity)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbArcCenterXPerformance.Equals(tb))
 			{
-				zone.Left = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Left)));
+				zone.Left = ConversionMath.FromDisplayX(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Left)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbArcCenterYPerformance.Equals(tb))
 			{
-				zone.Top = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Top)));
+				zone.Top = ConversionMath.FromDisplayY(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Top)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackLeftXPerformnace.Equals(tb))
 			{
-				zone.Distance = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Distance)));
+				zone.Distance = ConversionMath.FromDisplayX(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Distance)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackLeftYPerformnace.Equals(tb))
 			{
-				zone.Spread = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Spread)));
+				zone.Spread = ConversionMath.FromDisplayY(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Spread)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackRightXPerformance.Equals(tb))
 			{
-				zone.Weight = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Weight)));
+				zone.Weight = ConversionMath.FromDisplayX(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Weight)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbTrapezBackRightYPerformance.Equals(tb))
 			{
-				zone.Length = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Length)));
+				zone.Length = ConversionMath.FromDisplayY(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(tb.Text, zone.Length)));
 				zone.RaiseZoneChanged(this, AudienceZoneChangedTypes.Position, ProjectChangedStage.FromGUI);
 			}
 			else if (tbCircleRadiusPerformance.Equals(tb))

@@ -200,7 +200,7 @@ namespace LineArrayPlugin
 
             foreach (AudienceZoneBase zone in project.Diagram.evsc)
             {
-                List<GraphicsPath> paths = zone.nbac.uveh(x, y, new Angle2(angle / Math.PI * 180d), zone, false);
+                List<GraphicsPath> paths = zone.Layout.uveh(x, y, new Angle2(angle / Math.PI * 180d), zone, false);
                 if (paths.Count > 0)
                 {
                     // A zone counts as in front only if at least one point of its paths has X >=
@@ -329,7 +329,7 @@ namespace LineArrayPlugin
                 get
                 {
                     List<ITargetReceiver> items = new List<ITargetReceiver>();
-                    foreach (ProfileLine line in zone.nbac.krdj)
+                    foreach (ProfileLine line in zone.Layout.Elements)
                     {
                         items.Add(new ChannelItemAdapter(line));
                     }

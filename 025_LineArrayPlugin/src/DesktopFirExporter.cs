@@ -22,7 +22,7 @@ namespace LineArrayPlugin
         }
 
         /// <summary>
-        /// Each project gets its own subfolder named "prbl.prbr.prbt", with the first two parts
+        /// Each project gets its own subfolder named "Name.Author.Version", with the first two parts
         /// lower-cased. CreateDirectory does not fail for an existing folder, and WriteAllBytes
         /// replaces existing files.
         /// </summary>
@@ -37,7 +37,7 @@ namespace LineArrayPlugin
             var directoryPath = folderDialog.pvdo;
             foreach (var project in projects)
             {
-                var systemDirectory = project.prbl.ToLower() + "." + project.prbr.ToLower() + "." + project.prbt;
+                var systemDirectory = project.Name.ToLower() + "." + project.Author.ToLower() + "." + project.Version;
                 var fullSystemDirectoryPath = this.fileSystem.Path.Combine(directoryPath, systemDirectory);
                 this.fileSystem.Directory.CreateDirectory(fullSystemDirectoryPath);
 

@@ -18,7 +18,7 @@ namespace LineArrayPlugin
             AudienceZoneBase zone = ((IEnumerable<AudienceZoneBase>)diagram.Nodes).First(z => (object)z == container.Payload);
             // Coordinates are passed as the two x values and then the two y values, not as two
             // points.
-            return new ZoneSourceView(zone.nbac.uveb(zone, string.Format(BRASATRA.Focus.Strings.sego, zone.nbac.Count + 1), start.X, end.X, start.Y, end.Y, Alignment3.glsi, false), zone);
+            return new ZoneSourceView(zone.Layout.uveb(zone, string.Format(BRASATRA.Focus.Strings.sego, zone.Layout.Count + 1), start.X, end.X, start.Y, end.Y, Alignment3.glsi, false), zone);
         }
     }
 }

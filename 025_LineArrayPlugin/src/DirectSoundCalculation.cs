@@ -107,8 +107,8 @@ namespace LineArrayPlugin
         private Point3D ConvertCoordinates(Point3D position)
         {
             // X and Y go through the converter, and Z passes through unchanged.
-            double x = CoordinateConverter.lpkl(position.X);
-            double y = CoordinateConverter.lpkm(position.Y);
+            double x = CoordinateConverter.ToDisplayX(position.X);
+            double y = CoordinateConverter.ToDisplayY(position.Y);
             return new Point3D(
                 x,
                 y,

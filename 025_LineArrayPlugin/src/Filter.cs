@@ -115,7 +115,7 @@ namespace LineArrayPlugin {
             IFlowGroup flowGroup = getFlowGroup();
             Key key = findKey(reference, flowGroup);
             // This index selects the inverted filter, so invertedInputFilters.Results must be in
-            // the same order as the flow group's xfpy keys.
+            // the same order as the flow group's Sources keys.
             Int32 keyIndex = indexOfKey(flowGroup, key);
             SoundPath invertedReference = applyInvertedFilter(reference, keyIndex);
             return distributeToReceivers(inputs, flowGroup, key, invertedReference);
@@ -141,12 +141,12 @@ namespace LineArrayPlugin {
 
         private static Int32 indexOfKey(IFlowGroup flowGroup, Key key) {
             // The flow group must be a Block, or this cast throws.
-            return ((Block)flowGroup).xfpy.IndexOf(key);
+            return ((Block)flowGroup).Sources.IndexOf(key);
         }
 
         private static Key findKey(Tuple<FrameInfo, SoundPath> reference, IFlowGroup flowGroup) {
             // Single throws when no key, or more than one key, carries the reference frame id.
-            return ((Block)flowGroup).xfpy.Single(k => k.Id == reference.Item1);
+            return ((Block)flowGroup).Sources.Single(k => k.Id == reference.Item1);
         }
 
         private IFlowGroup getFlowGroup() {

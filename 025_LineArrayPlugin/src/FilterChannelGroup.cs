@@ -48,7 +48,7 @@ namespace LineArrayPlugin {
         }
 
         private IEnumerable<IFilterChannel> createChannels() {
-            return signalProcessor.xfpy.Select(createChannel);
+            return signalProcessor.Sources.Select(createChannel);
         }
 
         private IFilterChannel createChannel(Key key) {

@@ -69,7 +69,7 @@ namespace LineArrayPlugin
         {
             // Only a Lock change rebuilds the controller; the previous filter state is carried
             // into the new one.
-            if (e.rarw == ChangeFlags.Lock)
+            if (e.Flags == ChangeFlags.Lock)
             {
                 FilterState2 state = null;
                 if (controller != null)

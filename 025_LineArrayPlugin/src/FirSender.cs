@@ -79,7 +79,7 @@ namespace LineArrayPlugin
             bool hasMore = files.Length > 5;
             for (int i = 0; i < Math.Min(5, files.Length); i++)
             {
-                text.AppendLine(files[i].prbl + " " + files[i].prbr);
+                text.AppendLine(files[i].Name + " " + files[i].Author);
             }
             if (hasMore)
             {

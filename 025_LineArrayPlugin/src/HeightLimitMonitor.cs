@@ -147,7 +147,7 @@ namespace LineArrayPlugin
             ChangeEventArgs args)
         {
             // Only layout changes recompute the state. Every other kind of update is ignored.
-            if (args.rarw != ChangeFlags.Layout)
+            if (args.Flags != ChangeFlags.Layout)
             {
                 return;
             }
@@ -168,8 +168,8 @@ namespace LineArrayPlugin
                 this.GetRightLimit,
                 this.SetRight,
                 this.Disconnected);
-            this.IsActive = this.item.Segments.Any(element => element.wdbz == PaletteSlot.Slot7);
-            this.IsLocked = this.item.Segments.Any(element => element.wdbz == PaletteSlot.Slot8);
+            this.IsActive = this.item.Segments.Any(element => element.Kind == PaletteSlot.Slot7);
+            this.IsLocked = this.item.Segments.Any(element => element.Kind == PaletteSlot.Slot8);
         }
 
         private static void UpdateLimit(

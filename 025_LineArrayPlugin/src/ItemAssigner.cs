@@ -26,7 +26,7 @@ namespace LineArrayPlugin
             // This searches the children of every audience zone. The first child matching the
             // target's gyap wins, and First throws if there is none.
             IElement2 element = (from zone in (IEnumerable<AudienceZoneBase>)context.Diagram.Nodes
-                                 from child in zone.nbac.Elements
+                                 from child in zone.Layout.Elements
                                  where child.Content.gyap == target.Key.gyap
                                  select child).First();
             receiver.hogo = element;

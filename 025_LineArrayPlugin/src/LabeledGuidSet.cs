@@ -82,9 +82,9 @@ namespace LineArrayPlugin
             List<Guid> knownGuids = new List<Guid>();
             foreach (AudienceZoneBase zone in zones)
             {
-                for (int i = 0; i < zone.nbac.Count; ++i)
+                for (int i = 0; i < zone.Layout.Count; ++i)
                 {
-                    knownGuids.Add(zone.nbac.uveg(i).Id);
+                    knownGuids.Add(zone.Layout.GetElement(i).Id);
                 }
             }
 

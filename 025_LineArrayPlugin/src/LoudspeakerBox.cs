@@ -345,9 +345,9 @@ namespace LineArrayPlugin
 
             var transform = new System.Drawing.Drawing2D.Matrix();
             // Horizontal drawing position is the offset (x − originX, y − originY) projected onto
-            // (oekz, oelc). For example, an offset of (2, 0) with direction (1, 0) gives 2. The
+            // (Cosine, Sine). For example, an offset of (2, 0) with direction (1, 0) gives 2. The
             // vertical position is lghs.
-            var offset = (float)((this.Settings.lghq - originX) * this.Mode.elof.oekz + (this.Settings.lghr - originY) * this.Mode.elof.oelc);
+            var offset = (float)((this.Settings.lghq - originX) * this.Mode.elof.Cosine + (this.Settings.lghr - originY) * this.Mode.elof.Sine);
             transform.Translate(offset, (float)(this.Settings.lghs));
             var contours = ContourExtractor.BuildContourPaths(mesh);
             var result = new System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath>();
@@ -467,7 +467,7 @@ namespace LineArrayPlugin
             if (fvNew != fvOld)
             {
                 hoverIndex = fvNew;
-                selection.Add(definition.loum.jdck);
+                selection.Add(definition.Model.Element);
             }
             else if (fvNew < 0) {
                 hoverIndex = -1;
@@ -528,7 +528,7 @@ namespace LineArrayPlugin
             {
                 var fvMemStream = new System.IO.MemoryStream();
                 var fvStreamWriter = new System.IO.StreamWriter(fvMemStream, System.Text.Encoding.UTF8);
-                abnd.gppm(fvStreamWriter, implementation.xbos, group.nokb.ypug);
+                abnd.gppm(fvStreamWriter, implementation.xbos, group.Root.Data);
                 // The writer buffers, so it must be flushed before ToArray or trailing bytes are
                 // lost. Encoding.UTF8 also makes the writer put a byte order mark at the start.
                 fvStreamWriter.Flush();
@@ -536,10 +536,10 @@ namespace LineArrayPlugin
                 fvMemStream.Flush();
 
                 var patches = new System.Collections.Generic.List<FilterPatch>();
-                patches.Add(definition.loum.wcvo(jsonBytes));
+                patches.Add(definition.Model.wcvo(jsonBytes));
                 // Position uses the (y, −x, z) swap, matching BuildGroup.
-                patches.Add(definition.loum.wolw(new IEdgeRef(this.Settings.lghr, -this.Settings.lghq, this.Settings.lghs)));
-                patches.Add(definition.loum.wolx(new lasu((this.Mode.elof.oelb), (this.Mode.eloh.oelb), (this.Mode.elog.oelb))));
+                patches.Add(definition.Model.wolw(new IEdgeRef(this.Settings.lghr, -this.Settings.lghq, this.Settings.lghs)));
+                patches.Add(definition.Model.wolx(new lasu((this.Mode.elof.oelb), (this.Mode.eloh.oelb), (this.Mode.elog.oelb))));
                 definition.qaon.mvkb(patches);
             }
             finally
@@ -553,9 +553,9 @@ namespace LineArrayPlugin
             var entry = ((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(this.boxType);
             var found = false;
 
-            for (int i = 0; i < ((ItemList<ActionGroup>)(entry.afwv)).vdhk; i++)
+            for (int i = 0; i < ((ItemList<ActionGroup>)(entry.Groups)).vdhk; i++)
             {
-                if (this.inputConfig == ((ItemList<ActionGroup>)(entry.afwv)).get_vdhk(i).nrtw)
+                if (this.inputConfig == ((ItemList<ActionGroup>)(entry.Groups)).get_vdhk(i).nrtw)
                 {
                     found = true;
                 }
@@ -565,10 +565,10 @@ namespace LineArrayPlugin
             // one, or to "" when there is none.
             if (!found)
             {
-                this.inputConfig = (((ItemList<ActionGroup>)(entry.afwv)).vdhk == 0 ? "" : ((ItemList<ActionGroup>)(entry.afwv)).get_vdhk(0).nrtw);
+                this.inputConfig = (((ItemList<ActionGroup>)(entry.Groups)).vdhk == 0 ? "" : ((ItemList<ActionGroup>)(entry.Groups)).get_vdhk(0).nrtw);
             }
 
-            var configuration = ((NamedItemList<ActionGroup>)entry.afwv).uskh(this.inputConfig);
+            var configuration = ((NamedItemList<ActionGroup>)entry.Groups).uskh(this.inputConfig);
             int labelCount = (configuration == null) ? 0 : ((ItemList<ActionBinding>)configuration.dogy).vdhk;
 
             // Trims or pads with "" so there is exactly one filter entry per label of the chosen
@@ -611,17 +611,17 @@ namespace LineArrayPlugin
         private SourceGroup BuildGroup()
         {
             var result = new SourceGroup();
-            result.nokb.dndb(TileInfo.Payload);
-            result.nokb.afyh = new IEdgeRef(this.Settings.lghr, -this.Settings.lghq, this.Settings.lghs);
-            result.nokb.afyh.vglj(Mode.elof.oelb, Mode.eloh.oelb, Mode.elog.oelb);
-            int configurationCount = ((ItemList<abmz>)((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(boxType).afwv).vdhk;
-            ((ItemList<abnu>)result.nokb.ypug.dyat).get_vdhk(0).hnvd(boxType, configurationCount);
+            result.Root.dndb(TileInfo.Payload);
+            result.Root.afyh = new IEdgeRef(this.Settings.lghr, -this.Settings.lghq, this.Settings.lghs);
+            result.Root.afyh.vglj(Mode.elof.oelb, Mode.eloh.oelb, Mode.elog.oelb);
+            int configurationCount = ((ItemList<abmz>)((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(boxType).Groups).vdhk;
+            ((ItemList<abnu>)result.Root.Data.Elements).get_vdhk(0).hnvd(boxType, configurationCount);
             // Must run before inputConfig and filterDefinitions are used below, so that the label
             // count and the list length agree.
             ValidateSelections();
-            ((ItemList<abnu>)result.nokb.ypug.dyat).get_vdhk(0).jqwf = this.inputConfig;
+            ((ItemList<abnu>)result.Root.Data.Elements).get_vdhk(0).jqwf = this.inputConfig;
             var entry = ((NamedItemList<EaseEntry>)TileInfo.Payload.phhk.cccu).uskh(this.boxType);
-            var configuration = ((NamedItemList<ActionGroup>)entry.afwv).uskh(this.inputConfig);
+            var configuration = ((NamedItemList<ActionGroup>)entry.Groups).uskh(this.inputConfig);
             int labelCount = configuration == null ? 0 : ((ItemList<ActionBinding>)configuration.dogy).vdhk;
 
             for (int index = 0; index < labelCount; index++)
@@ -632,19 +632,19 @@ namespace LineArrayPlugin
                     var position = -1;
                     // Position stays −1 when no entry has this name. With duplicates, the last
                     // match wins.
-                    for (int j = 0; j < ((ItemList<abmz>)entry.afwv).vdhk; j++)
+                    for (int j = 0; j < ((ItemList<abmz>)entry.Groups).vdhk; j++)
                     {
-                        if ((((ItemList<abmz>)entry.afwv).get_vdhk(j)).nrtw == name)
+                        if ((((ItemList<abmz>)entry.Groups).get_vdhk(j)).nrtw == name)
                         {
                             position = j;
                         }
                     }
 
-                    ((ItemList<abnu>)result.nokb.ypug.dyat).get_vdhk(0).hnvd(position, this.filterDefinitions[index]);
+                    ((ItemList<abnu>)result.Root.Data.Elements).get_vdhk(0).hnvd(position, this.filterDefinitions[index]);
                 }
             }
 
-            result.nokb.dndc(TileInfo.Payload);
+            result.Root.dndc(TileInfo.Payload);
             result.okuk();
             return result;
         }
@@ -676,9 +676,6 @@ namespace LineArrayPlugin
                     return sources.AsReadOnly();
             }
         }
-
-        /// <summary>The channel keys (Sources) under the name the filter evaluators read.</summary>
-        public System.Collections.Generic.IList<SurfaceMaterial> xfpy => Sources;
 
         public System.Collections.Generic.IList<ykew> Results
         {

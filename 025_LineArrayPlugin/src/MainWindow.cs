@@ -2033,7 +2033,7 @@ namespace LineArrayPlugin
             {
                 CloseSplash();
                 string caption = "Open Project: Sound Sources Lack Additional Data";
-                string names = StringJoiner.jgde<string>(document.ajkx.pvuq.Take(6).Select(definition => definition.peec ?? ""), (Func<string, string>)null);
+                string names = StringJoiner.jgde<string>(document.ajkx.pvuq.Take(6).Select(definition => definition.Source ?? ""), (Func<string, string>)null);
                 int count = document.ajkx.pvuq.Count();
                 // At most 6 names are listed. With 9 sources, 6 names follow, then "..." and a
                 // line formatted with 9.

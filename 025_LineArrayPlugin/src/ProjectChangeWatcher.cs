@@ -38,7 +38,7 @@ namespace LineArrayPlugin
 		private void OnChanged(object sender, ChangeArgs args)
 		{
 			// Changes in the Drag stage are ignored, so only the other stages raise Changed.
-			if (args.wqxe == BRASATRA.Focus.Model.ProjectChangedStage.Drag)
+			if (args.Stage == BRASATRA.Focus.Model.ProjectChangedStage.Drag)
 			{
 				return;
 			}

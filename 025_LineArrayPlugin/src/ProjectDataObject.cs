@@ -39,7 +39,7 @@ namespace LineArrayPlugin
 			{
 				// Read through the canvas on every get and never cached, so it follows the current
 				// project.
-				return project.Canvas.pwvy.vkan;
+				return project.Canvas.pwvy.EndOffset;
 			}
 		}
 	}

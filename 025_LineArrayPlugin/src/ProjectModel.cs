@@ -489,8 +489,6 @@ namespace LineArrayPlugin
             }
         }
 
-        /// <summary>The receivers (the same as Strokes).</summary>
-        public List<ReceiverModel> ydrj => Strokes;
         #endregion
 
         #region Misc

@@ -65,9 +65,9 @@ namespace LineArrayPlugin
                     // two points.
                     if (section != null)
                     {
-                        yield return zone.Owner.wdlw(section.wofe);
+                        yield return zone.Owner.wdlw(section.Start);
 
-                        yield return zone.Owner.wdlw(section.woff);
+                        yield return zone.Owner.wdlw(section.End);
                     }
                 }
             }

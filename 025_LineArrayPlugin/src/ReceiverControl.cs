@@ -192,8 +192,8 @@ namespace LineArrayPlugin
                 this.groupBoxReceiver.Text = text;
             }
 
-            this.textBoxX.Text = DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkl(this.receiver.Width)).ToString("0.00");
-            this.textBoxY.Text = DisplayUnits.ConvertDistanceToDisplay(ConversionMath.lpkm(this.receiver.Height)).ToString("0.00");
+            this.textBoxX.Text = DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayX(this.receiver.Width)).ToString("0.00");
+            this.textBoxY.Text = DisplayUnits.ConvertDistanceToDisplay(ConversionMath.ToDisplayY(this.receiver.Height)).ToString("0.00");
             this.textBoxZ.Text = DisplayUnits.ConvertDistanceToDisplay(this.receiver.Z).ToString("0.00");
             // The displayed angle is the stored angle plus 180, wrapped once. Stored 90 shows as
             // -90, and stored 0 shows as 180. Stored values in (-360, 360] display within (-180,
@@ -205,9 +205,9 @@ namespace LineArrayPlugin
             }
 
             this.textBoxAngle.Text = angle.ToString("0.00");
-            this.labelX.Text = string.Format("X [{0}]:", DisplayUnits.utwn);
-            this.labelY.Text = string.Format("Y [{0}]:", DisplayUnits.utwn);
-            this.labelZ.Text = string.Format("Z [{0}]:", DisplayUnits.utwn);
+            this.labelX.Text = string.Format("X [{0}]:", DisplayUnits.DistanceUnitLabel);
+            this.labelY.Text = string.Format("Y [{0}]:", DisplayUnits.DistanceUnitLabel);
+            this.labelZ.Text = string.Format("Z [{0}]:", DisplayUnits.DistanceUnitLabel);
 
             this.checkBoxAnchored.Checked = this.receiver.IsAnchored;
             // Anchoring can be toggled only when some zone finds a zone near the receiver.
@@ -249,7 +249,7 @@ namespace LineArrayPlugin
         /// </summary>
         private void ApplyX()
         {
-            double x = ConversionMath.lpkn(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(this.textBoxX.Text, this.receiver.Width)));
+            double x = ConversionMath.FromDisplayX(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(this.textBoxX.Text, this.receiver.Width)));
             // A difference of 0.01 or less counts as no change, so no project change is raised.
             if (Math.Abs(x - this.receiver.Width) <= 0.01)
             {
@@ -265,7 +265,7 @@ namespace LineArrayPlugin
         /// </summary>
         private void ApplyY()
         {
-            double y = ConversionMath.lpko(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(this.textBoxY.Text, this.receiver.Height)));
+            double y = ConversionMath.FromDisplayY(DisplayUnits.ConvertDistanceFromDisplay(ValueParser.scoz(this.textBoxY.Text, this.receiver.Height)));
             if (Math.Abs(y - this.receiver.Height) <= 0.01)
             {
                 return;

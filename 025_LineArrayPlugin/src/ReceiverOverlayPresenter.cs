@@ -57,8 +57,8 @@ namespace LineArrayPlugin
             view.rrqf = ThemeManager.ActiveTheme.GetColor("Receiver_NumberColor");
             view.rrqg = ThemeManager.ActiveTheme.GetColor("Charts_ForegroundColor");
             view.rrqh = ThemeManager.ActiveTheme.GetColor("Charts_BackroundColor");
-            // At construction the flag needs ydqy present and non-empty and ydrj non-empty.
-            view.rrpy = this.model.ydqy != null && this.model.ydqy.Count > 0 && this.model.ydrj.Count > 0;
+            // At construction the flag needs ydqy present and non-empty and Strokes non-empty.
+            view.rrpy = this.model.ydqy != null && this.model.ydqy.Count > 0 && this.model.Strokes.Count > 0;
             view.caug += OnReceiverClicked;
             view.cauh += OnReceiverToggled;
         }

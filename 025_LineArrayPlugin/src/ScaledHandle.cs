@@ -2,7 +2,7 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A handle placed along a direction from a base point: X = BaseX + Factor * Scale *
-    /// Direction.oekz, and Y likewise with oelc. Every setter recomputes the affected coordinates.
+    /// Direction.Cosine, and Y likewise with Sine. Every setter recomputes the affected coordinates.
     /// </summary>
     class ScaledHandle : DragHandle
     {
@@ -17,7 +17,7 @@ namespace LineArrayPlugin
         /// it is stored.
         /// </summary>
         public ScaledHandle(double baseX, double baseY, double scale, Angle2 direction, double factor, ShapeElement element, bool isLocked)
-            : base(baseX + scale * direction.oekz, baseY + scale * direction.oelc, DisplayMode.rwkj, element, isLocked)
+            : base(baseX + scale * direction.Cosine, baseY + scale * direction.Sine, DisplayMode.rwkj, element, isLocked)
         {
             this.baseX = baseX;
             this.baseY = baseY;
@@ -38,7 +38,7 @@ namespace LineArrayPlugin
             set
             {
                 baseX = value;
-                this.X = baseX + (factor * scale * this.Direction.oekz);
+                this.X = baseX + (factor * scale * this.Direction.Cosine);
             }
         }
 
@@ -51,12 +51,12 @@ namespace LineArrayPlugin
             set
             {
                 baseY = value;
-                this.Y = baseY + (factor * scale * this.Direction.oelc);
+                this.Y = baseY + (factor * scale * this.Direction.Sine);
             }
         }
 
         /// <summary>
-        /// Example: base (0, 0), Factor 2, Scale 3, oekz 1 and oelc 0 put the handle at (6, 0).
+        /// Example: base (0, 0), Factor 2, Scale 3, Cosine 1 and Sine 0 put the handle at (6, 0).
         /// </summary>
         public double Scale
         {
@@ -67,8 +67,8 @@ namespace LineArrayPlugin
             set
             {
                 scale = value;
-                this.X = baseX + (factor * scale * this.Direction.oekz);
-                this.Y = baseY + (factor * scale * this.Direction.oelc);
+                this.X = baseX + (factor * scale * this.Direction.Cosine);
+                this.Y = baseY + (factor * scale * this.Direction.Sine);
             }
         }
 
@@ -81,8 +81,8 @@ namespace LineArrayPlugin
             set
             {
                 direction = value;
-                this.X = baseX + (factor * scale * direction.oekz);
-                this.Y = baseY + (factor * scale * direction.oelc);
+                this.X = baseX + (factor * scale * direction.Cosine);
+                this.Y = baseY + (factor * scale * direction.Sine);
             }
         }
 
@@ -95,8 +95,8 @@ namespace LineArrayPlugin
             set
             {
                 factor = value;
-                this.X = baseX + (factor * scale * this.Direction.oekz);
-                this.Y = baseY + (factor * scale * this.Direction.oelc);
+                this.X = baseX + (factor * scale * this.Direction.Cosine);
+                this.Y = baseY + (factor * scale * this.Direction.Sine);
             }
         }
     }

@@ -2,7 +2,7 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// Like ScaledHandle, but the distance from the base point is Skew: X = BaseX + Factor * Skew *
-    /// Direction.oekz, and Y likewise with oelc.
+    /// Direction.Cosine, and Y likewise with Sine.
     /// </summary>
     class SkewedHandle : DragHandle
     {
@@ -17,7 +17,7 @@ namespace LineArrayPlugin
         /// setter below dereferences the field.
         /// </summary>
         public SkewedHandle(double baseX, double baseY, double skew, Angle2 direction, double factor, ShapeElement element, bool isLocked)
-            : base(baseX + skew * direction.oekz, baseY + skew * direction.oelc, DisplayMode.rwkj, element, isLocked)
+            : base(baseX + skew * direction.Cosine, baseY + skew * direction.Sine, DisplayMode.rwkj, element, isLocked)
         {
             this.baseX = baseX;
             this.baseY = baseY;
@@ -35,7 +35,7 @@ namespace LineArrayPlugin
             set
             {
                 baseX = value;
-                this.X = baseX + (factor * skew * direction.oekz);
+                this.X = baseX + (factor * skew * direction.Cosine);
             }
         }
 
@@ -48,12 +48,12 @@ namespace LineArrayPlugin
             set
             {
                 baseY = value;
-                this.Y = baseY + (factor * skew * direction.oelc);
+                this.Y = baseY + (factor * skew * direction.Sine);
             }
         }
 
         /// <summary>
-        /// Example: base (1, 1), Factor 0.5, Skew 4, oekz 0 and oelc 1 put the handle at (1, 3).
+        /// Example: base (1, 1), Factor 0.5, Skew 4, Cosine 0 and Sine 1 put the handle at (1, 3).
         /// </summary>
         public double Skew
         {
@@ -64,8 +64,8 @@ namespace LineArrayPlugin
             set
             {
                 skew = value;
-                this.X = baseX + (factor * skew * direction.oekz);
-                this.Y = baseY + (factor * skew * direction.oelc);
+                this.X = baseX + (factor * skew * direction.Cosine);
+                this.Y = baseY + (factor * skew * direction.Sine);
             }
         }
 
@@ -78,8 +78,8 @@ namespace LineArrayPlugin
             set
             {
                 direction = value;
-                this.X = baseX + (factor * skew * direction.oekz);
-                this.Y = baseY + (factor * skew * direction.oelc);
+                this.X = baseX + (factor * skew * direction.Cosine);
+                this.Y = baseY + (factor * skew * direction.Sine);
             }
         }
 
@@ -92,8 +92,8 @@ namespace LineArrayPlugin
             set
             {
                 factor = value;
-                this.X = baseX + (factor * skew * direction.oekz);
-                this.Y = baseY + (factor * skew * direction.oelc);
+                this.X = baseX + (factor * skew * direction.Cosine);
+                this.Y = baseY + (factor * skew * direction.Sine);
             }
         }
     }

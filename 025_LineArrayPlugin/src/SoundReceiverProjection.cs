@@ -237,9 +237,9 @@ namespace LineArrayPlugin
 
             extent.uudi(new Point2D(values.Min(), 0));
 
-            // When the corner difference has a ppnn below 1, the points (0,0) and (1,1) are added.
+            // When the corner difference has a Length below 1, the points (0,0) and (1,1) are added.
             // A 0.4 result therefore grows to cover the unit square and never stays degenerate.
-            if ((extent.siwj - extent.siwk).ppnn < 1)
+            if ((extent.siwj - extent.siwk).Length < 1)
             {
                 extent.uudi(new Point2D(1.0, 1.0));
 

@@ -47,17 +47,17 @@ namespace LineArrayPlugin
             var azimuth = 0d;
             if (_settings.IsLocked)
             {
-                azimuth = sourceOrientation.svuq;
+                azimuth = sourceOrientation.Alpha;
             }
             var elevation = 0d;
             if (_settings.IsPinned)
             {
-                elevation = sourceOrientation.svur;
+                elevation = sourceOrientation.Beta;
             }
             var roll = 0d;
             if (_settings.IsHidden)
             {
-                roll = sourceOrientation.svus;
+                roll = sourceOrientation.Gamma;
             }
             // Replaces the whole target orientation in one call.
             _target.Owner.mtgm.xpco(OrientationAdapter.pssj(azimuth, elevation, roll));

@@ -82,14 +82,14 @@ namespace LineArrayPlugin
                 (from shape in shapes
                  let intersection = shape.tnth(layoutFrame)
                  where intersection != null
-                 let start3d = ((CoordinateSource)geometrySnapshotService).wdlw(intersection.wofe)
-                 let end3d = ((CoordinateSource)geometrySnapshotService).wdlw(intersection.woff)
+                 let start3d = ((CoordinateSource)geometrySnapshotService).wdlw(intersection.Start)
+                 let end3d = ((CoordinateSource)geometrySnapshotService).wdlw(intersection.End)
                  let start2d = extentSource.Extent.sojr(start3d)
                  let end2d = extentSource.Extent.sojr(end3d)
                  let low = start2d.X < end2d.X ? start2d : end2d
                  let high = start2d.X < end2d.X ? end2d : start2d
                  let segment = new Segment2D(low, high)
-                 orderby segment.cvav.X
+                 orderby segment.Start.X
                  select segment).ToList();
 
             // An empty result is not cached, so the next call computes it again.
@@ -99,25 +99,25 @@ namespace LineArrayPlugin
             var localResult = new List<PointPath>();
             var adjacentBetweenLineLocations = new PointPath();
             segments.Sort((left, right) => {
-                var x = left.cvav.X;
-                return x.CompareTo(right.cvav.X);
+                var x = left.Start.X;
+                return x.CompareTo(right.Start.X);
             });
             // The first segment is also visited by the loop. Its start matches the seeded point
             // with zero gap, so only its end is appended there.
-            adjacentBetweenLineLocations.AddPoint(segments[0].cvav);
+            adjacentBetweenLineLocations.AddPoint(segments[0].Start);
             foreach (var item in segments)
             {
                 // A segment continues the current path when its start lies within 1E-6 of the
                 // path's last point. Any larger gap starts a new path.
-                if ((item.cvav - adjacentBetweenLineLocations.LastPoint).ppnn < 1E-6)
+                if ((item.Start - adjacentBetweenLineLocations.LastPoint).Length < 1E-6)
                 {
-                    adjacentBetweenLineLocations.AddPoint(item.cvaw);
+                    adjacentBetweenLineLocations.AddPoint(item.End);
                     continue;
                 }
                 localResult.Add(adjacentBetweenLineLocations);
                 adjacentBetweenLineLocations = new PointPath();
-                adjacentBetweenLineLocations.AddPoint(item.cvav);
-                adjacentBetweenLineLocations.AddPoint(item.cvaw);
+                adjacentBetweenLineLocations.AddPoint(item.Start);
+                adjacentBetweenLineLocations.AddPoint(item.End);
             }
 
             // The last open path is never added inside the loop, so it is added here.

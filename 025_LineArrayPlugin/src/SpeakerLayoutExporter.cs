@@ -69,7 +69,7 @@ namespace LineArrayPlugin
         {
             // The filter is built once from the document options. GetSpeakers then applies it to
             // every item's response, so all speakers share the same filtering.
-            SpectralTransform filter = document.Options.ocjw.hxli().roes(StandardBands);
+            SpectralTransform filter = document.Options.Filter.hxli().roes(StandardBands);
             var speakers = document.Views.SelectMany(item => GetSpeakers(item, document, (larn)filter)).ToArray();
 
             // Levels are written relative to the loudest band of all speakers. The loudest band
@@ -154,9 +154,9 @@ namespace LineArrayPlugin
             // Euler angles in TargetFrame.
             var combined = AxisAngle.xpck(QuarterTurnZ, rotation);
             EulerAngles angles = TargetFrame.hwre(combined);
-            double x = GeometryMath.wxrd(angles.svuq);
-            double y = GeometryMath.wxrd(angles.svur);
-            double z = GeometryMath.wxrd(angles.svus);
+            double x = GeometryMath.wxrd(angles.Alpha);
+            double y = GeometryMath.wxrd(angles.Beta);
+            double z = GeometryMath.wxrd(angles.Gamma);
 
             // The second Euler component is written first, then the first, then the third.
             return FormatNumber(y) + "," + FormatNumber(x) + "," + FormatNumber(z);

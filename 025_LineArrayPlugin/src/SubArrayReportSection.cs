@@ -71,19 +71,19 @@ namespace LineArrayPlugin
                 row[0] = $"{BRASATRA.Focus.Strings.selb}:";
                 // X and Y pass through CoordinateConverter before ConvertDistanceToDisplay, but Z does not, so the
                 // three axes are converted differently.
-                row[1] = $"X={DisplayUnits.ConvertDistanceToDisplay(CoordinateConverter.lpkl(subArrayInfo.Point.X)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"X={DisplayUnits.ConvertDistanceToDisplay(CoordinateConverter.ToDisplayX(subArrayInfo.Point.X)).ToString("0.00")} {DisplayUnits.DistanceUnitLabel}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Y={DisplayUnits.ConvertDistanceToDisplay(CoordinateConverter.lpkm(subArrayInfo.Point.Y)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"Y={DisplayUnits.ConvertDistanceToDisplay(CoordinateConverter.ToDisplayY(subArrayInfo.Point.Y)).ToString("0.00")} {DisplayUnits.DistanceUnitLabel}";
                 rows.Add(row);
             }
             {
                 string[] row = new string[2];
                 row[0] = $""; // leave this entry blank
-                row[1] = $"Z={DisplayUnits.ConvertDistanceToDisplay(subArrayInfo.Point.Z).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"Z={DisplayUnits.ConvertDistanceToDisplay(subArrayInfo.Point.Z).ToString("0.00")} {DisplayUnits.DistanceUnitLabel}";
                 rows.Add(row);
             }
             {
@@ -121,7 +121,7 @@ namespace LineArrayPlugin
                 row[0] = $"{BRASATRA.Focus.Strings.sefi}:";
                 // Index elements have Index - 1 gaps between them. For example, 8 elements at a
                 // pitch of 0.25 give 1.75.
-                row[1] = $"{DisplayUnits.ConvertDistanceToDisplay(subArray.Pitch * (subArray.Index - 1)).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"{DisplayUnits.ConvertDistanceToDisplay(subArray.Pitch * (subArray.Index - 1)).ToString("0.00")} {DisplayUnits.DistanceUnitLabel}";
                 rows.Add(row);
             }
             {
@@ -135,7 +135,7 @@ namespace LineArrayPlugin
             {
                 string[] row = new string[2];
                 row[0] = $"{BRASATRA.Focus.Strings.setp}:";
-                row[1] = $"{DisplayUnits.ConvertDistanceToDisplay(subArray.Pitch).ToString("0.00")} {DisplayUnits.utwn}";
+                row[1] = $"{DisplayUnits.ConvertDistanceToDisplay(subArray.Pitch).ToString("0.00")} {DisplayUnits.DistanceUnitLabel}";
                 rows.Add(row);
             }
             {
@@ -173,9 +173,9 @@ namespace LineArrayPlugin
                 var header = new System.Collections.Generic.List<string>();
                 {
                     header.Add("");
-                    header.Add("X [" + DisplayUnits.utwn + "]");
-                    header.Add("Y [" + DisplayUnits.utwn + "]");
-                    header.Add("Z [" + DisplayUnits.utwn + "]");
+                    header.Add("X [" + DisplayUnits.DistanceUnitLabel + "]");
+                    header.Add("Y [" + DisplayUnits.DistanceUnitLabel + "]");
+                    header.Add("Z [" + DisplayUnits.DistanceUnitLabel + "]");
                     header.Add($"{BRASATRA.Focus.Strings.sejk} [ms]");
                     // The header and the data rows both check ExpertMode. Every data row is read
                     // up to the header width, so the two checks must agree.

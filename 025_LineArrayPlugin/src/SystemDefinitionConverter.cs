@@ -10,7 +10,7 @@ using hrek = LineArrayPlugin.ProjectAttachment;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// Turns stored project items into system definitions cached by prbq. The constructor sets the
+    /// Turns stored project items into system definitions cached by Id. The constructor sets the
     /// static SystemFileLoader.Backend and Dispose clears it, so only one converter should be live
     /// at a time.
     /// </summary>
@@ -28,9 +28,9 @@ namespace LineArrayPlugin
         {
             ValidateItem(item);
 
-            // A hit returns the cached instance, so repeated calls with the same prbq share one
+            // A hit returns the cached instance, so repeated calls with the same Id share one
             // object.
-            var cacheResult = _systemDefinitions.hqrz(item.prbq);
+            var cacheResult = _systemDefinitions.hqrz(item.Id);
             if (cacheResult.mypj)
             {
                 return cacheResult.mypi;
@@ -63,23 +63,23 @@ namespace LineArrayPlugin
 
             // An item with no preview image throws here, before the try, with nothing yet to
             // release.
-            var previewImage = new System.Drawing.Bitmap(GetPreviewImage(item).ytie);
+            var previewImage = new System.Drawing.Bitmap(GetPreviewImage(item).Image);
 
             try
             {
-                // prbt is parsed with the invariant culture, so "1.5" reads as 1.5 whatever the
+                // Version is parsed with the invariant culture, so "1.5" reads as 1.5 whatever the
                 // user's locale.
                 IArchiveEntry sd = new SystemDefinitionFile(
                     item.prbv["filename"],
-                    item.prbl,
-                    item.prbr,
-                    double.Parse(item.prbt, CultureInfo.InvariantCulture),
-                    item.prbk,
+                    item.Name,
+                    item.Author,
+                    double.Parse(item.Version, CultureInfo.InvariantCulture),
+                    item.CreatedAt,
                     previewImage,
                     string.Empty,
                     systemDefinitionType,
                     data,
-                    item.prbq
+                    item.Id
                 );
 
                 // Attributes are filled before caching, so the cache never holds a half-filled
@@ -89,7 +89,7 @@ namespace LineArrayPlugin
                     sd.Attributes.Add(internalFile.Key, internalFile.Value);
                 }
 
-                _systemDefinitions.hqry(item.prbq, sd);
+                _systemDefinitions.hqry(item.Id, sd);
 
                 return sd;
             }
@@ -103,7 +103,7 @@ namespace LineArrayPlugin
 
         private static hrek GetPreviewImage(ProjectFile item)
         {
-            return item.prbw.First();
+            return item.Images.First();
         }
 
         private static BRASATRA.Focus.Model.SystemDefinitionType GetSystemDefinitionType(ProjectFile item)
@@ -129,7 +129,7 @@ namespace LineArrayPlugin
             {
                 throw new ArgumentException("An item without data can not be converted to a valid system definition.");
             }
-            if (item.prbt == null)
+            if (item.Version == null)
             {
                 throw new ArgumentNullException("item.Version");
             }

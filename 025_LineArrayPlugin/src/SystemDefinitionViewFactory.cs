@@ -8,9 +8,9 @@ namespace LineArrayPlugin
     {
         public IItemSelector Resolve(IAudioClip soundSource)
         {
-            // Unchecked cast: soundSource.xpxr must be a LinearArraySource and the ygxm list
+            // Unchecked cast: soundSource.xpxr must be a LinearArraySource and the Elements list
             // non-empty, or this throws.
-            var filenameTag = ((LinearArraySource)(soundSource.xpxr)).BoxCoordinates.ellq.ygxm.First();
+            var filenameTag = ((LinearArraySource)(soundSource.xpxr)).BoxCoordinates.Model.Elements.First();
 
             return new InputConfigurationSelector(filenameTag, (IDataPort)soundSource);
         }

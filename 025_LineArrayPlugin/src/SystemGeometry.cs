@@ -25,7 +25,7 @@ namespace LineArrayPlugin
         public static IEnumerable<Point3D> GetSpeakerPoints(LinearArraySource source)
         {
             DefaultSolver solver = CreateSolver(source);
-            return GetPoints((IEnumerable<ArrayElement>)source.BoxCoordinates.ellq.ygxm, (CoordinateSource)solver);
+            return GetPoints((IEnumerable<ArrayElement>)source.BoxCoordinates.Model.Elements, (CoordinateSource)solver);
         }
 
         public static IEnumerable<Point3D> GetCompoundPoints(LoudspeakerBox box)
@@ -45,7 +45,7 @@ namespace LineArrayPlugin
             switch (source.Info.Kind)
             {
                 case SystemDefinitionType.Loudspeaker:
-                    return GetPoints(source.LoudspeakerData.loum.jdck.qgxx.rxvd.nxaf.ToLocations(), (CoordinateSource)solver);
+                    return GetPoints(source.LoudspeakerData.Model.Element.qgxx.rxvd.nxaf.ToLocations(), (CoordinateSource)solver);
                 case SystemDefinitionType.Cluster:
                     return GetPoints(source.ClusterData, (CoordinateSource)solver);
                 case SystemDefinitionType.Linearray:
@@ -121,21 +121,21 @@ namespace LineArrayPlugin
 
         private static IEnumerable<Point3D> GetPoints(ClusterLayout layout, DefaultSolver solver)
         {
-            SpeakerArray vertices = layout.suie.febv.ncoi.vvoi.osof.nxaf;
+            SpeakerArray vertices = layout.Linearray.Properties.Cabinet.LoadedCabinet.Contour.nxaf;
             for (int i = 0; i < ((ItemList<Vertex>)vertices).Count; i++)
             {
                 Location2 location = ((ItemList<Vertex>)vertices)[i].gtif;
                 yield return solver.wdlw(GeometryExtensions.ToAxisVector(location));
             }
 
-            Location2 origin = layout.suie.febv.ncoi.vvoi.osol;
+            Location2 origin = layout.Linearray.Properties.Cabinet.LoadedCabinet.osol;
             Point3D anchor = solver.wdlw(GeometryExtensions.ToAxisVector(origin));
             // The offset accumulates qgxu.Item2 across elements and is applied negated, like the
             // running angle of the selection path.
             double offset = 0d;
-            for (int i = 0; i < layout.suie.febv.ncoj.Count; i++)
+            for (int i = 0; i < layout.Linearray.Properties.Elements.Count; i++)
             {
-                ArrayElement element = layout.suie.febv.ncoj[i];
+                ArrayElement element = layout.Linearray.Properties.Elements[i];
                 offset += element.qgxu.Item2;
                 AxisAngle rotation = AngleCalculator.fmeg(0d, 0d, -offset);
                 rotation.xpcn((IDrawable)solver.mtgm);
@@ -155,14 +155,14 @@ namespace LineArrayPlugin
 
         private static IEnumerable<Point3D> GetPoints(ArrayLayout layout, CoordinateSource transform)
         {
-            return GetPoints((IEnumerable<ArrayElement>)layout.icyi.ygxm, transform);
+            return GetPoints((IEnumerable<ArrayElement>)layout.Model.Elements, transform);
         }
 
         private static IEnumerable<Point3D> GetPoints(IEnumerable<ArrayElement> elements, CoordinateSource transform)
         {
             foreach (var element in elements)
             {
-                Point3D anchor = transform.wdlw(GeometryExtensions.ToVector3(element.qgxs));
+                Point3D anchor = transform.wdlw(GeometryExtensions.ToVector3(element.Position));
                 // Each element gets a fresh default rotation and only its own anchor. Nothing
                 // carries over between elements, unlike the cluster path.
                 var solver = new DefaultSolver(new AxisAngle(), new Placement(anchor));

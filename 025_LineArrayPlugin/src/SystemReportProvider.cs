@@ -129,20 +129,20 @@ namespace LineArrayPlugin
       List<String> header = new List<String>() { "", Strings.sejc, Strings.seke, Strings.sekf };
       rows.Add( header );
 
-      IList<ArrayElement> elements = source.LinearraySystem.suie.febv.ncoj;
-      ArrayGeometry geometry = source.LinearraySystem.suie.febv.ncoi;
+      IList<ArrayElement> elements = source.LinearraySystem.Linearray.Properties.Elements;
+      ArrayGeometry geometry = source.LinearraySystem.Linearray.Properties.Cabinet;
 
       ReportTable xt;
       for( int i = 0; i < elements.Count; i++ )
       {
         // Uses the same row order rule as Beamsteering so both tables list elements alike.
-        int index = geometry.vvoi.osoj ? i : elements.Count - i - 1;
+        int index = geometry.LoadedCabinet.osoj ? i : elements.Count - i - 1;
         List<String> row = new List<String>() { String.Format( Strings.sejb, index + 1 ), elements[index].qgxx.rxvi };
 
         ElementCoefficients coefficients = elements[index].qgya;
         // Without coefficients the row keeps only three cells. The fill loop below uses each row's
         // own length, so the fourth cell is left unset.
-        row.Add( coefficients == null ? Strings.sepm : coefficients.itpo.rcau );
+        row.Add( coefficients == null ? Strings.sepm : coefficients.itpo.Name );
         if( coefficients != null )
         {
           String channels = "";
@@ -156,7 +156,7 @@ namespace LineArrayPlugin
               {
                 channels += "\n";
               }
-              channels += String.Format( "{0}: {1}", coefficients.itpp[k].whuz.xkam, coefficients.itpp[k].whva.tydv.jmnu );
+              channels += String.Format( "{0}: {1}", coefficients.itpp[k].whuz.Name, coefficients.itpp[k].whva.tydv.Value );
             }
           }
           row.Add( channels );
@@ -254,14 +254,14 @@ namespace LineArrayPlugin
       header.Add( Strings.sein );
       rows.Add( header );
 
-      IList<ArrayElement> elements = source.LinearraySystem.suie.febv.ncoj;
-      ArrayGeometry geometry = source.LinearraySystem.suie.febv.ncoi;
+      IList<ArrayElement> elements = source.LinearraySystem.Linearray.Properties.Elements;
+      ArrayGeometry geometry = source.LinearraySystem.Linearray.Properties.Cabinet;
 
       ReportTable xt;
       // The mounting row goes before the elements when osoj is set and after them otherwise (see
       // the matching block below). It always sits next to the element the list starts or ends
       // with.
-      if( geometry.vvoi.osoj )
+      if( geometry.LoadedCabinet.osoj )
       {
         List<String> mounting = new List<String>() { "", Strings.sejs, "", "", String.Format( "{0}°", source.Mode.eloh.oela.ToString( "0.0" ) ) };
         rows.Add( mounting );
@@ -271,11 +271,11 @@ namespace LineArrayPlugin
       {
         // When osoj is false the rows run from the last element to the first. The label still uses
         // index + 1, so element numbers stay with their data, e.g. 4 elements list as 4, 3, 2, 1.
-        int index = geometry.vvoi.osoj ? i : elements.Count - i - 1;
+        int index = geometry.LoadedCabinet.osoj ? i : elements.Count - i - 1;
         List<String> row = new List<String>();
         row.Add( String.Format( Strings.sejb, index + 1 ) );
         row.Add( elements[index].qgxx.rxvi );
-        row.Add( String.Format( "{0} dB", elements[index].qgxy.ToString( "0.0" ) ) );
+        row.Add( String.Format( "{0} dB", elements[index].Weight.ToString( "0.0" ) ) );
         row.Add( elements[index].qgxu.Item1 );
         // The element angle from get_wlys(1) is in radians and is added to the mounting angle in
         // degrees, e.g. 5.0° + 0.1 rad (5.73°) shows as 10.7°.
@@ -283,7 +283,7 @@ namespace LineArrayPlugin
         rows.Add( row );
       }
 
-      if( !geometry.vvoi.osoj )
+      if( !geometry.LoadedCabinet.osoj )
       {
         List<String> mounting = new List<String>() { "", Strings.sejs, "", "", String.Format( "{0}°", source.Mode.eloh.oela.ToString( "0.0" ) ) };
         rows.Add( mounting );
@@ -317,10 +317,10 @@ namespace LineArrayPlugin
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.semf ), this.source.Info.Description } );
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.sejg ), this.source.Info.Title } );
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.sekg ), this.source.Label } );
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.selb ), String.Format( "X={0} {1}", DisplayUnits.ConvertDistanceToDisplay( ConversionMath.lpkl( this.source.Settings.lghq ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
-      mnwz.Add( new String[] { String.Empty, String.Format( "Y={0} {1}", DisplayUnits.ConvertDistanceToDisplay( ConversionMath.lpkm( this.source.Settings.lghr ) ).ToString( "0.00" ), DisplayUnits.utwn ) } );
-      // Z is formatted directly, while X and Y first pass through lpkl and lpkm.
-      mnwz.Add( new String[] { String.Empty, String.Format( "Z={0} {1}", DisplayUnits.ConvertDistanceToDisplay( this.source.Settings.lghs ).ToString( "0.00" ), DisplayUnits.utwn ) } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.selb ), String.Format( "X={0} {1}", DisplayUnits.ConvertDistanceToDisplay( ConversionMath.ToDisplayX( this.source.Settings.lghq ) ).ToString( "0.00" ), DisplayUnits.DistanceUnitLabel ) } );
+      mnwz.Add( new String[] { String.Empty, String.Format( "Y={0} {1}", DisplayUnits.ConvertDistanceToDisplay( ConversionMath.ToDisplayY( this.source.Settings.lghr ) ).ToString( "0.00" ), DisplayUnits.DistanceUnitLabel ) } );
+      // Z is formatted directly, while X and Y first pass through ToDisplayX and ToDisplayY.
+      mnwz.Add( new String[] { String.Empty, String.Format( "Z={0} {1}", DisplayUnits.ConvertDistanceToDisplay( this.source.Settings.lghs ).ToString( "0.00" ), DisplayUnits.DistanceUnitLabel ) } );
       mnwz.Add( new String[] { Strings.sekv + ":", String.Format( Strings.selz, this.source.Mode.elof.oela.ToString( "0.0" ) ) } );
       mnwz.Add( new String[] { String.Empty, String.Format( Strings.semb, this.source.Mode.eloh.oela.ToString( "0.0" ) ) } );
 
@@ -482,16 +482,16 @@ namespace LineArrayPlugin
     private static List<String[]> QueryMagicCrescentParametersForReport( ExternalSoundSource source )
     {
       List<String[]> mnwz = new List<String[]>();
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.semr ), String.Format( "{0:F2} {1}", DisplayUnits.jgxu( source.Depth ), DisplayUnits.WeightUnit ) } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.semr ), String.Format( "{0:F2} {1}", DisplayUnits.ConvertWeightToDisplay( source.Depth ), DisplayUnits.WeightUnit ) } );
 
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.selr ), source.LinearraySystem.suie.febv.ncoi.vvoi.osoi } );
-      mnwz.Add( new String[] { String.Format( "{0}:", Strings.seja ), source.LinearraySystem.suie.febv.ncoh.ToString() } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.selr ), source.LinearraySystem.Linearray.Properties.Cabinet.LoadedCabinet.osoi } );
+      mnwz.Add( new String[] { String.Format( "{0}:", Strings.seja ), source.LinearraySystem.Linearray.Properties.ElementCount.ToString() } );
       // Any pin mode other than Bottom, Highest or Lowest shows seiz.
       mnwz.Add( new String[] { String.Format( "{0}:", Strings.seky ), ( source.PinPointMode == PinPointMode.Bottom ? Strings.sekr : ( source.PinPointMode == PinPointMode.Highest ? Strings.selu : ( source.PinPointMode == PinPointMode.Lowest ? Strings.semn : Strings.seiz ) ) ) } );
       // Pin rows are added only when the mode is not Bottom. The top pin is added only for Lowest.
       if( source.PinPointMode != PinPointMode.Bottom )
       {
-        ElementName[] labels = source.LinearraySystem.suie.febv.ncoi.vvoi.osok.ToArray();
+        ElementName[] labels = source.LinearraySystem.Linearray.Properties.Cabinet.LoadedCabinet.ElementNames.ToArray();
         mnwz.Add( new String[] { String.Format( "{0}:", Strings.sekz ), labels[source.LowPin].hmjt } );                // Bottom pin
         if( source.PinPointMode == PinPointMode.Lowest )
         {
@@ -506,7 +506,7 @@ namespace LineArrayPlugin
         ModelRenderer.yape( source, out yti, out wlt );
         // The sign of yti is dropped, so only the size of the angle is shown.
         mnwz.Add( new String[] { String.Format( "{0}:", Strings.seuo ), String.Format( "{0:F1} °", Math.Abs( yti ) ) } );
-        mnwz.Add( new String[] { String.Format( "{0}:", Strings.seuj ), String.Format( "{0:F2} {1}", DisplayUnits.ConvertDistanceToDisplay( source.Progress ), DisplayUnits.utwn ) } );
+        mnwz.Add( new String[] { String.Format( "{0}:", Strings.seuj ), String.Format( "{0:F2} {1}", DisplayUnits.ConvertDistanceToDisplay( source.Progress ), DisplayUnits.DistanceUnitLabel ) } );
       }
       return mnwz;
     }

@@ -49,7 +49,7 @@ namespace LineArrayPlugin {
 
             ThemeColor color;
             if (!sequenceColors.TryGetValue(index, out color)) {
-                color = new klvs(resources.xlph("sequence"), SequencePosition(index));
+                color = new klvs(resources.GetGradientStyle("sequence"), SequencePosition(index));
                 sequenceColors[index] = color;
             }
             return color;

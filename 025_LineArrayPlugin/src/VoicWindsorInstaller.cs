@@ -42,7 +42,7 @@ namespace LineArrayPlugin
             // Built once, when this method runs; the factory method returns that captured object
             // on every resolve. It is separate from the one registered under ComponentKey21, so
             // consumers of key 20 and key 21 never share a chart container.
-            var chartContainer = new ConfigurationBuilder().nmvb();
+            var chartContainer = new ConfigurationBuilder().Build();
             _wsc.Register(Component.For<IChartContainer>().UsingFactoryMethod(() => chartContainer).Named(ServiceKeys.ComponentKey20));
 
             // ComponentKey33 is what ties ZoneVisualRegistry below to this factory.
@@ -238,7 +238,7 @@ namespace LineArrayPlugin
 
         private void RegisterChartContainer()
         {
-            var chartContainer = new ConfigurationBuilder().nmvb();
+            var chartContainer = new ConfigurationBuilder().Build();
             _wsc.Register(Component.For<IChartContainer>().UsingFactoryMethod(() => chartContainer).Named(ServiceKeys.ComponentKey21));
         }
 

@@ -499,9 +499,9 @@ public class AxisScaler : IVisualObject
 	}
 	private void UpdateViewArea()
 	{
-		Point2D topLeft = new Point2D(fill.xfct, fill.xfcv);
+		Point2D topLeft = new Point2D(fill.MargineLeft, fill.MargineTop);
 		// The end edges stop at 0. Example: pixelWidth 100 with a right margin of 120 gives 0.
-		Point2D bottomRight = new Point2D(System.Math.Max(0, pixelWidth - fill.xfcu), System.Math.Max(0, pixelHeight - fill.xfcw));
+		Point2D bottomRight = new Point2D(System.Math.Max(0, pixelWidth - fill.MargineRight), System.Math.Max(0, pixelHeight - fill.MargineBottom));
 		viewArea.uudi(topLeft, bottomRight);
 	}
 	private Point2D ToView(Point2D point)

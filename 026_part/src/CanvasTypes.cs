@@ -86,7 +86,7 @@ public enum PlacementInfo
 }
 
 /// <summary>
-/// Page margins in metres (awqm..awqp: left, right, top, bottom).
+/// Page margins in metres (Left..Bottom: left, right, top, bottom).
 /// </summary>
 public class PageMargins
 {
@@ -105,18 +105,10 @@ public class PageMargins
     public double Top { get; }
 
     public double Bottom { get; }
-
-    public double awqm => Left;
-
-    public double awqn => Right;
-
-    public double awqo => Top;
-
-    public double awqp => Bottom;
 }
 
 /// <summary>
-/// View margins in pixels (xfct..xfcw: left, right, top, bottom). 002 calls it PixelBounds.
+/// View margins in pixels (MargineLeft..MargineBottom: left, right, top, bottom). 002 calls it PixelBounds.
 /// </summary>
 public class FillStyle
 {
@@ -135,14 +127,6 @@ public class FillStyle
     public int MargineTop { get; }
 
     public int MargineBottom { get; }
-
-    public int xfct => MargineLeft;
-
-    public int xfcu => MargineRight;
-
-    public int xfcv => MargineTop;
-
-    public int xfcw => MargineBottom;
 }
 
 /// <summary>

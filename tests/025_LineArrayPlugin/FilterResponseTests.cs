@@ -13,7 +13,7 @@ public class SourceFilterResponseTests
         var lowPass = (IFilterBandSettings)sourceEq.Bands[7];   // low-pass, 12 dB/octave
         lowPass.Frequency = 1000;
         lowPass.Bypass = false;
-        var globalFilter = new ChainConfig().ocjw;
+        var globalFilter = new ChainConfig().Filter;
         globalFilter.GlobalGain = new Decibels(3);
 
         // A flat excitation passes the source's filters in turn, as a source's contribution does.

@@ -20,8 +20,6 @@ namespace LineArrayPlugin
         /// <summary>What a report shows for the chosen filter: its name.</summary>
         public string Value => Name;
 
-        public string jmnu => Value;
-
         public string Id { get; }
 
         public FilterState Filter { get; }

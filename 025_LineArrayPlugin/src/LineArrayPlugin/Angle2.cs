@@ -88,10 +88,6 @@ namespace LineArrayPlugin
 
         public double Sin => Sine;
 
-        public double oekz => Cosine;
-
-        public double oelc => Sine;
-
         public bool Normalized
         {
             get { return UsePositiveRange; }

@@ -43,7 +43,7 @@ namespace LineArrayPlugin
 
         private static string Format(Point2D point)
         {
-            return string.Format(CultureInfo.CurrentCulture, "{0:0.00}; {1:0.00} {2}", DisplayUnits.ConvertDistanceToDisplay(point.X), DisplayUnits.ConvertDistanceToDisplay(point.Y), DisplayUnits.utwn);
+            return string.Format(CultureInfo.CurrentCulture, "{0:0.00}; {1:0.00} {2}", DisplayUnits.ConvertDistanceToDisplay(point.X), DisplayUnits.ConvertDistanceToDisplay(point.Y), DisplayUnits.DistanceUnitLabel);
         }
 
         private void OnStateChanged(PlaybackState state)

@@ -1,3 +1,3 @@
-// Block: the block of sound-source channels a flow group is (its keys xfpy, the SurfaceMaterial
+// Block: the block of sound-source channels a flow group is (its keys Sources, the SurfaceMaterial
 // channels) is the loudspeaker's SoundSourceProcessor (h10).
 global using Block = LineArrayPlugin.SoundSourceProcessor;

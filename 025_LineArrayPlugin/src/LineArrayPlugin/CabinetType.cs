@@ -3,11 +3,11 @@ using System.Collections.Generic;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The frame type loaded into an array's geometry slot (ArrayGeometry.LoadedCabinet, also
-    /// vvoi): its name (osoi), whether its elements can be splayed (IsDynamic), whether the frame
+    /// The frame type loaded into an array's geometry slot (ArrayGeometry.LoadedCabinet): its
+    /// name (osoi), whether its elements can be splayed (IsDynamic), whether the frame
     /// hangs above its first element (osoj, so reports list the elements from the first down),
     /// the point the first element hangs from (osol) and the named element positions on it
-    /// (ElementNames, also osok), both in the engine's frame, and its outline (Contour, also osof).
+    /// (ElementNames), both in the engine's frame, and its outline (Contour).
     /// </summary>
     internal class CabinetType
     {
@@ -31,10 +31,6 @@ namespace LineArrayPlugin
 
         public IList<ElementName> ElementNames { get; }
 
-        public IList<ElementName> osok => ElementNames;
-
         public Mesh Contour { get; }
-
-        public Mesh osof => Contour;
     }
 }

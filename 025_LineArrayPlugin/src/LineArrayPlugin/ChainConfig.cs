@@ -1,7 +1,7 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// The project's global signal chain: the global filter (a filter bank, also ocjw) that every
+    /// The project's global signal chain: the global filter (a filter bank, Filter) that every
     /// source's signal passes before its own processing (ProjectModel.Options). The project file
     /// stores it as an object (its filter under "F").
     /// </summary>
@@ -19,8 +19,6 @@ namespace LineArrayPlugin
         }
 
         public FilterCache Filter { get; private set; }
-
-        public FilterCache ocjw => Filter;
 
         public FrameInfo Id => id;
 

@@ -1,8 +1,8 @@
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// What changed on a project item: the cause, the kinds of change (Flags, also read as Kind and
-    /// rarw) and the stage of the edit.
+    /// What changed on a project item: the cause, the kinds of change (Flags, also read as
+    /// Kind) and the stage of the edit.
     /// </summary>
     internal class ChangeEventArgs : System.EventArgs
     {
@@ -18,8 +18,6 @@ namespace LineArrayPlugin
         public ChangeFlags Flags { get; }
 
         public ChangeFlags Kind => Flags;
-
-        public ChangeFlags rarw => Flags;
 
         public BRASATRA.Focus.Model.ProjectChangedStage Stage { get; }
     }

@@ -57,13 +57,5 @@ namespace LineArrayPlugin
         public static double ToWorldX(double x) => ToDisplayX(x);
 
         public static double ToWorldY(double y) => ToDisplayY(y);
-
-        public static double lpkl(double x) => ToDisplayX(x);
-
-        public static double lpkm(double y) => ToDisplayY(y);
-
-        public static double lpkn(double x) => FromDisplayX(x);
-
-        public static double lpko(double y) => FromDisplayY(y);
     }
 }

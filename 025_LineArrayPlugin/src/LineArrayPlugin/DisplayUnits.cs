@@ -39,11 +39,6 @@ namespace LineArrayPlugin
             remove { UnitSystemChanged -= value; }
         }
 
-        /// <summary>
-        /// The length unit's symbol ("m" or "ft").
-        /// </summary>
-        public static string utwn => DistanceUnitLabel;
-
         public static string LengthUnit => DistanceUnitLabel;
 
         public static string LengthUnitSymbol => DistanceUnitLabel;
@@ -69,11 +64,6 @@ namespace LineArrayPlugin
         public static double ToAxis(double metres) => ConvertDistanceToDisplay(metres);
 
         public static double ToModel(double value) => ConvertDistanceFromDisplay(value);
-
-        /// <summary>
-        /// Kilograms to the display weight unit.
-        /// </summary>
-        public static double jgxu(double kilograms) => ConvertWeightToDisplay(kilograms);
 
         public static double ToWeight(double kilograms) => ConvertWeightToDisplay(kilograms);
 

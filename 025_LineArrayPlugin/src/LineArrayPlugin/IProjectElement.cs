@@ -27,8 +27,6 @@ namespace LineArrayPlugin
 
         public PaletteSlot Kind { get; }
 
-        public PaletteSlot wdbz => Kind;
-
         public string Text { get; }
 
         /// <summary>The label of the source the finding belongs to; empty for any source.</summary>

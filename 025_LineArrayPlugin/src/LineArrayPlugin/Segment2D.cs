@@ -16,13 +16,6 @@ namespace LineArrayPlugin
 
         public Point2D End { get; }
 
-        /// <summary>
-        /// The start point.
-        /// </summary>
-        public Point2D cvav => Start;
-
-        public Point2D cvaw => End;
-
         public Point2D Direction => End - Start;
 
         public double Length => System.Math.Sqrt(Direction * Direction);

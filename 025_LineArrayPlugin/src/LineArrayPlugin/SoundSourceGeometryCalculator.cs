@@ -4,8 +4,7 @@ namespace LineArrayPlugin
 {
     /// <summary>
     /// A turn as three angles in radians: Alpha about the vertical axis (the azimuth), then Beta
-    /// about the turned y axis (the elevation), then Gamma about the turned x axis (the roll);
-    /// svuq, svur and svus are the same three.
+    /// about the turned y axis (the elevation), then Gamma about the turned x axis (the roll).
     /// </summary>
     internal class EulerAngles
     {
@@ -27,12 +26,6 @@ namespace LineArrayPlugin
         public double Elevation => Beta;
 
         public double Roll => Gamma;
-
-        public double svuq => Alpha;
-
-        public double svur => Beta;
-
-        public double svus => Gamma;
     }
 
     /// <summary>

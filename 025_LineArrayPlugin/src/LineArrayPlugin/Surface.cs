@@ -15,10 +15,6 @@ namespace LineArrayPlugin
         public Point3D Start { get; }
 
         public Point3D End { get; }
-
-        public Point3D wofe => Start;
-
-        public Point3D woff => End;
     }
 }
 

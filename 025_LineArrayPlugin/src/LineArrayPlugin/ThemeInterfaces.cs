@@ -45,13 +45,8 @@ namespace LineArrayPlugin
 
         public IColorSetting GetColorSetting(string name) => GetColor(name);
 
-        /// <summary>The theme gradient of that name.</summary>
-        public IGradientStyle xlph(string name) => GetGradientStyle(name);
-
         /// <summary>The theme image of that name.</summary>
         internal ResourceImage GetImage(string name) => new ResourceImage(GetImageStyle(name));
-
-        internal ResourceImage xlpi(string name) => GetImage(name);
     }
 
     /// <summary>

@@ -50,8 +50,6 @@ namespace LineArrayPlugin
         public int Kind { get; }
 
         public ProjectChangedStage Stage { get; }
-
-        public ProjectChangedStage wqxe => Stage;
     }
 
     /// <summary>

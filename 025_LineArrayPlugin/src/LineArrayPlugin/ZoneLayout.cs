@@ -63,9 +63,6 @@ namespace LineArrayPlugin
 
         public IList<IElement2> Items => Elements;
 
-        /// <summary>The areas (Elements), as the beam steering lists the zone's receivers.</summary>
-        public IList<IElement2> krdj => Elements;
-
         public int ElementCount => elements.Count;
 
         public int Count => elements.Count;
@@ -84,8 +81,6 @@ namespace LineArrayPlugin
         {
             return elements[index];
         }
-
-        public IElement2 uveg(int index) => GetElement(index);
 
         public IElement2 uveb(AudienceZoneBase owner, string name, double start, double end, double startHeight, double endHeight, Alignment3 alignment, bool visible)
             => Add(owner, name, start, end, startHeight, endHeight, alignment, visible);

@@ -52,9 +52,9 @@ namespace ReportFactoryBase
             layout.Controls.Add(title, 0, 0);
             layout.Controls.Add(subtitle, 1, 0);
             AddRow(layout, "Name", name, null, null);
-            AddRow(layout, "Start X [" + DisplayUnits.utwn + "]", backgroundX, "Start Y [" + DisplayUnits.utwn + "]", backgroundY);
-            AddRow(layout, "End X [" + DisplayUnits.utwn + "]", foregroundX, "End Y [" + DisplayUnits.utwn + "]", foregroundY);
-            AddRow(layout, "Length [" + DisplayUnits.utwn + "]", length, "Angle [°]", angle);
+            AddRow(layout, "Start X [" + DisplayUnits.DistanceUnitLabel + "]", backgroundX, "Start Y [" + DisplayUnits.DistanceUnitLabel + "]", backgroundY);
+            AddRow(layout, "End X [" + DisplayUnits.DistanceUnitLabel + "]", foregroundX, "End Y [" + DisplayUnits.DistanceUnitLabel + "]", foregroundY);
+            AddRow(layout, "Length [" + DisplayUnits.DistanceUnitLabel + "]", length, "Angle [°]", angle);
             alignment.Items.AddRange(new object[] { Geometry.AreaAlignment.Left, Geometry.AreaAlignment.Center, Geometry.AreaAlignment.Right });
             var delete = new Button { Text = "Delete", AutoSize = true };
             delete.Click += (sender, e) => DeleteRequested?.Invoke();

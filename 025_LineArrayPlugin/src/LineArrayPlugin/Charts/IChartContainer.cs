@@ -123,13 +123,11 @@ namespace LineArrayPlugin
     }
 
     /// <summary>
-    /// Builds a new chart container (Build, nmvb): every view gets its own.
+    /// Builds a new chart container (Build): every view gets its own.
     /// </summary>
     internal class ConfigurationBuilder : IBootstrapService
     {
         public IChartContainer Build() => new ChartContainer();
-
-        public IChartContainer nmvb() => Build();
     }
 }
 

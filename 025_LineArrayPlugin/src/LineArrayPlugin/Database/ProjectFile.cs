@@ -43,8 +43,6 @@ namespace LineArrayPlugin
 
         public string DisplayName => Name;
 
-        public string prbl => Name;
-
         public string Description { get; set; }
 
         public string Caption => Description;
@@ -60,17 +58,11 @@ namespace LineArrayPlugin
 
         public string Manufacturer => Author;
 
-        public string prbr => Author;
-
         public string Version { get; set; }
-
-        public string prbt => Version;
 
         public string NameWithVersion => string.IsNullOrEmpty(Version) ? Name : Name + " " + Version;
 
         public DateTime CreatedAt { get; set; }
-
-        public DateTime prbk => CreatedAt;
 
         public DateTime ModifiedAt { get; set; }
 
@@ -82,8 +74,6 @@ namespace LineArrayPlugin
         public IDictionary<string, string> Properties => Fields;
 
         public IDictionary<string, string> Metadata => Fields;
-
-        public string prbq => Id;
 
         /// <summary>The item's id in the database (Id).</summary>
         public string DatabaseId => Id;
@@ -102,8 +92,6 @@ namespace LineArrayPlugin
         public IList<ProjectAttachment> Images { get; private set; }
 
         public IEnumerable<ProjectAttachment> Pictures => Images;
-
-        public IEnumerable<ProjectAttachment> prbw => Images;
 
         public IList<ChecksumRecord> Checksums { get; private set; }
 
@@ -202,8 +190,6 @@ namespace LineArrayPlugin
                 return image;
             }
         }
-
-        public Image ytie => Image;
     }
 
     /// <summary>

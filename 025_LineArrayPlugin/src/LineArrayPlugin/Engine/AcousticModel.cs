@@ -180,7 +180,7 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// One box of a system definition's catalog: its name (also nrtw), acoustic data and its
-    /// input configurations by name (Groups, also afwv; none unless the definition gives some).
+    /// input configurations by name (Groups; none unless the definition gives some).
     /// </summary>
     internal partial class EaseEntry
     {
@@ -217,8 +217,6 @@ namespace LineArrayPlugin
 
         /// <summary>The input configurations, as the filter data reads a version's.</summary>
         public NamedItemList<ActionGroup> SincsAndSwitchCases => Groups;
-
-        public object afwv => Groups;
 
         /// <summary>The box's outer width, height and depth in metres (0 where not given).</summary>
         public double Width => Box.Width;

@@ -21,8 +21,6 @@ namespace LineArrayPlugin
 
         public string nrtw => Name;
 
-        public string rcau => Name;
-
         /// <summary>The key the catalog finds the group by: its name.</summary>
         public string Id => Name;
 
@@ -85,8 +83,6 @@ namespace LineArrayPlugin
 
         /// <summary>The binding's name as a report shows it: the input it feeds (dyfj).</summary>
         public string Name => dyfj;
-
-        public string xkam => Name;
 
         public void Split(out string key, out string record)
         {

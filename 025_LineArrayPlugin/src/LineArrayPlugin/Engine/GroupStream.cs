@@ -19,10 +19,8 @@ namespace LineArrayPlugin
             elements = CreateElements(1);
         }
 
-        /// <summary>The elements in hanging order (also dyat).</summary>
+        /// <summary>The elements in hanging order.</summary>
         public ItemList<StreamEntry> Elements => elements;
-
-        public ItemList<StreamEntry> dyat => Elements;
 
         /// <summary>The name of the system definition the stream describes; "" until one is set.</summary>
         public string SystemName => system;

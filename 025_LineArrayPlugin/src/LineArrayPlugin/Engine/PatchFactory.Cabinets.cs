@@ -7,12 +7,6 @@ namespace LineArrayPlugin
         /// <summary>The source's boxes (cabinets): its elements, in order.</summary>
         public CabinetList Cabinets => new CabinetList(Elements);
 
-        /// <summary>A single loudspeaker's box (Element).</summary>
-        public ArrayElement jdck => Element;
-
-        /// <summary>The elements (Elements), as the element container is read.</summary>
-        public IList<ArrayElement> ygxm => Elements;
-
         /// <summary>The aiming from the three turning angles the engine is handed (radians).</summary>
         public FilterPatch wolx(lasu angles)
         {

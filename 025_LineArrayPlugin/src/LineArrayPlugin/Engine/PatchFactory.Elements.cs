@@ -12,11 +12,7 @@ namespace LineArrayPlugin
     {
         public IList<ArrayElement> Elements => GetCollection<ArrayElement>().Snapshot();
 
-        public IList<ArrayElement> ncoj => Elements;
-
         public int ElementCount => GetCollection<ArrayElement>().Count;
-
-        public int ncoh => ElementCount;
 
         /// <summary>A single loudspeaker's element: the first one.</summary>
         public ArrayElement Element => GetCollection<ArrayElement>()[0];
@@ -24,12 +20,8 @@ namespace LineArrayPlugin
         /// <summary>The line array's properties: its elements, their count and where it is.</summary>
         public PatchFactory Properties => this;
 
-        public PatchFactory febv => Properties;
-
         /// <summary>The line array's geometry slot: the first of the model's array geometries.</summary>
         public ArrayGeometry Cabinet => GetCollection<ArrayGeometry>()[0];
-
-        public ArrayGeometry ncoi => Cabinet;
 
         /// <summary>Where the source is, in the engine's frame.</summary>
         public IEdgeRef Location => state.Position;

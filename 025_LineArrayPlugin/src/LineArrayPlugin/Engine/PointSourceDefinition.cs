@@ -56,21 +56,12 @@ namespace LineArrayPlugin
         /// <summary>The decoded system definition the boxes come from.</summary>
         public AcousticModel Spec { get; }
 
-        public PatchFactory loum => Model;
-
         /// <summary>The patch maker under the name of the source's kind.</summary>
         public PatchFactory Loudspeaker => Model;
 
         public PatchFactory Cluster => Model;
 
         public PatchFactory Linearray => Model;
-
-        /// <summary>
-        /// The source's model (Model), under the names its element container is read by.
-        /// </summary>
-        public PatchFactory ellq => Model;
-
-        public PatchFactory icyi => Model;
 
         /// <summary>The element of the box at index (also xfib).</summary>
         public ArrayElement GetElement(int index)
@@ -82,8 +73,6 @@ namespace LineArrayPlugin
         {
             return GetElement(index);
         }
-
-        public PatchFactory suie => Linearray;
 
         /// <summary>The definition itself, as the filter project reads its layout (Definition.Layout).</summary>
         public PointSourceDefinition Definition => this;

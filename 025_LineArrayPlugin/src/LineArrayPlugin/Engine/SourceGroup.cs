@@ -4,7 +4,7 @@ using System.IO;
 namespace LineArrayPlugin
 {
     /// <summary>
-    /// A source's configuration as it is handed to the data engine: one root (Root, also nokb)
+    /// A source's configuration as it is handed to the data engine: one root (Root)
     /// holding the stream of its elements, where it stands and how it is aimed. Built by opening
     /// the root on the system definition, writing, closing it and committing the group.
     /// </summary>
@@ -16,8 +16,6 @@ namespace LineArrayPlugin
         }
 
         public SourceGroupNode Root { get; }
-
-        public SourceGroupNode nokb => Root;
 
         /// <summary>The root, as the frame factory names it (Root).</summary>
         public SourceGroupNode Definition => Root;
@@ -49,7 +47,7 @@ namespace LineArrayPlugin
 
     /// <summary>
     /// The root of a SourceGroup: the system definition it is written for, the stream of its
-    /// elements (Data, also ypug) and its place (Location, also afyh).
+    /// elements (Data) and its place (Location, also afyh).
     /// </summary>
     internal class SourceGroupNode
     {
@@ -63,8 +61,6 @@ namespace LineArrayPlugin
         public AcousticModel Model { get; private set; }
 
         public GroupStream Data { get; private set; }
-
-        public GroupStream ypug => Data;
 
         public GroupStream Stream => Data;
 

@@ -45,8 +45,6 @@ namespace LineArrayPlugin
 
         public DataObjectState State => state;
 
-        public DataObjectState vxpu => State;
-
         public bool IsValid => state == DataObjectState.Valid;
 
         public void xerg()

@@ -30,9 +30,6 @@ namespace LineArrayPlugin
 
         public string Source { get; }
 
-        /// <summary>The source the message is about.</summary>
-        public string peec => Source;
-
         public override string ToString() => Source + ": " + Text;
     }
 

@@ -77,9 +77,6 @@ namespace LineArrayPlugin
 
         public Spectrum Frequencies => StartOffset;
 
-        /// <summary>The grid the results are given on (EndOffset).</summary>
-        public Spectrum vkan => EndOffset;
-
         public SoundPath Spectrum => Curve;
     }
 
