@@ -224,18 +224,9 @@ public class SystemJobTests
     /// which ModalWindows.Confirm then closes.</summary>
     private static string[] Shown(Action action)
     {
+        // The first window is read in the same tick that confirms it, so it can't close unread.
         string[] shown = null;
-        using (var timer = new Timer { Interval = 50 })
-        {
-            timer.Tick += (sender, e) =>
-            {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
-                if (form != null && shown == null)
-                    shown = new[] { form.Text }.Concat(ModalWindows.Descendants(form).Select(c => c.Text)).ToArray();
-            };
-            timer.Start();
-            ModalWindows.Confirm(action);
-        }
+        ModalWindows.Visit(form => shown = shown ?? new[] { form.Text }.Concat(ModalWindows.Descendants(form).Select(c => c.Text)).ToArray(), action);
         return shown;
     }
 }
