@@ -221,10 +221,9 @@ public class SystemJobTests
     }
 
     /// <summary>Runs an action and gives the title and texts of the first modal window it shows,
-    /// which ModalWindows.Confirm then closes.</summary>
+    /// read by ModalWindows.Visit in the tick that confirms it, so that it can't close unread.</summary>
     private static string[] Shown(Action action)
     {
-        // The first window is read in the same tick that confirms it, so it can't close unread.
         string[] shown = null;
         ModalWindows.Visit(form => shown = shown ?? new[] { form.Text }.Concat(ModalWindows.Descendants(form).Select(c => c.Text)).ToArray(), action);
         return shown;
