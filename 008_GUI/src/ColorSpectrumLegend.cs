@@ -318,13 +318,13 @@ public class ColorSpectrumLegend : System.Windows.Forms.UserControl, System.Comp
 			switch(this.halign)
 			{
 				case Alignment.Start:
-					xoff=(int)Math.Round(0.5f*(width-Padding.Horizontal-maxCAxisLabelWidth)) + 1;
+					xoff=width-Padding.Horizontal-maxCAxisLabelWidth;
 					break;
 				case Alignment.End:
 					xoff=3;
 					break;
 				case Alignment.Center:
-					xoff=width-Padding.Horizontal-maxCAxisLabelWidth;
+					xoff=(int)Math.Round(0.5f*(width-Padding.Horizontal-maxCAxisLabelWidth)) + 1;
 					break;
 			}
 		}

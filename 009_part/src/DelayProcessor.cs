@@ -85,9 +85,9 @@ public class DelayProcessor : IProcessor, IComponent, IDescribable, IConfigurabl
         for (int i = 0; i < inputs[0].NumSamples; i++)
         {
             double baseFreq = inputs[0].BaseFrequencies[i];
-            // The lower bound is kept, and the upper bound is the lower value minus π·f·delay. For
-            // example, f = 100 and delay = 0.005 subtracts about 1.571.
-            IntervalSample pt = new IntervalSample(inputs[0][i].Lower, new UpperBound(inputs[0][i].Lower.Value - Math.PI * baseFreq * delay));
+            // The magnitude (lower bound) is kept, and the phase (upper bound) loses 2π·f·delay, as
+            // in the complex path. For example, f = 100 and delay = 0.005 subtracts about 3.142.
+            IntervalSample pt = new IntervalSample(inputs[0][i].Lower, new UpperBound(inputs[0][i].Upper.Value - 2.0 * Math.PI * baseFreq * delay));
             outputs[0][i] = pt;
         }
         return true;

@@ -431,13 +431,13 @@ public partial class Theme : IThemeFactory {
 
     private System.Drawing.Image LoadImageFile(string file, string key1, System.Drawing.Imaging.ImageFormat format) {
         using (var inputStreamFile = System.IO.File.Open(file, System.IO.FileMode.Open, System.IO.FileAccess.Read)) {
-            var image = System.Drawing.Image.FromStream(inputStreamFile);
-            // Rewinds after decoding so the whole file can be read again and kept as raw bytes for
-            // Save2 to write back unchanged.
-            inputStreamFile.Seek(0L, System.IO.SeekOrigin.Begin);
+            // The whole file is kept as raw bytes for Save2 to write back unchanged. The image is
+            // decoded from a memory stream over them that stays open, as GDI+ reads the stream
+            // for as long as the image lives.
             var bytes = new byte[inputStreamFile.Length];
             inputStreamFile.Read(bytes, 0, bytes.Length);
             _formats.Add(key1, new RawImageData(format, bytes));
+            var image = System.Drawing.Image.FromStream(new System.IO.MemoryStream(bytes));
             return image;
         }
     }

@@ -54,13 +54,13 @@ namespace App.Listing
             // CheckedChanged again, the repeat does nothing.
             if (filterModel.IsChecked && !AllFlagsSelected)
             {
-                DeselectAllFlags();
+                SelectAllFlags();
                 return;
             }
 
             if (!filterModel.IsChecked && AllFlagsSelected)
             {
-                SelectAllFlags();
+                DeselectAllFlags();
             }
         }
 

@@ -402,13 +402,13 @@ namespace App.Listing
 
         public void DeselectFlag(Flag flag)
         {
-            flags.Add(flag);
+            flags.Remove(flag);
             EventRaiser.Raise(FlagsChanged);
         }
 
         public void SelectFlag(Flag flag)
         {
-            flags.Remove(flag);
+            flags.Add(flag);
             EventRaiser.Raise(FlagsChanged);
         }
     }

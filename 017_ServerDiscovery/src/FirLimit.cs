@@ -30,6 +30,8 @@ public class FirLimit : ISerializableData, IFromSerialized, SerializableStreamed
     const string maximumTapsKey = "MaximumTaps";
     const string validTapCountListKey = "ValidTapCountList";
     const string limitTypeKey = "LimitType";
+    const string maximumLatencyKey = "MaximumLatency";
+    const string maximumPhaseDerivationKey = "MaximumPhaseDerivation";
 
     const string typeIdentifier = "BRASATRA.VirtualDSP.Schema.FIRLimit";
     static readonly Version typeVersion = new Version(1, 0);
@@ -37,7 +39,6 @@ public class FirLimit : ISerializableData, IFromSerialized, SerializableStreamed
 
     public FirLimit(nssz sampleRate, int minTaps, int maxTaps, double maxLatencyInSeconds, double maxAccumulatedPhaseDerivationInRadians)
     {
-        // These two limits are not written by Save, so a limit created by Load has both at 0.
         latencyLimit = maxLatencyInSeconds;
         phaseDerivationLimit = maxAccumulatedPhaseDerivationInRadians;
 
@@ -160,6 +161,8 @@ public class FirLimit : ISerializableData, IFromSerialized, SerializableStreamed
     public void Load(IStorage data, UUId uuid, IReferenceProvider referenceProvider)
     {
         data.Read(uuid + sampleRateKey, ref limitSampleRate, new nssz(0d));
+        data.Read(uuid + maximumLatencyKey, out latencyLimit, 0d);
+        data.Read(uuid + maximumPhaseDerivationKey, out phaseDerivationLimit, 0d);
 
         var type = 0;
         data.Read(uuid + limitTypeKey, out type, 0);
@@ -188,6 +191,8 @@ public class FirLimit : ISerializableData, IFromSerialized, SerializableStreamed
     {
         data.Write(uuid + sampleRateKey, limitSampleRate);
         data.Write(uuid + limitTypeKey, (int)limitType);
+        data.Write(uuid + maximumLatencyKey, latencyLimit);
+        data.Write(uuid + maximumPhaseDerivationKey, phaseDerivationLimit);
 
         // Only the keys for the current type are written.
         if(limitType == FIRLimitType.List)

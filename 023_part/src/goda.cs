@@ -89,17 +89,19 @@ public class PathSmoother {
             PathSegment segment = null;
             var index = 0;
             foreach (PathSegment head in working.Segments) {
-                segment = head;
                 if (index > start) {
                     break;
                 }
+                // segment stays the last peg summed, so its points are read in the frame the
+                // accumulator holds.
+                segment = head;
                 accumulator.twvr(working.Transform);
                 while (index <= start) {
                     accumulator.twvr(segment.Translation);
                     accumulator.twvr(segment.Rotation);
                     index++;
                     PathSegment next = segment.Next;
-                    if (next == null) {
+                    if (next == null || index > start) {
                         break;
                     }
                     segment = next;

@@ -37,8 +37,9 @@ namespace LineArrayPlugin
             : this()
         {
             this.Orientation = rotation;
-            // Radius is set while thickness still holds the default 20, so any radius below 20.5
-            // is raised to 20.5. Thickness is then clamped against that.
+            // The inner radius is stored first, so Radius is clamped against it and not against the
+            // default 20. Thickness is then clamped against the new Radius.
+            this.thickness = thickness;
             this.Radius = radius;
             this.SweepAngle = spread;
             this.Thickness = thickness;

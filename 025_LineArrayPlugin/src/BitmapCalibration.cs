@@ -59,7 +59,7 @@ namespace LineArrayPlugin
         {
             get
             {
-                return new Point2D((double)options.StartPoint.X, (double)options.StartPoint.Y);
+                return new Point2D((double)options.OffsetX, (double)options.OffsetY);
             }
         }
 

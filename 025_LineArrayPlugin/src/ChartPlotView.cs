@@ -44,7 +44,7 @@ namespace LineArrayPlugin
             // Read before any handler is attached, so the first layout already has a step to work
             // with.
             this.spacing = this.offsetSettings.OffsetY;
-            offsetSettings.OffsetXChanged += new System.Action(this.OnOffsetChanged);
+            offsetSettings.OffsetYChanged += new System.Action(this.OnOffsetChanged);
             this.positionHolder = positionHolder;
             this.positionHolder.Position.Changed += new System.Action(this.UpdateLayout);
             this.viewScale = viewScale;

@@ -32,7 +32,7 @@ namespace LineArrayPlugin
                     throw new System.ArgumentException();
                 }
                 this.offsetX = value;
-                this.OnOffsetYChanged();
+                this.OnOffsetXChanged();
             }
         }
         
@@ -53,7 +53,7 @@ namespace LineArrayPlugin
                     throw new System.ArgumentException();
                 }
                 this.offsetY = value;
-                this.OnOffsetXChanged();
+                this.OnOffsetYChanged();
             }
         }
         

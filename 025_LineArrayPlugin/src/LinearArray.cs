@@ -578,11 +578,11 @@ namespace LineArrayPlugin
 
         public override void Update(object sender, ChangeFlags changes, ProjectChangedStage stage)
         {
-            // Finish rebuilds and pushes the source group from the state before aiming. The flags
-            // from aiming are then merged into the base update.
+            // Aiming runs first, so Finish rebuilds and pushes the source group with the aimed
+            // elevation. The flags from aiming are then merged into the base update.
+            ChangeFlags g = ApplyAiming();
             Finish();
 
-            ChangeFlags g = ApplyAiming();
             base.Update(sender, changes | g, stage);
         }
 

@@ -115,9 +115,9 @@ namespace LineArrayPlugin
         this.UpdateColorRole();
         var widthFactor = this.colorRole == ColorRole.Highlighted ? 2d : 1d;
         this.handles.Add(new OutlineVisu(points, this.color, Metrics.MmPerPixel * widthFactor));
-
-        base.Redraw();
       }
+
+      base.Redraw();
     }
 
     /// <summary>

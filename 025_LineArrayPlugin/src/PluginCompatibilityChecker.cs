@@ -69,11 +69,11 @@ namespace LineArrayPlugin
                 return true;
             }
 
-            // A necessary plugin with neither mandatory nor optional modules is rejected.
+            // A necessary plugin with neither mandatory nor optional modules is compatible.
             if (!metadata.MandatoryModules.Any() && !metadata.OptionalModules.Any())
             {
                 // No modules required
-                return false;
+                return true;
             }
 
             // Mandatory modules must be known for the requested product itself.

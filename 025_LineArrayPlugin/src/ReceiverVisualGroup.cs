@@ -27,6 +27,7 @@ namespace LineArrayPlugin
 			groupOfElements.AddRange(new List<ElementVisu>() { soundSource2DView, soundSource3DView, receiverNameVisu });
 
 			AddChildren(groupOfElements);
+			updateOrientation();
 		}
 
 		public override int Order => layerInfo.Index17;
@@ -54,8 +55,8 @@ namespace LineArrayPlugin
 
 		#region Private Handles placement changes
 		/// <summary>
-		/// Runs on placement changes and plane resizes, and recomputes the group position from the
-		/// placement and the plane's extent.
+		/// Runs at construction, on placement changes and plane resizes, and recomputes the group
+		/// position from the placement and the plane's extent.
 		/// </summary>
 		private void updateOrientation()
 		{

@@ -22,8 +22,8 @@ namespace LineArrayPlugin
             this.baseX = baseX;
             this.baseY = baseY;
             this.scale = scale;
-            this.Direction = direction;
             this.factor = factor;
+            this.Direction = direction;
         }
 
         /// <summary>

@@ -91,6 +91,29 @@ public class GuiChartTests
     }
 
     [Fact]
+    public void ColorLegendSitsLeftCentredOrRightAsItsAlignmentSays()
+    {
+        int RightEdge(Alignment alignment)
+        {
+            using (var legend = new ColorSpectrumLegend { ColorSpectrum = new ColorSpectrum(), Alignment = alignment })
+            using (var bmp = new Bitmap(300, 200))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                legend.DrawLegend(g, 300, 200);
+                for (int x = bmp.Width - 1; x >= 0; x--)
+                    for (int y = 0; y < bmp.Height; y++)
+                        if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+                            return x;
+                return -1;
+            }
+        }
+
+        int start = RightEdge(Alignment.Start), center = RightEdge(Alignment.Center), end = RightEdge(Alignment.End);
+        Assert.True(start < center && center < end, start + ", " + center + ", " + end);
+    }
+
+    [Fact]
     public void ShiftColorChangesBrightnessOnlyAndKeepsAlpha()
     {
         Color dark = Static.ShiftColor(Color.FromArgb(100, 255, 0, 0), -0.5);

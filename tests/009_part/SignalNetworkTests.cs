@@ -137,6 +137,21 @@ public class SignalNetworkTests
     }
 
     [Fact]
+    public void DelayTurnsAPolarSignalsPhaseAsItDoesAComplexOnesAndKeepsItsMagnitude()
+    {
+        var input = new VectorSignal(Grid);
+        for (int i = 0; i < input.Length; i++)
+            input[i] = new IntervalSample(new LowerBound(2), new UpperBound(0.5));
+        var output = new VectorSignal(Grid);
+
+        Assert.True(new DelayProcessor(0.001).ProcessSignals(new List<VectorSignal> { input }, new List<VectorSignal> { output }));
+
+        // 2π·250 Hz·1 ms is π/2, the quarter turn the complex path gives as -j.
+        Assert.Equal(2, output[1].Lower.Value);
+        Assert.Equal(0.5 - Math.PI / 2, output[1].Upper.Value, 9);
+    }
+
+    [Fact]
     public void FilterSpecIsAppliedAsKernelAndCoarsePhaseCannotBeUnwrapped()
     {
         var spec = new FilterSpec(Grid);

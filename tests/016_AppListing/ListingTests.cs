@@ -76,7 +76,7 @@ public class ListingTests
     public void AFlagSetTwiceStillFindsTheFilteredItems()
     {
         var listing = new ListingFakeListing();
-        listing.Flags.DeselectFlag(new Flag("Line", "1"));
+        listing.Flags.SelectFlag(new Flag("Line", "1"));
         Assert.Equal(new[] { "i0", "i1", "i2", "i3", "i4", "i5" }, listing.Query.GetAllFilteredItems().Select(item => item.Id));
         Assert.Equal(2, listing.Indexer.IndexOf(new ListItem { Id = "i5" }));
     }
@@ -167,9 +167,11 @@ public class ListingTests
         new SortedQueryFactory().CreateMatchState(new[] { new Flag("Line", "1") }, flags, model);
         Assert.False(model.IsChecked);
         model.IsChecked = true;
+        Assert.True(model.IsChecked);
         Assert.Contains(new Flag("Line", "1"), flags.Flags);
-        flags.SelectFlag(new Flag("Line", "1"));
+        flags.DeselectFlag(new Flag("Line", "1"));
         Assert.False(model.IsChecked);
+        Assert.DoesNotContain(new Flag("Line", "1"), flags.Flags);
     }
 
     [Fact]

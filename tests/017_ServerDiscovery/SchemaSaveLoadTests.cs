@@ -29,6 +29,8 @@ public class ServerDiscoverySchemaTests
         Assert.False(loadedFir.ChannelPosition.IsValid(7, 8));
         Assert.Equal(96000d, loadedFir.GetLargestSampleRate().lwpn);
         Assert.True(loadedFir.GetLimitsForSampleRate(rate).Single().IsTapCountAllowed(1024));
+        Assert.Equal(0.01, loadedFir.GetLimitsForSampleRate(rate).Single().MaxLatencyInSeconds);
+        Assert.Equal(0.1, loadedFir.GetLimitsForSampleRate(rate).Single().MaxAccumulatedPhaseDerivationInRadians);
         Assert.Equal(256, loadedFir.GetLimitsForSampleRate(new nssz(96000)).Single().GetLargestTapCount());
         // The FIR reached twice is loaded once.
         Assert.Same(loadedFir, loaded.MultiFIRSchemas.Single().GetFirs().Single());

@@ -30,12 +30,16 @@ public class SplayFitTests
         public double Offset;
         public bool Finished;
 
-        public Array4(Vector3 center)
+        public Array4(Vector3 center) : this(center, center)
+        {
+        }
+
+        public Array4(Vector3 firstCenter, Vector3 center)
         {
             var b4 = new Box(null, center);
             var b3 = new Box(b4, center);
             var b2 = new Box(b3, center);
-            Boxes = new[] { new Box(b2, center), b2, b3, b4 };
+            Boxes = new[] { new Box(b2, firstCenter), b2, b3, b4 };
         }
 
         public IList<PathSegment> Segments => new List<PathSegment> { Boxes[0] };
@@ -80,6 +84,15 @@ public class SplayFitTests
         double c = Math.Cos(array.Offset), s = Math.Sin(array.Offset);
         double centreX = 0.2 * c - 0.3 * s, centreZ = 10 - 0.2 * s - 0.3 * c;
         Assert.Equal(40.0, centreX + centreZ / s * c, 6);
+    }
+
+    [Fact]
+    public void TheFirstBoxIsTurnedByItsOwnCentreNotByTheNextBoxs()
+    {
+        // The boxes below the first sit off-centre; the first, centred, is turned onto its
+        // target as in an array of centred boxes.
+        var array = Fit(new Array4(new Vector3(), new Vector3(0.2, 0, -0.3)), SolverMode.Nearest, false, 50, 10, 40);
+        Assert.Equal(Math.Atan(10.0 / 40), array.Offset, 9);
     }
 
     [Fact]

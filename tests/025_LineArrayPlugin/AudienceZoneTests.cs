@@ -34,6 +34,36 @@ public class AudienceZoneTests
         }
     }
 
+    // A copy of an annulus keeps both radii, also with an outer radius below the default inner 20.
+    [Fact]
+    public void AnAnnulussCopyKeepsItsRadii()
+    {
+        var annulus = (Annulus)AudienceZoneState.CreateZone("Annulus");
+        annulus.Radius = 30;
+        annulus.Thickness = 2;
+        annulus.Radius = 10;
+        var copy = (Annulus)annulus.Clone();
+        Assert.Equal(10, copy.Radius, 9);
+        Assert.Equal(2, copy.Thickness, 9);
+    }
+
+    // A zone's background picture drawn again from its own skin, as the item notifier does, keeps
+    // where it was moved to and its two calibration points.
+    [Fact]
+    public void ABackgroundPictureRedrawnFromItsSkinKeepsItsPlacement()
+    {
+        var options = new PlacementOptions();
+        using (var image = new Bitmap(200, 100))
+        {
+            var skin = new BitmapCalibration(options);
+            skin.Draw(image, 1, 20, new Point2D(3, 4), new Point2D(10, 20), new Point2D(110, 20));
+            new BitmapCalibration(options).Draw(skin.Image, skin.Width, skin.Height, skin.Primary, skin.Secondary, skin.Accent);
+            Assert.Equal(new PointF(3, 4), new PointF(options.OffsetX, options.OffsetY));
+            Assert.Equal(new Point(10, 20), options.StartPoint);
+            Assert.Equal(new Point(110, 20), options.EndPoint);
+        }
+    }
+
     [Fact]
     public void DeletingTheSelectedZoneTakesItOutOfTheProject()
     {

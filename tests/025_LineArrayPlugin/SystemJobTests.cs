@@ -175,6 +175,23 @@ public class SystemJobTests
         }
     }
 
+    // The compatibility entry that the import stores with a line-array definition: "true" for a
+    // needed plugin that asks for no modules or for known ones only, "false" for an unknown one.
+    [Fact]
+    public void ADefinitionsPluginIsCompatibleUnlessItAsksForAModuleUnknownHere()
+    {
+        var check = new FocusCompatibilityCheck(new PluginCompatibilityChecker(new PluginSettings()));
+        Func<string, string> entry = modules => check.CreateCompatibilityEntry(new[]
+        {
+            new AppHost.MetadataEntry("soundSourceType", "Line array"),
+            new AppHost.MetadataEntry("hasExternals", "false"),
+            new AppHost.MetadataEntry("pluginMetadata", "[{\"DefaultName\":\"P\",\"Version\":\"1\",\"NecessaryForGll\":true,\"ExceptionsFromNecessityForGll\":[],\"MandatoryModules\":[" + modules + "],\"OptionalModules\":[]}]"),
+        }).Value;
+        Assert.Equal("true", entry(""));
+        Assert.Equal("true", entry("\"Units\""));
+        Assert.Equal("false", entry("\"LineArrayMechanics\""));
+    }
+
     /// <summary>A user-data folder whose system-definition folder (Temp) holds one definition file.</summary>
     private static string UserData(string name)
     {
