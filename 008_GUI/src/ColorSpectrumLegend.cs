@@ -360,6 +360,9 @@ public class ColorSpectrumLegend : System.Windows.Forms.UserControl, System.Comp
 			g.DrawLine(pfgp,x,y,x-4,y);
 			g.DrawString(ac[i].Label,base.Font,pfg,x-4,y,Static.FarCenterFormat);
 		}
+		lbrush.Dispose();
+		pfgp.Dispose();
+		pfg.Dispose();
 	}
 
     #region Coordinate calculation (1) 

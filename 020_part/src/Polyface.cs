@@ -15,9 +15,17 @@ public class Polyface
     private readonly ulong id;
 
     public Polyface(
-        IReadOnlyList<ColorVector> positions)
+        IReadOnlyList<ColorVector> positions,
+        IReadOnlyList<IReadOnlyList<int>> faceOutlines,
+        IReadOnlyList<IPolyfaceTriangle> faceTriangles,
+        int layer,
+        ulong polyfaceId)
     {
         vertexPositions = positions;
+        outlines = faceOutlines;
+        triangles = faceTriangles;
+        layerId = layer;
+        id = polyfaceId;
     }
 
     public IReadOnlyList<ColorVector> VertexPositions

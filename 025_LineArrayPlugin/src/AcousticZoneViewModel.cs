@@ -251,6 +251,7 @@ namespace LineArrayPlugin
                 args.Stage == ProjectChangedStage.FromGUI)
             {
                 SyncSources();
+                _zone.Layout.ElementsChanged -= OnElementsChanged;
                 _zone.Layout.ElementsChanged += OnElementsChanged;
             }
         }

@@ -336,7 +336,7 @@ namespace LineArrayPlugin
                     this.InnerStartPoint,
                     this.StartPoint,
                     this.EndPoint,
-                    this.StartPoint
+                    this.InnerEndPoint
                 };
             }
         }

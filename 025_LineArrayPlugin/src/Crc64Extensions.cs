@@ -8,13 +8,13 @@ namespace LineArrayPlugin
     {
         /// <summary>
         /// A new instance per call keeps hash state from carrying over between calls. Hash holds
-        /// big-endian bytes, and BitConverter reads them back in machine order.
+        /// big-endian bytes, which are read back most significant first.
         /// </summary>
         public static ulong ComputeCrc64(this IEnumerable<byte> data)
         {
             Crc64Algorithm algorithm = new Crc64Algorithm();
             algorithm.ComputeHash(data.ToArray());
-            return BitConverter.ToUInt64(algorithm.Hash, 0);
+            return algorithm.Hash.Aggregate(0UL, (value, next) => value << 8 | next);
         }
     }
 }

@@ -1104,8 +1104,8 @@ namespace LineArrayPlugin
         private bool ConfirmSaveChanges()
         {
             // Returns true when the project is unchanged, when the user answers No, or after
-            // saving. An unsaved project with no file returns whatever Save As returns, so
-            // cancelling that dialog also cancels the caller's action.
+            // saving. A save that fails or whose Save As dialog is cancelled returns false, so
+            // the caller's action is cancelled too.
             if (project.IsModified)
             {
                 // A project without a file path is shown under projectInfo.Author.
@@ -1129,6 +1129,7 @@ namespace LineArrayPlugin
                         return SaveProjectAs();
                     }
                     OnSaveClick(this, new EventArgs());
+                    return !project.IsModified;
                 }
             }
 

@@ -1286,8 +1286,8 @@ namespace LineArrayPlugin
         {
             if (Solver != null)
             {
-                Solver.Dispose();
                 Solver.Stop();
+                Solver.Dispose();
             }
             Solver = ModelFactory.CreateChain(Filter, Bounds, Range, ConvolutionChain.ChainMode.Default, true, this, defaultChannel);
         }

@@ -113,6 +113,20 @@ public class GuiChartTests
         Assert.True(start < center && center < end, start + ", " + center + ", " + end);
     }
 
+    // The designer writes a chart's axis out only where it differs from a new one; major gridlines
+    // switched off are such a difference.
+    [Fact]
+    public void AnAxisWithoutGridlinesIsWrittenOutByTheDesigner()
+    {
+        using (var chart = new ChartControl())
+        {
+            var xAxis = System.ComponentModel.TypeDescriptor.GetProperties(chart)["XAxis"];
+            Assert.False(xAxis.ShouldSerializeValue(chart));
+            chart.XAxis = new Axis { ShowGrid = false };
+            Assert.True(xAxis.ShouldSerializeValue(chart));
+        }
+    }
+
     [Fact]
     public void ShiftColorChangesBrightnessOnlyAndKeepsAlpha()
     {

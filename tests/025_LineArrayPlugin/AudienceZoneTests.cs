@@ -47,6 +47,15 @@ public class AudienceZoneTests
         Assert.Equal(2, copy.Thickness, 9);
     }
 
+    // An annulus's corners, which a moved zone snaps by, are the band's four ends: the inner end too.
+    [Fact]
+    public void AnAnnulussCornersAreTheFourEndsOfItsBand()
+    {
+        var annulus = (Annulus)AudienceZoneState.CreateZone("Annulus");
+        annulus.Drag(new PointF(0, 0), new PointF(30, 0), null, false);
+        Assert.Equal(new[] { annulus.InnerStartPoint, annulus.StartPoint, annulus.EndPoint, annulus.InnerEndPoint }, annulus.CornerPoints);
+    }
+
     // A zone's background picture drawn again from its own skin, as the item notifier does, keeps
     // where it was moved to and its two calibration points.
     [Fact]

@@ -53,16 +53,24 @@ public class ProjectFileJobTests : IDisposable
         }
     }
 
-    // File > New asks to save a changed project: Cancel keeps it, No empties it.
+    // File > New asks to save a changed project: Cancel keeps it, and so does Yes when the save
+    // fails (its folder is gone); No empties it.
     [Fact]
     public void NewProjectAsksToSaveChangesAndCancelKeepsTheProject()
     {
         using (var s = new MainWindowSession())
         {
+            ModalWindows.ChooseFile(fileName, () => s.Click("saveasToolStripMenuItem"));
             Type(s, "tbTitle", "Hall B");
             Assert.Contains("*]", s.Window.Text);
 
             ModalWindows.Answer(DialogResult.Cancel, () => s.Click("newProjectToolStripMenuItem"));
+            Assert.Equal("Hall B", Box(s, "tbTitle").Text);
+            Assert.Contains("*]", s.Window.Text);
+
+            Directory.Delete(folder, true);
+            ModalWindows.Answer(DialogResult.Yes, () => s.Click("newProjectToolStripMenuItem"));
+            Directory.CreateDirectory(folder);
             Assert.Equal("Hall B", Box(s, "tbTitle").Text);
             Assert.Contains("*]", s.Window.Text);
 

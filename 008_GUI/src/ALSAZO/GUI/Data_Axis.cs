@@ -425,6 +425,7 @@ namespace ALSAZO.GUI
         public bool HasCustomSettings()
         {
             return ((minimum != 0) || (maximum != 10) ||
+            (!axis_MajorGridlines) ||
             (_Caption != "") ||
             (axis_Post != "") || (axis_Pre != "") ||
             (_captionColor != Color.Black) ||
