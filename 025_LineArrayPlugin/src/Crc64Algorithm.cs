@@ -14,7 +14,7 @@ namespace LineArrayPlugin
         private readonly ulong[] table;
         private ulong hash;
 
-        public Crc64Algorithm() : this(4823603603198064275UL)
+        public Crc64Algorithm() : this(14514072000185962306UL)
         {
         }
 
